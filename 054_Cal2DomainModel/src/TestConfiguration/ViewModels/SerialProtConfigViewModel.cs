@@ -50,10 +50,10 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
         }
 
         /// <summary>
-        /// Offers every StopBits member. With System.IO.Ports, StopBits.None is rejected when it is
-        /// assigned to a SerialPort.
+        /// Offers the StopBits members a SerialPort accepts. With System.IO.Ports, StopBits.None is
+        /// rejected when it is assigned to a SerialPort.
         /// </summary>
-        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.One, StopBits.Two, StopBits.OnePointFive };
 
         public List<StopBits> StopBitsList
         {
