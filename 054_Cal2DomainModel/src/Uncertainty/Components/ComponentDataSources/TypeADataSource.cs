@@ -115,12 +115,12 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
         }
 
         /// <summary>
-        /// Hash is by reference while Equals is by ID, so two separate instances with the same ID
-        /// can hash differently in dictionaries and sets.
+        /// Hash is by ID, matching Equals, so two separate instances with the same ID
+        /// hash the same in dictionaries and sets.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         /// <summary>
