@@ -116,12 +116,12 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
         }
 
         /// <summary>
-        /// Hash is by reference while Equals is by ID, so two separate instances with the same ID
-        /// can hash differently in dictionaries and sets.
+        /// Hash is by ID, matching Equals, so separate instances with the same ID
+        /// hash alike in dictionaries and sets.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         /// <summary>
