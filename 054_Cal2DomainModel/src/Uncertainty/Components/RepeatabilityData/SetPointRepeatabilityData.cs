@@ -209,11 +209,11 @@ namespace Cal2.DomainModel.Uncertainty.Components.RepeatabilityData
             if (flag)
             {
                 double stdtemp = double.NaN;
-                // Passes every reading of every group, blank ones included with whatever Value
-                // they hold, grouped as a list per group.
+                // Passes every entered reading of every group, blank ones skipped, grouped as a
+                // list per group.
                 flag = ComponentCalculator.CalculateConsolidatedStandardDeviation(
                     (from t in this.GroupDatas
-                     select (from p in t.Datas select p.Value).ToList()).ToList(),
+                     select (from p in t.ValidDatas select p.Value).ToList()).ToList(),
                      (this.Component.ComponentDatas as TypeAComponentData).StandardDeviationCalculateType, out stdtemp);
                 // On success or failure the result is stored, so a failed pooled calculation can
                 // overwrite an earlier value with NaN.
