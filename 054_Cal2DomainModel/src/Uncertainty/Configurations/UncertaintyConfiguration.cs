@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel;
@@ -484,10 +485,11 @@ namespace Cal2.DomainModel.Uncertainty.Configurations
         /// </summary>
         public void SetProfileData()
         {
+            var profile = this.ConfigProfile;
             // Cleared first so a null profile leaves no stale bytes.
             this.UncertaintyConfigProfileBytes = null;
-            if (this.ConfigProfile != null)
-                this.UncertaintyConfigProfileBytes = this.GetSerializeString(this.ConfigProfile);
+            if (profile != null)
+                this.UncertaintyConfigProfileBytes = this.GetSerializeString(profile);
         }
 
 
@@ -602,7 +604,7 @@ namespace Cal2.DomainModel.Uncertainty.Configurations
 
 
         /// <summary>
-        /// Comma-joined names of the current type's sub-types whose ID text appears in
+        /// Comma-joined names of the current type's sub-types whose ID is one of the IDs listed in
         /// SubTypeIDList. CurrentUUTType must resolve to an object.
         /// </summary>
         [NotMapped]
@@ -627,7 +629,7 @@ namespace Cal2.DomainModel.Uncertainty.Configurations
                         {
                             if (this.SubTypeIDList != null)
                             {
-                                if (this.SubTypeIDList.Contains(t.UUTTypeID.ToString()) == true)
+                                if (Regex.Split(this.SubTypeIDList, @"\D+").Contains(t.UUTTypeID.ToString()) == true)
                                 {
                                     subTypeList.Add(t.Name);
                                 }
