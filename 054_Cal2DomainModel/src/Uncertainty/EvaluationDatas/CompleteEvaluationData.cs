@@ -201,7 +201,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
 
                 //点不同时，查找相邻点
                 var setpoints = SetPointDatas.OrderBy(t => t.SetPoint).ToList();
-                var xa = setpoints.LastOrDefault();
+                var xa = setpoints.FirstOrDefault();
                 foreach (var t in setpoints)
                 {
                     if (t.SetPoint < setPoint)
@@ -217,6 +217,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
                         return xa;
                     }
                 }
+                return xa;
             }
             //若setPoint未转换为norm，则取第一个作为测试结果（uut的修正值）
             return SetPointDatas?.FirstOrDefault();
