@@ -133,6 +133,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
         {
             bool isNeed = false;
 
+            if (profile.SetPoints.Count != SetPoints.Count) return true;
             for (int i = 0; i < SetPoints.Count; i++)
             {
                 isNeed = profile.SetPoints[i].SetPoint != SetPoints[i].SetPoint;
