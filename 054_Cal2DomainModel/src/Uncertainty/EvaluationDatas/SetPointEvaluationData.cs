@@ -418,7 +418,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
                 if (!comData.CalculateSensitivity() || !comData.Calculate())
                     isSucceed = false;
             }
-            if (isSucceed)
+            if (isSucceed && EvaluationModel != null)
             {
                 Selbera.Domain.Unit unit = Selbera.Domain.Unit.Parse(UncertaintyUnit);
                 //将每个数据转换为UUTRange指定的不确定度单位
