@@ -212,9 +212,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
                 //再对比是否有效
                 foreach (var item in GroupDatas)
                 {
-                    if (item.ValidDatas != null && item.ValidDatas.Count > 1)
-                        isCalculateSucessed = true;
-                    else
+                    if (item.ValidDatas == null || item.ValidDatas.Count <= 1)
                         isCalculateSucessed = false;
                 }
             }
