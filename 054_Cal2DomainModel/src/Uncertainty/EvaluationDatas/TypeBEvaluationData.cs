@@ -306,7 +306,8 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
                             if (!string.IsNullOrEmpty(parameter.ParameterUnit))
                             {
                                 var mr = SourceDatas.FirstOrDefault(t => t.Code == parameter.Code);
-                                mr.UnitString = parameter.ParameterUnit;
+                                if (mr != null)
+                                    mr.UnitString = parameter.ParameterUnit;
                             }
                             else if (SourceDatas.Count == 1)
                             {
