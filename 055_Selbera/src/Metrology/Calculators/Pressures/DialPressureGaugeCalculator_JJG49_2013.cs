@@ -121,7 +121,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             ? lastSetPointData.AscRefValue.ToDoubleOrNaN()
                             : spResult.SetPoint.ToDoubleOrNaN());
                             var lastSetPointValue = PressureToScaleValue(guage, td.RefValueCalculating
-                            ? lastSetPointData.AscRefValue.ToDoubleOrNaN()
+                            ? lastSetPointData.DescRefValue.ToDoubleOrNaN()
                             : spResult.SetPoint.ToDoubleOrNaN());
                             // The tolerance is the smaller of the ascending step between adjacent
                             // reference scale values and one tenth of the descending step; when
