@@ -73,12 +73,12 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
                 if (data.TestItemOfIndication?.HumiditySetPointDatas.Count > 0)
                 {
                     data.TestItemOfIndication.HumidityTestResult = new TestResultItemWithError();
-                    // Max picks the most positive error, not the largest magnitude: errors -0.8
-                    // and 0.3 report 0.3.
-                    data.TestItemOfIndication.HumidityTestResult.ErrorStr = data.TestItemOfIndication.HumiditySetPointDatas.Max(t => t.HumidityIndicationError).ToString();
+                    // The reported error is the one with the largest magnitude, sign kept: errors
+                    // -0.8 and 0.3 report -0.8.
+                    data.TestItemOfIndication.HumidityTestResult.ErrorStr = data.TestItemOfIndication.HumiditySetPointDatas.OrderByDescending(t => Math.Abs(t.HumidityIndicationError.ToDoubleOrNaN())).First().HumidityIndicationError.ToString();
                     data.TestItemOfIndication.HumidityTestResult.IsPass = isPassRH;
                     data.TestItemOfIndication.TemperatureTestResult = new TestResultItemWithError();
-                    data.TestItemOfIndication.TemperatureTestResult.ErrorStr = data.TestItemOfIndication.HumiditySetPointDatas.Max(t => t.IndicationError).ToString();
+                    data.TestItemOfIndication.TemperatureTestResult.ErrorStr = data.TestItemOfIndication.HumiditySetPointDatas.OrderByDescending(t => Math.Abs(t.IndicationError.ToDoubleOrNaN())).First().IndicationError.ToString();
                     data.TestItemOfIndication.TemperatureTestResult.IsPass = isPassT;
                 }
             }
