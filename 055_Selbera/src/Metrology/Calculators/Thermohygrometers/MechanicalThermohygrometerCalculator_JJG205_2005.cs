@@ -236,10 +236,10 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
                     {
                         foreach (var item in segmentAccuracy.Items)
                         {
-                            // Both bounds are strict, so a setpoint lying exactly on a segment's
-                            // Lower or Upper value matches no item. If no item matches, the method
+                            // Both bounds are inclusive, so a setpoint lying exactly on a breakpoint
+                            // matches the first such item. If no item matches, the method
                             // falls through to 0.
-                            if (item.Range.Upper.Value > sp && item.Range.Lower.Value < sp)
+                            if (item.Range.Upper.Value >= sp && item.Range.Lower.Value <= sp)
                             {
                                 return item.Constant;
                             }
