@@ -75,14 +75,15 @@ namespace Telveria.FW.Machine.IXVOTRA
                 StringBuilder strString = new StringBuilder();
                 fixed (byte* start = UUT_Id)
                 {
+                    int length = 0;
                     for (int i = 0; i < 13; i++)
                     {
                         if (*(start + i) == 0)
                             break;
-                        // Each byte becomes one char with the same code, so every byte maps to one
-                        // character.
-                        strString.Append((char)*(start + i));
+                        length++;
                     }
+                    // The bytes are decoded with the same ANSI code page that the setter uses.
+                    strString.Append(new string((sbyte*)start, 0, length, Encoding.Default));
                 }
                 return strString.ToString();
             }
@@ -93,13 +94,13 @@ namespace Telveria.FW.Machine.IXVOTRA
                 byte[] bytes = Encoding.Default.GetBytes(value);
                 fixed (byte* start = UUT_Id)
                 {
-                    for (int i = 0; i < bytes.Count(); i++)
+                    for (int i = 0; i < 13; i++)
                     {
                         // Bytes beyond 13 are dropped, so longer text is cut off. A multi-byte
                         // character may be split at the boundary.
                         if (i >= 13)
                             break;
-                        *(start + i) = bytes[i];
+                        *(start + i) = i < bytes.Length ? bytes[i] : (byte)0;
                     }
                 }
             }
@@ -146,7 +147,7 @@ namespace Telveria.FW.Machine.IXVOTRA
         {
             set
             {
-                this.Status = 0;
+                this.Status = (byte)value;
             }
         }
         private byte AsCalCategory;
@@ -170,12 +171,14 @@ namespace Telveria.FW.Machine.IXVOTRA
                 StringBuilder strString = new StringBuilder();
                 fixed (byte* start = UUT_Name)
                 {
+                    int length = 0;
                     for (int i = 0; i < 13; i++)
                     {
                         if (*(start + i) == 0)
                             break;
-                        strString.Append((char)*(start + i));
+                        length++;
                     }
+                    strString.Append(new string((sbyte*)start, 0, length, Encoding.Default));
                 }
                 return strString.ToString();
             }
@@ -184,11 +187,9 @@ namespace Telveria.FW.Machine.IXVOTRA
                 byte[] bytes = Encoding.Default.GetBytes(value);
                 fixed (byte* start = UUT_Name)
                 {
-                    for (int i = 0; i < bytes.Count(); i++)
+                    for (int i = 0; i < 13; i++)
                     {
-                        if (i >= 13)
-                            break;
-                        *(start + i) = bytes[i];
+                        *(start + i) = i < bytes.Length ? bytes[i] : (byte)0;
                     }
                 }
             }
@@ -201,12 +202,14 @@ namespace Telveria.FW.Machine.IXVOTRA
                 StringBuilder strString = new StringBuilder();
                 fixed (byte* start = UUT_Customer)
                 {
+                    int length = 0;
                     for (int i = 0; i < 13; i++)
                     {
                         if (*(start + i) == 0)
                             break;
-                        strString.Append((char)*(start + i));
+                        length++;
                     }
+                    strString.Append(new string((sbyte*)start, 0, length, Encoding.Default));
                 }
                 return strString.ToString();
             }
@@ -215,11 +218,9 @@ namespace Telveria.FW.Machine.IXVOTRA
                 byte[] bytes = Encoding.Default.GetBytes(value);
                 fixed (byte* start = UUT_Customer)
                 {
-                    for (int i = 0; i < bytes.Count(); i++)
+                    for (int i = 0; i < 13; i++)
                     {
-                        if (i >= 13)
-                            break;
-                        *(start + i) = bytes[i];
+                        *(start + i) = i < bytes.Length ? bytes[i] : (byte)0;
                     }
                 }
             }
@@ -232,12 +233,14 @@ namespace Telveria.FW.Machine.IXVOTRA
                 StringBuilder strString = new StringBuilder();
                 fixed (byte* start = Operator)
                 {
+                    int length = 0;
                     for (int i = 0; i < 13; i++)
                     {
                         if (*(start + i) == 0)
                             break;
-                        strString.Append((char)*(start + i));
+                        length++;
                     }
+                    strString.Append(new string((sbyte*)start, 0, length, Encoding.Default));
                 }
                 return strString.ToString();
             }
@@ -246,11 +249,9 @@ namespace Telveria.FW.Machine.IXVOTRA
                 byte[] bytes = Encoding.Default.GetBytes(value);
                 fixed (byte* start = Operator)
                 {
-                    for (int i = 0; i < bytes.Count(); i++)
+                    for (int i = 0; i < 13; i++)
                     {
-                        if (i >= 13)
-                            break;
-                        *(start + i) = bytes[i];
+                        *(start + i) = i < bytes.Length ? bytes[i] : (byte)0;
                     }
                 }
             }
