@@ -232,11 +232,11 @@ namespace Cal2.Device.IxteLin
         }
 
         /// <summary>
-        /// Disposing before any Open throws, since the comm instance is created only in Open.
+        /// Disposing before any Open does nothing, since the comm instance is created only in Open.
         /// </summary>
         void System.IDisposable.Dispose()
         {
-            ((System.IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            ((System.IDisposable)_DeviceCommInstance?.CommInstance)?.Dispose();
         }
 
         #region 公共接口
@@ -282,9 +282,7 @@ namespace Cal2.Device.IxteLin
         {
             if (config.CommunicationMode == CommunicationMode.SerialPort)
             {
-                // The passed value is taken first; the later null check repeats it, so a null
-                // SerialPortConfig here makes the constructor call below throw.
-                _SerialPortConfig = config.SerialPortConfig;
+                // The passed value is taken when present; otherwise the loaded defaults stay in use.
                 if (config.SerialPortConfig != null)
                 {
                     _SerialPortConfig = config.SerialPortConfig;
@@ -469,7 +467,6 @@ namespace Cal2.Device.IxteLin
         {
             if (config.CommunicationMode == CommunicationMode.SerialPort)
             {
-                _SerialPortConfig = config.SerialPortConfig;
                 if (config.SerialPortConfig != null)
                 {
                     _SerialPortConfig = config.SerialPortConfig;
