@@ -11,13 +11,14 @@ namespace Selbera.Comm.Data.DPGW
         /// </summary>
         private static object _lock = new object();
         private static Dictionary<String, String> _FaultDictionary;
+        private static volatile bool _built;
         public static Dictionary<String, String> FaultDictionary
         {
             get
             {
                 // The null check runs again inside the lock so that two threads arriving together
                 // build the table only once.
-                if (_FaultDictionary == null)
+                if (!_built)
                 {
                     lock (_lock)
                     {
@@ -60,6 +61,7 @@ namespace Selbera.Comm.Data.DPGW
                             _FaultDictionary.Add("1029", "参数超长");
                             _FaultDictionary.Add("1030", "FM存储器校验错误");
                             _FaultDictionary.Add("1031", "AT存储器校验错误");
+                            _built = true;
                         }
                     }
                 }             
