@@ -10,16 +10,18 @@ namespace Selbera.Comm.Data.DPGW
     {
         private static object _lock = new object();
         private static Dictionary<Selbera.Domain.Unit, String> _UnitStringDictionary;
+        private static volatile bool _built;
         public static Dictionary<Selbera.Domain.Unit, String> UnitStringDictionary
         {
             get
             {
                 // The table is built on first access and then returned as the same instance on
                 // every later call.
-                if (_UnitStringDictionary == null)
+                if (!_built)
                 {
                     lock (_lock)
                     {
+                        if (_built) return _UnitStringDictionary;
                         // Add throws ArgumentException on a repeated key, so each unit may appear
                         // only once. Several units share one code, so turning a device code back
                         // into a unit is not unique.
@@ -50,6 +52,7 @@ namespace Selbera.Comm.Data.DPGW
                         // Plain ftH2O is sent as the 4C code "FTH2O4C", the same code as ftH2O_4C.
                         _UnitStringDictionary.Add(PressureUnit.ftH2O, "FTH2O4C");
                         _UnitStringDictionary.Add(PressureUnit.ftH2O_4C, "FTH2O4C");
+                        _built = true;
                     }
                 }
                 // A unit missing from this table throws KeyNotFoundException on the indexer, so
