@@ -3653,9 +3653,9 @@ namespace Selbera.Comm.Devices
             int retryCount = 0;
             while (true)
             {
-                // F4 rounds to four decimals in the current culture. For example, 0.12345 is sent
-                // as 0.1235, and hosts that use a decimal comma send a comma.
-                iResult xResult = this.Execute(ConST.RWMark.Write, command, "1", value.ToString("F4"), "10");
+                // F4 rounds to four decimals in the invariant culture. For example, 0.12345 is sent
+                // as 0.1235, and the decimal mark is always a dot.
+                iResult xResult = this.Execute(ConST.RWMark.Write, command, "1", value.ToString("F4", CultureInfo.InvariantCulture), "10");
                 result.Add(xResult);
 
                 string response = String.Empty;
