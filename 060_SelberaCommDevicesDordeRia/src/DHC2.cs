@@ -402,9 +402,9 @@ namespace Selbera.Comm.Devices.DordeRia
 
             if (!match.Success) return false;
 
-            // double.TryParse uses the current culture, so a machine whose decimal separator is a
-            // comma may fail to parse "18.31".
-            return double.TryParse(match.Groups[1].Value, out humidity);
+            // double.TryParse uses the invariant culture, so the dot is read as the decimal
+            // separator whatever the machine's culture is.
+            return double.TryParse(match.Groups[1].Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out humidity);
         }
         #endregion
 
@@ -430,7 +430,7 @@ namespace Selbera.Comm.Devices.DordeRia
 
             if (!match.Success) return false;
 
-            return double.TryParse(match.Groups[1].Value, out temperature);
+            return double.TryParse(match.Groups[1].Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temperature);
         }
         #endregion
 
@@ -447,7 +447,7 @@ namespace Selbera.Comm.Devices.DordeRia
             line = line.Trim();
 
             // 必须以 SAMPLE开头
-            if (!line.StartsWith("SAMPLE DP")) return false;
+            if (!line.StartsWith("SAMPLE RH")) return false;
 
             // 示例字符串： dewpoint=  -2.87(!
             System.Text.RegularExpressions.Regex regex =
@@ -456,7 +456,7 @@ namespace Selbera.Comm.Devices.DordeRia
 
             if (!match.Success) return false;
 
-            return double.TryParse(match.Groups[1].Value, out dewpoint);
+            return double.TryParse(match.Groups[1].Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dewpoint);
         }
         #endregion
 
