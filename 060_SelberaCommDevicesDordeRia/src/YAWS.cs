@@ -356,25 +356,25 @@ namespace Selbera.Comm.Devices.DordeRia
         /// <returns></returns>
         public static bool TryParsePressure(string line, out double pressure)
         {
-            // The field after a comma-separated token equal to AGA (case-insensitive) is read in
+            // The value in the comma-separated field tagged @AGA (case-insensitive) is read in
             // tenths. For example, "9950" gives 995.0 hPa.
             pressure = 0;
             if (string.IsNullOrWhiteSpace(line)) return false;
 
             line = line.Trim();
 
-            // 必须以 BG, 开头（原始数据格式）
-            if (!line.StartsWith("BG,")) return false;
+            // 必须包含 @ 字段（原始数据格式）
+            if (line.IndexOf('@') < 0) return false;
 
-            // 按逗号分割，查找 AGA 后的值
+            // 按逗号分割，查找 @AGA 字段的值
             string[] parts = line.Split(',');
-            // The loop stops one short of the end because the value is taken from the next field.
-            // A trailing AGA with nothing after it is therefore never matched.
-            for (int i = 0; i < parts.Length - 1; i++)
+            // Each field holds the tag and its value together, separated by a space.
+            for (int i = 0; i < parts.Length; i++)
             {
-                if (parts[i].Trim().Equals("AGA", StringComparison.OrdinalIgnoreCase))
+                string field = parts[i].Trim().TrimStart('{');
+                if (field.StartsWith("@AGA ", StringComparison.OrdinalIgnoreCase))
                 {
-                    string value = parts[i + 1].Trim();
+                    string value = field.Substring(5).Trim();
                     // The text "///" is treated as no reading, as is an empty field. Either one
                     // makes the method return false instead of reporting 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
@@ -403,23 +403,24 @@ namespace Selbera.Comm.Devices.DordeRia
         /// <returns></returns>
         public static bool TryParseHumidity(string line, out double humidity)
         {
-            // The value is taken from the field after a token equal to ADA, in tenths. For
+            // The value is taken from the field tagged @ADA, in tenths. For
             // example, "646" gives 64.6 %RH.
             humidity = 0;
             if (string.IsNullOrWhiteSpace(line)) return false;
 
             line = line.Trim();
 
-            // 必须以 BG, 开头（原始数据格式）
-            if (!line.StartsWith("BG,")) return false;
+            // 必须包含 @ 字段（原始数据格式）
+            if (line.IndexOf('@') < 0) return false;
 
-            // 按逗号分割，查找 ADA 后的值
+            // 按逗号分割，查找 @ADA 字段的值
             string[] parts = line.Split(',');
-            for (int i = 0; i < parts.Length - 1; i++)
+            for (int i = 0; i < parts.Length; i++)
             {
-                if (parts[i].Trim().Equals("ADA", StringComparison.OrdinalIgnoreCase))
+                string field = parts[i].Trim().TrimStart('{');
+                if (field.StartsWith("@ADA ", StringComparison.OrdinalIgnoreCase))
                 {
-                    string value = parts[i + 1].Trim();
+                    string value = field.Substring(5).Trim();
                     // The text "///" or an empty field means no reading, so the method returns
                     // false and humidity stays 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
@@ -447,29 +448,30 @@ namespace Selbera.Comm.Devices.DordeRia
         /// <returns></returns>
         public static bool TryParseTemperature(string line, out double temperature)
         {
-            // The value is taken from the field after a token equal to AAA, in tenths. For
-            // example, "797" gives 79.7 °C.
+            // The value is taken from the field tagged @AAA, already in degrees. For
+            // example, "79.7" gives 79.7 °C.
             temperature = 0;
             if (string.IsNullOrWhiteSpace(line)) return false;
 
             line = line.Trim();
 
-            // 必须以 BG, 开头（原始数据格式）
-            if (!line.StartsWith("BG,")) return false;
+            // 必须包含 @ 字段（原始数据格式）
+            if (line.IndexOf('@') < 0) return false;
 
-            // 按逗号分割，查找 AAA 后的值
+            // 按逗号分割，查找 @AAA 字段的值
             string[] parts = line.Split(',');
-            for (int i = 0; i < parts.Length - 1; i++)
+            for (int i = 0; i < parts.Length; i++)
             {
-                if (parts[i].Trim().Equals("AAA", StringComparison.OrdinalIgnoreCase))
+                string field = parts[i].Trim().TrimStart('{');
+                if (field.StartsWith("@AAA ", StringComparison.OrdinalIgnoreCase))
                 {
-                    string value = parts[i + 1].Trim();
+                    string value = field.Substring(5).Trim();
                     // The text "///" or an empty field means no reading, so the method returns
                     // false and temperature stays 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
                     if (double.TryParse(value, out double result))
                     {
-                        temperature = result  / 10;
+                        temperature = result;
                         return true;
                     }
                     return false;
