@@ -44,12 +44,14 @@ namespace UninstallAuxiliaryTool
 
                     //移除安装信息
                     var currentMachine = Registry.LocalMachine;
-                    // If ProductID is not configured, the key becomes the Products folder itself
-                    // and the whole tree would be deleted.
-                    var uninstallKey = @"SOFTWARE\Classes\Installer\Products\" + ConfigurationManager.AppSettings["ProductID"];
+                    // If ProductID is not configured, the key becomes the Products folder itself,
+                    // so the registry step is skipped.
+                    var productId = ConfigurationManager.AppSettings["ProductID"];
+                    var uninstallKey = @"SOFTWARE\Classes\Installer\Products\" + productId;
                     // With false, a missing product key is not an error, so a repeated run still
                     // reports success.
-                    currentMachine.DeleteSubKeyTree(uninstallKey, false);
+                    if (!string.IsNullOrEmpty(productId))
+                        currentMachine.DeleteSubKeyTree(uninstallKey, false);
                     MessageBox.Show(Properties.Resources.OperationSuccessful, Properties.Resources.Information,
                         MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     this.Close();
