@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Sockets;
 using System.Net;
 using System.IO.Ports;
@@ -172,7 +173,7 @@ namespace Selbera.Comm.Devices.ValriVo
         {
             // For "SAMP T: 27.1 TC1:6213 CJ:6208" the space split gives SAMP, T:, 27.1, TC1:6213,
             // CJ:6208, so the value is parts[2] = 27.1. Lines with fewer than five tokens are
-            // rejected. The number is parsed with the current culture's format.
+            // rejected. The number is parsed with the invariant culture's format.
             temperature = 0;
             line = line.Trim();
             if (!line.StartsWith("SAMP T:"))
@@ -187,7 +188,7 @@ namespace Selbera.Comm.Devices.ValriVo
             string tempStr = parts[2];
 
             // 尝试转换为double
-            return double.TryParse(tempStr, out temperature);
+            return double.TryParse(tempStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out temperature);
         }
         private List<string> OperateRecData(byte[] data)
         {
