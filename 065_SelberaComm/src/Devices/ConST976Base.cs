@@ -392,9 +392,9 @@ namespace Selbera.Comm.Devices
             string[] cmds = new string[] { "DIAGnostic:HOST MfrDate," + date.ToString("yyyy/MM/dd"), "DIAGnostic:HOST? MfrDate" };
             AnalyseReturnValueHandler_Check<DateTime> analyseHandler_Check = (string[] returnValue, DateTime parameter) =>
             {
-                // An OK reply to the write is treated as a failure here; success is decided only
-                // by the read-back date in the second reply.
-                if (returnValue[0].Equals("OK"))
+                // Any reply to the write other than OK is treated as a failure; success is then
+                // decided by the read-back date in the second reply.
+                if (!returnValue[0].Equals("OK"))
                     return false;
 
                 DateTime lastSetDate = DateTime.MinValue;
@@ -855,7 +855,7 @@ namespace Selbera.Comm.Devices
         {
             string[] cmds = new[]
             {
-                string.Format("CALibartion:BOARd{0}:RESTore",position),
+                string.Format("CALibration:BOARd{0}:RESTore",position),
             };
             return InnerSetParameter_Cal("OK", cmds);
         }
