@@ -240,9 +240,11 @@ namespace Cal2.Device.P23
                 // cleared by a unit change.
                 if (_RatedRange == null)
                 {
-                    // This indexes ranges[0] directly, so it needs ControllerRanges to be non-null
-                    // with at least one element.
+                    // This indexes ranges[0] directly, so it returns null without caching when
+                    // ControllerRanges is null or has no element.
                     var ranges = ((IPressureController)this).ControllerRanges;
+                    if (ranges == null || ranges.Length == 0)
+                        return null;
                     PressureRange range = null;
                     if (ranges[0] != null)
                         range = new PressureRange(ranges[0].Down, ranges[0].Up);
