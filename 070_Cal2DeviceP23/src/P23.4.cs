@@ -528,9 +528,9 @@ namespace Cal2.Device.P23
 						return false;
 					}
 				}
-				// Reached even when value is null or empty, since the guard above skips only the
-				// unit checks; a non-null value in the accepted ranges has already switched the
-				// source function before the target is written.
+				// A null or empty value is rejected here; a value in the accepted ranges has
+				// already switched the source function before the target is written.
+				if (value == null || value.IsEmpty()) return false;
 				return this._DeviceCommInstance.SetElectricSourceTarget(value.Value).IsCorrect;
 			}
 		}
@@ -631,10 +631,10 @@ namespace Cal2.Device.P23
 					}
 					if (funRes.IsCorrect)
 					{
-						// The stored bounds keep the caller's direction, not the order sent to the
-						// device; start and stop reuse them as stored.
-						_rangeDown = range.Down.P;
-						_rangeUp = range.Up.P;
+						// The stored bounds follow the order sent to the device, lower first; start
+						// and stop reuse them as stored.
+						_rangeDown = Math.Min(range.Down.P, range.Up.P);
+						_rangeUp = Math.Max(range.Down.P, range.Up.P);
 						return true;
 					}
 					return false;
