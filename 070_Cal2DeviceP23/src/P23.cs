@@ -580,14 +580,15 @@ namespace Cal2.Device.P23
             else if (config.CommunicationMode == CommunicationMode.USB)
             {
                 // When no USB identifiers are given, the serial settings in the configuration are
-                // used in their place. Even so, the Vid and Pid are still parsed as hexadecimal.
+                // used in their place. A Vid or Pid that is given is parsed as hexadecimal, and an
+                // empty one is passed as 0.
                 if (string.IsNullOrEmpty(config.Pid) && string.IsNullOrEmpty(config.Vid)
                     && string.IsNullOrEmpty(config.Location))
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.UsbCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
+                ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.UsbCommSettings(string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
             {
