@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Security;
 
@@ -54,9 +55,9 @@ namespace Cal2.Device.P23
                                         info.Manufacturer = p1[1];
                                         info.Name = p1[2];
                                         info.SerialNumber = p1[3];
-                                        // double.Parse uses the current culture, so the decimal
-                                        // separator in the reply must match it.
-                                        info.Range = new PressureRange(double.Parse(p3[1]), double.Parse(p3[2]), PressureUnit.Parse(p3[0]));
+                                        // The reply uses '.' as decimal separator, so the values
+                                        // are parsed with the invariant culture.
+                                        info.Range = new PressureRange(double.Parse(p3[1], CultureInfo.InvariantCulture), double.Parse(p3[2], CultureInfo.InvariantCulture), PressureUnit.Parse(p3[0]));
                                         //设备解析度
                                         if (p2[4].Contains("."))
                                         {
@@ -106,7 +107,7 @@ namespace Cal2.Device.P23
                                             info.Name = p1[3];
                                             info.Manufacturer = p1[1];
                                             info.SerialNumber = responseValue[2];
-                                            info.Range = new PressureRange(double.Parse(responseValue[3]), double.Parse(responseValue[4]), PressureUnit.Parse(responseValue[5]));
+                                            info.Range = new PressureRange(double.Parse(responseValue[3], CultureInfo.InvariantCulture), double.Parse(responseValue[4], CultureInfo.InvariantCulture), PressureUnit.Parse(responseValue[5]));
                                         }
                                         catch
                                         {
