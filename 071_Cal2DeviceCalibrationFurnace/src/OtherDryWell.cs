@@ -429,9 +429,9 @@ namespace Cal2.Device.CalibrationFurnace
 
         System.Type IMeasuringCapability.DisplayRangeInfoInterface
         {
-            // The display range is looked up through ITemperatureGauge here, while the temperature
-            // field device uses ITemperatureField for the same purpose.
-            get { return typeof(ITemperatureGauge); }
+            // The display range is looked up through ITemperatureField here, the same interface
+            // the temperature field device uses for this purpose.
+            get { return typeof(ITemperatureField); }
         }
     }
 }
