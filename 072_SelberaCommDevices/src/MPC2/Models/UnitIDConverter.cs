@@ -102,9 +102,9 @@ namespace Selbera.Comm.Devices.MPC2.Models
                 {
                     lock (_stringToUnitLock)
                     {
-                        // Lookups ignore case, so "MPA" and "mpa" both find "MPa". The unit that
+                        // Lookups match case exactly, so "MPa" and "mPa" stay distinct. The unit that
                         // text maps back to is always the suffixed form, such as inH2O_4C.
-                        _stringUnitDictionary = new Dictionary<string, Unit>(StringComparer.OrdinalIgnoreCase)
+                        _stringUnitDictionary = new Dictionary<string, Unit>(StringComparer.Ordinal)
                         {
                             {"Pa", PressureUnit.Pa},
                             {"hPa", PressureUnit.hPa},
@@ -140,13 +140,13 @@ namespace Selbera.Comm.Devices.MPC2.Models
                             {"inH2O@60F", PressureUnit.inH2O_60F},
                             {"ftH2O@60F", PressureUnit.ftH2O_60F},
                             {"oz/in2", PressureUnit.oz_in2},
+                            {"mPa", PressureUnit.mPa},
                             {"psf", PressureUnit.psf},
                             {"msw", Unit.Parse("msw")}
                         };
                     }
                 }
-                // mPa is not in this table, so a case-insensitive "mPa" lookup finds the MPa entry
-                // instead.
+                // mPa and MPa are separate entries, found by their exact text.
                 return _stringUnitDictionary;
             }
         }
