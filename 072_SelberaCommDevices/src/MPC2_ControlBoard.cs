@@ -45,7 +45,7 @@ namespace Selbera.Comm.Devices
         /// then registers its own default settings at 115200 baud.
         /// </summary>
         public MPC2_ControlBoard(string serialPortName)
-            : base(serialPortName, new DefaultDeviceCommSettings(true, true, true, 11520, 8,
+            : base(serialPortName, new DefaultDeviceCommSettings(true, true, true, 115200, 8,
                     System.IO.Ports.StopBits.One, System.IO.Ports.Parity.None))
         {
             ConstructDefaultInfo();
@@ -213,11 +213,11 @@ namespace Selbera.Comm.Devices
             value.Add(sp1);
             return OnExecute(delegate(byte[] returnvalue, out GasBoardLiveData result)
             {
-                // The TryParse result is ignored. A failed parse still returns whatever fields
+                // A failed parse is reported as a failure. The result still holds whatever fields
                 // were filled before the failure, with the rest left at their defaults.
-                GasBoardLiveData.TryParse(returnvalue, out liveData);
+                bool parsed = GasBoardLiveData.TryParse(returnvalue, out liveData);
                 result = liveData;
-                if (string.IsNullOrEmpty(result.ToString()))
+                if (!parsed || string.IsNullOrEmpty(result.ToString()))
                     return false;
                 else
                     return true;
