@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // case.
                 if (TestConfiguration.CalibrationRecords != null)
                 {
-                    ProFile = TestConfiguration.Profile as Pro_Analogue_IndicatorCalibrationProfile;
+                    ProFile = TestConfiguration.Profile as Pro_Analogue_IndicatorCalibrationProfile ?? ProFile;
                 }
                 else if (TestConfiguration.UUTObjects != null && TestConfiguration.UUTObjects.Count > 0 && TestConfiguration.UUTObjects[0].UUT.CalProfileData != null)
                 {
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     ProFile.InputSignalLRV = item0.InputSignalLRV;
                     ProFile.InputSignalURV = item0.InputSignalURV;
                     ProFile.InputSignalUnit = item0.InputSignalUnit.Display;
-                    ProFile.Points = Profile.AutoDivideSetPoints(TestConfiguration.Configuration);
+                    ProFile.Points = ProFile.AutoDivideSetPoints(TestConfiguration.Configuration);
                 }
                 ProFile.InputSignalType = item0.InputSignalType;
 
