@@ -543,6 +543,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "StabilityParameter", (this.Profile as PressureCalibrationProfile).StabilityParameter.ToString());
             INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "AllowDeviationParameter", (this.Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+            INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "IsEnableNegativeAllowDeviationParameter", (this.Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? TRUE_VALUE : FALSE_VALUE);
+            INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "NegativeAllowDeviationParameter", (this.Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 
             INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "LimitDataSize", (this.Profile as PressureCalibrationProfile).LimitDataSize.ToString());
             INIFile.WriteINIValue(filePath, JUDGESTABLE_SECTION, "LimitCollectionTime", (this.Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
