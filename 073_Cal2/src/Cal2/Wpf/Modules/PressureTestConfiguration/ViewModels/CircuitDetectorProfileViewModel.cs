@@ -140,7 +140,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     TMViewModel.InputSignalUnit = UUT.InputSignalUnit.Display;
                     // Points are divided after LRV, URV and unit are set, because the division is
                     // based on those values.
-                    TMViewModel.Points = Profile.AutoDivideSetPoints(TestConfiguration.Configuration);
+                    TMViewModel.Points = TMViewModel.AutoDivideSetPoints(TestConfiguration.Configuration);
                 }
                 TMViewModel.InputSignalType = UUT.InputSignalType;
                 // The CJC value field is shown only for the fixed compensation mode.
