@@ -179,9 +179,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 {
                     NewLabDeviceViewModel viewModel = new NewLabDeviceViewModel(SelectedDevice.LabDeviceInfo);
                     bool? result = _uiVisualizer.ShowDialog("Cal2UI_SystemConfiguration_NewLabDeviceView", viewModel);
-                    if (result != null && (bool)result)
+                    if (result == null || !(bool)result)
                     {
-                        // After OK, the saved temp is put back on the device, not the object the
+                        // After cancel, the saved temp is put back on the device, not the object the
                         // dialog edited.
                         SelectedDevice.LabDeviceInfo = temp;
                     }
