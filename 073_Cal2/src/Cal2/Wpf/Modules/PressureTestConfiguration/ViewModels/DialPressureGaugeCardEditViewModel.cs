@@ -354,7 +354,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 				// Custom segments must exactly cover the range: the lowest segment minimum must
 				// equal the lower pressure and the highest maximum the upper pressure, compared
 				// with exact double equality.
-				if (pgi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0
+				if (pgi.Accuracy.SegmentAccuracy == null || pgi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0
 					|| pgi.Range.Down.P != pgi.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin)
 					|| pgi.Range.Up.P != pgi.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax))
 				{
