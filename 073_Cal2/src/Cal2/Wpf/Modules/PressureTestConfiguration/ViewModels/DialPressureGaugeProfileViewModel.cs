@@ -229,9 +229,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 {
                     foreach (var pointProfile in PointProfileVM.CalibrationPointProfiles)
                     {
-                        // When the point counts differ, index keeps its value from the previous
-                        // candidate. It matches only if that value happens to equal this
-                        // candidate's count.
+                        // Index is reset for each candidate, so a candidate whose point count
+                        // differs can never match.
+                        index = -1;
                         if (pointProfile.Points.Count == PointProfileVM.PointProfile.Points.Count)
                         {
                             for (index = 0; index < pointProfile.Points.Count; index++)
