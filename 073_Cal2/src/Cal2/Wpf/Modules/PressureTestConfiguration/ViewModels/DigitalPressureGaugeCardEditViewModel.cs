@@ -233,12 +233,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 Title = title
             };
 
+            var previousSegmentAccuracy = dPressureGauge.Accuracy.SegmentAccuracy;
             var dialogResult = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
-            // The segment accuracy is cleared only when this condition holds after the dialog
-            // closes.
-            if (!dialogResult.HasValue && !dialogResult.Value)
+            // Cancelling or closing the dialog restores the segment accuracy held before the
+            // dialog was opened.
+            if (!dialogResult.HasValue || !dialogResult.Value)
             {
-                dPressureGauge.Accuracy.SegmentAccuracy = null;
+                dPressureGauge.Accuracy.SegmentAccuracy = previousSegmentAccuracy;
             }
         }
 
