@@ -381,13 +381,16 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 newOrEidt = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else
                 newOrEidt = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_EDITCUSTOMACCURACY");
-            // The dialog is given the gauge itself, so segment changes land on it directly.
+            // The dialog is given the gauge itself; its segments are written to it only on save.
             NewCustomAccuracyViewModel viewAndSource = new NewCustomAccuracyViewModel(this.UUT as ElectricContactPressureGaugeInfo);
             viewAndSource.Title = newOrEidt;
+            var previousSegmentAccuracy = (this.UUT as ElectricContactPressureGaugeInfo).Accuracy.SegmentAccuracy;
             bool? result = this._uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewAndSource);
-            if (!result.HasValue && !result.Value)
+            // Cancelling or closing the dialog restores the segment accuracy held before the
+            // dialog was opened.
+            if (!result.HasValue || !result.Value)
             {
-                (this.UUT as ElectricContactPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (this.UUT as ElectricContactPressureGaugeInfo).Accuracy.SegmentAccuracy = previousSegmentAccuracy;
             }
         }
 
