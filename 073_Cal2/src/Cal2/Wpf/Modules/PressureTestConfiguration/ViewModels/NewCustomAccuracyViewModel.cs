@@ -78,10 +78,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (this.UUT.Accuracy.SegmentAccuracy.AccuracyItems[0].RangeMin < DUTRangeMin || this.UUT.Accuracy.SegmentAccuracy.AccuracyItems[this.UUT.Accuracy.SegmentAccuracy.AccuracyItems.Count - 1].RangeMax > DUTRangeMax)
                         this.UUT.Accuracy.SegmentAccuracy.AccuracyItems.Clear();
                 }
-                // The grid now edits the UUT's own list, so Add and Delete change the UUT's
-                // segments even if Save is never called. Add replaces the grid's list with a new
-                // sorted collection, and after that the UUT keeps the old list.
-                this.AccuracyItems = UUT.Accuracy.SegmentAccuracy.AccuracyItems;
+                // The grid edits a copy of the UUT's list, so Add and Delete change the UUT's
+                // segments only when Save is called.
+                this.AccuracyItems = new ObservableCollection<SegmentAccuracyItem>(UUT.Accuracy.SegmentAccuracy.AccuracyItems);
             }
         }
         #endregion
