@@ -378,13 +378,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_EDITCUSTOMACCURACY");
 
             NewCustomAccuracyViewModel viewmodel = new NewCustomAccuracyViewModel(this.UUT as PrecisionPressureGaugeInfo) { Title = title };
+            var previousSegmentAccuracy = (this.UUT as PrecisionPressureGaugeInfo).Accuracy.SegmentAccuracy;
 
             var dialogResult = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewmodel);
-            // Cancelling or closing the dialog clears the segment accuracy, so custom accuracy
-            // then fails CustomAccuracyValidation until segments are entered again.
+            // Cancelling or closing the dialog restores the segment accuracy held before the
+            // dialog was opened.
             if (!dialogResult.HasValue || !dialogResult.Value)
             {
-                (this.UUT as PrecisionPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (this.UUT as PrecisionPressureGaugeInfo).Accuracy.SegmentAccuracy = previousSegmentAccuracy;
             }
         }
         /// <summary>
