@@ -879,14 +879,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         CalibrationPointInfo point = new CalibrationPointInfo(prProfile.RatedInletPressure, prProfile.Range.Unit.Name);
                         // The new point is numbered one past the highest sequence number. For
                         // example, a highest of 6 gives 7.
-                        int preSequenceNumber = prProfile.Points.OrderBy(p => p.SequenceNumber).LastOrDefault().SequenceNumber;
+                        int preSequenceNumber = prProfile.Points.Select(p => p.SequenceNumber).DefaultIfEmpty(0).Max();
                         point.SequenceNumber = preSequenceNumber + 1;
                         prProfile.Points.Add(point);
                     }
                     if (!bContainsLowGuageRatedPressure)
                     {
                         CalibrationPointInfo point = new CalibrationPointInfo(prProfile.RatedOutletPressure, prProfile.Range2.Unit.Name);
-                        int preSequenceNumber = prProfile.Points2.OrderBy(p => p.SequenceNumber).LastOrDefault().SequenceNumber;
+                        int preSequenceNumber = prProfile.Points2.Select(p => p.SequenceNumber).DefaultIfEmpty(0).Max();
                         point.SequenceNumber = preSequenceNumber + 1;
                         prProfile.Points2.Add(point);
                     }
