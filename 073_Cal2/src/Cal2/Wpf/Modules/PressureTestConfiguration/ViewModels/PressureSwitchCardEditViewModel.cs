@@ -225,6 +225,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             PressureSwitchTripTypeList = new ObservableCollection<PressureSwitchTripType>(PressureSwitchTripType.GetPressureSwitchTripTypetems());
             RegulateSetPointList = new ObservableCollection<RegulateType>(RegulateType.GetRegulateTypeItems());
+            RegulateDifferentGapList = new ObservableCollection<RegulateType>(RegulateType.GetRegulateTypeItems());
             _View = "Cal2UIPressureSwitchCardEidtView";
 
             // The command's enabled state is read from the current range on each query, so an
@@ -271,7 +272,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // combo boxes show them as selected; an ID with no match becomes null.
             pgi.SensorType = PressureSensorTypeList.Where(t => t.TypeID == pgi.SensorType.TypeID).FirstOrDefault();
 
-            pgi.RegulateDifferentGap = RegulateSetPointList.Where(t => t.ID == pgi.RegulateDifferentGap.ID)
+            pgi.RegulateDifferentGap = RegulateDifferentGapList.Where(t => t.ID == pgi.RegulateDifferentGap.ID)
                 .FirstOrDefault();
             pgi.RegulateSetPoint = RegulateSetPointList.Where(t => t.ID == pgi.RegulateSetPoint.ID)
                 .FirstOrDefault();
@@ -385,7 +386,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // Custom segments must cover exactly the range: the lowest segment minimum must
                 // equal the lower range limit and the highest maximum the upper limit. For 0–10
                 // with segments 0–4 and 4–9, the upper end fails.
-                if (uut.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0 || uut.Range.Down.P != uut.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin)
+                if (uut.Accuracy.SegmentAccuracy == null || uut.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0 || uut.Range.Down.P != uut.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin)
                     || uut.Range.Up.P != uut.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax))
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_UUT_CUSTOMACCURACYNOTMATCHRANGE"));
