@@ -126,10 +126,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 }
             }
 
-            // With no stored unit or no match, the first unit in the list is used, which also
-            // writes its name into OutputSignal.Unit through the setter. This throws if
-            // OutputUnitList is empty.
-            if (OutputSignalUnitSelectedItem == null)
+            // With an output signal but no stored unit or no match, the first unit in the list is
+            // used, which also writes its name into OutputSignal.Unit through the setter. This
+            // throws if OutputUnitList is empty.
+            if (OutputSignalUnitSelectedItem == null && uut.OutputSignal != null)
             {
                 OutputSignalUnitSelectedItem = OutputUnitList[0];
             }
@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 IsOutputVisible = Visibility.Visible;
                 IsTransferFunctionVisible = Visibility.Visible;
                 IsEnable = false;
-                ResolutionUnit = info.OutputSignal.Unit;
+                ResolutionUnit = info.OutputSignal?.Unit;
             }
             //2、 选择HART压力/差压变送器时，HART值处理方式选择，百分比、AO、LOOP还是PV，根据选择自动隐藏变送器输出信号，量程自动创建为20%-100%，单位跟随%或者kPa；压力变送器可选择规格类型。
             else if (info.TransmitterType.UUTTypeID == 10030020)
@@ -346,7 +346,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 IsOutputVisible = Visibility.Collapsed;
                 IsTransferFunctionVisible = Visibility.Visible;
                 IsEnable = false;
-                ResolutionUnit = info.OutputSignal.Unit;
+                ResolutionUnit = info.OutputSignal?.Unit;
             }
             //3、选择HART压力变送器时，HART值处理方式选择，百分比、AO、LOOP还是PV，根据选择自动隐藏变送器输出信号，量程自动创建为20%-100%，单位跟随%或者kPa；压力变送器可选择规格类型。
             //4、选择HART差压变送器时，HART值处理方式选择，百分比、AO、LOOP还是PV，根据选择自动隐藏变送器输出信号，量程自动创建为20%-100%，单位跟随%或者kPa；差压变送器可选择规格类型。
@@ -435,7 +435,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             PressureTransmitterInfo info = UUT as PressureTransmitterInfo;
             // The output signal fields are shown only for an electric signal; Hidden keeps their
             // layout space, unlike Collapsed, which is used elsewhere.
-            if (info.OutputSignal.Type == Cal2.DomainModel.SignalType.ElectricSignal)
+            if (info.OutputSignal != null && info.OutputSignal.Type == Cal2.DomainModel.SignalType.ElectricSignal)
                 IsOutputSignalVisibility = Visibility.Visible;
             else
                 IsOutputSignalVisibility = Visibility.Hidden;
