@@ -36,9 +36,12 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 p.SetPointNumber = 5;
                 p.Cycles = 1;
                 p.IsAsFoundSaveOption = true;
-                p.InputSignalURV = info.InputUpValue;
-                p.InputSignalLRV = info.InputDownValue;
-                p.InputSignalUnit = info.InputUnitStr;
+                if (info != null)
+                {
+                    p.InputSignalURV = info.InputUpValue;
+                    p.InputSignalLRV = info.InputDownValue;
+                    p.InputSignalUnit = info.InputUnitStr;
+                }
                 GlobalDAO.GetEnvironmentInfo(p);
                 p.CalibrationDate = DateTime.Now;
                 p.Verifier = GlobalParam.Instance.LoginUser.FullName;
