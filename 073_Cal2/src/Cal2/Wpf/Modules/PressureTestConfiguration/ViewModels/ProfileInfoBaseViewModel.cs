@@ -131,10 +131,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		/// </summary>
 		public virtual void NewAltitudeDifferenceCorrection()
 		{
-			// The dialog edits a clone, so cancelling leaves Profile untouched. On confirm the
-			// clone replaces Profile as a whole, rather than copying values into the existing
-			// instance.
-			var viewProfile = Profile.Clone() as PressureCalibrationProfile;
+			// The dialog works on copied values, so cancelling leaves Profile untouched. On
+			// confirm the values are written into the existing Profile instance, which the view,
+			// the point view model and the test configuration share.
+			var viewProfile = Profile as PressureCalibrationProfile;
 			var vm = new Business.ViewModels.AltitudeDifferenceCorrectionViewModel(
 				viewProfile.IsEnableAltitudeCorrection,
 				viewProfile.DeltaH,
@@ -163,9 +163,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		/// </summary>
 		public virtual void EnvironmentDeviceAlarmSetting()
 		{
-			// Same clone-then-replace pattern as the altitude dialog. The alarm limits change only
-			// on confirm.
-			var viewProfile = Profile.Clone() as PressureCalibrationProfile;
+			// Same pattern as the altitude dialog. The alarm limits change only on confirm.
+			var viewProfile = Profile as PressureCalibrationProfile;
 			var vm = new Business.ViewModels.EnvironmentDeviceAlarmSettingViewModel(
 				viewProfile.IsEnableEnvironmentInfoOverRangeAlarm,
 				viewProfile.AtmosphereAlarmLower,
@@ -209,7 +208,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		public CalibrationProfileBase Profile
 		{
 			get { return _Profile; }
-			set { _Profile = value; }
+			set { this.SetPropertyValue(ref _Profile, value); }
 		}
 
 		/// <summary>
