@@ -306,12 +306,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (PointProfileList != null && PointProfileList.Count != 0)
             {
                 // If the earlier profile is gone, for example after a delete, the first profile in
-                // the new list is selected instead. When the list is empty, PointProfile keeps its
-                // old value.
+                // the new list is selected instead. When the list is empty, PointProfile is cleared.
                 PointProfile = PointProfileList.Where(t => t.ID == id).FirstOrDefault();
                 if (PointProfile == null)
                     PointProfile = PointProfileList[0];
             }
+            else
+                PointProfile = null;
         }
 
         /// <summary>
