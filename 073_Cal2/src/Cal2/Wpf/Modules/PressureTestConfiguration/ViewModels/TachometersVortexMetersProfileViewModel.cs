@@ -16,17 +16,20 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             if (Profile == null)
             {
-                // A new profile needs a first instrument of this type; without one, UUT is null
-                // and reading its range fails.
+                // A new profile takes its input signal range from the first instrument of this type,
+                // when there is one.
                 var UUT = testConfiguration.UUTObjects.FirstOrDefault() as FLOWTachometersVortexMetersGaugeInfo;
                 var p = new FLOWTachometersVortexMetersCalibrationProfile();
                 p.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 p.SetPointNumber = 5;
                 p.Cycles = 1;
                 p.IsAsFoundSaveOption = true;
-                p.InputSignalURV = UUT.InputUpValue;
-                p.InputSignalLRV = UUT.InputDownValue;
-                p.InputSignalUnit = UUT.InputUnitStr;
+                if (UUT != null)
+                {
+                    p.InputSignalURV = UUT.InputUpValue;
+                    p.InputSignalLRV = UUT.InputDownValue;
+                    p.InputSignalUnit = UUT.InputUnitStr;
+                }
                 DataAccess.GlobalDAO.GetEnvironmentInfo(p);
                 p.CalibrationDate = System.DateTime.Now;
                 p.Verifier = GlobalParam.Instance.LoginUser.FullName;
@@ -38,7 +41,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // differs from Range, it is rebuilt from UpValue, DownValue and ValueUnit.
                 var Profile1 = Profile as ProcessCalibrationProfile;
                 var Temp2 = Profile as FLOWTachometersVortexMetersCalibrationProfile;
-                if (string.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range)))
+                if (Temp2 != null && (string.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range))))
                 {
                     Profile1.InputSignalURV = Temp2.UpValue;
                     Profile1.InputSignalLRV = Temp2.DownValue;
