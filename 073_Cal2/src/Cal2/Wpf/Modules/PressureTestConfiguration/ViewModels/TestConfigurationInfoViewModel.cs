@@ -127,9 +127,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
         private void Save()
         {
-            // The result of this save is ignored, so the wizard closes with true even when the
-            // last page rejects its data.
-            CurrentPage.SaveCurrentPageData();
+            // The wizard closes with true only when the last page accepts its data.
+            if (!CurrentPage.SaveCurrentPageData())
+                return;
 
             bool? result = true;
 
