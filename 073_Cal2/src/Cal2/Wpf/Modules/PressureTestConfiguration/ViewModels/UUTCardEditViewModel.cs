@@ -221,8 +221,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             {
                 return false;
             }
-            // Fails unless IsConSTSoftware is true and a service condition has been chosen.
-            if (!IsConSTSoftware || UUT.ServiceCondition == ServiceConditionType.Unknown)
+            // Fails when IsConSTSoftware is true and no service condition has been chosen.
+            if (IsConSTSoftware && UUT.ServiceCondition == ServiceConditionType.Unknown)
                 return false;
             return true;
         }
