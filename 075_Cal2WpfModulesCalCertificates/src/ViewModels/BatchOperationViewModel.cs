@@ -554,13 +554,14 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                         cert.Status = PrintWorkingStatus.OnWorking;
                         string pdftemppath = string.Empty;
                         // When the Excel step was not ticked, a temporary Excel file is generated
-                        // just for the conversion and then deleted. In that case tempPath still
-                        // holds the deleted file's path for the print step below.
+                        // just for the conversion and then deleted. In that case tempPath is
+                        // cleared again so the print step below does not use the deleted file.
                         if(string.IsNullOrEmpty(tempPath))
                         {
                             tempPath = certfilehelper.GenerateExcel(SheetType.Certificate.Name, cert);
                             OfficeHelper.ConvertToPDF(tempPath, ref pdftemppath);
                             File.Delete(tempPath);
+                            tempPath = string.Empty;
                             File.Copy(pdftemppath, Path.Combine(path, string.Format("Certificate_{0}.pdf", cert.CertNo.ReplaceInvalidChar("_"))), true);
                         }
                         else
