@@ -970,11 +970,11 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
         public void BackupCertificate()
         {
             // The user is asked once, at the first certificate in the list that already has a
-            // backup path. Declining cancels the whole backup, and accepting stops the scan. All
-            // of CertificateList is then passed on, not only the selected rows.
-            for (int i = 0; i < CertificateList.Count; i++)
+            // backup path. Declining cancels the whole backup, and accepting stops the scan. Only
+            // the rows in SelectedCertList are then passed on.
+            for (int i = 0; i < SelectedCertList.Count; i++)
             {
-                if (!String.IsNullOrEmpty(CertificateList[i].CertBackupPath))
+                if (!String.IsNullOrEmpty(SelectedCertList[i].CertBackupPath))
                 {
                     if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                                             LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_FILESBACKUPALREADYEXISTS")) !=
@@ -983,7 +983,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                     break;
                 }
             }
-            Cal2.Wpf.Business.ViewModels.BackupFileProgressViewModel viewModel = new Business.ViewModels.BackupFileProgressViewModel(CertificateList);
+            Cal2.Wpf.Business.ViewModels.BackupFileProgressViewModel viewModel = new Business.ViewModels.BackupFileProgressViewModel(SelectedCertList);
             var result = _uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_BackupFileProgressView", viewModel);
             if (result != null && result.Value)
             {
@@ -994,7 +994,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                     count = 0;
                 ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                                         string.Format( LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_BACKUP_FINISH"),
-                                                       count,CertificateList.Count-count));
+                                                       count,SelectedCertList.Count-count));
                 // The list is reloaded only if something was backed up, so backup paths shown in
                 // the grid stay current.
                 if(count>0)
