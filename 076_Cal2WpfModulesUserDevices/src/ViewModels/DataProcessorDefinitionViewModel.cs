@@ -342,11 +342,15 @@ namespace Cal2.Wpf.Modules.UserDevices.ViewModels
                         result = scriptEngine.Run(sm.EntryMethod, new object[] { result, args }, sm.ScriptCode);
                     }
                 }
-                // A null result shows as empty text; any exception from a script is swallowed, and
-                // the previous result is left on screen.
+                // A null result shows as empty text; an exception from a script clears the result
+                // and is reported.
                 TestResult = result == null ? "" : result.ToString();
             }
-            catch { }
+            catch (Exception e)
+            {
+                TestResult = "";
+                ExceptionHelper.HandleException(e);
+            }
         }
 
         #endregion
