@@ -19,11 +19,13 @@ namespace Cal2.Wpf.Modules.UserDevices.Views
         }
 
         /// <summary>
-        /// The ScrollViewers handle PreviewMouseWheel in the XAML; this re-raises the wheel delta
-        /// as a bubbling MouseWheel from the sender so the event reaches enclosing elements.
+        /// The ScrollViewers handle PreviewMouseWheel in the XAML; this marks the wheel event
+        /// handled and re-raises its delta as a MouseWheel on the sender, so the ScrollViewer
+        /// scrolls once and the controls inside it do not scroll as well.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
