@@ -18,11 +18,13 @@ namespace Cal2.Wpf.Modules.UserDevices.Views
         }
 
         /// <summary>
-        /// Turns the ScrollViewer's preview wheel event into a bubbling MouseWheel raised from the
-        /// sender, so ancestors can scroll.
+        /// Marks the ScrollViewer's preview wheel event handled and raises its delta as a
+        /// MouseWheel on the sender, so the ScrollViewer scrolls once and the controls inside it
+        /// do not scroll as well.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
