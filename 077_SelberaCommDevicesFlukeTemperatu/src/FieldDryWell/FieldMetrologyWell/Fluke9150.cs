@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
+using System.Globalization;
 
 using Selbera.Comm.Core;
 using Selbera.Domain;
@@ -90,9 +91,9 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
             else if (temp.Unit == TemperatureUnit.F)
                 results.Add(Execute("u=F"));
 
-            // The value is written with the current culture's ToString, so the decimal separator
-            // follows the host locale.
-            results.Add(Execute("sr=" + temp.Value.ToString()));
+            // The value is written with the invariant culture, so the decimal separator is always
+            // a dot.
+            results.Add(Execute("sr=" + temp.Value.ToString(CultureInfo.InvariantCulture)));
 
             iResponse<Temperature> resp = this.GetScanRate();
             results.AddRange(resp.Content);
@@ -139,7 +140,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
                 double val = double.NaN;
                 // Split always returns at least one element, so a reply with no number fails in
                 // TryParse and gives Fault2003.
-                if (value.Count() == 0 || !double.TryParse(value[0], out val))
+                if (value.Count() == 0 || !double.TryParse(value[0], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
                 {
                     errorCode = iErrorCode.Fault2003;
                     return false;
