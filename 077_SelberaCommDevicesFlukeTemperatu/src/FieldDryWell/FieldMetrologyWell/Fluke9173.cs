@@ -110,9 +110,9 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
             else if (temp.Unit == TemperatureUnit.F)
                 results.Add(Execute("UNIT:TEMP F"));
 
-            // The slew rate is sent with the current culture's number format, whereas the setpoint
-            // uses DataConverter.
-            results.Add(Execute("SOUR[1]:SLEW " + temp.Value.ToString()));
+            // The slew rate is sent with DataConverter, like the setpoint, so its number format
+            // does not depend on the host locale.
+            results.Add(Execute("SOUR[1]:SLEW " + Selbera.Domain.DataProcessing.DataConverter.DoubleToICString(temp.Value)));
 
             iResponse<Temperature> resp = this.GetScanRate();
             results.AddRange(resp.Content);
@@ -499,7 +499,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
             string value = returnValue;
 
             double val = double.NaN;
-            if (value.Count() == 0 || !double.TryParse(value, out val))
+            if (value.Count() == 0 || !Selbera.Domain.DataProcessing.DataConverter.ICStringToDouble(value, out val))
             {
                 errorCode = iErrorCode.Fault2003;
                 return false;
