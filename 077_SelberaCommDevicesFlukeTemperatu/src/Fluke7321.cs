@@ -93,7 +93,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             else if (targetTChecked.Unit == TemperatureUnit.F)
                 allResults.Add(base.Execute("u=F"));
 
-            allResults.Add(base.Execute("sr=" + targetTChecked.Value));
+            allResults.Add(base.Execute("sr=" + targetTChecked.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 
             // The rate is read back after writing; a mismatch with the value sent returns
             // Fault5000 even when every command succeeded.
@@ -134,9 +134,8 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                 // The reply is expected as "<number> <unit>", and only the first token is parsed.
                 string[] descript = temperatureStr.Split(' ');
                 double d = double.NaN;
-                // double.TryParse uses the current culture, so the decimal separator it accepts
-                // depends on the machine's regional settings.
-                if (descript.Count() == 0 || !double.TryParse(descript[0], out d))
+                // The number is parsed with the invariant culture, matching the "sr=" command.
+                if (descript.Count() == 0 || !Selbera.Domain.DataProcessing.DataConverter.ICStringToDouble(descript[0], out d))
                 {
                     errorCode = iErrorCode.Fault2003;
                     return false;
