@@ -93,7 +93,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             else if (targetTChecked.Unit == TemperatureUnit.F)
                 allResults.Add(base.Execute("u=F"));
 
-            allResults.Add(base.Execute("sr=" + targetTChecked.Value));
+            allResults.Add(base.Execute("sr=" + targetTChecked.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 
             // The rate is read back after writing; if it differs from the value sent, Fault5000 is
             // returned even when every command succeeded.
