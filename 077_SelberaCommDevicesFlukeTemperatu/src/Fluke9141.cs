@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.IO.Ports;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
@@ -121,7 +122,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                 cmds.Add(Execute(ModeUnitClass.F));
 
             //设置指令
-            cmds.Add(Execute("sr=" + temperature.Value));
+            cmds.Add(Execute("sr=" + temperature.Value.ToString(CultureInfo.InvariantCulture)));
 
             //读取
             var response = GetScanRate();
@@ -175,7 +176,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                     // that does not parse gives Fault2003.
                     var temperatureStrs = resStr.Split(' ');
                     double val = double.NaN;
-                    if (temperatureStrs.Count() == 0 || !double.TryParse(temperatureStrs[0], out val))
+                    if (temperatureStrs.Count() == 0 || !double.TryParse(temperatureStrs[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                     {
                         errorCode = iErrorCode.Fault2003;
                         return false;
