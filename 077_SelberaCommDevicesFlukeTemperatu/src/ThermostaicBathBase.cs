@@ -2,6 +2,7 @@ using Selbera.Comm.Data.Common;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
+using System.Globalization;
 using Selbera.Comm;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
@@ -96,8 +97,8 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                 }
                 string temperatureStr = returnValue.Replace("tl:", "").Replace("th:", "").Trim();
                 double d = double.NaN;
-                // The whole remainder must parse as a number, parsed with the current culture.
-                if (!double.TryParse(temperatureStr, out d))
+                // The whole remainder must parse as a number, parsed with the invariant culture.
+                if (!double.TryParse(temperatureStr, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                 {
                     errorCode = iErrorCode.Fault2003;
                     return false;
