@@ -85,7 +85,14 @@ namespace Cal2.Device.FaceRecognition
 
                 // The signature is a JSON array with one encoding per face, so an image with no
                 // faces gives "[]", which Compare treats as no match.
-                return JsonConvert.SerializeObject(encs);
+                try
+                {
+                    return JsonConvert.SerializeObject(encs);
+                }
+                finally
+                {
+                    foreach (var e in encs) e?.Dispose();
+                }
             }
         }
 
@@ -97,6 +104,8 @@ namespace Cal2.Device.FaceRecognition
         /// </summary>
         FaceMatchResult IFaceComparer.Compare(string first, string second)
         {
+            FaceRecognitionDotNet.FaceEncoding[] encs1 = null;
+            FaceRecognitionDotNet.FaceEncoding[] encs2 = null;
             try
             {
                 var settings = new JsonSerializerSettings
@@ -104,8 +113,8 @@ namespace Cal2.Device.FaceRecognition
                     FloatParseHandling = FloatParseHandling.Double
                 };
 
-                var encs1 = JsonConvert.DeserializeObject<FaceRecognitionDotNet.FaceEncoding[]>(first, settings);
-                var encs2 = JsonConvert.DeserializeObject<FaceRecognitionDotNet.FaceEncoding[]>(second, settings);
+                encs1 = JsonConvert.DeserializeObject<FaceRecognitionDotNet.FaceEncoding[]>(first, settings);
+                encs2 = JsonConvert.DeserializeObject<FaceRecognitionDotNet.FaceEncoding[]>(second, settings);
 
                 if (encs1 == null || encs2 == null)
                     return new FaceMatchResult(double.NaN, false);
@@ -136,6 +145,11 @@ namespace Cal2.Device.FaceRecognition
             catch (Exception)
             {
                 return new FaceMatchResult(double.NaN, false);
+            }
+            finally
+            {
+                if (encs1 != null) foreach (var e in encs1) e?.Dispose();
+                if (encs2 != null) foreach (var e in encs2) e?.Dispose();
             }
         }
 
