@@ -451,14 +451,14 @@ namespace Selbera.Comm.Devices.ParoscientificBarometer
             // device before the state is changed.
             GetVersion();
 
-            if (state == OpenCloseState.打开)
+            if (state != OpenCloseState.打开)
             {
-                // Opening sends no command and returns a response with an empty result list.
+                // Closing sends no further command and returns a response with an empty result list.
                 return new iResponse(new List<iResult>());
             }
-            else                                             //如果为关闭状态，再发关闭指令
+            else                                             //如果为打开状态，再发连续采样指令
             {
-                // Short pause between the version query and the stop command.
+                // Short pause between the version query and the start command.
                 Thread.Sleep(50);
                 string sendCmd = SEND_CMD_START + "P4";
                 // The P4 command is sent without reading a reply, so the result reflects sending
