@@ -196,7 +196,7 @@ namespace ACalSynchronousData
                             // Pages are ordered by UpdateDate; the update below writes back the
                             // original UpdateDate, so the order stays stable while pages are being
                             // re-saved.
-                            var query2 = query.OrderByDescending(t => t.UpdateDate).Skip((currentPage - 1) * pageSize).Take(pageSize);
+                            var query2 = query.OrderByDescending(t => t.UpdateDate).ThenBy(t => t.DataID).Skip((currentPage - 1) * pageSize).Take(pageSize);
                             foreach (var item in query2)
                             {
                                 CalibrationRecord tmp = CalibrationDataDAO.CreateCalibrationRecord(item);
