@@ -2504,10 +2504,10 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                 if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                 {
                     i--;
-                    // The second decrement is applied only while i is above zero. From the first
+                    // The second decrement is applied only while i is not negative. From the first
                     // row this makes the loop's increment return to row 0 instead of a negative
                     // index.
-                    if (i > 0) i--;
+                    if (i >= 0) i--;
                     continue;
                 }
                 #endregion
