@@ -966,6 +966,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Stopping) return;
                     IsShowTemperatureCoefficientResult = false;
                     TestItemOfTemperatureCoefficientPorcess();
+                    CalibrationProfile.Points = PressureSetPoints;
                     foreach (JJG272_2024_TestData testData in testDataList)
                     {
                         testData.TemperatureCoefficientResult.Calculate();
@@ -982,6 +983,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Pausing) SetPauseStatus();
                     if (ProgramStatus == TestProgramStatus.Stopping) return;
                     TestItemOfBarometricErrorPorcess();
+                    CalibrationProfile.Points = PressureSetPoints;
                     foreach (JJG272_2024_TestData testData in testDataList)
                     {
                         testData.SetPointResult.ForEach(r => r.Calculate());
@@ -998,6 +1000,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Pausing) SetPauseStatus();
                     if (ProgramStatus == TestProgramStatus.Stopping) return;
                     bool isFinished = TestItemOfSupplementaryCorrectionValueProcess();
+                    CalibrationProfile.Points = PressureSetPoints;
                     // An interrupted supplementary run returns without marking completion or
                     // setting Finished.
                     if (!isFinished) return;
@@ -2077,14 +2080,14 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             }
             // Both As Found and As Left being present lets As Left overwrite, so the panel shows
             // the later data.
-            if (calRecord.SourceCalData.AsFoundData != null && calRecord.SourceCalData.AsFoundData.Length != 0)
+            if (calRecord?.SourceCalData.AsFoundData != null && calRecord.SourceCalData.AsFoundData.Length != 0)
             {
                 if (calRecord.AsFoundData != null)
                 {
                     testPanel.UUTTestData = GetUUTTestDataClone(testPanel, TestDataType.AsFound);
                 }
             }
-            if (calRecord.SourceCalData.AsLeftData != null && calRecord.SourceCalData.AsLeftData.Length != 0)
+            if (calRecord?.SourceCalData.AsLeftData != null && calRecord.SourceCalData.AsLeftData.Length != 0)
             {
                 if (calRecord.AsLeftData != null)
                 {
@@ -2318,9 +2321,9 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (PressureControllerStableState && !isStable)
                     {
                         isStable = true;
-                        // stableTime is updated only before the target is reached, so the 10 s
+                        // stableTime marks the start of the current stable run, so the 10 s
                         // hold that follows is counted from the first stable reading.
-                        if (!isReached) stableTime = DateTime.Now;
+                        stableTime = DateTime.Now;
                     }
                     else if (!PressureControllerStableState)
                     {
