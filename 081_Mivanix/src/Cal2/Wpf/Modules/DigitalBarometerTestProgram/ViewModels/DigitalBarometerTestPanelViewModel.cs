@@ -987,10 +987,9 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
 
                         if (digitalBarometer != null)
                         {
-                            // The using block disposes the created instance when the block ends,
-                            // even on the success path where it is kept as
-                            // WorkingDigitalBarometer.
-                            using (digitalBarometer)
+                            // The created instance is disposed when the block ends, unless it is
+                            // kept as WorkingDigitalBarometer.
+                            try
                             {
                                 CommunicationConfiguration config = null;
                                 if (this.CurrentCommunicationConfig.CommTypeID == CommunicationMode.Network.ID)
@@ -1026,6 +1025,13 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                     {
                                         digitalBarometer.Close();
                                     }
+                                }
+                            }
+                            finally
+                            {
+                                if (this.WorkingDigitalBarometer != model)
+                                {
+                                    digitalBarometer.Dispose();
                                 }
                             }
                         }
