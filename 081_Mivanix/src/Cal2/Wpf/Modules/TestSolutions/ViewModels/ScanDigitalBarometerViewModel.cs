@@ -990,6 +990,9 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 				mQTTDeviceScanThread = new Thread(
 					() =>
 					{
+						if (ComponentHelper == null)
+							return;
+
 						ComponentHelper.RestComponentInfo();
 
 						ComponentHelper.CreateComponentInstance();
