@@ -926,10 +926,10 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                         ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
                         return;
                     }
-                    // The selection is set before the list is replaced. SetCollectionSequence is
+                    // The list is replaced before the selection is set. SetCollectionSequence is
                     // given the list and its result becomes UUTList.
-                    this.UUTSelectedItem = uutList.FirstOrDefault();
                     this.UUTList = SequencingService.SetCollectionSequence(uutList);
+                    this.UUTSelectedItem = uutList.FirstOrDefault();
                 }
                 catch (Exception e)
                 {
@@ -954,8 +954,10 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 // The preview view model is shared through ScannerProvider. One instance is
                 // created on first use and then reused across opens.
                 WebCamScannerViewModel webCamScannerViewModel = ScannerProvider.ScannerInstance.ScannerPreviewViewModel as WebCamScannerViewModel;
+                bool isJustShown = false;
                 if (webCamScannerViewModel == null)
                 {
+                    isJustShown = true;
                     webCamScannerViewModel = new WebCamScannerViewModel();
                     ScannerProvider.ScannerInstance.ScannerPreviewViewModel = webCamScannerViewModel;
                     _uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", webCamScannerViewModel, true, null);
@@ -964,7 +966,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 Window webCamScannerViewWindow = webCamScannerViewModel.MyViewWindow;
                 // A window that was never shown or was closed is shown again, and MyViewWindow is
                 // read again afterwards, so the steps below need Show to have set it.
-                if (webCamScannerViewWindow == null || !webCamScannerViewWindow.IsLoaded)
+                if (!isJustShown && (webCamScannerViewWindow == null || !webCamScannerViewWindow.IsLoaded))
                 {
                     _uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", webCamScannerViewModel, true, null);
                     webCamScannerViewWindow = webCamScannerViewModel.MyViewWindow;
