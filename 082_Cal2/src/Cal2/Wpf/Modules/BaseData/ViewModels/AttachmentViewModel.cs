@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
         /// <summary>
         /// Set by the download thread and polled by View on the UI thread.
         /// </summary>
-        bool IsDownloaded;
+        volatile bool IsDownloaded;
 
         private ObservableCollection<Attachment> _AttachmentList;
 
@@ -245,6 +245,10 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
             // Runs after the loop, so every successful upload is saved in one call.
             AttachmentDAO.Add(CurrentList);
             Refresh();
+            if (upLoadFileMsg.Length > 0)
+            {
+                ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), upLoadFileMsg.ToString());
+            }
         }
 
         /// <summary>
@@ -324,8 +328,8 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 {
                     IsDownloaded = true;
                 }
-                // Blocks the UI thread until the download thread sets IsDownloaded; if the
-                // download does not succeed, the flag is never set and this loop does not end.
+                // Blocks the UI thread until the download thread sets IsDownloaded, which it does
+                // when the download ends, whether or not it succeeded.
                 while (!IsDownloaded)
                 {
                     Thread.Sleep(100);
@@ -407,10 +411,13 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                     AttachmentRemarkEditViewModel vm = new AttachmentRemarkEditViewModel(Remark);
                     bool? dialogResult = _uiVisualizer.ShowDialog("Cal2UI_Modules_Attachment_AttachmentRemarkEditView", vm);
 
-                    foreach (Attachment attachment in SelectedAttachmentList)
+                    if (dialogResult == true)
                     {
-                        attachment.Remark = vm.Remark;
-                        AttachmentDAO.Update(attachment);
+                        foreach (Attachment attachment in SelectedAttachmentList)
+                        {
+                            attachment.Remark = vm.Remark;
+                            AttachmentDAO.Update(attachment);
+                        }
                     }
                     Refresh();
 
@@ -470,6 +477,10 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
             catch (Exception ex)
             {
                 ExceptionHelper.HandleException(ex);
+            }
+            finally
+            {
+                IsDownloaded = true;
             }
         }
 
