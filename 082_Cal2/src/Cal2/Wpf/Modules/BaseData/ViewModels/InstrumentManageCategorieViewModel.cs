@@ -435,7 +435,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 else
                 {
                     ReferenceCategory refSelect = ReferenceCategoryDAO.GetReferenceCategory(ReferenceSelectedItem.NewCategoryID);
-                    NewReferenceCategorieViewModel viewModel = new NewReferenceCategorieViewModel(ReferenceSelectedItem);
+                    NewReferenceCategorieViewModel viewModel = new NewReferenceCategorieViewModel(refSelect);
                     viewModel.Title = LanguageHelper.Instance.GetString("LANG_MODULE_CATEGORIES_EDITREFERENCECATEGORIE");
 
                     bool? dialogResult = _uiVisualizer.ShowDialog("Cal2UI_BaseData_NewReferenceCategorieView", viewModel);
