@@ -321,6 +321,11 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 // The laboratory is written first, so its NewLabID is used as the key for the
                 // links and seals below.
                 var isOK = LaboratoryDAO.Update(LabInfo);//保存实验室
+                if (!isOK)
+                {
+                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_COMMON_SAVEFAILED"));
+                    return;
+                }
 
                 //保存所选用户
                 using (var sysDao = new SystemSetDAO())
@@ -364,8 +369,8 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                     }
                     var issysOK = sysDao.Save();
                 }
-                // The dialog closes as successful whatever the two save calls returned; only an
-                // exception keeps it open.
+                // The dialog closes as successful once the laboratory is saved; the links save
+                // returns false when nothing changed, so only an exception there keeps it open.
                 this.RaiseCloseRequest(true);
             }
             catch (Exception ex)
