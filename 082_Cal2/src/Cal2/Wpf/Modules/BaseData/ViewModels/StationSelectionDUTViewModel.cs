@@ -911,6 +911,8 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 					Thread.Sleep(400); //wait for queryText value update
 					DispatcherBeginInvoke(() =>
 					{
+						try
+						{
 						UUTView uutView = new UUTView() { IsTemplate = false };
 						UUTList = new ObservableCollection<UUTView>();
 						UUTList = UUTViewDAO.GetData(PagingInfo, NoSelectedItem, NoValue, uUTType, uutView, this.SelectedCalStatusFilter == null ? -1 : this.SelectedCalStatusFilter.ID);
@@ -925,15 +927,21 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 						// paths work on it without a fresh grid selection. It holds a single null
 						// entry when the search found nothing.
 						UUTSelectedItems = new ObservableCollection<UUTView> { UUTSelectedItem };
+						}
+						catch (Exception ex)
+						{
+							ExceptionHelper.HandleException(ex);
+						}
+						finally
+						{
+							IsWaittingStatus = false;
+						}
 					});
 				}
 				catch (Exception ex)
 				{
-					ExceptionHelper.HandleException(ex);
-				}
-				finally
-				{
 					IsWaittingStatus = false;
+					ExceptionHelper.HandleException(ex);
 				}
 			});
 			thread.IsBackground = true;
