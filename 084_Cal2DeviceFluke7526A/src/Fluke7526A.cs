@@ -156,12 +156,19 @@ namespace Cal2.Device.Fluke7526A
                             System.Threading.Thread.Sleep(_SyncReceiveInterval);
                             // The read takes _lock inside GetMeasurementValue. Calling it here
                             // while holding _lock would block the caller for the whole loop.
+                            try
+                            {
                             PhysicalQuantity value = ((IMultimeter)this).GetMeasurementValue();
                             if (_OnInstrumentComm != null)
                             {
                                 // Each reading is pushed as a one-item list. An Empty quantity is
                                 // sent as well when the read fails.
                                 _OnInstrumentComm((ISolutionDevice)this, new List<MeasureValueBase>() { value });
+                            }
+                            }
+                            catch (Exception e) when (!(e is ThreadAbortException))
+                            {
+                                Cal2Logger.Instance.Exception(e);
                             }
                         }
 
@@ -666,8 +673,8 @@ namespace Cal2.Device.Fluke7526A
         bool IMultiZero.IsNeedCloseZero => false;
         bool IMultiZero.OpenZero()
         {
-            // Unlike the other device commands, this call does not take _lock.
-            return _DeviceCommInstance.SetCalibrationMeasureZero(0).IsCorrect ;
+            // Like the other device commands, this call takes _lock.
+            lock (_lock) return _DeviceCommInstance.SetCalibrationMeasureZero(0).IsCorrect ;
 
         }
         bool IMultiZero.CloseZero()
@@ -695,8 +702,10 @@ namespace Cal2.Device.Fluke7526A
 
         bool ITemperatureMultiSource.SetSourceOutput(UUTType sensorType, Temperature temperature, TemperatureSourceCJCMode cjcMode,double fixValue)
         {
+            lock (_lock)
+            {
             bool result = false;
-            // This method does not take _lock. TC and RTD types are handled; any other sensor type
+            // This method holds _lock. TC and RTD types are handled; any other sensor type
             // returns false without sending a command.
             if(SubUUTTypeConstant.IsTc(sensorType.UUTTypeID))
             {
@@ -729,10 +738,13 @@ namespace Cal2.Device.Fluke7526A
                 return _DeviceCommInstance.Operate().IsCorrect;
             }
             return false;
+            }
         }
 
         TemperatureSourceOutputInfo ITemperatureMultiSource.GetTemperatureSourceOutputInfo()
         {
+            lock (_lock)
+            {
             var result = _DeviceCommInstance.GetTemperatureSourceInfo();
             if(result.IsCorrect)
             {
@@ -767,6 +779,7 @@ namespace Cal2.Device.Fluke7526A
                 return info;
             }
             return null;
+            }
         }
         /// <summary>
         /// Maps the UUT thermocouple id to the instrument type. Ids without a case give K.
