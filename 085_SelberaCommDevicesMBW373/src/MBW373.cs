@@ -214,9 +214,9 @@ namespace Selbera.Comm.Devices.MBW373
                 iResult sendResult = this.Execute("Tx?");
                 resultList.Add(sendResult);
                 Double result;
-                // Double.TryParse here uses the current culture, so the decimal separator the
-                // device sends must match the machine's culture or every attempt fails.
-                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, out result))
+                // Double.TryParse here uses the invariant culture, so the device's dot decimal
+                // separator is read the same way whatever the machine's culture.
+                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
                     return new iResponse<Temperature>(resultList, new Temperature(result, TemperatureUnit.C));
                 if (index < this.RetryCount)
                     System.Threading.Thread.Sleep(this.RetryTimeSpan);
@@ -239,7 +239,7 @@ namespace Selbera.Comm.Devices.MBW373
                 iResult sendResult = this.Execute("RH?");
                 resultList.Add(sendResult);
                 Double result;
-                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, out result))
+                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
                     return new iResponse<Humidity>(resultList, new Humidity(result, HumidityUnit.RH));
                 if (index < this.RetryCount)
                     System.Threading.Thread.Sleep(this.RetryTimeSpan);
@@ -262,7 +262,7 @@ namespace Selbera.Comm.Devices.MBW373
                 iResult sendResult = this.Execute("DP?");
                 resultList.Add(sendResult);
                 Double result;
-                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, out result))
+                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
                     return new iResponse<Temperature>(resultList, new Temperature(result, TemperatureUnit.C));
                 if (index < this.RetryCount)
                     System.Threading.Thread.Sleep(this.RetryTimeSpan);
@@ -285,7 +285,7 @@ namespace Selbera.Comm.Devices.MBW373
                 iResult sendResult = this.Execute("FP?");
                 resultList.Add(sendResult);
                 Double result;
-                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, out result))
+                if (base.AnalyseResult(out resultPayload, out errCode, sendResult) && Double.TryParse(resultPayload, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
                     return new iResponse<Temperature>(resultList, new Temperature(result, TemperatureUnit.C));
                 if (index < this.RetryCount)
                     System.Threading.Thread.Sleep(this.RetryTimeSpan);
