@@ -426,7 +426,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             //设定点数据 有升压
                             if (hasStandardValue)
                             {
-                                DialPressureGaugeSetPointData dialPressureGaugeSetPointData = new DialPressureGaugeSetPointData((calibrationRecord.AsFoundData as DialPressureGauge_TestData), calPoint);
+                                DialPressureGaugeSetPointData dialPressureGaugeSetPointData = new DialPressureGaugeSetPointData((calibrationRecord.AsLeftData as DialPressureGauge_TestData), calPoint);
                                 dialPressureGaugeSetPointData.SequenceNumber = j % ((int)task.CalPoints) + 1;
                                 dialPressureGaugeSetPointData.CycleIndex = i + 1;
                                 dialPressureGaugeSetPointData.CalibrationPoint = calPoint;
@@ -453,7 +453,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             //设定点数据 有降压
                             if (hasStandardDownValue)
                             {
-                                DialPressureGaugeSetPointData dialPressureGaugeSetPointDownData = new DialPressureGaugeSetPointData((calibrationRecord.AsFoundData as DialPressureGauge_TestData), calPoint);
+                                DialPressureGaugeSetPointData dialPressureGaugeSetPointDownData = new DialPressureGaugeSetPointData((calibrationRecord.AsLeftData as DialPressureGauge_TestData), calPoint);
                                 dialPressureGaugeSetPointDownData.SequenceNumber = 2 * (int)(task.CalPoints) - j % ((int)task.CalPoints);
                                 dialPressureGaugeSetPointDownData.CycleIndex = i + 1;
                                 dialPressureGaugeSetPointDownData.CalibrationPoint = calPoint;
