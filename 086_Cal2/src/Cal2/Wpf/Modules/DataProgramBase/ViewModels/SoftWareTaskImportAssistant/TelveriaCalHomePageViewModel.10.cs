@@ -408,8 +408,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         }
 
                         // Up and down readings are paired by position into round-trip rows. The
-                        // row count follows the number of up readings.
-                        for (int i = 0; i < temp.Count; i++)
+                        // row count follows whichever direction has more readings.
+                        for (int i = 0; i < Math.Max(temp.Count, tempReverse.Count); i++)
                         {
                             var up1 = up ? temp[i] : null;
                             var down1 = down ? tempReverse[i] : null;
@@ -505,7 +505,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                         }
 
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < Math.Max(temp.Count, tempReverse.Count); i++)
                         {
                             var up1 = up ? temp[i] : null;
                             var down1 = down ? tempReverse[i] : null;
