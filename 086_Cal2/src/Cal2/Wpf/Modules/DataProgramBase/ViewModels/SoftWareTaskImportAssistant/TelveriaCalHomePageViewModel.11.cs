@@ -65,10 +65,9 @@ namespace  Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssista
                 cr.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? (int?)null : (int)u.CalInterval;
                 cr.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? (int?)null : (int)u.CalIntervalDateType;
                 cr.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws when the UUT has no calibration interval. The
-                // outer catch then shows the import-failed message and the method returns null, so
-                // a UUT without an interval cannot be imported.
-                cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (cr.CalibrationInfo.CalIntervalValue.HasValue)
+                    cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);
                 cr.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(cr.UUTInfo.UUTType);
                 // The item helper and the item settings must be loaded into the profile before its
                 // CalibrationItemList is copied into the record.
