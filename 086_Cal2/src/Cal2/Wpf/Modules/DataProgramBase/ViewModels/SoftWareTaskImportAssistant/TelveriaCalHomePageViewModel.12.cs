@@ -69,7 +69,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 record.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 // The due date is derived from the calibration date and the UUT interval, so both
                 // interval fields must be set before this line.
-                record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, record.CalibrationInfo.CalIntervalValue.Value, record.CalibrationInfo.CalIntervalDateTypeObject);
+                if (record.CalibrationInfo.CalIntervalValue.HasValue)
+                    record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, record.CalibrationInfo.CalIntervalValue.Value, record.CalibrationInfo.CalIntervalDateTypeObject);
                 record.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(record.UUTInfo.UUTType);
                 // The item helper is initialised before the settings are loaded, and both run
                 // before CalibrationItemList is read into the record.
