@@ -79,8 +79,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
 
                 // The due date reads CalIntervalValue.Value. An instrument without an interval
-                // therefore throws here, and the outer catch reports the task as not importable.
-                calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // therefore gets no due date.
+                if (calRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
 
                 // uut config 
