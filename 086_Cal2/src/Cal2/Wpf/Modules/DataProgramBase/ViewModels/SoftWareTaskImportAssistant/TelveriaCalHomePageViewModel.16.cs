@@ -70,11 +70,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 model.CalibrationInfo.CalIntervalValue = u.CalInterval.HasValue ? (int?)u.CalInterval : null;
                 model.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType.HasValue ? (int?)u.CalIntervalDateType : null;
                 model.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws when the unit has no interval, and that is
-                // reported as a failed import by the outer handler.
-                model.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(model.CalibrationInfo.CalibrationDate,
-                                                                                                    model.CalibrationInfo.CalIntervalValue.Value,
-                                                                                                    model.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the unit has a calibration interval.
+                if (model.CalibrationInfo.CalIntervalValue.HasValue)
+                    model.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(model.CalibrationInfo.CalibrationDate,
+                                                                                                        model.CalibrationInfo.CalIntervalValue.Value,
+                                                                                                        model.CalibrationInfo.CalIntervalDateTypeObject);
                 // LoadCalibrationItemsSetting needs CalibrationItemHelper.Init to have run on the
                 // same profile first, and CalibrationItemConfig is copied only after both have
                 // filled the item list.
