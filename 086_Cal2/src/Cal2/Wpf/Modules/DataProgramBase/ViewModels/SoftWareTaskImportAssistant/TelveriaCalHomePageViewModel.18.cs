@@ -81,10 +81,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calRecord.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? (int?)null : (int?)u.CalInterval.Value;
                 calRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? (int?)null : (int?)u.CalIntervalDateType.Value;
                 calRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws when the UUT has no calibration interval. The
-                // outer catch then shows the import-failure message and returns null, so a UUT
-                // without an interval cannot be imported.
-                calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is computed only when the UUT has a calibration interval. Without
+                // one, the due date is left unset.
+                if (calRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
                 #region Get CalibrationItems
 
