@@ -67,8 +67,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.JJ
                 }
             }
             // The tolerance text is set only when some point's error magnitude exceeds 0. If it
-            // stays empty, this message is written whatever the pass result.
-            if (string.IsNullOrEmpty(currentHumidityTolerance))
+            // stays empty, this message is written only when humidity does not pass.
+            if (!isPointPassed && string.IsNullOrEmpty(currentHumidityTolerance))
             {
                 noPassContentStringBuilder.AppendLine("湿度示值误差检定不合格，允许误差不能为空!");
             }
