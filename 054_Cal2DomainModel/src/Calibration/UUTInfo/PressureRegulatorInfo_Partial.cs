@@ -99,7 +99,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             get
             {
-                return Range2.ToString();
+                return Range2 == null ? "" : Range2.ToString();
             }
         }
 
