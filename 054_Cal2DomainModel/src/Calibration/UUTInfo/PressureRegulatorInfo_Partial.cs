@@ -459,10 +459,11 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                                             && ((refValue < Accuracy2.SegmentAccuracy.AccuracyItems[num].RangeMax)
                                             || (refValue == Accuracy2.SegmentAccuracy.AccuracyItems[Accuracy2.SegmentAccuracy.AccuracyItems.Count-1].RangeMax)))
                     {
-                        // If several segments match, the last one wins. This path adds no
-                        // FixedValue, unlike the out-of-range fallbacks below.
+                        // If several segments match, the last one wins. This path adds its
+                        // FixedValue, as the out-of-range fallbacks below do.
                         Tolerace = refValue * Accuracy2.SegmentAccuracy.AccuracyItems[num].PercentReading * 0.01
-                                                    + Math.Abs(Range2.Up.P - Range2.Down.P) * Accuracy2.SegmentAccuracy.AccuracyItems[num].PercentRange * 0.01;
+                                                    + Math.Abs(Range2.Up.P - Range2.Down.P) * Accuracy2.SegmentAccuracy.AccuracyItems[num].PercentRange * 0.01
+                                                    + Accuracy2.SegmentAccuracy.AccuracyItems[num].FixedValue;
                     }
                 }
 
