@@ -598,6 +598,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             else if (Accuracy.Type == AccuracyType.Custom)//分段指标
             {
                 //根据已知输入压力值采取分段指标的容差计算
+                retval = double.NaN;
                 for (int i = 0; i < Accuracy.SegmentAccuracy.AccuracyItems.Count; i++)
                 {
                     // Segments are matched on the reference pressure, lower bound inclusive and
@@ -608,19 +609,18 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                         break;
                     }
                 }
-                // retval starts at zero and no segment formula yields NaN from finite inputs, so
-                // this fallback block is reached only in that case.
+                // retval starts at NaN for custom accuracy, so this fallback block is reached when
+                // no segment contains refValue or a segment's values are NaN.
                 if (double.IsNaN(retval))
                 {
-                    // FirstOrDefault is dereferenced directly, so the segment list must not be
-                    // empty here.
-                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault().RangeMin)
+                    // An empty segment list leaves retval NaN.
+                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault()?.RangeMin)
                     {
                         var segmentitem = Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault();
                         if (segmentitem != null)
                             retval = refValue * segmentitem.PercentReading * 0.01 + Math.Abs(Range.Up.P - Range.Down.P) * segmentitem.PercentRange * 0.01 + segmentitem.FixedValue;
                     }
-                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault().RangeMax)
+                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault()?.RangeMax)
                     {
                         var segmentitem = Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault();
                         if (segmentitem != null)
