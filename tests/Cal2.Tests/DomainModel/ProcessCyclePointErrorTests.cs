@@ -1,3 +1,4 @@
+using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
@@ -41,6 +42,16 @@ namespace Cal2.Tests.DomainModel
             Assert.True(data.Calculate());
             Assert.Equal("0.02", data.AscReadingErrorStr);
             Assert.Equal("0.01", data.DescReadingErrorStr);
+        }
+
+        [Fact]
+        public void ASquareRootLoopIndicatorMapsAnOutputBelowItsLowerValueBackToItsInput()
+        {
+            // 4~20 mA in, 0~100 out, square root: 3 mA gives -25, and -25 must give 3 mA again.
+            var uut = new LOOPIndicatorsGaugeInfo() { InputDownValue = 4, InputUpValue = 20, OutputDownValue = 0, OutputUpValue = 100, TransferFunctionSeletedItem = TransferFunction.SquareRoot };
+
+            Assert.Equal(-25, uut.InputToOutput(3), 9);
+            Assert.Equal(3, uut.OutputToInput(-25), 9);
         }
     }
 }
