@@ -618,13 +618,13 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     {
                         var segmentitem = Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault();
                         if (segmentitem != null)
-                            retval = refValue * segmentitem.PercentReading * 0.01 + Math.Abs(Range.Up.P - Range.Down.P) * segmentitem.PercentRange * 0.01 + segmentitem.FixedValue;
+                            retval = dEMF * segmentitem.PercentReading * 0.01 + (dURV - dLRV) * segmentitem.PercentRange * 0.01 + segmentitem.FixedValue;
                     }
                     else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault()?.RangeMax)
                     {
                         var segmentitem = Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault();
                         if (segmentitem != null)
-                            retval = refValue * segmentitem.PercentReading * 0.01 + Math.Abs(Range.Up.P - Range.Down.P) * segmentitem.PercentRange * 0.01 + segmentitem.FixedValue;
+                            retval = dEMF * segmentitem.PercentReading * 0.01 + (dURV - dLRV) * segmentitem.PercentRange * 0.01 + segmentitem.FixedValue;
                     }
                 }
 
