@@ -282,12 +282,10 @@ namespace Cal2.DomainModel
         {
             get
             {
-                // Only an explicit false gives an empty string; a null IsCycleCal goes on to parse
-                // the interval.
-                if (this.IsCycleCal == false)
+                // An explicit false, or a missing CalIntervalDateType or CalInterval, gives an
+                // empty string; a null IsCycleCal goes on to parse the interval.
+                if (this.IsCycleCal == false || !this.CalIntervalDateType.HasValue || !this.CalInterval.HasValue)
                     return "";
-                // Reads CalIntervalDateType.Value and CalInterval.Value without a check, so either
-                // being null throws InvalidOperationException here.
                 var dateType =  CalibrationIntervalDateType.Parse((int)this.CalIntervalDateType.Value);
                 // A date type that does not parse, or is None, shows no interval, e.g. CalInterval
                 // 12 with an unknown date type gives "".
