@@ -984,12 +984,11 @@ namespace Cal2.DomainModel
         {
             get
             {
-                // An empty string is returned unless cyclic calibration is on and a unit is set.
-                // Example output: "12 " followed by the unit text.
-                if (this.IsCycleCal == false || this.CalIntervalDateType == null) return "";
+                // An empty string is returned unless cyclic calibration is on and both the
+                // interval and a unit are set. Example output: "12 " followed by the unit text.
+                if (this.IsCycleCal == false || this.CalIntervalDateType == null || this.CalInterval == null) return "";
                 var obj = CalibrationIntervalDateType.Parse((int)(this.CalIntervalDateType.Value));
                 if (obj == null || obj == CalibrationIntervalDateType.None) return "";
-                // CalInterval.Value assumes an interval exists whenever a unit is set.
                 return this.CalInterval.Value.ToString() + " " + obj.ToString();
             }
         }
