@@ -488,7 +488,7 @@ namespace Cal2.DomainModel
 			{
 				// A null IsCycleCal does not count as false, so the interval text is still built
 				// when the flag is unset.
-				if (IsCycleCal == false || !CalIntervalDateType.HasValue)
+				if (IsCycleCal == false || !CalIntervalDateType.HasValue || !CalInterval.HasValue)
 				{
 					return string.Empty;
 				}
@@ -499,9 +499,7 @@ namespace Cal2.DomainModel
 				}
 				else
 				{
-					// CalInterval.Value throws if the date type is set but the numeric part is
-					// null. For example, 12 with a month type gives "12 " followed by that type's
-					// text.
+					// For example, 12 with a month type gives "12 " followed by that type's text.
 					return CalInterval.Value.ToString() + " " + calIntervalDateType.ToString();
 				}
 			}
