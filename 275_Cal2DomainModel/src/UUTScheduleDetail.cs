@@ -69,11 +69,11 @@ namespace Cal2.DomainModel {
 		#region ICloneable 成员
 
 		public object Clone() {
-			// CalFinishDate is not copied, so the clone's finish date is always null.
 			UUTScheduleDetail clone = new UUTScheduleDetail();
 			clone.UUTID = this.UUTID;
 			clone.ScheduleID = this.ScheduleID;
 			clone.CalFinishStatus = this.CalFinishStatus;
+			clone.CalFinishDate = this.CalFinishDate;
 			clone.CalDateSnap=CalDateSnap;
 			clone.DueDateSnap=DueDateSnap;
 			return clone;
