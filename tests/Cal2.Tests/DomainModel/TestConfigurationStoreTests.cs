@@ -9,8 +9,10 @@ using Xunit;
 namespace Cal2.Tests.DomainModel
 {
     /// <summary>
-    /// Test-configuration data written by the program reads back as it was stored.
+    /// Test-configuration data written by the program reads back as it was stored. The device
+    /// categories and groups are view models, which register with the shared message mediator.
     /// </summary>
+    [Collection("ModuleBase")]
     public class TestConfigurationStoreTests
     {
         [Fact]
