@@ -551,7 +551,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         public static TypeAComponentDataSource Parse(int? value)
