@@ -3613,7 +3613,7 @@ namespace Selbera.Comm.Devices
             {
                 // Arguments are enable flag 1, the offset to four decimals and a fixed 10.
                 // CloseOffset sends the same layout with 0 and 0.
-                iResult result = Execute(ConST.RWMark.Write, id, "1", value.ToString("F4"), "10");
+                iResult result = Execute(ConST.RWMark.Write, id, "1", value.ToString("F4", System.Globalization.CultureInfo.InvariantCulture), "10");
                 resultList.Add(result);
                 string str = string.Empty;
                 if (AnalyseResult(out str, out errorCode, result, id, 4, 3))
