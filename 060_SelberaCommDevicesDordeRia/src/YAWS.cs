@@ -378,9 +378,9 @@ namespace Selbera.Comm.Devices.DordeRia
                     // The text "///" is treated as no reading, as is an empty field. Either one
                     // makes the method return false instead of reporting 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
-                    // double.TryParse uses the current culture here, so the decimal separator
-                    // follows the machine's settings.
-                    if (double.TryParse(value, out double result))
+                    // double.TryParse uses the invariant culture, so the dot is read as the
+                    // decimal separator whatever the machine's culture is.
+                    if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double result))
                     {
                         pressure = result / 10;
                         return true;
@@ -424,7 +424,7 @@ namespace Selbera.Comm.Devices.DordeRia
                     // The text "///" or an empty field means no reading, so the method returns
                     // false and humidity stays 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
-                    if (double.TryParse(value, out double result))
+                    if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double result))
                     {
                         humidity = result / 10;
                         return true;
@@ -469,7 +469,7 @@ namespace Selbera.Comm.Devices.DordeRia
                     // The text "///" or an empty field means no reading, so the method returns
                     // false and temperature stays 0.
                     if (value == "///" || string.IsNullOrEmpty(value)) return false;
-                    if (double.TryParse(value, out double result))
+                    if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double result))
                     {
                         temperature = result;
                         return true;
