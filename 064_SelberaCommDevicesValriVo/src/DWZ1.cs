@@ -182,7 +182,7 @@ namespace Selbera.Comm.Devices.ValriVo
                                     // number in brackets is rejected.
                                     string[] temps = currentdata.Replace("<", "").Replace(">", "").Split(',');
                                     double tempvalue;
-                                    if (temps.Length > 1 && double.TryParse(temps[0], out tempvalue))
+                                    if (temps.Length > 1 && double.TryParse(temps[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tempvalue))
                                     {
                                         CurrentTemperature = new Temperature(tempvalue, TemperatureUnit.C);
                                     }
