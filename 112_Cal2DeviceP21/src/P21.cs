@@ -2363,8 +2363,8 @@ namespace Cal2.Device.P21
                     }
                     if (result.IsCorrect)
                     {
-                        _rangeDown = range.Down.P;
-                        _rangeUp = range.Up.P;
+                        _rangeDown = Math.Min(range.Down.P, range.Up.P);
+                        _rangeUp = Math.Max(range.Down.P, range.Up.P);
                         return true;
                     }
                     return false;
