@@ -1496,8 +1496,8 @@ namespace Cal2.Device.P25
                     if (range.Down.P < range.Up.P)
                     {
                         // Range converted to kPa and sent lower-first, swapping bounds when given
-                        // reversed. The stored fields keep the caller's order for the later start,
-                        // stop and narrow calls.
+                        // reversed. The stored fields keep that order for the later start, stop
+                        // and narrow calls.
                         iRes = _DeviceCommInstance.SetSwitchMeasure(SwitchWorkState.Waitting, range.Down.P, range.Up.P, SwitchWorkMode.PressureSwicth);
                     }
                     else
@@ -1506,8 +1506,8 @@ namespace Cal2.Device.P25
                     }
                     if (iRes.IsCorrect)
                     {
-                        _rangeDown = range.Down.P;
-                        _rangeUp = range.Up.P;
+                        _rangeDown = Math.Min(range.Down.P, range.Up.P);
+                        _rangeUp = Math.Max(range.Down.P, range.Up.P);
                         return true;
                     }
                     return false;
