@@ -421,8 +421,7 @@ namespace Cal2.Device.CalibrationFurnace
 
         System.Type IMeasuringCapability.DisplayRangeInfoInterface
         {
-            // The display range is looked up through ITemperatureField here, unlike the dry-well,
-            // which uses ITemperatureGauge.
+            // The display range is looked up through ITemperatureField here, as in the dry-well.
             get { return typeof(ITemperatureField); }
         }
     }
