@@ -58,9 +58,9 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
                     if (GetTolerance(dut, dut.TemperatureAccuracy, p.TemperatureSetPoint.ToDoubleOrNaN()) < Math.Abs((sp.IndicationError).ToDoubleOrNaN())) isPass = false;
                 }
                 td.TestItemOfIndication.TemperatureTestResult = new TestResultItemWithError();
-                // Max compares signed errors, so ErrorStr holds the most positive error, not the
-                // one with the largest magnitude. An empty setpoint list makes Max throw here.
-                td.TestItemOfIndication.TemperatureTestResult.ErrorStr = td.TestItemOfIndication.TemperatureSetPointDatas.Max(t => t.IndicationError).ToString();
+                // ErrorStr holds the error with the largest magnitude, sign kept. An empty setpoint
+                // list gives an empty string.
+                td.TestItemOfIndication.TemperatureTestResult.ErrorStr = td.TestItemOfIndication.TemperatureSetPointDatas.Select(t => t.IndicationError).OrderByDescending(e => Math.Abs(e.ToDoubleOrNaN())).FirstOrDefault().ToString();
                 td.TestItemOfIndication.TemperatureTestResult.IsPass = isPass;
             }
 
@@ -85,7 +85,7 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
                     if (GetTolerance(dut, dut.HumidityAccuracy, p.HumiditySetPoint.ToDoubleOrNaN()) < Math.Abs((sp.HumidityIndicationError).ToDoubleOrNaN())) isPass = false;
                 }
                 td.TestItemOfIndication.HumidityTestResult = new TestResultItemWithError();
-                td.TestItemOfIndication.HumidityTestResult.ErrorStr = td.TestItemOfIndication.HumiditySetPointDatas.Max(t => t.HumidityIndicationError).ToString();
+                td.TestItemOfIndication.HumidityTestResult.ErrorStr = td.TestItemOfIndication.HumiditySetPointDatas.Select(t => t.HumidityIndicationError).OrderByDescending(e => Math.Abs(e.ToDoubleOrNaN())).FirstOrDefault().ToString();
                 td.TestItemOfIndication.HumidityTestResult.IsPass = isPass;
             }
             
