@@ -332,12 +332,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			NewCustomAccuracyViewModel vm = new NewCustomAccuracyViewModel(UUT as PressureGaugeInfo);
 			vm.Title = title;
 
+			var previousSegmentAccuracy = (UUT as PressureGaugeInfo).Accuracy.SegmentAccuracy;
 			bool? ret = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
-			// Cancelling or closing the dialog clears SegmentAccuracy, so a half-built custom
-			// accuracy is never kept.
+			// Cancelling or closing the dialog restores the segment accuracy held before the
+			// dialog was opened, so a half-built custom accuracy is never kept.
 			if (ret == null || ret.Value == false)
 			{
-				(UUT as PressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+				(UUT as PressureGaugeInfo).Accuracy.SegmentAccuracy = previousSegmentAccuracy;
 			}
 		}
 
