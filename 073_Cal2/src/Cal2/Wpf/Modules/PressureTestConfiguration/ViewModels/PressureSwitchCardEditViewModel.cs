@@ -365,13 +365,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             else
                 title = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_EDITCUSTOMACCURACY");
             NewCustomAccuracyViewModel vm = new NewCustomAccuracyViewModel(UUT as PressureSwitchInfo) { Title = title };
+            var previousSegmentAccuracy = (UUT as PressureSwitchInfo).Accuracy.SegmentAccuracy;
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
 
-            // A cancelled or closed dialog drops the segment definition, so custom accuracy is
-            // never left half-edited.
+            // A cancelled or closed dialog restores the segment definition held before it was
+            // opened, so custom accuracy is never left half-edited.
             if (!result.HasValue || !result.Value)
             {
-                (UUT as PressureSwitchInfo).Accuracy.SegmentAccuracy = null;
+                (UUT as PressureSwitchInfo).Accuracy.SegmentAccuracy = previousSegmentAccuracy;
             }
         }
         /// <summary>
