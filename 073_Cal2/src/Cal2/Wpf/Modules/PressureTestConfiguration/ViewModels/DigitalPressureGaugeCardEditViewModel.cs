@@ -368,7 +368,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             {
                 // Only the lowest RangeMin and highest RangeMax are compared, so gaps or overlaps
                 // between segments pass this check.
-                if (0 == digitalPressureGauge.Accuracy.SegmentAccuracy.AccuracyItems.Count || (digitalPressureGauge.Range.Down.P != digitalPressureGauge.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin) ||
+                if (digitalPressureGauge.Accuracy.SegmentAccuracy == null || 0 == digitalPressureGauge.Accuracy.SegmentAccuracy.AccuracyItems.Count || (digitalPressureGauge.Range.Down.P != digitalPressureGauge.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin) ||
                                                                               digitalPressureGauge.Range.Up.P != digitalPressureGauge.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax)))
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_UUT_CUSTOMACCURACYNOTMATCHRANGE"));
