@@ -404,7 +404,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             ElectricContactPressureGaugeInfo pgi = this.UUT as ElectricContactPressureGaugeInfo;
             if (pgi.Accuracy.Type == AccuracyType.Custom)
             {
-                if ((pgi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0) ||
+                if (pgi.Accuracy.SegmentAccuracy == null || (pgi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0) ||
                     (pgi.Range.Down.P != pgi.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin) || pgi.Range.Up.P != pgi.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax)))
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_UUT_CUSTOMACCURACYNOTMATCHRANGE"));
