@@ -646,7 +646,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // A custom accuracy has to cover exactly the range: the lowest segment minimum
                 // must equal the lower value and the highest segment maximum must equal the upper
                 // value. Doubles are compared exactly, with no tolerance.
-                if (udi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0 || udi.Range.Down.P != udi.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin) || udi.Range.Up.P != udi.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax))
+                if (udi.Accuracy.SegmentAccuracy == null || udi.Accuracy.SegmentAccuracy.AccuracyItems.Count == 0 || udi.Range.Down.P != udi.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin) || udi.Range.Up.P != udi.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax))
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_UUT_CUSTOMACCURACYNOTMATCHRANGE"));
                     return false;
