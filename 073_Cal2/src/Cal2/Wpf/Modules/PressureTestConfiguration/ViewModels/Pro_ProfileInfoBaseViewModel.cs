@@ -82,9 +82,12 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 p.IsAsFoundSaveOption = true;
                 // The chained assignment gives the profile's value range and its input signal
                 // range the same unit-under-test output values.
-                p.InputSignalURV = p.UpValue = info.OutputUpValue;
-                p.InputSignalLRV = p.DownValue = info.OutputDownValue;
-                p.InputSignalUnit = p.ValueUnit = info.OutputUnitStr;
+                if (info != null)
+                {
+                    p.InputSignalURV = p.UpValue = info.OutputUpValue;
+                    p.InputSignalLRV = p.DownValue = info.OutputDownValue;
+                    p.InputSignalUnit = p.ValueUnit = info.OutputUnitStr;
+                }
                 GlobalDAO.GetEnvironmentInfo(p);
                 p.CalibrationDate = DateTime.Now;
                 p.Verifier = GlobalParam.Instance.LoginUser.FullName;
@@ -207,9 +210,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
                 // When calibration records exist, p is replaced by the configuration's profile, so
                 // everything below works on that profile rather than the view model's own Profile;
-                // the cast may give null for another profile type.
+                // when that cast gives null, p stays on Profile.
                 if (TestConfiguration.CalibrationRecords != null)
-                    p = TestConfiguration.Profile as Pro_MeasurementRecorderCalibrationProfile;
+                    p = TestConfiguration.Profile as Pro_MeasurementRecorderCalibrationProfile ?? p;
                 else if (TestConfiguration.UUTObjects != null && TestConfiguration.UUTObjects.Count > 0 && TestConfiguration.UUTObjects[0].UUT.CalProfileData != null)
                 {
                     // A nonzero integer in the INI file wins; an empty, non-numeric or zero value
@@ -425,7 +428,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // Same precedence as for the recorder: existing records switch p to the
                 // configuration's profile.
                 if (TestConfiguration.CalibrationRecords != null)
-                    p = TestConfiguration.Profile as Pro_MovingCoil_IndicatorCalibrationProfile;
+                    p = TestConfiguration.Profile as Pro_MovingCoil_IndicatorCalibrationProfile ?? p;
                 else if (TestConfiguration.UUTObjects != null && TestConfiguration.UUTObjects.Count > 0 && TestConfiguration.UUTObjects[0].UUT.CalProfileData != null)
                 {
                     // A nonzero integer in the INI file wins; otherwise the configuration's
