@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // When records exist, the profile held by the test configuration is used instead
                 // of this screen's Profile, and the set point count is left unchanged.
                 if (TestConfiguration.CalibrationRecords != null)
-                    TMViewModel = TestConfiguration.Profile as Pro_CircuitDetectorCalibrationProfile;
+                    TMViewModel = TestConfiguration.Profile as Pro_CircuitDetectorCalibrationProfile ?? TMViewModel;
                 else if (TestConfiguration.UUTObjects != null && TestConfiguration.UUTObjects.Count > 0 && TestConfiguration.UUTObjects[0].UUT.CalProfileData != null)
                 {
                     // The business type comes from the config file when it holds a nonzero number,
