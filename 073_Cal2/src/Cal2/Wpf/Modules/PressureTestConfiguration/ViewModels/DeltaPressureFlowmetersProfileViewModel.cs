@@ -17,17 +17,20 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             if (Profile == null)
             {
-                // A new profile needs a first instrument of this type; without one, UUT is null
-                // and reading its range fails.
+                // A new profile takes its range from the first instrument of this type; without one,
+                // UUT is null and the range is left unset.
                 var UUT = testConfiguration.UUTObjects.FirstOrDefault() as FLOWDeltaPressureFlowmetersGaugeInfo;
                 var p = new FLOWDeltaPressureFlowmetersCalibrationProfile();
                 p.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 p.SetPointNumber = 5;
                 p.Cycles = 1;
                 p.IsAsFoundSaveOption = true;
-                p.InputSignalURV = UUT.InputUpValue;
-                p.InputSignalLRV = UUT.InputDownValue;
-                p.InputSignalUnit = UUT.InputUnitStr;
+                if (UUT != null)
+                {
+                    p.InputSignalURV = UUT.InputUpValue;
+                    p.InputSignalLRV = UUT.InputDownValue;
+                    p.InputSignalUnit = UUT.InputUnitStr;
+                }
                 DataAccess.GlobalDAO.GetEnvironmentInfo(p);
                 p.CalibrationDate = System.DateTime.Now;
                 p.Verifier = GlobalParam.Instance.LoginUser.FullName;
