@@ -18,8 +18,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             if (Profile == null)
             {
-                // A new profile needs a first instrument of this type; without one, UUT is null
-                // and reading its range fails.
+                // A new profile takes its range from the first instrument of this type; without one,
+                // UUT is null and the range is left unset.
                 var UUT = testConfiguration.UUTObjects.FirstOrDefault() as LOOPIndicatorsGaugeInfo;
                 var p = new LOOPIndicatorsCalibrationProfile();
                 p.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
@@ -28,9 +28,12 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 p.IsAsFoundSaveOption = true;
                 // The input range is taken from the instrument's output values, not its input
                 // values as on the flow screens.
-                p.InputSignalURV = UUT.OutputUpValue;
-                p.InputSignalLRV = UUT.OutputDownValue;
-                p.InputSignalUnit = UUT.OutputUnitStr;
+                if (UUT != null)
+                {
+                    p.InputSignalURV = UUT.OutputUpValue;
+                    p.InputSignalLRV = UUT.OutputDownValue;
+                    p.InputSignalUnit = UUT.OutputUnitStr;
+                }
                 DataAccess.GlobalDAO.GetEnvironmentInfo(p);
                 p.CalibrationDate = System.DateTime.Now;
                 p.Verifier = GlobalParam.Instance.LoginUser.FullName;
