@@ -1247,6 +1247,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath8, "CalibritionProcessParam", "ControllerAutoCalibrationSwitchToleranceDivide", (Profile as ElectricContactPressureGaugeCalibrationProfile).ControllerAutoCalibrationSwitchToleranceDivide.ToString());
 					INIFile.WriteINIValue(iniPath8, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath8, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath8, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath8, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath8, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath8, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 					//环境参数超限报警设定
@@ -1290,6 +1292,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
 					INIFile.WriteINIValue(iniPath2, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath2, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath2, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath2, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath2, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath2, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 					//环境参数超限报警设定
@@ -1438,6 +1442,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
 					INIFile.WriteINIValue(iniPath6, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath6, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath6, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath6, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath6, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath6, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 					//环境参数超限报警设定
@@ -1466,6 +1472,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath7, "BusinessType", "Type", BusinessType.TypeID.ToString());
 					INIFile.WriteINIValue(iniPath7, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath7, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath7, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath7, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath7, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath7, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 					//环境参数超限报警设定
@@ -1645,6 +1653,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath13, "BusinessType", "Type", BusinessType.TypeID.ToString());
 					INIFile.WriteINIValue(iniPath13, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath13, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath13, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath13, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath13, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath13, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 
@@ -1687,6 +1697,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath14, "CalibritionProcessParam", "ElectricalSignalAmplitudeRangeUnit", bpsp.ElectricalSignalAmplitudeRangeUnit);
 					INIFile.WriteINIValue(iniPath14, "JudgeStable", "StabilityParameter", (Profile as PressureCalibrationProfile).StabilityParameter.ToString());
 					INIFile.WriteINIValue(iniPath14, "JudgeStable", "AllowDeviationParameter", (Profile as PressureCalibrationProfile).AllowDeviationParameter.ToString());
+					INIFile.WriteINIValue(iniPath14, "JudgeStable", "IsEnableNegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+					INIFile.WriteINIValue(iniPath14, "JudgeStable", "NegativeAllowDeviationParameter", (Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter.ToString());
 					INIFile.WriteINIValue(iniPath14, "JudgeStable", "LimitDataSize", (Profile as PressureCalibrationProfile).LimitDataSize.ToString());
 					INIFile.WriteINIValue(iniPath14, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 					//环境参数超限报警设定
