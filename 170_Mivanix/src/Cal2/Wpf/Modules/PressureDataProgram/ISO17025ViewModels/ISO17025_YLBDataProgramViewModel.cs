@@ -960,16 +960,17 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
 
             var pInfo = CalRecord.UUTInfo as PressureTransmitterInfo;
+            var oldSegmentAccuracy = pInfo.Accuracy.SegmentAccuracy;
             NewCustomAccuracyViewModel vm = new NewCustomAccuracyViewModel(pInfo) { Title = title };
 
             bool? dialogReuslt = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
 
-            // When the dialog result is not accepted, the segmented accuracy is cleared. When
+            // When the dialog result is not accepted, the old segmented accuracy is kept. When
             // accepted, the dialog's segments are copied and the UUT info is handed again to each
             // data set.
-            if (!dialogReuslt.HasValue && !dialogReuslt.Value)
+            if (!dialogReuslt.HasValue || !dialogReuslt.Value)
             {
-                pInfo.Accuracy.SegmentAccuracy = null;
+                pInfo.Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
             else
             {
