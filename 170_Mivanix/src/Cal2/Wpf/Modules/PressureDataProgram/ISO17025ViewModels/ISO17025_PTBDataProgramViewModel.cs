@@ -1089,13 +1089,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
+            var oldSegmentAccuracy = (CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy;
             var viewModel = new Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels.NewCustomAccuracyViewModel(CalRecord.UUTInfo as DialPressureGaugeInfo) { Title = title };
 
             //Transform.CalInfo.SegmentAccuracy 为 null 的处理
             var result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewModel);
-            if (!result.HasValue && !result.Value)
+            if (!result.HasValue || !result.Value)
             {
-                (CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
             else
             {
