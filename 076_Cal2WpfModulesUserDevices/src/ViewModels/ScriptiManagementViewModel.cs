@@ -148,7 +148,11 @@ namespace Cal2.Wpf.Modules.UserDevices.ViewModels
                 object result = scriptEngine.Run(SelectedScriptMethod.EntryMethod, inputParameters.ToArray(), SelectedScriptMethod.ScriptCode);
                 TestResult = result != null ? result.ToString() : "";
             }
-            catch { }
+            catch (System.Exception e)
+            {
+                TestResult = "";
+                ExceptionHelper.HandleException(e);
+            }
         }
 
         private void Add()
