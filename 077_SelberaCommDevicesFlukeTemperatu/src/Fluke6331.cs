@@ -121,7 +121,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                 cmds.Add(Execute(ModeUnitClass.F));
 
             //设置指令
-            cmds.Add(Execute("sr=" + temperature.Value));
+            cmds.Add(Execute("sr=" + temperature.Value.DoubleToICString()));
 
             //读取
             var response = GetScanRate();
@@ -174,7 +174,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
                 // does not parse gives Fault2003.
                 var temperatureStrs = resStr.Split(' ');
                 double val = double.NaN;
-                if (temperatureStrs.Count() == 0 || !double.TryParse(temperatureStrs[0], out val))
+                if (temperatureStrs.Count() == 0 || !temperatureStrs[0].ICStringToDouble(out val))
                 {
                     errorCode = iErrorCode.Fault2003;
                     return false;
