@@ -81,7 +81,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             if (targetT.Unit != TemperatureUnit.C &&
                targetT.Unit != TemperatureUnit.F)
             {
-                targetTChecked = targetT.ToUnit(TemperatureUnit.C);
+                targetTChecked = targetT.ToUnit_Span(TemperatureUnit.C);
             }
             // Rounded to three decimals so the sent value can equal the readback, e.g. 1.23456 is
             // sent as 1.235.
