@@ -110,7 +110,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             // Units other than C and F are converted to C. C and F are sent as given, with a unit
             // command first.
             if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F)
-                temperature = targetT.ToUnit(TemperatureUnit.C);
+                temperature = targetT.ToUnit_Span(TemperatureUnit.C);
 
             //温度值保留三位小数
             temperature.Value = iAnalyzer.FixedLengthRound(temperature.Value, 3);
