@@ -80,7 +80,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
 
             Temperature temp = targetT;
             // The well only accepts C or F, so any other unit is converted to C first.
-            if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F) temp = targetT.ToUnit(TemperatureUnit.C);
+            if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F) temp = targetT.ToUnit_Span(TemperatureUnit.C);
 
             // The rate is rounded to one decimal, and the read-back is compared against this
             // rounded value, e.g. 0.537 becomes 0.5.
