@@ -101,7 +101,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
             if (Temperature.IsEmpty(targetT)) return new iResponse(results, iErrorCode.Fault4000);
 
             Temperature temp = targetT;
-            if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F) temp = targetT.ToUnit(TemperatureUnit.C);
+            if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F) temp = targetT.ToUnit_Span(TemperatureUnit.C);
 
             temp.Value = iAnalyzer.Round(temp.Value, 1);
 
