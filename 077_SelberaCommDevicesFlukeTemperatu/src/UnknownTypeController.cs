@@ -1096,7 +1096,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             var tempTarT = targetT;
             if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F)
             {
-                tempTarT = targetT.ToUnit(TemperatureUnit.C);
+                tempTarT = targetT.ToUnit_Span(TemperatureUnit.C);
             }
 
             //保证精度相同
@@ -1105,7 +1105,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             //保证温度单位相同
             SetTemperatureUnit(tempTarT.Unit);
 
-            results.Add(Execute("sr=" + tempTarT.Value.ToString()));
+            results.Add(Execute("sr=" + DataConverter.DoubleToICString(tempTarT.Value)));
 
             //确认控速是否设置成功
             var currentSetTemp = GetScanRateNonSCPI();
@@ -1130,7 +1130,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             var tempTarT = targetT;
             if (targetT.Unit != TemperatureUnit.C && targetT.Unit != TemperatureUnit.F)
             {
-                tempTarT = targetT.ToUnit(TemperatureUnit.C);
+                tempTarT = targetT.ToUnit_Span(TemperatureUnit.C);
             }
 
             //保证精度相同
@@ -1139,7 +1139,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
             //保证温度单位相同
             SetTemperatureUnit(tempTarT.Unit);
 
-            results.Add(Execute("SOUR:RATE " + tempTarT.Value.ToString()));
+            results.Add(Execute("SOUR:RATE " + DataConverter.DoubleToICString(tempTarT.Value)));
 
             //确认控速是否设置成功
             var currentSetTemp = GetScanRateSCPI();
