@@ -902,6 +902,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     IsShowTemperatureCoefficientResult = false;
 
                     TestItemOfTemperatureCoefficientPorcess();
+                    profile.Points = PressureSetPoints;
 
                     //只计算表格中的有效数据
                     foreach (var item in allTestData)
@@ -954,6 +955,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     #endregion
 
                     TestItemOfBarometricErrorPorcess();
+                    profile.Points = PressureSetPoints;
 
                     //只计算表格中的有效数据
                     foreach (var testData in allTestData)
@@ -1003,6 +1005,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     #endregion
 
                     bool result = TestItemOfSupplementaryCorrectionValueProcess();
+                    profile.Points = PressureSetPoints;
                     // A false result means the run was stopped. The program status is not set to
                     // Finished in that case.
                     if (!result) return;
@@ -2720,7 +2723,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             }
 
             // AsFound data is preferred, and AsLeft is used only when no AsFound data was loaded.
-            if (testPanelViewModel.UUTTestData == null && clonedCalibrationRecord.SourceCalData.AsFoundData != null && clonedCalibrationRecord.SourceCalData.AsFoundData.Length > 0)
+            if (testPanelViewModel.UUTTestData == null && clonedCalibrationRecord?.SourceCalData.AsFoundData != null && clonedCalibrationRecord.SourceCalData.AsFoundData.Length > 0)
             {
                 if (clonedCalibrationRecord.AsFoundData != null)
                 {
@@ -2728,7 +2731,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                 }
             }
 
-            if (testPanelViewModel.UUTTestData == null && clonedCalibrationRecord.SourceCalData.AsLeftData != null && clonedCalibrationRecord.SourceCalData.AsLeftData.Length > 0)
+            if (testPanelViewModel.UUTTestData == null && clonedCalibrationRecord?.SourceCalData.AsLeftData != null && clonedCalibrationRecord.SourceCalData.AsLeftData.Length > 0)
             {
                 if (clonedCalibrationRecord.AsLeftData != null)
                 {
