@@ -632,10 +632,9 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                             if (solutionDevice != null)
                             {
                                 {
-                                    // The using block disposes solutionDevice when this block
-                                    // ends, even when it was kept as WorkingDigitalPressureGauge's
-                                    // CommInstance.
-                                    using (solutionDevice)
+                                    // solutionDevice is disposed when this block ends, unless it
+                                    // is kept as WorkingDigitalPressureGauge's CommInstance.
+                                    try
                                     {
                                         CommunicationConfiguration config = null;
                                         if (DUTCommunicationConfig.CommTypeID == Device.Communications.CommunicationMode.Network.ID)
@@ -684,6 +683,13 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                                 DUTConnectStatus = ModuleBase.Configuration.CommunicatibleDeviceConnectStatus.ConnectionFailed;
                                                 solutionDevice.Close();
                                             }
+                                        }
+                                    }
+                                    finally
+                                    {
+                                        if (WorkingDigitalPressureGauge != configurableDevice)
+                                        {
+                                            solutionDevice.Dispose();
                                         }
                                     }
                                 }
