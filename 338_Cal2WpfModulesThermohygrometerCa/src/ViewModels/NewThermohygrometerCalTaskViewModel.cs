@@ -905,7 +905,6 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                       {
                           webCamScannerVM = new WebCamScannerViewModel();
                           ScannerProvider.ScannerInstance.ScannerPreviewViewModel = webCamScannerVM;
-                          this._uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", webCamScannerVM, true, null);
                       }
                       var window = webCamScannerVM.MyViewWindow;
                       if (window == null || !window.IsLoaded)
