@@ -673,12 +673,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         Cal2.DataAccess.ScannerProvider.ScannerInstance.ScannerPreviewViewModel = scannerViewModel;
                         // A new view model is stored on the scanner first, so later calls reuse it
                         // instead of opening a second window.
-                        _uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", scannerViewModel, true, null);
                     }
 
                     Window scannerWindow = scannerViewModel.MyViewWindow;
-                    // A window that was closed or never loaded is shown again; this can follow the
-                    // Show just above.
+                    // A new view model has no window yet; a window that was closed or never
+                    // loaded is shown again.
                     if (scannerWindow == null || !scannerWindow.IsLoaded)
                     {
                         _uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", scannerViewModel, true, null);
