@@ -1543,7 +1543,6 @@ namespace Cal2.Wpf.App.ViewModel
                     {
                         webCamScanner = new WebCamScannerViewModel();
                         ScannerProvider.ScannerInstance.ScannerPreviewViewModel = webCamScanner;
-                        _uiVisualizer.Show("Cal2UI_Scan_WebCamScannerView", webCamScanner);
                     }
 
                     var window = webCamScanner.MyViewWindow;
