@@ -743,6 +743,8 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 
                     this.DispatcherBeginInvoke(() =>
                     {
+                        try
+                        {
                         UUTView uutType = new UUTView() { IsTemplate = false };
                         this.UUTList = new ObservableCollection<UUTView>();
                         // Any rows already on screen are dropped before the new page loads, so
@@ -760,17 +762,22 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                         // UUTSelectedItems is always rebuilt with one element. When nothing was
                         // found, that element is null, and OK passes it to GetUUTByUUTView.
                         UUTSelectedItems = new ObservableCollection<UUTView>() { UUTSelectedItem };                        
+                        }
+                        catch (Exception ex)
+                        {
+                            ExceptionHelper.HandleException(ex);
+                        }
+                        finally
+                        {
+                            // The busy flag is cleared when the query on the UI thread is done.
+                            this.IsWaittingStatus = false;
+                        }
                     });
                 }
                 catch (Exception ex)
                 {
-                    ExceptionHelper.HandleException(ex);
-                }
-                finally
-                {
-                    // The finally block clears the busy flag as soon as the work is queued, not
-                    // when it is done. The query itself still runs later on the UI thread.
                     this.IsWaittingStatus = false;
+                    ExceptionHelper.HandleException(ex);
                 }
             });
 
