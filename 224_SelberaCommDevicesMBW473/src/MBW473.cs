@@ -85,7 +85,7 @@ namespace Selbera.Comm.Devices.MBW473
                 if (base.AnalyseResult(out ans, out failMsg, result))
                 {
                     double temp = 0;
-                    if (double.TryParse(ans, out temp))
+                    if (double.TryParse(ans, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temp))
                         return new iResponse<Temperature>(results, new Temperature(temp, TemperatureUnit.C));
                 }
 
@@ -114,7 +114,7 @@ namespace Selbera.Comm.Devices.MBW473
                 if (base.AnalyseResult(out ans, out failMsg, result))
                 {
                     double humi = 0;
-                    if (double.TryParse(ans, out humi))
+                    if (double.TryParse(ans, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out humi))
                         return new iResponse<Humidity>(results, new Humidity(humi, HumidityUnit.RH));
                 }
 
@@ -141,7 +141,7 @@ namespace Selbera.Comm.Devices.MBW473
                 if (base.AnalyseResult(out ans, out failMsg, result))
                 {
                     double temp = 0;
-                    if (double.TryParse(ans, out temp))
+                    if (double.TryParse(ans, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out temp))
                         return new iResponse<Temperature>(results, new Temperature(temp, TemperatureUnit.C));
                 }
 
