@@ -616,10 +616,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                                 if (hasUpData)
                                 {
-                                    // The as-left points are constructed with AsFoundData as their
-                                    // test data, so their ReferenceDecimalDigits come from that
-                                    // object.
-                                    var upPoint = new PressureTransmitterSetPointData(calibrationRecord.AsFoundData, point);
+                                    // The as-left points are constructed with AsLeftData as their
+                                    // test data.
+                                    var upPoint = new PressureTransmitterSetPointData(calibrationRecord.AsLeftData, point);
 
                                     upPoint.SequenceNumber = i % singleCalPoints + 1;
 
@@ -658,7 +657,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                                 if (hasDownData)
                                 {
-                                    var downPoint = new PressureTransmitterSetPointData(calibrationRecord.AsFoundData, point);
+                                    var downPoint = new PressureTransmitterSetPointData(calibrationRecord.AsLeftData, point);
 
                                     downPoint.SequenceNumber = (2 * singleCalPoints) - i % singleCalPoints;
 
