@@ -398,7 +398,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             point.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
                             if (alloUp)
                             {
-                                var upData = new DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, point);
+                                var upData = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, point);
                                 upData.SequenceNumber = j % count + 1;
                                 upData.CycleIndex = i + 1;
                                 upData.CalibrationPoint = point;
@@ -415,7 +415,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
                             if (alloDown)
                             {
-                                var downData = new DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, point);
+                                var downData = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, point);
                                 downData.SequenceNumber = 2 * count - j % count;
                                 downData.CycleIndex = i + 1;
                                 downData.CalibrationPoint = point;
