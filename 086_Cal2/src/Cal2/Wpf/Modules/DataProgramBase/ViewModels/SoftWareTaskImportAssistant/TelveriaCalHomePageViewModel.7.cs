@@ -409,12 +409,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
                         }
 
-                        for (int x = 0; x < upAsFoundList.Count; x++)
+                        for (int x = 0; x < Math.Max(upAsFoundList.Count, downAsFoundList.Count); x++)
                         {
                             // Pairs are built by position, so the up and down lists must line up
-                            // one to one. When up readings are absent, upAsFoundList stays empty
-                            // and this loop adds no pairs for the cycle. When down readings are
-                            // absent, each pair gets a null down side.
+                            // one to one. When up or down readings are absent, each pair gets a
+                            // null side for them.
                             var upObj = upHave ? upAsFoundList[x] : null;
                             var downObj = DownAsFoundHave ? downAsFoundList[x] : null;
                             var o = new RoundTripIPConvertersSetPointData(calRecord.AsFoundData,
@@ -534,7 +533,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
                         }
 
-                        for (int x = 0; x < upAsFoundList.Count; x++)
+                        for (int x = 0; x < Math.Max(upAsFoundList.Count, downAsFoundList.Count); x++)
                         {
                             var upObj = upHave ? upAsFoundList[x] : null;
                             var downObj = DownAsFoundHave ? downAsFoundList[x] : null;
