@@ -181,10 +181,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.CalibrationInfo.CalIntervalValue = u.CalInterval != null ? (int?)u.CalInterval : null;
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType != null ? (int?)u.CalIntervalDateType : null;
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // Value throws when the UUT has no calibration interval. The outer catch then
-                // shows the import-failed message and returns null.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
-                    calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
+                        calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
                 //添加行业规范
                 if (calibrationRecord.UUTConfiguration.IndustryNorms != null && calibrationRecord.UUTConfiguration.IndustryNorms.Count > 0)
