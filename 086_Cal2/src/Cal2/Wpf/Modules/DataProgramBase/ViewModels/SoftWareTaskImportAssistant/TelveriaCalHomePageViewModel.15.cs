@@ -77,10 +77,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 returnValue.CalibrationInfo.CalIntervalDateType =
                     (int?)u.CalIntervalDateType;
                 returnValue.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws when the UUT has no interval. The outer catch then
-                // turns that into a failed import and a null record.
-                returnValue.CalibrationInfo.DueDate =
-                    CalibrationIntervalDateType.GetCalRecordDueDatetime(returnValue.CalibrationInfo.CalibrationDate, returnValue.CalibrationInfo.CalIntervalValue.Value, returnValue.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (returnValue.CalibrationInfo.CalIntervalValue.HasValue)
+                    returnValue.CalibrationInfo.DueDate =
+                        CalibrationIntervalDateType.GetCalRecordDueDatetime(returnValue.CalibrationInfo.CalibrationDate, returnValue.CalibrationInfo.CalIntervalValue.Value, returnValue.CalibrationInfo.CalIntervalDateTypeObject);
 
                 returnValue.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(returnValue.UUTInfo.UUTType);
 
