@@ -84,7 +84,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 //初始化CalibrationInfo 的CalIntervalTypes属性
                 registeredData.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 //设置CalibrationInfo 的DueDate属性
-                registeredData.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(registeredData.CalibrationInfo.CalibrationDate, registeredData.CalibrationInfo.CalIntervalValue.Value, registeredData.CalibrationInfo.CalIntervalDateTypeObject);
+                if (registeredData.CalibrationInfo.CalIntervalValue.HasValue)
+                    registeredData.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(registeredData.CalibrationInfo.CalibrationDate, registeredData.CalibrationInfo.CalIntervalValue.Value, registeredData.CalibrationInfo.CalIntervalDateTypeObject);
                 //设置校准记录的UUTConfiguration属性
                 registeredData.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(registeredData.UUTInfo.UUTType);
                 //处理NormLimitCalItemsList还有DefaultCalItemsList
