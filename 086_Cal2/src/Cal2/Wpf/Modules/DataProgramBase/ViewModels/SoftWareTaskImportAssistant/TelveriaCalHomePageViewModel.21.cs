@@ -81,9 +81,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calRecord.CalibrationInfo.CalIntervalValue = u.CalInterval;
                 calRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;
                 calRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // Value is read without a check, so a UUT with no calibration interval throws and
-                // the conversion fails.
-                calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (calRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
 
                 #endregion
