@@ -104,13 +104,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 SetRecordNo(calrecord, task);
                 //校准周期
                 calrecord.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? (int?)null : (int)u.CalInterval;
-                // Both interval fields stay null when the UUT has none, but the due-date line
-                // below reads CalIntervalValue.Value, which throws on null and sends the whole
-                // import to the outer catch.
+                // Both interval fields stay null when the UUT has none, and the due date below is
+                // then left unset.
                 calrecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? (int?)null : (int)u.CalIntervalDateType;
                 calrecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 //有效期
-                calrecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calrecord.CalibrationInfo.CalibrationDate, calrecord.CalibrationInfo.CalIntervalValue.Value, calrecord.CalibrationInfo.CalIntervalDateTypeObject);
+                if (calrecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calrecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calrecord.CalibrationInfo.CalibrationDate, calrecord.CalibrationInfo.CalIntervalValue.Value, calrecord.CalibrationInfo.CalIntervalDateTypeObject);
                 #endregion
                 #region 记录基础信息
                 //获取默认校准配置
