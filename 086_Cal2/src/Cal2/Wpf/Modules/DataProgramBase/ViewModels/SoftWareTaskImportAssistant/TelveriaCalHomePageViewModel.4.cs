@@ -90,9 +90,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 cr.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? null : (int?)u.CalInterval.Value;
                 cr.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? null : (int?)u.CalIntervalDateType.Value;
                 cr.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws when the instrument has no calibration interval.
-                // The outer catch then turns the whole import into a failed one that returns null.
-                cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (cr.CalibrationInfo.CalIntervalValue.HasValue)
+                    cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);
 
                 // The default profile for the gauge type must be initialised and its item settings
                 // loaded before CalibrationItemList is read on the next lines.
