@@ -228,11 +228,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 //加载校准间隔时间（年月日时分秒）下拉数据列表
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
 
-                // CalIntervalValue.Value throws when the unit has no interval. That sends the
-                // whole task to the outer catch, so it is reported as failed.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
-                    calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
-                    calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+                        calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
+                        calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
                 // The first norm supplies the record's code and name. All norms are copied into
                 // the serializable list.
