@@ -223,7 +223,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // The due date is derived from the calibration date plus the UUT interval. This
                 // uses the interval value and type just copied from the UUT, so these assignments
                 // must stay above it.
-                ret.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(ret.CalibrationInfo.CalibrationDate, ret.CalibrationInfo.CalIntervalValue.Value, ret.CalibrationInfo.CalIntervalDateTypeObject);
+                if (ret.CalibrationInfo.CalIntervalValue.HasValue)
+                    ret.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(ret.CalibrationInfo.CalibrationDate, ret.CalibrationInfo.CalIntervalValue.Value, ret.CalibrationInfo.CalIntervalDateTypeObject);
 
                 // The first norm supplies the record's norm code and name. All norms are copied
                 // into the serializable list.
