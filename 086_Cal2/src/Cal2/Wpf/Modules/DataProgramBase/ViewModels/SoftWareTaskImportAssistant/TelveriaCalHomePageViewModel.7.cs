@@ -205,7 +205,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 // The due date is derived from the calibration date plus the interval. For
                 // example, 12 Months from the calibration date gives a date one year later.
-                calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                if (calRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calRecord.CalibrationInfo.CalibrationDate, calRecord.CalibrationInfo.CalIntervalValue.Value, calRecord.CalibrationInfo.CalIntervalDateTypeObject);
                 // The first industry norm of the profile becomes the record's norm code and name.
                 // The whole list is copied into serializable form.
                 if (calRecord.UUTConfiguration.IndustryNorms != null && calRecord.UUTConfiguration.IndustryNorms.Count > 0)
