@@ -210,9 +210,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.CalibrationInfo.CalIntervalValue = u.CalInterval;
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalInterval must have a value. A null interval throws here and the whole import
-                // returns null.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
 
                 // The first industry norm of the profile becomes the record's norm. All norms are
