@@ -197,9 +197,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.CalibrationInfo.CalIntervalValue = u.CalInterval.HasValue == false ? null : (int?)u.CalInterval;
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType.HasValue == false ? null : (int?)u.CalIntervalDateType;
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalInterval is required here. If the UUT has none, Value throws, and the import
-                // then fails through the outer catch.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
 
                 //Calibration Item Information 校准项
