@@ -101,11 +101,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 record.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;
 
                 record.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // CalIntervalValue.Value throws if the UUT has no interval, which sends the import
-                // to the failure path. For example, a 12-month interval from a date of 1 March
-                // gives a due date computed by GetCalRecordDueDatetime for 12 months later.
-                record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, record.CalibrationInfo.CalIntervalValue.Value,
-                    record.CalibrationInfo.CalIntervalDateTypeObject);
+                // The due date is set only when the UUT has a calibration interval.
+                if (record.CalibrationInfo.CalIntervalValue.HasValue)
+                    record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, record.CalibrationInfo.CalIntervalValue.Value,
+                        record.CalibrationInfo.CalIntervalDateTypeObject);
 
                 // The default profile for this UUT type drives the calibration items, the industry
                 // norms and the StandardType check that gates all data import below.
