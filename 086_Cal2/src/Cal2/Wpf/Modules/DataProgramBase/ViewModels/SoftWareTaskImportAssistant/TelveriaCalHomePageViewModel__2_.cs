@@ -69,10 +69,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 cr.CalibrationInfo.CalIntervalValue = u.CalInterval;
                 cr.CalibrationInfo.CalIntervalDateType = (int?)u.CalIntervalDateType;
                 cr.CalibrationInfo.CalIntervalTypes = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetData();
-                // The due date is computed from the calibration date and the UUT's interval.
-                // CalIntervalValue.Value throws if the UUT has no interval, and that fails the
-                // import.
-                cr.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);   //下次校准日期
+                // The due date is set only when the UUT has a calibration interval.
+                if (cr.CalibrationInfo.CalIntervalValue.HasValue)
+                    cr.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, cr.CalibrationInfo.CalIntervalValue.Value, cr.CalibrationInfo.CalIntervalDateTypeObject);   //下次校准日期
 
                 //UUT和校准项主键ID
                 cr.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(cr.UUTInfo.UUTType);
