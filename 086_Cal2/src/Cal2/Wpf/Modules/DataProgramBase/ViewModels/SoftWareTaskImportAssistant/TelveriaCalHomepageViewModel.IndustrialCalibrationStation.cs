@@ -162,15 +162,15 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 SetRecordNo(newRecord,task);
 
-                // A null CalInterval makes .Value in the due-date call throw. The outer catch then
-                // reports the task as failed.
+                // A null CalInterval leaves the due date unset.
                 newRecord.CalibrationInfo.CalIntervalValue = (int?)u.CalInterval;
                 newRecord.CalibrationInfo.CalIntervalDateType = (int?)u.CalIntervalDateType;
                 newRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                newRecord.CalibrationInfo.DueDate =
-                    CalibrationIntervalDateType.GetCalRecordDueDatetime(newRecord.CalibrationInfo.CalibrationDate,
-                        newRecord.CalibrationInfo.CalIntervalValue.Value,
-                        newRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                if (newRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                    newRecord.CalibrationInfo.DueDate =
+                        CalibrationIntervalDateType.GetCalRecordDueDatetime(newRecord.CalibrationInfo.CalibrationDate,
+                            newRecord.CalibrationInfo.CalIntervalValue.Value,
+                            newRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
 
                 // The first norm becomes the record's code and name, while the full list is copied
