@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Net;
+using System.Text;
 using System.Threading;
 using Selbera.Comm.Devices.Edgetech;
 using Xunit;
@@ -33,6 +34,29 @@ namespace Cal2.Tests.Comm
                 {
                     Thread.CurrentThread.CurrentCulture = culture;
                     meter.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void MirrorReadingsAreTakenWithThePointDecimalUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (StandInInstrument instrument = StandInInstrument.Text('\n', Encoding.ASCII,
+                command => command == "Tx?" ? "23.45\n" : command == "RH?" ? "45.67\n" : null))
+            {
+                Selbera.Comm.Devices.MBW373.MBW373 mirror = new Selbera.Comm.Devices.MBW373.MBW373(IPAddress.Loopback, instrument.Port);
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+
+                    Assert.Equal(23.45, mirror.GetCurTemp().Result.Value, 6);
+                    Assert.Equal(45.67, mirror.GetCurHumi().Result.Value, 6);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    mirror.Close();
                 }
             }
         }
