@@ -640,13 +640,13 @@ namespace Cal2.Device.PGC2
             }
             else if (config.CommunicationMode == CommunicationMode.USB)
             {
-                // Vid and Pid are parsed as hexadecimal 16-bit values; empty or out-of-range
-                // strings throw in Convert.ToUInt16.
+                // Vid and Pid are parsed as hexadecimal 16-bit values; an empty one is passed as 0,
+                // an out-of-range one throws in Convert.ToUInt16.
                 if (string.IsNullOrEmpty(config.Pid) && string.IsNullOrEmpty(config.Vid) && string.IsNullOrEmpty(config.Location))
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ISolutionDeviceInterface.CommSettings = new UsbCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
+                ISolutionDeviceInterface.CommSettings = new UsbCommSettings(string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
             {
