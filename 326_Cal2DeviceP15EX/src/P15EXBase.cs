@@ -543,8 +543,8 @@ namespace Cal2.Device.P15EX
                 }
 
                 ((IDevice)this.ISolutionDeviceInterface).CommSettings = new UsbCommSettings(
-                    Convert.ToUInt16(config.Vid, 16),
-                    Convert.ToUInt16(config.Pid, 16),
+                    string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16),
+                    string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16),
                     config.Location);
             }
         }
