@@ -421,13 +421,13 @@ namespace Cal2.Device.P21
             else if (config.CommunicationMode == CommunicationMode.USB)
             {
                 // With no Pid, Vid or Location given, the serial settings are copied from config.
-                // Convert.ToUInt16(null, 16) returns 0, so the UsbCommSettings below then gets
+                // An empty Vid or Pid is passed as 0, so the UsbCommSettings below then gets
                 // zero IDs.
                 if (string.IsNullOrEmpty(config.Pid) && string.IsNullOrEmpty(config.Vid) && string.IsNullOrEmpty(config.Location))
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ISolutionDeviceInterface.CommSettings = new UsbCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
+                ISolutionDeviceInterface.CommSettings = new UsbCommSettings(string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
             {
