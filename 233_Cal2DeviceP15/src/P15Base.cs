@@ -351,10 +351,9 @@ namespace Cal2.Device.P15
                 {
                     SerialPortConfig = config.SerialPortConfig;
                 }
-                // Vid and Pid are parsed as hexadecimal. Convert.ToUInt16 with base 16 returns 0
-                // for a null string.
+                // Vid and Pid are parsed as hexadecimal; an empty one is passed as 0.
                 ISolutionDeviceInterface.CommSettings = new UsbCommSettings(
-                    Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
+                    string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
             {
