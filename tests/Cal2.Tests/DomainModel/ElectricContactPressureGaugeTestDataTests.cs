@@ -15,6 +15,7 @@ namespace Cal2.Tests.DomainModel
     /// The switch points of an electric contact pressure gauge record (054's
     /// ElectricContactPressureGauge_TestData), judged as each point is calculated.
     /// </summary>
+    [Collection("ModuleBase")]
     public class ElectricContactPressureGaugeTestDataTests
     {
         [Fact]

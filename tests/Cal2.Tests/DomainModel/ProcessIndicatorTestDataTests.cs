@@ -11,6 +11,7 @@ namespace Cal2.Tests.DomainModel
     /// The calibration records of process loop instruments (054): an RTD indicator and a signal
     /// isolator, graded from the readings entered at each point.
     /// </summary>
+    [Collection("ModuleBase")]
     public class ProcessIndicatorTestDataTests
     {
         [Fact]

@@ -12,6 +12,7 @@ namespace Cal2.Tests.DomainModel
     /// The verdict of one set point of a process record (054): an analogue temperature indicator
     /// (JJG 951-2000) and a temperature switch, from the readings entered at that point.
     /// </summary>
+    [Collection("ModuleBase")]
     public class ProcessSwitchAndIndicatorPointTests
     {
         [Fact]

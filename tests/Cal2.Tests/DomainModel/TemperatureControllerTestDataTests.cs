@@ -12,6 +12,7 @@ namespace Cal2.Tests.DomainModel
     /// The calibration record of a temperature controller (054): its tolerance from the accuracy
     /// and span, and the reading error and result from the readings entered at each point.
     /// </summary>
+    [Collection("ModuleBase")]
     public class TemperatureControllerTestDataTests
     {
         private static Pro_TemperatureController_TestData NewRecord()
