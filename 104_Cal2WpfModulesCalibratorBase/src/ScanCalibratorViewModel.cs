@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         private CommunicationConfiguration commConfig = null;
         private List<int> _BaudrateList = new List<int> { 4800, 9600, 14400, 19200, 38400, 57600, 115200 };
         private List<int> _DataBitsList = new List<int> { 5, 6, 7, 8 };
-        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.One, StopBits.Two, StopBits.OnePointFive };
         private List<Parity> _ParityList = new List<Parity> { Parity.None, Parity.Even, Parity.Mark, Parity.Odd, Parity.Space };
         private SerialPortConfig _SerialPortConfig = new SerialPortConfig() { Baudrate = 9600, DataBits = 8, StopBits = StopBits.Two, Parity = Parity.None };
         private string _ScanMessage;
