@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
             set { SetPropertyValue(ref _DataBitsList, value, nameof(DataBitsList)); }
         }
 
-        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.One, StopBits.Two, StopBits.OnePointFive };
         /// <summary>
         /// シリアルポートストップビットリスト。
         /// </summary>
