@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
         }
 
 
-		private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+		private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.One, StopBits.Two, StopBits.OnePointFive };
 
         /// <summary>
         /// Gets/sets StopBitsList
