@@ -310,7 +310,6 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
         private List<StopBits> _StopBitsList = new List<StopBits>()
         {
-            StopBits.None,
             StopBits.One,
             StopBits.Two,
             StopBits.OnePointFive,
