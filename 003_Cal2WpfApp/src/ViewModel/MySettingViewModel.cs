@@ -491,7 +491,6 @@ namespace Cal2.Wpf.App.ViewModel
 
         private List<StopBits> _StopBitsList = new List<StopBits>()
         {
-            StopBits.None,
             StopBits.One,
             StopBits.Two,
             StopBits.OnePointFive
