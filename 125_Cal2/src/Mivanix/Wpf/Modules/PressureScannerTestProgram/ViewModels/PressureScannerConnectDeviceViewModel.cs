@@ -560,7 +560,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         private string _SelectedSerialPort;
         private List<int> _BaudrateList = new List<int>() { 4800, 9600, 14400, 19200, 38400, 57600, 115200 };
         private List<int> _DataBitsList = new List<int>() { 5, 6, 7, 8 };
-        private List<StopBits> _StopBitsList = new List<StopBits>() { System.IO.Ports.StopBits.None, System.IO.Ports.StopBits.One, System.IO.Ports.StopBits.Two, System.IO.Ports.StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits>() { System.IO.Ports.StopBits.One, System.IO.Ports.StopBits.Two, System.IO.Ports.StopBits.OnePointFive };
         private List<Parity> _ParityList = new List<Parity>() { System.IO.Ports.Parity.None, System.IO.Ports.Parity.Even, System.IO.Ports.Parity.Mark, System.IO.Ports.Parity.Odd, System.IO.Ports.Parity.Space };
         private SerialPortConfig _SerialPortParam = new SerialPortConfig() { Baudrate = 9600, DataBits = 8, StopBits = System.IO.Ports.StopBits.One, Parity = System.IO.Ports.Parity.None };
 
