@@ -101,7 +101,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             BaudrateList = new List<int>() { 300, 600, 1200, 2400, 4800, 9600, 14400, 19200, 38400, 57600, 115200 };
             SerialPortList = SerialPort.GetPortNames().ToList();
             DataBitsList = new List<int>() { 5, 6, 7, 8 };
-            StopBitsList = new List<StopBits>() { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+            StopBitsList = new List<StopBits>() { StopBits.One, StopBits.Two, StopBits.OnePointFive };
             ParityList = new List<Parity>() { Parity.None, Parity.Even, Parity.Mark, Parity.Odd, Parity.Space };
         }
 
