@@ -346,7 +346,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                 SetPropertyValue(ref _DataBitsList, value, () => DataBitsList);
             }
         }
-        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.One, StopBits.Two, StopBits.OnePointFive };
         public List<StopBits> StopBitsList
         {
             get
