@@ -290,7 +290,6 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 
         private List<StopBits> _StopBitsList = new List<StopBits>()
         {
-            StopBits.None,
             StopBits.One,
             StopBits.Two,
             StopBits.OnePointFive
