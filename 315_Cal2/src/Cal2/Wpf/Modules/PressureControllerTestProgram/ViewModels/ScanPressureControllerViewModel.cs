@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
         private List<int> _DataBitsList = new List<int>() { 5, 6, 7, 8 };
 
-        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits>() { StopBits.One, StopBits.Two, StopBits.OnePointFive };
 
         private List<Parity> _ParityList = new List<Parity>() { Parity.None, Parity.Even, Parity.Mark, Parity.Odd, Parity.Space };
 
