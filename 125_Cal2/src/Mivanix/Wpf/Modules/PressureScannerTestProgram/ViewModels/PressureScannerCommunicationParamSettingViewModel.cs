@@ -28,10 +28,10 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels {
         private List<int> _BaudrateList = new List<int> { 4800, 9600, 14400, 19200, 38400, 57600, 115200 };
         private List<int> _DataBitsList = new List<int> { 5, 6, 7, 8 };
         /// <summary>
-        /// StopBits.None is listed, but System.IO.Ports.SerialPort rejects it when the value is
+        /// StopBits.None is not listed: System.IO.Ports.SerialPort rejects it when the value is
         /// applied to a port.
         /// </summary>
-        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.None, StopBits.One, StopBits.Two, StopBits.OnePointFive };
+        private List<StopBits> _StopBitsList = new List<StopBits> { StopBits.One, StopBits.Two, StopBits.OnePointFive };
         private List<Parity> _ParityList = new List<Parity> { Parity.None, Parity.Even, Parity.Mark, Parity.Odd, Parity.Space };
         private SerialPortConfig _SerialPortParam = new SerialPortConfig { Baudrate = 9600, DataBits = 8, StopBits = StopBits.One, Parity = Parity.None };
 
