@@ -902,12 +902,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 str = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
 
             PressureGaugeInfo gaugeInfo = CalRecord.UUTInfo as DigitalPressureGaugeInfo;
+            var oldSegmentAccuracy = gaugeInfo.Accuracy.SegmentAccuracy;
             NewCustomAccuracyViewModel viewModel = new NewCustomAccuracyViewModel(gaugeInfo) { Title = str };
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewModel);
             if (result != null && result.Value)
             {
                 // Only the segment table is copied back from the dialog; cancelling the dialog
-                // clears the segments.
+                // keeps the old segments.
                 gaugeInfo.Accuracy.SegmentAccuracy = viewModel.UUT.Accuracy.SegmentAccuracy;
                 if (CalRecord.AsFoundData != null)
                     CalRecord.AsFoundData.UUTInfo = CalRecord.UUTInfo;
@@ -916,7 +917,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             }
             else
             {
-                gaugeInfo.Accuracy.SegmentAccuracy = null;
+                gaugeInfo.Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
         }
 
