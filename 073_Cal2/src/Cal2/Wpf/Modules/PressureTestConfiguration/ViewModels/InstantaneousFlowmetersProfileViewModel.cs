@@ -42,7 +42,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // differs from Range, it is rebuilt from UpValue, DownValue and ValueUnit.
                 var Profile1 = Profile as ProcessCalibrationProfile;
                 var Temp2 = Profile as FLOWInstantaneousFlowmetersCalibrationProfile;
-                if (String.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range)))
+                if (Temp2 != null && (String.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range))))
                 {
                     Profile1.InputSignalURV = Temp2.UpValue;
                     Profile1.InputSignalLRV = Temp2.DownValue;
