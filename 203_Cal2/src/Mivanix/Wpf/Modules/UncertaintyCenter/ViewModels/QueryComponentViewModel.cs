@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
@@ -83,9 +84,9 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         public QueryComponentViewModel(int uutClassID, int uutTypeID, List<string> selectedItems, bool isSystemCompound)
             : this(isSystemCompound)
         {
-            // A component matches when it has no type list, or when its type list contains the ID
-            // text as a substring; for example ID 1 also matches a list holding "12".
-            this.ComponentList = new ObservableCollection<UncertaintyComponent>(ComponentList.Where(t => t.UUTClassificationID == uutClassID && (string.IsNullOrEmpty(t.UUTTypeIDList) || t.UUTTypeIDList.Contains(uutTypeID.ToString()))));
+            // A component matches when it has no type list, or when the ID is one of the IDs in its
+            // type list.
+            this.ComponentList = new ObservableCollection<UncertaintyComponent>(ComponentList.Where(t => t.UUTClassificationID == uutClassID && (string.IsNullOrEmpty(t.UUTTypeIDList) || Regex.Split(t.UUTTypeIDList, @"\D+").Contains(uutTypeID.ToString()))));
             // All is used only to visit every item; the lambda always returns true, so the loop
             // never stops early. Items are marked, never cleared, so stale flags on shared objects
             // stay set.
