@@ -281,7 +281,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             // plain full-span tolerance.
                             fsPercentValue = 100;
                         }
-                        if (fsPercentValue >= 100)
+                        if (fsPercentValue >= 100 || uut.InputSignalURV == null || uut.InputSignalLRV == null)
                         {
                             //参数设置
                             SetFullSpanTolerance(uut, instrumnetRow.Tolerance);
@@ -290,8 +290,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         {
                             uut.SelectedToleranceType = Cal2.MetrologyBase.AccuracyType.Custom;
                             // The split point is that share of the input span. For input 0 to 10
-                            // and 60 percent, totalValue is 6. This line throws if either input
-                            // bound is unset.
+                            // and 60 percent, totalValue is 6. Both input bounds are set on this
+                            // path.
                             double totalValue = Math.Abs(uut.InputSignalURV.Value - uut.InputSignalLRV.Value)* fsPercentValue * 0.01;
                             double upAccuracy;
                             DataConverter.ICStringToDouble(instrumnetRow.Tolerance,out upAccuracy);
@@ -302,10 +302,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             // Two tolerance segments: from LRV up to the split point uses
                             // Tolerance, and from the split point up to URV uses RDTolerance. For
                             // input 0 to 10 at 60 percent, the segments are 0 to 6 and 6 to 10.
-                            // The first segment starts at LRV but the second starts at totalValue,
-                            // which is the span share and is not offset by LRV.
-                            segmentAccuracy.AccuracyItems.Add(new SegmentAccuracyItem(uut.InputSignalLRV.Value, totalValue, 0, upAccuracy,0, uut.InputSignalUnit));
-                            segmentAccuracy.AccuracyItems.Add(new SegmentAccuracyItem(totalValue, uut.InputSignalURV.Value, downAccuracy,0, 0, uut.InputSignalUnit));
+                            // Both segments meet at LRV plus totalValue.
+                            segmentAccuracy.AccuracyItems.Add(new SegmentAccuracyItem(uut.InputSignalLRV.Value, uut.InputSignalLRV.Value + totalValue, 0, upAccuracy,0, uut.InputSignalUnit));
+                            segmentAccuracy.AccuracyItems.Add(new SegmentAccuracyItem(uut.InputSignalLRV.Value + totalValue, uut.InputSignalURV.Value, downAccuracy,0, 0, uut.InputSignalUnit));
                             uut.SegmentAccuracy = segmentAccuracy;
                         }
                         //分辨率设置
@@ -343,9 +342,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         double tolValue;
                         DataConverter.ICStringToDouble(instrumnetRow.Tolerance, out tolValue);
                         // The stored tolerance is an absolute value turned into a percent of the
-                        // input span. Tolerance 0.05 over span 10 gives 0.5. Needs both input
-                        // bounds set. A zero span yields infinity rather than an exception.
-                        uut.ToleranceSpan =( tolValue / Math.Abs(uut.InputSignalURV.Value - uut.InputSignalLRV.Value)) * 100.0;
+                        // input span. Tolerance 0.05 over span 10 gives 0.5. It is set only when
+                        // both input bounds are set and differ.
+                        if (uut.InputSignalURV != null && uut.InputSignalLRV != null && uut.InputSignalURV.Value != uut.InputSignalLRV.Value)
+                            uut.ToleranceSpan =( tolValue / Math.Abs(uut.InputSignalURV.Value - uut.InputSignalLRV.Value)) * 100.0;
 
                         uut.Resolution = 0.001;
                         uut.SwitchSetPointRegulateType = RegulateType.UnRegulate;
@@ -449,10 +449,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         var selectInputSignalType = signalTypes.Where(t => t.ADT31XItemAppNumber_Loop == instrumnetRow.InputAppNumber).FirstOrDefault();
                         if (selectInputSignalType == null)
                         {
-                            // This return leaves the whole method, not just this instrument.
-                            // Remaining rows are not imported, and ImportTaskData is never called
-                            // for rows already processed.
-                            return;
+                            // This instrument is skipped and the remaining rows are still
+                            // imported.
+                            continue;
                         }
                         uut.Pro_InputEleSignalObject = selectInputSignalType;
                         double inputLowValue;
@@ -924,9 +923,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         var selectOutputSignalType = signalTypes.Where(t => t.ADT31XItemAppNumber == instrumnetRow.OutputAppNumber).FirstOrDefault();
                         if (selectOutputSignalType == null)
                         {
-                            // As with the loop generator, a missing output signal ends the whole
-                            // import, including the data import.
-                            return;
+                            // As with the loop generator, a missing output signal skips this
+                            // instrument only.
+                            continue;
                         }
                         uut.Pro_OutputEleSignalObject = selectOutputSignalType;
                         double outputLowValue;
