@@ -75,9 +75,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 cr.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? (int?) null : (int) u.CalInterval;
                 cr.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? (int?) null : (int) u.CalIntervalDateType;
                 cr.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // The cast to int throws when the UUT has no calibration interval; that lands in
-                // the outer catch and the task is reported as not importable.
-                cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, (int) cr.CalibrationInfo.CalIntervalValue, cr.CalibrationInfo.CalIntervalDateTypeObject);
+                // When the UUT has no calibration interval the due date is left empty.
+                if (cr.CalibrationInfo.CalIntervalValue.HasValue)
+                    cr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(cr.CalibrationInfo.CalibrationDate, (int) cr.CalibrationInfo.CalIntervalValue, cr.CalibrationInfo.CalIntervalDateTypeObject);
 
                 cr.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(cr.UUTInfo.UUTType);
                 CalibrationItemHelper.Init(new ObservableCollection<UUTConfiguration> { cr.UUTConfiguration });
