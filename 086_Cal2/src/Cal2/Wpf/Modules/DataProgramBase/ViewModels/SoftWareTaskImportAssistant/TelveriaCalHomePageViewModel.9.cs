@@ -295,13 +295,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         double value = double.NaN;
                         // The as-found loop reads index i of AsFoundDownProcessList as well, and
                         // the count test above only checked the as-found up list and the as-left
-                        // down list. A shorter list here throws, and the outer catch then drops
-                        // the whole record.
-                        if (DataConverter.ICStringToDouble(task.AsFoundUpProcessList[i], out value))
+                        // down list. A reading missing from a shorter list is stored as NaN.
+                        if (i < task.AsFoundUpProcessList.Count && DataConverter.ICStringToDouble(task.AsFoundUpProcessList[i], out value))
                             setPointData.SetValue = value;
                         else
                             setPointData.SetValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(task.AsFoundDownProcessList[i], out value))
+                        if (i < task.AsFoundDownProcessList.Count && DataConverter.ICStringToDouble(task.AsFoundDownProcessList[i], out value))
                             setPointData.ResetValue = value;
                         else
                             setPointData.ResetValue = double.NaN;
@@ -323,11 +322,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         setPointData.CalibrationPoint = _Point;
                         //检定数据设置
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(task.AsLeftUpProcessList[i], out value))
+                        if (i < task.AsLeftUpProcessList.Count && DataConverter.ICStringToDouble(task.AsLeftUpProcessList[i], out value))
                             setPointData.SetValue = value;
                         else
                             setPointData.SetValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(task.AsLeftDownProcessList[i], out value))
+                        if (i < task.AsLeftDownProcessList.Count && DataConverter.ICStringToDouble(task.AsLeftDownProcessList[i], out value))
                             setPointData.ResetValue = value;
                         else
                             setPointData.ResetValue = double.NaN;
