@@ -452,7 +452,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             {
                                 // Stage readings for as-left are taken from the AsLeft lists, with
                                 // the same indexing and sequence numbering as the as-found block.
-                                PressureTransmitterSetPointData upSPData = new PressureTransmitterSetPointData(newRecord.AsFoundData, calibrationPointInfo);
+                                PressureTransmitterSetPointData upSPData = new PressureTransmitterSetPointData(newRecord.AsLeftData, calibrationPointInfo);
                                 upSPData.SequenceNumber = (i % calPointCount + 1);
                                 upSPData.CycleIndex = cycle + 1;
                                 upSPData.CalibrationPoint = calibrationPointInfo;
@@ -475,7 +475,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             //添加向下行程给基准数据和被检数据，顺序颠倒
                             if (hasDown)
                             {
-                                PressureTransmitterSetPointData downSPData = new PressureTransmitterSetPointData(newRecord.AsFoundData, calibrationPointInfo);
+                                PressureTransmitterSetPointData downSPData = new PressureTransmitterSetPointData(newRecord.AsLeftData, calibrationPointInfo);
                                 downSPData.SequenceNumber = (2 * calPointCount - i % calPointCount);
                                 downSPData.CycleIndex = cycle + 1;
                                 downSPData.CalibrationPoint = calibrationPointInfo;
