@@ -389,7 +389,8 @@ namespace Cal2.Device.ACU10FD
         void IDisposable.Dispose()
         {
             // Releases the underlying communication object of the instance created by Open.
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
