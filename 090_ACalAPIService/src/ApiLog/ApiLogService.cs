@@ -9,6 +9,8 @@ namespace ACalAPIService.ApiLog
     {
         private readonly SystemLogDAO _SystemLogger;
 
+        private static readonly object _LogWriteLock = new object();
+
         public ApiLogService(SystemLogDAO systemLogDAO)
         {
             _SystemLogger = systemLogDAO;
@@ -30,14 +32,17 @@ namespace ACalAPIService.ApiLog
                     {
                         try
                         {
-                            // These are process-wide settings on a singleton. Concurrent log
-                            // writes can overwrite each other's type, operation and IP before
-                            // writeLogAction reads them.
-                            GlobalParam.Instance.SystemLogInfo.LogType = apiLog.ServiceContract;
-                            GlobalParam.Instance.SystemLogInfo.OperationType = apiLog.OperationContract;
-                            GlobalParam.Instance.SystemLogInfo.ClientIPAddress = apiLog.ClientIp;
+                            // These are process-wide settings on a singleton, so log writes are
+                            // serialized to keep each entry's type, operation and IP together
+                            // until writeLogAction reads them.
+                            lock (_LogWriteLock)
+                            {
+                                GlobalParam.Instance.SystemLogInfo.LogType = apiLog.ServiceContract;
+                                GlobalParam.Instance.SystemLogInfo.OperationType = apiLog.OperationContract;
+                                GlobalParam.Instance.SystemLogInfo.ClientIPAddress = apiLog.ClientIp;
 
-                            writeLogAction();
+                                writeLogAction();
+                            }
                         }
                         catch (Exception ex)
                         {
