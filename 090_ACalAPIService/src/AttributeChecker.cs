@@ -26,8 +26,9 @@ namespace ACalAPIService
 
             // 获取当前请求路径（可按需调整）
             var uri = WebOperationContext.Current?.IncomingRequest?.UriTemplateMatch?.Template;
-            // The first method whose template matches (ignoring case) decides the result; later
-            // methods with the same template are never checked.
+            var verb = WebOperationContext.Current?.IncomingRequest?.Method;
+            // The first method whose template (ignoring case) and HTTP verb match decides the result;
+            // later methods with the same template and verb are never checked.
             if (uri == null)
                 return false;
 
@@ -39,13 +40,21 @@ namespace ACalAPIService
                     .FirstOrDefault(attr => attr is WebGetAttribute || attr is WebInvokeAttribute);
 
                 string opTemplate = null;
+                string opVerb = null;
                 if (opAttr is WebGetAttribute wg)
+                {
                     opTemplate = wg.UriTemplate;
+                    opVerb = "GET";
+                }
                 else if (opAttr is WebInvokeAttribute wi)
+                {
                     opTemplate = wi.UriTemplate;
+                    opVerb = wi.Method ?? "POST";
+                }
 
                 // 匹配路由
-                if (string.Equals(opTemplate, uri.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(opTemplate, uri.ToString(), StringComparison.OrdinalIgnoreCase)
+                    && (opVerb == "*" || string.Equals(opVerb, verb, StringComparison.OrdinalIgnoreCase)))
                 {
                     return Attribute.IsDefined(method, typeof(MyAllowAnonymousAttribute), true);
                 }
