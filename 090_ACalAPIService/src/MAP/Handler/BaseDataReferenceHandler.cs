@@ -83,7 +83,8 @@ namespace ACalAPIService.MAP.Handler
                         StandardInstrumentView standardInstrumentView = new StandardInstrumentView();
                         PropertyAutoMapping.AutoMapping<StandardInstrument, StandardInstrumentView>(instr, standardInstrumentView);
                         var systemDevice = systemDevices.FirstOrDefault(x => x.ID == instr.SystemDeviceID);
-                        standardInstrumentView.DeviceTypeID = systemDevice.DeviceTypeID;
+                        if (systemDevice != null)
+                            standardInstrumentView.DeviceTypeID = systemDevice.DeviceTypeID;
                         standardInstrumentViews.Add(standardInstrumentView);
                     }
 
