@@ -147,7 +147,7 @@ namespace ACalAPIService.MAPServices.MapModel
                 // The constant is converted to the property type because Expression.Equal and the
                 // comparison builders throw when operand types differ, e.g. a JSON long 5 against
                 // an int column.
-                var constant = Expression.Constant(ConvertValueForEf6(node.Value, property.PropertyType));
+                var constant = Expression.Constant(ConvertValueForEf6(node.Value, property.PropertyType), property.PropertyType);
 
                 switch (node.Op?.ToUpper())
                 {
