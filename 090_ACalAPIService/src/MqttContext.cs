@@ -124,6 +124,7 @@ namespace ACalAPIService
 
         public async Task ReconnectAsync(System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
+            IsProactivelyDisconnect = false;
             await MQTTnet.Client.MqttClientExtensions.ReconnectAsync(MqttClient, cancellationToken);
         }
 
