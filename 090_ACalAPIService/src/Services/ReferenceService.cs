@@ -137,10 +137,10 @@ namespace ACalAPIService.Services
                 {
                     result.Add(new { ID = item.ID, TypeName = item.DeviceName });
                 }
-                // The guarding permission is Reference_Delete, not a query permission, so callers
-                // need delete rights to list device types.
+                // The guarding permission is Reference_Query, so callers
+                // need query rights to list device types.
                 return new { StatusCode = ResponseStatusCode.OK, Result = result };
-            }, PermissionType.Reference_Delete);
+            }, PermissionType.Reference_Query);
 
         }
 
