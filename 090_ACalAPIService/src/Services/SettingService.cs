@@ -33,14 +33,15 @@ namespace ACalAPIService.Services
         [SwaggerWcfTag("Settings", false)]
         public object QueryByCondition(SettingServiceQueryRequestByCondition request)
         {
-            // Type, SubType and Tag are passed straight through, with no permission required, so
-            // any setting type can be read here.
+            // Type, SubType and Tag are passed straight through; barcode settings, which an empty
+            // Type also returns, require the same permission as QueryDBCode.
+            bool isBarCode = request != null && (string.IsNullOrEmpty(request.Type) || request.Type == TYPE_BARCODESETTING);
             return AppServiceHelper.ApiFunc(() =>
             {
                 SystemSetDAO settingData = new SystemSetDAO();
                 ObservableCollection<SystemSet> data = settingData.GetValues(request.Type, request.SubType, request.Tag);
                 return new { StatusCode = ResponseStatusCode.OK, Result = data };
-            }, PermissionType.None);
+            }, isBarCode ? PermissionType.Settings_DBCode : PermissionType.None);
         }
 
 
