@@ -41,15 +41,13 @@ namespace ACalAPIService
         internal bool ValidSession(DataContracts.PermissionType type, out DataContracts.ResponseStatusCode code)
         {
             code = DataContracts.ResponseStatusCode.UndefinedError;
+            string sessionID = WebOperationContext.Current.IncomingRequest.Headers["ApiKey"];
+            DataContracts.Session session;
             lock (sessionlocker)
             {
                 RemoveExpiredSessions();
+                session = sessions.FirstOrDefault(t => t.SessionID == sessionID);
             }
-
-
-            string sessionID = WebOperationContext.Current.IncomingRequest.Headers["ApiKey"];
-
-            var session = sessions.FirstOrDefault(t => t.SessionID == sessionID);
             if (session == null || session.IsExpired())
             {
                 if (AttributeChecker.HasMyAllowAnonymousAttribute())
@@ -90,14 +88,20 @@ namespace ACalAPIService
 
         internal void RemoveSession(string sessionID)
         {
-            sessions.RemoveAll(t => t.SessionID == sessionID);
+            lock (sessionlocker)
+            {
+                sessions.RemoveAll(t => t.SessionID == sessionID);
+            }
         }
 
         internal DataContracts.Session GetCurrentSession()
         {
             string sessionID = WebOperationContext.Current.IncomingRequest.Headers["ApiKey"];
-            var session = sessions.FirstOrDefault(t => t.SessionID == sessionID);
-            return session;
+            lock (sessionlocker)
+            {
+                var session = sessions.FirstOrDefault(t => t.SessionID == sessionID);
+                return session;
+            }
         }
 
         private void RemoveExpiredSessions()
