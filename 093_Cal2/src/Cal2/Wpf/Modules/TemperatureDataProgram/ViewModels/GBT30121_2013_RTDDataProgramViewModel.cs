@@ -96,9 +96,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         protected override void SynchronousTestData()
         {
-            // Shared items are only copied when there are at least two records; a single record
-            // has nothing to copy to.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2) return;
+            // Shared items are copied whenever there is at least one record.
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0) return;
 
             base.SynchronousTestData();
 
