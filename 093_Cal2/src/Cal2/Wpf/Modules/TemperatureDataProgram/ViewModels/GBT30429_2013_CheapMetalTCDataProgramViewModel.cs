@@ -89,9 +89,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Syncing between tabs needs the current record and at least two records; with fewer,
+            // Syncing between tabs needs the current record and at least one record; with none,
             // nothing is changed.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2)
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0)
                 return;
             base.SynchronousTestData();
             // Each record's as-found and as-left data get the set points currently shown on their
