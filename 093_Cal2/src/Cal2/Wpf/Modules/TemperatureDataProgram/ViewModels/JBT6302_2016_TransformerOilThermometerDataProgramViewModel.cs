@@ -172,9 +172,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Synchronisation needs a current record and at least two units; with one unit there
+            // Synchronisation needs a current record and at least one unit; with no units there
             // is nothing to copy across, so the base step is skipped as well.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2) return;
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0) return;
             base.SynchronousTestData();
             foreach (var record in CalibrationRecords)
             {
