@@ -203,10 +203,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         protected override void SynchronousTestData()
         {
-            // Syncing needs a current record and at least two records; with zero or one record
-            // there is nothing to copy across, so the method returns before touching the base
-            // sync.
-            if (this.CalRecord == null || this.CalibrationRecords == null || this.CalibrationRecords.Count < 2)
+            // Syncing needs a current record and at least one record; with no records there is
+            // nothing to copy across, so the method returns before touching the base sync.
+            if (this.CalRecord == null || this.CalibrationRecords == null || this.CalibrationRecords.Count == 0)
                 return;
 
             base.SynchronousTestData();
