@@ -128,11 +128,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         ///// </summary>
         protected override void SynchronousTestData()
         {
-            // Syncing shared point data only matters when more than one instrument record exists,
-            // so this returns early for a single record or when no current record is set. The base
+            // Shared point data is synced for every instrument record, including a single one,
+            // so this returns early only when there are no records or no current record. The base
             // sync runs first, before the standard-specific before- and after-adjustment tables
             // are handled.
-            if (null == CalRecord || null == CalibrationRecords || CalibrationRecords.Count < 2) return;
+            if (null == CalRecord || null == CalibrationRecords || CalibrationRecords.Count == 0) return;
             base.SynchronousTestData();
 
             // Records whose TestData is not a JJF1171_2007TestData are skipped entirely, including
