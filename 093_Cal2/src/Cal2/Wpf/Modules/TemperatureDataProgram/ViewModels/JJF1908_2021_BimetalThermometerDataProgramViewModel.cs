@@ -138,9 +138,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         protected override void SynchronousTestData()
         {
-            // Synchronisation runs only with a current record and at least two calibration
-            // records; with a single record neither the base step nor the copying below happens.
-            if (CalRecord != null && this.CalibrationRecords != null && this.CalibrationRecords.Count >= 2)
+            // Synchronisation runs only with a current record and at least one calibration
+            // record; with no records neither the base step nor the copying below happens.
+            if (CalRecord != null && this.CalibrationRecords != null && this.CalibrationRecords.Count >= 1)
             {
                 base.SynchronousTestData();
 
