@@ -197,9 +197,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Syncing copies shared results from the current record to the others, so with fewer
-            // than two records there is nothing to copy and the base sync is skipped too.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2) return;
+            // Syncing applies shared results to every record, so with no records there is nothing
+            // to sync and the base sync is skipped too.
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0) return;
 
             base.SynchronousTestData();
             foreach (var r in CalibrationRecords)
