@@ -81,9 +81,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         protected override void SynchronousTestData()
         {
-            // With fewer than two records nothing is synchronized, and the base synchronization is
+            // With no records nothing is synchronized, and the base synchronization is
             // skipped as well.
-            if (this.CalRecord == null || this.CalibrationRecords == null || CalibrationRecords.Count < 2)
+            if (this.CalRecord == null || this.CalibrationRecords == null || CalibrationRecords.Count == 0)
             {
                 return;
             }
