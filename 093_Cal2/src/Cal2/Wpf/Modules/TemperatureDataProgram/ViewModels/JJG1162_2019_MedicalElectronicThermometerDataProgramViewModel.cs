@@ -87,9 +87,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Synchronising needs at least two records, because the first record acts as the
-            // source for the others; with zero or one record there is nothing to copy.
-            if ((null == this.CalRecord) || (null == this.CalibrationRecords) || (this.CalibrationRecords.Count < 2)) return;
+            // Synchronising needs at least one record, because each record acts as the
+            // source for its own as-found/as-left data; with zero records there is nothing to copy.
+            if ((null == this.CalRecord) || (null == this.CalibrationRecords) || (this.CalibrationRecords.Count < 1)) return;
             //先同步通用内容，再同步专用内容
             base.SynchronousTestData();
             // Only records whose TestData is a JJG1162_2019_TestData are synchronised; records of
