@@ -109,9 +109,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Synchronisation runs only when there is a current record and at least two
-            // calibration records; with fewer it returns before the base step.
-            if (this.CalRecord == null || this.CalibrationRecords == null || this.CalibrationRecords.Count < 2)
+            // Synchronisation runs only when there is a current record and at least one
+            // calibration record; with none it returns before the base step.
+            if (this.CalRecord == null || this.CalibrationRecords == null || this.CalibrationRecords.Count < 1)
                 return;
 
             // The base synchronisation runs first; the before-adjustment and after-adjustment
