@@ -339,9 +339,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 return;
 
             // The horizontal axis spans the lowest to the highest temperature set point. With no
-            // set points both lookups return null and the next line throws.
+            // set points both lookups return null and the chart is left as it is.
             var maxSetPoint = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minSetPoint = testdata.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxSetPoint == null || minSetPoint == null)
+                return;
 
             this.SetTemperatureHorizontalByRange(maxSetPoint.TemperatureSetPoint.Value, minSetPoint.TemperatureSetPoint.Value);
             this.SetTemperatureVerticalRangeByAccuracy(uutInfo, testdata);
