@@ -185,9 +185,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Synchronisation only runs with at least two records loaded; with zero or one record
+            // Synchronisation only runs with at least one record loaded; with no record
             // neither the base synchronisation nor the copying below takes place.
-            if (CalRecord != null && CalibrationRecords != null && CalibrationRecords.Count >= 2)
+            if (CalRecord != null && CalibrationRecords != null && CalibrationRecords.Count >= 1)
             {
                 base.SynchronousTestData();
 
