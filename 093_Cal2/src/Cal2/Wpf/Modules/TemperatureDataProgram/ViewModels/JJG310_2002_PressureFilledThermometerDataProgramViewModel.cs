@@ -157,13 +157,13 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// Only runs for two or more records. The shared set-point summaries, appearance check and
+        /// Runs for one or more records. The shared set-point summaries, appearance check and
         /// insulation resistance are copied from the screen into each record's as-found and as-left
         /// data. Records whose TestData is not JJG310_2002_TestData are skipped whole.
         /// </summary>
         protected override void SynchronousTestData()
         {
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2)
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0)
                 return;
 
             // The base synchronisation runs first, so the per-record copies below overwrite
