@@ -79,7 +79,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // JJG351_1996_CalibrationFurnaceTestData.
             SequenceNumberList = new ObservableCollection<int>();
             var testData = CalRecord.TestData as JJG351_1996_CalibrationFurnaceTestData;
-            if (testData != null)
+            if (testData != null && testData.TestItemOfCalibrationFurnace != null)
             {
                 // Lists cycle numbers starting at 1. For example, 3 cycles gives 1, 2, 3, and 0
                 // cycles leaves the list empty.
