@@ -97,9 +97,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Sharing only makes sense with two or more records; a single record keeps its own set
-            // points untouched.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2)
+            // Without a current record or any records there is nothing to synchronize into the
+            // test data.
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0)
                 return;
 
             base.SynchronousTestData();
