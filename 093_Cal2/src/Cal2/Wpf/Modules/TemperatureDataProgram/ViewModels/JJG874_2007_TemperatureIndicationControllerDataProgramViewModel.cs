@@ -172,9 +172,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
             // The chart's horizontal span comes from the largest and smallest indicator set
             // points, e.g. points 50, 100 and 150 give a span from 50 to 150. With no set points
-            // these stay null and the next dereference throws.
+            // these stay null and the chart is not drawn.
             TemperatureDUTSetPointDataFinalResultBase maxSetPointData = testData.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             TemperatureDUTSetPointDataFinalResultBase minSetPointData = testData.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxSetPointData == null || minSetPointData == null)
+                return;
 
             // If UUTInfo is not a TemperatureIndicationController this is null and is still passed
             // to the accuracy range.
