@@ -762,7 +762,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 {
                     Title = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_UUT") + indexInTask,
                     DUTOutputSingalUnit = temperature == null ? "" : temperature.DUTOutputSingalUnitString,
-                    UUTInfo = temperature.UUTInfo
+                    UUTInfo = temperature == null ? CalibrationRecords[i].UUTInfo : temperature.UUTInfo
                 });
             }
             // Channel numbers follow the order of the titles, which is the order of the records.
