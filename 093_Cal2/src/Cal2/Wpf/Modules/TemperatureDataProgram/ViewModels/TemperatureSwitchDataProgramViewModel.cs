@@ -92,9 +92,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // With fewer than two records there is nothing to share across devices, so the base
-            // sync and the copy of point settings are both skipped.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2)
+            // With no records there is nothing to sync, so the base sync and the copy of point
+            // settings are both skipped.
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0)
                 return;
             base.SynchronousTestData();
 
