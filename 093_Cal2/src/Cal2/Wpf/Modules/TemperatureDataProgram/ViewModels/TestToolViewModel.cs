@@ -872,9 +872,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         if (refTechnicalIndicator != null)
                         {
                             TSensorConverterBase refConverter = TSensorConverterHelper.GetReferenceSensorConversion(refTechnicalIndicator);
-                            // GetReferenceSensorConversion is not checked for null here, unlike in
-                            // the thermostatic bath and furnace initializers.
-                            refValue = refConverter.TtoE(setPointData.TemperatureSetPoint);
+                            // GetReferenceSensorConversion is checked for null here, as in the
+                            // thermostatic bath and furnace initializers.
+                            if (refConverter != null) refValue = refConverter.TtoE(setPointData.TemperatureSetPoint);
                         }
                     }
                     if (hasRef1Indicator)
@@ -883,7 +883,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         if (refTechnicalIndicator != null)
                         {
                             TSensorConverterBase refConverter = TSensorConverterHelper.GetReferenceSensorConversion(refTechnicalIndicator);
-                            refValue1 = refConverter.TtoE(setPointData.TemperatureSetPoint);
+                            if (refConverter != null) refValue1 = refConverter.TtoE(setPointData.TemperatureSetPoint);
                         }
                     }
                     if (hasRef2Indicator)
@@ -892,7 +892,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         if (refTechnicalIndicator != null)
                         {
                             TSensorConverterBase refConverter = TSensorConverterHelper.GetReferenceSensorConversion(refTechnicalIndicator);
-                            refValue2 = refConverter.TtoE(setPointData.TemperatureSetPoint);
+                            if (refConverter != null) refValue2 = refConverter.TtoE(setPointData.TemperatureSetPoint);
                         }
                     }
                     // This is 0 °C expressed in the set point's unit, and it is used as the
