@@ -45,7 +45,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             {
                 // The B-value test flag on the first record's device details turns coefficients on
                 // even when the global setting is off. An empty record list throws here.
-                if ((CalibrationRecords.FirstOrDefault().AsFoundData.UUTInfo as TemperatureUUTInfo).Accuracy.IsThermistorTestBValue)
+                if ((CalibrationRecords.FirstOrDefault().UUTInfo as TemperatureUUTInfo).Accuracy.IsThermistorTestBValue)
                 {
                     return true;
                 }
