@@ -232,9 +232,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Controls
                         this.RoundTrips.Add(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_CALCULATIONPROCESS_SINGLE"));
                     }
                 }
-                // A saved position greater than the count falls back to 0. A position equal to the
-                // count gets through and leaves the combo with no valid selection.
-                if (SelectionGroup > this.Groups.Count)
+                // A saved group position equal to or greater than the count falls back to 0, so
+                // the group combo does not keep a position outside the list.
+                if (SelectionGroup >= this.Groups.Count)
                 {
                     groupcb.SelectedIndex = 0;
                 }
