@@ -20,7 +20,7 @@ DependencyProperty.Register("SetPointData",
               typeof(TemperatureDUTSetPointDataBase), typeof(DigitalAnalogOutputWithRoundTrip), new PropertyMetadata(null));
         public static readonly DependencyProperty FistBorderThicknessProperty =
 DependencyProperty.Register("FistBorderThickness",
-              typeof(Thickness), typeof(DigitalAnalogOutputWithRoundTrip), new PropertyMetadata(null));
+              typeof(Thickness), typeof(DigitalAnalogOutputWithRoundTrip), new PropertyMetadata(default(Thickness)));
 
         /// <summary>
         /// BorderWidth defaults to 110.0. It must be given as a double literal, because an integer
