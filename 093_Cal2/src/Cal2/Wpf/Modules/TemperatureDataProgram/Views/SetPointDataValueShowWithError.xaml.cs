@@ -17,10 +17,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         /// </summary>
         public static readonly DependencyProperty SetPointDataValuesProperty = DependencyProperty.Register("SetPointDataValues", typeof(ObservableCollection<SetPointDataValue>), typeof(SetPointDataValueShowWithError), new PropertyMetadata(null));
         /// <summary>
-        /// The registered default is null for a struct type; give an explicit Thickness from the
+        /// The registered default is a zero Thickness; give an explicit Thickness from the
         /// parent.
         /// </summary>
-        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShowWithError), new PropertyMetadata(null));
+        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShowWithError), new PropertyMetadata(default(Thickness)));
         /// <summary>
         /// Defaults to false, so the values are editable unless read-only mode is requested.
         /// </summary>
