@@ -17,10 +17,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         /// </summary>
         public static readonly DependencyProperty SetPointDataValuesProperty = DependencyProperty.Register("SetPointDataValues", typeof(ObservableCollection<SetPointDataValue>), typeof(SetPointDataValueShowWithHeader), new PropertyMetadata(null));
         /// <summary>
-        /// The registered default is null for a struct type; set Thickness explicitly where this is
+        /// The registered default is a zero Thickness; set Thickness explicitly where this is
         /// used.
         /// </summary>
-        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShowWithHeader), new PropertyMetadata(null));
+        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShowWithHeader), new PropertyMetadata(default(Thickness)));
         /// <summary>
         /// HeaderStr has a null default, so no header text appears unless the parent supplies one.
         /// </summary>
