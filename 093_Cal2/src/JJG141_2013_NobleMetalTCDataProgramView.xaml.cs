@@ -15,6 +15,7 @@ using Cal2.Metro.Controls; namespace Cal2.Wpf.Modules.TemperatureDataProgram.Vie
              = new System.Windows.Input.MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = System.Windows.UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             var parent = (sender as System.Windows.UIElement);
             parent.RaiseEvent(eventArg);
         }
