@@ -17,6 +17,7 @@ using Cal2.Metro.Controls; namespace Cal2.Wpf.Modules.TemperatureDataProgram.Vie
             eventArg.RoutedEvent = System.Windows.UIElement.MouseWheelEvent;
             // Source is set to the sender so handlers further out see this element as the origin.
             eventArg.Source = sender;
+            e.Handled = true;
             var parent = (sender as System.Windows.UIElement);
             parent.RaiseEvent(eventArg);
         }
