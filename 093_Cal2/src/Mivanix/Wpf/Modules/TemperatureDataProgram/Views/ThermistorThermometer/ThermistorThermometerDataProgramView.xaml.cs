@@ -27,6 +27,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             // Source is set to the sender, so handlers further up see the element that took the
