@@ -96,12 +96,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 		}
 
         /// <summary>
-        /// Thickness is a value type, so the null passed to PropertyMetadata here is not a
-        /// Thickness default.
+        /// Thickness is a value type, so the default passed to PropertyMetadata here must be a
+        /// Thickness rather than null.
         /// </summary>
         public static readonly DependencyProperty FistBorderThicknessProperty =
             DependencyProperty.Register("FistBorderThickness", typeof(Thickness), 
-            typeof(OriginalRefData), new PropertyMetadata(null));
+            typeof(OriginalRefData), new PropertyMetadata(default(Thickness)));
 		public Thickness FistBorderThickness
 		{
 			get { return (Thickness)GetValue(FistBorderThicknessProperty); }
