@@ -407,7 +407,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 SetPropertyValue(ref _IsShowTappedMode, value, "IsShowTappedMode");
 
                 if (value)
-                    SupportTapingModeList.Where(t=>t.Equals(_TestSolution.CurrentTapingMode)).FirstOrDefault().IsChecked = true;
+                {
+                    var currentMode = SupportTapingModeList.Where(t=>t.Equals(_TestSolution.CurrentTapingMode)).FirstOrDefault();
+                    if (currentMode != null)
+                        currentMode.IsChecked = true;
+                }
             }
         }
         public List<TappingMode> SupportTapingModeList
@@ -1298,15 +1302,19 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             // device configuration against it. Save passes the same list again when it reloads.
             AllDeviceList = DeviceDAO.GetAllDevices(TestSolutionType.Parse(testsolution.SolutionType));
 
-            // With no saved config XML, the device lists stay null. Code that iterates
-            // NonVirtualDeviceList, such as the timer, Save and AutoScan, assumes a config was
-            // present.
+            // With no saved config XML, SolutionDeviceList and SolutionConfigs stay null and
+            // NonVirtualDeviceList is left empty, so the timer, Save and AutoScan find no
+            // devices.
             if (!string.IsNullOrEmpty(_TestSolution.ConfigXml))
             {
                 _TestSolution.LoadConfig(AllDeviceList);
                 SolutionDeviceList = _TestSolution.SolutionDeviceList;
                 NonVirtualDeviceList = _TestSolution.NonVirtualDeviceList;
                 SolutionConfigs = _TestSolution.GetNotNullSolutionConfigs();
+            }
+            else
+            {
+                NonVirtualDeviceList = new ObservableCollection<ConfigurableDevice>();
             }
 
             var labdeviceids = _TestSolution.LoadReferenceConfig();
@@ -1987,6 +1995,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 if (_TestSolution.IntegratedTapperProfile == null)
                     _TestSolution.IntegratedTapperProfile = new IntegratedTapperProfile();
                 IntegratedTapperProfile = _TestSolution.IntegratedTapperProfile;
+                TappingStrength = _TestSolution.IntegratedTapperProfile.TappingStrength + 1;
             }
 
             if (IsThermohygrometerTestSolution)
@@ -2853,9 +2862,21 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 AutoScanConfirmDevice AutoScanConfirmItem = new AutoScanConfirmDevice(device.DeviceNameWithSequenceNumber, new ObservableCollection<string>(), string.Empty, device.LogoPicture, new Dictionary<string, CommunicationConfiguration>());
                 foreach (var t in succedDevices)
                 {
-                    ((IDevice)t.Result.CommInstance).Open();
-                    var sn = ((IDevice)t.Result.CommInstance).DeviceCommInstance.GetSN();
-                    ((IDevice)t.Result.CommInstance).Close();
+                    string sn = null;
+                    try
+                    {
+                        ((IDevice)t.Result.CommInstance).Open();
+                        sn = ((IDevice)t.Result.CommInstance).DeviceCommInstance.GetSN();
+                    }
+                    catch { }
+                    finally
+                    {
+                        try
+                        {
+                            ((IDevice)t.Result.CommInstance).Close();
+                        }
+                        catch { }
+                    }
                     if (string.IsNullOrEmpty(sn))
                     {
                         ok = false;
