@@ -465,6 +465,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         }
                     }
                     IsTemperatureSolution = true;
+                    IsTemperatureCollectorSolution = solution.TemplateOption != TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter;
                     // Walking backward lets Remove run inside the loop without skipping the next
                     // config.
                     for (int i = solution.SolutionConfigs.Count - 1; i >= 0; i--)
@@ -519,6 +520,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         }
                     }
                     IsPressureSolution = true;
+                    IsPressureMultiplexSwitchSolution = solution.TemplateOption != TestSolutionTemplateOptions.PressureMultiplexSwitchAndMultimeter;
                     for (int i = solution.SolutionConfigs.Count - 1; i >= 0; i--)
                     {
                         var vm = solution.SolutionConfigs[i];
