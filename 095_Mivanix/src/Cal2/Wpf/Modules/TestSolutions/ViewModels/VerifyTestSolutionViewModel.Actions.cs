@@ -90,7 +90,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
         /// </summary>
         void Abort()
         {
-            if (verifyThread != null && (verifyThread.ThreadState == ThreadState.Background || verifyThread.ThreadState == ThreadState.Running))
+            if (verifyThread != null && verifyThread.IsAlive)
             {
                 try
                 {
