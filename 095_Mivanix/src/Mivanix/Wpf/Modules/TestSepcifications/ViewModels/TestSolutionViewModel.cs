@@ -163,15 +163,18 @@ namespace Cal2.Wpf.Modules.TestSepcifications.ViewModels
 			                       		// The grouped view is rebuilt over the newly loaded list
 			                       		// on every refresh, so a grouping set on the previous view
 			                       		// does not carry over.
-			                       		GroupedSolutionList = new ListCollectionView(TestSolutionList);
-			                       		// Position -1 starts the grouped view with no current
-			                       		// item, independently of SelectedTestSolution being set to
-			                       		// the first item above.
-			                       		GroupedSolutionList.MoveCurrentToPosition(-1);
-			                       		// Groups follow the nested property path
-			                       		// CurrentSolutionType.Description, so solutions with the
-			                       		// same type description appear under one header.
-			                       		GroupedSolutionList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentSolutionType.Description"));
+			                       		Application.Current.Dispatcher.Invoke(new Action(() =>
+			                       		{
+			                       			GroupedSolutionList = new ListCollectionView(TestSolutionList);
+			                       			// Position -1 starts the grouped view with no current
+			                       			// item, independently of SelectedTestSolution being set to
+			                       			// the first item above.
+			                       			GroupedSolutionList.MoveCurrentToPosition(-1);
+			                       			// Groups follow the nested property path
+			                       			// CurrentSolutionType.Description, so solutions with the
+			                       			// same type description appear under one header.
+			                       			GroupedSolutionList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentSolutionType.Description"));
+			                       		}));
 			                       	}
 			                       	catch (Exception ex)
 			                       	{
