@@ -511,7 +511,7 @@ namespace Cal2.Device.CF41
         #region IDispose
         void IDisposable.Dispose()
         {
-            ((IDisposable)this._DeviceCommInstance.CommInstance).Dispose();
+            ((IDisposable)this._DeviceCommInstance?.CommInstance)?.Dispose();
         }
         #endregion
 
