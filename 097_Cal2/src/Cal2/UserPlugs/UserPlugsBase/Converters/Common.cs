@@ -146,9 +146,9 @@ namespace Cal2.UserPlugs.UserPlugsBase.Converters
         if (this.Converters == null || this.Converters.Count == 0)
           return value;
         object data = value;
-        // Back-conversion runs in declaration order, not reversed; a converter throwing
+        // Back-conversion runs in reverse declaration order; a converter throwing
         // NotImplementedException is skipped and the value passes on unchanged.
-        foreach (IValueConverter converter in this.Converters)
+        foreach (IValueConverter converter in System.Linq.Enumerable.Reverse<IValueConverter>(this.Converters))
         {
           try
           {
