@@ -105,7 +105,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             // Counts the multiplications by 10 needed to reach 1, so 0.0124 gives 2. Zero returns
             // 0 so the loop cannot run forever. Values of 1 or more give 0.
             var num = Math.Abs(value);
-            if (num == 0) return 0;
+            if (num == 0 || double.IsNaN(num)) return 0;
 
             int digits = 0;
 
