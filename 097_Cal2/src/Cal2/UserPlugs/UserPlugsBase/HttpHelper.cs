@@ -217,9 +217,8 @@ namespace Cal2.UserPlugs.UserPlugsBase
 
                 // 8. 处理响应
                 result.StatusCode = response.StatusCode;
-                // Only 200 counts as success. A 201 or 204 returns with IsSuccessStatusCode false
-                // and no exception.
-                result.IsSuccessStatusCode = response.StatusCode == HttpStatusCode.OK;
+                // Any 2xx status counts as success.
+                result.IsSuccessStatusCode = (int)response.StatusCode >= 200 && (int)response.StatusCode < 300;
 
                 using (System.IO.Stream responseStream = response.GetResponseStream())
                 {
