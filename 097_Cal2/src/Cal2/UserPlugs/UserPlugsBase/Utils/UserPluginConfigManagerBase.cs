@@ -217,7 +217,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Utils
             {
                 var customIni = parser.ReadFile(ROOT_CUSTOM_CONFIG_FILE, CONFIG_FILE_ENCODING);
                 ini.Merge(customIni);
-                Ini = RemoveOtherCommentsKeepLastOne(ini);
+                ini = RemoveOtherCommentsKeepLastOne(ini);
             }
             return ini;
         }
