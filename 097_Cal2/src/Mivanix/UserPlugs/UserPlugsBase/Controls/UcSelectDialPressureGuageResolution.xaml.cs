@@ -140,9 +140,9 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
                     // The span uses the absolute difference, so swapping the bounds gives the same
                     // list, for example 0 to 10 and 10 to 0 both give a span of 10.
                     var temp = DialPressureGaugeResolutionHelper.Instance.GetDefaultResolutionDictionary(Math.Abs(RangUp - RangDown), AccuracyLevel);
-                    // A result with one entry or fewer is treated as no choice at all, and the
+                    // An empty result is treated as no choice at all, and the
                     // code falls through to clear the list and disable the button.
-                    if (temp != null && temp.Count > 1)
+                    if (temp != null && temp.Count > 0)
                     {
                         this.Resolutions = new ObservableCollection<ResolutionInfo>(temp.Select(t => new ResolutionInfo()
                         {
@@ -158,7 +158,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
             else if (AccuracyType == Metrology.AccuracyType.FullSpan && !double.IsNaN(AccuracyFullSpan))
             { 
                 var temp = DialPressureGaugeResolutionHelper.Instance.GetDefaultResolutionDictionary(Math.Abs(RangUp - RangDown), AccuracyFullSpan);
-                if (temp != null && temp.Count > 1)
+                if (temp != null && temp.Count > 0)
                 {
                     this.Resolutions = new ObservableCollection<ResolutionInfo>(temp.Select(t => new ResolutionInfo()
                     {
