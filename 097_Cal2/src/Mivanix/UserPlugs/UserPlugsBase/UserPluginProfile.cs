@@ -919,7 +919,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             NewUserID = args[3];
 
             //用户无关下面需要考虑. Begin
-            MessageFormat = UserPluginMessageFormat.None;
+            if (!Enum.TryParse(INIFile.ReadINIValue(UserPluginProfile.ProfileFile, "General", "MessageFormat"), out MessageFormat)) MessageFormat = UserPluginMessageFormat.None;
             // User ID, user name and full name are replaced only when the INI value is non-empty.
             // The remaining fields are always overwritten, even with empty text.
             if (File.Exists(UserPluginProfile.CurrentLoginUserInfoFileName))
