@@ -28,7 +28,7 @@ namespace Selbera.Comm.Data.Fluke7050
                         dictionary.Add(PressureUnit.MPa, "MPA");
                         dictionary.Add(PressureUnit.bar, "BAR");
                         dictionary.Add(PressureUnit.psi, "PSI");
-                        dictionary.Add(PressureUnit.kg_cm2, "KG//CM2");
+                        dictionary.Add(PressureUnit.kg_cm2, "KG/CM2");
                         // Several units share one device string, so mmHg and mmHg_0C both send
                         // "MMHG 0C". Reading that unit back therefore cannot tell them apart. The
                         // "0C"/"4C" suffixes contain a space, which the readers preserve.
