@@ -149,10 +149,10 @@ namespace Selbera.ACal.Dto.Base.Rounds
             //获得绝对值最小数，如果绝对值相同，取负数，这样是不合格的数据最多的情况
             if (double.IsNaN(max)) return min;
             else if (double.IsNaN(min)) return max;
-            // With [-0.2, 0.2, 0.5], both magnitudes are 0.2, so the flag is set and 0.2 (the
-            // positive one) is returned.
+            // With [-0.2, 0.2, 0.5], both magnitudes are 0.2, so the flag is set and -0.2 (the
+            // negative one) is returned.
             if ((max + min) == 0d) isMinAndMaxEqual = true;
-            if (Math.Abs(max) < Math.Abs(min)) return max;
+            if (Math.Abs(max) <= Math.Abs(min)) return max;
             return min;
         }
 
