@@ -22,13 +22,13 @@ namespace Selbera.ACal.Dto.Base.Rounds
       try
       {
         // A negative digit count rounds to the left of the decimal point: -3 scales 20157138 down
-        // to 20157.138, keeps one decimal (20157.1), then scales back up by 1000 to 20157100.
+        // to 20157.138, rounds to a whole number (20157), then scales back up by 1000 to 20157000.
         if (gDigits < 0)
         {
           gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));                      // For 20157138将数值转化成 20157.138
-          // Only one decimal is kept in the scaled value, so with -3 the digit at the hundreds
-          // place survives rather than being rounded away.
-          gValue = decimal.Round(gValue, 1);
+          // No decimal is kept in the scaled value, so with -3 the digits below the thousands
+          // place are rounded away.
+          gValue = decimal.Round(gValue, 0);
           result = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
         }
         else
@@ -200,7 +200,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
           // Same negative-digit scaling as RoundDecimal; the result is printed with "F0" because
           // no decimals remain after scaling back.
           gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
-          gValue = decimal.Round(gValue, 1);
+          gValue = decimal.Round(gValue, 0);
           gValue *= Convert.ToDecimal(Math.Pow(10, gDigits * -1));
           Value = gValue.ToString("F0");
         }
@@ -322,10 +322,10 @@ namespace Selbera.ACal.Dto.Base.Rounds
         string strValue = "";
         if (gDigits < 0)
         {
-          // With -2, 1234.0 is scaled to 12.34, printed "F1" as "12.3", parsed back and scaled to
-          // 1230.
+          // With -2, 1234.0 is scaled to 12.34, printed "F0" as "12", parsed back and scaled to
+          // 1200.
           gValue *= Math.Pow(10, gDigits);
-          strValue = gValue.ToString("F1");
+          strValue = gValue.ToString("F0");
           gValue = DataConverter.ToDouble(strValue);
           Value = gValue * Math.Pow(10, gDigits * -1);
         }
@@ -423,7 +423,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
           gValue *= Math.Pow(10, gDigits);
           // Same text-based half-away-from-zero rounding as RoundDouble45; with a negative digit
           // count, "F0" prints the scaled value with no decimals.
-          gValue = DataConverter.ToDouble(gValue.Value.ToString("F1"));
+          gValue = DataConverter.ToDouble(gValue.Value.ToString("F0"));
           gValue *= Math.Pow(10, gDigits * -1);
           Value = gValue.Value.ToString("F0");
         }
@@ -449,7 +449,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
         if (gDigits < 0)
         {
           gValue *= Math.Pow(10, gDigits);
-          gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+          gValue = DataConverter.ToDouble(gValue.ToString("F0"));
           gValue *= Math.Pow(10, gDigits * -1);
           Value = gValue.ToString("F0");
         }
