@@ -30,8 +30,6 @@ namespace Selbera.ACal.Dto.Attributes
     /// <returns>返回是否相同</returns>
     public bool IsEqualType(TestDataModel type)
     {
-      // In TestDataModel, two members share the value 414, so either name matches a class tagged
-      // with the other.
       return this.Type == type;
     }
   }

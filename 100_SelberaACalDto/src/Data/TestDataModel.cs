@@ -281,7 +281,7 @@ namespace Selbera.ACal.Dto.Data
     /// <summary>
     /// 温度指示调节仪校准规范
     /// </summary>
-    AnalogueTempIndicationController_JJG851_2000 = 414,
+    AnalogueTempIndicationController_JJG851_2000 = 415,
     #endregion
     #region 工业流量
     /// <summary>
