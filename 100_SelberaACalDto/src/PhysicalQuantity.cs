@@ -248,7 +248,9 @@ namespace Selbera.ACal.Dto
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality is tolerance-based and spans convertible units, so no value-derived hash
+            // can stay consistent with ==; all quantities share one hash code.
+            return 0;
         }
 
         public bool IsEmpty()
