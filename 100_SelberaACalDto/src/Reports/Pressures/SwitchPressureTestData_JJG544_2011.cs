@@ -59,8 +59,8 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             PhysicalQuantityRange range = profile.Range;
             double span = range.GetSpan();
             double absSpan = Math.Abs(span);
-            double PressureLowerPercentValue = (PressureControlRangeLower.Value - range.LowerValue) / absSpan * 100;
-            double PressureUpperPercentValue = (PressureControlRangeUpper.Value - range.LowerValue) / absSpan * 100;
+            double? PressureLowerPercentValue = (PressureControlRangeLower - range.LowerValue) / absSpan * 100;
+            double? PressureUpperPercentValue = (PressureControlRangeUpper - range.LowerValue) / absSpan * 100;
             // The measured control range must cover the required one: the lower limit at or below
             // the required lower, and the upper at or above the required upper. If any of these is
             // null, the lifted comparison yields false, and the result is NoPass.
