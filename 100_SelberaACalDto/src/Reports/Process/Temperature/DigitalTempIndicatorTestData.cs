@@ -105,12 +105,12 @@ namespace Selbera.ACal.Dto.Reports.Process.Temperature
         #endregion
 
         /// <summary>
-        /// The constructor overwrites the Type value set by the base class. The attribute on the
-        /// class carries its own model value separately.
+        /// The constructor overwrites the Type value set by the base class with the model named on
+        /// the class attribute.
         /// </summary>
         public DigitalTempIndicatorTestData()
         {
-            Type = TestDataModel.DialPressureGauge;
+            Type = TestDataModel.ProcessDigitalTempIndicator;
         }
 
         #region Properties
