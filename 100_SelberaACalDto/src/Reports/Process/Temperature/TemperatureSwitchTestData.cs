@@ -50,12 +50,12 @@ namespace Selbera.ACal.Dto.Reports.Process.Temperature
         #endregion
 
         /// <summary>
-        /// The constructor overwrites the base Type value. The model named on the class attribute
-        /// is carried separately.
+        /// The constructor overwrites the base Type value with the model named on the class
+        /// attribute.
         /// </summary>
         public TemperatureSwitchTestData()
         {
-            Type = TestDataModel.DialPressureGauge;
+            Type = TestDataModel.ProcessTemperatureSwitch;
         }
 
         #region Properties
