@@ -54,12 +54,12 @@ namespace Selbera.ACal.Dto.Reports.Process.Temperature
         #endregion
 
         /// <summary>
-        /// The constructor overwrites the base Type value. The attribute keeps the transmitter
-        /// model separately.
+        /// The constructor overwrites the base Type value with the transmitter model named on the
+        /// class attribute.
         /// </summary>
         public TemperatureTransmitterTestData()
         {
-            Type = TestDataModel.DialPressureGauge;
+            Type = TestDataModel.ProcessTemperatureTransmitter;
         }
 
         #region Properties
