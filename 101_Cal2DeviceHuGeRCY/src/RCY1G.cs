@@ -243,9 +243,9 @@ namespace Cal2.Device.HuGeRCY
 
         bool ISolutionDevice.AsOneTypeOf(Type type)
         {
-            // AsOneTypeOf accepts ITemperatureGauge even though the class does not implement that
-            // interface. Callers that cast on a true result should keep this in mind.
-            if (type == typeof(Cal2.Device.Interfaces.Temperatures.ITemperatureGauge) ||
+            // AsOneTypeOf accepts only interfaces that the class implements, so callers may cast on
+            // a true result.
+            if (type == typeof(IMultichannelThermometer) ||
                 type == typeof(Cal2.Device.Interfaces.Temperatures.ITemperatureReference))
                 return true;
             else
