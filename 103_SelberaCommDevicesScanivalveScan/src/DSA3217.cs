@@ -325,9 +325,9 @@ namespace Selbera.Comm.Devices.ScanivalveScanner
                 // SCAN gets its own policy with a different second value from the default, because
                 // the device answers it with a data stream.
                 iResult result = Execute(new iPolicy(1000, 1, 3), "SCAN");
-                // The flag is set even when SCAN fails, so a later call will not retry the start
-                // until the flag is cleared.
-                SecdOutStatus = true;
+                // The flag is set only when SCAN succeeds, so a later call retries the start
+                // after a failure.
+                SecdOutStatus = result.IsCorrect;
                 return result.IsCorrect;
             }
             else
