@@ -303,9 +303,9 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                 Vid = calibrator.CommConfig.Vid;
                 Pid = calibrator.CommConfig.Pid;
                 UsbLocation = calibrator.CommConfig.Location;
-                // This reads CommInstance without a null check, so when a CommConfig exists the
-                // code assumes the comm instance was created.
-                if (string.IsNullOrEmpty(Vid) || string.IsNullOrEmpty(Pid))
+                // The USB defaults are loaded only when the comm instance was created, since its
+                // device ID is needed.
+                if (calibrator.CommInstance != null && (string.IsNullOrEmpty(Vid) || string.IsNullOrEmpty(Pid)))
                 {
                     var deviceID = calibrator.CommInstance.DeviceID;
                     var usbConfig = USBConfig.LoadUSBConfig(deviceID);
