@@ -708,6 +708,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                 {
                     List<CalibratorTaskInfo> successList = new List<CalibratorTaskInfo>();
                     List<CalibratorTaskInfo> failList = new List<CalibratorTaskInfo>();
+                    var reportTodoList = TodoUUTList;
 
                     foreach (var taskInfo in taskInfoList)
                     {
@@ -727,8 +728,8 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                         bool flag = MyCalibratorTasksDAO.RemoveItem(removeList);
                         if (flag)
                         {
-                            TodoUUTList = MyCalibratorTasksDAO.GetMyTestQueues(SelectedUUTTypeNode);
-                            TodoUUTList.SetCollectionSequence();
+                            reportTodoList = MyCalibratorTasksDAO.GetMyTestQueues(SelectedUUTTypeNode);
+                            reportTodoList.SetCollectionSequence();
                             RefreshQueue();
                         }
                     }
@@ -744,9 +745,9 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                         List<string> failSeqList = new List<string>();
                         if (IsSendFromSavedList)
                         {
-                            // Failed items are reported by their sequence number in the list they
-                            // came from, not by UUTID. The list is matched on UUTID.
-                            failSeqList = TodoUUTList.Where(todo => failList.Any(fail => fail.UUT.UUTID == todo.UUTID)).Select(todo => todo.SequenceNumber.ToString()).ToList();
+                            // Failed items are reported by their sequence number in the reloaded
+                            // queue the grid shows next, not by UUTID. The list is matched on UUTID.
+                            failSeqList = reportTodoList.Where(todo => failList.Any(fail => fail.UUT.UUTID == todo.UUTID)).Select(todo => todo.SequenceNumber.ToString()).ToList();
                         }
                         else
                         {
