@@ -234,6 +234,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             ISolutionDevice instance = null;
             //New instance
             Type instanceType = Type.GetType(calibrator.CalibratorModel.AssemblyEntry);
+            if (instanceType == null) return false;
             // The driver type is loaded by name from the model entry. If that type does not
             // implement ISolutionDevice, the result is false.
             instance = Activator.CreateInstance(instanceType) as ISolutionDevice;
