@@ -259,7 +259,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                 {
                     string cvtUnit = GetParam(strs, "CVTUNIT");
                     if (!string.IsNullOrEmpty(cvtUnit) &&
-                        double.TryParse(cvtUnit, out var cvt))
+                        double.TryParse(cvtUnit, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                            System.Globalization.CultureInfo.InvariantCulture, out var cvt))
                     {
                         return new iResponse<double>(new List<iResult> {result}, cvt);
                     }
@@ -291,8 +292,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             // Stale bytes are discarded before streaming. If the port is closed, it reconnects
             // instead.
             Clear();
-            // The scan is started only when the flag is off. The flag is set even when SCAN fails,
-            // so a failed start is not retried here.
+            // The scan is started only when the flag is off. The flag is set only when SCAN
+            // succeeds, so a failed start is retried on the next call.
             if (!SecdOutStatus)
             {
                 SetSecondOutStatus(true); // 启用二次传输
@@ -319,7 +320,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                 SetBaseParam();
                 // SCAN uses its own policy: 1 s wait, 1, 3 attempts.
                 var result = Execute(new iPolicy(1 * 1000, 1, 3), "SCAN");
-                SecdOutStatus = true;
+                SecdOutStatus = result.IsCorrect;
                 return result.IsCorrect;
             }
             else
@@ -348,6 +349,9 @@ namespace Selbera.Comm.Devices.ScannerLibraries
 
         public iResponse<Dictionary<int, double>> GetAllChannelGain()
         {
+            //需要先关闭二次透传
+            SetSecondOutStatus(false);
+
             var result = Execute("LIST G");
             if (!result.IsCorrect)
             {
@@ -368,7 +372,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                 // Malformed lines are skipped. A repeated channel keeps the last value.
                 if (tempArray.Length >= 4 && tempArray[0] == "SET" && tempArray[1] == "GAIN" &&
                     int.TryParse(tempArray[2], out int chanel) &&
-                    double.TryParse(tempArray[3], out double gain))
+                    double.TryParse(tempArray[3], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                        System.Globalization.CultureInfo.InvariantCulture, out double gain))
                 {
                     channelGainDic[chanel] = gain;
                 }
@@ -508,7 +513,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                 string channelNumber = columns[0];
                 // The raw value is in the device unit. Dividing by EUCoefficient gives psi: with a
                 // factor of 6.894757 (kPa per psi), 68.94757 becomes 10 psi.
-                if (!double.TryParse(columns[1], out double rawPressure)) continue;
+                if (!double.TryParse(columns[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                        System.Globalization.CultureInfo.InvariantCulture, out double rawPressure)) continue;
 
                 // 提取数据添加到对象列表中
                 ChannelData<string> intenData = new ChannelData<string>()
@@ -601,7 +607,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                     continue;
 
                 // 尝试解析数值
-                if (!double.TryParse(words[2], out double parsedValue))
+                if (!double.TryParse(words[2], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                        System.Globalization.CultureInfo.InvariantCulture, out double parsedValue))
                     continue;
 
                 // 检查是否为有效数值
