@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
@@ -139,7 +140,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                 if (returnValue.Length == 0 || String.IsNullOrEmpty(returnValue[0]))
                     return false;
 
-                string tmp = FilterPrintableCharacters(returnValue[0]);
+                string tmp = FilterPrintableCharacters(returnValue[0]).Trim();
                 // Rejects anything that is not purely hex digits after filtering. Spaces inside
                 // the reply therefore make the call fail.
                 if (String.IsNullOrEmpty(tmp) || !IsHexadecimal(tmp))
@@ -333,10 +334,10 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             switch (state)
             {
                 case CalValveState.Run:
-                    myCommand = "w0C00";
+                    myCommand = "w1200";
                     break;
                 case CalValveState.Cal:
-                    myCommand = "w0C01";
+                    myCommand = "w0C00";
                     break;
                 case CalValveState.Purge:
                     myCommand = "w1201";
@@ -706,8 +707,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             Pressure newPressure = calPoint.ToUnit(PressureUnit.psi);
 
             // The pressure is converted to psi before sending. For example, channel 1 at 100 psi
-            // gives "Z0001 100". The number uses the current culture's formatting.
-            string myCommand = string.Format("Z{0} {1}", channelHex, newPressure.Value);
+            // gives "Z0001 100". The number uses invariant-culture formatting.
+            string myCommand = string.Format(CultureInfo.InvariantCulture, "Z{0} {1}", channelHex, newPressure.Value);
 
             AnalyseReturnValueHandler<List<double>> a = (string[] returnValue, out List<double> result) =>
             {
@@ -794,7 +795,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             // 01 2 16.3".
             Pressure newPressure = calPoint.ToUnit(PressureUnit.psi);
 
-            string myCommand = string.Format("C 01 {0} {1}", pointIndex, newPressure.Value);
+            string myCommand = string.Format(CultureInfo.InvariantCulture, "C 01 {0} {1}", pointIndex, newPressure.Value);
 
             AnalyseReturnValueHandler<List<Pressure>> a = (string[] returnValue, out List<Pressure> result) =>
             {
@@ -974,17 +975,17 @@ namespace Selbera.Comm.Devices.ScannerLibraries
 
                 string tmp = FilterPrintableCharacters(returnValue[0]);
                 List<double> values = ExtractDoubles(tmp.Split(' '));
-                // The reply must parse to exactly two numbers. The first is taken as offset and
-                // the second as slope.
-                if (values == null || values.Count != 2)
+                // The reply must parse to exactly three numbers: midpoint, offset and slope. The
+                // midpoint is not stored.
+                if (values == null || values.Count != 3)
                     return false;
 
                 // Replaces the empty placeholder only after the reply has passed every check.
                 result = new CalCoefficient()
                 { 
                     ChannelNumber = channelNumber,
-                    Offset = values[0],
-                    Slope = values[1],
+                    Offset = values[1],
+                    Slope = values[2],
                 };
 
                 return true;
@@ -1014,8 +1015,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
                     iErrorCode.Fault4000);
 
             // For example, channel 1 with offset 243.564 and slope 0.005371 gives "v00100-01
-            // 243.564 0.005371". The numbers use the current culture's default formatting.
-            string myCommand = string.Format("v0{0}00-01 {1} {2}",channelHex,coefficient.Offset,coefficient.Slope);
+            // 243.564 0.005371". The numbers use invariant-culture formatting.
+            string myCommand = string.Format(CultureInfo.InvariantCulture, "v0{0}00-01 {1} {2}",channelHex,coefficient.Offset,coefficient.Slope);
 
             AnalyseReturnValueHandler a = new AnalyseReturnValueHandler((string[] returnValue) =>
             {
