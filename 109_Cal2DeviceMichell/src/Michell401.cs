@@ -329,6 +329,7 @@ namespace Cal2.Device.Michell
             }
             set
             {
+                if (SystemTestDevice.IsTestMode) return;
                 _DeviceCommInstance.Enabled = value;
             }
         }
