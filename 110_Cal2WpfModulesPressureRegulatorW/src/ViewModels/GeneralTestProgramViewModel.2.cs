@@ -409,6 +409,27 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 this.CalibrationOneFlowDevice();
                 this.IsOpenFlowmeterDataInputPanel = false;
 
+                if (this.ProgramStatus == TestProgramStatus.Pausing)
+                {
+                    SetPauseStatus();
+                }
+
+                if (this.ProgramStatus == TestProgramStatus.Stopping)
+                {
+                    return;
+                }
+
+                while (this.ProgramStatus == TestProgramStatus.SetSolenoidValve)
+                {
+                    Thread.Sleep(300);
+                }
+
+                if (this.ProgramStatus == TestProgramStatus.Stopping ||
+                    this.ProgramStatus == TestProgramStatus.Stopped)
+                {
+                    return;
+                }
+
                 if (IsCalibrateFlowmeter2)
                 {
                     this.ProgramStatus = TestProgramStatus.Calibrating;
