@@ -159,7 +159,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                 {
                                     if (CalibrationProfile.IsTapping)
                                     {
-                                        spData.DescNotTappedValue = spData.AscTappedValue;
+                                        spData.DescNotTappedValue = spData.AscNotTappedValue;
                                         spData.DescTappedValue = spData.AscTappedValue;
                                     }
                                     else
@@ -282,11 +282,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             }
 
                             // A pause raised during setup restarts this point. The index is
-                            // stepped back here because the loop's ++ or -- will step it forward
-                            // again. For ascending this moves two positions, as written.
+                            // moved against the stroke direction and pointIndex is undone here
+                            // because the loop's ++ or -- will step it forward again.
                             if (ProgramStatus == TestProgramStatus.Pausing)
                             {
-                                savedPointIndex--;
+                                if (strokeType == TestStroke.Desc)
+                                    savedPointIndex--;
+                                else savedPointIndex++;
+                                pointIndex--;
                                 continue;
                             }
                             if (ProgramStatus == TestProgramStatus.Stopping)
@@ -670,10 +673,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                                 TimeSpan ts = DateTime.Now - startTime;
                                                 if (ProgramStatus == TestProgramStatus.Pausing)
                                                 {
-                                                    // While paused, savedPointIndex is decremented on
-                                                    // every 30 ms pass, and the timer keeps running.
-                                                    savedPointIndex--;
-                                                    continue;
+                                                    // While paused, the delay ends here and the pause
+                                                    // is handled after the stability wait.
+                                                    break;
                                                 }
                                                 if (ProgramStatus == TestProgramStatus.Stopping)
                                                 {
