@@ -146,10 +146,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels 
                         // set point's own unit.
                         RealReferenceUUTFlow = new VolFlow(base.CurrentSetPoint.SetPoint,Unit.Parse(base.CurrentSetPoint.Unit));
                         // A pause that arrives while the reference is being read undoes the index
-                        // step, so the same point is visited again. pointIndex is not rolled back
-                        // here, so the visit still counts toward pointCount.
+                        // step, so the same point is visited again. pointIndex is rolled back too,
+                        // so the visit does not count toward pointCount.
                         if(base.ProgramStatus == TestProgramStatus.Pausing) {
-                            repeatAscPointCount--;
+                            if(cs == TestStroke.Asc)
+                                repeatAscPointCount--;
+                            else
+                                repeatAscPointCount++;
+                            pointIndex--;
                         } else {
                             if(base.ProgramStatus == TestProgramStatus.Stopping)
                                 return;
