@@ -641,9 +641,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 }
                 catch (Exception exp)
                 {
-                    // An exception here is rethrown on a worker thread, where nothing in this
-                    // method catches it; the finally still resets the flag first.
-                    throw exp;
+                    // An exception here is logged on the worker thread; the finally still resets
+                    // the flag.
+                    Cal2Logger.Instance.Exception(exp);
                 }
                 finally
                 {
