@@ -137,13 +137,13 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         {
             if (FlowUnitList == null || FlowUnitList.Count == 0)
                 return;
-            // Both flowmeters always get the first flow unit, overwriting any unit already set,
-            // unlike the other defaults here, which fill only empty values.
+            // Each flowmeter gets the first flow unit only when it has no unit set, like the
+            // other defaults here, which fill only empty values.
             Selbera.Domain.Unit defaultUnit = FlowUnitList[0];
             var extendInfo = uut.PressureRegulatorWithFlowmeterExtendInfo;
-            if (extendInfo?.Flowmeter1Info != null)
+            if (extendInfo?.Flowmeter1Info != null && (extendInfo.Flowmeter1Info.InputSignalUnitObject == null || extendInfo.Flowmeter1Info.InputSignalUnitObject.IsEmpty()))
                 extendInfo.Flowmeter1Info.InputSignalUnitObject = defaultUnit;
-            if (extendInfo?.Flowmeter2Info != null)
+            if (extendInfo?.Flowmeter2Info != null && (extendInfo.Flowmeter2Info.InputSignalUnitObject == null || extendInfo.Flowmeter2Info.InputSignalUnitObject.IsEmpty()))
                 extendInfo.Flowmeter2Info.InputSignalUnitObject = defaultUnit;
         }
 
@@ -204,10 +204,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             // unchanged.
             if (calibrationProfile is PressureRegulatorWithFlowmeterCalibrationProfile pressureRegulatorWithFlowmeterCalibrationProfile && base.TestProgramViewModel.StationSetting is PressureRegulatorWithFlowmeterStationModeConfigViewModel stationModeConfigViewModel)
             {
-                // A missing gauge or rated pressure becomes 0, and the later trim then removes
-                // every positive set point of that gauge.
-                pressureRegulatorWithFlowmeterCalibrationProfile.RatedInletPressure = uut?.PressureRegulatorWithFlowmeterExtendInfo?.HighGaugeInfo?.RatedPressure ?? 0;
-                pressureRegulatorWithFlowmeterCalibrationProfile.RatedOutletPressure = uut?.PressureRegulatorWithFlowmeterExtendInfo?.LowGaugeInfo?.RatedPressure ?? 0;
+                // A missing gauge or rated pressure becomes NaN, and the later trim then leaves
+                // the set points of that gauge untouched.
+                pressureRegulatorWithFlowmeterCalibrationProfile.RatedInletPressure = uut?.PressureRegulatorWithFlowmeterExtendInfo?.HighGaugeInfo?.RatedPressure ?? double.NaN;
+                pressureRegulatorWithFlowmeterCalibrationProfile.RatedOutletPressure = uut?.PressureRegulatorWithFlowmeterExtendInfo?.LowGaugeInfo?.RatedPressure ?? double.NaN;
                 pressureRegulatorWithFlowmeterCalibrationProfile.IsTapping = stationModeConfigViewModel.IsTapping;
                 pressureRegulatorWithFlowmeterCalibrationProfile.IsAutoSwitchPressureModule = stationModeConfigViewModel.IsAutoSwitchPressureModule;
                 pressureRegulatorWithFlowmeterCalibrationProfile.IsDefaultDescEqualAsc = stationModeConfigViewModel.IsDefaultDescEqualAsc;
@@ -250,8 +250,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
         private void ApplyRatedPressureConstraintToPoints(ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> points, double ratedPressure, string pointUnit)
         {
-            // A NaN rated pressure leaves the points untouched. A rated pressure of 0 (the
-            // fallback when the gauge has none) removes every positive set point and adds a point
+            // A NaN rated pressure (the fallback when the gauge has none) leaves the points
+            // untouched. A rated pressure of 0 removes every positive set point and adds a point
             // at 0.
             if (points == null || points.Count == 0 || double.IsNaN(ratedPressure))
                 return;
@@ -313,9 +313,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     // global dial gauge setting and is written to both the incoming and the
                     // current UUT.
                     uut.EnableScaleMultiplier = base.UUT.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
-                    base.UUT.ScaleMultiplier = uut.ScaleMultiplier;
-                    // The multiplier is already copied unconditionally just above, so this guarded
-                    // copy has no further effect.
+                    // The multiplier is copied only when it is a usable value, so a blank one
+                    // does not erase the current multiplier.
                     if (!double.IsNaN(uut.ScaleMultiplier) && uut.ScaleMultiplier != 0)
                     {
                         base.UUT.ScaleMultiplier = uut.ScaleMultiplier;
