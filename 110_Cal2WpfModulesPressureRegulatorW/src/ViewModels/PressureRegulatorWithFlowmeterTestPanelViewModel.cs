@@ -632,6 +632,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 }
                 else if (gpvm.CurrentCal == CalibrationType.Low)
                     curTestData = (UUTTestData as JJF1328_2011_WithFlowmeter_TestData).LowTestData;
+                else
+                    return;
                 var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1] as RoundTripPressureRegulatorWithFlowmeterSetPointData;
                 //存在测试器值，自动填充UUT值，并触发其他UUT依赖存在的情况（如果是施敲，RealNotTappedUUTValue）
                 var refReferencePressureBySPG = TestProgramViewModel.RealReferencePressure.P - curSetPoint.SetPoint;
@@ -726,6 +728,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 }
                 else if (gpvm.CurrentCal == CalibrationType.Low)
                     calTestData = (UUTTestData as JJF1328_2011_WithFlowmeter_TestData).LowTestData;
+                if (calTestData == null && (ScanedCamera == null || !ScanedCamera.IsStartRreading))
+                    return;
                 if (isTapping)
                 {
                     if (isTappedValue)
