@@ -205,7 +205,7 @@ namespace Cal2.UserPlugin
                                 cate.Name = uutCategory_Name_Node.InnerText;
                                 XmlNode uutCategory_Desc_Node = uutCategoryNode.SelectSingleNode("Description");
                                 if (uutCategory_Desc_Node != null) cate.Description = uutCategory_Desc_Node.InnerText;
-                                XmlNode uutCategory_InScheduleCal_Node = uutCategory_Name_Node;
+                                XmlNode uutCategory_InScheduleCal_Node = uutCategoryNode.SelectSingleNode("InScheduleCal");
                                 // IntoSchedule is false only for the text "0". Any other text,
                                 // including an empty value, counts as true.
                                 if (uutCategory_InScheduleCal_Node != null) cate.IntoSchedule = uutCategory_InScheduleCal_Node.InnerText == "0" ? false : true;
