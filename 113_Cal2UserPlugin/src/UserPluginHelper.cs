@@ -415,11 +415,16 @@ namespace Cal2.UserPlugin
                             });
                         }
                         // As with records, each returned entry counts as one failed certificate.
-                        // Only the certificates that are not listed are updated, and they keep the
-                        // CertUploadDate and sync status set by earlier code.
+                        // Only the certificates that are not listed are marked uploaded and
+                        // updated.
                         result = certList.Count - certListNode.ChildNodes.Count;
                         var errorIDList = errorCertInfo.Select(t => t[0]);
                         certList = certList.Where(t => !errorIDList.ToList().Contains(t.CertID)).ToList();
+                        foreach (var item in certList)
+                        {
+                            item.CertUploadDate = DateTime.Now;
+                            item.CertDataSyncStatus = true;
+                        }
                         CertificateDAO.UpdateUploadCertFileInfo(new ObservableCollection<CertificateDataView>(certList), false);
                     }
                 }
@@ -643,8 +648,9 @@ namespace Cal2.UserPlugin
                 if (!s_dataExchangePath.EndsWith(@"\")) s_dataExchangePath += @"\";
                 DirectoryInfo pathInfo = new DirectoryInfo(s_dataExchangePath);
                 // Only the subfolders are deleted. Files directly in the exchange folder, such as
-                // request and response XML, stay. If the folder does not exist, GetDirectories
-                // throws.
+                // request and response XML, stay. If the folder does not exist, there is nothing
+                // to delete.
+                if (!pathInfo.Exists) return;
                 DirectoryInfo[] dirList = pathInfo.GetDirectories("*.*", SearchOption.TopDirectoryOnly);
                 if (dirList != null)
                 {
