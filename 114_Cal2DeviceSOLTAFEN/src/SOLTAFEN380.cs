@@ -189,7 +189,7 @@ namespace Cal2.Device.SOLTAFEN
                 ((IDataAcquisitionRate)this).SetPresentRate(argument.MultimeterRate);
             }
             // Records this gear as present without sending any range command to the meter.
-            this._PresentMeasuringGear = PluseMeasuringGear.AutoRange;
+            this._PresentMeasuringGear = VoltageMeasuringGear.AutoRange;
             return true;
         }
         bool ISolutionDevice.LockKeyboard(bool isLock)
