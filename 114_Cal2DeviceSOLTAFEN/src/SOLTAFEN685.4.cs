@@ -70,7 +70,7 @@ namespace Cal2.Device.SOLTAFEN
                     // its own enum value, narrowed to a byte.
                     tempChannelConfig.CjcType = channelInfo.CJCType == Selbera.Comm.Data.Common.CJCType.RTD ? (byte)0 : (byte)(int)channelInfo.CJCType;
                     tempChannelConfig.CJCFixedValue = (float)channelInfo.CJCFixedValue;
-                    tempChannelConfig.IsOpenDetect = false;
+                    tempChannelConfig.IsOpenDetect = channelInfo.EnableTCOffDetection;
                     SetInstrumentInfo(tempChannelConfig, channelInfo);
                     tauConfig.Add(tempChannelConfig);
                 }
@@ -138,7 +138,7 @@ namespace Cal2.Device.SOLTAFEN
                         tempChannelConfig1.SensorName = tempChannelConfig.SensorName;
                         tempChannelConfig1.IsSuperThermometer = usingSuperMeasurement;
                         SetInstrumentInfo(tempChannelConfig1, channelInfo);
-                        SetCurrentCommutationOfWire3RTD(tempChannelConfig);
+                        SetCurrentCommutationOfWire3RTD(tempChannelConfig1);
                         tauConfig.Add(tempChannelConfig1);
                     }
                 }
