@@ -457,9 +457,9 @@ namespace Cal2.Device.SOLTAFEN
                     {
                         var subChannelInfo = subChannel as DataAcquisitionChannelInfo;
                         // Only switch channels on the standard's box are decoded, since the switch
-                        // word covers one box. stdChannel is read here even when it is null.
+                        // word covers one box. Without a standard channel no box filter applies.
                         if (
-                            subChannelInfo != null && subChannelInfo.BoardInfo.BoardNumber == stdChannel.BoardInfo.BoardNumber
+                            subChannelInfo != null && (stdChannel == null || subChannelInfo.BoardInfo.BoardNumber == stdChannel.BoardInfo.BoardNumber)
                             )
                         {
                             var pData = new DataAcquisitionChannelData()
