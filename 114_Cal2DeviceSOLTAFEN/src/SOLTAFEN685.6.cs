@@ -123,11 +123,9 @@ namespace Cal2.Device.SOLTAFEN
                             foreach (DataAcquisitionChannelInfoBase dutChannel in dutChannels)
                             {
                                 DataAcquisitionChannelInfo dutCahnnelInfo = dutChannel as DataAcquisitionChannelInfo;
-                                // This dereferences cinfo, which is null when no standard channel
-                                // matches the reading's name. The NullReferenceException then
-                                // falls into the outer catch, and the switch data gathered so far
-                                // is returned without the standard sensor data.
-                                if (dutCahnnelInfo == null || dutCahnnelInfo.BoardInfo.BoardNumber != cinfo.BoardInfo.BoardNumber)
+                                // cinfo is null when no standard channel matches the reading's
+                                // name. Such a reading has no board to compare, so it is skipped.
+                                if (cinfo == null || dutCahnnelInfo == null || dutCahnnelInfo.BoardInfo.BoardNumber != cinfo.BoardInfo.BoardNumber)
                                     continue;
                                 var dutChannelData = new DataAcquisitionChannelData
                                                          {
