@@ -243,6 +243,8 @@ namespace Cal2.Device.SOLTAFEN
 				// that name, not from the device.
 				var uuts = UUTTypeHelper.GetUUTType(200200).SubUUTTypeList;
 				var uut = uuts.FirstOrDefault(t => t.Name == rtdXmasSensor.BaseSensorName);
+				if (uut == null)
+					return null;
 				int uutTypeid = uut.UUTTypeID;
 				RTDConverterBase convertor = TSensorConverterHelper.GetRTDConversion(uutTypeid);
 				RTDConversionArgs defaultArges = convertor.GetSensorDefaultArgs() as RTDConversionArgs;
@@ -271,7 +273,7 @@ namespace Cal2.Device.SOLTAFEN
 				if (sprtXmasSensor.LRType == 2) //自定义
 					indicator.LRType = SPRT_LR_Type.Custom;
 				else
-					indicator.LRType = (SPRT_LR_Type)Enum.Parse(typeof(SPRT_LR_Type), indicator.LRType.ToString());
+					indicator.LRType = (SPRT_LR_Type)Enum.Parse(typeof(SPRT_LR_Type), sprtXmasSensor.LRType.ToString());
 				indicator.HRType = (SPRT_HR_Type)Enum.Parse(typeof(SPRT_HR_Type), indicator.HRType.ToString());
 				indicator.Range = new TemperatureRange(xmasSensorInfo.TMin,
 					xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
