@@ -28,7 +28,7 @@ namespace CalroLix.Excel
                 if (string.IsNullOrEmpty(this.Function) || !this.Function.Contains("&"))
                     return RotateFlipType.RotateNoneFlipNone;
 
-                string flip = this.Function.Substring(this.Function.LastIndexOf("&") + 1);
+                string flip = this.Function.Substring(this.Function.LastIndexOf("&") + 1).TrimEnd(')');
                 if ("90" == flip)
                     return RotateFlipType.Rotate90FlipNone;
                 else if ("180" == flip)
