@@ -54,11 +54,13 @@ namespace CalroLix
         }
 
         /// <summary>
-        /// Unlike the index overload, this leaves alerts on, so a confirmation prompt may appear.
+        /// Like the index overload, this turns alerts off while deleting, so no confirmation prompt appears.
         /// </summary>
         public void DeleteSheet(string sheetName)
         {
+            myExcel.DisplayAlerts = false;
             myWorkBook.Worksheets[sheetName].Delete();
+            myExcel.DisplayAlerts = true;
         }
 
         /// <summary>
