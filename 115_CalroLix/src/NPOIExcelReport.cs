@@ -498,7 +498,7 @@ namespace CalroLix
 
                     if (cell.CellType == CellType.String && !string.IsNullOrEmpty(cell.StringCellValue))
                     {
-                        if (cell.StringCellValue.StartsWith(DataFieldFlag) && cell.StringCellValue.EndsWith(DataFieldFlag))
+                        if (cell.StringCellValue.Length >= DataFieldFlag.Length * 2 && cell.StringCellValue.StartsWith(DataFieldFlag) && cell.StringCellValue.EndsWith(DataFieldFlag))
                         {
                             // The key is the cell text without the leading and trailing
                             // DataFieldFlag. A key missing from the data shows as "---".
@@ -3555,7 +3555,7 @@ namespace CalroLix
                     // Starting from the requested sheet, indexes are probed for a visible sheet,
                     // wrapping round the sheet count. If none is found, the last probed index is
                     // activated.
-                    currActiveIndex = (currActiveIndex + i) % sheetCount;
+                    currActiveIndex = (Workbook.GetSheetIndex(currActiveSheet) + i) % sheetCount;
                     if (!Workbook.IsSheetHidden(currActiveIndex) && !Workbook.IsSheetVeryHidden(currActiveIndex))
                     {
                         break;
@@ -3783,10 +3783,9 @@ namespace CalroLix
                 {
                     ICell desCell = GetOrCreateColumn(row, j);
                     ICell srcCell = GetOrCreateColumn(row, j - 1);
-                    SetCellValue(desCell, new NPOIValue(GetCellValue(srcCell)));
-                    // An empty string is ignored by SetCellValue(ICell, NPOIValue), so the source
-                    // cell keeps its old value.
-                    SetCellValue(srcCell, new NPOIValue(""));
+                    SetCellValue(desCell, GetCellValue(srcCell));
+                    // An empty string clears the source cell through SetCellValue(ICell, object).
+                    SetCellValue(srcCell, (object)"");
                 }
             }
         }
@@ -4053,9 +4052,11 @@ namespace CalroLix
 
         private void InsertRowAndColumnInMergedRegions(ISheet sheet, int insertRowIndex, int insertRowCount, int insertColumnIndex, int insertColumnCount)
         {
+            List<CellRangeAddress> ranges = new List<CellRangeAddress>();
             for (int i = 0; i < sheet.NumMergedRegions; i++)
             {
                 CellRangeAddress range = sheet.GetMergedRegion(i);
+                ranges.Add(range);
 
                 if (insertRowIndex >= 0 && insertRowCount > 0)
                 {
@@ -4086,6 +4087,11 @@ namespace CalroLix
                     }
                 }
             }
+
+            for (int i = sheet.NumMergedRegions - 1; i >= 0; i--)
+                sheet.RemoveMergedRegion(i);
+            foreach (CellRangeAddress range in ranges)
+                sheet.AddMergedRegion(range);
         }
 
         /// <summary>
@@ -4245,7 +4251,7 @@ namespace CalroLix
                     if (null == cell)
                         continue;
 
-                    if (cell.CellType == CellType.Formula)
+                    if (cell.CellType == CellType.Formula && cell.CachedFormulaResultType == CellType.String)
                     {
                         if (!string.IsNullOrEmpty(cell.StringCellValue))
                         {
@@ -4536,7 +4542,7 @@ namespace CalroLix
                 bool isInRange = false;
                 for (int m = tempRegion.FirstRow; m <= tempRegion.LastRow && !isInRange; m++)
                 {
-                    for (int n = tempRegion.FirstColumn; n < tempRegion.LastColumn && !isInRange; n++)
+                    for (int n = tempRegion.FirstColumn; n <= tempRegion.LastColumn && !isInRange; n++)
                     {
                         // A merged region touching the source range widens the copied area to its
                         // full extent, so merged cells are never cut in half.
