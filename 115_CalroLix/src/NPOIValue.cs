@@ -273,7 +273,7 @@ namespace CalroLix
         public string GetCellName()
         {
             // Row and column are written without '$', e.g. Sheet1!B3 when a sheet is set.
-            CellReference cellRef = new CellReference(this.SheetName, this.Row, this.Column, false, false);
+            CellReference cellRef = new CellReference(string.IsNullOrEmpty(this.SheetName) ? null : this.SheetName, this.Row, this.Column, false, false);
             // A DataIndex of 0 or more is put in front of the name, e.g. 2 and "B3" give "2B3", so
             // the same cell in different data sets gets a different name.
             if (this.DataIndex < 0)
