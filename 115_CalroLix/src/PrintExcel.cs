@@ -114,6 +114,7 @@ namespace CalroLix
                         }
                     }
 
+                    excelWorkBook.Save();
                     return true;
                 }
                 catch(Exception )
@@ -125,12 +126,11 @@ namespace CalroLix
                     //退出excel
                     try
                     {
-                        // This runs on success and on failure alike, so any changes made before an
-                        // exception are saved.
+                        // This runs on success and on failure alike; the workbook is closed here
+                        // without saving.
                         if (excelWorkBook != null)
                         {
-                            excelWorkBook.Save();
-                            excelWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
+                            excelWorkBook.Close(false, Type.Missing, Type.Missing);
                             excelWorkBook = null;
                         }
                         if (excelApp != null)
@@ -162,10 +162,13 @@ namespace CalroLix
         public static void PrintExcelTest(string excelFileName, PrintDocument pd, int iFlag)
         {
             Microsoft.Office.Interop.Excel.Application app = (Microsoft.Office.Interop.Excel.Application)System.Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            int appProcessId = 0;
+            GetWindowThreadProcessId(new IntPtr(app.Hwnd), out appProcessId);
             Process[] excelProcesses = Process.GetProcessesByName("EXCEL");
             for (int i = 0; i < excelProcesses.Length; i++)
             {
-                excelProcesses[i].Kill();
+                if (excelProcesses[i].Id == appProcessId)
+                    excelProcesses[i].Kill();
             }
             object missing = System.Reflection.Missing.Value;
             mExcel.Application appExcel = null;
@@ -174,7 +177,7 @@ namespace CalroLix
             try
             {
                 appExcel =(mExcel.Application)System.Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
-                mybook = app.Workbooks.Add(excelFileName);
+                mybook = appExcel.Workbooks.Add(excelFileName);
                 if (iFlag == 1)
                 {
                     //活动表打印
@@ -311,7 +314,7 @@ namespace CalroLix
                 for (int i = excelWorkBook.Sheets.Count; i >= 1; i--)
                 {
                     Microsoft.Office.Interop.Excel._Worksheet excelSheet = (Microsoft.Office.Interop.Excel._Worksheet)sheets[i];
-                    if (excelSheet.Visible == Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetHidden)
+                    if (excelSheet.Visible != Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetVisible)
                     {
                         continue;
                     }
@@ -328,6 +331,7 @@ namespace CalroLix
                     }
                 }
 
+                excelWorkBook.Save();
                 return true;
             }
             catch (Exception)
@@ -341,10 +345,8 @@ namespace CalroLix
                 {
                     if (excelWorkBook != null)
                     {
-                        // Saving happens even after an exception, so deletions made before it are
-                        // kept.
-                        excelWorkBook.Save();
-                        excelWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
+                        // The workbook is closed here without saving.
+                        excelWorkBook.Close(false, Type.Missing, Type.Missing);
                         excelWorkBook = null;
                     }
                     if (excelApp != null)
