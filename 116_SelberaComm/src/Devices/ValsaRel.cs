@@ -1654,9 +1654,9 @@ namespace Selbera.Comm.Devices
                     break;
                 System.Threading.Thread.Sleep(this.RetryTimeSpan);
             }
-            // After all attempts fail, the response is built from the result text alone; errorCode
-            // is not passed in.
-            return new iResponse<String>(tempIResultList, result);
+            // After all attempts fail, the response is built from the result text and the last
+            // errorCode.
+            return new iResponse<String>(tempIResultList, errorCode, result);
         }
         public iResponse<string> GetStandardDeviceNumber()
         {
@@ -1679,9 +1679,9 @@ namespace Selbera.Comm.Devices
                     break;
                 System.Threading.Thread.Sleep(this.RetryTimeSpan);
             }
-            // As in GetStandardDeviceType, the final response carries only the result text,
-            // without errorCode.
-            return new iResponse<String>(tempIResultList, result);
+            // As in GetStandardDeviceType, the final response carries the result text together
+            // with errorCode.
+            return new iResponse<String>(tempIResultList, errorCode, result);
         }
         public iResponse<PressureRange> GetStandardDevicePressureRange()
         {
