@@ -1591,10 +1591,10 @@ namespace Selbera.Comm.Devices
 
                 if (iAnalyzer.ICStringToDouble(code, out d))
                 {
-                    // The readback passes only when the unit matches and the device value plus the
-                    // requested value is under 5 in magnitude. For example, a request of 1.2
-                    // passes if the device reports anything from -6.2 to 3.8 in the same unit.
-                    return Math.Abs(d + parameter.Value) < 5 && unit == parameter.Unit;
+                    // The readback passes only when the unit matches and the device value differs
+                    // from the requested value by under 5. For example, a request of 1.2
+                    // passes if the device reports anything from -3.8 to 6.2 in the same unit.
+                    return Math.Abs(d - parameter.Value) < 5 && unit == parameter.Unit;
                 }
                 else return false;
             };
