@@ -470,6 +470,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 // the selection.
                 IsExportRecord = false;
                 RaiseCloseRequest(true);
+                return;
             }
 
             // When results are required, any selected record that is not calculated or is still in
