@@ -737,7 +737,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
             DateTime dt = this.CalRecord.CalibrationInfo.CalibrationDate;
 
             //如果检定周期类型没有设置，则直接返回
-            if (this.CalRecord.CalibrationInfo.CalIntervalDateTypeObject == CalibrationIntervalDateType.None
+            if (this.CalRecord.CalibrationInfo.CalIntervalDateTypeObject == null
+                || this.CalRecord.CalibrationInfo.CalIntervalDateTypeObject == CalibrationIntervalDateType.None
                 || !this.CalRecord.CalibrationInfo.CalIntervalValue.HasValue)
                 return;
 
@@ -1277,6 +1278,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                             if (GlobalParam.Instance.RecordBackupFormatIndex == 1)
                             {
                                 string pdfFile = "";
+                                generateOk = false;
                                 if (OfficeHelper.ConvertToPDF(recordFile, ref pdfFile))
                                 {
                                     CalRecord.RecordFilePath = pdfFile;
