@@ -515,12 +515,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                         {
                             return;
                         }
+                        IsSwitchRight = HasTaskThrough1;
                     }
                     else if (hasFoundData && !hasLeftData)
                     {
                         // When only one side is present, its own direction check decides High/Low.
-                        // When both are present, IsSwitchRight stays false and every row is
-                        // recorded as High.
+                        // When both are present, the as-found direction check decides.
                         IsSwitchRight = HasTaskThrough1;
                     }
                     else if (!hasFoundData && hasLeftData)
@@ -579,9 +579,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                         }
                         for (int i = 0; i < taskResultInfo.Repeats; i++)
                         {
-                            // Any case other than JJG in calibration mode builds ISO 17025
+                            // Any standard other than JJG builds ISO 17025
                             // set-point rows.
-                            if (GlobalParam.Instance.IsCalibrationMode && amatchData.UUTConfiguration.StandardType == IndustryStandardType.JJG)// 加入jjg
+                            if (amatchData.UUTConfiguration.StandardType == IndustryStandardType.JJG)// 加入jjg
                             {
                                 PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(amatchData.AsFoundData, point);
                                 foundPressureData.CycleIndex = i + 1;
@@ -730,7 +730,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                         }
                         for (int i = 0; i < taskResultInfoBE.Repeats; i++)
                         {
-                            if (GlobalParam.Instance.IsCalibrationMode && amatchData.UUTConfiguration.StandardType == IndustryStandardType.JJG)// 加入jjg
+                            if (amatchData.UUTConfiguration.StandardType == IndustryStandardType.JJG)// 加入jjg
                             {
                                 // Despite its name, this row is attached to AsLeftData and holds
                                 // the readings. The row built next goes to AsFoundData with the
