@@ -325,10 +325,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 else
                                 {
                                     // On this path only as-found data is built. The profile is set
-                                    // to Symmetric once, and the one-way branch below does not
-                                    // change it. Only the mirrored descending values differ
+                                    // once, to OneWay for one-way data and to Symmetric otherwise.
+                                    // Only the mirrored descending values differ
                                     // between the two branches.
-                                    recordup.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
+                                    recordup.AsFoundData.Profile.DivisionMethod = isone ? CalibrationPointDivisionMethod.OneWay : CalibrationPointDivisionMethod.Symmetric;
                                     (recordup.AsFoundData as JJG23_1989_TestData).PressureData =
                                         new System.Collections.ObjectModel.ObservableCollection<RoundTripIPConvertersSetPointData>();
                                     for (int i = 0; i < taskresultup.Repeats; i++)
