@@ -265,9 +265,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                     {
                         this.IsImportTask = false;
                         this.IsBarVisibleFlag = false;
-                        // This needs UUTTypeList to hold at least one type when the import
-                        // finishes.
-                        this.SelectedTaskType = this.UUTTypeList[0];
+                        // The first type is selected again when the import finishes, if the list
+                        // holds any type.
+                        if (this.UUTTypeList.Count > 0)
+                        {
+                            this.SelectedTaskType = this.UUTTypeList[0];
+                        }
                     };
                     DispatcherInvoke(dtt);
 
