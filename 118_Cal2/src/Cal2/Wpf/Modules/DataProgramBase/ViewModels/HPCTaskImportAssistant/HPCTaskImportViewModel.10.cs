@@ -504,10 +504,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 return;
                             }
                         }
-                        // The direction comes from the single selected side. When both sides are
-                        // selected, isUp stays false, so the mapping puts the rising-input reading
-                        // into the high switching value.
-                        if (isTaskEmpty && !isIsoTaskEmpty)
+                        // The direction comes from the found result when it is selected, and
+                        // otherwise from the left result.
+                        if (isTaskEmpty)
                         {
                             isUp = isTaskDown;
                         }
@@ -559,12 +558,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 record.AsFoundData = new ISO17025_PressureSwitch_TestData (record.UUTInfo as PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
                                 record.AsLeftData = new ISO17025_PressureSwitch_TestData (record.UUTInfo as PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
                             }
-                            // In this path, JJG outside calibration mode falls into the ISO 17025
-                            // branch below. That branch casts to the ISO 17025 types, which a JJG
-                            // record does not hold.
+                            // In this path, JJG records use the plain switch test data in either
+                            // mode, and every other standard uses the ISO 17025 branch below.
                             for (int cycle = 0; cycle < tResultSwitchUp.Repeats; cycle++)
                             {
-                                if (GlobalParam.Instance.IsCalibrationMode == true && record.UUTConfiguration.StandardType == IndustryStandardType.JJG)  //校准模式
+                                if (record.UUTConfiguration.StandardType == IndustryStandardType.JJG)  //校准模式
                                 {
                                     PressureSwitchSetPointData itemdataAs = new PressureSwitchSetPointData (record.AsFoundData, item);
                                     itemdataAs.CycleIndex = cycle + 1;
