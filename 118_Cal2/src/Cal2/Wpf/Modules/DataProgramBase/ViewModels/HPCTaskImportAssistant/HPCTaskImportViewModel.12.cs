@@ -297,9 +297,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 }
                                 else
                                 {
-                                    // Symmetric is set first. The one-way branch below does not
-                                    // change it, so one-way data is saved with a Symmetric profile
-                                    // and descending values that equal the ascending ones.
+                                    // Symmetric is set first. The one-way branch below changes it
+                                    // to OneWay, with descending values that equal the ascending ones.
                                     record.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
 
                                     JJG23_1989_TestData testData = record.AsFoundData as JJG23_1989_TestData;
@@ -330,7 +329,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                             }
                                             else
                                             {
-
+                                                record.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                                                 setPointData.TestData = record.AsFoundData;
                                                 setPointData.CalibrationPoint = calpoint;
                                                 setPointData.SequenceNumber = j + 1;
