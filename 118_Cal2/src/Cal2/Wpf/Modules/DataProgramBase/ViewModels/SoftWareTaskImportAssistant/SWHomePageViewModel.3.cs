@@ -1091,7 +1091,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         // The shared UUTInfo is attached before the transform, as at 757.
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         var errMsg = string.Empty;
-                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errMsg);
+                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref errMsg);
 
                         if (isAllElectricContactTestJudge1)
                         {
