@@ -104,8 +104,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     // its fields being updated.
                     LabDevice dialGauge = LabDeviceDAO.GetLabDeviceByDeviceNo(ht[CSTJMB.cstserial]);//设备编号
                     // Any failure while building or saving a new gauge, such as a bad date or an
-                    // unparsable interval unit, is swallowed. dialGauge can then still be non-null
-                    // even though it was never saved.
+                    // unparsable interval unit, is swallowed. dialGauge is then reset to null so
+                    // that an unsaved device is not attached.
                     try
                     {
                         if (dialGauge == null)
@@ -162,9 +162,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             LabDeviceDAO.Save(dialGauge);
                         }
                       }
-                    catch { }
-                    // A new device list is created only when a first gauge is present. The second
-                    // gauge is added to this same list.
+                    catch { dialGauge = null; }
+                    // A new device list is created when a first gauge is present. The second
+                    // gauge is added to this same list, which is created for it if still missing.
                     if (dialGauge != null)
                     {
                         precisionDialTask.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
@@ -224,9 +224,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 LabDeviceDAO.Save(dialGauge2);
                             }
                         }
-                        catch { }
+                        catch { dialGauge2 = null; }
                         if (dialGauge2 != null)
                         {
+                            if (precisionDialTask.CalibrationInfo.CalibrationDeviceList == null)
+                                precisionDialTask.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             // The second gauge is appended after the first, so the list order
                             // follows the order in the source record.
                             precisionDialTask.CalibrationInfo.CalibrationDeviceList.Add(dialGauge2);
