@@ -50,10 +50,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     CalibrationRecord RECORD = new CalibrationRecord();
                     RECORD.DataSource = CalRecordDataSource.DigitalStation;
                     RECORD.CalibrationInfo = new CalibrationInfo();
-                    // DateTime.Parse here sits outside any try block, so an empty or unparsable
-                    // date ends the whole import loop at this record, and later records are not
-                    // read.
-                    RECORD.CalibrationInfo.CalibrationDate = DateTime.Parse(selveno2[46].ToString());
+                    // A record without a parsable calibration date is skipped; an empty or
+                    // unparsable verification or install date leaves that field unset. The import
+                    // goes on with the later records.
+                    DateTime parsedDate;
+                    if (!DateTime.TryParse(selveno2[46].ToString(), out parsedDate))
+                        continue;
+                    RECORD.CalibrationInfo.CalibrationDate = parsedDate;
                     RECORD.CalibrationInfo.Temperature = selveno2[204];
                     RECORD.CalibrationInfo.Humidity = selveno2[203];
 
@@ -66,9 +69,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                     RECORD.CalibrationInfo.Verifier = selveno2[43];
                     RECORD.CalibrationInfo.Auditor = selveno2[44];
-                    RECORD.CalibrationInfo.VerificationDate = DateTime.Parse(selveno2[208]);
+                    if (DateTime.TryParse(selveno2[208], out parsedDate))
+                        RECORD.CalibrationInfo.VerificationDate = parsedDate;
                     RECORD.CalibrationInfo.WordsOfCertificate =selveno2[201];
-                    RECORD.CalibrationInfo.InstallDate = DateTime.Parse(selveno2[149]);
+                    if (DateTime.TryParse(selveno2[149], out parsedDate))
+                        RECORD.CalibrationInfo.InstallDate = parsedDate;
                     RECORD.CalibrationInfo.InstallPerson=selveno2[147];
 
                     //标准器设备begin
@@ -114,7 +119,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             int calintervalval = 12;
                             // The interval text has its year, month or day character blanked and
                             // trimmed before parsing, so "12月" becomes "12" and "1年" becomes "1".
-                            int.TryParse(selveno2[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(),out calintervalval);
+                            if (!int.TryParse(selveno2[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(),out calintervalval))
+                                calintervalval = 12;
                             
 
                             Cal2.DomainModel.Common.CalibrationIntervalDateType cal_real = Cal2.DomainModel.Common.CalibrationIntervalDateType.Months;
@@ -169,11 +175,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             Cal2.DataAccess.Config.LabDeviceDAO.Save(ld);
                         }
                         }
-                        catch { }
+                        catch { ld = null; }
 
 
                     // Only when ld is set is a new device list made, and the second device below
-                    // is added to that same list.
+                    // is added to that list, which is made there if still missing.
                     if (ld != null)
                     {
                         RECORD.CalibrationInfo.CalibrationDeviceList=new ObservableCollection<LabDevice>();
@@ -196,7 +202,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 int calintervalval = 12;
                                 // Same interval parsing as for the first device, read from field
                                 // 344.
-                                int.TryParse(selveno2[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calintervalval);
+                                if (!int.TryParse(selveno2[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calintervalval))
+                                    calintervalval = 12;
 
 
                                 Cal2.DomainModel.Common.CalibrationIntervalDateType cal_real = Cal2.DomainModel.Common.CalibrationIntervalDateType.Months;
@@ -245,11 +252,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 Cal2.DataAccess.Config.LabDeviceDAO.Save(ld_1);
                             }
                         }
-                        catch { }
+                        catch { ld_1 = null; }
 
 
                         if (ld_1 != null)
                         {
+                            if (RECORD.CalibrationInfo.CalibrationDeviceList == null)
+                                RECORD.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             RECORD.CalibrationInfo.CalibrationDeviceList.Add(ld_1);
                         }
                     }
