@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         string errMsg = string.Empty;
-                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errMsg);
+                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref errMsg);
                         if (hasNoValue)
                         {
                             if (isPassAppearanceCheck)
@@ -926,7 +926,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
                         }
                     }
-                    if ((calibrationRecord.AsLeftData as JJG875_2005_TestData).PressureData != null && (calibrationRecord.AsLeftData as JJG875_2005_TestData).PressureData.Count > 0)
+                    if (calibrationRecord.AsLeftData != null && (calibrationRecord.AsLeftData as JJG875_2005_TestData).PressureData != null && (calibrationRecord.AsLeftData as JJG875_2005_TestData).PressureData.Count > 0)
                     {
                         int maxPointCountPerCycle = (calibrationRecord.AsLeftData as JJG875_2005_TestData).PressureData.Count / profile.Cycles;
                         for (int no = 0; no < profile.Cycles; no++)
