@@ -44,15 +44,22 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     CalibrationRecord calibrationRecord = new CalibrationRecord();
                     calibrationRecord.DataSource = CalRecordDataSource.selvenoYLB;
                     calibrationRecord.CalibrationInfo = new CalibrationInfo();
-                    // DateTime.Parse here and on the verification and install dates runs outside
-                    // any try block, so one unparsable date ends the import for this record and
-                    // for all records after it.
-                    calibrationRecord.CalibrationInfo.CalibrationDate = DateTime.Parse(resultHT[46].ToString());
+                    // A record whose calibration date cannot be parsed is skipped; an unparsable
+                    // atmosphere, verification or install date leaves that field unset. The
+                    // import goes on with the next record.
+                    DateTime calibrationDate;
+                    if (!DateTime.TryParse(resultHT[46].ToString(), out calibrationDate))
+                        continue;
+                    calibrationRecord.CalibrationInfo.CalibrationDate = calibrationDate;
                     calibrationRecord.CalibrationInfo.Temperature = resultHT[204];
                     calibrationRecord.CalibrationInfo.Humidity = resultHT[203];
                     //安装维护软件中使用的是标准大气压，如果是标准大气压需要*101，
                     if (resultHT[66].ToString().Contains("标准大气压"))
-                        calibrationRecord.CalibrationInfo.Atmosphere = (double.Parse(resultHT[205]) * 101).ToString();
+                    {
+                        double atmosphere;
+                        if (double.TryParse(resultHT[205], out atmosphere))
+                            calibrationRecord.CalibrationInfo.Atmosphere = (atmosphere * 101).ToString();
+                    }
                     else
                         calibrationRecord.CalibrationInfo.Atmosphere = resultHT[205];
                     // The atmosphere unit comes from the global setting, not from the legacy
@@ -60,9 +67,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     calibrationRecord.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     calibrationRecord.CalibrationInfo.Verifier = resultHT[43];
                     calibrationRecord.CalibrationInfo.Auditor = resultHT[44];
-                    calibrationRecord.CalibrationInfo.VerificationDate = DateTime.Parse(resultHT[208]);
+                    DateTime verificationDate;
+                    if (DateTime.TryParse(resultHT[208], out verificationDate))
+                        calibrationRecord.CalibrationInfo.VerificationDate = verificationDate;
                     calibrationRecord.CalibrationInfo.WordsOfCertificate = resultHT[201];
-                    calibrationRecord.CalibrationInfo.InstallDate = DateTime.Parse(resultHT[149]);
+                    DateTime installDate;
+                    if (DateTime.TryParse(resultHT[149], out installDate))
+                        calibrationRecord.CalibrationInfo.InstallDate = installDate;
                     calibrationRecord.CalibrationInfo.InstallPerson = resultHT[147];
 
                     LabDevice device = null;
@@ -97,8 +108,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     //设备
                     device = LabDeviceDAO.GetLabDeviceByDeviceNo(resultHT[59]);
                     // Any failure from here on is swallowed. If a parse throws after the device
-                    // object is built but before Save, device stays non-null and unsaved, and it
-                    // is still attached to the record below.
+                    // object is built but before Save, device is reset to null so the unsaved
+                    // device is not attached to the record below.
                     try
                     {
                         if (device == null)
@@ -154,9 +165,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     }
                     catch
                     {
+                        device = null;
                     }
-                    // The device list is created only when a primary standard exists. The
-                    // secondary standard below adds to this same list.
+                    // The device list is created here when a primary standard exists. The
+                    // secondary standard below adds to this same list, creating it if needed.
                     if (device != null)
                     {
                         calibrationRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
@@ -216,9 +228,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         }
                         catch
                         {
+                            device1 = null;
                         }
                         if(device1 != null)
                         {
+                            if (calibrationRecord.CalibrationInfo.CalibrationDeviceList == null)
+                                calibrationRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             calibrationRecord.CalibrationInfo.CalibrationDeviceList.Add(device1);
                         }
                     }
