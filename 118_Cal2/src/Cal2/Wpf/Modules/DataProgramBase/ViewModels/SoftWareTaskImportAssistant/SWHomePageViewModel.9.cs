@@ -363,14 +363,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 if (is_dgChecked)
                 {
                     //设定点列表个数和设定行记录信息
-                    for (int i = 0; i < 6; i++)
+                    for (int i = 0; i < 5; i++)
                     {
                         SwitchCalibrationPointInfo cpInfo = new SwitchCalibrationPointInfo();
                         cpInfo.Unit = defaultData[22]; //压力单位
                         double setPoint = 0;
                         // Set points are read from consecutive cells starting at 585, and the
                         // first cell that does not parse ends the list. Only a leading run of
-                        // numeric cells becomes points, with at most six.
+                        // numeric cells becomes points, with at most five.
                         if (double.TryParse(defaultData[Doindex + i], out setPoint))  // 设定点
                         {
                             cpInfo.SetPoint = setPoint;
