@@ -640,9 +640,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     record.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     record.CalibrationInfo.Verifier = selvenoData[43]; //检定员
                     record.CalibrationInfo.Auditor = selvenoData[44]; //核验员
-                    record.CalibrationInfo.VerificationDate = DateTime.Parse(selvenoData[208]);//核验日期
+                    DateTime verificationDate;
+                    if (DateTime.TryParse(selvenoData[208], out verificationDate))
+                        record.CalibrationInfo.VerificationDate = verificationDate;//核验日期
                     record.CalibrationInfo.WordsOfCertificate = selvenoData[201]; //证书原文
-                    record.CalibrationInfo.InstallDate = DateTime.Parse(selvenoData[149]);//安装日期
+                    DateTime installDate;
+                    if (DateTime.TryParse(selvenoData[149], out installDate))
+                        record.CalibrationInfo.InstallDate = installDate;//安装日期
                     record.CalibrationInfo.InstallPerson = selvenoData[147]; //安装员                    
                     //LabInfo
                     CalibrationLabInfo labInfo = null;
@@ -722,14 +726,16 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             device.SetTechnicalSpecification("IPressureGauge", "LANG_LABDEVICE_TECHNICALINDICATOR_PRESSUREGAUGE_PRESSURERANGE", string.Format("({0}~{1}){2}", selvenoData[303], selvenoData[304], selvenoData[305])); //测量范围
                             device.SetTechnicalSpecification("IPressureGauge", "LANG_LABDEVICE_TECHNICALINDICATOR_PRESSUREGAUGE_ACCURACY", selvenoData[315]); //准确度等级
                             device.DueDate = DateTime.Parse(selvenoData[309]); //有效期至
-                            // If any field before the save throws, the catch leaves device built
-                            // but unsaved, and it is still attached to the record below.
+                            // If any field before the save throws, the catch reports the error and
+                            // drops the unsaved device, so it is not attached to the record below.
                             LabDeviceDAO.Save(device);
                         }
 
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        ExceptionHelper.HandleException(e);
+                        device = null;
                     }
                     if (device != null)
                     {
@@ -785,11 +791,15 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
 
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            ExceptionHelper.HandleException(e);
+                            device1 = null;
                         }
                         if (device1 != null)
                         {
+                            if (record.CalibrationInfo.CalibrationDeviceList == null)
+                                record.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             record.CalibrationInfo.CalibrationDeviceList.Add(device1);
                         }
                     }
