@@ -632,17 +632,23 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     bool resultOfHysteresisErrorFlag = false;
                     bool resultOfTappedChanges = false;
                     bool resultOfIndicatorSmothnessErrorFlag = false;
-                    // Appearance, zero, reading and hysteresis results are read only when the
-                    // appearance item is present. A field not exactly equal to "不合格" counts as a
-                    // pass.
+                    // Appearance and zero results are read only when the appearance item is
+                    // present; reading and hysteresis results follow their own items. A field not
+                    // exactly equal to "不合格" counts as a pass.
                     if (appearanceCheckFlag)
                     {
                         if (defaultData[68].Equals("不合格")) resultOfAppearanceCheckFlag = false;
                         else resultOfAppearanceCheckFlag = true;
                         if (defaultData[363].Equals("不合格")) resultOfZero = false;
                         else resultOfZero = true;
+                    }
+                    if (readingErrorFlag)
+                    {
                         if (defaultData[364].Equals("不合格")) resultOfReadingError = false;
                         else resultOfReadingError = true;
+                    }
+                    if (hysteresisErrorFlag)
+                    {
                         if (defaultData[365].Equals("不合格")) resultOfHysteresisErrorFlag = false;
                         else resultOfHysteresisErrorFlag = true;
                     }
@@ -674,8 +680,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             else ((JJG49_2013_TestData)calibrationRecord.AsFoundData).TestItemOfAppearanceCheck = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
                             if (resultOfZero) ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassFirstItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassFirstItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
+                        }
+                        if (readingErrorFlag)
+                        {
                             if (resultOfReadingError) ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassSecondItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassSecondItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
+                        }
+                        if (hysteresisErrorFlag)
+                        {
                             if (resultOfHysteresisErrorFlag) ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassThirdItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsFoundData).IsPassThirdItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
                         }
@@ -696,15 +708,21 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         string msg = string.Empty;
-                        calibrationRecord.AsLeftData =ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref msg);
+                        calibrationRecord.AsLeftData =ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref msg);
                         if (appearanceCheckFlag)
                         {
                             if (resultOfAppearanceCheckFlag) ((JJG49_2013_TestData)calibrationRecord.AsLeftData).TestItemOfAppearanceCheck = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsLeftData).TestItemOfAppearanceCheck = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
                             if (resultOfZero) ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassFirstItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassFirstItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
+                        }
+                        if (readingErrorFlag)
+                        {
                             if (resultOfReadingError) ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassSecondItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassSecondItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
+                        }
+                        if (hysteresisErrorFlag)
+                        {
                             if (resultOfHysteresisErrorFlag) ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassThirdItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass;
                             else ((JJG49_2013_TestData)calibrationRecord.AsLeftData).IsPassThirdItem = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass;
                         }
