@@ -93,8 +93,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     try
                     {
                         // The try wraps creation only: a failing DateTime.Parse on any of the date
-                        // fields leaves ldevice as the newly built but unsaved object, which is
-                        // still attached to the record below.
+                        // fields discards the newly built but unsaved object, so it is not
+                        // attached to the record below.
                         if (ldevice == null)
                         {
                             int n = 12;//缺省为12月
@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         }
                     }
                     catch
-                    { }
+                    { ldevice = null; }
                     // Only an instrument that was found, or that reached creation without
                     // throwing, is attached; otherwise the record carries no reference
                     // instruments.
@@ -210,12 +210,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             }
                         }
                         catch
-                        { }
+                        { ldevice1 = null; }
                         if (ldevice1 != null)
                         {
-                            // CalibrationDeviceList is only created when the first reference
-                            // instrument is non-null; if that lookup and creation both failed,
-                            // this Add runs on a list that was never assigned.
+                            // CalibrationDeviceList is only created above when the first reference
+                            // instrument is non-null; otherwise it is created here before the Add.
+                            if (cr.CalibrationInfo.CalibrationDeviceList == null)
+                                cr.CalibrationInfo.CalibrationDeviceList = new System.Collections.ObjectModel.ObservableCollection<LabDevice>();
                             cr.CalibrationInfo.CalibrationDeviceList.Add(ldevice1);
                         }
                     }
