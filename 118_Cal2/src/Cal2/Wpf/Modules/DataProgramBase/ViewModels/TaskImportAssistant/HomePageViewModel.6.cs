@@ -178,8 +178,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         calibrationRecord.JJGCalibrationMode = true;
                     }
                     #region as found
-                    // AsFoundData and AsLeftData are built on this single profile instance. A
-                    // change to its DivisionMethod for one data set is therefore seen by both.
+                    // AsFoundData uses this profile and AsLeftData a copy of it, so a change to
+                    // the DivisionMethod of one data set is not seen by the other.
                     var pressureCalibrationProfile = new PressureCalibrationProfile();
                     pressureCalibrationProfile.Range = (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Range;
                     pressureCalibrationProfile.IsTapping = scanedTask.TaskData.IsTapped;
@@ -212,7 +212,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                             break;
                     }
                     calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, pressureCalibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
-                    calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, pressureCalibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
+                    calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, CopyDialPressureProfile(pressureCalibrationProfile), GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
                     #endregion
                 }
                 else
@@ -668,8 +668,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                             if (scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.Detail || scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.Middle)
                             {
                                 // This per-point DivisionMethod is overwritten after the cycle by
-                                // the JJG or Detail rule below. Because the profile is shared, it
-                                // also changes what AsFoundData sees.
+                                // the JJG or Detail rule below. Where the profile is shared
+                                // (precision gauges), it also changes what AsFoundData sees.
                                 calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
                                 var tempItem1 = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, cpInfo);
                                 var tempItem2 = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, cpInfo);
@@ -851,5 +851,17 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
             }
         }
         #endregion
+
+        private static PressureCalibrationProfile CopyDialPressureProfile(PressureCalibrationProfile source)
+        {
+            var copy = new PressureCalibrationProfile();
+            copy.Range = source.Range;
+            copy.IsTapping = source.IsTapping;
+            copy.SetPointNumber = source.SetPointNumber;
+            copy.NegativeSetPointNumber = source.NegativeSetPointNumber;
+            copy.Points = new ObservableCollection<CalibrationPointInfo>(source.Points);
+            copy.Cycles = source.Cycles;
+            return copy;
+        }
     }
 }
