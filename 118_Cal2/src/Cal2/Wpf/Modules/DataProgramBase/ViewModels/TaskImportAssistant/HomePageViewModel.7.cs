@@ -654,7 +654,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                             calibrationRecord.AsLeftData = null;
                         }
                         else
+                        {
+                            if ((!GlobalParam.Instance.IsCalibrationMode) && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                            {
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
+                            }
                             calibrationRecord.AsFoundData = null;
+                        }
                         break;
                     case TestDataType.ASFoundAndASLeft:
                         if ((!GlobalParam.Instance.IsCalibrationMode) && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
