@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         {
             // {0} becomes the CompanyName member name, so every company value needs a matching jpg
             // under skin/Loading.
-            string path = @"pack://application:,,,/ ACal;component/skin/Loading/{0}.jpg";
+            string path = @"pack://application:,,,/ACal;component/skin/Loading/{0}.jpg";
             CompanyName company = ACalProductInfo.Company;
             // The field is set directly, so no change notification is raised; this only works
             // because nothing is bound yet while the constructor runs.
