@@ -120,15 +120,15 @@ namespace Cal2.Wpf.Modules.Schedules.ViewModels
         {
             try
             {
+                // The name check runs for new schedules and for edits that change the name; an
+                // edited schedule that keeps its name is not checked.
+                if ((UUTSchedule.IsNew || UUTSchedule.Name != EditName) && UUTScheduleDAO.NameIsExisted(UUTSchedule.Name))
+                {
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LAB_MODULE_BASEDATA_PROMPT_NAMEEXISTS");
+                    return;
+                }
                 if (UUTSchedule.IsNew)
                 {
-                    // The name check runs only for new schedules; an edited schedule keeps its
-                    // name without being checked.
-                    if (UUTScheduleDAO.NameIsExisted(UUTSchedule.Name))
-                    {
-                        ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LAB_MODULE_BASEDATA_PROMPT_NAMEEXISTS");
-                        return;
-                    }
 
 
                     UUTSchedule.CreateDate = DateTime.Now;
