@@ -841,10 +841,13 @@ namespace Cal2.Wpf.Modules.Schedules.ViewModels
                 {
                     // Header text comes from localized strings and a configurable setting, so two
                     // labels can be the same. A duplicate column name would throw in DataTable, so
-                    // duplicates are skipped. That leaves fewer columns than GetData supplies
-                    // values for.
+                    // a duplicate gets a generated default name instead, keeping one column for
+                    // each value that GetData supplies.
                     if (dtInstrument.Columns.Contains(arrName[i]))
+                    {
+                        dtInstrument.Columns.Add(new DataColumn(string.Empty, typeof(string)));
                         continue;
+                    }
                     dtInstrument.Columns.Add(new DataColumn(arrName[i], typeof(string)));
                 }
 
