@@ -51,7 +51,7 @@ namespace Cal2.Device.TDAPDevice
                 try
                 {
                     // The raw message is tried first; if decoding throws, the payload is extracted
-                    // and decoded once more, and only an ArgumentException from that retry is
+                    // and decoded once more, and any exception from that retry is
                     // logged.
                     PublishReceivedLiveData(e.Message);
                 }
@@ -61,7 +61,7 @@ namespace Cal2.Device.TDAPDevice
                     {
                         PublishReceivedLiveData(MQTTHelper.ExtractPayload(e.Message));
                     }
-                    catch (ArgumentException ex)
+                    catch (Exception ex)
                     {
                         Cal2Logger.Instance.Exception(ex);
                     }
