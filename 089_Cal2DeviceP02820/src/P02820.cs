@@ -573,10 +573,9 @@ namespace Cal2.Device.P02820
                 var result = this._DeviceCommInstance.GetPressureControllerData_AllData();
                 if (result.IsCorrect)
                 {
-                    // The target value is labelled with the UUT unit as it comes back. Only the
-                    // current pressure and the switch action pressures are converted into that
-                    // unit.
-                    rs.TargetPressure = new Pressure(result.Result.TargetPressure.Value, uutPressureUnitStr);
+                    // The target pressure, the current pressure and the switch action pressures
+                    // are converted into the UUT unit.
+                    rs.TargetPressure = Pressure.ConvertTo(new Pressure(result.Result.TargetPressure.Value, result.Result.TargetPressure.Unit.ToString()), Unit.GetUnit(uutPressureUnitStr));
                     rs.CurrentPressure = Pressure.ConvertTo(new Pressure(result.Result.CurrentPressure.Value, result.Result.CurrentPressure.Unit.ToString()), Unit.GetUnit(uutPressureUnitStr));
                     rs.CurrentElectricalValue = PhysicalQuantity.CreateRightInstance(result.Result.ElectricalValue, result.Result.ElectricalUnit);
                     rs.CurrentSwitchValue = this.SwitchConvert(result.Result.SwitchValue, Unit.GetUnit(this.uutPressureUnitStr));
