@@ -1080,10 +1080,8 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                 var ret = _DeviceCommInstance.GetPressureControllerData_AllData();
                 if (ret.IsCorrect)
                 {
-                    // The target value is labelled with the UUT unit without any conversion, while
-                    // the current pressure is converted into that unit. The two agree only if the
-                    // device already reports in the UUT unit.
-                    pcmv.TargetPressure = new Pressure(ret.Result.TargetPressure.Value, uutPressureUnitStr);
+                    // The target pressure and the current pressure are converted into the UUT unit.
+                    pcmv.TargetPressure = Pressure.ConvertTo(new Pressure(ret.Result.TargetPressure.Value, ret.Result.TargetPressure.Unit.ToString()), Unit.GetUnit(uutPressureUnitStr));
                     pcmv.CurrentPressure = Pressure.ConvertTo(new Pressure(ret.Result.CurrentPressure.Value, ret.Result.CurrentPressure.Unit.ToString()), Unit.GetUnit(uutPressureUnitStr));
                     pcmv.CurrentElectricalValue = PhysicalQuantity.CreateRightInstance(ret.Result.ElectricalValue,
                                                                                        ret.Result.ElectricalUnit);
