@@ -222,9 +222,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 ccr.CalibrationInfo.CalIntervalValue = u.CalInterval == null ? (int?)null : (int)u.CalInterval;
                 ccr.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType == null ? (int?)null : (int)u.CalIntervalDateType;
                 ccr.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // The cast to int throws when the UUT has no calibration interval. The outer catch
-                // then reports the task as failed and returns null.
-                ccr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(ccr.CalibrationInfo.CalibrationDate, (int)ccr.CalibrationInfo.CalIntervalValue, ccr.CalibrationInfo.CalIntervalDateTypeObject);
+                // When the UUT has no calibration interval the due date is left empty.
+                if (ccr.CalibrationInfo.CalIntervalValue.HasValue)
+                    ccr.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(ccr.CalibrationInfo.CalibrationDate, (int)ccr.CalibrationInfo.CalIntervalValue, ccr.CalibrationInfo.CalIntervalDateTypeObject);
 
                 #region 加载行业规范
 
