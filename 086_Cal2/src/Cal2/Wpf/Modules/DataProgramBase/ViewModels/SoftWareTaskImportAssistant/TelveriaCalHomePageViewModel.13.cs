@@ -72,8 +72,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 uut.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;
                 uut.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 // The due date is counted from the calibration date chosen above. The interval
-                // value is cast to int, so any fractional part is dropped.
-                uut.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(uut.CalibrationInfo.CalibrationDate, (int)uut.CalibrationInfo.CalIntervalValue, uut.CalibrationInfo.CalIntervalDateTypeObject);
+                // value is cast to int, so any fractional part is dropped. Without an interval the
+                // due date is left empty.
+                if (uut.CalibrationInfo.CalIntervalValue.HasValue)
+                    uut.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(uut.CalibrationInfo.CalibrationDate, (int)uut.CalibrationInfo.CalIntervalValue, uut.CalibrationInfo.CalIntervalDateTypeObject);
                 uut.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(uut.UUTInfo.UUTType);
                 Cal2.DataAccess.Config.CalibrationItemHelper.Init(new ObservableCollection<UUTConfiguration>() { uut.UUTConfiguration });
                 GlobalParamDAO.LoadCalibrationItemsSetting(new ObservableCollection<UUTConfiguration>() { uut.UUTConfiguration }, null);
