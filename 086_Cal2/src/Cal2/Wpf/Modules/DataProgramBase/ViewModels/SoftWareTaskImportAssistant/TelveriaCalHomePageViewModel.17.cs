@@ -79,9 +79,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 record.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 // The due date is the calibration date plus the UUT interval, e.g. 12 with Months
                 // on a March 1 calibration gives the following March 1. The interval value is
-                // truncated to int.
-                record.CalibrationInfo.DueDate =
-                    CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, (int)record.CalibrationInfo.CalIntervalValue, record.CalibrationInfo.CalIntervalDateTypeObject);
+                // truncated to int. Without an interval the due date is left empty.
+                if (record.CalibrationInfo.CalIntervalValue.HasValue)
+                    record.CalibrationInfo.DueDate =
+                        CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, (int)record.CalibrationInfo.CalIntervalValue, record.CalibrationInfo.CalIntervalDateTypeObject);
                 #endregion
 
                 #region 载入被校表的UUTConfiguration
