@@ -84,7 +84,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 record.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;
                 record.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
                 // 到期时间
-                record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, (int)record.CalibrationInfo.CalIntervalValue, record.CalibrationInfo.CalIntervalDateTypeObject);
+                if (record.CalibrationInfo.CalIntervalValue.HasValue)
+                    record.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(record.CalibrationInfo.CalibrationDate, (int)record.CalibrationInfo.CalIntervalValue, record.CalibrationInfo.CalIntervalDateTypeObject);
                 // 校准项目列表信息
                 record.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(record.UUTInfo.UUTType);
 
