@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             if (bIsExistAsFound)
                             {
                                 //加上升值
-                                var STwithRV = new DigitalPressureGaugeSetPointData(cr.AsFoundData, setpoint);
+                                var STwithRV = new DigitalPressureGaugeSetPointData(cr.AsLeftData, setpoint);
                                 STwithRV.SequenceNumber = p % calPoints + 1;
                                 STwithRV.CycleIndex = c + 1;
                                 STwithRV.CalibrationPoint = setpoint;
@@ -403,7 +403,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             if (bIsExistAsLeft)
                             {
                                 //加下降值
-                                var DR_STwithRV = new DigitalPressureGaugeSetPointData(cr.AsFoundData, setpoint);
+                                var DR_STwithRV = new DigitalPressureGaugeSetPointData(cr.AsLeftData, setpoint);
                                 DR_STwithRV.SequenceNumber = 2 * calPoints - p % calPoints;
                                 DR_STwithRV.CycleIndex = c + 1;
                                 DR_STwithRV.CalibrationPoint = setpoint;
