@@ -375,10 +375,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                             if (hasUpData)
                             {
-                                // The as-left set points are constructed against
-                                // record.AsFoundData, not AsLeftData. Either way the list they are
-                                // added to is AsLeftData's.
-                                Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData ascSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsFoundData, calPoint);
+                                Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData ascSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsLeftData, calPoint);
                                 ascSetPointData.SequenceNumber = index % cycleCal + 1;
                                 ascSetPointData.CycleIndex = cc + 1;
                                 ascSetPointData.CalibrationPoint = calPoint;
@@ -392,7 +389,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                             if (hasDownData)
                             {
-                                Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData descSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsFoundData, calPoint);
+                                Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData descSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsLeftData, calPoint);
                                 descSetPointData.SequenceNumber = 2 * cycleCal - (index % cycleCal);
                                 descSetPointData.CycleIndex = cc + 1;
                                 descSetPointData.CalibrationPoint = calPoint;
