@@ -273,6 +273,8 @@ namespace Cal2.Device.MS1690
                     // the slowest port.
                     waitHandles[i].WaitOne();
                 }
+                Selbera.Comm.Devices.MS1690 previous = _DeviceCommInstance;
+                _DeviceCommInstance = null;
                 for (int i = 0; i < findUsablePortClasses.Length; i++)
                 {
                     // When several ports answer, the last one in GetPortNames order is kept.
@@ -283,10 +285,12 @@ namespace Cal2.Device.MS1690
                     // Each probe device is closed here, after its port has been checked.
                     findUsablePortClasses[i].Dispose();
                 }
-                // If no port answers, an instance created earlier is still opened here, because
-                // _DeviceCommInstance is not cleared before the search.
+                // If no port answers, the instance created earlier is kept but not reopened.
                 if (_DeviceCommInstance == null)
+                {
+                    _DeviceCommInstance = previous;
                     return false;
+                }
                 else if (_DeviceCommInstance.Open()) return true;
                 else return false;
             }
