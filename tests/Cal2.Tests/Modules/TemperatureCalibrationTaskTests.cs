@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using Cal2.Core;
@@ -113,6 +114,34 @@ namespace Cal2.Tests.Modules
                 Assert.Equal(new[] { "-0.11", "-0.20" }, points.Select(t => t.CorrectedString_t));
                 Assert.Equal("0.003852", testData.TestItemOfIndicator.TestItemOfDeltaTCR.TCRStr);
                 Assert.Equal(TemperatureCalTaskStatus.Finished, CalibrationTaskDataDAO.GetTaskByID(task.TaskID, false, false).Status);
+            }
+        }
+
+        [Fact]
+        public void ASingleRecordGetsItsChecksAndUutSyncedIntoItsAsFoundData()
+        {
+            // The data program reads its customers from the database.
+            using (new FactoryDatabaseCopy("TemperatureCalibrationTaskTests"))
+            {
+                // One thermocouple with as-found and as-left data (JJG 351-1996): the appearance
+                // check edited on the record's data and its UUT info reach the as-found data too.
+                var record = new CalibrationRecord { UUTInfo = new CheapMetalTCInfo() };
+                record.AsFoundData = new JJG351_1996_TestData(null, null, null);
+                record.AsLeftData = new JJG351_1996_TestData(null, null, null);
+                var dataProgram = new JJG351_1996_CheapMetalTCDataProgramViewModel
+                {
+                    CalibrationRecords = new ObservableCollection<CalibrationRecord> { record },
+                    CalRecord = record,
+                    AsFoundTestDataViewModel = new TemperatureTestDataViewModel(),
+                    AsLeftTestDataViewModel = new TemperatureTestDataViewModel(),
+                };
+
+                MethodInfo sync = typeof(JJG351_1996_CheapMetalTCDataProgramViewModel).GetMethod("SynchronousTestData", BindingFlags.NonPublic | BindingFlags.Instance);
+                sync.Invoke(dataProgram, null);
+
+                var asFound = (JJG351_1996_TestData)record.AsFoundData;
+                Assert.Same(((JJG351_1996_TestData)record.TestData).TestItemOfAppearanceCheck, asFound.TestItemOfAppearanceCheck);
+                Assert.Same(record.UUTInfo, asFound.UUTInfo);
             }
         }
     }
