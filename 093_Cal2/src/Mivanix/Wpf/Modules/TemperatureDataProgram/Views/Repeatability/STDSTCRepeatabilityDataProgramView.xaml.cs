@@ -28,6 +28,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Repeatability
         {
             // A new args object carries the same device, timestamp and delta, so the scroll amount
             // is unchanged.
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
