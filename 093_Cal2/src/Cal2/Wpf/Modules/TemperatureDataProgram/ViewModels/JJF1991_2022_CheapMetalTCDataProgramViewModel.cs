@@ -289,6 +289,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // order the set points are stored in.
             var maxSetPointData = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minSetPointData = testdata.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxSetPointData == null || minSetPointData == null)
+            {
+                return;
+            }
 
             this.SetTemperatureHorizontalByRange(maxSetPointData.TemperatureSetPoint.Value, minSetPointData.TemperatureSetPoint.Value);
 
