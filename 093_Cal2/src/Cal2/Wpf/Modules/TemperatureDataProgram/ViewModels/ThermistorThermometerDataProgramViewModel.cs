@@ -343,8 +343,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         public override void RefreshErrorLineData()
         {
             // UUTIndex starts at 1, and a value of 0 throws here. The highest and lowest set
-            // points set the horizontal range. An empty set point list makes maxSet null and
-            // throws.
+            // points set the horizontal range. With an empty set point list the chart is not
+            // drawn.
             var record = CalibrationRecords[UUTIndex - 1];
             if (record == null) return;
             IsShowErrorLineDataLable = GlobalParam.Instance.IsShowErrorLineDataLable; //根据全局配置参数中开关设置控制是否隐藏误差线上的文字显示
@@ -352,6 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             if (thermistorTestData == null) return;
             var maxSet = thermistorTestData.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minSet = thermistorTestData.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxSet == null || minSet == null) return;
             var thermistorUutInfo = record.UUTInfo as ThermistorThermometerInfo;
             SetTemperatureHorizontalByRange(maxSet.TemperatureSetPoint.Value, minSet.TemperatureSetPoint.Value);
             SetTemperatureVerticalRangeByAccuracy(thermistorUutInfo, record.TestData);
