@@ -294,6 +294,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     .FirstOrDefault();
             var minTemperateSetPoint =
                 testData.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxTemperateSetPoint == null || minTemperateSetPoint == null) return;
             SetTemperatureHorizontalByRange(maxTemperateSetPoint.TemperatureSetPoint.Value,
                 minTemperateSetPoint.TemperatureSetPoint.Value);
             //  设置垂直坐标轴上的误差点数据    
