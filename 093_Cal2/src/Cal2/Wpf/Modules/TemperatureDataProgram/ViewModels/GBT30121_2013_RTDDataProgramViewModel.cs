@@ -487,7 +487,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         public override void RefreshErrorLineData()
         {
             // UUTIndex starts at 1. The higher and lower set points give the horizontal span of
-            // the chart; an empty set-point list leaves them null and the following call throws.
+            // the chart; with an empty set-point list the chart is not drawn.
             CalibrationRecord record = CalibrationRecords[UUTIndex - 1];
             if (record == null) return;
             IsShowErrorLineDataLable = GlobalParam.Instance.IsShowErrorLineDataLable;
@@ -495,6 +495,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             if (testdata == null) return;
             var setpoint_higher = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var setpoint_lower = testdata.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (setpoint_higher == null || setpoint_lower == null) return;
             var uut = record.UUTInfo as RTDInfo;
             SetTemperatureHorizontalByRange(setpoint_higher.TemperatureSetPoint.Value, setpoint_lower.TemperatureSetPoint.Value);
             SetTemperatureVerticalRangeByAccuracy(uut as TemperatureUUTInfo, testdata as TestDataBase);
