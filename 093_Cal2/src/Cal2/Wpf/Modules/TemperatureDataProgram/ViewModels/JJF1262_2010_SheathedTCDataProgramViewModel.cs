@@ -323,10 +323,14 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             {
                 return;
             }
-            // Maximum and minimum set points bound the horizontal axis. An empty set-point list
-            // yields null, which is dereferenced below.
+            // Maximum and minimum set points bound the horizontal axis. With an empty set-point
+            // list the chart is not drawn.
             var maxSetpoint = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minSetpoint = testdata.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxSetpoint == null || minSetpoint == null)
+            {
+                return;
+            }
  
             var uutInfo = record.UUTInfo as CheapMetalTCInfo;
  
