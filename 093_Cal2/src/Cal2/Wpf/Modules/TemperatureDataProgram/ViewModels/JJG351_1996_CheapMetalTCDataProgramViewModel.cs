@@ -298,6 +298,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // give a horizontal range from 400 to 1000.
             var maxvalue = testData.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minvalue = testData.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxvalue == null || minvalue == null) return;
             this.SetTemperatureHorizontalByRange(maxvalue.TemperatureSetPoint.Value, minvalue.TemperatureSetPoint.Value);
 
             // This is a two-argument overload with the UUT info, not the single-argument method
