@@ -276,9 +276,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             if (data == null) return;
 
             // The horizontal axis spans the lowest to the highest temperature set point. With no
-            // set points, maxData is null and the next call throws.
+            // set points the chart is not drawn.
             var maxData = data.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var minData = data.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (maxData == null || minData == null) return;
             var gauge = record.UUTInfo as CheapMetalTCInfo;
             SetTemperatureHorizontalByRange(maxData.TemperatureSetPoint.Value, minData.TemperatureSetPoint.Value);
             SetTemperatureVerticalRangeByAccuracy(gauge, data);
