@@ -308,9 +308,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 return;
 
             // Horizontal range runs from the lowest to the highest set-point temperature; with no
-            // set points tempMax is null and the call below throws.
+            // set points the chart is not drawn.
             var tempMax = temperatrueTestData.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var tempMin = temperatrueTestData.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (tempMax == null || tempMin == null)
+                return;
             SetTemperatureHorizontalByRange(tempMax.TemperatureSetPoint.Value, tempMin.TemperatureSetPoint.Value);
 
             SetTemperatureVerticalRangeByAccuracy(temperatureUUTInfo, temperatrueTestData);
