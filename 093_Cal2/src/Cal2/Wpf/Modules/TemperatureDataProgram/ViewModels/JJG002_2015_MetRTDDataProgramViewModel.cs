@@ -323,6 +323,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             TemperatureDUTSetPointDataFinalResultBase maxTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => ((PhysicalQuantity)((TemperatureSetPointDataBase)t).TemperatureSetPoint).Value).FirstOrDefault();
 
             TemperatureDUTSetPointDataFinalResultBase minTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderBy(t => ((PhysicalQuantity)((TemperatureSetPointDataBase)t).TemperatureSetPoint).Value).FirstOrDefault();
+            if (maxTemperature == null || minTemperature == null)
+                return;
 
             RTDInfo info = record.UUTInfo as RTDInfo;
 
