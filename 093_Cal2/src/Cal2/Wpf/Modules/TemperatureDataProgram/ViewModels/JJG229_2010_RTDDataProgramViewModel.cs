@@ -554,6 +554,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             //先获取设定点中最大的和最小的温度点
             var minSetPoint = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             var maxSetPoint = testdata.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+            if (minSetPoint == null || maxSetPoint == null) return;
 
             var uut = record.UUTInfo as RTDInfo;
 
