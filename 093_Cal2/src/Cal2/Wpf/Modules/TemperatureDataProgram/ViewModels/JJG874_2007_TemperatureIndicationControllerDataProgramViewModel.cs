@@ -222,9 +222,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         /// </summary>
         protected override void SynchronousTestData()
         {
-            // Only runs when at least two devices exist, since a single device has nothing to
-            // share.
-            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count < 2)
+            // With no records there is nothing to sync.
+            if (CalRecord == null || CalibrationRecords == null || CalibrationRecords.Count == 0)
                 return;
 
             base.SynchronousTestData();
