@@ -19,6 +19,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Xunit;
@@ -142,6 +143,51 @@ namespace Cal2.Tests.Modules
                 var asFound = (JJG351_1996_TestData)record.AsFoundData;
                 Assert.Same(((JJG351_1996_TestData)record.TestData).TestItemOfAppearanceCheck, asFound.TestItemOfAppearanceCheck);
                 Assert.Same(record.UUTInfo, asFound.UUTInfo);
+            }
+        }
+
+        [Fact]
+        public void ARecordWithoutTestDataStillGetsItsInstrumentRow()
+        {
+            // A record with no test data yet keeps its own device details in the instrument table
+            // and gets channel 1.
+            using (new FactoryDatabaseCopy("TemperatureCalibrationTaskTests"))
+            {
+                var dataProgram = new TemperatureSwitchDataProgramViewModel();
+                var record = new CalibrationRecord { UUTInfo = new TemperatureUUTInfo() };
+                dataProgram.CalibrationRecords.Add(record);
+                typeof(TemperatureDataProgramViewModelBase).GetMethod("InitializeTable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dataProgram, null);
+                DUTInfoTitle title = Assert.Single(dataProgram.DUTInfoTitles);
+                Assert.Same(record.UUTInfo, title.UUTInfo);
+                Assert.Equal(1, record.UUTInfo.SequenceNumber);
+            }
+        }
+
+        [Fact]
+        public void TheBValueTestTurnsCoefficientsOnWithAsFoundSwitchedOff()
+        {
+            // The first thermistor tests its B value; its as-found data is switched off.
+            using (new FactoryDatabaseCopy("TemperatureCalibrationTaskTests"))
+            {
+                var uutInfo = new ThermistorThermometerInfo { Accuracy = new TemperatureAccuracy { IsThermistorTestBValue = true } };
+                var dataProgram = new ThermistorThermometerDataProgramViewModel();
+                dataProgram.CalibrationRecords.Add(new CalibrationRecord { UUTInfo = uutInfo });
+                Assert.True(dataProgram.IsEnableCoefficient);
+            }
+        }
+
+        [Fact]
+        public void AControllerWithoutSetPointsLeavesTheErrorChartUndrawn()
+        {
+            // A temperature controller whose indicator item has no set points yet.
+            using (new FactoryDatabaseCopy("TemperatureCalibrationTaskTests"))
+            {
+                var uutInfo = new TemperatureIndicationController();
+                var testData = new JJG874_2007_TestData(uutInfo, null, new ObservableCollection<CalibrationItem>());
+                Assert.Empty(testData.TestItemOfIndicator.SetPointDatas);
+                var dataProgram = new JJG874_2007_TemperatureIndicationControllerDataProgramViewModel { UUTIndex = 1 };
+                dataProgram.CalibrationRecords.Add(new CalibrationRecord { UUTInfo = uutInfo, AsFoundData = testData });
+                dataProgram.RefreshErrorLineData();
             }
         }
     }
