@@ -565,6 +565,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
                     }
                     IsThermohygrometer = true;
+                    IsHumidityGeneratorSolution = solution.TemplateOption != TestSolutionTemplateOptions.DewpointGenerator;
                     for (int i = solution.SolutionConfigs.Count - 1; i >= 0; i--)
                     {
                         var vm = solution.SolutionConfigs[i];
