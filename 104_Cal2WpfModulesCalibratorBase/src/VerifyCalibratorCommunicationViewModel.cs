@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             {
                 // Only a thread that is still running is aborted. An aborted or finished thread is
                 // left alone.
-                if (verifyThread.ThreadState == System.Threading.ThreadState.Background || verifyThread.ThreadState == System.Threading.ThreadState.Running)
+                if (verifyThread.IsAlive)
                 {
                     try
                     {
