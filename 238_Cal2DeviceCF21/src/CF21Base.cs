@@ -388,12 +388,11 @@ namespace Cal2.Device.CF21
         }
 
         /// <summary>
-        /// Disposes the driver's underlying comm instance. It throws if Open never created the
-        /// driver.
+        /// Disposes the driver's underlying comm instance.
         /// </summary>
         void IDisposable.Dispose()
         {
-            this._DeviceCommInstance.CommInstance.Dispose();
+            this._DeviceCommInstance?.CommInstance?.Dispose();
         }
 
         string ISolutionDevice.GetDeviceCode()
