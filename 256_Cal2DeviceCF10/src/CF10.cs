@@ -407,9 +407,8 @@ namespace Cal2.Device.CF10
 
         void IDisposable.Dispose()
         {
-            // This disposes only the underlying channel of the comm instance. It needs Open to
-            // have run first.
-            _DeviceCommInstance.CommInstance.Dispose();
+            // This disposes only the underlying channel of the comm instance.
+            _DeviceCommInstance?.CommInstance?.Dispose();
         }
         #endregion
 
