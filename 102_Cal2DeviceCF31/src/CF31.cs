@@ -488,8 +488,8 @@ namespace Cal2.Device.CF31
 
         void IDisposable.Dispose()
         {
-            // This disposes only the underlying comm channel and needs an opened device.
-            _DeviceCommInstance.CommInstance.Dispose();
+            // This disposes only the underlying comm channel.
+            _DeviceCommInstance?.CommInstance?.Dispose();
         }
 
         #endregion
