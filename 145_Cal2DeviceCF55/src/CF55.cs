@@ -220,7 +220,7 @@ namespace Cal2.Device.CF55
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            _DeviceCommInstance?.CommInstance?.Dispose();
         }
         string ISolutionDevice.GetDeviceCode()
         {
