@@ -482,7 +482,7 @@ namespace Cal2.Device.CF610
       if (SystemTestDevice.IsTestMode)
         return;
 
-      ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+      ((IDisposable)_DeviceCommInstance?.CommInstance)?.Dispose();
     }
 
     bool IThermoController.SetTargetTemperature(Temperature temperature)
