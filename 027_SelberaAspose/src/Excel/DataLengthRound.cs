@@ -83,7 +83,7 @@ namespace Selbera.Aspose.Excel
             // Counts how many times |value| must be multiplied by 10 to reach at least 1, e.g.
             // 0.05 gives 2, and values of 1 or more give 0.
             double valueAbs = Math.Abs(value);
-            if (valueAbs == 0)
+            if (valueAbs == 0 || double.IsNaN(valueAbs))
                 return 0;
             int digits = 0;
             for (; ; )
