@@ -119,7 +119,7 @@ namespace Cal2.Util
         public static int GetDigits(double value)
         {
             var absValue = Math.Abs(value);
-            if (absValue == 0)
+            if (absValue == 0 || double.IsNaN(absValue))
                 return 0;
 
             int digit = 0;
