@@ -86,7 +86,7 @@ namespace MimeZo.Utils
 			var absValue = Math.Abs(value);
 			// Zero returns early because multiplying it never reaches 1. For example 0.0045 gives
 			// 3.
-			if (absValue == 0) return 0;
+			if (absValue == 0 || double.IsNaN(absValue)) return 0;
 			int digits = 0;
 			while (true)
 			{
