@@ -134,7 +134,7 @@ namespace MimeZo.Utils
             {
                 var customIni = parser.ReadFile(ROOT_CUSTOM_CONFIG_FILE, CONFIG_FILE_ENCODING);
                 defaultIni.Merge(customIni);
-                Ini = RemoveOtherCommentsKeepLastOne(defaultIni);
+                defaultIni = RemoveOtherCommentsKeepLastOne(defaultIni);
             }
             return defaultIni;
         }
