@@ -138,9 +138,9 @@ namespace Cal2.DomainModel.Views
                 {
                     var dict = DialPressureGaugeResolutionHelper.Instance.GetDefaultResolutionDictionary(Math.Abs(RangUp - RangDown), AccuracyLevel);
 
-                    // Needs at least two entries. A dictionary with a single entry is treated like
-                    // no dictionary, so the list is cleared and the button disabled.
-                    if (dict != null && dict.Count > 1)
+                    // An empty dictionary is treated like no dictionary, so the list is cleared and
+                    // the button disabled.
+                    if (dict != null && dict.Count > 0)
                     {
                         // Each dictionary key becomes the dial diameter shown in the list, and its
                         // value the resolution for that diameter.
@@ -161,7 +161,7 @@ namespace Cal2.DomainModel.Views
                 {
                     var dict = DialPressureGaugeResolutionHelper.Instance.GetDefaultResolutionDictionary(Math.Abs(RangUp - RangDown), AccuracyFullSpan);
 
-                    if (dict != null && dict.Count > 1)
+                    if (dict != null && dict.Count > 0)
                     {
                         Resolutions = new ObservableCollection<ResolutionInfo>(dict.Select(t => new ResolutionInfo()
                         {
