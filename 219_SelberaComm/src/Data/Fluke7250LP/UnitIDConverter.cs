@@ -28,7 +28,7 @@ namespace Selbera.Comm.Data.Fluke7250LP
                             dictionary.Add(PressureUnit.MPa, "MPA");
                             dictionary.Add(PressureUnit.bar, "BAR");
                             dictionary.Add(PressureUnit.psi, "PSI");
-                            dictionary.Add(PressureUnit.kg_cm2, "KG//CM2");
+                            dictionary.Add(PressureUnit.kg_cm2, "KG/CM2");
                             dictionary.Add(PressureUnit.mmHg, "MMHG 0C");
                             // Several units share one instrument code, so mapping back from code
                             // to unit gives no single answer.
