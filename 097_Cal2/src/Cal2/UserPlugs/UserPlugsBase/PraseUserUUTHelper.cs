@@ -323,13 +323,14 @@ namespace Cal2.UserPlugs.UserPlugsBase
         /// <param name="accuracy"></param>
         public static void ParseUUTAccuracy(string accuracyStr, ref string accuracy)
         {
-            // Appends to the incoming accuracy, which must not be null. Digits are collected from
-            // anywhere in the text, not one run: "±0.5%FS" gives 0.5 and "0.5 class 2" gives 0.52.
+            // Appends to the incoming accuracy, which must not be null. Only the first run of
+            // digits and dots is taken: "±0.5%FS" gives 0.5 and "0.5 class 2" gives 0.5.
             // After a second '.', the next digit or dot stops the scan and a trailing dot is
             // dropped, so "1.2.3" gives 1.2. char.IsNumber also accepts characters such as '²'.
             if (!string.IsNullOrEmpty(accuracyStr))
             {
                 string s = accuracyStr;
+                bool started = false;
                 for (int i = 0; i < s.Length; i++)
                 {
                     char _c = s[i];
@@ -340,6 +341,11 @@ namespace Cal2.UserPlugs.UserPlugsBase
                             break;
                         }
                         accuracy += _c.ToString();
+                        started = true;
+                    }
+                    else if (started)
+                    {
+                        break;
                     }
                 }
                 if (accuracy.EndsWith(".")) accuracy = accuracy.Substring(0, accuracy.Length - 1);
