@@ -221,6 +221,7 @@ namespace MimeZo.Utils
         {
             if (!string.IsNullOrEmpty(accuracyStr))
             {
+                bool started = false;
                 foreach (var code in accuracyStr)
                 {
                     if (char.IsNumber(code) || code.Equals('.'))
@@ -230,6 +231,11 @@ namespace MimeZo.Utils
                             break;
                         }
                         accuracy = accuracy + code.ToString();
+                        started = true;
+                    }
+                    else if (started)
+                    {
+                        break;
                     }
                 }
                 if (accuracy.EndsWith("."))
