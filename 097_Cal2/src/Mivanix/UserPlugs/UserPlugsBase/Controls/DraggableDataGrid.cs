@@ -313,10 +313,8 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
 
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // Close disposes the timer, but the field keeps the reference, so later width changes
-            // call Start on the closed instance.
+            // The timer is only stopped, so later width changes start it again; Unloaded closes it.
             timer.Stop();
-            timer.Close();
             if (!isLoaded)
             {
                 isLoaded = true;
@@ -631,10 +629,9 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
             if (!isOperationed && (column.HeaderTemplate != null))
             {
                 // LoadContent builds a new element instance, so setting it here does not reach the
-                // header already shown on screen.
+                // header already shown on screen; step 3 therefore still runs.
                 DependencyObject control = column.HeaderTemplate.LoadContent();
-                bool isContentOverridden = OverrideControlContent(control, contentToOverride);
-                isOperationed = isOperationed || isContentOverridden;
+                OverrideControlContent(control, contentToOverride);
             }
 
             //3.
