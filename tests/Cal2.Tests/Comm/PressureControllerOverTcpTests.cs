@@ -80,5 +80,33 @@ namespace Cal2.Tests.Comm
                 }
             }
         }
+
+        [Fact]
+        public void Fluke7050SetsKilogramsPerSquareCentimetreByTheDevicesName()
+        {
+            // The stand-in knows the unit names of the 7050 and keeps kPa for a name it does not.
+            string unit = "KPA";
+            using (StandInInstrument instrument = StandInInstrument.Lines(command =>
+            {
+                if (command == "UNIT KG/CM2")
+                    unit = "KG/CM2";
+                return command == "UNIT?" ? unit : null;
+            }))
+            {
+                Fluke7050 controller = new Fluke7050(IPAddress.Loopback, instrument.Port);
+                controller.Policy = new iPolicy(2000, 50, 1);
+                try
+                {
+                    iResponse response = controller.SetPressureUnit(PressureUnit.kg_cm2);
+
+                    Assert.Equal("UNIT KG/CM2", instrument.TextRequests(Encoding.ASCII)[0]);
+                    Assert.True(response.IsCorrect);
+                }
+                finally
+                {
+                    controller.Close();
+                }
+            }
+        }
     }
 }
