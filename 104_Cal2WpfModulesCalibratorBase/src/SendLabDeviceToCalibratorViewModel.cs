@@ -693,6 +693,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                 IsDownloading = false;
                 List<CalibratorReferenceInfo> successList = new List<CalibratorReferenceInfo>();
                 List<CalibratorReferenceInfo> failList = new List<CalibratorReferenceInfo>();
+                var reportTodoList = TodoReferenceList;
                 foreach (var task in taskInfoList)
                 {
 					if (task.IsDownload) successList.Add(task); else failList.Add(task);
@@ -709,8 +710,8 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                     {
                         // The queue is reloaded right here and then again by RefreshReferenceQueue
                         // on its own thread. RefreshReferenceQueue is what restores the selection.
-                        TodoReferenceList = MyCalibratorReferencesDAO.GetMyTestQueues();
-                        SequencingService.SetCollectionSequence(TodoReferenceList);
+                        reportTodoList = MyCalibratorReferencesDAO.GetMyTestQueues();
+                        SequencingService.SetCollectionSequence(reportTodoList);
                         RefreshReferenceQueue();
                     }
                 }
@@ -727,7 +728,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                     {
                         // The failure message lists sequence numbers, not device IDs, so the user
                         // can match each failure to the row number shown in the grid.
-                        failIDs = TodoReferenceList.Where(todo => failList.Any(fail => fail.Reference.DeviceID == todo.DeviceID)).Select(todo => todo.SequenceNumber.ToString()).ToList();
+                        failIDs = reportTodoList.Where(todo => failList.Any(fail => fail.Reference.DeviceID == todo.DeviceID)).Select(todo => todo.SequenceNumber.ToString()).ToList();
                     }
                     else
                     {
