@@ -829,6 +829,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
 
                 List<CalibratorCalTaskInfo> successList = new List<CalibratorCalTaskInfo>();
                 List<CalibratorCalTaskInfo> failList = new List<CalibratorCalTaskInfo>();
+                var reportTodoList = TodoCalTaskList;
                 // If calTaskInfoList is null because the thread argument was not a
                 // List<CalibratorCalTaskInfo>, this loop throws.
                 foreach (CalibratorCalTaskInfo task in calTaskInfoList)
@@ -850,8 +851,8 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                         // below reads sequence numbers from the queue after removal.
                         // RefreshCalTaskQueue then reloads it again on its own thread and restores
                         // the selection.
-                        TodoCalTaskList = MyCalibratorCalTasksDAO.GetMyTestQueues(SelectedCalTaskUUTTypeNode);
-                        SequencingService.SetCollectionSequence(TodoCalTaskList);
+                        reportTodoList = MyCalibratorCalTasksDAO.GetMyTestQueues(SelectedCalTaskUUTTypeNode);
+                        SequencingService.SetCollectionSequence(reportTodoList);
                         RefreshCalTaskQueue();
                     }
                 }
@@ -863,7 +864,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                     string failed = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TASKCENTER_CALIBRATORTASKMANAGEMENT_DOWNLOADFAILCOUNT"), failCount);
                     downloadedMessage.AppendLine(failed);
                     var failSequenceList = IsSendFromSavedList ?
-                        TodoCalTaskList.Where(todo => failList.Any(fail => fail.CalTask.TaskID == todo.TaskID)).Select(todo => todo.SequenceNumber.ToString()).ToList() :
+                        reportTodoList.Where(todo => failList.Any(fail => fail.CalTask.TaskID == todo.TaskID)).Select(todo => todo.SequenceNumber.ToString()).ToList() :
                         TestTasks.Where(todo => failList.Any(fail => fail.CalTask.TaskID == todo.Data.TaskID)).Select(todo => todo.Data.SequenceNumber.ToString()).ToList();
                     string sequenceList = string.Join(",", failSequenceList);
                     string unsupport = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TASKCENTER_CALIBRATORTASKMANAGEMENT_DOWNLOADFAILUNSUPPORTED"), sequenceList);
