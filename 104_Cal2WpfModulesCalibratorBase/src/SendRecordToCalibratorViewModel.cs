@@ -462,6 +462,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                 // failed.
                 List<CalibratorCalDataInfo> successList = new List<CalibratorCalDataInfo>();
                 List<CalibratorCalDataInfo> failList = new List<CalibratorCalDataInfo>();
+                var reportTodoList = TodoCalDataList;
                 foreach (CalibratorCalDataInfo nextItem in downloadingList)
                 {
                     if (nextItem.IsDownload) successList.Add(nextItem);
@@ -481,8 +482,8 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                         // Reloads and renumbers the queue right away so the failed-item sequence
                         // numbers below refer to the list after removal; RefreshCalDataQueue then
                         // reloads again in the background and restores the selection.
-                        TodoCalDataList = MyCalibratorCalDataDAO.GetMyTestQueues(SelectedCalDataUUTTypeNode);
-                        SequencingService.SetCollectionSequence<MyCalibratorCalDataView>(TodoCalDataList);
+                        reportTodoList = MyCalibratorCalDataDAO.GetMyTestQueues(SelectedCalDataUUTTypeNode);
+                        SequencingService.SetCollectionSequence<MyCalibratorCalDataView>(reportTodoList);
                         RefreshCalDataQueue();
                     }
                 }
@@ -497,7 +498,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                     downloadedMessage.AppendLine(failCountStr);
                     // Failed items are reported by their queue sequence number, looked up in the
                     // current list by DataID, rather than by certificate number.
-                    IEnumerable<String> failItemsSequences = TodoCalDataList
+                    IEnumerable<String> failItemsSequences = reportTodoList
                            .Where(todo => failList.Any((fail => fail.CalData.DataID == todo.DataID)))
                            .Select(todo => todo.SequenceNumber.ToString());
                     String failIDStrs = String.Join(",", failItemsSequences);
