@@ -90,12 +90,12 @@ namespace Cal2.MetrologyBase
             if (double.IsNaN(positiveMinValue))
                 return negativeMaxValue;
 
-            // On an equal-magnitude tie of opposite signs the flag is set and the positive value
+            // On an equal-magnitude tie of opposite signs the flag is set and the negative value
             // is returned.
             if (negativeMaxValue + positiveMinValue == 0)
                 isMinAndMaxEqual = true;
 
-            if (Math.Abs(negativeMaxValue) < Math.Abs(positiveMinValue))
+            if (Math.Abs(negativeMaxValue) <= Math.Abs(positiveMinValue))
                 return negativeMaxValue;
             else
                 return positiveMinValue;
