@@ -30,7 +30,7 @@ namespace Cal2.Util
                 if (gDigits < 0)
                 {
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     resultM = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                 }
                 else
@@ -207,7 +207,7 @@ namespace Cal2.Util
                 if (gDigits < 0)
                 {
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
 
                     resultStr = gValue.ToString("F0");
@@ -332,7 +332,7 @@ namespace Cal2.Util
                 if (gDigits < 0)
                 {
                     gValue = gValue * Math.Pow(10, gDigits);
-                    resultStr = gValue.ToString("F1");
+                    resultStr = gValue.ToString("F0");
                     gValue = DataConverter.ToDouble(resultStr);
                     resultD = gValue * Math.Pow(10, gDigits * -1);
                 }
@@ -412,7 +412,7 @@ namespace Cal2.Util
                 if (gDigits < 0)
                 {
                     gValue = gValue * Math.Pow(10, gDigits);
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
                     gValue = gValue * Math.Pow(10, gDigits * -1);
 
                     resultStr = gValue.ToString("F0");
@@ -443,7 +443,7 @@ namespace Cal2.Util
                 if (gDigits < 0)
                 {
                     gValue = gValue * Math.Pow(10, gDigits);
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
                     gValue = gValue * Math.Pow(10, gDigits * -1);
 
                     resultStr = gValue.ToString("F0");
