@@ -20,12 +20,12 @@ namespace Selbera.Aspose.Excel
             decimal gSource = gValue;
             try
             {
-                // A negative digit count scales the value by 10^gDigits, rounds it to one decimal
+                // A negative digit count scales the value by 10^gDigits, rounds it to a whole number
                 // and scales it back.
                 if (gDigits < 0)
                 {
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     gSource = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                 }
                 else
@@ -216,7 +216,7 @@ namespace Selbera.Aspose.Excel
                 if (gDigits < 0)
                 {
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                     gS = gValue.ToString("F0");
                 }
@@ -360,7 +360,7 @@ namespace Selbera.Aspose.Excel
                     gValue *= Math.Pow(10, gDigits);
                     // The value is formatted and parsed back with the current culture on both
                     // sides, so the round trip holds on any culture.
-                    sv = gValue.ToString("F1");
+                    sv = gValue.ToString("F0");
                     gValue = DataConverter.ToDouble(sv);
                     gSource = gValue * Math.Pow(10, gDigits * -1);
                 }
@@ -450,7 +450,7 @@ namespace Selbera.Aspose.Excel
                 if (gDigits < 0)
                 {
                     gValue *= Math.Pow(10, gDigits);
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
                     gValue *= Math.Pow(10, gDigits * -1);
                     gs = gValue.ToString("F0");
                 }
@@ -482,7 +482,7 @@ namespace Selbera.Aspose.Excel
                 if (gDigits < 0)
                 {
                     gValue *= Math.Pow(10, gDigits);
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
                     gValue *= Math.Pow(10, gDigits * -1);
                     gs = gValue.ToString("F0");
                 }
