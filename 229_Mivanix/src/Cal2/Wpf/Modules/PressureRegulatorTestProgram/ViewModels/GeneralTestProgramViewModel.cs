@@ -493,7 +493,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    throw ex;
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 finally
                 {
