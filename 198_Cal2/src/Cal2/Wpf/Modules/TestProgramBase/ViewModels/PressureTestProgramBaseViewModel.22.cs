@@ -279,10 +279,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     var pressure = new Pressure(targetPressureValue, this.CalibrationProfile.Range.Down.SUnit);
                     this.SetTargetPressure(pressure);
                 } catch (Exception e ) { 
-                   // Rethrowing on this worker thread has nothing to catch it, so an exception
-                   // from SetTargetPressure ends the thread unhandled. Only the finally block is
-                   // sure to run first, which restores the flag.
-                   throw e;
+                   // An exception from SetTargetPressure is logged on this worker thread; the
+                   // finally block still restores the flag.
+                   Cal2Logger.Instance.Exception(e);
                 }
                 finally
                 {
