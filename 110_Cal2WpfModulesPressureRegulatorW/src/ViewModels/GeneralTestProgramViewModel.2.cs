@@ -450,6 +450,12 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
                     this.CalibrationOneFlowDevice();
                     this.IsOpenFlowmeterDataInputPanel = false;
+
+                    if (this.ProgramStatus == TestProgramStatus.Stopping ||
+                        this.ProgramStatus == TestProgramStatus.Stopped)
+                    {
+                        return;
+                    }
                 }
 
                 // The finish dates are only stamped when every enabled stage has run without a
