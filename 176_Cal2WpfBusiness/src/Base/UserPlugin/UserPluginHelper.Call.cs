@@ -496,7 +496,8 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 }
                 DirectoryInfo theFolder = new DirectoryInfo(dataDirPath);
                 // Only subfolders are deleted; files directly in the exchange folder are kept. A
-                // folder that cannot be deleted is skipped.
+                // folder that cannot be deleted is skipped. A missing folder has nothing to delete.
+                if (!theFolder.Exists) return;
                 DirectoryInfo[] directoriesInfo = theFolder.GetDirectories("*.*", SearchOption.TopDirectoryOnly);
                 if (directoriesInfo != null) {
                     foreach (DirectoryInfo dir in directoriesInfo) {
