@@ -919,7 +919,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                             certList = certList.Where(t => !list.ToList().Contains(t.CertID)).ToList();
 
                             //保存
-                            CertificateDAO.UpdateUploadCertFileInfo(new ObservableCollection<CertificateDataView>(certList), false);
+                            UpdateCertUploadStatus(certList);
                         }
                     }
                 } catch (Exception ex) {
@@ -1068,7 +1068,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                         }
                         var okCerts = certList.Where(r => !errCertIDList.Contains(r.CertID));
                         retOk = okCerts.Count();
-                        CertificateDAO.UpdateUploadCertFileInfo(new ObservableCollection<CertificateDataView>(okCerts), false);
+                        UpdateCertUploadStatus(okCerts.ToList());
                     }
                 } catch (Exception ex) {
                     Cal2Logger.Instance.Exception(ex);
