@@ -53,9 +53,6 @@ namespace Cal2.Device.SOLTAFEN
 				else
 					diFunctionTCChannelConfig.CjcType = channel.CJCType == CJCType.None ? (byte)0 : (byte)channel.CJCType;
 				diFunctionTCChannelConfig.CJCFixedValue = (float)channel.CJCFixedValue;
-				// This overwrites the value from EnableTCOffDetection set above, so a thermocouple
-				// config always leaves here with IsOpenDetect false.
-				diFunctionTCChannelConfig.IsOpenDetect = false;
 				diFunctionTCChannelConfig.Delay = 200u;
 				SetInstrumentInfo(diFunctionTCChannelConfig, channel);
 				return diFunctionTCChannelConfig;
