@@ -274,7 +274,7 @@ namespace Cal2.Device.SOLTAFEN
 					indicator.LRType = SPRT_LR_Type.Custom;
 				else
 					indicator.LRType = (SPRT_LR_Type)Enum.Parse(typeof(SPRT_LR_Type), sprtXmasSensor.LRType.ToString());
-				indicator.HRType = (SPRT_HR_Type)Enum.Parse(typeof(SPRT_HR_Type), indicator.HRType.ToString());
+				indicator.HRType = (SPRT_HR_Type)Enum.Parse(typeof(SPRT_HR_Type), sprtXmasSensor.HRType.ToString());
 				indicator.Range = new TemperatureRange(xmasSensorInfo.TMin,
 					xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
 				indicator.InterfaceID = typeof(IPlatinumThermalResistance).Name;
