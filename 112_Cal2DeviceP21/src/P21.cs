@@ -686,9 +686,8 @@ namespace Cal2.Device.P21
                     {
                         if (ranges[i] != null)
                         {
-                            // PressureRange.Empty is only compared by reference here. When slot 0
-                            // is null, rating stays null at this point.
-                            if (rating == PressureRange.Empty) rating = new PressureRange(ranges[i].Down, ranges[i].Up);
+                            // When slot 0 is null, rating starts from this slot's range.
+                            if (rating == null || rating == PressureRange.Empty) rating = new PressureRange(ranges[i].Down, ranges[i].Up);
                             if (ranges[i].Down < rating.Down) rating.Down = ranges[i].Down;
                             if (ranges[i].Up > rating.Up) rating.Up = ranges[i].Up;
                         }
@@ -1495,7 +1494,7 @@ namespace Cal2.Device.P21
             {
                 ((I24VPower)this).Open24V(true);
                 DispatcherSleeper.Sleep(eachTapSecond);
-                _DeviceCommInstance.SetElectricSourceFunction(ElectricSourceFunction.None, 0);
+                ((I24VPower)this).Open24V(false);
                 DispatcherSleeper.Sleep(1f);
             }
             return true;
@@ -1656,7 +1655,7 @@ namespace Cal2.Device.P21
                         break;
                     case 10030020:
                         var hrresult = _DeviceCommInstance.IsHartDeviceConnected();
-                        result = hrresult.IsCorrect;
+                        result = hrresult.IsCorrect && hrresult.Result;
                         break;
                     case 10030030:
                         var paresult = _DeviceCommInstance.GetPADeviceSerialNumber();
