@@ -1505,7 +1505,7 @@ namespace Cal2.Device.P21
         {
             if (_DeviceCommInstance == null)
                 return false;
-            _DeviceCommInstance.SetElectricSourceFunction(ElectricSourceFunction.None, 0);
+            ((I24VPower)this).Open24V(false);
             DispatcherSleeper.Sleep(1f);
             return true;
         }
