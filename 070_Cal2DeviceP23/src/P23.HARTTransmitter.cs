@@ -188,8 +188,8 @@ namespace Cal2.Device.P23
         }
 
         /// <summary>
-        /// Online means the device answered the query. For HART only IsCorrect is checked; for
-        /// Profibus it is a successful serial number read. Two fixed type IDs always count as
+        /// Online means the device answered the query. For HART the reply must also report a
+        /// connected device; for Profibus it is a successful serial number read. Two fixed type IDs always count as
         /// online.
         /// </summary>
         bool IFieldbusTransmitter.IsTransmitterOnline(int transmitterTypeID)
@@ -206,7 +206,7 @@ namespace Cal2.Device.P23
                 {
                     iResponse<bool> response = _DeviceCommInstance.IsHartDeviceConnected();
 
-                    result = response.IsCorrect;
+                    result = response.IsCorrect && response.Result;
                 }
                 else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                 {
