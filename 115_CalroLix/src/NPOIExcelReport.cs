@@ -3811,8 +3811,8 @@ namespace CalroLix
                 {
                     ICell desCell = GetOrCreateColumn(row, j);
                     ICell srcCell = GetOrCreateColumn(row, j - 1);
-                    SetCellValue(desCell, new NPOIValue(GetCellValue(srcCell)));
-                    SetCellValue(srcCell, new NPOIValue(""));
+                    SetCellValue(desCell, GetCellValue(srcCell));
+                    SetCellValue(srcCell, (object)"");
                 }
 
                 if (list != null && currentRow < list.Count)
@@ -4122,8 +4122,8 @@ namespace CalroLix
                 {
                     ICell desCell = GetOrCreateColumn(row, j);
                     ICell srcCell = GetOrCreateColumn(row, j - 1);
-                    SetCellValue(desCell, new NPOIValue(GetCellValue(srcCell)));
-                    SetCellValue(srcCell, new NPOIValue(""));
+                    SetCellValue(desCell, GetCellValue(srcCell));
+                    SetCellValue(srcCell, (object)"");
                 }
 
                 if (hasHeader && currentRow == headerRowIndex)
