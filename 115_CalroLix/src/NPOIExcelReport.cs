@@ -3163,7 +3163,7 @@ namespace CalroLix
 
                     if (cell.CellType == CellType.String && !string.IsNullOrEmpty(cell.StringCellValue))
                     {
-                        if (cell.StringCellValue.StartsWith(DataFieldFlag) && cell.StringCellValue.EndsWith(DataFieldFlag))
+                        if (cell.StringCellValue.Length >= DataFieldFlag.Length * 2 && cell.StringCellValue.StartsWith(DataFieldFlag) && cell.StringCellValue.EndsWith(DataFieldFlag))
                         {
                             // The key is the cell text without the leading and trailing
                             // DataFieldFlag, e.g. "#Temp#" gives "Temp".
