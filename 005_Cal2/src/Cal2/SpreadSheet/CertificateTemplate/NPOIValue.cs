@@ -276,7 +276,7 @@ namespace Cal2.SpreadSheet.CertificateTemplate
             {
                 return this.Key;
             }
-            CellReference cr = new CellReference(SheetName, Row, Column, false, false);
+            CellReference cr = new CellReference(string.IsNullOrEmpty(SheetName) ? null : SheetName, Row, Column, false, false);
             if (DataIndex < 0) { return cr.FormatAsString(); }
             else { return DataIndex + cr.FormatAsString(); }
         }
