@@ -1761,9 +1761,9 @@ namespace Selbera.Comm.Devices.RenlaZo
                 System.Threading.Thread.Sleep(RetryTimeSpan);
             }
 
-            // This return passes parseStr without err, unlike GetDevType, which passes (result,
-            // err, parseStr).
-            return new iResponse<string>(result, parseStr);
+            // After all attempts fail, the response carries err together with parseStr, as in
+            // GetDevType.
+            return new iResponse<string>(result, err, parseStr);
         }
 
         /// <summary>
@@ -1799,8 +1799,8 @@ namespace Selbera.Comm.Devices.RenlaZo
                 System.Threading.Thread.Sleep(RetryTimeSpan);
             }
 
-            // As in GetStandardDeviceType, parseStr is passed here without err.
-            return new iResponse<string>(result, parseStr);
+            // As in GetStandardDeviceType, parseStr is passed here together with err.
+            return new iResponse<string>(result, err, parseStr);
         }
 
         /// <summary>
