@@ -708,7 +708,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                             }
                             for (int cycle = 0; cycle < tResultSwitchDown.Repeats; cycle++)
                             {
-                                if (GlobalParam.Instance.IsCalibrationMode == true && record.UUTConfiguration.StandardType == IndustryStandardType.JJG)  //校准模式
+                                if (record.UUTConfiguration.StandardType == IndustryStandardType.JJG)  //校准模式
                                 {
                                     // The as-left entry carries the switching values; the as-found
                                     // entry gets only the cycle index and set point.
