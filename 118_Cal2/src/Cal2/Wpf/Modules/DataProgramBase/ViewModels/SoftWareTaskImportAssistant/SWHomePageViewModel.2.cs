@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         string removeFullStopResult = string.Empty;
 
-                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref removeFullStopResult);
+                        calibrationRecord.AsLeftData = ISODataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref removeFullStopResult);
 
                         if (IsSelectTestItemOfAppearanceCheck)
                         {
