@@ -499,8 +499,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             return;
                         }
                     }
-                    // The direction flag is copied only from the side that is present alone.
-                    if (isFoundHaveResult && !isLeftHaveResult)
+                    // The direction flag comes from the as-found result when it is present, and
+                    // otherwise from the as-left result.
+                    if (isFoundHaveResult)
                     {
                         isSwitchH = isFoundSwitchH;
                     }
@@ -543,10 +544,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         }
                         for (int i = 0; i < foundTestResultInfo.Repeats; i++)
                         {
-                            // For JJG in calibration mode, every cycle gets an as-found entry and
+                            // For JJG, every cycle gets an as-found entry and
                             // an as-left entry. The as-left readings are filled only when an
                             // as-left result exists.
-                            if (GlobalParam.Instance.IsCalibrationMode && recordReslut.UUTConfiguration.StandardType == IndustryStandardType.JJG)
+                            if (recordReslut.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                             {
                                 PressureSwitchSetPointData switchDataFr = new PressureSwitchSetPointData(recordReslut.AsFoundData, ci);
                                 switchDataFr.CycleIndex = i + 1;
@@ -601,7 +602,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             }
                             else
                             {
-                                // For ISO 17025, or JJG outside calibration mode, set and reset
+                                // For ISO 17025, set and reset
                                 // readings are stored directly, and the "H" flag is not consulted.
                                 ISO17025_PressureSwitchSetPointData switchDataFr = new ISO17025_PressureSwitchSetPointData(recordReslut.AsFoundData, ci);
                                 switchDataFr.CycleIndex = i + 1;
@@ -684,9 +685,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         }
                         for (int i = 0; i < leftTestResultInfo.Repeats; i++)
                         {
-                            // Under JJG in calibration mode, the "H" flag taken from the as-left
+                            // Under JJG, the "H" flag taken from the as-left
                             // result decides how the up and down readings map to high and low.
-                            if (GlobalParam.Instance.IsCalibrationMode && recordReslut.UUTConfiguration.StandardType == IndustryStandardType.JJG)
+                            if (recordReslut.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                             {
                                 PressureSwitchSetPointData switchDataLe = new PressureSwitchSetPointData(recordReslut.AsLeftData, ci);
                                 switchDataLe.CycleIndex = i + 1;
