@@ -521,9 +521,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         }
                     }
 
-                    // The detected direction is taken over only when exactly one side is selected.
-                    // With both selected, isup stays false.
-                    if (isFoundChoosed == true && isLeftChoosed == false)
+                    // The detected direction comes from the as-found side when it is selected,
+                    // and otherwise from the as-left side.
+                    if (isFoundChoosed == true)
                     {
                         isup = isfoundisup;
                     }
@@ -588,11 +588,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // selected.
                         for (int i = 0; i < FoundResultInfo.Repeats; i++)
                         {
-                            // Outside JJG calibration mode this path always builds ISO17025
-                            // set-point data. Under JJG outside calibration mode, the casts to
-                            // ISO17025_PressureSwitch_TestData give null, so adding to them throws
-                            // and the import is reported as failed.
-                            if (GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
+                            // JJG records get JJG set-point data in either mode; every other
+                            // standard gets ISO17025 set-point data.
+                            if (calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
                             {
                                 //As Found
                                 PressureSwitchSetPointData asFound = new PressureSwitchSetPointData(calibrationRecord.AsFoundData, point);
@@ -735,9 +733,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         }
                         for (int i = 0; i < LeftResultInfo.Repeats; i++)
                         {
-                            // As above, JJG outside calibration mode makes this branch cast JJG
-                            // test data to the ISO 17025 type, and the Add then throws.
-                            if (GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
+                            // As above, JJG records get JJG set-point data in either mode.
+                            if (calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
                             {
                                 PressureSwitchSetPointData asLeft = new PressureSwitchSetPointData(calibrationRecord.AsLeftData, point);
                                 asLeft.CycleIndex = i + 1;
