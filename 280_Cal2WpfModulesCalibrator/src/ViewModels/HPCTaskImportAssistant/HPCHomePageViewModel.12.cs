@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 crCommon = CommonIPConverterRecord(crCommon, IPC, i);
 
                 // Calibration mode, or an ISO17025 standard, keeps both as-found and as-left.
-                // Otherwise the result is stored as as-found only, with a Symmetric profile.
+                // Otherwise the result is stored as as-found only, with a Symmetric or, for one-way data, OneWay profile.
                 if (GlobalParam.Instance.IsCalibrationMode || crCommon.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
                   // A Mix result fills the as-left data with measurements. The as-found data gets
@@ -286,9 +286,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 }
                 else
                 {
-                  // Outside calibration mode, both one-way and two-way data use a Symmetric
-                  // profile, and the as-left data is not filled.
-                  crCommon.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
+                  // Outside calibration mode, one-way data uses a OneWay profile and two-way data
+                  // a Symmetric one, and the as-left data is not filled.
+                  crCommon.AsFoundData.Profile.DivisionMethod = isHaveIand ? CalibrationPointDivisionMethod.OneWay : CalibrationPointDivisionMethod.Symmetric;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
                   for (int mTime = 0; mTime < i.Repeats; mTime++)
                   {
