@@ -376,9 +376,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         //导入完毕，清除临时数据
                         IsImportTask = false;
                         IsBarVisibleFlag = false;
-                        // This requires UUTTypeList to hold at least one type when the import
-                        // ends.
-                        SelectedTaskType = UUTTypeList[0];
+                        // The first type is selected again when the import ends, if the list
+                        // holds any type.
+                        if (UUTTypeList.Count > 0)
+                            SelectedTaskType = UUTTypeList[0];
                     });
                     //绑定错误信号
                     if (!string.IsNullOrEmpty(importRecordNos))
