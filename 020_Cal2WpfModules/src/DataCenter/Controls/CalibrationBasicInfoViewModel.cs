@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
         {
             // The due date is worked out only when an interval type other than None and an
             // interval value are both set; otherwise the existing DueDate is left unchanged.
-            if (CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue.HasValue)
+            if (CalInfo.CalIntervalDateTypeObject != null && CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue.HasValue)
             {
                 if (CalInfo.CalIntervalDateTypeObject.ID == CalibrationIntervalDateType.Year.ID)
                 {
