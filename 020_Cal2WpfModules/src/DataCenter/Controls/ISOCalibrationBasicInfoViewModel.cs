@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
         protected void CalibrationDataChanged()
         {
             // With no interval type or no interval value the due date is left unchanged.
-            if (CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue.HasValue)
+            if (CalInfo.CalIntervalDateTypeObject != null && CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue.HasValue)
             {
                 if (CalInfo.CalIntervalDateTypeObject.ID == CalibrationIntervalDateType.Year.ID)
                 {
