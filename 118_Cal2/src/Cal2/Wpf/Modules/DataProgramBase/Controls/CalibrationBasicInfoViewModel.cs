@@ -45,7 +45,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.Controls
         protected void CalibrationDataChanged()
         {
 			//检验间隔如果不为空，根据检验间隔重新计算检验时间
-            if (CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue != null)
+            if (CalInfo.CalIntervalDateTypeObject != null && CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue != null)
             {
                 if (CalInfo.CalIntervalDateTypeObject.ID == CalibrationIntervalDateType.Year.ID)
                     CalInfo.DueDate = CalInfo.CalibrationDate.AddYears((int)(CalInfo.CalIntervalValue)).AddDays(-1);
