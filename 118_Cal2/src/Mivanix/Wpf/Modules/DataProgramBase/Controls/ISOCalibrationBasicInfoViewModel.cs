@@ -39,7 +39,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.Controls
         /// </summary>
         protected void CalibrationDataChanged()
         {
-            if (CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue != null)
+            if (CalInfo.CalIntervalDateTypeObject != null && CalInfo.CalIntervalDateTypeObject != CalibrationIntervalDateType.None && CalInfo.CalIntervalValue != null)
             {
                 if (CalInfo.CalIntervalDateTypeObject.ID == CalibrationIntervalDateType.Year.ID)
                 {
