@@ -15,6 +15,7 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
@@ -74,6 +75,38 @@ namespace Cal2.Tests.Modules
                 // A new record of the data program starts from the profile's last one: the query,
                 // through the indexes it names, finds none yet.
                 Assert.Null(CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, profile.ID));
+            }
+        }
+
+        [Fact]
+        public void ACalibrationDateChangedWithNoIntervalTypeLeavesTheDueDate()
+        {
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
+            {
+                UUTConfiguration profile = new UUTConfiguration();
+                NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
+                editor.ProfileName = "Dial gauges";
+                editor.OKCommand.Execute(null);
+                object located;
+                Assert.True(ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(profile.DataProcessorDefinition.DataProgram, out located));
+                DataProgramViewModelBase dataProgram = Assert.IsAssignableFrom<DataProgramViewModelBase>(located);
+
+                // A record of 12 with the interval type "None" chosen (stored as its ID, 0): the
+                // user changes the calibration date, and the due date stays as it was.
+                DateTime? due = new DateTime(2025, 5, 31);
+                dataProgram.CalRecord = new CalibrationRecord
+                {
+                    CalibrationInfo = new CalibrationInfo
+                    {
+                        CalibrationDate = new DateTime(2024, 6, 1),
+                        VerificationDate = new DateTime(2024, 6, 1),
+                        CalIntervalValue = 12,
+                        CalIntervalDateType = CalibrationIntervalDateType.None.ID,
+                        DueDate = due,
+                    },
+                };
+                dataProgram.CalibrationDataChangedCommand.Execute(null);
+                Assert.Equal(due, dataProgram.CalRecord.CalibrationInfo.DueDate);
             }
         }
 
