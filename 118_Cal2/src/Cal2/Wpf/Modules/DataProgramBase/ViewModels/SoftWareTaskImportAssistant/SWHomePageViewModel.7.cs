@@ -117,8 +117,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             int time = 12;
                             // The interval text has its 年, 月 or 日 characters stripped before
                             // parsing, so "2年" gives 2 and "12月" gives 12. If parsing fails,
-                            // TryParse writes 0 into time and the initial 12 does not survive.
-                            int.TryParse(resultHT[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out time);
+                            // time falls back to 12.
+                            if (!int.TryParse(resultHT[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out time))
+                                time = 12;
                             CalibrationIntervalDateType mCalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
                             // The unit defaults to months. 日 is checked before 年, so text holding
                             // both is read as days.
@@ -186,9 +187,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             if (device1 == null)
                             {
                                 // The same interval parsing applies, so "6月" gives 6 months and an
-                                // unparsable value gives 0.
+                                // unparsable value gives 12.
                                 int time1 = 12;
-                                int.TryParse(resultHT[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out time1);
+                                if (!int.TryParse(resultHT[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out time1))
+                                    time1 = 12;
                                 CalibrationIntervalDateType mCalIntervalDateTypeObject1 = CalibrationIntervalDateType.Months;
                                 if (resultHT[344].ToString().Contains("日"))
                                     mCalIntervalDateTypeObject1 = CalibrationIntervalDateType.Days;
