@@ -629,7 +629,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     record.DataSource = CalRecordDataSource.SELVENO700SDataMigration;
                     record.CalibrationInfo = new CalibrationInfo();
                     //CalibrationInfo
-                    record.CalibrationInfo.CalibrationDate = DateTime.Parse(selvenoData[46].ToString()); //检定日期
+                    DateTime calibrationDate;
+                    if (!DateTime.TryParse(selvenoData[46].ToString(), out calibrationDate))
+                        continue;
+                    record.CalibrationInfo.CalibrationDate = calibrationDate; //检定日期
                     record.CalibrationInfo.Temperature = selvenoData[204]; //温度
                     record.CalibrationInfo.Humidity = selvenoData[203]; //湿度
                     //大气压需要转换单位
@@ -687,9 +690,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         {      
                             // Interval text such as "12月" or "1年" has its unit characters blanked
                             // out before parsing, so "1年" gives 1 with type Year. Text that does
-                            // not parse leaves the value 0, since TryParse writes 0 on failure.
+                            // not parse falls back to 12.
                             int calValue = 12;
-                            int.TryParse(selvenoData[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calValue);
+                            if (!int.TryParse(selvenoData[307].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calValue))
+                                calValue = 12;
                             CalibrationIntervalDateType calType = CalibrationIntervalDateType.Months;
                             // The unit is Days if the text holds "日", otherwise Year if it holds
                             // "年", otherwise Months.
@@ -752,7 +756,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             if (device1 == null)
                             {
                                 int calValue = 12;
-                                int.TryParse(selvenoData[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calValue);
+                                if (!int.TryParse(selvenoData[344].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calValue))
+                                    calValue = 12;
                                 CalibrationIntervalDateType calType = CalibrationIntervalDateType.Months;
                                 if (selvenoData[344].ToString().Contains("日"))
                                     calType = CalibrationIntervalDateType.Days;
