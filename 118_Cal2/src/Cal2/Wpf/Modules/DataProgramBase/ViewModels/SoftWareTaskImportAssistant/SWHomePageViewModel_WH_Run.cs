@@ -38,9 +38,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     CalibrationRecord cr = new CalibrationRecord();
                     cr.DataSource = CalRecordDataSource.可联网转移压力表的数据;
                     cr.CalibrationInfo = new CalibrationInfo();
-                    // DateTime.Parse has no fallback here; an unparseable date throws out of the
-                    // loop and stops the rest of the rows from importing.
-                    cr.CalibrationInfo.CalibrationDate = DateTime.Parse(selveno[46].ToString());
+                    // A row without a parsable calibration date is skipped; an unparsable
+                    // verification or install date leaves that field unset.
+                    DateTime parsedDate;
+                    if (!DateTime.TryParse(selveno[46].ToString(), out parsedDate))
+                        continue;
+                    cr.CalibrationInfo.CalibrationDate = parsedDate;
                     cr.CalibrationInfo.Temperature = selveno[204];
                     cr.CalibrationInfo.Humidity = selveno[203];
                     // When the unit text mentions standard atmospheres, the value is scaled by
@@ -52,9 +55,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     cr.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     cr.CalibrationInfo.Verifier = selveno[43];
                     cr.CalibrationInfo.Auditor = selveno[44];
-                    cr.CalibrationInfo.VerificationDate = DateTime.Parse(selveno[208]);
+                    if (DateTime.TryParse(selveno[208], out parsedDate))
+                        cr.CalibrationInfo.VerificationDate = parsedDate;
                     cr.CalibrationInfo.WordsOfCertificate = selveno[201];
-                    cr.CalibrationInfo.InstallDate = DateTime.Parse(selveno[149]);
+                    if (DateTime.TryParse(selveno[149], out parsedDate))
+                        cr.CalibrationInfo.InstallDate = parsedDate;
                     cr.CalibrationInfo.InstallPerson = selveno[147];
                     LabDevice ldevice;
                     // Any failure during lab lookup or creation is swallowed, and the record then
