@@ -797,7 +797,15 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         {
                             calibrationRecord.AsLeftData = null;
                         }
-                        else calibrationRecord.AsFoundData = null;
+                        else
+                        {
+                            if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                            {
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
+                                asLeftDivisionMethod = asFoundDivisionMethod;
+                            }
+                            calibrationRecord.AsFoundData = null;
+                        }
                         break;
                     case TestDataType.AdjustLeft:
                         if (!Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
