@@ -720,7 +720,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                                                      
                                              }
                                              else
+                                             {
+                                                 if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                                                     calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
                                                  calibrationRecord.AsFoundData = null;
+                                             }
 
                         break;
                     case TestDataType.OK:
