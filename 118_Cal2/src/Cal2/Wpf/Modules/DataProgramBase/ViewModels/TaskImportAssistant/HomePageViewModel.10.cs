@@ -456,7 +456,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                             calibrationRecord.AsLeftData = null;
                         }
                         else
+                        {
+                            if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
                             calibrationRecord.AsFoundData = null;
+                        }
                         break;
                     case XmasCommon.TestDataType.Adjusted:
                         // For Adjusted outside JJG verification both tables are kept, so the
