@@ -800,7 +800,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         {
                             calibrationRecord.AsLeftData = null;
                         }
-                        else calibrationRecord.AsFoundData = null;
+                        else
+                        {
+                            if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
+                            calibrationRecord.AsFoundData = null;
+                        }
                         break;
                     case TestDataType.NoData:
                         // A NoData task keeps both data sets except in JJG verification mode,
