@@ -606,7 +606,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         break;
                     case TestDataType.AsLeftData:
                         if (GlobalParam.Instance.IsCalibrationMode || calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.JJG)
+                        {
+                            if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
                             calibrationRecord.AsFoundData = null;
+                        }
                         else
                             calibrationRecord.AsLeftData = null;
                         break;
