@@ -508,7 +508,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                             calibrationRecord.AsLeftData = null;
                         }
                         else
+                        {
+                            if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                                calibrationRecord.AsLeftData = calibrationRecord.AsFoundData;
                             calibrationRecord.AsFoundData = null;
+                        }
                         break;
                     case DataEnumeration.TestDataType.AsFoundAsLeft:
                         // In calibration mode or under ISO17025, AsFoundAsLeft keeps both sets.
