@@ -158,15 +158,15 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         {
             try
             {
+                // Duplicate names are checked when creating and when an edit changes the name.
+                // Returning here leaves the dialog open, so the user can rename.
+                if ((LabDeviceSchedule.IsNew || LabDeviceSchedule.Name != EditName) && LabDeviceScheduleDAO.NameIsExisted(LabDeviceSchedule.Name))
+                {
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LAB_MODULE_BASEDATA_PROMPT_NAMEEXISTS");
+                    return;
+                }
                 if (LabDeviceSchedule.IsNew)
                 {
-                    // Duplicate names are checked only when creating. Returning here leaves the
-                    // dialog open, so the user can rename.
-                    if (LabDeviceScheduleDAO.NameIsExisted(LabDeviceSchedule.Name))
-                    {
-                        ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LAB_MODULE_BASEDATA_PROMPT_NAMEEXISTS");
-                        return;
-                    }
                     LabDeviceSchedule.CreateDate = DateTime.Now;
 
                     if(LabDeviceSchedule.ScheduleNoSerialNumber != null)
