@@ -1079,7 +1079,8 @@ namespace Cal2.Device.Syredex
                         if (response.IsCorrect)
                         {
                             Response = _DeviceCommInstance.GetHartFunctionValue();
-                            return PhysicalQuantity.CreateRightInstance(Response.Result.Transmitter.Value, Response.Result.Transmitter.Unit);
+                            if (Response.IsCorrect)
+                                return PhysicalQuantity.CreateRightInstance(Response.Result.Transmitter.Value, Response.Result.Transmitter.Unit);
                         }
                     }
                     else if (hartProcessTypeID == Cal2.DomainModel.HART.AO.ID)
@@ -1088,7 +1089,8 @@ namespace Cal2.Device.Syredex
                         if (response.IsCorrect)
                         {
                             Response = _DeviceCommInstance.GetHartFunctionValue();
-                            return PhysicalQuantity.CreateRightInstance(Response.Result.Transmitter.Value, Response.Result.Transmitter.Unit);
+                            if (Response.IsCorrect)
+                                return PhysicalQuantity.CreateRightInstance(Response.Result.Transmitter.Value, Response.Result.Transmitter.Unit);
                         }
                     }
                 }
@@ -1144,9 +1146,11 @@ namespace Cal2.Device.Syredex
 
             for (int ix = 0; ix < tapCount; ix++)
             {
-                _DeviceCommInstance.Set24VState(Power24VState.Open);
+                lock (_lock)
+                    _DeviceCommInstance.Set24VState(Power24VState.Open);
                 DispatcherSleeper.Sleep(eachTapSecond);
-                _DeviceCommInstance.Set24VState(Power24VState.Close);
+                lock (_lock)
+                    _DeviceCommInstance.Set24VState(Power24VState.Close);
                 DispatcherSleeper.Sleep(1);
             }
             return true;
@@ -1161,7 +1165,8 @@ namespace Cal2.Device.Syredex
             if (_DeviceCommInstance == null)
                 return false;
             
-            _DeviceCommInstance.Set24VState(Power24VState.Close);
+            lock (_lock)
+                _DeviceCommInstance.Set24VState(Power24VState.Close);
             DispatcherSleeper.Sleep(1);
             return true;
         }
@@ -1208,15 +1213,18 @@ namespace Cal2.Device.Syredex
 
         #region I24VPower
         /// <summary>
-        /// This call does not take _lock, unlike the other commands.
+        /// This call takes _lock, like the other commands.
         /// </summary>
         bool I24VPower.Open24V(bool open)
         {
-            iResponse Response = _DeviceCommInstance.Set24VState(open ? Power24VState.Open : Power24VState.Close);
-            if (Response.IsCorrect)
-                return true;
-            else
-                return false;
+            lock (_lock)
+            {
+                iResponse Response = _DeviceCommInstance.Set24VState(open ? Power24VState.Open : Power24VState.Close);
+                if (Response.IsCorrect)
+                    return true;
+                else
+                    return false;
+            }
         }
 
         #endregion
