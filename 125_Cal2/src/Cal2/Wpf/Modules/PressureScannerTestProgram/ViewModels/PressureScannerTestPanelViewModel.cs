@@ -443,7 +443,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         Type type = Type.GetType(SelectedCommunicatibleDeviceModel.CommunicationLibrary);
                         if (type != null)
                         {
-                            using (ISolutionDevice robot = Activator.CreateInstance(type) as ISolutionDevice)
+                            ISolutionDevice robot = Activator.CreateInstance(type) as ISolutionDevice;
                             {
                                 ConfigurableDevice pc = new ConfigurableDevice();
                                 pc.CommInstance = robot;
@@ -525,11 +525,10 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         // any failed step leaves it null.
                         if (this.WorkingPressureScanner != null)
                         {
-                            // This reuses the open connection and starts the polling thread. Its
-                            // own result is not checked, so Connected is set here even if it
-                            // reports otherwise.
-                            InitializeUUTReadingDevice();
-                            this.DUTConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
+                            // This reuses the open connection and starts the polling thread.
+                            // Connected is set only when it succeeded and polling is running.
+                            if (InitializeUUTReadingDevice() && uutLiveDataThread != null)
+                                this.DUTConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
                         }
                         else
                         {
