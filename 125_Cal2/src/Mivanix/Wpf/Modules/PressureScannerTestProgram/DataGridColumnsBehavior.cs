@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram
         /// </summary>
         private void UpdateDataGridColumns(IEnumerable<DataGridColumn> columns)
         {
-            if (columns == null || AssociatedObject.Columns == null)
+            if (columns == null || AssociatedObject == null || AssociatedObject.Columns == null)
                 return;
 
             try
