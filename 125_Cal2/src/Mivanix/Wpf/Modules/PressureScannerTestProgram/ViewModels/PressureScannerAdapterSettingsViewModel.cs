@@ -450,6 +450,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
         private void InitialNetworkParamSetting()
         {
+            this._SelectedNetworkParamGroup = null;
             this.NetworkParamGroups = GetNetworkParamGroups();
             // Selecting the first group loads its addresses. With no groups saved, the selection
             // is null and the editors are blank.
