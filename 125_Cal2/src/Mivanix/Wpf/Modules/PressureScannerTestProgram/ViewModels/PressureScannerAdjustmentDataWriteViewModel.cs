@@ -186,7 +186,11 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels {
                             // A channel that was written is unchecked so that pressing save again
                             // only retries the failures. A failed channel stays checked with
                             // IsFinished false.
-                            ch.IsFinished = calInterface.SaveCalCoefficient(newCal);
+                            try {
+                                ch.IsFinished = calInterface.SaveCalCoefficient(newCal);
+                            } catch (Exception) {
+                                ch.IsFinished = false;
+                            }
                             ch.IsChecked = !(ch.IsFinished.Value);
                         }
                         // The finish message is shown even when some channels failed; per-channel
