@@ -1256,8 +1256,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     bool isConnectDevice = false;
                     while (pingCount > 0)
                     {
-                        // Pings OrderIPAddress, which is the address just given to this PC.
-                        if (PingHelper.PingDevice(OrderIPAddress.ToString(), 3, 200, 500, 5000))
+                        // Pings the device address, reached through the address just given to this PC.
+                        if (PingHelper.PingDevice(IsManualConfig ? IPAddress.ToString() : SelectDevice.Address.ToString(), 3, 200, 500, 5000))
                         {
                             isConnectDevice = true;
                             break;
@@ -1481,8 +1481,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                     var scanner = tmpCommInstance as IPressureScanner;
 
                                     // If the port opens but the device is not a pressure scanner
-                                    // or does not answer IsExist, no status is set and the dialog
-                                    // stays in the connecting state.
+                                    // or does not answer IsExist, the connection is reported as
+                                    // failed.
                                     if (scanner != null && tmpCommInstance.IsExist())
                                     {
                                         // In manual mode the serial number is read from the
@@ -1503,6 +1503,15 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                             DeviceInfo = device;
                                             IsConnecting = false;
                                             IsConnectSucc = true;
+                                        });
+                                    }
+                                    else
+                                    {
+                                        DispatcherInvoke(() =>
+                                        {
+                                            IsConnecting = false;
+                                            IsConnectSucc = false;
+                                            ConnectStatus = CommunicatibleDeviceConnectStatus.ConnectionFailed;
                                         });
                                     }
                                 }
