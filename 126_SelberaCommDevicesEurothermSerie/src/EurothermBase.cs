@@ -273,7 +273,7 @@ namespace Selbera.Comm.Devices.EurothermSeries
                 result = Temperature.Empty;
                 if (returnValue.Length == 0) return false;
                 double value = BitConverter.ToInt16(returnValue, 0) / Math.Pow(10, Decimals);
-                result = new Temperature(value, TemperatureUnit.C);
+                result = new Temperature(value, CurrentUnit);
                 return true;
             };
             iResponse<Temperature> resp = OnExecute(analyseReturnValue, cmd);
@@ -310,7 +310,8 @@ namespace Selbera.Comm.Devices.EurothermSeries
             Temperature tempT = new Temperature(_Temperature, TemperatureUnit.C);
             // The value is relabelled in the current unit without any conversion.
             tempT = Temperature.Parse(tempT.Value, CurrentUnit);
-            SetTargetTemperature(tempT);
+            iResponse setResp = SetTargetTemperature(tempT);
+            if (!setResp.IsCorrect) return setResp;
 
             return StartControl();
         }
@@ -517,12 +518,11 @@ namespace Selbera.Comm.Devices.EurothermSeries
             _builder.Append(modbusAddress.ToString("X4"));
             _builder.Append(values.Count().ToString("X4"));
             // The byte count is two per 16-bit register. Each value is written as four hex
-            // characters, so only values from 0 to 0xFFFF fit in one word. A negative int formats
-            // as eight characters and makes the frame longer.
+            // characters holding its low 16 bits, so a negative int is sent in two's complement.
             _builder.Append((2 * values.Count()).ToString("X2"));
             for (int i = 0; i < values.Count(); i++)
             {
-                _builder.Append(values[i].ToString("X4"));
+                _builder.Append(unchecked((ushort)values[i]).ToString("X4"));
             }
             _builder.Append(GetCRC(_builder.ToString()));
             return SoftBasic.HexStringToBytes(_builder.ToString());
