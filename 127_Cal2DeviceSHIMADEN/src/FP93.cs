@@ -488,6 +488,7 @@ namespace Cal2.Device.SHIMADEN
             lock (_lock)
             {
                 iResponse response;
+                isManualControlMode = false;
                 response = _DeviceCommInstance.SetTargetTemperature(new Temperature(t.Value, t.Unit));
                 if (!response.IsCorrect) return false;
                 response = _DeviceCommInstance.StartControl();
@@ -549,6 +550,7 @@ namespace Cal2.Device.SHIMADEN
             lock (_lock)
             {
                 iResponse response;
+                isManualControlMode = false;
                 response = _DeviceCommInstance.Standby();
                 if (response.IsCorrect)
                 {
@@ -564,8 +566,8 @@ namespace Cal2.Device.SHIMADEN
         private bool isManualControlMode = false;
         /// <summary>
         /// Switches the controller to manual mode with the PTC-R load setting the first time an
-        /// output power is set, then only sends the power value. The flag is never cleared here, so
-        /// after Standby or a reconnect the mode command is not re-sent. If the mode switch fails,
+        /// output power is set, then only sends the power value. The flag is cleared when a target
+        /// temperature or standby is set; after a reconnect the mode command is not re-sent. If the mode switch fails,
         /// the power is not written and false is returned.
         /// </summary>
         bool ITemperatureSlewratePWM.SetSlewratePWM(double pwm)
