@@ -634,9 +634,10 @@ namespace Cal2.Device.SHIMADEN
 
         void IDisposable.Dispose()
         {
-            // Disposes only the underlying communication object; it throws if Open has never been
-            // called.
-            _DeviceCommInstance.CommInstance.Dispose();
+            // Disposes only the underlying communication object; nothing is done if Open has never
+            // been called.
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -834,13 +835,16 @@ namespace Cal2.Device.SHIMADEN
 
         Cal2.MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the controller methods, this read does not take the device lock, so it can
+            // Like the controller methods, this read takes the device lock, so it cannot
             // interleave with a command sent from another thread.
-            var resp = this._DeviceCommInstance.GetCurrentTemperature();
-            if (resp.IsCorrect) 
-                return new Cal2.MetrologyBase.Temperatures.Temperature(resp.Result.Value,resp.Result.Unit);
-            else 
-                return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            lock (_lock)
+            {
+                var resp = this._DeviceCommInstance.GetCurrentTemperature();
+                if (resp.IsCorrect) 
+                    return new Cal2.MetrologyBase.Temperatures.Temperature(resp.Result.Value,resp.Result.Unit);
+                else 
+                    return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            }
         }
 
         #endregion
