@@ -576,7 +576,8 @@ namespace Cal2.Device.SHIMADEN
         /// </summary>
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -782,7 +783,11 @@ namespace Cal2.Device.SHIMADEN
         /// </summary>
         Temperature ITemperatureGauge.GetTemperature()
         {
-            iResponse<Selbera.Domain.Thermology.Temperature> current = _DeviceCommInstance.GetCurrentTemperature();
+            iResponse<Selbera.Domain.Thermology.Temperature> current;
+            lock (_lock)
+            {
+                current = _DeviceCommInstance.GetCurrentTemperature();
+            }
            if (current.IsCorrect)
             return new Temperature(current.Result.Value, current.Result.Unit);
             else return Temperature.Empty;         
