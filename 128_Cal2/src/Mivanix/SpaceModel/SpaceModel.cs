@@ -840,7 +840,7 @@ namespace Cal2.SpaceModel
 
         public void SetCylindricalSectionType(List<CylindricalSectionType> selveno)
         {
-            // A null list becomes empty, which sets LayerNumber to 0.
+            // A null list becomes empty; an empty list is drawn as one layer.
             if (selveno == null)
                 cylindricalSectionTypes = new List<CylindricalSectionType>();
             else
@@ -849,8 +849,9 @@ namespace Cal2.SpaceModel
             // Assigning a different LayerNumber fires the Refresh callback itself. Only when the
             // count already matches is RefreshModel called directly, so exactly one rebuild
             // happens. The list reference is kept and read on every later rebuild.
-            if (LayerNumber != cylindricalSectionTypes.Count)
-                LayerNumber = cylindricalSectionTypes.Count;
+            int layers = Math.Max(1, cylindricalSectionTypes.Count);
+            if (LayerNumber != layers)
+                LayerNumber = layers;
             else
                 RefreshModel();
         }
@@ -973,6 +974,7 @@ namespace Cal2.SpaceModel
                 new RenderTargetBitmap((int)(g.Width), (int)(g.Height), 96, 96, PixelFormats.Pbgra32);
 
             bitmap.Render(drawingVisual);
+            g.Children.Remove(this);
 
             PngBitmapEncoder encoder = new PngBitmapEncoder();
 
