@@ -623,11 +623,14 @@ namespace Cal2.Device.FlukeTemperatureController.Base
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the ITemperatureController reads, this runs without taking _lock.
-            iResponse<Selbera.Domain.Thermology.Temperature> tempResponse = _DeviceCommInstance.GetCurrentTemperature();
-            if (tempResponse.IsCorrect)
-                return new Temperature(tempResponse.Result.Value, tempResponse.Result.Unit);
-            return Temperature.Empty;
+            // Like the ITemperatureController reads, this runs under _lock.
+            lock (_lock)
+            {
+                iResponse<Selbera.Domain.Thermology.Temperature> tempResponse = _DeviceCommInstance.GetCurrentTemperature();
+                if (tempResponse.IsCorrect)
+                    return new Temperature(tempResponse.Result.Value, tempResponse.Result.Unit);
+                return Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Selbera.Domain.Unit unit)
