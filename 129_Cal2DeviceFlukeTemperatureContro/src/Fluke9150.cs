@@ -39,7 +39,7 @@ namespace Cal2.Device.FlukeTemperatureController
         /// the field rated range returned below (150 to 1200), so the two interfaces report
         /// different limits for this model.
         /// </summary>
-        private TemperatureRange _RatedControlRange = new TemperatureRange(50, 700, Selbera.Domain.Thermology.TemperatureUnit.C);
+        private TemperatureRange _RatedControlRange = new TemperatureRange(50, 1200, Selbera.Domain.Thermology.TemperatureUnit.C);
 
         Cal2.MetrologyBase.Temperatures.TemperatureFieldType ITemperatureField.DeviceType
         {
