@@ -31,11 +31,11 @@ namespace Cal2.Wpf.Modules.UUT.Controls
                     new PropertyMetadata(null));
 
         /// <summary>
-        /// The default metadata value is null while the property type is bool.
+        /// The default metadata value is false, matching the bool property type.
         /// </summary>
         public static readonly DependencyProperty IsOpenAutoDivideSetPointMenuProperty =
         DependencyProperty.Register("IsOpenAutoDivideSetPointMenu", typeof(bool), typeof(UcAutoDivisionPointSetting),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
 
 
