@@ -30,32 +30,32 @@ namespace Cal2.Wpf.Modules.UUT.Controls
         /// <summary>
         /// 标识文件夹显示状态
         /// </summary>
-        public static readonly DependencyProperty InDisplayStateProperty = DependencyProperty.Register("InDisplayState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty InDisplayStateProperty = DependencyProperty.Register("InDisplayState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识文件夹是否必填
         /// </summary>
-        public static readonly DependencyProperty IsNecessaryProperty = DependencyProperty.Register("IsNecessary", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty IsNecessaryProperty = DependencyProperty.Register("IsNecessary", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识是否启用必填设置
         /// </summary>
-        public static readonly DependencyProperty EnableNecessaryProperty = DependencyProperty.Register("EnableNecessary", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty EnableNecessaryProperty = DependencyProperty.Register("EnableNecessary", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识是否启用使用文件夹的设置
         /// </summary>
-        public static readonly DependencyProperty EnableUseFiledProperty = DependencyProperty.Register("EnableUseFiled", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty EnableUseFiledProperty = DependencyProperty.Register("EnableUseFiled", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识文件夹在属性界面是否使用 
         /// </summary>
-        public static readonly DependencyProperty UseFiledStateProperty = DependencyProperty.Register("UseFiledState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty UseFiledStateProperty = DependencyProperty.Register("UseFiledState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识文件夹默认行为
         /// </summary>
-        public static readonly DependencyProperty DefaultUseFiledProperty = DependencyProperty.Register("DefaultUseFiled", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty DefaultUseFiledProperty = DependencyProperty.Register("DefaultUseFiled", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
 
         /// <summary>
         /// 标识文件夹固定设置
         /// </summary>
-        public static readonly DependencyProperty FixStateProperty = DependencyProperty.Register("FixState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(null));
+        public static readonly DependencyProperty FixStateProperty = DependencyProperty.Register("FixState", typeof(bool), typeof(UcDUTFiledSetting), new PropertyMetadata(false));
         /// <summary>
         /// 标识文件夹相关命令
         /// </summary>
@@ -67,8 +67,8 @@ namespace Cal2.Wpf.Modules.UUT.Controls
         /// </summary>
         public bool InDisplayState
         {
-            // The bool cast assumes the property holds a bool; the metadata default is null, so
-            // the value must be set before it is read.
+            // The bool cast assumes the property holds a bool; the metadata default is false, so
+            // the value can be read before it is set.
             get
             {
                 return (bool)GetValue(InDisplayStateProperty);
