@@ -785,7 +785,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                         // value block starting at column 5, type 1 reads columns 5-6 and type 2
                         // columns 7-8. Value columns therefore have to sit side by side with one
                         // column per key column.
-                        Vector pv = new Point(dutTypeValueRangeStart.Column + id, dutTypeValueRangeStart.Row) - new Point(dutTypeKeyRangeStart.Column, dutTypeKeyRangeStart.Row);
+                        Vector pv = new Point(dutTypeValueRangeStart.Column + id, dutTypeValueRangeStart.Row) - new Point(kci, dutTypeKeyRangeStart.Row);
                         DutFieldConfig c = new DutFieldConfig(key)
                         {
                             KeyAddress = new Point(kci, kri),
@@ -999,10 +999,10 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                                 if (args.ValidateResult.Message == null)//使用者没赋值说明格式错误临时属性没赋值
                                     args.ValidateResult.Message = c.Description;
                             }
-                            // Keyed by PropertyInfo, so two fields mapped to the same property in
+                            // Keyed by PropertyInfo, so when two fields map to the same property in
                             // one type (for example CUSTOMERNAME and CUSTOMERADDRESS, or several
-                            // subtype fields writing UUTSubTypeID) make Add throw for that sheet.
-                            validResult.MemberValidateResults.Add(dutPropertyInfo.PropertyInfo, memberValidResult);
+                            // subtype fields writing UUTSubTypeID) the later field's result is kept.
+                            validResult.MemberValidateResults[dutPropertyInfo.PropertyInfo] = memberValidResult;
                         }
                     }
                     List<InstanceValidateResult> invalidResults= validResult.MemberValidateResults.Values.Where(r => !r.IsValid).ToList();
