@@ -1691,8 +1691,8 @@ namespace Cal2.Wpf.Modules.UUT.Utils
             if (string.IsNullOrWhiteSpace(calIntervalString))
                 return false;
 
-            // Strips all letters to leave the number; any other character (space, punctuation)
-            // stays and makes byte.TryParse fail. Example: "12M" gives "12".
+            // Strips all letters to leave the number; any other character (punctuation, a space
+            // inside the number) stays and makes byte.TryParse fail. Example: "12M" gives "12".
             string calIntervalStr = System.Text.RegularExpressions.Regex.Replace(calIntervalString, @"[a-z]", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             // Strips all digits to leave the unit letter. Example: "12M" gives "M"; "12" gives ""
             // which falls to the default of months. Regex.Replace never returns null here, so the
@@ -1710,7 +1710,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                 {
                     // Any letter sequence other than a single D, W, M, Q or Y, such as "MONTHS",
                     // falls to months.
-                    switch (calIntervalDateTypeStr.ToUpper())
+                    switch (calIntervalDateTypeStr.Trim().ToUpper())
                     {
                         case "D":
                             calIntervalDateType = (byte)CalibrationIntervalDateType.Days.ID;
