@@ -1029,7 +1029,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 		/// </summary>
 		public AddUUTViewModel(TestProgramConfiguration tpConfig)
 			: this(tpConfig.UUTType) {
-            AccuracyTypeList = tpConfig.Configuration.GetAccuracyTypeList();
+            AccuracyTypeList = tpConfig.Configuration?.GetAccuracyTypeList() ?? AccuracyTypeList;
             uutConfiguration = tpConfig.Configuration;
 
             if (uutConfiguration != null)
@@ -1649,6 +1649,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			IsShowSensorOutputSignalUnit = IsShowSensorLinearType = IsShowSensorWorkLine = false;
 			IsShowChannelCount = false;
 			PressureSensorTypeList = PressureSensorType.GetAllSensorTypes();
+			PressureUnitList = Unit.GetPressureUnits();
 			IsShowStaticPressureToleranceNIBP = false;
 			IsShowRepetitiveToleranceNIBP = false;
 			IsShowPlusRateErrorNIBP = false;
@@ -2164,7 +2165,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 
 				// 使用条件
-				if ((IsShowServiceCondition = uut.ServiceCondition == ServiceConditionType.Unknown)) {
+				if (IsShowServiceCondition && uut.ServiceCondition == ServiceConditionType.Unknown) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_USECONDITION") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
