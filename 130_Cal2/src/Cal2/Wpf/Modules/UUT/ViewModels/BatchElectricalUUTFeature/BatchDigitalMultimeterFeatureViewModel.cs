@@ -56,8 +56,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
                 if (uut == null)
                     uut = Cal2.DataAccess.DataClass.UUTDAO.GetSysDataByUUTID(this.UUTList[this.UUTSelectedIndex].ModelID);
 
-                var profile = CalibrationProfileBase.GetUUTCalibrationProfile(uut.CalProfileData) as DigitalMultimeterCalibrationProfile;
-                previousModel = profile.Model;
+                if (uut != null)
+                {
+                    var profile = CalibrationProfileBase.GetUUTCalibrationProfile(uut.CalProfileData) as DigitalMultimeterCalibrationProfile;
+                    previousModel = profile.Model;
+                }
             }
             if (this.UUTList[this.UUTSelectedIndex].CalProfileData != null)
             {
