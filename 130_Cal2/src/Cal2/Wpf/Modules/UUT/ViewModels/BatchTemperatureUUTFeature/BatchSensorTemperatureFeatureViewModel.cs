@@ -197,7 +197,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 
                     foreach (var availableCalLevel in availableCalLevels)
                     {
-                        if (CalLevelsListDictionary[graduationType.UUTTypeID].Contains(availableCalLevel))
+                        if (!CalLevelsListDictionary[graduationType.UUTTypeID].Any(t => t.LevelID == availableCalLevel.LevelID)
+                            && availableCalLevel.SubTypeIDList.Contains(graduationType.UUTTypeID.ToString()))
                             CalLevelsListDictionary[graduationType.UUTTypeID].Add(availableCalLevel);
                     }
                 }
