@@ -26,6 +26,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 typeof(D3Bridge),
                 new PropertyMetadata(null, OnSeriesSourceChanged));
 
+        private static readonly DependencyProperty CollectionHandlerProperty =
+            DependencyProperty.RegisterAttached(
+                "CollectionHandler",
+                typeof(NotifyCollectionChangedEventHandler),
+                typeof(D3Bridge),
+                new PropertyMetadata(null));
+
         public static IEnumerable GetSeriesSource(DependencyObject obj)
             => (IEnumerable)obj.GetValue(SeriesSourceProperty);
         public static void SetSeriesSource(DependencyObject obj, IEnumerable value)
@@ -40,13 +47,21 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             var plotter = d as ChartPlotter;
             if (plotter == null) return;
 
-            if (e.OldValue is INotifyCollectionChanged oldCollection)
-                oldCollection.CollectionChanged -= (s, args) => UpdateSeries(plotter, s as IEnumerable);
+            if (e.OldValue is INotifyCollectionChanged oldCollection
+                && plotter.GetValue(CollectionHandlerProperty) is NotifyCollectionChangedEventHandler oldHandler)
+            {
+                oldCollection.CollectionChanged -= oldHandler;
+                plotter.ClearValue(CollectionHandlerProperty);
+            }
 
             if (e.NewValue is IEnumerable newEnumerable)
             {
                 if (newEnumerable is INotifyCollectionChanged newCollection)
-                    newCollection.CollectionChanged += (s, args) => UpdateSeries(plotter, s as IEnumerable);
+                {
+                    NotifyCollectionChangedEventHandler handler = (s, args) => UpdateSeries(plotter, s as IEnumerable);
+                    plotter.SetValue(CollectionHandlerProperty, handler);
+                    newCollection.CollectionChanged += handler;
+                }
                 UpdateSeries(plotter, newEnumerable);
             }
         }
