@@ -985,9 +985,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             IsInitialized = true;
             InitProfile(UUT.IsNew, UUT.CurrentUUTType, calProfileData);
             IsInitialized = false;
-            // UUTFeatureData is used here without a null check; the SetDefaultCalInterval branch
-            // above allows for it being null.
-            IsShowDUTProfile = UUTFeatureData.IsShowDUTProfile;
+            // UUTFeatureData may be null here, as the SetDefaultCalInterval branch above allows;
+            // the profile is then not shown.
+            IsShowDUTProfile = UUTFeatureData != null && UUTFeatureData.IsShowDUTProfile;
             if (isNewDUT)
             {
                 GetSerialNumber();
