@@ -59,12 +59,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 OKCommand = new DelegateCommand(ConfigServer);
                 CloseWindowCommand = new DelegateCommand(CloseWindow);
                 DataSourceChangedCommand = new DelegateCommand(DataSourceChanged);
-                // A failure loading the saved configuration is swallowed, leaving UserDBConfig
-                // null, and the commands that use it would then throw.
+                // A failure loading the saved configuration falls back to an empty configuration.
                 this.UserDBConfig = ServerConfigurationManager.GetUserDBConfigurationFromDBConfigFile("UserDBConfig");
             }
             catch (Exception)
             {
+                this.UserDBConfig = new UserDBConfiguration();
             }
         }
 
