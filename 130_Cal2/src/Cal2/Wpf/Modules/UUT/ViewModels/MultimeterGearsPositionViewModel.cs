@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                         Name = item.Name,
                         GearID = item.GearID,
                         TempRange = item.Range,
-                        SelectedGearProfile = GearProfiles.FirstOrDefault((t) => t.GearID == item.GearID)
+                        SelectedGearProfile = GearProfiles == null ? null : GearProfiles.FirstOrDefault((t) => t.GearID == item.GearID)
                     });
                 }
             }
