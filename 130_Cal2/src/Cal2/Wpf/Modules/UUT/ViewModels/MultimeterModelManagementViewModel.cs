@@ -397,9 +397,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {
                 var fileName = dlg.FileName;
 
-                // The factory database is copied as a template; overwrite is false, so File.Copy
-                // throws if the chosen file already exists.
-                File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, fileName, false);
+                // The factory database is copied as a template; an existing file chosen in the
+                // dialog is replaced.
+                File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, fileName, true);
 
                 // The template may be read-only, and the copy keeps that attribute; it is cleared
                 // so the file can be upgraded and written.
@@ -448,7 +448,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
                 // The same template, clear and upgrade steps as for the selected-items export are
                 // used here.
-                File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, fileName, false);
+                File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, fileName, true);
 
                 FileSysHelper.RemoveFileReadOnly(fileName);
 
