@@ -966,7 +966,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 // When editing a profile, the model keeps its own ID. Otherwise the ID follows the
                 // UUT.
                 if (OperationType == ItemOperationType.EditProfile)
+                {
                     MultimeterModel.ID = ID;
+                    if (UUT == null) this.UUT = new DomainModel.UUT();
+                }
                 else
                     MultimeterModel.ID = UUT.UUTID;
                 UUT.IsDutModel = true;
