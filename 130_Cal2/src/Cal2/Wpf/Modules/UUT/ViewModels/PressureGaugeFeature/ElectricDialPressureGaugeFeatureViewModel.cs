@@ -145,9 +145,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
             var profile = DUTWindowVM.UUTProfile as ElectricContactPressureGaugeCalibrationProfile;
             if (profile != null && !returnValue)
             {
-                // Assumes the set point list, when present, has at least one item; an empty list
-                // throws here.
-                if (profile.ElectricContactSetPoints != null && profile.ElectricContactSetPoints[0].Unit != UUT.InputSignalUnit)
+                // Compares only when the set point list is present and has at least one item.
+                if (profile.ElectricContactSetPoints != null && profile.ElectricContactSetPoints.Any() && profile.ElectricContactSetPoints[0].Unit != UUT.InputSignalUnit)
                 {
                     returnValue = true;
                 }
