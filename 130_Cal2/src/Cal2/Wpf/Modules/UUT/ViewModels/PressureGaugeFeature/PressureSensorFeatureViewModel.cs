@@ -63,9 +63,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 SetPropertyValue(ref _SelectedPowerUnit, value, nameof(SelectedPowerUnit));
                 if (this.UUT != null)
                 {
-                    // Choosing Disable with no supply value stores 0.0, so the PowerSupplyValue
+                    // Choosing Disable with no (or NaN) supply value stores 0.0, so the PowerSupplyValue
                     // check in IsValidData passes.
-                    if (value.UnitID == ElectricSignalUnit.Disable.UnitID && ((this.UUT.PowerSupplyValue == null) || !this.UUT.PowerSupplyValue.HasValue))
+                    if (value.UnitID == ElectricSignalUnit.Disable.UnitID && ((this.UUT.PowerSupplyValue == null) || !this.UUT.PowerSupplyValue.HasValue || double.IsNaN(this.UUT.PowerSupplyValue.Value)))
                     {
                         this.UUT.PowerSupplyValue = 0.0;
                     }
