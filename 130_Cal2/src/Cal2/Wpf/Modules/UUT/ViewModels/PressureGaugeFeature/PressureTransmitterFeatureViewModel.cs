@@ -241,7 +241,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 }
             }           
             // Runs last so that subtype rules override the defaults above.
+            var savedPowerSupplyValue = this.UUT.PowerSupplyValue;
             UUTSubTypeSelectionChanged();
+            if (savedPowerSupplyValue.HasValue) this.UUT.PowerSupplyValue = savedPowerSupplyValue;
         }
 
         /// <summary>
@@ -333,7 +335,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 
         /// <summary>
         /// Each subtype sets visibility, output type and output unit; ResolutionUnit is then synced
-        /// to the output unit at the end.
+        /// to the output unit at the end, or for HART with a process item, to that item.
         /// </summary>
         public void UUTSubTypeSelectionChanged()
         {
@@ -408,7 +410,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 this.UUT.PressureTransimitterOutputSignalTypeObject = SignalType.Pressure;
                 this.UUT.OutputSignalUnitString = this.UUT.InputSignalUnit;
             }
-            ResolutionUnit = this.UUT.OutputSignalUnitString;
+            if (IsHartTransmitter && this.UUT.HARTProcessItem != null)
+                HARTProcessItemChanged();
+            else
+                ResolutionUnit = this.UUT.OutputSignalUnitString;
         }
 
         /// <summary>
