@@ -100,7 +100,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                 }
 
             }
-            SetDeviationVisibility();
+            SetSimulationTypleVisibility();
         }
 
         private void SetSimulationTypleVisibility()
@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 
         public override void UUTSubTypeSelectionChanged()
         {
-            SetDeviationVisibility();
+            SetSimulationTypleVisibility();
             // Switching to a subtype that uses limit deviations needs valid values, so NaN is
             // replaced by the same ±50 defaults used in the constructor.
             if (double.IsNaN(this.UUT.NegativeDeviationValue))
