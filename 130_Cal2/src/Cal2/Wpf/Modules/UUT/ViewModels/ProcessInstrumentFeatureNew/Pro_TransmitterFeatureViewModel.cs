@@ -183,9 +183,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                     UUT.OutputSignalURV = gaugeInfo.OutputSignalURV;
                     UUT.Pro_OutputSignalUnit = ElectricSignalUnit.mA;
                     UUT.Resolution = gaugeInfo.Resolution;
-                    // This second assignment replaces the input signal type copied from the scan a
-                    // few lines above, so the scanned value never survives.
-                    UUT.Pro_InputSignalTypeObject = UUTTypeHelper.GetTemperatureSubUUTType(20020000); //信号||默认为 【热电阻mV信号】
+                    // This second assignment keeps the input signal type copied from the scan a
+                    // few lines above and falls back to the default only when the scan gave none.
+                    UUT.Pro_InputSignalTypeObject = gaugeInfo.InputSignalType ?? UUTTypeHelper.GetTemperatureSubUUTType(20020000); //信号||默认为 【热电阻mV信号】
                 }
             }
         }
