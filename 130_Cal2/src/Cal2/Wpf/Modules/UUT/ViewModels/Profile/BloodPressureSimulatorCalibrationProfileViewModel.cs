@@ -810,7 +810,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                                                       {
                                                           new CalibrationPointInfo(middle, unit),
                                                           new CalibrationPointInfo(calibrationPointSettings.SystolicPressure, unit),
-                                                          new CalibrationPointInfo(calibrationPointSettings.DiastolicPressure)
+                                                          new CalibrationPointInfo(calibrationPointSettings.DiastolicPressure, unit)
                                                       };
 
                     // Sequence numbers start at 1 in list order, so the derived middle point is
