@@ -130,6 +130,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             PressureRange UUTPressureRange = new PressureRange(new Pressure(UUT.InputSignalLRV.Value, UUT.InputSignalUnitObject.ToString()),
                                                 new Pressure(UUT.InputSignalURV.Value, UUT.InputSignalUnitObject.ToString()));
             UUTConfiguration UUTConfig = null;
+            bool isNewProfile = profile == null;
 
             if (profile == null)
             {
@@ -297,7 +298,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             // A bipolar range shares the zero point between both sides. For example, 11 configured
             // points with 3 negative points gives 11 - 3 + 1 = 9 positive-side points.
-            if (UUTPressureRange.RangeType == PressureRangeType.Bipolar)
+            int uutTypeId = UUT.CurrentUUTType.UUTTypeID;
+            bool isSetPointNumberReset = uutTypeId == 1001000 || uutTypeId == 100100 || uutTypeId == 100110 || uutTypeId == 100800 || uutTypeId == 1001210 || uutTypeId == 1001400
+                || ((uutTypeId == 100200 || uutTypeId == 100600) && (UUT.SelectedToleranceType == AccuracyType.VerificationLevel || UUT.SelectedToleranceType == AccuracyType.FullSpan));
+            if (UUTPressureRange.RangeType == PressureRangeType.Bipolar && (isNewProfile || isSetPointNumberReset))
                 profile.SetPointNumber = profile.SetPointNumber - (profile as PressureCalibrationProfile).NegativeSetPointNumber + 1;
             // The configuration is the default for the UUT type, loaded afresh each time. It
             // replaces any configuration the passed profile carried.
