@@ -377,9 +377,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 					{
 						CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo(pressureRegulatorCalibrationProfile.RatedInletPressure, ((PressureCalibrationProfile)pressureRegulatorCalibrationProfile).Range.Unit.Name);
 						// The new point gets the highest existing sequence number plus one. An
-						// empty Points list makes LastOrDefault return null, and reading it then
-						// throws.
-						int sequenceNumber = pressureRegulatorCalibrationProfile.Points.OrderBy((CalibrationPointInfo p) => p.SequenceNumber).LastOrDefault().SequenceNumber;
+						// empty Points list counts as a highest sequence number of 0.
+						int sequenceNumber = pressureRegulatorCalibrationProfile.Points.OrderBy((CalibrationPointInfo p) => p.SequenceNumber).LastOrDefault()?.SequenceNumber ?? 0;
 						calibrationPointInfo.SequenceNumber = sequenceNumber + 1;
 						pressureRegulatorCalibrationProfile.Points.Add(calibrationPointInfo);
 					}
@@ -388,7 +387,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 						// The outlet point uses the Range2 unit, so it is only reached with a
 						// non-null Range2 when the low gauge is not ignored.
 						CalibrationPointInfo calibrationPointInfo2 = new CalibrationPointInfo(pressureRegulatorCalibrationProfile.RatedOutletPressure, pressureRegulatorCalibrationProfile.Range2.Unit.Name);
-						int sequenceNumber2 = pressureRegulatorCalibrationProfile.Points2.OrderBy((CalibrationPointInfo p) => p.SequenceNumber).LastOrDefault().SequenceNumber;
+						int sequenceNumber2 = pressureRegulatorCalibrationProfile.Points2.OrderBy((CalibrationPointInfo p) => p.SequenceNumber).LastOrDefault()?.SequenceNumber ?? 0;
 						calibrationPointInfo2.SequenceNumber = sequenceNumber2 + 1;
 						pressureRegulatorCalibrationProfile.Points2.Add(calibrationPointInfo2);
 					}
