@@ -449,11 +449,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                             rangeCheckRatedPointInfo.SequenceNumber = (pressureRegulator.Points.OrderBy(p => p.SequenceNumber).LastOrDefault()?.SequenceNumber ?? 0) + 1;
                             pressureRegulator.Points.Add(rangeCheckRatedPointInfo);
                         }
-                        if (!containsLowRatedPressure)
+                        if (!containsLowRatedPressure && pressureRegulator.Range2 != null)
                         {
-                            // Range2 is null when the UUT has no second input range. This line
-                            // then throws, unless the low gauge is ignored, in which case the
-                            // branch is not reached.
+                            // Range2 is null when the UUT has no second input range. No rated
+                            // point is added then, since there is no unit to give it.
                             CalibrationPointInfo rangeCheckRatedPointInfo = new CalibrationPointInfo(pressureRegulator.RatedOutletPressure,
                                 pressureRegulator.Range2.Unit.Name);
                             rangeCheckRatedPointInfo.SequenceNumber = (pressureRegulator.Points2.OrderBy(p => p.SequenceNumber).LastOrDefault()?.SequenceNumber ?? 0) + 1;
@@ -759,11 +758,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         PointProfileVM.SelectedPointProfile =
                             PointProfileVM.CalibrationPointProfiles.First();
 
-                    // This assumes CalibrationPointProfiles2 is non-empty whenever the high gauge
-                    // history is. First() throws otherwise, unlike the flowmeter lists, which are
-                    // guarded.
-                    PRwithF.PointProfile2 = PRwithF.SelectedPointProfile2 =
-                        PRwithF.CalibrationPointProfiles2.First();
+                    // CalibrationPointProfiles2 may be empty even when the high gauge history is
+                    // not, so it is guarded like the flowmeter lists.
+                    if (PRwithF.CalibrationPointProfiles2.Count > 0)
+                        PRwithF.PointProfile2 = PRwithF.SelectedPointProfile2 =
+                            PRwithF.CalibrationPointProfiles2.First();
                     if (PRwithF.CalibrationPointProfilesFlowmeter1.Count > 0)
                         PRwithF.PointProfileFlowmeter1 =
                             PRwithF.SelectedPointProfileFlowmeter1 =
