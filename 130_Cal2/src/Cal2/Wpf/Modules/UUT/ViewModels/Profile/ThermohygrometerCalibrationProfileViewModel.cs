@@ -509,6 +509,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             // The clone goes in at the selected point's index, so it lands before the selected
             // point. The selection then moves to the new copy.
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             int curPointIndex = testItemVM.TestItem.Points.IndexOf(testItemVM.SelectedCalPoint);
             var newCalpoint = testItemVM.SelectedCalPoint.Clone() as ThermohygroGeneralCalibrationPoint;
 
@@ -526,6 +528,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             // The selected point's text must parse before it can be deleted. Humidity is checked
             // only for HumidityPoint, while temperature is checked for every type.
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             double setPoint;
             if (!double.TryParse(testItemVM.SelectedCalPoint.BindingHumiditySetPoint, out setPoint))
             {
