@@ -58,7 +58,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.SpaceTemperatureFieldFeature
                 uut.ToleranceFullSpan = 3;
 
             }
-            else
+            else if (uut.ThermalTreatmentFuranceCalibrationLevel != null)
             {
                 //避免传进来的对象是重新构建出来的，导致RegularLevel编辑框为空的现象
                 uut.ThermalTreatmentFuranceCalibrationLevel = CalibrationLevels.FirstOrDefault(t => t.LevelID == uut.ThermalTreatmentFuranceCalibrationLevel.LevelID);
