@@ -40,11 +40,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             WireTypeList = RTDWireType.GetAllRTDWireTypes();
             ComponentTypeList = RTDComponentType.GetComponentTypes();
 
-            // The converter is used without a null check here, unlike in GraurationTypeChanged, so
-            // GraurationType must already be set by the base constructor.
-            RTDConverterBase converter = TSensorConverterHelper.GetRTDConversion(this.GraurationType.UUTTypeID);
+            // GraurationType may be unset and the sub-type may have no converter, as in
+            // GraurationTypeChanged.
+            RTDConverterBase converter = this.GraurationType != null ? TSensorConverterHelper.GetRTDConversion(this.GraurationType.UUTTypeID) : null;
 
-            CanCustomArgs = converter.IsCustomArgs;
+            if (converter != null)
+                CanCustomArgs = converter.IsCustomArgs;
 
             // A copied record keeps its indicator; only a genuinely new one gets defaults from the
             // converter.
