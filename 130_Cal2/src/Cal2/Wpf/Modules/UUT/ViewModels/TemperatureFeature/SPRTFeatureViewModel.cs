@@ -130,11 +130,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
 
             if (UUT.IsNew && !UUT.IsLatestUUT)
             {
-                // The range limits are derived from the HRType and LRType fields before they are
-                // loaded from the UUT, so at this point they hold the enum defaults rather than
-                // the UUT's saved types.
-                this.UUT.InputSignalURV = ConverterSPRT_HR_TypeToRangeHelper.ConverterHRTypeToRangUpper(this.HRType);
-                this.UUT.InputSignalLRV = ConverterSPRT_LR_TypeToRangeHelper.ConverterLRTypeToRangLower(this.LRType);
+                // The range limits are derived from the UUT's saved HRType and LRType.
+                this.UUT.InputSignalURV = ConverterSPRT_HR_TypeToRangeHelper.ConverterHRTypeToRangUpper(this.UUT.HRType);
+                this.UUT.InputSignalLRV = ConverterSPRT_LR_TypeToRangeHelper.ConverterLRTypeToRangLower(this.UUT.LRType);
 
                 if(this.UUT.TemperatureCalibrationLevel == null)
                     this.UUT.TemperatureCalibrationLevel = this.UUT.CalLevelList[0];
