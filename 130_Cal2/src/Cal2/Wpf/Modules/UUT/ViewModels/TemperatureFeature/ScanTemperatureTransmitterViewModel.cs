@@ -721,7 +721,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                 }
                 uut.IsScanEdit = true;
                 uut.CurrentUUTType = UUTTypeHelper.GetUUTType(220010);
-                uut.UUTSubType = UUTTypeHelper.GetUUTSubType(22001020);
+                uut.UUTSubType = UUTTypeHelper.GetUUTSubType(TransmitterTypeID);
                 var editUUT = new EditUUTViewModel(uut)
                 {
                     Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT")
@@ -764,7 +764,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                 {
                     // Aborting throws ThreadAbortException inside the scan thread. Any exception
                     // from the call here is ignored, so closing always goes ahead.
-                    scanThread.Abort();
+                    Abort();
                 }
                 catch
                 {
