@@ -359,12 +359,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
 
             // The base class's invalid-division message is removed here and resolution is checked
             // in its place, so its error does not block this type.
+            int lengthBeforeReplace = errorMsg.Length;
             errorMsg.Replace(LanguageHelper.Instance.GetString("LANG_UUT_INVALIDDIVISION") + "!\r\n", "");
+            bool divisionMessageRemoved = errorMsg.Length != lengthBeforeReplace;
             if (UUT.Resolution.HasValue && UUT.Resolution >= 0 && UUT.Resolution2.HasValue && UUT.Resolution2 >= 0)
             {
-                // In this branch the result comes from the message buffer, not from isValid, so a
-                // failure that wrote no message still passes.
-                if (errorMsg.Length > 0)
+                // In this branch any remaining message, an unlisted sub-type or a failure other than
+                // the removed division message makes the data invalid.
+                if (errorMsg.Length > 0 || !UUT.CurrentUUTType.SubUUTTypeList.Contains(UUT.UUTSubType)
+                    || (!isValid && !divisionMessageRemoved))
                     return false;
                 else
                     return true;
