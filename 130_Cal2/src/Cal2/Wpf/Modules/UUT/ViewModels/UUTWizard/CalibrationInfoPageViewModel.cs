@@ -69,7 +69,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
         }
 
         /// <summary>
-        /// With no customer selected the dialog creates one; otherwise it edits the UUT's current
+        /// With no customer selected the dialog creates one; otherwise it edits the selected
         /// customer.
         /// </summary>
         public void NewOrEditCustomer()
@@ -95,7 +95,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                 }
                 else
                 {
-                    NewCustomerViewModel vm = new NewCustomerViewModel(UUT.Customer)
+                    string selectedId = CustomerSelectedItem.NewCustomerID;
+                    NewCustomerViewModel vm = new NewCustomerViewModel(CustomerSelectedItem)
                     {
                         Title = LanguageHelper.Instance.GetString("LANG_MODULE_CUSTOMER_EDITCUSTOMER")
                     };
@@ -104,7 +105,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                     {
                         // Reloading replaces the list objects, so the selection is matched again
                         // by NewCustomerID.
-                        SetCustomer();
+                        CustomerList = DataAccess.DataClass.CustomerDAO.GetData().ToList();
+                        CustomerSelectedItem = CustomerList.FirstOrDefault(c => string.Equals(selectedId, c.NewCustomerID)) ?? CustomerSelectedItem;
                     }
                 }
             }
