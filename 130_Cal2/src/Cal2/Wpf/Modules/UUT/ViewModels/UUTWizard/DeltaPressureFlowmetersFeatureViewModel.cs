@@ -357,7 +357,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                 }
 
                 // The output unit is restored by matching its name, and the loop stops at the
-                // first match.
+                // first match. A stored unit that matches none selects the first entry.
                 foreach (ElectricSignalUnit unit in OutputSignalUnitList)
                 {
                     if (!String.IsNullOrEmpty(UUT.OutputSignalUnit)
@@ -369,12 +369,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 
                     if (!String.IsNullOrEmpty(UUT.OutputSignalUnit)
                               && !String.IsNullOrEmpty(UUT.OutputSignalUnit)
-                              && UUT.OutputSignalUnit.Equals((UUT.OutputSignalUnit)))
+                              && UUT.OutputSignalUnit.Equals((unit.Name)))
                     {
                         OutputSignalUnitSelectedItem = unit;
                         break;
                     }
                 }
+
+                if (OutputSignalUnitSelectedItem == null && !String.IsNullOrEmpty(UUT.OutputSignalUnit) && OutputSignalUnitList.Count > 0)
+                    OutputSignalUnitSelectedItem = OutputSignalUnitList[0];
             }
 
             // Runs last so the sub-type rules override whatever was restored above. For the fixed
