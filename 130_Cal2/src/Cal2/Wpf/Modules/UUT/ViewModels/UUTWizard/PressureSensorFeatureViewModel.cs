@@ -268,9 +268,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             }
             else
             {
-                // Existing device: reselect the stored output unit. The second branch is always
-                // true once the unit is non-empty, so the first list entry is selected even when
-                // no name matches.
+                // Existing device: reselect the stored output unit. The second branch matches the
+                // name ignoring case; a stored unit that matches none selects the first entry.
                 foreach (ElectricSignalUnit sUnit in OutputSignalUnitList)
                 {
                     if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(sUnit.Name))
@@ -278,12 +277,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                         OutputSignalUnitSelectedItem = sUnit;
                         break;
                     }
-                    else if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(UUT.OutputSignalUnit))
+                    else if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(sUnit.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         OutputSignalUnitSelectedItem = sUnit;
                         break;
                     }
                 }
+
+                if (OutputSignalUnitSelectedItem == null && !string.IsNullOrEmpty(UUT.OutputSignalUnit) && OutputSignalUnitList.Count > 0)
+                    OutputSignalUnitSelectedItem = OutputSignalUnitList[0];
             }
             // Runs for new and existing devices alike so the tolerance type is normalized and the
             // visibility flags are set before the page shows.
