@@ -273,9 +273,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             bool isValid = this.UUT.IsValialRange();
             isValid = isValid && this.UUT.IsValialAccuracy();
 
-            // This check passes only when IsConSTSoftware is set and a service condition is
-            // chosen.
-            isValid = isValid && (IsConSTSoftware && this.UUT.ServiceConditionID != null);
+            // A service condition is required only when IsConSTSoftware is set.
+            isValid = isValid && (!IsConSTSoftware || this.UUT.ServiceConditionID != null);
 
             if (isValid)
             {
@@ -285,7 +284,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                     this.UUT.InputSignalURV.Value, this.UUT.InputSignalUnit);
             }
 
-            return true;
+            return isValid;
         }
         #endregion
     }
