@@ -398,12 +398,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                         OutputSignalUnitSelectedItem = unit;
                         break;
                     }
-                    else if (!String.IsNullOrEmpty(UUT.OutputSignalUnit) && !String.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(UUT.OutputSignalUnit))
+                    else if (!String.IsNullOrEmpty(UUT.OutputSignalUnit) && !String.IsNullOrEmpty(unit.Name) && UUT.OutputSignalUnit.Equals(unit.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         OutputSignalUnitSelectedItem = unit;
                         break;
                     }
                 }
+
+                if (OutputSignalUnitSelectedItem == null && !String.IsNullOrEmpty(UUT.OutputSignalUnit) && OutputSignalUnitList.Count > 0)
+                    OutputSignalUnitSelectedItem = OutputSignalUnitList[0];
             }
 
             // Accuracy runs before the sub-type handler. UUTSubTypeSelectedIndexChange reads
