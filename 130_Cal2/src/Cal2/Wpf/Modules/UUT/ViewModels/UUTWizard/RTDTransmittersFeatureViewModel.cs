@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                     }
                 }
                 // Picks the unit whose name equals the stored output unit; if none matches, the
-                // second branch still selects the first list entry whenever a unit is stored.
+                // second branch selects the first list entry once the last entry is reached.
                 foreach (ElectricSignalUnit item in OutputSignalUnitList)
                 {
                     if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(item.Name))
@@ -369,9 +369,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                     }
                     else if (!string.IsNullOrEmpty(UUT.OutputSignalUnit)
                         && !string.IsNullOrEmpty(UUT.OutputSignalUnit)
-                        && UUT.OutputSignalUnit.Equals(UUT.OutputSignalUnit))
+                        && object.ReferenceEquals(item, OutputSignalUnitList[OutputSignalUnitList.Count - 1]))
                     {
-                        OutputSignalUnitSelectedItem = item;
+                        OutputSignalUnitSelectedItem = OutputSignalUnitList[0];
                         break;
                     }
                 }
