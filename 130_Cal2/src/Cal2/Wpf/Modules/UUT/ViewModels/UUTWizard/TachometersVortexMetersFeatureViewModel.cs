@@ -287,11 +287,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 
             if (!UUT.OutputSignalLRV.HasValue)
             {
-                IsWaitingForDataOutputURV = true;
+                IsWaitingForDataOutputLRV = true;
                 return false;
             }
             else
-                IsWaitingForDataOutputURV = false;
+                IsWaitingForDataOutputLRV = false;
 
             if (!UUT.OutputSignalLRV.HasValue)
             {
