@@ -205,9 +205,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             get
             {
                 // Adding is allowed on a leaf node, or on any node whose type is not class 700.
-                // Both SelectedUUTTypeNode and SelectedDutType must be non-null when this is
-                // evaluated.
-                return SelectedUUTTypeNode.Nodes.Count <= 0 || SelectedDutType.ClassID != 700;
+                // Adding stays disabled until both SelectedUUTTypeNode and SelectedDutType are
+                // set.
+                return SelectedUUTTypeNode != null && SelectedDutType != null
+                    && (SelectedUUTTypeNode.Nodes.Count <= 0 || SelectedDutType.ClassID != 700);
             }
         }
 
@@ -557,6 +558,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 //万用表单独处理
                 if ((UUTSelectedItem.UUTTypeID == 700010 || UUTSelectedItem.UUTTypeID == 700020) && IsEnableEdit)
                 {
+                    if (!IsShowEdit)
+                    {
+                        e.Handled = true;
+                        return;
+                    }
+
                     var uut = UUTDAO.GetDataByUUTID(UUTSelectedItem.UUTID);
 
                     if (uut == null)
