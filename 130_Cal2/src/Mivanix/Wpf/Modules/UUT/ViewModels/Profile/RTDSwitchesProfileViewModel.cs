@@ -160,6 +160,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             PointDivisionMethodList = new ObservableCollection<CalibrationPointDivisionMethod>(CalibrationPointDivisionMethod.GetDataNew());
             this.Configuration = config;
+            this.Profile = profile;
             profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
             // At least one set point is kept; a count of zero or below is raised to one.
             if (Profile.SetPointNumber < 1) Profile.SetPointNumber = 1;
