@@ -291,17 +291,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             }
             IsWaitingForDataLRV = false;
 
-            // Sensor type A must have LRV of zero or more. Other types may go down to -105 kPa,
-            // compared after converting from the input unit. These two failures set no waiting
+            // Sensor type A must have output LRV of zero or more. Other types may go down to -105 kPa,
+            // compared after converting from the output unit. These two failures set no waiting
             // flag.
             if (this.UUT.PressureSensorType == PressureSensorType.A)
             {
-                if (this.UUT.InputSignalLRV < 0)
+                if (this.UUT.OutputSignalLRV < 0)
                     return false;
             }
             else
             {
-                if (new Pressure((double)this.UUT.InputSignalLRV, this.UUT.InputSignalUnit) < new Pressure(-105, "kPa"))
+                if (this.UUT.OutputSignalLRV.HasValue && new Pressure((double)this.UUT.OutputSignalLRV, this.UUT.OutputSignalUnit) < new Pressure(-105, "kPa"))
                     return false;
             }
 
