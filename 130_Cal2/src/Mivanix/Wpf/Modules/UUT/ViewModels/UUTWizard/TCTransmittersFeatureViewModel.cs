@@ -309,12 +309,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                         OutputSignalUnitSelectedItem = tt;
                         break;
                     }
-                    else if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && !string.IsNullOrEmpty(UUT.OutputSignalUnit) && UUT.OutputSignalUnit.Equals(UUT.OutputSignalUnit))
+                    else if (!string.IsNullOrEmpty(UUT.OutputSignalUnit) && !string.IsNullOrEmpty(tt.Name) && UUT.OutputSignalUnit.Equals(tt.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         OutputSignalUnitSelectedItem = tt;
                         break;
                     }
                 }               
+
+                if (OutputSignalUnitSelectedItem == null && !string.IsNullOrEmpty(UUT.OutputSignalUnit) && OutputSignalUnitList.Count > 0)
+                    OutputSignalUnitSelectedItem = OutputSignalUnitList[0];
             }
             // Runs last, so the sub type rules override the defaults and loaded values set above.
             UUTSubTypeSelectedIndexChange();
