@@ -282,13 +282,14 @@ namespace Cal2.Wpf.Modules.UUT.Views
 
     private void MouseWheel(object sender, MouseWheelEventArgs e)
     {
-      // A fresh copy of the wheel event is raised from the sender so that it travels up to the
-      // parent elements from there.
+      // The original event is marked handled and a fresh copy is raised on the sender's parent so
+      // that it travels up to the parent elements from there.
+      e.Handled = true;
       MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
       eventArg.RoutedEvent = MouseWheelEvent;
       eventArg.Source = sender;
-      var parent = (sender as UIElement);
-      parent.RaiseEvent(eventArg);
+      var parent = System.Windows.Media.VisualTreeHelper.GetParent(sender as DependencyObject) as UIElement;
+      parent?.RaiseEvent(eventArg);
     }
 
     private void copy_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
