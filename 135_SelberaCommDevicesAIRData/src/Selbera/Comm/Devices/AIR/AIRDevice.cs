@@ -1546,9 +1546,9 @@ namespace Selbera.Comm.Devices.AIR
         /// <returns></returns>
         public iResponse SetMove(int type, double value)
         {
-            // The double is formatted with the current culture. Under a locale that uses a comma
-            // as the decimal separator, the text gains an extra comma and shifts the parameters.
-            return OnExecuteCheckError(string.Format("VSMD:MOVE {0},{1}", type, value));
+            // The double is formatted with the invariant culture, so the decimal separator is
+            // always a point and cannot be confused with the parameter separator.
+            return OnExecuteCheckError(string.Format(System.Globalization.CultureInfo.InvariantCulture, "VSMD:MOVE {0},{1}", type, value));
         }
 
         /// <summary>
