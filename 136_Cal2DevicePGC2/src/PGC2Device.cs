@@ -1,6 +1,7 @@
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using System;
+using System.Globalization;
 using Cal2.Device.Base.Hart;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Communications;
@@ -477,14 +478,14 @@ namespace Cal2.Device.PGC2
                         break;
                     case 10030020://HARTDevice
                         var r1 = DeviceCommInstance.IsHartDeviceConnected();
-                        // Only IsCorrect is checked here, not Result, whereas ConnectTransmitter
-                        // requires both.
-                        rtn = r1.IsCorrect;
+                        // Both IsCorrect and Result are checked, as in ConnectTransmitter.
+                        rtn = r1.IsCorrect && r1.Result;
                         break;
                     case 10030030://PROFIBUS_DP device
                         rtn = true;
                         break;
                     case 10030040://Power supply HTG3535CH
+                    case 30002040://Power supply HTG3535CH
                         rtn = true;
                         break;
                 }
@@ -533,7 +534,7 @@ namespace Cal2.Device.PGC2
                                         if (infos2[4].Contains("."))
                                         {
                                             double v;
-                                            if (double.TryParse(infos2[4], out v))
+                                            if (double.TryParse(infos2[4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v))
                                             {
                                                 // Resolution is taken from the number of decimals in
                                                 // the sensor field after rounding to 7 places. For
@@ -541,9 +542,10 @@ namespace Cal2.Device.PGC2
                                                 // of 0.001. A value without a '.' falls back to 0.1,
                                                 // and so does one that rounds to a whole number.
                                                 v = Math.Round(v, 7);
-                                                string ssssssss = v.ToString();
-                                                int weishus2 = ssssssss.Length - ssssssss.IndexOf('.') - 1;
-                                                transmitter.Resolution = 1 / Math.Pow(10, weishus2);
+                                                string ssssssss = v.ToString(CultureInfo.InvariantCulture);
+                                                int dotIndex = ssssssss.IndexOf('.');
+                                                int weishus2 = ssssssss.Length - dotIndex - 1;
+                                                transmitter.Resolution = dotIndex < 0 ? 0.1 : 1 / Math.Pow(10, weishus2);
                                             }
                                             else
                                             {
