@@ -55,7 +55,7 @@ namespace Cal2.Device.ScannerLibraries
 
         CommSettings IDevice.CommSettings { get { return _CommSettings; } set { _CommSettings = value; } }
 
-        bool IDevice.Online { get { return _DeviceCommInstance.Connected; } }
+        bool IDevice.Online { get { return _DeviceCommInstance != null && _DeviceCommInstance.Connected; } }
 
         bool IDevice.Enabled
         {
@@ -127,7 +127,7 @@ namespace Cal2.Device.ScannerLibraries
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            _DeviceCommInstance?.CommInstance.Dispose();
         }
 
         Type IMeasuringCapability.DisplayRangeInfoInterface { get { return typeof(Cal2.Device.Interfaces.Pressure.IPressureScanner); } }
@@ -494,9 +494,12 @@ namespace Cal2.Device.ScannerLibraries
                         // gives about 1.020408.
                         var newGainValue = gainResponse.Result[zeroBasedChannel] *
                                            targetPressureValue / sampleReadings[zeroBasedChannel];
-                        // The reply from setting the gain is not checked, so progress still
-                        // advances and the method can return true when a write fails.
+                        // A failed gain write stops the run before progress advances.
                         var setGainResponse = _DeviceCommInstance.SetChannelGain(zeroBasedChannel, newGainValue);
+                        if (setGainResponse == null || !setGainResponse.IsCorrect)
+                        {
+                            return false;
+                        }
                         SavingProgressChanged?.Invoke(i + 1, calibratedChannels.Count);
                     }
                 }
