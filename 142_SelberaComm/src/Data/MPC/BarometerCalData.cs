@@ -155,6 +155,9 @@ namespace Selbera.Comm.Data.MPC
         /// <returns>如果 left 与 right 具有同等的值，则为 true，否则为 false。</returns>
         public static bool operator ==(BarometerCalData left, BarometerCalData right)
         {
+            if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
+                return ReferenceEquals(left, right);
+
             // An empty record never equals anything, not even itself, so Equals on an empty record
             // is false.
             if (left.IsEmpty() || right.IsEmpty()) return false;
