@@ -16,6 +16,7 @@ namespace Selbera.Comm.Data.MPC
         /// nothing for such a unit.
         /// </summary>
         private static Dictionary<Unit, String> _UnitStringDictionary;
+        private static volatile bool _UnitStringReady;
         /// <summary>
         /// 单位与单位字串集合
         /// </summary>
@@ -23,10 +24,11 @@ namespace Selbera.Comm.Data.MPC
         {
             get 
             {
-                if (_UnitStringDictionary == null)
+                if (!_UnitStringReady)
                 {
                     lock (_lock)
                     {
+                        if (_UnitStringReady) return _UnitStringDictionary;
                         // Several units share one string: mmHg and mmHg_0C both give "HG", and
                         // inHg, mmH2O and inH2O pair with their temperature variants the same way.
                         // A string therefore cannot be mapped back to a single unit. Adding the
@@ -60,6 +62,7 @@ namespace Selbera.Comm.Data.MPC
                         _UnitStringDictionary.Add(PressureUnit.atm, "atm");
                         _UnitStringDictionary.Add(PressureUnit.lb_ft2, "lb//ft2");
                         _UnitStringDictionary.Add(PressureUnit.tsi, "tsi");
+                        _UnitStringReady = true;
                     }
                 }
 
@@ -73,6 +76,7 @@ namespace Selbera.Comm.Data.MPC
         /// UnitStringDictionary, so a unit added to one should also be added to the other.
         /// </summary>
         private static Dictionary<Unit, int> _UnitCodeDictionary;
+        private static volatile bool _UnitCodeReady;
         /// <summary>
         /// 单位与单位码集合
         /// </summary>
@@ -80,10 +84,11 @@ namespace Selbera.Comm.Data.MPC
         {
             get
             {
-                if (_UnitCodeDictionary == null)
+                if (!_UnitCodeReady)
                 {
                     lock (_lock)
                     {
+                        if (_UnitCodeReady) return _UnitCodeDictionary;
                         // Codes run from 0 to 12 and from 101 to 113, with 11 and 104 unused.
                         // Paired units share codes the same way they share strings (mmHg and
                         // mmHg_0C are both 7), so a code cannot be mapped back to one unit.
@@ -116,6 +121,7 @@ namespace Selbera.Comm.Data.MPC
                         _UnitCodeDictionary.Add(PressureUnit.atm, 111);
                         _UnitCodeDictionary.Add(PressureUnit.lb_ft2, 112);
                         _UnitCodeDictionary.Add(PressureUnit.tsi, 113);
+                        _UnitCodeReady = true;
                     }
                 }
 
