@@ -286,7 +286,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<BarometerCalData> BPCal_GetCalData()
         {
-            string command = "CALibration:MULTimeter:DATA? 3721";
+            string command = "CALibration:BARosensor:DATA? 3721";
             AnalyseReturnValueHandler<BarometerCalData> analyseHandler = Parsers.ParseBarometerCalData;
             return this.OnExecute<BarometerCalData>(analyseHandler, command);
         }
