@@ -316,9 +316,8 @@ namespace Selbera.Comm.Devices
         public iResponse SetSwitchAutoCalibrationPressureRange(double pressureRangeDown, double pressureRangeUp)
         {
             // Sends "MEASure:SCALar:SWITch:PARameter <down>,<up>". The doubles are formatted with
-            // the current culture, so a culture that uses a comma as the decimal separator also
-            // changes the argument separator.
-            string cmd = string.Format("{0}{1},{2}", "MEASure:SCALar:SWITch:PARameter ", pressureRangeDown, pressureRangeUp);
+            // the invariant culture, so the decimal separator is always a point.
+            string cmd = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1},{2}", "MEASure:SCALar:SWITch:PARameter ", pressureRangeDown, pressureRangeUp);
 
             return OnExecuteCheckError(cmd);
         }
@@ -418,8 +417,8 @@ namespace Selbera.Comm.Devices
                 delegate(string[] returnValue, out MultimeterCalData value)
                 {
                     string[] strArray = returnValue[0].Split(',');
-                    // This reply is read as x0, y0, x1, y1, k, year, month, day from fields 0 to
-                    // 7, but more than eight fields are still required.
+                    // This reply is read as item followed by x0, y0, x1, y1, k, year, month, day
+                    // from fields 1 to 8, so more than eight fields are required.
                     if (strArray.Length > 8)
                     {
                         double x0 = double.NaN;
@@ -430,14 +429,14 @@ namespace Selbera.Comm.Devices
                         int year = 0;
                         int month = 0;
                         int day = 0;
-                        if (iAnalyzer.ICStringToDouble(strArray[0], out x0)
-                            && iAnalyzer.ICStringToDouble(strArray[1], out y0)
-                            && iAnalyzer.ICStringToDouble(strArray[2], out x1)
-                            && iAnalyzer.ICStringToDouble(strArray[3], out y1)
-                            && iAnalyzer.ICStringToDouble(strArray[4], out k)
-                            && int.TryParse(strArray[5], out year)
-                            && int.TryParse(strArray[6], out month)
-                            && int.TryParse(strArray[7], out day)
+                        if (iAnalyzer.ICStringToDouble(strArray[1], out x0)
+                            && iAnalyzer.ICStringToDouble(strArray[2], out y0)
+                            && iAnalyzer.ICStringToDouble(strArray[3], out x1)
+                            && iAnalyzer.ICStringToDouble(strArray[4], out y1)
+                            && iAnalyzer.ICStringToDouble(strArray[5], out k)
+                            && int.TryParse(strArray[6], out year)
+                            && int.TryParse(strArray[7], out month)
+                            && int.TryParse(strArray[8], out day)
                             )
                         {
                             // Unlike the write check, k is parsed but not stored, so each point
@@ -1031,7 +1030,7 @@ namespace Selbera.Comm.Devices
 
             iResponse<string> resp = OnExecute(
                 "DIAGnostic:HART:FORWard \"" + requestBase64Str + "\"");
-            if (resp != null)
+            if (resp != null && resp.IsCorrect)
             {
                 string[] respArray = resp.Result.Split('\"');
                 // Only the status prefix "1," means a frame came back; otherwise the method
