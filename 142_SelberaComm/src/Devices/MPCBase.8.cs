@@ -94,8 +94,8 @@ namespace Selbera.Comm.Devices
         static bool ParsePressureControllerAllData(string[] returnValue, out PressureControllerData_AllData result)
         {
             bool b = true;
-            // The target pressure is built with this unit, which stays unknown, while the current
-            // pressure and switch points are taken as kPa.
+            // This unit stays unknown; the current pressure, target pressure and switch points are
+            // taken as kPa.
             Unit unit = Unit.unknown;
             result = PressureControllerData_AllData.Empty;
             string[] sData = returnValue[0].Split(':');
@@ -191,7 +191,7 @@ namespace Selbera.Comm.Devices
             if (!iAnalyzer.ICStringToDouble(sData[3], out d4))
                 b = false;
             else
-                result.TargetPressure =new Pressure( d4, unit);
+                result.TargetPressure =new Pressure( d4, PressureUnit.kPa);
 
             // An unknown stable code sets UnKnown without failing the parse; the control mode
             // below is handled the same way.
@@ -221,15 +221,14 @@ namespace Selbera.Comm.Devices
                 return false;
         }
         /// <summary>
-        /// Shorter parse of the same reply: splitting on both ':' and ',' gives current pressure, a
-        /// skipped field, target pressure and stable flag. Switch data with extra commas would move
-        /// these indexes.
+        /// Shorter parse of the same reply: splitting on ':' gives current pressure, two skipped
+        /// fields, target pressure and stable flag.
         /// </summary>
         bool GetPressureControllerPressureData(string[] returnValue, out PressureControllerData_PressureData result)
         {
             result = PressureControllerData_PressureData.Empty;
-            string[] sData = returnValue[0].Split(':', ',');
-            if (sData.Length < 4) return false;
+            string[] sData = returnValue[0].Split(':');
+            if (sData.Length < 5) return false;
             bool b = true;
             double d1 = double.NaN;
             if (!iAnalyzer.ICStringToDouble(sData[0], out d1))
@@ -237,13 +236,13 @@ namespace Selbera.Comm.Devices
             else
                 result.CurrentPressure = new Pressure(d1, PressureUnit.kPa);
             double d2 = double.NaN;
-            if (!iAnalyzer.ICStringToDouble(sData[2], out d2))
+            if (!iAnalyzer.ICStringToDouble(sData[3], out d2))
                 b = false;
             else
                 result.TargetPressure = new Pressure(d2, PressureUnit.kPa);
-            if (sData[3] == "0")
+            if (sData[4] == "0")
                 result.StableState = PressureStableState.Unstable;
-            else if (sData[3] == "1")
+            else if (sData[4] == "1")
                 result.StableState = PressureStableState.Stable;
             else
                 result.StableState = PressureStableState.UnKnown;
@@ -1145,10 +1144,13 @@ namespace Selbera.Comm.Devices
                 return this.Execute(command);
             };
             // After the restart is accepted, func is polled every 500 ms until it returns true or
-            // 15 seconds pass, which records a restart error. While func is still the restart
-            // command, each poll sends the restart again; the onifExceed callback switches func to
-            // a connection check.
+            // 15 seconds pass, which records a restart error. Before polling, func is switched to
+            // a connection check, as the onifExceed callback also does.
             if (!execute(func)) return false;
+            func = delegate()
+            {
+                return this.CheckConnect();
+            };
             TimeEllapsed time = new TimeEllapsed();
             time.onifExceed = delegate()
             {
