@@ -787,7 +787,7 @@ namespace Selbera.Comm.Devices
         {
             // The format "yyyy/MM/dd" mirrors the reply format that GetManufactureDate parses with
             // DateTime.Parse.
-            var cmd = "DIAGnostic:HOST MfrDate," + date.ToString("yyyy/MM/dd");
+            var cmd = "DIAGnostic:HOST MfrDate," + date.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
             return this.OnExecuteCheckError(cmd);
         }
 
