@@ -1565,7 +1565,7 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                 }));
                     // The selected-items collection is reset to exactly the single current item,
                     // so any earlier multi-selection is dropped after each reload.
-                    this.LabDeviceSelectedItems = new ObservableCollection<LabDeviceView>() { LabDeviceSelectedItem };
+                    this.LabDeviceSelectedItems = LabDeviceSelectedItem == null ? new ObservableCollection<LabDeviceView>() : new ObservableCollection<LabDeviceView>() { LabDeviceSelectedItem };
                 }
                 catch (Exception ex)
                 {
@@ -1625,7 +1625,7 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                         else
                             this.LabDeviceSelectedItem = labDevice == null ? LabDeviceList[0] : labDevice;
                     }));
-                    this.LabDeviceSelectedItems = new ObservableCollection<LabDeviceView>() { LabDeviceSelectedItem };
+                    this.LabDeviceSelectedItems = LabDeviceSelectedItem == null ? new ObservableCollection<LabDeviceView>() : new ObservableCollection<LabDeviceView>() { LabDeviceSelectedItem };
                 }
                 catch (Exception ex)
                 {
@@ -2607,10 +2607,10 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                                     for (int j = 0; j < labDeviceList.Count; j++)
                                     {
                                         string id = labDeviceList[j].DeviceID;
-                                        // Only a non-deleted row with the same DeviceID counts as
+                                        // Any row with the same DeviceID, deleted or not, counts as
                                         // existing and is updated in place. Any other case goes to
                                         // Add.
-                                        if (targetContext.Set<LabDevice>().Count(t => t.IsDelete != true && t.DeviceID == id) > 0)
+                                        if (targetContext.Set<LabDevice>().Count(t => t.DeviceID == id) > 0)
                                         {
                                             //存在相同的数据，则直接更新
                                             //当前记录已被标识为删除的，应该是在复制数据库的时候发生了改变，因为这张表现在还可能存在被删除的记录
