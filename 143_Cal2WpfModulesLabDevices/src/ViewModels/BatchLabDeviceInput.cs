@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                     {
                         ConfigurableDevice = new ObservableCollection<ConfigurableDevice>();
                     }
-                    // When no device matches, SelectedConfigurableDevice is not changed here.
+                    // When no device matches, SelectedConfigurableDevice is cleared here.
                     if (ConfigurableDevice.Count > 0)
                     {
                         // The list is sorted by CreateDate, so the fallback below picks the oldest
@@ -122,6 +122,10 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                             configurableDevice = this.ConfigurableDevice.First();
                         }
                         SelectedConfigurableDevice = configurableDevice;
+                    }
+                    else
+                    {
+                        SelectedConfigurableDevice = null;
                     }
                 }
             }
