@@ -193,7 +193,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 }
                 LabDeviceSchedule.UpdateDate = DateTime.Now;
                 var app = Application.Current as IApp;
-                LabDeviceSchedule.CreateUser = app.LoginUser;
+                if (LabDeviceSchedule.IsNew)
+                    LabDeviceSchedule.CreateUser = app.LoginUser;
                 bool? isSave = null;
                 if (_IsBuildSchedule)
                 {
