@@ -392,7 +392,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 NormDoc = new System.Xml.XmlDocument();
                 XmlElement root = NormDoc.CreateElement("Root");
                 NormDoc.AppendChild(root);
-                for (int i = 0; i < ImplementInterfaces.Count; i++)
+                for (int i = 0; ImplementInterfaces != null && i < ImplementInterfaces.Count; i++)
                 {
                     XmlElement element = NormDoc.CreateElement(ImplementInterfaces[i].InterfaceID);
                     string[] technicalIndicator = ImplementInterfaces[i].TechnicalIndicator.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
@@ -496,6 +496,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 
         private void CacheCurrentNormData(System.Xml.XmlDocument doc, ObservableCollection<DeviceNormStruct.DeviceNorm> currentNormList)
         {
+            HashSet<string> written = new HashSet<string>();
             for (int i = 0; i < currentNormList.Count; i++)
             {
                 string tempLangPath = currentNormList[i].LangPath;
@@ -510,8 +511,10 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                     tempLangPath = "LANG_LABDEVICE_TECHNICALINDICATOR_PRESSUREGAUGE_ACCURACY";
                 }
                 // The old node is removed first so that repeated caching never leaves duplicates.
-                // A row with null NumericData therefore also clears data cached earlier by another
-                // row.
+                // A row with null NumericData clears data cached earlier only when no row of this
+                // list has already cached data for the same key.
+                if (currentNormList[i].NumericData == null && written.Contains(tempLangPath))
+                    continue;
                 XmlNode tempNode = doc.FirstChild.SelectSingleNode("NUMERIC_DATA_" + tempLangPath);
                 if (tempNode != null)
                     doc.FirstChild.RemoveChild(tempNode);
@@ -519,6 +522,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 {
                     tempNode = doc.CreateElement("NUMERIC_DATA_" + tempLangPath);
                     doc.FirstChild.AppendChild(tempNode);
+                    written.Add(tempLangPath);
                     // The serialized XML is stored as Base64 text, so it nests inside the element
                     // as plain content rather than as child markup.
                     string serContent = Cal2.Util.SerializerFactory.XmlSerialize(currentNormList[i].NumericData, Encoding.UTF8);
