@@ -215,6 +215,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 // A new device defaults to the first device type and category. This takes a
                 // running number, falling back to none if the lookup fails, and starts cyclic
                 // calibration every 12 months unless an interval type is already set.
+                var presetSystemDeviceID = NewLabDevice.SystemDeviceID;
                 if (DeviceTypeList.Count > 0) SelectedDeviceType = DeviceTypeList[0];
                 if (ManageCategoryList.Count > 0) SelectedManageCategory = ManageCategoryList[0];
                 try
@@ -238,11 +239,11 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 // A preset SystemDeviceID selects that instrument. The type is set before the
                 // instrument because setting the type replaces the instrument list and selects its
                 // first entry.
-                if (!string.IsNullOrEmpty(NewLabDevice.SystemDeviceID))
+                if (!string.IsNullOrEmpty(presetSystemDeviceID))
                 {
                     for (int i = 0; i < SystemConfigurableDevice.Count; i++)
                     {
-                        if (SystemConfigurableDevice[i].ID == NewLabDevice.SystemDeviceID)
+                        if (SystemConfigurableDevice[i].ID == presetSystemDeviceID)
                         {
                             SelectedDeviceType = SystemConfigurableDevice[i].DeviceType;
                             SelectedConfigurableDevice = SystemConfigurableDevice[i];
@@ -482,6 +483,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
             var result = true;
             if (string.IsNullOrWhiteSpace(NewLabDevice.DeviceNo)) result = false;
             if (string.IsNullOrWhiteSpace(NewLabDevice.DeviceName)) result = false;
+            if (ImplementInterfaces != null)
             foreach (var item in ImplementInterfaces)
             {
                 var deviceparameter = item.Tag as TechnicalIndicatorViewModelBase;
