@@ -74,6 +74,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 {
                     commConfig = CommunicationConfiguration.LoadConfig(reader.ReadToEnd());
                     SelectedCommunicationMode = commConfig.CommunicationMode;
+                    IsBLED = commConfig.IsBLEDevice;
                     SerialPortConfig = commConfig.SerialPortConfig;
                     IPAddress = commConfig.IPAddress;
                     StartPort = commConfig.ScanStartPort;
@@ -1103,9 +1104,11 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 // Rebuilds the channel list on the UI thread because ScanedDeviceList is bound to
                 // the view; passing false keeps existing entries, so results already read survive
                 // between passes.
+                List<ScanLabDevice> devices = new List<ScanLabDevice>();
                 DispatcherInvoke(() =>
                 {
                     InitScanChannels(false);
+                    devices = ScanedDeviceList.ToList();
                 });
 
                 try
@@ -1113,12 +1116,11 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                     List<IAsyncResult> result = new List<IAsyncResult>();
                     List<CommSettings> settings = new List<CommSettings>();
 
-                    // Reads ScanedDeviceList on the background thread while the UI thread may
-                    // Clear or Add to it through Reset or ApplySettings, so the count and the
-                    // items can change during this loop.
-                    for (int i = 0; i < ScanedDeviceList.Count; i++)
+                    // Reads a copy of ScanedDeviceList taken on the UI thread, so Reset or
+                    // ApplySettings changing the list cannot shift the items during this loop.
+                    for (int i = 0; i < devices.Count; i++)
                     {
-                        ScanLabDevice device = ScanedDeviceList[i];
+                        ScanLabDevice device = devices[i];
                         CommSettings setting = null;
                         if (device.CommConfig.CommunicationMode == CommunicationMode.SerialPort)
                         {
@@ -1186,9 +1188,9 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                                     // number unset.
                                     if (defList.Count() > 3)
                                     {
-                                        ScanedDeviceList[i].Manufacturer = defList[0];
-                                        ScanedDeviceList[i].Model = defList[1];
-                                        ScanedDeviceList[i].DeviceSN = defList[2];
+                                        device.Manufacturer = defList[0];
+                                        device.Model = defList[1];
+                                        device.DeviceSN = defList[2];
                                     }
                                 }
                             }
@@ -1203,7 +1205,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         // with ScanedDeviceList; the GPIB branch continues before settings.Add,
                         // and once a GPIB entry precedes another, settings[i] no longer lines up
                         // with the device at i.
-                        FindUsablePort FUP = new FindUsablePort(ScanedDeviceList[i], settings[i]);
+                        FindUsablePort FUP = new FindUsablePort(device, settings[i]);
                         Action A = new Action(FUP.Find);
                         var r = A.BeginInvoke(null, null);//异步调用
                         result.Add(r);
