@@ -98,9 +98,9 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
             {
                 var tiToAdd = new WiredRTDProbeTechnicalIndicator();
                 TechnicalIndicator = tiToAdd;
-                // A new probe defaults to -200 to 850 in the first unit of the list, four-wire
-                // connection and the first graduation.
-                tiToAdd.Range = new TemperatureRange(-200, 850, TemperatureUnitList.FirstOrDefault());
+                // A new probe defaults to -200 to 850 in Celsius (second unit of the K, C, F list),
+                // four-wire connection and the first graduation.
+                tiToAdd.Range = new TemperatureRange(-200, 850, TemperatureUnitList.ElementAtOrDefault(1));
                 tiToAdd.GraduationType = GraduationTypeList.FirstOrDefault();
                 tiToAdd.WireType = RTDWireType.Wire4;
 
