@@ -484,6 +484,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                             ++index;
                         }
                     }
+                    Refresh();
                 }
                 
             }
