@@ -206,7 +206,11 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                 {
                     // The field is cleared before the A setter runs, and no Refresh is raised for
                     // B here; the A setter raises it.
-                    SetPropertyValue(ref _SubBProbe, null, "SubBProbe");
+                    if (SetPropertyValue(ref _SubBProbe, null, "SubBProbe"))
+                    {
+                        _SubBProbeDevice = null;
+                        RaisePropertyChanged("SubBProbeDevice");
+                    }
                     value.ChannelInfo = SubAName;
                     SubAProbe = value;
                 }
