@@ -380,8 +380,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         {
             try
             {
-                // labDevice keeps the instance from before the reload below; the dialog edits that
-                // instance and it is written back on confirm.
+                // labDevice is refreshed after the reload below; the dialog edits that instance and
+                // it is written back on confirm.
                 LabDevice labDevice = SelectedDevice.LabDeviceInfo;
 
                 // SelectedDevice is dereferenced without a null check; the command's CanEdit guard
@@ -397,6 +397,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 
                 if (SelectedDevice.LabDeviceInfo != null)
                 {
+                    labDevice = SelectedDevice.LabDeviceInfo;
                     NewLabDeviceViewModelV2 vm = new NewLabDeviceViewModelV2(labDevice);
 
                     bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_SystemConfiguration_V2NewLabDeviceView",
