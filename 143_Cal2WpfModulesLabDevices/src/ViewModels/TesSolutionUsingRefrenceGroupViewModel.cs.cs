@@ -230,7 +230,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
             // The selection is moved away before removal, so the view does not keep showing a
             // group that is gone.
             if (SelectedReferenceGroup == group)
-                SelectedReferenceGroup = ReferenceGroup.FirstOrDefault();
+                SelectedReferenceGroup = ReferenceGroup.FirstOrDefault(g => g != group);
 
             ReferenceGroup.Remove(group);
 
@@ -254,12 +254,12 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         {
             UsingPressureReferenceGroup t = new UsingPressureReferenceGroup();
             t.ID = Cal2Guid.NewGuid();
-            if (SelectedReferenceGroup.Range.IsEmpty())
+            if (SelectedReferenceGroup == null || SelectedReferenceGroup.Range.IsEmpty())
                 t.Range = new PressureRange(0, 0, PressureUnit.kPa);
             else
                 t.Range = new PressureRange(0, 0, SelectedReferenceGroup.Range.Unit);
 
-            if (string.IsNullOrEmpty(SelectedReferenceGroup.WorkMedium))
+            if (SelectedReferenceGroup == null || string.IsNullOrEmpty(SelectedReferenceGroup.WorkMedium))
                 t.WorkMedium = WorkMediumHelper.Air;
             else
                 t.WorkMedium = SelectedReferenceGroup.WorkMedium;
