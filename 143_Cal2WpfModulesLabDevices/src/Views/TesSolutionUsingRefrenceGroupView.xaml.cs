@@ -23,6 +23,7 @@ namespace Cal2.Wpf.Modules.LabDevices.Views
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             // MouseWheelEvent is the bubbling event, so the copy travels up through the parents
             // rather than down again.
