@@ -1479,9 +1479,9 @@ namespace Cal2.Device.Solvivia
         /// <returns></returns>
         List<PressureWithTimestamp> IFastReadingPressure.GetUnreadingPressureWithTimestamp(bool isEnableTimeRandom)
         {
-            // This takes locker, but the receive handler adds to cachePressures under locker2, so
-            // the two do not exclude each other.
-            lock (locker)
+            // This takes locker2, the same lock the receive handler holds while it adds to
+            // cachePressures.
+            lock (locker2)
             {
                 // After a gap of more than 3 seconds, or on the first call, the batch is taken to
                 // span the last 1 second.
