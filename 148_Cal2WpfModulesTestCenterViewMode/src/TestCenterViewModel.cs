@@ -1898,7 +1898,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
 
         private void ExecuteTemperatureTask()
         {
-            if (SelectedCalProfile == null) return;
+            if (SelectedCalProfile == null || SelectedTemperatureCalTaskDataView == null) return;
             if (!LicenseVerifyHelper.VerifyModule(SelectedCalProfile.UUTTypeID, ACalProductInfo.SoftwareVersion)) return;
 
             if (SelectedTemperatureCalTaskDataView.UUTType.ClassID == 200)
@@ -2244,6 +2244,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
         {
             // All selected tasks are sent. The edit callback reopens the temperature task dialog
             // for a single task.
+            if (this.TemperatureTaskSelectedItems == null) return;
             var vm = new SendTestTaskToCalibratorViewModel(null, this.TemperatureTaskSelectedItems.ToList());
             vm.EditTestTaskAction = task =>
             {
