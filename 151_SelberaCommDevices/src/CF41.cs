@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Net;
+using System.Globalization;
 using System.IO.Ports;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
@@ -236,9 +237,9 @@ namespace Selbera.Comm.Devices
         #region 设置目标温度 摄氏度为单位
         public iResponse SetTargetTemperature(double t)
         {
-            // double.ToString follows the current culture, so on a culture with a comma decimal
-            // separator the command carries "25,5" instead of "25.5".
-            string cmd = @"SOURce:TEMPerature:TARGet " + t.ToString();
+            // The invariant culture keeps a point as the decimal separator whatever the current
+            // culture is, so the command carries "25.5".
+            string cmd = @"SOURce:TEMPerature:TARGet " + t.ToString(CultureInfo.InvariantCulture);
 
             return OnExecuteCheckError(cmd);
         }
@@ -248,7 +249,7 @@ namespace Selbera.Comm.Devices
         public iResponse SetTargetTemperatureWithinLimit(Temperature t, Temperature slew)
         {
             // The target is converted to Celsius and formatted with DataConverter to seven digits,
-            // whereas SetTargetTemperature uses the current culture's ToString; the slew argument
+            // whereas SetTargetTemperature uses the invariant culture's ToString; the slew argument
             // is not sent.
             string cmd = @"SOURce:TEMPerature:TARGet " + DataConverter.DoubleToICString(t.ToUnit(TemperatureUnit.C).Value, 7);
 
@@ -381,7 +382,7 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse SetStability(double t)
         {
-            string cmd = @"SOURce:TEMPerature:STABility " + t.ToString();
+            string cmd = @"SOURce:TEMPerature:STABility " + t.ToString(CultureInfo.InvariantCulture);
 
             return OnExecuteCheckError(cmd);
         }
@@ -401,7 +402,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetControlDeviation(double t)
         {
-            string cmd = @"SOURce:TEMPerature:TARTolerance " + t.ToString();
+            string cmd = @"SOURce:TEMPerature:TARTolerance " + t.ToString(CultureInfo.InvariantCulture);
 
             return OnExecuteCheckError(cmd);
         }
@@ -471,7 +472,7 @@ namespace Selbera.Comm.Devices
         /// <returns>设置成功或者失败</returns>
         public iResponse SetStabilityTime(double time)
         {
-            string cmd = @"SOURce: TEMPerature:DWELlminutes " + String.Format("{0}", time);
+            string cmd = @"SOURce:TEMPerature:DWELlminutes " + String.Format(CultureInfo.InvariantCulture, "{0}", time);
 
             return OnExecuteCheckError(cmd);
         }
@@ -481,7 +482,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetTemperatureRange(double down, double up)
         {
-            string cmd = @"SOURce: TEMPerature:RANGe " + String.Format("{0},{1}", down, up);
+            string cmd = @"SOURce:TEMPerature:RANGe " + String.Format(CultureInfo.InvariantCulture, "{0},{1}", down, up);
 
             return OnExecuteCheckError(cmd);
         }
@@ -547,8 +548,8 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetControllingTemperatureSettings(ControllingTemperatureSettings settings)
         {
-            // Accumulates the three set results, though the returned response is built
-            // independently of it and always reports success.
+            // Accumulates the three set results; the returned response reports success only
+            // when all three succeeded.
             bool result = true;
 
             var t = settings.Stability;
@@ -559,9 +560,9 @@ namespace Selbera.Comm.Devices
             result &= this.SetTemperatureRange(settings.SetPointRange.LowerValue, settings.SetPointRange.UpperValue).IsCorrect;
 
             var results = new List<iResult>();
-            results.Add(new iResult(CommInstance, null, Policy, null, true));
+            results.Add(new iResult(CommInstance, null, Policy, null, result));
 
-            return new iResponse(results);
+            return new iResponse(results, result ? iErrorCode.Empty : iErrorCode.Fault3002);
         }
         #endregion
 
