@@ -187,7 +187,7 @@ namespace Selbera.Comm.Devices
                 string reply = result.GetResultString().Trim();
                 // The reply is trimmed first, so leading whitespace does not shift the fixed
                 // offsets used below.
-                if (reply.Substring(0, 5) == "当前通道:")
+                if (reply.Length >= 9 && reply.Substring(0, 5) == "当前通道:")
                 {
                     // Skips the five-character prefix and the character at index 5, then takes
                     // three characters. For example, "当前通道: 012" yields "012", which parses to 12.
