@@ -11,13 +11,14 @@ namespace Selbera.Comm.Data.GaltaRex
     public static class FaultIDConverter
     {
         private static Dictionary<string, string> _FaultDictionary;
+        private static volatile bool _faultsReady;
         public static Dictionary<string, string> FaultDictionary
         {
             get
             {
                 // Double-checked lazy build: the second null check keeps a thread that waited on
                 // the lock from adding the keys again, which would throw on a duplicate key.
-                if (_FaultDictionary == null)
+                if (!_faultsReady)
                     lock (_lock)
                     {
                         if (_FaultDictionary == null)
@@ -53,6 +54,7 @@ namespace Selbera.Comm.Data.GaltaRex
                             _FaultDictionary.Add("1027", "24v关断时间参数不正确");
                             _FaultDictionary.Add("1028", "标签号不对");
                             _FaultDictionary.Add("1029", "参数超长");
+                            _faultsReady = true;
                         }
                     }
                 // The same mutable instance is returned to every caller, so any change made by a
@@ -74,15 +76,18 @@ namespace Selbera.Comm.Data.GaltaRex
         //GaltaRex用到的压力单位字典
 
         private static Dictionary<Unit, string> _UnitStringDictionary;
+        private static volatile bool _unitsReady;
         public static Dictionary<Unit, string> UnitStringDictionary
         {
             get
             {
-                // Unlike FaultIDConverter there is no second null check inside the lock, so two
-                // threads that both see null will each rebuild the dictionary in turn.
-                if (_UnitStringDictionary == null)
+                // As in FaultIDConverter, the second null check inside the lock keeps two
+                // threads that both see the map unbuilt from each rebuilding the dictionary.
+                if (!_unitsReady)
                     lock (_lock)
                     {
+                        if (_UnitStringDictionary == null)
+                        {
                         _UnitStringDictionary = new Dictionary<Unit, string>();
                         _UnitStringDictionary.Add(PressureUnit.Pa, "PA");
                         _UnitStringDictionary.Add(PressureUnit.hPa, "HPA");
@@ -98,6 +103,8 @@ namespace Selbera.Comm.Data.GaltaRex
                         // The 0 °C mercury variant likewise shares MMHG with plain mmHg.
                         _UnitStringDictionary.Add(PressureUnit.mmHg_0C, "MMHG");
                         _UnitStringDictionary.Add(PressureUnit.kg_cm2, "KGF");
+                        _unitsReady = true;
+                        }
                     }
                 return _UnitStringDictionary;
             }
