@@ -416,6 +416,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         foreach (TestStroke testStroke in testStrokes)
                         {
                             CurrentTestStroke = testStroke;
+                            PROTestProgramViewModel.IsSwitchCalibration = true;
                             PROTestProgramViewModel.CurrentSetPoint = _profile.SwitchPoints[pointIndex];
                             SelectedSwitchProcessData = (UUTTestData as Pro_JJG951_2000_TestData).SwitchProcessData[pointIndex];
                             (UUTTestData as Pro_JJG951_2000_TestData).SwitchProcessData[pointIndex].UUTRefValue =
