@@ -123,7 +123,15 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             if (this.IsCollecting) return;
             ThreadStart work = new ThreadStart(() =>
             {
-                var assigmentValue = ReadDutElectricy();
+                try
+                {
+                    var assigmentValue = ReadDutElectricy();
+                }
+                catch (Exception e)
+                {
+                    this.IsCollecting = false;
+                    Cal2Logger.Instance.Exception(e);
+                }
             });
             // Reading sleeps for the whole collection window, so it runs on a background thread to
             // keep the UI responsive; as a background thread it does not keep the process alive on
