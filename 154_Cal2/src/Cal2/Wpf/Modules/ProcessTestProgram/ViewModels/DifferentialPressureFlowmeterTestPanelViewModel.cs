@@ -117,6 +117,12 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             this.PROTestProgramViewModel.IsShowOpenDataInputPanelButton = false;
             // If the multimeter range cannot be set, the run stops before the source is driven.
             if (!this.PROTestProgramViewModel.SetMultimeterGear(this.UUTInfo)) {
+                IsCalibrating = false;
+                this.PROTestProgramViewModel.UUTTestPanels.All(t =>
+                {
+                    ((ProcessUUTTestPanelViewModelBase) t).CanStartAutoCalibration = true;
+                    return true;
+                });
                 return;
             }
                 
@@ -230,8 +236,8 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             spdata.IsAscCollecting = isAsc;
             spdata.IsDescCollecting = !isAsc;
 
-            UUTDisplayValue =
-                ReadDutElectricy().Value;
+            PhysicalQuantity reading = ReadDutElectricy();
+            UUTDisplayValue = reading != null ? reading.Value : double.NaN;
             DispatcherInvoke(() =>
             {
                 if (CurrentTestStroke == TestStroke.Asc)
@@ -367,6 +373,11 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             Thread.Sleep(profile.CollectionTimes*500);
             ObservableCollection<PhysicalQuantity> temp =
                 this.PROTestProgramViewModel.MultimeterValueCollection;
+            if (temp.Count == 0)
+            {
+                IsCollecting = false;
+                return null;
+            }
             // Averages every value now in the multimeter collection. The unit comes from the first
             // element only.
             PhysicalQuantity value =
