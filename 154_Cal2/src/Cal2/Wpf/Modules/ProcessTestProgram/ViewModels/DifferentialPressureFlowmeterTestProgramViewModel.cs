@@ -200,14 +200,12 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 var temperatureProfile = CalibrationProfile as ProcessCalibrationProfile;
                 if (HasCommunicationCapability(WorkingCheckSource) && CanAutoOutputSource)
                 {
-                    (WorkingCheckSource.CommInstance as IMultiSource).SetSourceValue(new PhysicalQuantity(setPoint.SetPoint, setPoint.Unit));
+                    isOnline = (WorkingCheckSource.CommInstance as IMultiSource).SetSourceValue(new PhysicalQuantity(setPoint.SetPoint, setPoint.Unit));
 
                     if (!isOnline)
                     {
-                        isOnline = WorkingCheckSource.CommInstance.IsExist();
-
                         //判断是否在线
-                        if (!isOnline)
+                        if (!WorkingCheckSource.CommInstance.IsExist())
                         {
                             DispatcherInvoke(() => ACalMessageBox.ShowInfo
                                         (LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_CANNOTCONNECTTHESCANNERCORRECT")));
