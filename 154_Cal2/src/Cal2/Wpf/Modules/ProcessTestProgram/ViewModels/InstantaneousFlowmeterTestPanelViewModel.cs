@@ -81,7 +81,15 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // block the caller, and the thread does not keep the process alive on exit.
             var r = new Thread(() =>
             {
-                PhysicalQuantity dutElectricy = ReadDutElectricy();
+                try
+                {
+                    PhysicalQuantity dutElectricy = ReadDutElectricy();
+                }
+                catch (Exception ex)
+                {
+                    IsCollecting = false;
+                    Cal2Logger.Instance.Exception(ex);
+                }
             });
             r.IsBackground = true;
             r.Start();
