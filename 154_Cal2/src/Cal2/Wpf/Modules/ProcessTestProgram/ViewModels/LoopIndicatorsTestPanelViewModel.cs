@@ -103,7 +103,15 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         /// </summary>
         private void CollectAsActuallyMeasuringPressureElectricity()
         {
-            ReadDutElectricy();
+            try
+            {
+                ReadDutElectricy();
+            }
+            catch (Exception er)
+            {
+                Cal2Logger.Instance.Exception(er);
+                this.IsCollecting = false;
+            }
             base.DispatcherInvoke(() => { });
         }
 
@@ -126,10 +134,17 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
             LOOPIndicatorsCalibrationProfile lOOPIndicatorsCalibrationProfile = PROTestProgramViewModel.CalibrationProfile as LOOPIndicatorsCalibrationProfile;
             base.PROTestProgramViewModel.IsShowOpenDataInputPanelButton = false;
-            // If the multimeter range cannot be set, the run ends here, and IsCalibrating stays
-            // true and the panels' CanStartAutoCalibration stays false.
+            // If the multimeter range cannot be set, the run ends here, and IsCalibrating and the
+            // panels' CanStartAutoCalibration are restored.
             if (!this.PROTestProgramViewModel.SetMultimeterGear(UUTInfo))
             {
+                base.IsCalibrating = false;
+                base.PROTestProgramViewModel.UUTTestPanels.All(t =>
+                {
+                    var processUUTTestPanelViewModelBase = t as ProcessUUTTestPanelViewModelBase;
+                    processUUTTestPanelViewModelBase.CanStartAutoCalibration = true;
+                    return true;
+                });
                 return;
             }
 
