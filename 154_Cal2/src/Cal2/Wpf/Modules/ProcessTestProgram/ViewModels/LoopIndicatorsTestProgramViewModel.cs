@@ -174,7 +174,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 LOOPIndicatorsGaugeInfo gaugeInfo = uutInfo as LOOPIndicatorsGaugeInfo;
 
                 // Each input signal unit maps to a fixed meter range: mA to 100 mA, Volts to 50 V,
-                // Millivolts to 100 mV, and mA24V to 10 mA.
+                // Millivolts to 100 mV, and mA24V to 100 mA.
                 if (gaugeInfo.InputSeletedItem == ElectricSignalUnit.mA)
                 {
                     waittingGear = CurrentMeasuringGear.I100mA;
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 }
                 else if(gaugeInfo.InputSeletedItem==ElectricSignalUnit.mA24V)
                 {
-                    waittingGear = CurrentMeasuringGear.I10mA;
+                    waittingGear = CurrentMeasuringGear.I100mA;
                 }
             }
             // Old readings are cleared so that later averages use only values taken under the new
