@@ -491,7 +491,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                     return;
                 }
 
-                Pro_SingleCyclePointData_Base spdata = (((UUTTestData as Pro_JJG74_2005_TestData).SetPointDatas[PointIndex].ChannelDataList[ChannelIndex - 1]).GetSetPointData(CycleIndex - 1));
+                ProSwitch_SingleCyclePointData_Base spdata = ((UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex] as ProSwitch_SetPointData_Base).GetSetPointData(CycleIndex - 1) as ProSwitch_SingleCyclePointData_Base;
 
                 double data;
                 if (CurrentTestStroke == TestStroke.Asc) {
