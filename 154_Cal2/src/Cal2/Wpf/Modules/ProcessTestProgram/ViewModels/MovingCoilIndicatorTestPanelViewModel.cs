@@ -253,6 +253,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                                 SelectedSwitchProcessData = (UUTTestData as Pro_JJG186_1997_TestData).SwitchProcessData[pointIndex];
 
                                 PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
+                                PROTestProgramViewModel.IsSwitchCalibration = true;
                                 AutoSwitchCollectData();
 
                                 GlobalDAO.GetEnvironmentRealInfo(profile);
