@@ -218,9 +218,11 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         // The panel is matched by UUTID, and the first panel with that ID wins.
                         // This depends on the IDs being set in InitializeDUTList.
                         UUTTestPanelViewModelBase target = panelViewModelList.Where(t => t.UUTInfo.UUTID == (channel.AssociatedEndInfo as Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel.DUTEndInfo).DUTInfo.UUTID).FirstOrDefault();
-                        channel.ChannelInfo.Gear = GetGear(target.UUTInfo);  
                         if (target != null)
+                        {
+                            channel.ChannelInfo.Gear = GetGear(target.UUTInfo);
                             target.ChannelInfo = channel.ChannelInfo;
+                        }
 
                     }
                     else
@@ -228,17 +230,21 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         if (channel.SubChannelInfoA.AssociatedEndInfo != null)
                         {
                             UUTTestPanelViewModelBase target = panelViewModelList.Where(t => t.UUTInfo.UUTID == (channel.SubChannelInfoA.AssociatedEndInfo as Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel.DUTEndInfo).DUTInfo.UUTID).FirstOrDefault();
-                            channel.ChannelInfo.Gear = GetGear(target.UUTInfo);
                             if (target != null)
+                            {
+                                channel.SubChannelInfoA.ChannelInfo.Gear = GetGear(target.UUTInfo);
                                 target.ChannelInfo = channel.SubChannelInfoA.ChannelInfo;
+                            }
                         }
 
                         if (channel.SubChannelInfoB.AssociatedEndInfo != null)
                         {
                             UUTTestPanelViewModelBase target = panelViewModelList.Where(t => t.UUTInfo.UUTID == (channel.SubChannelInfoB.AssociatedEndInfo as Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel.DUTEndInfo).DUTInfo.UUTID).FirstOrDefault();
-                            channel.ChannelInfo.Gear = GetGear(target.UUTInfo); 
                             if (target != null)
+                            {
+                                channel.SubChannelInfoB.ChannelInfo.Gear = GetGear(target.UUTInfo);
                                 target.ChannelInfo = channel.SubChannelInfoB.ChannelInfo;
+                            }
                         }
 
                     }
@@ -256,9 +262,10 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         private MeasuringGearBase GetGear(UUTBaseInfo uutInfo)
         {
-            // Only a TCInfo gets the thermocouple auto range. Any other info gets the RTD auto
-            // range.
-            return uutInfo is TCInfo ? (MeasuringGearBase)TCMeasuringGear.AutoRange : (MeasuringGearBase)RTDMeasuringGear.AutoRange;
+            // A TCInfo or a thermocouple-type process gauge gets the thermocouple auto range. Any
+            // other info gets the RTD auto range.
+            bool isTC = uutInfo is TCInfo || (uutInfo is Pro_TemperatureGaugeInfoBase && (uutInfo as Pro_TemperatureGaugeInfoBase).IsTCType);
+            return isTC ? (MeasuringGearBase)TCMeasuringGear.AutoRange : (MeasuringGearBase)RTDMeasuringGear.AutoRange;
         }
 
         private void ClearUUTTestPanelChannelConfig()
