@@ -154,9 +154,9 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         if (!UUTTestPanels.Any(t => t.IsTDAPDevice && t.UUTInfo is Pro_TemperatureGaugeInfoBase &&
                             (t.UUTInfo as Pro_TemperatureGaugeInfoBase).InputSignalType.UUTTypeID == uut.InputSignalType.UUTTypeID && t.ChannelInfo == null))
                         {
-                            // When every panel of this input type is already matched, the
-                            // remaining types for this channel are skipped too.
-                            break;
+                            // When every panel of this input type is already matched, this
+                            // type is skipped and the remaining types are still tried.
+                            continue;
                         }
 
                         // The reference output must be set for this input type before switching,
@@ -238,7 +238,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     {
                         // Only readings time-stamped after the switch count, so a value from a
                         // previous channel cannot cause a match.
-                        if (testPanel.LiveDataTime > startTime && !double.IsNaN(testPanel.UUTLiveData) && testPanel.UUTLiveData - point.SetPoint > -point.SetPoint / 5 && testPanel.UUTLiveData - point.SetPoint < point.SetPoint / 5)
+                        if (testPanel.LiveDataTime > startTime && !double.IsNaN(testPanel.UUTLiveData) && testPanel.UUTLiveData - point.SetPoint > -Math.Abs(point.SetPoint) / 5 && testPanel.UUTLiveData - point.SetPoint < Math.Abs(point.SetPoint) / 5)
                         {
                             // A channel belongs to only one panel: any earlier owner is cleared
                             // and returned to scanning. The panels are checked in parallel, so
