@@ -303,8 +303,8 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
                 if (!string.IsNullOrEmpty(ip))
                     this.IPAddress = ip;
-                // int.Parse throws on a non-numeric port value. The catch then logs it and skips
-                // the rest of the block, including assigning ComponentHelper.
+                // int.Parse throws on a non-numeric port value. The catch then logs it, skips
+                // the rest of the block and still assigns ComponentHelper.
                 if (!string.IsNullOrEmpty(port))
                     this.Port = int.Parse(port);
                 // Components whose names appear in the stored DisableComponents list start
@@ -322,6 +322,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
+                this.ComponentHelper = componentHelper;
             }
             // The scan starts even if reading the settings failed, using whatever values were set
             // before the failure.
@@ -389,12 +390,12 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
+                isSuccess = false;
             }
             finally
             {
-                // Scanning stops and the dialog closes on success, and also after a logged
-                // exception, because isSuccess stays true then. A validation failure returns with
-                // isSuccess false and leaves the dialog open.
+                // Scanning stops and the dialog closes on success only. A logged exception or a
+                // validation failure sets isSuccess false and leaves the dialog open.
                 if (isSuccess)
                 {
                     this.StopScanTDAPDevice();
@@ -674,13 +675,13 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     {
                         (uutInfo as Pro_GaugeInfoBase).OutputSignalLRV = 4;
                         (uutInfo as Pro_GaugeInfoBase).OutputSignalURV = 20;
-                        (uutInfo as Pro_GaugeInfoBase).InputSignalUnit = Unit.Parse("mA");
+                        (uutInfo as Pro_GaugeInfoBase).OutputSignalUnit = Unit.Parse("mA");
                     }
                     else if (dutInfo.OutputType == TdapDataType.R0_10V)
                     {
-                        (uutInfo as Pro_GaugeInfoBase).OutputSignalLRV = 4;
-                        (uutInfo as Pro_GaugeInfoBase).OutputSignalURV = 20;
-                        (uutInfo as Pro_GaugeInfoBase).InputSignalUnit = Unit.Parse("V");
+                        (uutInfo as Pro_GaugeInfoBase).OutputSignalLRV = 0;
+                        (uutInfo as Pro_GaugeInfoBase).OutputSignalURV = 10;
+                        (uutInfo as Pro_GaugeInfoBase).OutputSignalUnit = Unit.Parse("V");
                     }
                 }
                 else if (uutInfo is Pro_TemperatureIndicatorGaugeInfo)
