@@ -506,10 +506,18 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         void _ReadDutElectricy()
         {
-            var elec = ReadDutElectricy();
-            DispatcherInvoke(() =>
+            try
             {
-            });
+                var elec = ReadDutElectricy();
+                DispatcherInvoke(() =>
+                {
+                });
+            }
+            catch (Exception ex)
+            {
+                IsCollecting = false;
+                Cal2Logger.Instance.Exception(ex);
+            }
         }
     }
 }
