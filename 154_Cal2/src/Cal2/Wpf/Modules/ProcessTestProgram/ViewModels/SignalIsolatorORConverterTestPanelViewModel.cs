@@ -470,11 +470,19 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         private void ManualReadDataThreadFunction()
         {
-            PhysicalQuantity realInputSource = ReadDutElectricy();
-
-            DispatcherInvoke((Action)(() =>
+            try
             {
-            }));
+                PhysicalQuantity realInputSource = ReadDutElectricy();
+
+                DispatcherInvoke((Action)(() =>
+                {
+                }));
+            }
+            catch (Exception exc)
+            {
+                this.IsCollecting = false;
+                Cal2Logger.Instance.Exception(exc);
+            }
         }
 
         #endregion 私有方法
