@@ -96,12 +96,20 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
             PROTestProgramViewModel.IsShowOpenDataInputPanelButton = false;
 
-            // If the multimeter range cannot be set the method returns early, leaving
-            // IsCalibrating true and every panel still unable to start auto calibration.
+            // If the multimeter range cannot be set the method returns early, clearing
+            // IsCalibrating and re-enabling auto calibration on every panel.
             bool isCollectingPhysicalQuantity = PROTestProgramViewModel.SetMultimeterGear(UUTInfo);
 
             if (!isCollectingPhysicalQuantity)
+            {
+                IsCalibrating = false;
+                PROTestProgramViewModel.UUTTestPanels.All(t =>
+                    {
+                        (t as ProcessUUTTestPanelViewModelBase).CanStartAutoCalibration = true;
+                        return true;
+                    });
                 return;
+            }
 
             // Each cycle runs the ascending stroke and then the descending stroke, so every set
             // point is visited twice per cycle, e.g. 3 points and 2 cycles give 12 collections.
@@ -396,10 +404,18 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
             ObservableCollection<PhysicalQuantity> multimeterValues = PROTestProgramViewModel.MultimeterValueCollection;
 
-            // The reading is the mean of every value in the multimeter collection, carrying the
-            // unit of its first entry; an empty collection makes Average throw.
-            PhysicalQuantity pq = PhysicalQuantity.CreateRightInstance(multimeterValues.Select(t => t.Value).Average(),
-                                 multimeterValues.FirstOrDefault().Unit);
+            PhysicalQuantity[] values = new PhysicalQuantity[0];
+            while (true)
+            {
+                DispatcherInvoke(() => { values = PROTestProgramViewModel.MultimeterValueCollection.ToArray(); });
+                if (values.Length > 0) break;
+                Thread.Sleep(500);
+            }
+
+            // The reading is the mean of every value in a snapshot of the multimeter collection,
+            // carrying the unit of its first entry; the snapshot is taken once it holds a value.
+            PhysicalQuantity pq = PhysicalQuantity.CreateRightInstance(values.Select(t => t.Value).Average(),
+                                 values[0].Unit);
 
 
             IsCollecting = false;
