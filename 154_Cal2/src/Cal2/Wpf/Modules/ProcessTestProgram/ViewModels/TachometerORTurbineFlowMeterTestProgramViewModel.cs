@@ -181,7 +181,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 // The loop ends on the first pass where this status test holds; every other pass
                 // sleeps, then reads or simulates one value.
-                if (ProgramStatus != TestProgramStatus.Finished && ProgramStatus != TestProgramStatus.Stopping || ProgramStatus == TestProgramStatus.Stopped)
+                if (ProgramStatus == TestProgramStatus.Finished || ProgramStatus == TestProgramStatus.Stopping || ProgramStatus == TestProgramStatus.Stopped)
                     return;
                 // The sleep sets the polling rate at roughly one reading every 0.3 seconds.
                 DispatcherSleeper.Sleep(0.3);
