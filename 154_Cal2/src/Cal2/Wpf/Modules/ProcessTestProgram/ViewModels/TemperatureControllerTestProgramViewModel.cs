@@ -38,7 +38,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         {
             _View = "Cal2UI_ProcessTestProgram_TemperatureControllerView";
             IsSupportStation = true;
-            StationSetting = new TemperatureIndicatorsStationModeConfigViewModel(IsRecognizer, TestConfiguration);
+            StationSetting = new TemperatureControllerStationModeConfigViewModel(IsRecognizer, TestConfiguration);
 
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TEMPERATURE_CONTROLLER_CALIBRATION_PROGRAM");
         }
@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         }
         protected override void AddUUTPanel(UUTBaseInfo uut)
         {
-            var panelVM = new DigitalIndicatorTestPanelViewModel(uut, TestConfiguration,this);
+            var panelVM = new TemperatureControllerTestPanelViewModel(uut, TestConfiguration,this);
             UUTTestPanels.Add(panelVM);
         }
         protected override ProcessUUTTestPanelViewModelBase CreateStationUUTTestPanel(ConfigurableDevice multSource, ConfigurableDevice autoReader)
