@@ -104,8 +104,11 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // IHARTTransmitter.
             if (info.SubUUTType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)//温度变送器2025
             {
+                if (WorkingMultimeter == null)
+                    return false;
                 IHARTTransmitter hartInstance = WorkingMultimeter.CommInstance as IHARTTransmitter;
-
+                if (hartInstance == null)
+                    return false;
                 bool result = hartInstance.SetHartProcessDisplay(HartProcessItem.AO);
                 return result;
             }
