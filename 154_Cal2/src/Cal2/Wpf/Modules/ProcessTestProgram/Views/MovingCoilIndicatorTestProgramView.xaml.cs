@@ -96,6 +96,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var eventArg =
          new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             // Bubbles the wheel to the outer ScrollViewer under the same source.
