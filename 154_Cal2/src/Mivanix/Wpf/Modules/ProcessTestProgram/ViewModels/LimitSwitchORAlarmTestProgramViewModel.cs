@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 }
                 else if (p.InputSeletedItem == ElectricSignalUnit.mA24V)
                 {
-                    multimeterGear = CurrentMeasuringGear.I10mA;
+                    multimeterGear = CurrentMeasuringGear.I100mA;
                 }
             }
             //如果需要修改仪表档位，则先清空采集值面板
