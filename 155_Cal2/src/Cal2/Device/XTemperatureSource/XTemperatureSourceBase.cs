@@ -517,7 +517,7 @@ namespace Cal2.Device.XTemperatureSource
                 try
                 {
                     _IsHandlingAsyncMessage = true;
-                    String message = string.Empty;
+                    String message = MemoryStr;
 
                     if (((ISolutionDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                     {
