@@ -69,10 +69,11 @@ namespace BarTenderPrintApp
                         }
                     }
 
-                    // If no printer is both supported and online, vi stays 0 and the first
-                    // installed printer is used. With no printers installed, the index throws and
-                    // the catch returns listPrinterFaild.
+                    // If no printer is both supported and online, the printer name is left empty.
+                    // With no printers installed, the index throws and the catch returns
+                    // listPrinterFaild.
                     strPrinter = strPrinters[vi];
+                    if (!(bSupported && bOnline)) strPrinter = "";
                 }
                 catch (Exception ex)
                 {
