@@ -125,11 +125,10 @@ namespace Cal2.DataAccess
         }
 
         /// <summary>
-        /// Reads the backing field directly, not the property, so the settings file is not loaded
-        /// here; the field must already be set, or the base constructor receives a null string.
+        /// Reads the property, so the settings file is loaded here if it has not been read yet.
         /// </summary>
         public Cal2Context()
-            : base(_ServerConfiguration.ConnectionString)
+            : base(ServerConfiguration.ConnectionString)
         {
         }
 
