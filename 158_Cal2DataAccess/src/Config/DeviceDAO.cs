@@ -215,9 +215,13 @@ namespace Cal2.DataAccess.Config
                                     // using block still disposes the stream.
                                     if (stream == null)
                                         continue;
-                                    // The data is cleared only when the embedded resource exists,
+                                    // The data is replaced only when the embedded resource exists,
                                     // so a device whose resource is missing keeps its stored logo.
-                                    item.LogoOriginalData = null;
+                                    using (var ms = new MemoryStream())
+                                    {
+                                        stream.CopyTo(ms);
+                                        item.LogoOriginalData = ms.ToArray();
+                                    }
                                     changed = true;
                                 }
                             }
@@ -404,7 +408,7 @@ namespace Cal2.DataAccess.Config
                         cal2Context.DocumentDatas.Add(script);
                     }
                     script.FileType = "UserDeviceScript";
-                    script.FileName = device.DeviceConfig.ScriptFileName;
+                    script.FileName = device.DeviceConfig.ScriptFileName = Path.GetFileName(scriptFilePath);
                     script.FileVersion++;
                     using (var file = new FileStream(scriptFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                     {
