@@ -145,13 +145,15 @@ namespace Cal2.DataAccess.Config
                     else
                     {
                         // The query filters on searchDdv's completed values. A stored row with a
-                        // null Tag2 or Tag3 only matches if the key's value is also null.
+                        // null Tag2 only matches if the key's value is also null. A stored row with
+                        // a null Tag3 also matches a Pressure key, as in the tag search.
+                        string pressureTag3 = TemplateTagCalibration.Pressure.Tag3;
                         var resultDdv = from d in c.DocumentDataViews
                                         where d.Encoding == searchDdv.Encoding &&
                                                         d.FileType == searchDdv.FileType &&
                                                         d.Tag == searchDdv.Tag &&
                                                         d.Tag2 == searchDdv.Tag2 &&
-                                                        d.Tag3 == searchDdv.Tag3/*全幅匹配*/
+                                                        (d.Tag3 == searchDdv.Tag3 || (searchDdv.Tag3 == pressureTag3 && d.Tag3 == null))/*全幅匹配*/
                                         where d.IsEnable != false
                                         select d;
 
