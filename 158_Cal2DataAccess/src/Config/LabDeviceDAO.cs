@@ -204,8 +204,12 @@ namespace Cal2.DataAccess.Config
                     else
                     {
                         device.UpdateDate = DateTime.Now;
-                        // This updates by the incoming DeviceID even when the match was found by
-                        // DeviceNo or LabDeviceNo.
+                        // When the match was found by DeviceNo or LabDeviceNo, the update targets
+                        // the DeviceID of the matched row.
+                        if (idType == 1)
+                            device.DeviceID = context.LabDevices.Where(t => t.IsDelete == false && t.DeviceNo == device.DeviceNo).Select(t => t.DeviceID).FirstOrDefault();
+                        else if (idType == 2)
+                            device.DeviceID = context.LabDevices.Where(t => t.IsDelete == false && t.LabDeviceNo == device.LabDeviceNo).Select(t => t.DeviceID).FirstOrDefault();
                         context.Update(device.DeviceID, device);
                     }
                 }
