@@ -114,10 +114,9 @@ namespace Cal2.DataAccess.Config
                 if (q != null)
                     context.TestSolutionSubScriptions.Remove(q);
 
-                // Matches the type string "DefaultTestSoltuion" as written, which differs from
-                // "DefaultTestSolution" used in SetDefaultSolution, and removes only the first
-                // matching setting.
-                var ss = context.SystemSets.FirstOrDefault(t => t.Type == "DefaultTestSoltuion" && t.Value.Contains(id));
+                // Matches the type string "DefaultTestSolution" used in SetDefaultSolution, and
+                // removes only the first matching setting.
+                var ss = context.SystemSets.FirstOrDefault(t => t.Type == "DefaultTestSolution" && t.Value.Contains(id));
                 if (ss != null)
                     context.SystemSets.Remove(ss);
 
