@@ -337,7 +337,7 @@ namespace Cal2.DataAccess.Config
             {
                 // Only enabled profiles that the user has also enabled can be the default for a
                 // type.
-                ctx.UUTConfigurations.Where(t => t.UUTClassID == uutType.ClassID && t.UUTTypeID == uutType.UUTTypeID && t.IsEnable && t.IsUserEnable).Load();
+                ctx.UUTConfigurations.Where(t => t.UUTClassID == uutType.ClassID && t.UUTTypeID == uutType.UUTTypeID && t.IsEnable && t.IsUserEnable && t.IsDelete == false).Load();
 
                 string uutTypeString = uutType.UUTTypeID.ToString();
                 // The default is stored as a SystemSet keyed by the type ID as text, with an empty
@@ -425,9 +425,9 @@ namespace Cal2.DataAccess.Config
                         SystemSet item = ctx.SystemSets.FirstOrDefault(t => t.ClientID == "" && t.Type == "IndustryStandardSettings" && t.SubType == "DefaultIndustryStandardID" && t.Tag == uutTypeString);
                         if (item != null)
                         {
-                            // When the setting names a profile outside this set, the result is
-                            // null but the method still returns true.
-                            defaultUUTConfiguration = configs.FirstOrDefault(c => c.ID == item.Value);
+                            // When the setting names a profile outside this set, the first match
+                            // is kept.
+                            defaultUUTConfiguration = configs.FirstOrDefault(c => c.ID == item.Value) ?? defaultUUTConfiguration;
                         }
                     }
                 }
