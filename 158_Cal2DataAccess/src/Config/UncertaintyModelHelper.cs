@@ -663,8 +663,8 @@ namespace Cal2.DataAccess.Config
                 };
 
                 // Tag2 "Temperature". It drops component 0133 from 0105's list and keeps the other
-                // four in the same order. Unlike the pressure pair, where Tag2 "Pressure" (0019)
-                // switches to the measure range, this model still takes its unit from the output
+                // four in the same order. Like the pressure pair, where Tag2 "Pressure" (0019)
+                // switches to the measure range, this model takes its unit from the measure
                 // range.
                 UncertaintyModel temperatureTransmitter2 = new UncertaintyModel()
                 {
@@ -679,7 +679,7 @@ namespace Cal2.DataAccess.Config
                     IsCustom = false,
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER"),
-                    UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTOutputRange },
+                    UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
                     UUTTypeID = 220010,
                     InclusionFactor = 2
                 };
