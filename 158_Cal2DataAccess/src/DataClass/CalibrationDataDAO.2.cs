@@ -66,9 +66,9 @@ namespace Cal2.DataAccess.DataClass
                     {
                         CalibrationData cd = cal2Context.CalibrationDatas.FirstOrDefault(t => t.DataID == dataID);
                         if (cd == null) {
-                            // A view with no matching data adds a null entry, which the CreateDate
-                            // sort on return would dereference.
-                            returnValue.Add(null); 
+                            // A view with no matching data is skipped and adds no entry to the
+                            // result.
+                            continue;
                         }
                         else
                         {
