@@ -260,7 +260,7 @@ namespace Cal2.DataAccess.DataClass
 
             //数据结果
             bool isValid = true;//数据有效性
-            bool isCalibrationPass = true;//数据是否计算通过（需要算出结果）
+            bool isCalibrationPass = false;//数据是否计算通过（需要算出结果）
             string info = string.Empty;
 
             // A certificate number is assigned only when the record has none. An existing number
