@@ -1397,8 +1397,8 @@ namespace Cal2.DataAccess.DataClass
                     index1 = " index DataRecordQueryB ";
                 }
                 StringBuilder builder = new StringBuilder();
-                // A C# bool formats as 'True' or 'False' inside this literal.
-                builder.Append($" WHERE DataID is  not NULL  AND IsCertificateData = '{IsCertificateData}'  ");
+                // The bool is written as the numeric 1 or 0 stored in the column.
+                builder.Append($" WHERE DataID is  not NULL  AND IsCertificateData = {(IsCertificateData ? 1 : 0)}  ");
                 // The date range is half-open on UpdateDate: the start is included and the end is
                 // excluded.
                 if (isDateRange)
