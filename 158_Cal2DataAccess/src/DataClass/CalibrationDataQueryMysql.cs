@@ -1570,7 +1570,7 @@ namespace Cal2.DataAccess.DataClass
 				
 				// The CalDate range is always applied, so this method has no open-ended date
 				// option.
-				certWhere.Append(string.Format("  CalDate >= '{0}' and  CalDate < '{1}' ",
+				certWhere.Append(string.Format("  CalDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  CalDate < '{1:yyyy-MM-dd HH:mm:ss}' ",
 						begin, end));
 
 				if (!GlobalParamDAO.CanAccessAllCalibrationData())
@@ -1624,7 +1624,7 @@ namespace Cal2.DataAccess.DataClass
                 if (isDateRange)
                 {
                     
-                    whereStatement.Append(string.Format(" and UpdateDate >= '{0}' and  UpdateDate < '{1}' ",
+                    whereStatement.Append(string.Format(" and UpdateDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  UpdateDate < '{1:yyyy-MM-dd HH:mm:ss}' ",
                         migrationStartDate, migrationEndDate));
                 }
                 // Choosing "all types" overrides the id list. An empty or null list also means
