@@ -1465,6 +1465,13 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereOne.Append(" and (AuditStatus = 0 or AuditStatus is null) ");
 
                 }
+                if (approvalStatus != null)
+                {
+                    if (approvalStatus.Value)
+                        sbWhereOne.Append(" and ApprovalStatus = 1 ");
+                    else
+                        sbWhereOne.Append(" and (ApprovalStatus = 0 or ApprovalStatus is null) ");
+                }
                 // Sync status uses CertDataSyncStatus on CalibrationData here, not the
                 // CertificateData table.
                 if (dataSyncStatus != null)
