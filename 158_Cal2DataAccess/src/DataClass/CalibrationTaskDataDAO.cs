@@ -238,6 +238,8 @@ namespace Cal2.DataAccess.DataClass
                 }
                 #region 加载 DUTRecords
 
+                if (task == null)
+                    return null;
                 task.DUTRecords = new Dictionary<string, CalibrationRecord>();
                 var records = new ObservableCollection<CalibrationRecord>();
                 var dataIDs = ctx.CalibrationDataViews.Where(t => t.CalTaskID == taskID && t.DataSource != (int)CalRecordDataSource.Simulation).Select(t => t.DataID).ToArray();
