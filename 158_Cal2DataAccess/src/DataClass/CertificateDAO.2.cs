@@ -82,7 +82,7 @@ namespace Cal2.DataAccess.DataClass
                     foreach (string id in source)
                     {
                         //确认此档案ID是否有存
-                        var c = db.Certificates.FirstOrDefault(t => t.DataID == id);
+                        var c = db.Certificates.FirstOrDefault(t => t.CertID == id);
                         // Values with no match are skipped, so deletedItems lists only the
                         // certificates that were actually found.
                         if (c == null)
@@ -277,6 +277,8 @@ namespace Cal2.DataAccess.DataClass
                 Dictionary<string, List<Certificate>> dictCertList = new Dictionary<string, List<Certificate>>();
                 foreach (string s in certID)
                 {
+                    if (dictCertList.ContainsKey(s))
+                        continue;
                     List<Certificate> certList = new List<Certificate>()
 ;                   
                     var certData = db.Certificates.Where(t => t.CertID == s).FirstOrDefault();
