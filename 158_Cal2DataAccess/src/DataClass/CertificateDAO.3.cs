@@ -40,7 +40,7 @@ namespace Cal2.DataAccess.DataClass
         /// </summary>
         public static XmlElement BuildCertificateXmlElement(XmlDocument xmldoc, string type, string key, Certificate cert, ref bool isBuildSuccess, Boolean isAppendErrorNode = false)
         {
-            string fileName = cert.CalRecord.UUTConfiguration.XlsTemplateConfigFile;
+            string fileName = (cert == null || cert.CalRecord == null) ? null : cert.CalRecord.UUTConfiguration.XlsTemplateConfigFile;
             string fileExtendName = Path.GetExtension(fileName);
 
             // Only these instrument type IDs get a full certificate body. Any other type returns
@@ -48,7 +48,7 @@ namespace Cal2.DataAccess.DataClass
             // it.
             List<int> specialForamtUutTypeIDArray = new List<int>() { 100100, 
                 100105, 100110, 100200, 100300, 100400, 100600, 100700, 100800, 100900 };
-            if (!specialForamtUutTypeIDArray.Contains(cert.CalRecord.UUTInfo.UUTType.UUTTypeID))
+            if (cert != null && cert.CalRecord != null && !specialForamtUutTypeIDArray.Contains(cert.CalRecord.UUTInfo.UUTType.UUTTypeID))
             {
                 return xmldoc.CreateElement("Certificate");
             }
@@ -204,7 +204,7 @@ namespace Cal2.DataAccess.DataClass
                     Certificate_Base_Information.AppendChild(RecordFilePath);
 
                     XmlElement DataFormat = xmldoc.CreateElement("DataFormat");
-                    textNode = xmldoc.CreateTextNode(cert.DataFormat.ToString());
+                    textNode = xmldoc.CreateTextNode(cert.DataFormat == null ? "" : cert.DataFormat.ToString());
                     DataFormat.AppendChild(textNode);
                     Certificate_Base_Information.AppendChild(DataFormat);
 
