@@ -123,6 +123,8 @@ namespace Cal2.DataAccess.DataClass
                     XmlNodeList valueCollection = node.ChildNodes;
                     foreach (XmlNode valueNode in valueCollection)
                     {
+                        if (!(valueNode is XmlElement))
+                            continue;
                         string propertyPath = ((XmlElement)valueNode).GetAttribute("PropertyPath");
                         NPOIValue value = new NPOIValue();
                         value.SheetName = sheetName;
