@@ -47,9 +47,9 @@ namespace Cal2.DataAccess.DataClass
                 {
                     string sourceDataID = cert.CalRecord.SourceCalData.DataID;
 
-                    // sourceCalData may be null here. Later lines write to it without checking, in
+                    // sourceCalData may be null here. Later lines write to it only when it exists, in
                     // the audit branch and in both numbering branches, so a record whose source
-                    // data is gone will throw.
+                    // data is gone still gets its certificate.
                     CalibrationData sourceCalData = context.CalibrationDatas.FirstOrDefault(t => t.DataID.Equals(cert.CalRecord.SourceCalData.DataID));
                     if (sourceCalData != null)
                         sourceCalData.CertGenerated = true;
@@ -79,21 +79,29 @@ namespace Cal2.DataAccess.DataClass
                             && !string.IsNullOrEmpty(cert.CalRecord.CalibrationInfo.Verifier)
                             && cert.CalRecord.CalibrationInfo.Verifier != GlobalParam.Instance.LoginUser.FullName)
                         {
-                            sourceCalData.AuditStatus = newCalData.AuditStatus = cert.CalRecord.CalibrationInfo.AuditStatus = true;
+                            newCalData.AuditStatus = cert.CalRecord.CalibrationInfo.AuditStatus = true;
+                            if (sourceCalData != null)
+                                sourceCalData.AuditStatus = true;
                             //判断是否已经标示已经审核
                             if (string.IsNullOrEmpty(newCalData.Auditor))
                             {
-                                cert.CalRecord.CalibrationInfo.Auditor = sourceCalData.Auditor = newCalData.Auditor = GlobalParam.Instance.LoginUser.FullName;
+                                cert.CalRecord.CalibrationInfo.Auditor = newCalData.Auditor = GlobalParam.Instance.LoginUser.FullName;
+                                if (sourceCalData != null)
+                                    sourceCalData.Auditor = newCalData.Auditor;
                             }
                             if (!newCalData.AuditDate.HasValue)
                             {
-                                sourceCalData.AuditDate = newCalData.AuditDate = cert.CalRecord.CalibrationInfo.VerificationDate = DateTime.Now;
+                                newCalData.AuditDate = cert.CalRecord.CalibrationInfo.VerificationDate = DateTime.Now;
+                                if (sourceCalData != null)
+                                    sourceCalData.AuditDate = newCalData.AuditDate;
                             }
                             if (!cert.CalRecord.CalibrationInfo.ApproveDate.HasValue)
                                 cert.CalRecord.CalibrationInfo.ApproveDate = DateTime.Now;
                             // CalInfo is rebuilt after the audit fields change, so the stored info
                             // matches the updated CalibrationInfo.
-                            sourceCalData.CalInfo = newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
+                            newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
+                            if (sourceCalData != null)
+                                sourceCalData.CalInfo = newCalData.CalInfo;
                         }
                     }
                     else
@@ -139,10 +147,11 @@ namespace Cal2.DataAccess.DataClass
                                 cert.CertNo = cert.CalRecord.CalibrationInfo.CertificateNo = "N/A" + DateTime.Now.ToString("yyyyMMddHHmmssfff");
                         }
 
-                        sourceCalData.CertNo = certData.CertNo = newCalData.CertNo = cert.CertNo;
-                        sourceCalData.CalInfo = newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
-                        sourceCalData.UpdateDate = newCalData.UpdateDate = DateTime.Now;
-                        sourceCalData.Operator = newCalData.Operator = GlobalParam.Instance.LoginUserName;
+                        certData.CertNo = newCalData.CertNo = cert.CertNo;
+                        newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
+                        newCalData.UpdateDate = DateTime.Now;
+                        newCalData.Operator = GlobalParam.Instance.LoginUserName;
+                        CopyCertNoToSource(sourceCalData, newCalData);
                     }
                     else
                     {
@@ -204,11 +213,13 @@ namespace Cal2.DataAccess.DataClass
                             }
 
                             // This runs for every non-cancelled path, including when no duplicate
-                            // was found, so a preset CertNo is copied to all three rows.
-                            sourceCalData.CertNo = certData.CertNo = newCalData.CertNo = cert.CertNo;
-                            sourceCalData.CalInfo = newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
-                            sourceCalData.UpdateDate = newCalData.UpdateDate = DateTime.Now;
-                            sourceCalData.Operator = newCalData.Operator = GlobalParam.Instance.LoginUserName;
+                            // was found, so a preset CertNo is copied to all three rows, the source
+                            // row only when it exists.
+                            certData.CertNo = newCalData.CertNo = cert.CertNo;
+                            newCalData.CalInfo = cert.CalRecord.CalibrationInfo.BuildInfo();
+                            newCalData.UpdateDate = DateTime.Now;
+                            newCalData.Operator = GlobalParam.Instance.LoginUserName;
+                            CopyCertNoToSource(sourceCalData, newCalData);
                         }
                     }
                     certData.CertRemark = cert.CertRemark;
@@ -242,6 +253,16 @@ namespace Cal2.DataAccess.DataClass
                 { }
                 return false;
             }
+        }
+
+        private static void CopyCertNoToSource(CalibrationData sourceCalData, CalibrationData newCalData)
+        {
+            if (sourceCalData == null)
+                return;
+            sourceCalData.CertNo = newCalData.CertNo;
+            sourceCalData.CalInfo = newCalData.CalInfo;
+            sourceCalData.UpdateDate = newCalData.UpdateDate;
+            sourceCalData.Operator = newCalData.Operator;
         }
 
         /// <summary>
