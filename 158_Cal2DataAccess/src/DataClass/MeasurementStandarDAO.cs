@@ -311,14 +311,14 @@ namespace Cal2.DataAccess.DataClass
                         foreach (MeasurementStandardUniqueNumberType uniqueNo in uniqueNoList)
                         {
                             // SN is the only unique-number kind acted on; other kinds add no
-                            // filter, so the first stored record would match.
+                            // filter, and without SN no record is matched.
                             if (uniqueNo == MeasurementStandardUniqueNumberType.SN)
                                 temp = temp.Where(t => t.SN.Equals(msInfo.SN));
                         }
 
                         // When several stored records share the serial number, only the first is
                         // updated.
-                        oldMsInfo = temp.FirstOrDefault();
+                        oldMsInfo = uniqueNoList.Contains(MeasurementStandardUniqueNumberType.SN) ? temp.FirstOrDefault() : null;
                     }
 
                     //// Update Measurement Standard When Find Will
