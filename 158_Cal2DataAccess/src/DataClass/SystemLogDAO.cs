@@ -216,12 +216,12 @@ namespace Cal2.DataAccess.DataClass
                 {
                     try
                     {
-                        // First throws when no old log remains, and the catch turns that into a
-                        // false return.
-                        var results = ctx.SystemLogs.First(t => t.ID != null && t.CreateDate < deleteEndDate);
+                        // When no old log remains the work is done, and the loop ends with a
+                        // true return.
+                        var results = ctx.SystemLogs.FirstOrDefault(t => t.ID != null && t.CreateDate < deleteEndDate);
                         if (null == results)
                         {
-                            return false;
+                            return true;
                         }
                         ctx.SystemLogs.Remove(results);
                         bool isSuccess = ctx.SaveChanges() > 0 ? true : false;
