@@ -70,12 +70,11 @@ namespace Cal2.DataAccess.DataClass
             IEnumerable<SystemSet> values = null;
             if (!string.IsNullOrEmpty(clientID))
             {
-                // Both branches match only records with an empty ClientID, so the clientID
-                // argument only chooses which branch runs and never narrows the result.
-                values = ctx.SystemSets.Local.Where(t => string.IsNullOrEmpty(t.ClientID) && t.Type == type).OrderBy(t => t.SortID);
-                // values is a deferred query and never null here. The fallback runs only when
-                // Local holds no records at all, not when the client-specific match is empty.
-                if (values == null || ctx.SystemSets.Local.Count < 1)
+                // Matches the exact client first.
+                values = ctx.SystemSets.Local.Where(t => t.ClientID == clientID && t.Type == type).OrderBy(t => t.SortID);
+                // values is a deferred query and never null here. The fallback runs when the
+                // client-specific match is empty.
+                if (values == null || !values.Any())
                 {
                     values = ctx.SystemSets.Local.Where(t => string.IsNullOrEmpty(t.ClientID) && t.Type == type).OrderBy(t => t.SortID);
                 }
@@ -92,13 +91,11 @@ namespace Cal2.DataAccess.DataClass
             IEnumerable<SystemSet> values = null;
             if (!string.IsNullOrEmpty(clientID))
             {
-                // Matches the exact client first. Global records are included only when Local is
-                // entirely empty.
+                // Matches the exact client first. Global records are used when the client has no
+                // matching records.
                 values = ctx.SystemSets.Local.Where(t => t.ClientID == clientID && t.Type == type && t.SubType == subtype).OrderBy(t => t.SortID);
-                // This check does not test whether the client query found anything. A client with
-                // no matching rows gets an empty result, not the global rows, while other records
-                // are loaded.
-                if (values == null || ctx.SystemSets.Local.Count < 1)
+                // A client with no matching rows gets the global rows.
+                if (values == null || !values.Any())
                 {
                     values = ctx.SystemSets.Local.Where(t => string.IsNullOrEmpty(t.ClientID) && t.Type == type && t.SubType == subtype).OrderBy(t => t.SortID);
                 }
