@@ -113,12 +113,12 @@ namespace Cal2.DataAccess.DataClass
                     // and configuration.
                     if (parameter.IsDefault)
                     {
-                        // Rows are matched by Name, not ParameterID, so a different row that
-                        // shares this name and is also default keeps its flag.
+                        // Rows are matched by ParameterID, so only the saved row itself keeps
+                        // its flag.
                         List<ThermohygrometerUUTCalibrationParameter> list =
                             context.ThermohygrometerUUTCalibrationParameters.Where(t => t.UUTClassID == parameter.UUTClassID &&
                             t.UUTTypeID == parameter.UUTTypeID && t.UUTConfigurationID == parameter.UUTConfigurationID &&
-                            t.IsDefault && (t.Name != parameter.Name)).ToList();
+                            t.IsDefault && (t.ParameterID != parameter.ParameterID)).ToList();
 
                         if (list.Count > 0)
                         {
@@ -161,13 +161,16 @@ namespace Cal2.DataAccess.DataClass
                 context.ThermohygrometerUUTCalibrationParameters.Remove(parameter);
 
                 // When the deleted setting was the default, the first built-in setting of the same
-                // UUT type takes over as default. This search ignores class and configuration, and
-                // if no built-in setting exists, no default is left.
+                // UUT class, type and configuration takes over as default, and if no built-in
+                // setting exists, no default is left.
                 if (parameter.IsDefault)
                 {
                     ThermohygrometerUUTCalibrationParameter defaultParameter = context.ThermohygrometerUUTCalibrationParameters.FirstOrDefault(
                         t =>
+                            t.UUTClassID == parameter.UUTClassID &&
                             t.UUTTypeID == parameter.UUTTypeID &&
+                            t.UUTConfigurationID == parameter.UUTConfigurationID &&
+                            t.ParameterID != parameter.ParameterID &&
                             t.IsCustom == false
                         );
                     if (defaultParameter != null)
