@@ -84,12 +84,13 @@ namespace Cal2.DataAccess.DataClass
                             break;
                         }
                     }
-                    // Exceptions from staging are swallowed, so SaveChanges below still runs on
-                    // whatever was staged before the failure.
+                    // An exception while staging sets isSave to false, so nothing staged is
+                    // committed.
                     UUTDAO.SaveDictionary(ref context, duts != null ? duts.ToList() : null);
                 }
                 catch (Exception)
                 {
+                    isSave = false;
                 }
 
                 bool result = false;
@@ -127,8 +128,8 @@ namespace Cal2.DataAccess.DataClass
         }
 
         /// <summary>
-        /// Saves all items in one context; the per-item results are ignored and the return only
-        /// reports whether SaveChanges wrote any rows.
+        /// Saves all items in one context; the per-item results are ignored and the return
+        /// reports whether SaveChanges wrote any rows, or false without saving when staging throws.
         /// </summary>
         public static bool Save(List<UUT> uuts)
         {
@@ -145,6 +146,7 @@ namespace Cal2.DataAccess.DataClass
                 }
                 catch (Exception)
                 {
+                    return false;
                 }
 
                 int flag = instance.SaveChanges();
