@@ -230,6 +230,10 @@ namespace Cal2.DataAccess.DataClass
                     {
                         q = q.Where(t => t.UUTID.Equals(uutID));
                     }
+                    else
+                    {
+                        continue;
+                    }
 
                     if (q == null)
                     {
