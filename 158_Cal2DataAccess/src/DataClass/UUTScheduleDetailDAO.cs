@@ -186,6 +186,8 @@ namespace Cal2.DataAccess.DataClass
             using (Cal2Context context = Cal2Context.CreateInstance(false))
             {
                 var uutScheduleDetail = context.UUTScheduleDetails.FirstOrDefault(t => t.ScheduleID.Equals(uutScheduleDetailDataView.ScheduleID) && t.UUTID.Equals(uutScheduleDetailDataView.UUTID));
+                if (uutScheduleDetail == null)
+                    return false;
                 // When the status already matches, the method returns true without saving, so
                 // CalFinishDate is not updated either.
                 if (uutScheduleDetail.CalFinishStatus == uutScheduleDetailDataView.CalFinishStatus)
