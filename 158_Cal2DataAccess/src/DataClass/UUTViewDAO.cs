@@ -58,11 +58,11 @@ namespace Cal2.DataAccess.DataClass
                 // records.
                 if (searchConditions.IsTemplate == true)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 // For process-instrument classes only the type ID is compared. For other classes
@@ -166,11 +166,11 @@ namespace Cal2.DataAccess.DataClass
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
                 if (isTemplate)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 if (type != null)
@@ -1105,11 +1105,11 @@ namespace Cal2.DataAccess.DataClass
             IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
             if (newQueryModel.isTemplate)
             {
-                linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                linq = linq.Where(t => t.IsTemplate == true);
             }
             else
             {
-                linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                linq = linq.Where(t => t.IsTemplate != true);
             }
             
             if (newQueryModel.dutTypeID > 0)
@@ -1340,6 +1340,7 @@ namespace Cal2.DataAccess.DataClass
                     // than number.
                     if (snList == null || snList.Count < serialFiledIDs.Count)
                     {
+                        ctx.Entry(tempUUT).State = EntityState.Detached;
                         continue;
                     }
                     else
@@ -1569,7 +1570,7 @@ namespace Cal2.DataAccess.DataClass
                         if (AdvCondition.SelectedLocation != null)
                         {
                             //按照条件中的校验地点
-                            linq = linq.Where(t => t.ManufacturerName == AdvCondition.SelectedLocation);
+                            linq = linq.Where(t => t.InstallLocation == AdvCondition.SelectedLocation);
                         }
                     }
                 }
@@ -1609,11 +1610,11 @@ namespace Cal2.DataAccess.DataClass
 
                 if (searchConditions.IsTemplate == true)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 // Compose UUTView Date Criterias.
