@@ -242,15 +242,14 @@ namespace Cal2.DataAccess.DataClass
         public DomainModel.User GetUserByID(string userID)
         {
             //加载用户
-            context.Users.Include(t => t.UserGroups).Where(t => t.NewUserID.Equals(userID) && t.IsDelete != true).FirstOrDefault();
-            // Reads Local[0] rather than the query result, which assumes this context tracks no
-            // other users; after earlier calls on the same instance it may return a different
-            // user.
+            User user = context.Users.Include(t => t.UserGroups).Where(t => t.NewUserID.Equals(userID) && t.IsDelete != true).FirstOrDefault();
+            // Returns the query result itself, so other users tracked by this context are not
+            // returned in its place.
             SetResources(context.Users.Local);
-            if (context.Users.Local != null && context.Users.Local.Count > 0)
+            if (user != null)
             {
-                UserGroupDAO.SetResources(context.Users.Local[0].UserGroups);
-                return context.Users.Local[0];
+                UserGroupDAO.SetResources(user.UserGroups);
+                return user;
             }
             else
                 return null;
@@ -269,9 +268,8 @@ namespace Cal2.DataAccess.DataClass
             SetResources(userList);
             if (userList != null && userList.Count > 0)
             {
-                // Takes Local[0] instead of the found user, so this is correct only when the
-                // context tracks just this one user.
-                User u = context.Users.Local[0];
+                // Uses the found user, whatever other users the context already tracks.
+                User u = user;
                 foreach (var ug in u.UserGroups)
                 {
                     UserGroup userGroup = UserGroupDAO.CreateUserGroup(ug.NewGroupID, context.ModuleAuthorities.Local);
