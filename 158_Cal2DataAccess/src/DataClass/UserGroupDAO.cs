@@ -146,9 +146,10 @@ namespace Cal2.DataAccess.DataClass
                        .Include(t => t.ModuleAuthorities)
                        .Include(t => t.Users)
                        .Load();
+            UserGroup ug = context.UserGroups.Local == null ? null : context.UserGroups.Local.FirstOrDefault(t => t.NewGroupID == groupID);
             // No stored group was found. A station ID still gets a built-in group; any other ID
             // returns null.
-            if (context.UserGroups.Local == null || context.UserGroups.Local.Count == 0)
+            if (ug == null)
             {
                 // ModuleAuthorities.Local is filled only if GetModuleAuthorityData was called
                 // earlier on this instance. Otherwise the built-in group has no authorities.
@@ -166,16 +167,19 @@ namespace Cal2.DataAccess.DataClass
             }
             else
             {
-                SetResources(context.UserGroups.Local);
-                UserGroup ug = context.UserGroups.Local[0];
-                // For a station ID, the stored group is replaced by a freshly built one. This
-                // discards stored authorities and user links in favour of the fixed lists.
+                // For a station ID, the stored group keeps its identity and user links but takes
+                // the built-in names, resource keys and authorities.
                 UserGroup newGroup = CreateUserGroup(ug.NewGroupID, context.ModuleAuthorities.Local);
                 if (newGroup != null)
                 {
-                    context.UserGroups.Local[0] = newGroup;
+                    ug.GroupName = newGroup.GroupName;
+                    ug.Description = newGroup.Description;
+                    ug.ResxGroupName = newGroup.ResxGroupName;
+                    ug.ResxDescription = newGroup.ResxDescription;
+                    ug.ModuleAuthorities = newGroup.ModuleAuthorities;
                 }
-                return context.UserGroups.Local[0];
+                SetResources(context.UserGroups.Local);
+                return ug;
             }
         }
 
