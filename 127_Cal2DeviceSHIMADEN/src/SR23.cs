@@ -714,6 +714,7 @@ namespace Cal2.Device.SHIMADEN
                 // The set point is sent first and control is started only if the controller
                 // accepted it; a rejected set point leaves the controller in its previous state
                 // and returns false.
+                isManualControlMode = false;
                 var resp = this._DeviceCommInstance.SetTargetTemperature(new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit));
                 if (resp.IsCorrect)
                 {
@@ -769,6 +770,7 @@ namespace Cal2.Device.SHIMADEN
             {
                 // Measure mode is realised by putting the controller into standby, which stops
                 // control output.
+                isManualControlMode = false;
                 var resp = this._DeviceCommInstance.Standby();
                 if (resp.IsCorrect)
                 {
@@ -787,9 +789,8 @@ namespace Cal2.Device.SHIMADEN
             {
                 Selbera.Comm.Devices.iResponse resp;
                 // The controller is switched to manual mode once, on the first PWM call; after
-                // that the cached flag skips the mode command. The flag is never cleared in this
-                // class, so if the controller leaves manual mode by other means, later PWM writes
-                // are sent without switching it back.
+                // that the cached flag skips the mode command. The flag is cleared when a target
+                // temperature or standby is set, so the next PWM call switches it back.
                 if (!isManualControlMode)
                 {
                     resp = this._DeviceCommInstance.SetControlModel(ControlModel.MANUAL);
