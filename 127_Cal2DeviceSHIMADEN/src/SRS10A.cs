@@ -653,6 +653,7 @@ namespace Cal2.Device.SHIMADEN
         {
             lock (_lock)
             {
+                isManualControlMode = false;
                 iResponse response = _DeviceCommInstance.SetTargetTemperature(new Selbera.Domain.Thermology.Temperature(t.Value,t.Unit));
                 if (response.IsCorrect)
                 {
@@ -715,6 +716,7 @@ namespace Cal2.Device.SHIMADEN
         {
             lock (_lock)
             {
+                isManualControlMode = false;
                 iResponse response = _DeviceCommInstance.Standby();
                 if (response.IsCorrect)
                 {
@@ -731,8 +733,8 @@ namespace Cal2.Device.SHIMADEN
 
         /// <summary>
         /// The controller is switched to manual output once. After the first success the flag stays
-        /// true for the life of this object, so later calls send only the power value. If the mode
-        /// change fails, no power value is sent.
+        /// true until a target temperature or standby is set, so later calls send only the power
+        /// value. If the mode change fails, no power value is sent.
         /// </summary>
         bool ITemperatureSlewratePWM.SetSlewratePWM(double pwm)
         {
