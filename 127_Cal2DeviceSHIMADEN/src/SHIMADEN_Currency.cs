@@ -469,7 +469,8 @@ namespace Cal2.Device.SHIMADEN
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -537,6 +538,7 @@ namespace Cal2.Device.SHIMADEN
             {
                 // The start command is sent only after the controller accepts the new set point. A
                 // refused set point returns false and leaves control as it was.
+                isManualControlMode = false;
                 Selbera.Comm.Devices.iResponse rep = _DeviceCommInstance.SetTargetTemperature(new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit));
                 if (rep.IsCorrect)
                 {
@@ -597,6 +599,7 @@ namespace Cal2.Device.SHIMADEN
             {
                 // Measure mode is carried out by putting the controller into standby, which stops
                 // active control.
+                isManualControlMode = false;
                 iResponse rep = _DeviceCommInstance.Standby();
                 if (rep.IsCorrect)
                 {
@@ -614,7 +617,7 @@ namespace Cal2.Device.SHIMADEN
             lock (_lock)
             {
                 // The switch to manual output is sent only once, before the first PWM write. After
-                // that the flag stays set, and nothing in this class clears it.
+                // that the flag stays set until a target temperature or standby is set.
                 if (!isManualControlMode)
                 {
                     var resp = _DeviceCommInstance.SetControlModel(ControlModel.MANUAL_CONTROL_OFFSET);
@@ -656,12 +659,15 @@ namespace Cal2.Device.SHIMADEN
 
         MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the controller methods, this read does not take the lock.
-            iResponse<Selbera.Domain.Thermology.Temperature> rep = _DeviceCommInstance.GetCurrentTemperature();
-            if (rep.IsCorrect)
-                return new MetrologyBase.Temperatures.Temperature(rep.Result.Value, rep.Result.Unit);
-            else
-                return MetrologyBase.Temperatures.Temperature.Empty;
+            // Like the controller methods, this read takes the lock.
+            lock (_lock)
+            {
+                iResponse<Selbera.Domain.Thermology.Temperature> rep = _DeviceCommInstance.GetCurrentTemperature();
+                if (rep.IsCorrect)
+                    return new MetrologyBase.Temperatures.Temperature(rep.Result.Value, rep.Result.Unit);
+                else
+                    return MetrologyBase.Temperatures.Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Selbera.Domain.Unit unit)
