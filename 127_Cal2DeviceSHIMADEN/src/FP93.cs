@@ -414,7 +414,8 @@ namespace Cal2.Device.SHIMADEN
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         private object _lock = new object();
@@ -615,16 +616,19 @@ namespace Cal2.Device.SHIMADEN
         }
 
         /// <summary>
-        /// Unlike the controller read, this does not take the lock. A failed read returns
+        /// Like the controller read, this takes the lock. A failed read returns
         /// Temperature.Empty.
         /// </summary>
         Cal2.MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
-            iResponse<Temperature> response = this._DeviceCommInstance.GetCurrentTemperature();
-            if (response.IsCorrect)
-                return new Cal2.MetrologyBase.Temperatures.Temperature(response.Result.Value, response.Result.Unit);
-            else
-                return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            lock (_lock)
+            {
+                iResponse<Temperature> response = this._DeviceCommInstance.GetCurrentTemperature();
+                if (response.IsCorrect)
+                    return new Cal2.MetrologyBase.Temperatures.Temperature(response.Result.Value, response.Result.Unit);
+                else
+                    return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            }
         }
 
 
