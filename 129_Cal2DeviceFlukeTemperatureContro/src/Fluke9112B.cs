@@ -621,11 +621,14 @@ namespace Cal2.Device.FlukeTemperatureController
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            iResponse<Selbera.Domain.Thermology.Temperature> r = _DeviceCommInstance.GetCurrentTemperature();
-            if (r.IsCorrect)
-                return new Temperature(r.Result.Value, r.Result.Unit);
-            else
-                return Temperature.Empty;
+            lock (_lock)
+            {
+                iResponse<Selbera.Domain.Thermology.Temperature> r = _DeviceCommInstance.GetCurrentTemperature();
+                if (r.IsCorrect)
+                    return new Temperature(r.Result.Value, r.Result.Unit);
+                else
+                    return Temperature.Empty;
+            }
         }
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
         {
