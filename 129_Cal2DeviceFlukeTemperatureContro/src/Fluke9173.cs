@@ -308,12 +308,15 @@ namespace Cal2.Device.FlukeTemperatureController
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the controller reads, this runs without _lock.
-            Selbera.Comm.Devices.iResponse<Selbera.Domain.Thermology.Temperature> response = _DeviceCommInstance.GetCurrentTemperature();
-            if (response.IsCorrect)
-                return new Temperature(response.Result.Value, response.Result.Unit);
-            else
-                return Temperature.Empty;
+            // Like the controller reads, this runs under _lock.
+            lock (_lock)
+            {
+                Selbera.Comm.Devices.iResponse<Selbera.Domain.Thermology.Temperature> response = _DeviceCommInstance.GetCurrentTemperature();
+                if (response.IsCorrect)
+                    return new Temperature(response.Result.Value, response.Result.Unit);
+                else
+                    return Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Selbera.Domain.Unit unit)
