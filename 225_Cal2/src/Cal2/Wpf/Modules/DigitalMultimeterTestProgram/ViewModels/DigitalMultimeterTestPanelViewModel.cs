@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                         newDevice.CommInstance = device;
                         if (device != null)
                         {
-                            using (device)
+                            try
                             {
                                 CommunicationConfiguration communicationConfig = CurrentModeConfig?.GetCommunicationConfiguration();
                                 if (communicationConfig != null)
@@ -294,13 +294,18 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                                     }
                                 }
                             }
+                            finally
+                            {
+                                if (WorkingDigitalMultimeterGauge != newDevice)
+                                    device.Dispose();
+                            }
                         }
                     }
 
                     if (WorkingDigitalMultimeterGauge is not null || Device.Base.SystemTestDevice.IsTestMode)
                     {
-                        InitializeUUTReadingDevice();
-                        DUTConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
+                        if (InitializeUUTReadingDevice() && uutLiveDataThread != null)
+                            DUTConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
                     }
                     else//设备连接失败
                     {
