@@ -1040,8 +1040,8 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                     if (this.WorkingDigitalBarometer != null)
                     {
                         ////准备被检定压力真空表仪器
-                        this.InitializeUUTReadingDevice();
-                        this.DUTCommunicationConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
+                        if (this.InitializeUUTReadingDevice() && this.uutLiveDataThread != null)
+                            this.DUTCommunicationConnectStatus = CommunicatibleDeviceConnectStatus.Connected;
                     }
                     else
                     {
