@@ -696,12 +696,12 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                             }
                         }
 
-                        // InitializeUUTReadingDevice sets the status itself; it is then
-                        // overwritten with Connected here even when that initialization failed.
+                        // InitializeUUTReadingDevice sets the status itself; Connected is set
+                        // here only when it succeeded and polling is running.
                         if (WorkingDigitalPressureGauge != null)
                         {
-                            InitializeUUTReadingDevice();
-                            DUTConnectStatus = ModuleBase.Configuration.CommunicatibleDeviceConnectStatus.Connected;
+                            if (InitializeUUTReadingDevice() && uutLiveDataThread != null)
+                                DUTConnectStatus = ModuleBase.Configuration.CommunicatibleDeviceConnectStatus.Connected;
                         }
                         else
                         {
