@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
         }
 
         public static readonly DependencyProperty IsShowTextProperty =
-            DependencyProperty.Register("IsShowText", typeof(bool), typeof(UcSwitchControllerControlModule), new PropertyMetadata(null));
+            DependencyProperty.Register("IsShowText", typeof(bool), typeof(UcSwitchControllerControlModule), new PropertyMetadata(false));
         public bool IsShowText
         {
             get { return (bool)GetValue(IsShowTextProperty); }
@@ -143,7 +143,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
         // Using a DependencyProperty as the backing store for RangeModeSwitchable.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty RangeModeSwitchableProperty =
-            DependencyProperty.Register("RangeModeSwitchable", typeof(bool), typeof(UcSwitchControllerControlModule), new PropertyMetadata(null));
+            DependencyProperty.Register("RangeModeSwitchable", typeof(bool), typeof(UcSwitchControllerControlModule), new PropertyMetadata(false));
 
 
 
