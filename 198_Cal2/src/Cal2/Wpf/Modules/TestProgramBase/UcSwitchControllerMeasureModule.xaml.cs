@@ -19,7 +19,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
               "IsShowText",
               typeof(bool),
               typeof(UcSwitchControllerMeasureModule),
-              new PropertyMetadata(null));
+              new PropertyMetadata(false));
 
         // 目前使用的量測模組組件
         public static readonly DependencyProperty CurrentModuleProperty =
@@ -78,14 +78,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase
               "IsShowModuleList",
               typeof(bool),
               typeof(UcSwitchControllerMeasureModule),
-             new PropertyMetadata(null));
+             new PropertyMetadata(false));
 
         public static readonly DependencyProperty InfoEditableProperty =
           DependencyProperty.Register(
              "InfoEditable",
              typeof(bool),
              typeof(UcSwitchControllerMeasureModule),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
         public static readonly DependencyProperty EditModuleInfoCommandProperty =
         DependencyProperty.Register(
