@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectData
         public static readonly DependencyProperty IsDigitalThermometerOutputEnableProperty =
             DependencyProperty.Register("IsDigitalThermometerOutputEnable", typeof(bool),
             typeof(DigitalThermometerCollectData),
-                                        new PropertyMetadata(null));
+                                        new PropertyMetadata(false));
 
         /// <summary>
         /// 数字温度计 模拟量输出是否使能
