@@ -64,10 +64,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ElectricalInstrumentFeature
                 Cal2.DomainModel.UUT parentModelData = UUTDAO.GetDataByUUTID(this.UUT.ModelID);
                 if (parentModelData == null)
                     parentModelData = UUTDAO.GetSysDataByUUTID(this.UUT.ModelID);
-                // This throws if no parent record is found or its profile is not a multimeter
-                // profile.
-                var parentProfile = Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase.GetUUTCalibrationProfile(parentModelData.CalProfileData) as DigitalMultimeterCalibrationProfile;
-                parentModel = parentProfile.Model;
+                // No parent record leaves parentModel null; this throws if the parent's profile is
+                // not a multimeter profile.
+                if (parentModelData != null)
+                {
+                    var parentProfile = Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase.GetUUTCalibrationProfile(parentModelData.CalProfileData) as DigitalMultimeterCalibrationProfile;
+                    parentModel = parentProfile.Model;
+                }
             }
             //目前設定
             if (this.UUT.CalProfileData != null)
