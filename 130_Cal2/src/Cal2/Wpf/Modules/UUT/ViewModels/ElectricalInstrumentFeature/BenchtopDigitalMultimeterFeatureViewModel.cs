@@ -65,10 +65,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ElectricalInstrumentFeature
                 Cal2.DomainModel.UUT parentModelData = UUTDAO.GetDataByUUTID(this.UUT.ModelID);
                 if (parentModelData == null)
                     parentModelData = UUTDAO.GetSysDataByUUTID(this.UUT.ModelID);
-                // The parent's stored profile is expected to be a multimeter profile; a missing
-                // parent record or another profile type makes this throw.
-                var parentProfile = Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase.GetUUTCalibrationProfile(parentModelData.CalProfileData) as DigitalMultimeterCalibrationProfile;
-                parentModel = parentProfile.Model;
+                // The parent's stored profile is expected to be a multimeter profile; another
+                // profile type makes this throw, and a missing parent record leaves parentModel null.
+                if (parentModelData != null)
+                {
+                    var parentProfile = Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase.GetUUTCalibrationProfile(parentModelData.CalProfileData) as DigitalMultimeterCalibrationProfile;
+                    parentModel = parentProfile.Model;
+                }
             }
             //目前設定
             if (this.UUT.CalProfileData != null)
