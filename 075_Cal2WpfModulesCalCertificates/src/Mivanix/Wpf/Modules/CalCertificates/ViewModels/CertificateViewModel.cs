@@ -1724,7 +1724,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 string exportFile = fileDialog.FileName;
                 // The factory database file is the template for the new export file. File.Copy
                 // keeps its attributes, so the read-only flag is removed next.
-                System.IO.File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, exportFile, false);
+                System.IO.File.Copy(Cal2FileSystem.Instance.FACTORY_DATABASE_PATH, exportFile, true);
 
                 //移除复制新文件的只读属性
                 FileSysHelper.RemoveFileReadOnly(exportFile);
