@@ -1,3 +1,4 @@
+using Cal2.DomainModel.Common;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.Utils;
@@ -34,6 +35,20 @@ namespace Cal2.Tests.Modules
             Assert.Equal("(-50~150.5)℃", thermometer.InputSignalString);
 
             Assert.False(ImportRange(new UUT { UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS }, "0~10"));
+        }
+
+        [Fact]
+        public void AnIntervalCellWithASpaceBeforeItsUnitKeepsTheUnit()
+        {
+            UUT uut = new UUT();
+            DutPropertyInfo interval = DutPropertyInfo.Create<byte?>(() => uut.CalInterval, SetPropertyValueHelper.SetCalInterval);
+            SetPropertyValueArgs args = new SetPropertyValueArgs(uut, interval.PropertyInfo, "2 Y");
+            args.ValidateResult = new InstanceValidateResult();
+            interval.SetValue(ref args);
+
+            Assert.True(args.ValidateResult.IsValid);
+            Assert.Equal((byte?)2, uut.CalInterval);
+            Assert.Equal((byte?)CalibrationIntervalDateType.Year.ID, uut.CalIntervalDateType);
         }
     }
 }
