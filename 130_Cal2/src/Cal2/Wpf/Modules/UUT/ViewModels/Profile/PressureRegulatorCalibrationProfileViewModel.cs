@@ -382,10 +382,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 						calibrationPointInfo.SequenceNumber = sequenceNumber + 1;
 						pressureRegulatorCalibrationProfile.Points.Add(calibrationPointInfo);
 					}
-					if (!flag2)
+					if (!flag2 && pressureRegulatorCalibrationProfile.Range2 != null)
 					{
-						// The outlet point uses the Range2 unit, so it is only reached with a
-						// non-null Range2 when the low gauge is not ignored.
+						// Range2 is null when the UUT has no second input range. No rated
+						// point is added then, since there is no unit to give it.
 						CalibrationPointInfo calibrationPointInfo2 = new CalibrationPointInfo(pressureRegulatorCalibrationProfile.RatedOutletPressure, pressureRegulatorCalibrationProfile.Range2.Unit.Name);
 						int sequenceNumber2 = pressureRegulatorCalibrationProfile.Points2.OrderBy((CalibrationPointInfo p) => p.SequenceNumber).LastOrDefault()?.SequenceNumber ?? 0;
 						calibrationPointInfo2.SequenceNumber = sequenceNumber2 + 1;
