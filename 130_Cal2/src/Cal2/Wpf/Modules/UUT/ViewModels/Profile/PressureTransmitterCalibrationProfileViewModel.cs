@@ -108,7 +108,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // For a range spanning negative and positive, the negative set points are taken off
             // the count and one point is added back, e.g. 9 set points with 4 negative ones gives
             // 6.
-            if (range.RangeType == PressureRangeType.Compound)
+            if (range.RangeType == PressureRangeType.Compound
+                && (PT_Profile == null || UUT.SelectedToleranceType == AccuracyType.VerificationLevel || UUT.SelectedToleranceType == AccuracyType.FullSpan))
             {
                 //正负量程比正量程仅多一个设定点 
                 profile.SetPointNumber = profile.SetPointNumber - ((PressureCalibrationProfile)profile).NegativeSetPointNumber + 1;
