@@ -1443,6 +1443,8 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           {
               // The clone is inserted before the selected point and then selected. This needs a
               // selected point in the item's list.
+              if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
               int index = testItemVM.TestItem.Points.IndexOf(testItemVM.SelectedCalPoint);
               ThermohygroGeneralCalibrationPoint calPoint = testItemVM.SelectedCalPoint.Clone() as ThermohygroGeneralCalibrationPoint;
               testItemVM.TestItem.Points.Insert(index, calPoint);
@@ -1457,6 +1459,8 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           {
               // A point is removed only if its temperature text parses. An unparsable humidity
               // blocks removal only for humidity points.
+              if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
               double value = 0;
               if (!double.TryParse(testItemVM.SelectedCalPoint.BindingHumiditySetPoint, out value))
               {
