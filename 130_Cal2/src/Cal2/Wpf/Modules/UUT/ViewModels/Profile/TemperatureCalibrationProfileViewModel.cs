@@ -431,6 +431,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
         private void InsertTestItemSetPoint(TemperatureCalibrationItemViewModel testItemVM)
         {
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             //找到当前选择点的索引
             var index = testItemVM.TestItem.Points.IndexOf(testItemVM.SelectedCalPoint);
             var newPoint = testItemVM.SelectedCalPoint.NewCopy();
@@ -442,6 +444,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
         private void DeleteTestItemSetPoint(TemperatureCalibrationItemViewModel testItemVM)
         {
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             var index = testItemVM.TestItem.Points.IndexOf(testItemVM.SelectedCalPoint);
             // The per-point config entry is keyed by InnerID. It is dropped with the point so no
             // orphan entry is saved.
