@@ -440,6 +440,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         private void InsertTestItemSetPoint(TemperatureCalibrationItemViewModel testItemVM)
         {
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             int index;
             // The copy is inserted at the selected point's index, so it lands before the selected
             // point and becomes the selection itself.
