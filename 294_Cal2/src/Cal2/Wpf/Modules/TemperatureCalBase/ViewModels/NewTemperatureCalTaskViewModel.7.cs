@@ -32,6 +32,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         private void DeleteTestItemSetPoint(TemperatureCalibrationItemViewModel testItemVM)
         {
+            if (testItemVM == null || testItemVM.SelectedCalPoint == null) return;
+
             // While calibrating, deletion needs an explicit Yes; the 10-second countdown ends with
             // None, which is treated as a refusal.
             if (Task.Status == TemperatureCalTaskStatus.Calibrating)
