@@ -160,6 +160,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // The range, configuration, adjust type and resolution must be set before this call,
             // because it divides the points from them.
             InitNewCalibrationProfileViewModel(profile as DomainModel.Calibration.Profiles.ElectricContactPressureGaugeCalibrationProfile, profile.UUTConfiguration, UUT);     
+            if (IsResetSetPointNumber)
+                (profile as ElectricContactPressureGaugeCalibrationProfile).AutoDivideElectricContactSetPoints();
         }
 
         /// <summary>
