@@ -443,8 +443,8 @@ namespace Cal2.Device.P25
             if (args.ContainInterface(typeof(IMultimeter)))
             {
                 // For UUT type 100300, only sub-type 10030010 may use the multimeter. Any other
-                // sub-type makes the test requirements fail.
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType.UUTTypeID != 10030010)
+                // sub-type makes the test requirements fail; with no sub-type set they pass.
+                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null && args.SubUUTType.UUTTypeID != 10030010)
                 {
                     return false;
                 }
@@ -735,8 +735,9 @@ namespace Cal2.Device.P25
                 {
                     PressureRange[] ranges = ((IPressureController)this).ControllerRanges;
                     PressureRange tmpRange = null;
-                    // Expects ControllerRanges to hold at least one entry. A null array or an
-                    // empty one fails here.
+                    // A null array gives null and is retried on the next access. Expects
+                    // ControllerRanges otherwise to hold at least one entry; an empty one fails here.
+                    if (ranges == null) return null;
                     if (ranges[0] != null) tmpRange = new PressureRange(ranges[0].Down, ranges[0].Up);
                     for (int i = 1; i < ranges.Count(); i++)
                     {
