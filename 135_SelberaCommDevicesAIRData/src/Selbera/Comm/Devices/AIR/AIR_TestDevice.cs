@@ -962,9 +962,9 @@ namespace Selbera.Comm.Devices.AIR
         /// <param name="value"></param>
         public iResponse SetMove(Int32 type, Double value)
         {
-            // The value is formatted with the current culture. In cultures that use a comma as the
-            // decimal separator, a fractional value adds an extra comma into the argument list.
-            return this.OnExecuteCheckError(string.Format("VSMD:MOVE {0},{1}", type, value));
+            // The value is formatted with the invariant culture, so the decimal separator is always
+            // a point and cannot be confused with the parameter separator.
+            return this.OnExecuteCheckError(string.Format(System.Globalization.CultureInfo.InvariantCulture, "VSMD:MOVE {0},{1}", type, value));
         }
 
         /// <summary>
