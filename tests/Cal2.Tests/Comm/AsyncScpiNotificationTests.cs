@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -60,6 +61,29 @@ namespace Cal2.Tests.Comm
                 {
                     reader.Close();
                 }
+            }
+        }
+
+        [Fact]
+        public void AMoveIsSentWithADecimalPointUnderACommaCulture()
+        {
+            using (StandInInstrument instrument = StandInInstrument.Text('\r', Encoding.UTF8, request =>
+                request == "SYST:ERR?" ? "0,\"No error\"\r" : null))
+            {
+                AIRDevice reader = new AIRDevice(IPAddress.Loopback, instrument.Port);
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    reader.SetMove(0, 1.5);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    reader.Close();
+                }
+                // The type, then the angle: two parameters, the value with a decimal point.
+                Assert.Equal("VSMD:MOVE 0,1.5", instrument.TextRequests(Encoding.UTF8)[0]);
             }
         }
     }
