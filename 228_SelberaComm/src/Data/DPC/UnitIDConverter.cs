@@ -17,20 +17,21 @@ namespace Selbera.Comm.Data.DPC
         private static object _lock = new object();
 
         private static Dictionary<Unit, int> _UnitCodeDictionary_Pressure;
+        private static volatile bool _PressureReady;
         public static Dictionary<Unit, int> UnitCodeDictionary_Pressure
         {
             get
             {
                 // Double-checked lazy set-up: the outer check skips the lock once the table
                 // exists, and the inner check stops two threads from both building it.
-                if (_UnitCodeDictionary_Pressure == null)
+                if (!_PressureReady)
                 {
                     lock (_lock)
                     {
-                        if (_UnitCodeDictionary_Pressure == null)
+                        if (!_PressureReady)
                         {
-                            // The field is assigned before the entries are added, so another
-                            // thread passing the outer check can see a partly filled table.
+                            // The table counts as built only once the last entry is added, so a
+                            // thread passing the outer check never sees a partly filled table.
                             _UnitCodeDictionary_Pressure = new Dictionary<Unit, int>();
                             _UnitCodeDictionary_Pressure.Add(PressureUnit.Pa, 0);
                             _UnitCodeDictionary_Pressure.Add(PressureUnit.kPa, 1);
@@ -52,6 +53,7 @@ namespace Selbera.Comm.Data.DPC
                             // Codes run 0 to 10. Duplicate keys would make Add throw while the
                             // table is being built.
                             _UnitCodeDictionary_Pressure.Add(PressureUnit.kg_cm2, 10);
+                            _PressureReady = true;
                         }
                     }
                 }
@@ -60,15 +62,16 @@ namespace Selbera.Comm.Data.DPC
         }
 
         private static Dictionary<Unit, int> _UnitCodeDictionary_Temperature;
+        private static volatile bool _TemperatureReady;
         public static Dictionary<Unit, int> UnitCodeDictionary_Temperature
         {
             get
             {
-                if (_UnitCodeDictionary_Temperature == null)
+                if (!_TemperatureReady)
                 {
                     lock (_lock)
                     {
-                        if (_UnitCodeDictionary_Temperature == null)
+                        if (!_TemperatureReady)
                         {
                             _UnitCodeDictionary_Temperature = new Dictionary<Unit, int>();
                             // Here the order is C, F, K, which is not the K, C, F order used by
@@ -76,6 +79,7 @@ namespace Selbera.Comm.Data.DPC
                             _UnitCodeDictionary_Temperature.Add(TemperatureUnit.C, 0);
                             _UnitCodeDictionary_Temperature.Add(TemperatureUnit.F, 1);
                             _UnitCodeDictionary_Temperature.Add(TemperatureUnit.K, 2);
+                            _TemperatureReady = true;
                         }
                     }
                 }
