@@ -389,7 +389,7 @@ namespace Selbera.Comm.Devices
         {
             // The date is written as yyyy/MM/dd and then read back with the second command; only
             // the date part is compared, so any time of day is ignored.
-            string[] cmds = new string[] { "DIAGnostic:HOST MfrDate," + date.ToString("yyyy/MM/dd"), "DIAGnostic:HOST? MfrDate" };
+            string[] cmds = new string[] { "DIAGnostic:HOST MfrDate," + date.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture), "DIAGnostic:HOST? MfrDate" };
             AnalyseReturnValueHandler_Check<DateTime> analyseHandler_Check = (string[] returnValue, DateTime parameter) =>
             {
                 // Any reply to the write other than OK is treated as a failure; success is then
