@@ -158,8 +158,8 @@ namespace Cal2.Wpf.Modules.Schedules.ViewModels
                 }
                 UUTSchedule.UpdateDate = DateTime.Now;
                 IApp app = Application.Current as IApp;
-                // The logged-in user is written to CreateUser on every save, including edits.
-                UUTSchedule.CreateUser = app.LoginUser;
+                if (UUTSchedule.IsNew)
+                    UUTSchedule.CreateUser = app.LoginUser;
 
                 // Stays null only if neither DAO call returns, and is passed as the dialog result.
                 bool? flag = null;
