@@ -142,6 +142,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     this.EndPort = this.commConfig.ScanEndPort;
                     this.ChannelNumber = this.commConfig.ChannelNumber;
                     this.SelectedCommunicationMode = commConfig.CommunicationMode;
+                    this.IsBLED = this.commConfig.IsBLEDevice;
                 }
             }
             else
