@@ -545,7 +545,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         {
             try
             {
-                // The dialog edits the instance the device held before the reload from the
+                // The dialog edits the instance the device holds after the reload from the
                 // database. On OK that instance is put back on the device.
                 var oldDevice = SelectedDevice.LabDeviceInfo;
 
@@ -561,6 +561,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 
                 if (SelectedDevice.LabDeviceInfo != null)
                 {
+                    oldDevice = SelectedDevice.LabDeviceInfo;
                     var vm = new NewLabDeviceViewModelV2(oldDevice);
 
                     var result =
