@@ -37,5 +37,25 @@ namespace Cal2.Tests.Modules
             row.DueDateChangedCommand.Execute(null);
             Assert.Equal(new DateTime(2025, 1, 2), device.CalDate);
         }
+
+        [Fact]
+        public void ATypeWithNoMatchingInstrumentClearsTheInstrumentOfTheRow()
+        {
+            BatchCreateLabDeviceViewModel.DeviceTypeList = new List<DeviceType>();
+            BatchCreateLabDeviceViewModel.ManageCategoryList = new List<ReferenceCategory>();
+            BatchCreateLabDeviceViewModel.CalIntervalTypes = new List<CalibrationIntervalDateType>();
+            // No enabled instrument belongs to the type chosen below.
+            BatchCreateLabDeviceViewModel.SystemConfigurableDevice = new List<ConfigurableDevice>();
+
+            LabDevice device = new LabDevice();
+            BatchLabDeviceInput row = new BatchLabDeviceInput(device);
+            row.SelectedConfigurableDevice = new ConfigurableDevice { ID = "A1B2C3" };
+            Assert.Equal("A1B2C3", device.SystemDeviceID);
+
+            row.SelectedDeviceType = DeviceType.Multimeter;
+
+            Assert.Null(row.SelectedConfigurableDevice);
+            Assert.Null(device.SystemDeviceID);
+        }
     }
 }
