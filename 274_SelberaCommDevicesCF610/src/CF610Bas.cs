@@ -388,7 +388,7 @@ namespace Selbera.Comm.Devices.CF610
 
         public iResponse SetTemStabilityTime(double time)
         {
-            string sql = string.Format("SOURce: TEMPerature:DWELlminutes {0}", time);
+            string sql = string.Format("SOURce:TEMPerature:DWELlminutes {0}", time);
             return OnExecuteCheckError(sql);
         }
 
@@ -480,7 +480,7 @@ namespace Selbera.Comm.Devices.CF610
 
         public iResponse SetHumStabilityTime(double time)
         {
-            string sql = string.Format("SOURce: HUMidity:DWELlminutes {0}", time);
+            string sql = string.Format("SOURce:HUMidity:DWELlminutes {0}", time);
             return OnExecuteCheckError(sql);
         }
 
