@@ -432,7 +432,7 @@ namespace Selbera.Comm.Devices.CF610
         /// <returns></returns>
         public iResponse SetTemStabilityTime(double time)
         {
-            string cmd = string.Format("SOURce: TEMPerature:DWELlminutes {0}", time);
+            string cmd = string.Format("SOURce:TEMPerature:DWELlminutes {0}", time);
             return OnExecuteCheckError(cmd);
         }
 
