@@ -527,9 +527,7 @@ namespace Selbera.Comm.Devices.Cspmk
                 iResult r = Execute(new iTextCommand(cmd));
                 ir.Add(r);
                 string str = r.GetResultString().Trim();
-                // Substring throws instead of retrying when the trimmed reply is shorter than 5
-                // characters, or shorter than 9 once the prefix matches.
-                if (str.Substring(0, 5) == "当前通道:")
+                if (str.Length >= 9 && str.Substring(0, 5) == "当前通道:")
                 {
                     str = str.Substring(6, 3);
                     int result;
