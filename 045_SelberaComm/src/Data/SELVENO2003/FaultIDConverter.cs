@@ -11,6 +11,7 @@ namespace Selbera.Comm.Data.SELVENO2003
         /// 提供故障代码与其字符串对应的字典
         /// </summary>
         private static Dictionary<string, string> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
         /// <summary>
         /// Keys are the instrument's error codes as decimal strings, "1000" through "1029"; a code
         /// outside that set is not a key, so use TryGetValue rather than the indexer, which throws
@@ -22,15 +23,12 @@ namespace Selbera.Comm.Data.SELVENO2003
             {
                 // Double-checked lazy initialization: the unlocked test skips the lock once built,
                 // and the second test inside the lock stops two threads both filling the table.
-                if(_FaultDictionary == null)
+                if(!_FaultDictionaryReady)
                 {
                         lock (_lock)
                         {  
                             if(_FaultDictionary == null)
                             {
-                                // The field is assigned before the entries are added, so another
-                                // thread passing the unlocked check can see a partly filled
-                                // dictionary.
                                 _FaultDictionary = new Dictionary<string, string>();
                                 _FaultDictionary.Add("1000","接受缓冲区溢出");
                                 _FaultDictionary.Add("1001","越级操作");
@@ -62,6 +60,7 @@ namespace Selbera.Comm.Data.SELVENO2003
                                 _FaultDictionary.Add("1027","24v关断时间参数不正确");
                                 _FaultDictionary.Add("1028","标签号不对");
                                 _FaultDictionary.Add("1029","参数超长");
+                                _FaultDictionaryReady = true;
                             }
                         }
                  }
