@@ -1641,20 +1641,19 @@ namespace Selbera.Comm.Data.DPC
 		/// by callers.
 		/// </summary>
 		private static Dictionary<string, string> _FaultDictionary = null;
+		private static volatile bool _FaultDictionaryReady;
 		public static Dictionary<string, string> FaultDictionary
 		{
 			get
 			{
 				// Double-checked initialization: the dictionary is built once under the lock so
 				// concurrent first calls do not add the same keys twice, which would throw.
-				if (_FaultDictionary == null)
+				if (!_FaultDictionaryReady)
 				{
 					lock (_lock)
 					{
 						if (_FaultDictionary == null)
 						{
-							// The dictionary is assigned before its entries are added, so another
-							// thread passing the outer null check may see it only partly filled.
 							_FaultDictionary = new Dictionary<string, string>();
 							_FaultDictionary.Add("1001", "指令格式非法");
 							_FaultDictionary.Add("1002", "地址错误");
@@ -1671,6 +1670,7 @@ namespace Selbera.Comm.Data.DPC
 							_FaultDictionary.Add("1021", "已进入串口命令校准中.");
 							_FaultDictionary.Add("1022", "校准过程正在执行中");
 							_FaultDictionary.Add("1023", "校准过程没有完成");
+							_FaultDictionaryReady = true;
 						}
 					}
 				}
