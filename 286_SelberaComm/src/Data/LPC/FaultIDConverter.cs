@@ -10,11 +10,12 @@ namespace Selbera.Comm.Data.LPC
     public static class FaultIDConverter
     {
         private static Dictionary<String, String> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
         public static Dictionary<String, String> FaultDictionary
         {
             get
             {
-                if (_FaultDictionary == null)
+                if (!_FaultDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -40,6 +41,7 @@ namespace Selbera.Comm.Data.LPC
                             _FaultDictionary.Add("1021", "已进入串口命令校准中.");
                             _FaultDictionary.Add("1022", "校准过程正在执行中");
                             _FaultDictionary.Add("1023", "校准过程没有完成");
+                            _FaultDictionaryReady = true;
                         }
                     }
                 }
