@@ -13,6 +13,7 @@ namespace Selbera.Comm.Data.PACE
         private static object _lock = new object();
 
         private static Dictionary<string, string> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
 
         public static Dictionary<string, string> FaultDictionary
         {
@@ -21,15 +22,12 @@ namespace Selbera.Comm.Data.PACE
                 // Double-checked lazy initialisation: the unlocked null test skips the lock once
                 // the table exists, and the second test inside the lock stops two threads from
                 // both building it.
-                if (_FaultDictionary == null)
+                if (!_FaultDictionaryReady)
                 {
                     lock (_lock)
                     {
                         if (_FaultDictionary == null)
                         {
-                            // The table is filled before it is published, but the field is
-                            // assigned first, so another thread passing the outer check can see a
-                            // dictionary that is still being filled.
                             _FaultDictionary = new Dictionary<string, string>();
                             // Negative codes are command and parameter errors; positive codes
                             // below are the instrument's own. Add throws on a duplicate key, so a
@@ -80,6 +78,7 @@ namespace Selbera.Comm.Data.PACE
                             _FaultDictionary.Add("210", "Run out of memory handle");
                             _FaultDictionary.Add("211", "Unit not matched");
                             _FaultDictionary.Add("212", "Unit not required");
+                            _FaultDictionaryReady = true;
                         }
                     }
                 }
