@@ -12,6 +12,7 @@ namespace Selbera.Comm.Data.FlukePG7000
     #region Private Fields
 
     private static Dictionary<string, string> _FaultDictionary;
+    private static volatile bool _FaultDictionaryReady;
     private static object _lock = new object();
 
     #endregion Private Fields
@@ -25,7 +26,7 @@ namespace Selbera.Comm.Data.FlukePG7000
     {
       get
       {
-        if (_FaultDictionary == null)
+        if (!_FaultDictionaryReady)
         {
           lock (_lock)
           {
@@ -78,6 +79,7 @@ namespace Selbera.Comm.Data.FlukePG7000
               _FaultDictionary.Add("ERR #40", "Not ready");
               // Add throws on a duplicate key, so a repeated code would make this getter throw.
               _FaultDictionary.Add("ERR #41", "Measurement outside limits");
+              _FaultDictionaryReady = true;
             }
           }
         }
