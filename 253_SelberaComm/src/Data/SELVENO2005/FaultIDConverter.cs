@@ -10,13 +10,14 @@ namespace Selbera.Comm.Data.SELVENO2005
     {
         #region FaultDictionary
         private static Dictionary<string, string> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
         public static Dictionary<string, string> FaultDictionary
         {
             get
             {
                 // Checked again inside the lock so only one thread builds the table. Later reads
                 // skip the lock.
-                if (_FaultDictionary == null)
+                if (!_FaultDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -50,6 +51,7 @@ namespace Selbera.Comm.Data.SELVENO2005
                             _FaultDictionary.Add("4004", "要删除的文件不存在");
                             _FaultDictionary.Add("4005", "正在使用的文件不能被删除");
                             _FaultDictionary.Add("4006", "要读出的文件不存在");
+                            _FaultDictionaryReady = true;
 
                         }
                     }
