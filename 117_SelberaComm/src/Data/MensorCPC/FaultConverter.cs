@@ -13,6 +13,7 @@ namespace Selbera.Comm.Data.MensorCPC
         private static object _lock = new object();
 
         private static Dictionary<string, string> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
 
         public static Dictionary<string, string> FaultDictionary
         {
@@ -21,15 +22,12 @@ namespace Selbera.Comm.Data.MensorCPC
                 // Double-checked lazy initialization: the outer test skips the lock once built,
                 // and the inner test stops a second thread that waited on the lock from rebuilding
                 // the table.
-                if (_FaultDictionary == null)
+                if (!_FaultDictionaryReady)
                 {
                     lock (_lock)
                     {
                         if (_FaultDictionary == null)
                         {
-                            // The table is filled before being assigned to the field, so no other
-                            // thread ever sees a half-filled dictionary through the unlocked first
-                            // check.
                             _FaultDictionary = new Dictionary<string, string>();
                             _FaultDictionary.Add("0", "No error");
                             _FaultDictionary.Add("-101", "Undefined character");
@@ -57,6 +55,7 @@ namespace Selbera.Comm.Data.MensorCPC
                             _FaultDictionary.Add("703", "DCS still active");
                             _FaultDictionary.Add("704", "Command currently not allowed");
                             _FaultDictionary.Add("999", "General purpose error message");
+                            _FaultDictionaryReady = true;
                         }
                     }
                 }
@@ -83,12 +82,13 @@ namespace Selbera.Comm.Data.MensorCPC
         /// KeyNotFoundException on the indexer, so use TryGetValue for unknown replies.
         /// </summary>
         private static Dictionary<string, Unit> _CodeUnitDictionary;
+        private static volatile bool _CodeUnitDictionaryReady;
 
         public static Dictionary<string, Unit> CodeUnitDictionary
         {
             get
             {
-                if (_CodeUnitDictionary == null)
+                if (!_CodeUnitDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -114,6 +114,7 @@ namespace Selbera.Comm.Data.MensorCPC
                             // Code 16 and code 15 give different units, so the reverse table needs
                             // both entries to round-trip.
                             _CodeUnitDictionary.Add("16", PressureUnit.inHg);
+                            _CodeUnitDictionaryReady = true;
                         }
                     }
                 }
@@ -126,12 +127,13 @@ namespace Selbera.Comm.Data.MensorCPC
         /// and fail lookup.
         /// </summary>
         private static Dictionary<Unit, string> _UnitCodeDictionary;
+        private static volatile bool _UnitCodeDictionaryReady;
 
         public static Dictionary<Unit, string> UnitCodeDictionary
         {
             get
             {
-                if (_UnitCodeDictionary == null)
+                if (!_UnitCodeDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -155,6 +157,7 @@ namespace Selbera.Comm.Data.MensorCPC
                             _UnitCodeDictionary.Add(PressureUnit.cmHg_0C, "14");
                             _UnitCodeDictionary.Add(PressureUnit.inHg_0C, "15");
                             _UnitCodeDictionary.Add(PressureUnit.inHg, "16");
+                            _UnitCodeDictionaryReady = true;
                         }
                     }
                 }
