@@ -114,7 +114,7 @@ namespace Selbera.Comm.Data.FlukePPC4
 				// table exists. The inner check stops a second thread that waited on the lock from
 				// building it again. Without the inner check, Add would throw ArgumentException on
 				// the duplicate keys.
-				if (_FaultDictionary == null)
+				if (!_FaultDictionaryReady)
 				{
                     lock (_lock)
                     {
@@ -162,6 +162,7 @@ namespace Selbera.Comm.Data.FlukePPC4
 							_FaultDictionary.Add("ERR# 46","Argument cannot be negative");
 							_FaultDictionary.Add("ERR# 52","Command obsolete");
 							_FaultDictionary.Add("ERR# 53","Not Available");
+                            _FaultDictionaryReady = true;
                         }
                     }
 				}
@@ -172,6 +173,7 @@ namespace Selbera.Comm.Data.FlukePPC4
 		/// Stays null until the first read of FaultDictionary.
 		/// </summary>
 		private static Dictionary<string,string> _FaultDictionary=null;
+		private static volatile bool _FaultDictionaryReady;
         private static object _lock = new object();
     }
     [Serializable()]
@@ -384,7 +386,7 @@ namespace Selbera.Comm.Data.FlukePPC4
             get
             {
                 // Same lazy, locked build as FaultDictionary.
-                if (_StatIDictionary == null)
+                if (!_StatIDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -410,6 +412,7 @@ namespace Selbera.Comm.Data.FlukePPC4
                             _StatIDictionary.Add(16394, "Text queue overflow");
                             _StatIDictionary.Add(32768, "Very low pressure pulsed control is active");
                             _StatIDictionary.Add(65536, "Determining external volume");
+                            _StatIDictionaryReady = true;
                         }
                     }
                 }
@@ -417,6 +420,7 @@ namespace Selbera.Comm.Data.FlukePPC4
             }
         }
         private static Dictionary<int, string> _StatIDictionary = null;
+        private static volatile bool _StatIDictionaryReady;
         private static object _lock = new object();
     }
     [Serializable()]
@@ -506,6 +510,7 @@ namespace Selbera.Comm.Data.FlukePPC4
 	public class UnitStringConverter
 	{		
 		private static Dictionary<string,Unit> _StringUnitDictionary=null;
+		private static volatile bool _StringUnitDictionaryReady;
 		/// <summary>
 		/// Dictionary : <string,Unit>
 		/// </summary>
@@ -513,10 +518,12 @@ namespace Selbera.Comm.Data.FlukePPC4
 		{
 			get 
 			{
-				if (_StringUnitDictionary == null)
+				if (!_StringUnitDictionaryReady)
 				{
                     lock (_lock)
                     {
+                        if (_StringUnitDictionary == null)
+                        {
                         // Keys are upper case, so reply text must be upper-cased before lookup. A
                         // key added twice makes Add throw ArgumentException.
                         _StringUnitDictionary = new Dictionary<string, Unit>();
@@ -545,12 +552,15 @@ namespace Selbera.Comm.Data.FlukePPC4
                         _StringUnitDictionary.Add("INWA,60", PressureUnit.inH2O_60F);
                         _StringUnitDictionary.Add("MWA", PressureUnit.mH2O_20C);
                         _StringUnitDictionary.Add("MMWA", PressureUnit.mmH2O);
+                        _StringUnitDictionaryReady = true;
+                        }
                     }
 				}
 				return _StringUnitDictionary; 
 			}
 		}
 		private static Dictionary<Unit,string> _UnitStringDictionary=null;
+		private static volatile bool _UnitStringDictionaryReady;
 		/// <summary>
 		/// Dictionary : <Unit,string>
 		/// </summary>
@@ -558,10 +568,12 @@ namespace Selbera.Comm.Data.FlukePPC4
 		{
 			get 
 			{
-				if (_UnitStringDictionary == null)
+				if (!_UnitStringDictionaryReady)
 				{
                     lock (_lock)
                     {
+                        if (_UnitStringDictionary == null)
+                        {
                         // Holds one outgoing string per Unit and uses mixed case, unlike the
                         // upper-case keys of StringUnitDictionary. A Unit without an entry makes
                         // the indexer throw KeyNotFoundException.
@@ -583,6 +595,8 @@ namespace Selbera.Comm.Data.FlukePPC4
                         _UnitStringDictionary.Add(PressureUnit.Pa, "Pa");
                         _UnitStringDictionary.Add(PressureUnit.psi, "psi");
                         _UnitStringDictionary.Add(PressureUnit.torr, "torr");
+                        _UnitStringDictionaryReady = true;
+                        }
                     }
 				}
 				return _UnitStringDictionary; 
