@@ -17,6 +17,7 @@ namespace Selbera.Comm.Devices
     {
         private static object _lock=new object();
         private static Dictionary<string,string> _FaultDictionary;
+        private static volatile bool _FaultDictionaryReady;
         /// <summary>
         /// Built lazily with double-checked locking so concurrent first reads create the table
         /// once. Maps device fault codes to text; unknown codes still yield an error code with
@@ -25,7 +26,7 @@ namespace Selbera.Comm.Devices
         public static Dictionary<string, string> FaultDictionary
         {
             get {
-                if(_FaultDictionary==null)
+                if(!_FaultDictionaryReady)
                 {
                     lock(_lock)
                     {
@@ -33,6 +34,7 @@ namespace Selbera.Comm.Devices
                         {
                             _FaultDictionary = new Dictionary<string, string>();
                             _FaultDictionary.Add("1001", "标准器温度不在50℃±0.05℃范围内，无法获取标准值");
+                            _FaultDictionaryReady = true;
                         }
                     }
                 
