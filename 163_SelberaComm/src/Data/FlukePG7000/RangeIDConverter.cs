@@ -11,6 +11,7 @@ namespace Selbera.Comm.Data.FlukePG7000
     #region Private Fields
 
     private static Dictionary<int, PressureRange> _CodeRangeDictionary;
+    private static volatile bool _CodeRangeDictionaryReady;
     private static object _lock = new object();
 
     #endregion Private Fields
@@ -24,7 +25,7 @@ namespace Selbera.Comm.Data.FlukePG7000
     {
       get
       {
-        if (_CodeRangeDictionary == null)
+        if (!_CodeRangeDictionaryReady)
         {
           lock (_lock)
           {
@@ -44,6 +45,7 @@ namespace Selbera.Comm.Data.FlukePG7000
               // An unlisted code is not in the table and makes the indexer throw; a duplicate code
               // makes Add throw.
               _CodeRangeDictionary.Add(850, new PressureRange(50, 1750, PressureUnit.hPa));
+              _CodeRangeDictionaryReady = true;
             }
           }
         }
