@@ -9,6 +9,7 @@ namespace Selbera.Comm.Devices
   public partial class Fluke7250LP
   {
     private static Dictionary<string, string> _FaultDictionary;
+    private static volatile bool _FaultDictionaryReady;
 
     public static Dictionary<string, string> FaultDictionary
     {
@@ -16,7 +17,7 @@ namespace Selbera.Comm.Devices
       {
         // Double-checked lock so the dictionary is built only once across threads; its contents
         // are never changed after that.
-        if (_FaultDictionary == null)
+        if (!_FaultDictionaryReady)
         {
           lock (_lock)
           {
@@ -24,6 +25,7 @@ namespace Selbera.Comm.Devices
             {
               _FaultDictionary = new Dictionary<string, string>();
               _FaultDictionary.Add("1001", "标准器温度不在50℃±0.05℃范围内，无法获取标准值");
+              _FaultDictionaryReady = true;
             }
           }
         }
