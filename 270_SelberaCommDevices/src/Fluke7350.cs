@@ -1748,7 +1748,7 @@ namespace Selbera.Comm.Devices
             {
                 // Double-checked lazy creation under _lock, so the dictionary is filled only once
                 // across threads.
-                if (_FaultDictionary == null)
+                if (!_FaultDictionaryReady)
                 {
                     lock (_lock)
                     {
@@ -1757,6 +1757,7 @@ namespace Selbera.Comm.Devices
                             _FaultDictionary = new Dictionary<string, string>();
 
                             _FaultDictionary.Add("1001", "标准器温度不在50℃±0.05℃范围内，无法获取标准值");
+                            _FaultDictionaryReady = true;
                         }
                     }
                 }
@@ -1824,6 +1825,7 @@ namespace Selbera.Comm.Devices
         }
 
         static Dictionary<string, string> _FaultDictionary = null;
+        static volatile bool _FaultDictionaryReady;
 
         /// <summary>
         /// Starts as NaN. AutoControl sees NaN as non-zero, so it switches to CONTROL;
