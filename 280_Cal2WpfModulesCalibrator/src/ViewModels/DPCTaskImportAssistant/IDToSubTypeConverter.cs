@@ -18,6 +18,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
     public static class IDToSubTypeConverter
     {
         private static Dictionary<int, string> _UUTTypeDictionary = null;
+        private static volatile bool _UUTTypeDictionaryReady;
         private static Object _lock = new Object();
 
         #region DPC类下面的所有的类别
@@ -26,12 +27,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
         {
             get
             {
-                // The null check is not repeated inside the lock, so two threads arriving together
-                // can each build and assign their own dictionary.
-                if (_UUTTypeDictionary == null)
+                if (!_UUTTypeDictionaryReady)
                 {
                     lock (_lock)
                     {
+                        if (_UUTTypeDictionary == null)
+                        {
                         _UUTTypeDictionary = new Dictionary<int, string>();
                         // Keys fall into groups of sixteen per family: 0-2, 16-18, 32-35, 48-51
                         // and 64-67; LanguageChanged iterates these keys as the class list.
@@ -54,6 +55,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         _UUTTypeDictionary.Add(65, LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER"));//压力变送器
                         _UUTTypeDictionary.Add(66, LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS"));//IP转换器
                         _UUTTypeDictionary.Add(67, LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES"));//压力开关
+                        _UUTTypeDictionaryReady = true;
+                        }
                     }
                 }
                 // Later callers get the same instance, so changes to it are seen everywhere.
