@@ -1027,11 +1027,12 @@ namespace Selbera.Comm.Devices
         /// </summary>
         private static object _CurrentAccuracyLock = new object();
         private static Dictionary<CurrentAccuracy, string> _CurrentAccuracyDictionary = null;
+        private static volatile bool _CurrentAccuracyDictionaryReady;
         public static Dictionary<CurrentAccuracy, string> CurrentAccuracyDictionary
         {
             get
             {
-                if (_CurrentAccuracyDictionary == null)
+                if (!_CurrentAccuracyDictionaryReady)
                 {
                     lock (_CurrentAccuracyLock)
                     {
@@ -1049,6 +1050,7 @@ namespace Selbera.Comm.Devices
                             _CurrentAccuracyDictionary.Add(CurrentAccuracy._10mA, ".01");
                             _CurrentAccuracyDictionary.Add(CurrentAccuracy._100mA, ".1");
                             _CurrentAccuracyDictionary.Add(CurrentAccuracy._1A, "1.0");
+                            _CurrentAccuracyDictionaryReady = true;
                         }
                     }
                 }
@@ -1058,11 +1060,12 @@ namespace Selbera.Comm.Devices
 
         private static object _VoltageAccuracyLock = new object();
         private static Dictionary<VoltageAccuracy, string> _VoltageAccuracyDictionary = null;
+        private static volatile bool _VoltageAccuracyDictionaryReady;
         public static Dictionary<VoltageAccuracy, string> VoltageAccuracyDictionary
         {
             get
             {
-                if (_VoltageAccuracyDictionary == null)
+                if (!_VoltageAccuracyDictionaryReady)
                 {
                     lock (_VoltageAccuracyLock)
                     {
@@ -1075,6 +1078,7 @@ namespace Selbera.Comm.Devices
                             _VoltageAccuracyDictionary.Add(VoltageAccuracy._10V, "10");
                             _VoltageAccuracyDictionary.Add(VoltageAccuracy._100V, "100");
                             _VoltageAccuracyDictionary.Add(VoltageAccuracy._1000V, "1.0E3");
+                            _VoltageAccuracyDictionaryReady = true;
                         }
                     }
                 }
@@ -1085,11 +1089,12 @@ namespace Selbera.Comm.Devices
 
         private static object _ResistanceAccuracyLock = new object();
         private static Dictionary<ResistanceAccuracy, string> _ResistanceAccuracyDictionary = null;
+        private static volatile bool _ResistanceAccuracyDictionaryReady;
         public static Dictionary<ResistanceAccuracy, string> ResistanceAccuracyDictionary
         {
             get
             {
-                if (_ResistanceAccuracyDictionary == null)
+                if (!_ResistanceAccuracyDictionaryReady)
                 {
                     lock (_ResistanceAccuracyLock)
                     {
@@ -1106,6 +1111,7 @@ namespace Selbera.Comm.Devices
                             _ResistanceAccuracyDictionary.Add(ResistanceAccuracy._10Mohm, "1.0E7");
                             _ResistanceAccuracyDictionary.Add(ResistanceAccuracy._100Mohm, "1.0E8");
                             _ResistanceAccuracyDictionary.Add(ResistanceAccuracy._1Gohm, "1.0E9");
+                            _ResistanceAccuracyDictionaryReady = true;
                         }
                     }
                 }
