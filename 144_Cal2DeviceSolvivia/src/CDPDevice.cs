@@ -1315,14 +1315,17 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                 {
                     // Turning fast mode off stops upload and detaches the handler before dropping
                     // to 4800 baud. This keeps pushed frames from arriving during the rate change.
-                    // setting is null when not on serial, so the line that assigns its Baudrate
-                    // throws there.
+                    // setting is null when not on serial, so the baud rate is changed only on
+                    // serial.
                     this._DeviceCommInstance.EnableFiltering(OpenCloseState.Close, 0.2);
                     SerialPortCommSettings setting = ((IDevice)ISolutionDeviceInterface).CommSettings as SerialPortCommSettings;
                     ((ISolutionDevice)this).StopDataRecieve();
                     ((IDevice)this).UnRegisiterAsyncReceivedHandler();
-                    this._DeviceCommInstance.SetBaudRate(Selbera.Comm.Common.Data.DataEnumeration.BaudRateEnum.Baudrate_4800);
-                    setting.Baudrate = 4800;
+                    if (setting != null)
+                    {
+                        this._DeviceCommInstance.SetBaudRate(Selbera.Comm.Common.Data.DataEnumeration.BaudRateEnum.Baudrate_4800);
+                        setting.Baudrate = 4800;
+                    }
                     ((IDevice)this).Close();
                     ((IDisposable)this).Dispose();
                     ((IDevice)this).Open();
@@ -1480,7 +1483,7 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
             {
                 bool ret = false;
                 iResponse response = null;
-                if (response.IsCorrect)
+                if (response != null && response.IsCorrect)
                 {
                     ret = true;
                 }
