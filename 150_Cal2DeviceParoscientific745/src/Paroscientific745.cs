@@ -230,11 +230,11 @@ namespace Cal2.Device.Paroscientific745
                                     {
                                         valueField = valueField.Substring(1, valueField.Length - 1);
                                     }
-                                    // Double.Parse uses the current culture. A parse failure
+                                    // Double.Parse uses the invariant culture. A parse failure
                                     // throws into the catch below, which logs it and abandons the
                                     // rest of this chunk; that chunk's carry-over has already been
                                     // stored.
-                                    pressure.P = Double.Parse(valueField);
+                                    pressure.P = Double.Parse(valueField, System.Globalization.CultureInfo.InvariantCulture);
                                     // Every streamed sample takes the unit last chosen through
                                     // SetFastReadingMode(enable, unit), or "hPa" by default. No
                                     // unit is read from the line itself.
@@ -782,11 +782,11 @@ namespace Cal2.Device.Paroscientific745
         string _UnitName = "hPa";
 
         /// <summary>
-        /// This method takes _lock, while the receive handler fills cachePressures under _lock2.
+        /// This method takes _lock2, the same lock the receive handler holds while filling cachePressures.
         /// </summary>
         List<MetrologyBase.PressureWithTimestamp> IFastReadingPressure.GetUnreadingPressureWithTimestamp(bool isEnableTimeRandom)
         {
-            lock (_lock)
+            lock (_lock2)
             {
                 // Timestamps are spread backwards from now across the samples gathered since the
                 // previous call. After a first call, or a gap over three seconds, the window is
