@@ -1702,7 +1702,7 @@ namespace Cal2.Device.Solvivia
                                     // unit in characters 11 to 15, with spaces removed. A number
                                     // that does not parse throws, is logged by the catch below,
                                     // and the remaining frames of this read are lost.
-                                    data.P = Convert.ToDouble(item.Substring(2, 9).Replace(" ", ""));
+                                    data.P = Convert.ToDouble(item.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                     data.SUnit = item.Substring(11, 5).Replace(" ", "");
 
                                     // Infinite, NaN or unitless readings are skipped, so they
