@@ -304,10 +304,18 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // the UI responsive.
             var thread = new Thread(() =>
             {
-                var multiValue = ReadDutElectricy(); //==表示该方法是同步执行的,会在此等待
-                DispatcherInvoke(() =>
+                try
                 {
-                });
+                    var multiValue = ReadDutElectricy(); //==表示该方法是同步执行的,会在此等待
+                    DispatcherInvoke(() =>
+                    {
+                    });
+                }
+                catch (Exception ex)
+                {
+                    IsCollecting = false;
+                    Cal2Logger.Instance.Exception(ex);
+                }
             });
 
             thread.IsBackground = true;
