@@ -161,8 +161,16 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // collection time.
             Thread thread = new Thread(() =>
             {
-                //读取表头电压值
-                PhysicalQuantity value = ReadDutElectricy();
+                try
+                {
+                    //读取表头电压值
+                    PhysicalQuantity value = ReadDutElectricy();
+                }
+                catch (Exception ex)
+                {
+                    IsCollecting = false;
+                    Cal2Logger.Instance.Exception(ex);
+                }
             });
             thread.IsBackground = true;
             thread.Start();
