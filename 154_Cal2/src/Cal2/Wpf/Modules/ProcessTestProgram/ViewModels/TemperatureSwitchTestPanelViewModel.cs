@@ -298,7 +298,18 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // Only one read runs at a time. The read goes to a background thread so the UI stays
             // responsive, and its result is discarded.
             if (IsCollecting == true) return;
-            var thread = new Thread(() => { var val = ReadDutElectricy(); });
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    var val = ReadDutElectricy();
+                }
+                catch (Exception ex)
+                {
+                    IsCollecting = false;
+                    Cal2Logger.Instance.Exception(ex);
+                }
+            });
             thread.IsBackground = true;
             thread.Start();
         }
