@@ -280,6 +280,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
+                ComponentHelper = componentHelper;
             }
             StartScan();
         }
