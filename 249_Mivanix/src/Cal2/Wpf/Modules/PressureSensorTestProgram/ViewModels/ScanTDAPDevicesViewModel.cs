@@ -241,6 +241,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             catch (Exception ex)
             {
                 Logger.Instance.Exception(ex);
+                ComponentHelper = componentHelper;
             }
             // Scanning starts as soon as the dialog model is built, even when reading settings
             // failed.
