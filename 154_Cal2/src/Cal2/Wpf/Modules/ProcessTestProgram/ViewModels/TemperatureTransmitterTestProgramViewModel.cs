@@ -101,7 +101,9 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // on the meter's HART interface instead of a gear setting.
             if (tempTrans.SubUUTType.UUTTypeID == 40002020) //Hart智能表
             {
+                if (WorkingMultimeter == null) return false;
                 var temp = WorkingMultimeter.CommInstance as IHARTTransmitter;
+                if (temp == null) return false;
                 return temp.SetHartProcessDisplay(HartProcessItem.CurrentPlusPercent);
             }
             return base.SetMultimeterGear(tempTrans);
