@@ -723,9 +723,9 @@ namespace Cal2.Device.Syredex
                 try
                 {
                     _IsHandlingAsyncMessage=true;
-                    // Stays empty when nothing is available, so the '\0' check below finds no
-                    // complete frame.
-                    string str=string.Empty;
+                    // Starts from the kept tail, so when nothing is available the '\0' check
+                    // below finds no complete frame and the tail is kept.
+                    string str=MemoryStr;
                     //首先看看上一次回执的最后是否有不完整的回执，如果有用当前的接收内容补上。
                     //------------------------------------------
                     if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
