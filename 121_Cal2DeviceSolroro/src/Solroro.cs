@@ -880,9 +880,9 @@ namespace Cal2.Device.Solroro
                 {
 
                     _IsHandlingAsyncMessage = true;
-                    string s = string.Empty;
-                    // If the port has no bytes ready, s stays empty, and the else branch below
-                    // then sets MemoryStr to that empty string.
+                    string s = MemoryStr;
+                    // If the port has no bytes ready, s starts from MemoryStr, and the else branch
+                    // below keeps it.
                     if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] b;
