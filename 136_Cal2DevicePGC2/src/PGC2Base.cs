@@ -868,10 +868,9 @@ namespace Cal2.Device.PGC2
             {
                 IsHandlingAsyncMessage = true;
 
-                string response = string.Empty;
-                // When nothing is available, response stays empty and falls into the else branch
-                // below, which writes the empty string into MemoryStr and drops any partial frame
-                // held there.
+                string response = this.MemoryStr;
+                // When nothing is available, response starts from MemoryStr and falls into the
+                // else branch below, which keeps the partial frame held there.
                 if (((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                 {
                     byte[] buf = null;
