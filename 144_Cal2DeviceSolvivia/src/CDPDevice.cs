@@ -652,7 +652,7 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                 {
                     this._IsHandlingAsyncMessage = true;
 
-                    string log = string.Empty;
+                    string log = MemoryStr;
                     if (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buffer = null;
