@@ -1659,7 +1659,7 @@ namespace Cal2.Device.Solvivia
                 try
                 {
                     _IsHandlingAsyncMessage = true;
-                    string responseMsg = string.Empty;
+                    string responseMsg = MemoryStr;
                     if (((this as IDevice).DeviceCommInstance.CommInstance as IClient).Available > 0)
                     {
                         byte[] buffer = null;
@@ -1673,8 +1673,8 @@ namespace Cal2.Device.Solvivia
                         else
                         {
                             // A zero-byte read still reprocesses the leftover text. When nothing
-                            // was available, responseMsg stays empty and the branch below clears
-                            // MemoryStr.
+                            // was available, responseMsg starts from MemoryStr and the branch below
+                            // keeps it.
                             responseMsg = MemoryStr;
                         }
                     }
