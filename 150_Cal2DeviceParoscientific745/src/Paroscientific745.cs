@@ -181,7 +181,7 @@ namespace Cal2.Device.Paroscientific745
                 try
                 {
                     this._IsHandlingAsyncMessage = true;
-                    string s = string.Empty;
+                    string s = MemoryStr;
                     if (this.ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] datas = null;
