@@ -754,9 +754,9 @@ namespace Cal2.Device.QYP100WX
                 try
                 {
                     _IsHandlingAsyncMessage = true;
-                    string answer = string.Empty;
-                    // When nothing is available, answer stays empty and the code below only stores
-                    // an empty remainder.
+                    string answer = MemoryStr;
+                    // When nothing is available, answer starts from MemoryStr, so the code below
+                    // keeps the stored remainder.
                     if (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buf = null;
