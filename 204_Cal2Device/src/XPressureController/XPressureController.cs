@@ -766,10 +766,9 @@ namespace Cal2.Device.XPressureController
                 {
                     _IsHandlingAsyncMessage = true;
 
-                    var datastr = string.Empty;
-                    // When nothing is available, datastr stays empty and falls to the else branch,
-                    // which clears MemoryStr. Any partial frame held from an earlier read is lost
-                    // then.
+                    var datastr = MemoryStr;
+                    // When nothing is available, datastr starts from MemoryStr and falls to the
+                    // else branch, which keeps any partial frame held from an earlier read.
                     if (this.ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buffer = null;
