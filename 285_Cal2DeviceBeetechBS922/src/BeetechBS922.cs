@@ -547,10 +547,9 @@ namespace Cal2.Device.BeetechBS922
                 {
                     _IsHandlingAsyncMessage = true;
 
-                    string ReceiveString = String.Empty;
-                    // When nothing is available, ReceiveString stays empty. The else branch below
-                    // then sets MemoryStr to empty, which discards any partial frame that was
-                    // held.
+                    string ReceiveString = MemoryStr;
+                    // When nothing is available, ReceiveString starts from MemoryStr. The else
+                    // branch below then keeps any partial frame that was held.
                     if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] Read;
