@@ -562,10 +562,9 @@ namespace Cal2.Device.GalneTor
                 {
                     _IsHandlingAsyncMessage = true;
 
-                    string szAllData = string.Empty;
-                    // When nothing is available, szAllData stays empty and MemoryStr is
-                    // overwritten with it in the else branch below. A tail held from the previous
-                    // read is then dropped.
+                    string szAllData = MemoryStr;
+                    // When nothing is available, szAllData starts from MemoryStr, so the else
+                    // branch below keeps a tail held from the previous read.
                     if (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] bytes = null;
