@@ -1456,7 +1456,7 @@ namespace Cal2.Device.P15EX
 
                 this.IsHandlingAsyncMessage = true;
 
-                string retStr = string.Empty;
+                string retStr = this.MemoryStr;
                 if (((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
                 {
                     byte[] data = null;
