@@ -618,7 +618,7 @@ namespace Cal2.Device.XPressureGauge
                 {
                     _IsHandlingAsyncMessage = true;
 
-                    var readMsg = string.Empty;
+                    var readMsg = MemoryStr;
 
                     if ((this as IDevice).DeviceCommInstance.CommInstance.Available > 0)
                     {
