@@ -116,7 +116,7 @@ namespace Cal2.DataAccess.DataClass
                 // Follows the same client-then-global rule as GetValue with subtype, but filters
                 // on Tag in place of SubType.
                 values = ctx.SystemSets.Local.Where(t => t.ClientID == clientID && t.Type == type && t.Tag == tag).OrderBy(t => t.SortID);
-                if (values == null || ctx.SystemSets.Local.Count < 1)
+                if (values == null || !values.Any())
                 {
                     values = ctx.SystemSets.Local.Where(t => string.IsNullOrEmpty(t.ClientID) && t.Type == type && t.Tag == tag).OrderBy(t => t.SortID);
                 }
