@@ -1356,7 +1356,7 @@ namespace Cal2.DataAccess.DataClass
 
                 // This sub-query always has the CalDate condition, so WHERE is written out here
                 // instead of using StartWhere.
-                sbWhereEX.Append(string.Format(" CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
+                sbWhereEX.Append(string.Format(" CalDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  CalDate < '{1:yyyy-MM-dd HH:mm:ss}' ", begin, end));
                 if (!GlobalParamDAO.CanAccessAllCalibrationData())
                 {
                     sbWhereEX.Append(" and Verifier = '" + EscapeSql(GlobalParam.Instance.LoginUser.FullName) + "' ");
@@ -1403,7 +1403,7 @@ namespace Cal2.DataAccess.DataClass
                 // excluded.
                 if (isDateRange)
                 {
-                    builder.Append(string.Format(" and UpdateDate >= '{0}' and  UpdateDate < '{1}' ", migrationStartDate, migrationEndDate));
+                    builder.Append(string.Format(" and UpdateDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  UpdateDate < '{1:yyyy-MM-dd HH:mm:ss}' ", migrationStartDate, migrationEndDate));
                 }
 
                 // With all types selected, or a null or empty list, no type condition is added.
