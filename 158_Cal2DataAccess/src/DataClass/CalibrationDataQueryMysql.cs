@@ -1471,6 +1471,13 @@ namespace Cal2.DataAccess.DataClass
                     else
                         privateWhere.Append(" and (AuditStatus = 0 or AuditStatus is null) ");
                 }
+                if (approvalStatus != null)
+                {
+                    if (approvalStatus.Value)
+                        privateWhere.Append(" and ApprovalStatus = 1 ");
+                    else
+                        privateWhere.Append(" and (ApprovalStatus = 0 or ApprovalStatus is null) ");
+                }
 
                 // The sync flag is read from CalibrationData here, whereas the certificate search
                 // reads it from CertificateData.
