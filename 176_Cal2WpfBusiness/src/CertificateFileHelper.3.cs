@@ -536,6 +536,8 @@ namespace Cal2.Wpf.Business
                     XmlNodeList datas = sheet.ChildNodes;
                     foreach (XmlNode data in datas)
                     {
+                        if (!(data is XmlElement))
+                            continue;
                         string propertyPath = ((XmlElement)data).GetAttribute("PropertyPath");
                         NPOIValue val = new NPOIValue();
                         val.SheetName = sheetName;
