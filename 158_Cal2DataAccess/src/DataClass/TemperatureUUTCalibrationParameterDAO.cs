@@ -144,13 +144,12 @@ namespace Cal2.DataAccess.DataClass
                 }
 
                 //when the item is 'IsDefault', unset the 'IsDefault' property
-                //of the other default items with a different 'Name'
+                //of the other default items
                 if(parameter.IsDefault)
                 {
-                    // Defaults are matched on class, type, configuration and grade; entries with
-                    // the same Name as the saved one keep their flag, so several with that Name
-                    // can stay default together.
-                    var list = dbContext.TemperatureUUTCalibrationParameters.Where(t => t.UUTClassID == parameter.UUTClassID && t.UUTTypeID == parameter.UUTTypeID && t.UUTConfigurationID == parameter.UUTConfigurationID && t.UUTGradeID == parameter.UUTGradeID && t.IsDefault && t.Name != parameter.Name).ToList();
+                    // Defaults are matched on class, type, configuration and grade; only the saved
+                    // entry itself, by ParameterID, keeps its flag.
+                    var list = dbContext.TemperatureUUTCalibrationParameters.Where(t => t.UUTClassID == parameter.UUTClassID && t.UUTTypeID == parameter.UUTTypeID && t.UUTConfigurationID == parameter.UUTConfigurationID && t.UUTGradeID == parameter.UUTGradeID && t.IsDefault && t.ParameterID != parameter.ParameterID).ToList();
 
                     //check customize type
                     list = list.Where(t => t.SubTypeIDList == parameter.SubTypeIDList).ToList();
