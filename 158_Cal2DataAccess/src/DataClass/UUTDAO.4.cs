@@ -488,7 +488,7 @@ namespace Cal2.DataAccess.DataClass
                 }
                 catch (Exception)
                 {
-
+                    updateSuccess = false;
                 }
 
 
