@@ -364,11 +364,11 @@ namespace Cal2.DataAccess.DataClass
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
                 if (isTemplate)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 // Only rows whose type is known to UUTTypeHelper are shown, before the tree-node
@@ -553,11 +553,11 @@ namespace Cal2.DataAccess.DataClass
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
                 if (isTemplate)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 var uutTypeIDList2 = UUTTypeHelper.GetAllUUTTypeIDList();
@@ -952,11 +952,11 @@ namespace Cal2.DataAccess.DataClass
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
                 if (isTemplate)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 // A dutTypeID of 0 or less applies no type filter.
@@ -1435,11 +1435,11 @@ namespace Cal2.DataAccess.DataClass
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true);
                 if (searchConditions.IsTemplate == true)
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate == true);
+                    linq = linq.Where(t => t.IsTemplate == true);
                 }
                 else
                 {
-                    linq = ctx.UUTViews.Where(t => t.IsTemplate != true);
+                    linq = linq.Where(t => t.IsTemplate != true);
                 }
 
                 // Compose UUTView Date Criterias.
