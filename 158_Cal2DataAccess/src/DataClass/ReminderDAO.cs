@@ -282,7 +282,7 @@ namespace Cal2.DataAccess.DataClass
                             {
                                 if (AdvCondition.SelectedLocation != null)
                                 {
-                                    q = q.Where(t => t.ManufacturerName == AdvCondition.SelectedLocation);
+                                    q = q.Where(t => t.InstallLocation == AdvCondition.SelectedLocation);
                                 }
                             }                                                    
                         }
