@@ -90,6 +90,34 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void ARecordWithNeitherAsFoundNorAsLeftDataIsNotStoredAsPassed()
+        {
+            using (new FactoryDatabaseCopy("DataCenterRecordTests"))
+            {
+                UUTConfiguration profile = new UUTConfiguration();
+                NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
+                editor.ProfileName = "Dial gauges";
+                editor.OKCommand.Execute(null);
+
+                UUTConfiguration selected = UUTProfileDAO.GetUUTProfile(profile.ID);
+                CalibrationRecord record = new CalibrationRecord();
+                record.UUTConfiguration = selected;
+                record.JJGCalibrationMode = true;
+                record.DataSource = CalRecordDataSource.DataProgram;
+                DataProgramOf(selected).InitializeCalibrationRecord(record);
+                record.AsFoundData = null;
+                record.AsLeftData = null;
+                record.CalibrationInfo.CertificateNo = "C-0001";
+                record.CalibrationInfo.DueDate = DateTime.Today.AddYears(1);
+
+                CalibrationData stored = CalibrationDataDAO.SetCalibrationDataByCalibrationRecord(record, null);
+
+                Assert.NotEqual((int?)CalibrationRecordTestItemStatus.Pass.StatusID, stored.TestResult);
+                Assert.Null(stored.DueDate);
+            }
+        }
+
         /// <summary>The data program the Data Center locates by the profile's key.</summary>
         private static JJG52_2013_PTBDataProgramViewModel DataProgramOf(UUTConfiguration profile)
         {
