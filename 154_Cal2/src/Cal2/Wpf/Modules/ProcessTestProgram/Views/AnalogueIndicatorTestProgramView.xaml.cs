@@ -96,6 +96,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             MouseWheelEventArgs eNew = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eNew.RoutedEvent = UIElement.MouseWheelEvent;
             eNew.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eNew);
         }
 
