@@ -98,6 +98,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             MouseWheelEventArgs e1 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e1.RoutedEvent = UIElement.MouseWheelEvent;
             e1.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e1);
         }
 
