@@ -31,6 +31,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             // and scrolls.
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
