@@ -116,6 +116,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             mouseWheelEventArgs.RoutedEvent = MouseWheelEvent;
             mouseWheelEventArgs.Source = sender;
 
+            e.Handled = true;
             ((UIElement)sender).RaiseEvent(mouseWheelEventArgs);
 
         }
