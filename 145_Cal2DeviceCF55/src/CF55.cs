@@ -100,8 +100,8 @@ namespace Cal2.Device.CF55
             set { _DeviceInfo = value; }
         }
         /// <summary>
-        /// Enabled, Online, Close and Dispose all dereference the communication instance, which
-        /// exists only after a successful call into Open has created it, so they throw beforehand.
+        /// Enabled, Online and Close all dereference the communication instance, which exists
+        /// only after a successful call into Open has created it, so they throw beforehand.
         /// </summary>
         bool IDevice.Enabled
         {
