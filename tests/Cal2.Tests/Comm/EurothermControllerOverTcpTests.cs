@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Net;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices;
@@ -16,22 +15,6 @@ namespace Cal2.Tests.Comm
     public class EurothermControllerOverTcpTests
     {
         /// <summary>
-        /// The Modbus CRC-16 (polynomial 0xA001, start 0xFFFF), low byte first.
-        /// </summary>
-        private static byte[] WithCrc(params byte[] frame)
-        {
-            ushort crc = 0xFFFF;
-            foreach (byte b in frame)
-            {
-                crc ^= b;
-                for (int i = 0; i < 8; i++)
-                    crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
-            }
-            List<byte> all = new List<byte>(frame) { (byte)crc, (byte)(crc >> 8) };
-            return all.ToArray();
-        }
-
-        /// <summary>
         /// Reads answer the set point (register 2) with 1000, the unit (516) with 1 (F) and
         /// every other register with 1; writes are echoed, or refused when
         /// <paramref name="refuseSetPoint"/> and the write is to register 2.
@@ -43,10 +26,10 @@ namespace Cal2.Tests.Comm
                 int register = (request[2] << 8) | request[3];
                 if (request[1] == 0x10)
                     return refuseSetPoint && register == 2
-                        ? WithCrc(request[0], 0x90, 0x02)
-                        : WithCrc(request[0], 0x10, request[2], request[3], request[4], request[5]);
+                        ? ModbusDeviceOverTcpTests.WithCrc(request[0], 0x90, 0x02)
+                        : ModbusDeviceOverTcpTests.WithCrc(request[0], 0x10, request[2], request[3], request[4], request[5]);
                 int value = register == 2 ? 1000 : 1;
-                return WithCrc(request[0], 0x03, 2, (byte)(value >> 8), (byte)value);
+                return ModbusDeviceOverTcpTests.WithCrc(request[0], 0x03, 2, (byte)(value >> 8), (byte)value);
             });
         }
 

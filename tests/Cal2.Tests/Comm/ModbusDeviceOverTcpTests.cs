@@ -20,7 +20,7 @@ namespace Cal2.Tests.Comm
         /// <summary>
         /// The Modbus CRC-16 (polynomial 0xA001, start 0xFFFF), low byte first.
         /// </summary>
-        private static byte[] WithCrc(params byte[] frame)
+        internal static byte[] WithCrc(params byte[] frame)
         {
             ushort crc = 0xFFFF;
             foreach (byte b in frame)
