@@ -1729,7 +1729,7 @@ namespace Cal2.DataAccess.DataClass
 
                 sqlWhere.Append(string.Format(" and DataID IN(select DataID from CalibrationData {0} WHERE  {1}) ", dataRecordHint, sqlDataRecordQueryWhere));
 
-                whereIdSql.Append("select DataID from CalibrationData  " + dataRecordQueryHint + " ");
+                whereIdSql.Append("select TOP 100 PERCENT DataID from CalibrationData  " + dataRecordQueryHint + " ");
                 whereIdSql.Append(sqlWhere);
 
                 whereIdSql.Append(" ORDER BY  CreateDate DESC,DataNumber DESC ");
