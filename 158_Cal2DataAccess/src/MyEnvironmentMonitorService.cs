@@ -523,6 +523,7 @@ namespace Cal2.DataAccess
                     }
                     catch
                     {
+                        environmentDeviceInfo.CollectFailedCount++;
                         environmentDeviceInfo.RealTemperature = Temperature.Empty;
                         environmentDeviceInfo.RealHumidity = Humidity.Empty;
                         environmentDeviceInfo.RealBarometricPressure = Pressure.Empty;
@@ -616,6 +617,7 @@ namespace Cal2.DataAccess
                     return Pressure.Empty;
 
                 Pressure result = Pressure.Empty;
+                int foundCount = 0;
                 for (int i = 0; i < gBarometricPressureDeviceIDList.Count; i++)
                 {
                     var liveData = LiveData.FirstOrDefault(t => t.DeviceID == gBarometricPressureDeviceIDList[i]);
@@ -625,15 +627,15 @@ namespace Cal2.DataAccess
                     // Values are added in the unit of the first device found. The result uses that
                     // unit.
                     var pressure = new Pressure(liveData.BarometricPressureValue, PressureUnit.Parse(liveData.BarometricPressureUnit));
+                    foundCount++;
                     if (result.IsEmpty())
                         result = pressure;
                     else result = (Pressure)(result + pressure);
                 }
 
-                // Divides by the number of configured device IDs, not by how many were found in
-                // LiveData. Example: two IDs, one found at 1013 hPa, gives 506.5. None found
-                // divides an empty pressure.
-                return new Pressure(result.Value / gBarometricPressureDeviceIDList.Count, result.Unit);
+                // Divides by how many configured device IDs were found in LiveData. Example: two
+                // IDs, one found at 1013 hPa, gives 1013. None found divides an empty pressure.
+                return new Pressure(result.Value / Math.Max(foundCount, 1), result.Unit);
             }
         }
 
@@ -719,6 +721,7 @@ namespace Cal2.DataAccess
 
                 Temperature resultTemperature = Temperature.Empty;
                 Humidity resultHumidity = Humidity.Empty;
+                int foundCount = 0;
                 for (int i = 0; i < gTemperatureHumidityDeviceIDList.Count; i++)
                 {
                     var liveData = LiveData.FirstOrDefault(t => t.DeviceID == gTemperatureHumidityDeviceIDList[i]);
@@ -726,6 +729,7 @@ namespace Cal2.DataAccess
                         continue;
 
                     var t1 = new Temperature(liveData.Temperature, TemperatureUnit.Parse(liveData.TempertureUnit));
+                    foundCount++;
                     if (resultTemperature.IsEmpty())
                         resultTemperature = t1;
                     else resultTemperature = (Temperature)(resultTemperature + t1);
@@ -737,10 +741,10 @@ namespace Cal2.DataAccess
                 }
 
                 if (!resultTemperature.IsEmpty())
-                    temperature = new Temperature(resultTemperature.Value / gTemperatureHumidityDeviceIDList.Count, resultTemperature.Unit);
+                    temperature = new Temperature(resultTemperature.Value / foundCount, resultTemperature.Unit);
 
                 if (!resultHumidity.IsEmpty())
-                    humidity = new Humidity(resultHumidity.Value / gTemperatureHumidityDeviceIDList.Count);
+                    humidity = new Humidity(resultHumidity.Value / foundCount);
 
                 return true;
             }
@@ -943,9 +947,9 @@ namespace Cal2.DataAccess
         /// <returns></returns>
         public bool IsOverHumidityAlarmRange()
         {
-            // The humidity alarm is turned on and off by the temperature alarm switch here. The
+            // The humidity alarm is turned on and off by the humidity alarm switch here. The
             // called checks then also require EnableMyHumidityAlarm.
-            if (!GlobalParam.Instance.MyEnvironmentMonitorParameter.EnableMyTemperatureAlarm || !IsValidEnvironmentData)
+            if (!GlobalParam.Instance.MyEnvironmentMonitorParameter.EnableMyHumidityAlarm || !IsValidEnvironmentData)
                 return false;
 
             Temperature currTemperature;
@@ -967,9 +971,8 @@ namespace Cal2.DataAccess
 
         public bool IsOverHumidityAlarmRange(string deviceID)
         {
-            // Gated by the temperature alarm switch as well as, inside the called checks, by the
-            // humidity switch.
-            if (!GlobalParam.Instance.MyEnvironmentMonitorParameter.EnableMyTemperatureAlarm || !IsValidEnvironmentData)
+            // Gated by the humidity alarm switch here as well as inside the called checks.
+            if (!GlobalParam.Instance.MyEnvironmentMonitorParameter.EnableMyHumidityAlarm || !IsValidEnvironmentData)
                 return false;
 
             if (IsLessThanDownLimitHumidity(deviceID))
