@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.Xml.Serialization;
 using Cal2.Windows.Mvvm;
 using Cal2.ServiceRef.BaseServiceReference;
@@ -81,7 +82,14 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Catalog)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                    return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3}", DataSource, Catalog, UserID, Password);
+                {
+                    var builder = new DbConnectionStringBuilder();
+                    builder["Data Source"] = DataSource;
+                    builder["Initial Catalog"] = Catalog;
+                    builder["User ID"] = UserID;
+                    builder["Password"] = Password;
+                    return builder.ConnectionString;
+                }
                 else
                     return string.Empty;
             }
