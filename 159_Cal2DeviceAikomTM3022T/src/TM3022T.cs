@@ -272,7 +272,7 @@ namespace Cal2.Device.AikomTM3022T
                     return true;
                 }
                 else
-                    return _DeviceCommInstance.Connected;
+                    return _DeviceCommInstance != null && _DeviceCommInstance.Connected;
             }
         }
         private bool _Enabled;
