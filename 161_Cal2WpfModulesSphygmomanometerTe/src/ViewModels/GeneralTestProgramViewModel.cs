@@ -290,10 +290,10 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                             if (ProgramStatus == TestProgramStatus.Pausing)
                             {
                                 // A pause here steps pointIndex back by one so the increment at
-                                // the top of the loop lands on the same set point again. Only
-                                // pointIndex is stepped back; calibratedPointCount still advances
-                                // for this pass.
+                                // the top of the loop lands on the same set point again. Both
+                                // counters step back, so this pass is not used up.
                                 pointIndex--; //为了能够平衡上次暂停点，因为在循环开始时变量PointIndex会增加，所以在这里要先减一，保证逻辑正确
+                                calibratedPointCount--;
                                 continue;//继续控压平衡数据，待所有点都校准完成后生产result
                             }
                             else if (ProgramStatus == TestProgramStatus.Stopping)
@@ -977,6 +977,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                     Thread.Sleep(100);
                     // NewTimerWindow marshals to the dispatcher and blocks in ShowDialog, so it
                     // runs on its own thread to keep this loop polling.
+                    Volatile.Write(ref skpv, null);
                     Thread task = new Thread(NewTimerWindow);
                     task.Start();
                     //跟续等待控压完成
@@ -1054,7 +1055,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                             }
                         }
                         //残压计时面板结束维压后退出
-                    } while (skpv.IsKeepPressure);
+                    } while (IsKeepPressureViewPending());
                     #endregion
                 }
                 else
@@ -1080,10 +1081,17 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
             {
                 // Created on the dispatcher thread. skpv stays null until this runs, and the hold
                 // loop reads it.
-                skpv = new Cal2.Wpf.Modules.SphygmomanometerTestProgram.Views.SphygmomanometerKeepPressureView();
-                skpv.countSecond = ((SphygmomanometerCalibrationProfile)CalibrationProfile).KeepDuration;
-                skpv.ShowDialog();
+                var view = new Cal2.Wpf.Modules.SphygmomanometerTestProgram.Views.SphygmomanometerKeepPressureView();
+                view.countSecond = ((SphygmomanometerCalibrationProfile)CalibrationProfile).KeepDuration;
+                Volatile.Write(ref skpv, view);
+                view.ShowDialog();
             });
+        }
+
+        private bool IsKeepPressureViewPending()
+        {
+            var view = Volatile.Read(ref skpv);
+            return view == null || view.IsKeepPressure;
         }
     }
 }
