@@ -28,6 +28,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.Views
             DispatcherTimer disTimer = new DispatcherTimer();
             disTimer.Interval = new TimeSpan(0, 0, 0, 1);
             disTimer.Tick += new EventHandler(disTimer_Tick);
+            this.Closed += (s, args) => disTimer.Stop();
             disTimer.Start();
         }
 
