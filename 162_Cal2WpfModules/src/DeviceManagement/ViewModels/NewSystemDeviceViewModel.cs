@@ -285,9 +285,17 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                 if (deviceAssembly == null)
                     return;
 
-                // GetTypes throws if some types in the library cannot be loaded; that exception is
-                // not caught here.
-                Type[] allTypes = deviceAssembly.GetTypes();
+                // GetTypes throws if some types in the library cannot be loaded; the action then
+                // ends silently.
+                Type[] allTypes;
+                try
+                {
+                    allTypes = deviceAssembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException)
+                {
+                    return;
+                }
                 Dictionary<string, Type> deviceTypeDites = new Dictionary<string, Type>();
                 for (int j = 0; j < allTypes.Length; j++)
                 {
