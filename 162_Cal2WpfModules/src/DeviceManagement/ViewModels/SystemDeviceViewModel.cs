@@ -98,14 +98,17 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
 
         public void RefreshCalibrationDevices()
         {
-            // The load runs off the UI thread. DeviceList and its view are set from that thread,
-            // so binding has to tolerate cross-thread property changes.
+            // The load runs off the UI thread. DeviceList and its view are set on the UI
+            // dispatcher once the load completes.
             Thread refreshThread = new Thread(() =>
             {
                 try
                 {
                     this.IsWaittingStatus = true;
-                    DeviceList = DeviceDAO.GetSystemDevices();
+                    var devices = DeviceDAO.GetSystemDevices();
+                    DispatcherInvoke(() =>
+                    {
+                    DeviceList = devices;
                     var collView = CollectionViewSource.GetDefaultView(DeviceList);
                     collView.GroupDescriptions.Clear();
                     // Groups by device type name. Within the groups, rows are sorted by type ID
@@ -118,6 +121,7 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                     // lost.
                     if (DeviceList != null && DeviceList.Count > 0)
                         SelectedDevice = DeviceList[0];
+                    });
                 }
                 catch (Exception e)
                 {
