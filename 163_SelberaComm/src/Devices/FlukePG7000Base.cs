@@ -1,6 +1,7 @@
 #region reference namespaces
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.IO.Ports;
 using System.Threading;
@@ -162,7 +163,7 @@ namespace Selbera.Comm.Devices
             Thread.Sleep(500);
             // The device takes unit and type as one token, for example "kPa" plus "G". The type is
             // read first so that it is sent back unchanged and only the unit changes.
-            return OnExecute(handler, "UNIT=" + unit.ToString() + current_type.Result.ToString(), unit);
+            return OnExecute(handler, "UNIT=" + unit.ToString() + GetPressureTypeCode(current_type.Result), unit);
         }
 
         #endregion
@@ -187,7 +188,7 @@ namespace Selbera.Comm.Devices
             Thread.Sleep(500);
             // This mirrors SetPressureUnit. The current unit is read first and sent back with the
             // new type, so only the type changes.
-            return OnExecute(handler, "UNIT=" + current_unit.Result.ToString() + type.ToString(), type);
+            return OnExecute(handler, "UNIT=" + current_unit.Result.ToString() + GetPressureTypeCode(type), type);
 
         }
 
@@ -281,7 +282,7 @@ namespace Selbera.Comm.Devices
 
             AnalyseReturnValueHandler_Fluke_Check<Pressure> handler = new AnalyseReturnValueHandler_Fluke_Check<Pressure>(MyDev___Handle_GetTargetPressure);
             Thread.Sleep(500);
-            r = OnExecute(handler, "PS=" + p.Value.ToString(), p);
+            r = OnExecute(handler, "PS=" + p.Value.ToString(CultureInfo.InvariantCulture), p);
             allResults.AddRange(r.Content);
 
             // The outcome of the set point is kept here because r is reused by the restore step
@@ -501,7 +502,7 @@ namespace Selbera.Comm.Devices
             Thread.Sleep(500);
             // The expected echo has a space between unit and type, for example "kPa G". It is
             // compared case-insensitively against the whole reply.
-            return OnExecute(handler, "UNIT=" + unit.ToString() + type.ToString(), unit.ToString() + " " + type.ToString());
+            return OnExecute(handler, "UNIT=" + unit.ToString() + GetPressureTypeCode(type), unit.ToString() + " " + GetPressureTypeCode(type));
         }
 
         public iResponse<MeasurementMode> GetMeasurementMode()
@@ -554,7 +555,7 @@ namespace Selbera.Comm.Devices
             List<iResult> allResults = new List<iResult>();
             AnalyseReturnValueHandler_Fluke_Check<Pressure> handler = new AnalyseReturnValueHandler_Fluke_Check<Pressure>(MyDev___Handle_SetTargetPressure_ACal);
             Thread.Sleep(500);
-            iResponse r = OnExecute(handler, "PS=" + p.Value.ToString(), p);
+            iResponse r = OnExecute(handler, "PS=" + p.Value.ToString(CultureInfo.InvariantCulture), p);
             allResults.AddRange(r.Content);
 
             bool result = r.IsCorrect;
@@ -644,6 +645,17 @@ namespace Selbera.Comm.Devices
                 return true;
             else
                 return false;
+        }
+
+        private static string GetPressureTypeCode(PressureType type)
+        {
+            if (type == PressureType.Gauge)
+                return "G";
+            if (type == PressureType.Absolute)
+                return "A";
+            if (type == PressureType.Differential)
+                return "D";
+            return type.ToString();
         }
 
         public override void Initialize()
@@ -953,10 +965,8 @@ namespace Selbera.Comm.Devices
                     return false;
                 }
 
-                // This compares the letter with the enum name, so it only matches when
-                // parameter.ToString() is a single uppercase letter that equals the reply
-                // character.
-                if (sTmp.ToUpper() == parameter.ToString())
+                // This compares the letter with the one-letter type code of parameter.
+                if (sTmp.ToUpper() == GetPressureTypeCode(parameter))
                 {
                     errorCode = iErrorCode.Empty;
                     return true;
@@ -1100,7 +1110,7 @@ namespace Selbera.Comm.Devices
                         errorCode = iErrorCode.Fault5000;
                         return false;
                     }
-                    else if (Math.Abs(parameter.Value - value) / parameter.Value < 0.01 && parameter.Unit == unit)
+                    else if (Math.Abs(parameter.Value - value) <= Math.Abs(parameter.Value) * 0.01 && parameter.Unit == unit)
                     {
                         errorCode = iErrorCode.Empty;
                         return true;
@@ -1485,7 +1495,7 @@ namespace Selbera.Comm.Devices
                         errorCode = iErrorCode.Fault5000;
                         return false;
                     }
-                    else if (Math.Abs(parameter.Value - value) / parameter.Value < 0.01 && parameter.Unit == unit)
+                    else if (Math.Abs(parameter.Value - value) <= Math.Abs(parameter.Value) * 0.01 && parameter.Unit == unit)
                     {
                         errorCode = iErrorCode.Empty;
                         return true;
