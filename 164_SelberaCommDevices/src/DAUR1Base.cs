@@ -434,7 +434,7 @@ namespace Selbera.Comm.Devices
         {
             DataBlockType blockType = DataBlockType.None;
             List<ADataBlock> dataBlocks = new List<ADataBlock>();
-            var isSuccess = false;
+            var isSuccess = true;
             var results = new List<iResult>();
             var errcode = iErrorCode.Empty;
             AnalyseReturnValueHandler_Byte<byte[]> analyseHandler = (byte[] returnvalue, out byte[] result) =>
@@ -478,6 +478,8 @@ namespace Selbera.Comm.Devices
                     contents[5] = (byte)(sendLen >> 8);
                     contents[6] = (byte)(sendLen);
                     var ret = base.OnExecute<byte[]>(analyseHandler, _address, _control, 0x4A, contents);
+                    if (ret != null)
+                        results.AddRange(ret.Content);
                     if (ret != null && ret.IsCorrect)
                     {
                         // Each reply is copied at the running index, so chunk replies must come
@@ -493,6 +495,9 @@ namespace Selbera.Comm.Devices
                     }
                     else
                     {
+                        isSuccess = false;
+                        if (ret != null)
+                            errcode = ret.ErrorCode;
                         break;
                     }
                 }
