@@ -64,12 +64,13 @@ namespace Selbera.Comm.Devices
 
               
                 int index = (att as DataBlockAttribute).Index;
-                // An index at or below the current count is inserted at position index-1, and a
-                // higher one is appended. For indices met in the order 3, 1, 2 the list goes [3],
+                // Each property is inserted before the first one with a higher index, and appended
+                // when none is higher. For indices met in the order 3, 1, 2 the list goes [3],
                 // then [1,3], then [1,2,3].
-                if (index <= list.Count)
+                int pos = list.FindIndex(p => (p.GetCustomAttributes(typeof(DataBlockAttribute), true).FirstOrDefault() as DataBlockAttribute).Index > index);
+                if (pos >= 0)
                 {
-                    list.Insert(index - 1, pro);
+                    list.Insert(pos, pro);
                 }
                 else
                 {
@@ -193,7 +194,7 @@ namespace Selbera.Comm.Devices
                         break;
                 }
             }
-            catch { }
+            catch { throw; }
 
             return value;
         }
@@ -275,13 +276,13 @@ namespace Selbera.Comm.Devices
 
             Array arrayValue = Array.CreateInstance(elementType, capacity);
 
-            int element_len = 0;
+            int element_len = len / capacity;
             int index = 0;
 
             while (capacity-- > 0)
             {
-                // Each element is read at its type's natural size. Strings get the length left
-                // over from the previous element, which starts at 0.
+                // Each element is read at its type's natural size. Strings get an equal share of
+                // the declared length.
                 object elementValue = GetSimpleTypeValue(typename, data, position, ref element_len);
                 position += element_len;
                 arrayValue.SetValue(elementValue, index++);
