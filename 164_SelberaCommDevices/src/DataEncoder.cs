@@ -61,8 +61,8 @@ namespace Selbera.Comm.Devices
                     continue;
 
                 int index = (att as DataBlockAttribute).Index;
-                // This uses the same insertion rule as the decoder, so both sides put fields in
-                // the same order.
+                // The list is sorted by index before it is returned, so fields are encoded in
+                // index order.
                 if (index <= list.Count)
                 {
                     list.Insert(index - 1, pro);
@@ -73,7 +73,7 @@ namespace Selbera.Comm.Devices
                 }
             }
 
-            return list;
+            return list.OrderBy(p => ((DataBlockAttribute)p.GetCustomAttributes(typeof(DataBlockAttribute), true).First()).Index).ToList();
         }
 
         /// <summary>
