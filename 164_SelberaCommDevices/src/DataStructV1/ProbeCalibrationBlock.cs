@@ -34,7 +34,7 @@ namespace Selbera.Comm.Devices.DataStructV1
         /// <summary>
         /// 校准数据
         /// </summary>
-        [VariableClassBlock(5, "GetCalibrationType")]
+        [VariableClassBlock(6, "GetCalibrationType")]
         public ACalibration CalibrationData
         { get; set; }
         /// <summary>
