@@ -29,8 +29,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             base.Convert(uutInfo, p);
 
             p.Shotpin = pInfo.StopPin;
-            // The estimated accuracy always comes from the global default, not from the record.
-            p.EstimatedAccuracy = GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy;
+            // The estimated accuracy comes from the record.
+            p.EstimatedAccuracy = pInfo.EstimatedAccuracy;
 
             return p;
         }
