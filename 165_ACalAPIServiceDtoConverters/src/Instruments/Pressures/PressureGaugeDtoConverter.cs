@@ -33,10 +33,9 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             base.Convert(uutInfo,dtoIns);
 
             dtoIns.Shotpin = acalIns.StopPin;
-            // The estimated accuracy sent is always the global default, not the value stored on
-            // the instrument, while the incoming direction copies the service's value onto the
-            // instrument.
-            dtoIns.EstimatedAccuracy=GlobalParam.Instance.LocomotivePressureGauge.DefaultEstimatedAccuracy;
+            // The estimated accuracy sent is the value stored on the instrument, and the incoming
+            // direction copies the service's value onto the instrument.
+            dtoIns.EstimatedAccuracy=acalIns.EstimatedAccuracy;
 
             // Sub-type IDs other than the double-pipe one, including unknown ones, are sent as a
             // general gauge.
@@ -339,10 +338,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             Sphygmomanometer dtoIns = new Sphygmomanometer();
             base.Convert(uutInfo, dtoIns);
             //设置血压计类型，普通还是儿童
-            switch (acalIns.UUTType.UUTTypeID)
+            switch (acalIns.SubUUTType.UUTTypeID)
             {
-                // Sub-type selection reads UUTType here, whereas the incoming direction writes
-                // SubUUTType. Any unknown ID is sent as Common.
+                // Sub-type selection reads SubUUTType here, which the incoming direction writes.
+                // Any unknown ID is sent as Common.
                 case 10080001:
                     dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureMeter;
                     break;
