@@ -331,8 +331,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             // The unit is parsed before the emptiness check, so Unit is set even when Range is
             // left unset.
-            var u = Unit.Parse(acalProfile.Range.Unit.Name);
-            if (!acalProfile.Range.IsEmpty())
+            var u = acalProfile.Range == null ? default(Unit) : Unit.Parse(acalProfile.Range.Unit.Name);
+            if (acalProfile.Range != null && !acalProfile.Range.IsEmpty())
                 DtoProfile.Range = new PhysicalQuantityRange(acalProfile.Range.Down.P, acalProfile.Range.Up.P, u);
 
             DtoProfile.Cycles = acalProfile.Cycles;
@@ -357,8 +357,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             // The unit is parsed before the emptiness check, so Unit2 is filled even for an empty
             // Range2.
-            var u2 = Unit.Parse(acalProfile.Range2.Unit.Name);
-            if (!acalProfile.Range2.IsEmpty())
+            var u2 = acalProfile.Range2 == null ? default(Unit) : Unit.Parse(acalProfile.Range2.Unit.Name);
+            if (acalProfile.Range2 != null && !acalProfile.Range2.IsEmpty())
             {
                 DtoProfile.Range2 = new PhysicalQuantityRange(acalProfile.Range2.Down.P, acalProfile.Range2.Up.P, u2);
             }
