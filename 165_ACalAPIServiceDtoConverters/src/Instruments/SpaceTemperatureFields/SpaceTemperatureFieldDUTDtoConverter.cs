@@ -107,16 +107,16 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                     }
                     return true;
                 });
-                // With several matches the first in load order wins; with none, the first model of
-                // all is used, so a name not found still gives a model.
+                // With several matches an exact name match wins, else the first in load order; with
+                // none, no model is set.
                 if (matchList.Count > 0)
-                    acalProfile.TempFieldModel = matchList.FirstOrDefault();
+                    acalProfile.TempFieldModel = matchList.FirstOrDefault(m => m.Name == dtoProfile.FieldModel) ?? matchList.FirstOrDefault();
                 else
-                    acalProfile.TempFieldModel = fieldModels.FirstOrDefault();
+                    acalProfile.TempFieldModel = null;
 
-                // Reading the ID throws when the model list is empty, since FirstOrDefault then
-                // gives null.
-                acalProfile.TempFieldModelID = acalProfile.TempFieldModel.ID;
+                // The ID is only read when a model was found.
+                if (null != acalProfile.TempFieldModel)
+                    acalProfile.TempFieldModelID = acalProfile.TempFieldModel.ID;
             }
 
             // A null set-point list leaves Points untouched, which differs from an empty list,
