@@ -120,8 +120,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             if (acalProfile.IsCheckSwitchValue)
             {
 
-                // Unlike the recorder converter, SetPointNumber is not copied back here, so it
-                // keeps the new profile's default.
+                // As in the recorder converter, SetPointNumber is copied back from the DTO.
+                acalProfile.SetPointNumber = dtoProfile.SetpointCount;
                 acalProfile.SwitchCycle = dtoProfile.SwitchCycles;
                 acalProfile.TabSelectedIndex = 0;
                 int index = 1;
