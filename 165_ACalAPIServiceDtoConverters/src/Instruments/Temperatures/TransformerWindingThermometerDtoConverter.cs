@@ -40,7 +40,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 targetUut.SignalInfo = new Selbera.ACal.Dto.Instruments.Temperatures.Data.TeletransmissionSignalInfo();
                 // The domain signal type is matched on its numeric ID: 10 is Thermometer, 20 is
-                // RTD and 30 is Transmitter. Any other ID is sent as Thermometer.
+                // RTD and 30 is Transmitter. Multiplexed is sent as Multiplexed, and any other ID
+                // as Thermometer.
                 switch (temperatureUut.SignalInfo.SignalType.ID)
                 {
                     case 10:
@@ -53,7 +54,9 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                         targetUut.SignalInfo.SignalType = Selbera.ACal.Dto.Instruments.Temperatures.Data.TeletransmissionSignalType.Transmitter;
                         break;
                     default:
-                        targetUut.SignalInfo.SignalType = Selbera.ACal.Dto.Instruments.Temperatures.Data.TeletransmissionSignalType.Thermometer;
+                        targetUut.SignalInfo.SignalType = temperatureUut.SignalInfo.SignalType == Cal2.MetrologyBase.Temperatures.TeletransmissionSignalType.Multiplexed
+                            ? Selbera.ACal.Dto.Instruments.Temperatures.Data.TeletransmissionSignalType.Multiplexed
+                            : Selbera.ACal.Dto.Instruments.Temperatures.Data.TeletransmissionSignalType.Thermometer;
                         break;
                 }
                 TemperatureSensorGraduation temperatureSensorGraduationUUTType;
