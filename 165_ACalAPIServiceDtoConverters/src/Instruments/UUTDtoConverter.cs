@@ -481,7 +481,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                         dtoData.FullSpanAndReadingTolerance acc_item = new dtoData.FullSpanAndReadingTolerance();
                         // Unit.Parse receives each segment's unit text as stored. FixedValue
                         // becomes the constant term, and the reverse conversion writes that term
-                        // back as 0.
+                        // back as FixedValue.
                         acc_item.Range = new PhysicalQuantityRange(item.RangeMin, item.RangeMax, Unit.Parse(item.Unit));
                         acc_item.FullSpan = item.PercentRange;
                         acc_item.Reading = item.PercentReading;
@@ -711,14 +711,16 @@ namespace ACalAPIService.DtoConverters.Instruments
             acalIns.DueDate = dtoIns.DueDate;
             acalIns.CalFee = dtoIns.CalFee;
 
-            // Likewise, a failed profile conversion leaves the previous DUTProfile untouched.
+            // A failed profile conversion is logged and rethrown.
             try
             {
                 var convertProfile = ConvertProfile(dtoIns.TestProfile);
                 acalIns.DUTProfile = convertProfile;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Cal2Logger.Instance.Exception(ex);
+                throw;
             }
 
             var isEnableExtendField = false;
@@ -792,7 +794,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                             continue;
 
                         acc.SegmentAccuracy.AccuracyItems.Add(new SegmentAccuracyItem(item.Range.LowerValue, item.Range.UpperValue,
-                            item.Reading, item.FullSpan, 0, item.Range.Unit.Display));
+                            item.Reading, item.FullSpan, item.Constant, item.Range.Unit.Display));
                     }
                 }
             }
