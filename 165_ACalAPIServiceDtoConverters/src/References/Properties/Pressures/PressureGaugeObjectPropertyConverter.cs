@@ -89,14 +89,14 @@ namespace ACalAPIService.DtoConverters.References.Properties.Pressures
             {
                 foreach (var t in temps)
                 {
-                    // Rows with an empty range are skipped. Constant is not carried back. Zero
-                    // goes in its place, after reading and full span.
+                    // Rows with an empty range are skipped. Constant is carried back as the
+                    // fixed value, after reading and full span.
                     if (t.Range.IsEmpty())
                     {
                         //若数量级为空，则不解析
                     }
                     else
-                        mx.AccuracyItems.Add(new Cal2.MetrologyBase.SegmentAccuracyItem(t.Range.LowerValue, t.Range.UpperValue, t.Reading, t.FullSpan, 0, t.Range.Unit.Display));
+                        mx.AccuracyItems.Add(new Cal2.MetrologyBase.SegmentAccuracyItem(t.Range.LowerValue, t.Range.UpperValue, t.Reading, t.FullSpan, t.Constant, t.Range.Unit.Display));
                 }
             }
 
