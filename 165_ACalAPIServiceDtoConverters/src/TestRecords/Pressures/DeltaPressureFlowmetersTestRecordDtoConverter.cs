@@ -94,10 +94,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     spResult.SetPoint = spData.SetPoint;
                     for (int j = 0; j < cycles; j++)
                     {
-                        // Cycle readings are read at i * cycles + j, so the list of set point i
-                        // must hold at least (i + 1) * cycles items; with 2 cycles, set point 3
-                        // reads indexes 6 and 7.
-                        var index = i * cycles + j;
+                        // Cycle readings are read at j, so the list of each set point must hold
+                        // at least cycles items.
+                        var index = j;
                         cycleData = spData.SetPointDataList[index];
 
                         spCycleResult = new DeltaPressureFlowmeterSingleCycleSetPointData();
