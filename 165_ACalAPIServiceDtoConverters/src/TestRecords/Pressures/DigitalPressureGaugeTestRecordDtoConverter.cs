@@ -142,9 +142,8 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     {
                         var setPointdata = new RoundTripDigitalPressureGaugeSetPointData();
                         setPointdata.TestData = acalData;
-                        // The cycle index is copied as shown in the report, not shifted back by
-                        // one as the other direction's +1 would need.
-                        setPointdata.CycleIndex = setPoint.ProcessData[j].CycleIndex;
+                        // The cycle index is shown 1-based in the report and is stored 0-based.
+                        setPointdata.CycleIndex = setPoint.ProcessData[j].CycleIndex - 1;
                         // The sequence number comes from the report's Index, not from the position
                         // in the list.
                         setPointdata.SequenceNumber = setPoint.Index;
