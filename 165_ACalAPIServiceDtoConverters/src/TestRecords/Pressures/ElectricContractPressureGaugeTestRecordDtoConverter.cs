@@ -154,9 +154,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                                                                                                   .Range.Unit.ToString());
                         pressureGaugeSetPointData.AscSwitchingValue = seq.ProcessData[j].AscSwitchingValue.ToDoubleOrNaN();
                         pressureGaugeSetPointData.DescSwitchingValue = seq.ProcessData[j].DescSwitchingValue.ToDoubleOrNaN();
-                        // Cycle index is the position inside ProcessData, restoring the zero-based
-                        // numbering; an incoming report cycle of 3 at position 0 is stored as 0.
-                        pressureGaugeSetPointData.CycleIndex = j;
+                        // Report cycles count from one; subtracting one restores the zero-based
+                        // numbering, so an incoming report cycle of 3 is stored as 2.
+                        pressureGaugeSetPointData.CycleIndex = seq.ProcessData[j].CycleIndex - 1;
                         iso17025Data.ElectricContactPressureData.Add(pressureGaugeSetPointData);
                     }
                 }
