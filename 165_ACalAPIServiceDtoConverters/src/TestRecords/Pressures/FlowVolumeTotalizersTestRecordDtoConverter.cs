@@ -96,10 +96,10 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     spResult.SetPoint = spData.SetPoint;
                     for (int j = 0; j < cycles; j++)
                     {
-                        // Cycle readings are read at i * cycles + j, so the list of set point i
-                        // must hold at least (i + 1) * cycles items; with 3 cycles, set point 2
-                        // reads indexes 6, 7 and 8.
-                        var index = i * cycles + j;
+                        // Cycle readings are read at j from the own list of set point i, so each
+                        // list must hold at least cycles items; with 3 cycles, every set point
+                        // reads indexes 0, 1 and 2.
+                        var index = j;
                         cycleData = spData.SetPointDataList[index];
 
                         spCycleResult = new VolumeTotalizersSingleCycleSetPointData();
