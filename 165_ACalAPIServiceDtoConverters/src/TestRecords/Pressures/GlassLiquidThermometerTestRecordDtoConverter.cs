@@ -29,9 +29,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             {
                 if (tdb == null)
                 {
-                    // A null entry ends the whole conversion, not just this pass: if as-found is
-                    // null, as-left is skipped too, and report.Calculate() below is never reached.
-                    return;
+                    // A null entry skips only this pass; the other entry is still converted and
+                    // report.Calculate() below is still reached.
+                    continue;
                 }
 
                 var data = new GlassLiquidThermometerTestData_JJG130_2011();
