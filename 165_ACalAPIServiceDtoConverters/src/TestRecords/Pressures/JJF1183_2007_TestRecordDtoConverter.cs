@@ -90,7 +90,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                     for (int j = 0; j < cycles; j++)
                     {
-                        int index = i*cycles + j;
+                        int index = j;
                         var point = setPointData.SetPointDataList[index] as Pro_Transmitters_SingleCyclePointData;
                         var item = new TempTransmitterSingleCycleSetPointData();
                         // Cycle numbers in the report are 1-based, so the first cycle gets
