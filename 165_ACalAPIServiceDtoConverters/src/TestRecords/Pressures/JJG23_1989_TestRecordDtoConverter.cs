@@ -168,12 +168,14 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                         setpointData.CalibrationPoint = new CalibrationPointInfo(setpointData.SetPoint,
                         ((UUT as PressureGaugeInfo).Range.Unit).ToString());
-                        // Only reference and nominal values come back from the report, parsed to
-                        // NaN when unreadable. UUT readings and altitude correction are not
-                        // carried into the domain model here.
+                        // Reference, UUT, nominal and altitude correction values come back from
+                        // the report, parsed to NaN when unreadable.
                         setpointData.AscRefValue = setpointDataDto.AscRefValue.ToDoubleOrNaN();
+                        setpointData.AscUUTValue = setpointDataDto.AscUUTValue.ToDoubleOrNaN();
                         setpointData.DescRefValue = setpointDataDto.DescRefValue.ToDoubleOrNaN();
+                        setpointData.DescUUTValue = setpointDataDto.DescUUTValue.ToDoubleOrNaN();
                         setpointData.NominalValue = setpointDataDto.NominalValue.ToDoubleOrNaN();
+                        setpointData.AltitudeCorrection = setpointDataDto.AltitudeCorrection.ToDoubleOrNaN();
 
                         testdata.PressureData.Add(setpointData);
                     }
