@@ -142,9 +142,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                         data.CalibrationPoint = new CalibrationPointInfo(data.SetPoint, ((uutInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureGaugeInfo)).Range.Unit.ToString());
                         data.AscSwitchingValue = setPointResult.ProcessData[j].AscSwitchingValue.ToDoubleOrNaN();
                         data.DescSwitchingValue = setPointResult.ProcessData[j].DescSwitchingValue.ToDoubleOrNaN();
-                        // The cycle number is taken from the position inside ProcessData, starting
-                        // at 0. This reverses the +1 applied when writing the report.
-                        data.CycleIndex = j;
+                        // The cycle number is taken from the stored cycle of each ProcessData item,
+                        // less 1. This reverses the +1 applied when writing the report.
+                        data.CycleIndex = setPointResult.ProcessData[j].CycleIndex - 1;
                         testData.ElectricContactPressureData.Add(data);
                     }
                 }
