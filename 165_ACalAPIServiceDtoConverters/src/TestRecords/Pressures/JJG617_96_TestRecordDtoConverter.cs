@@ -94,11 +94,11 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     setPointData.UUTRefMEFValue = bySetPointData.UUTRefMEFValue;
                     for (int j = 0; j < cycle; j++)
                     {
-                        // Cycle rows are looked up at i * cycle + j, so each set point's
-                        // SetPointDataList must hold at least (i + 1) * cycle entries. Example:
-                        // with 3 cycles, set point index 2 reads rows 6, 7 and 8, and a shorter
+                        // Cycle rows are looked up at j, so each set point's own
+                        // SetPointDataList must hold at least cycle entries. Example:
+                        // with 3 cycles, every set point reads rows 0, 1 and 2, and a shorter
                         // list throws.
-                        int index = i * cycle + j;
+                        int index = j;
                         var bySingleCycle = bySetPointData.SetPointDataList[index] as Pro_DigitalIndicator_SingleCyclePointData;
                         var singleCycle = new SingleCycleSetPointData();
                         // Report cycle indices are 1-based. The reverse conversion stores j
@@ -142,7 +142,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                         setPointData.UUTRefMEFValue = bySetPointData.UUTRefMEFValue;
                         for (int j = 0; j < cycle; j++)
                         {
-                            int index = i * cycle + j;
+                            int index = j;
                             // Any row that is not a
                             // ProSwitch_DigitalIndicator_SingleCyclePointData becomes null from
                             // the "as" cast and throws on the next property read.
