@@ -256,10 +256,13 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                         localSetPointData.CalibrationPoint = new CalibrationPointInfo(
                             localSetPointData.SetPoint, (uutInfo as PressureGaugeInfo).Range.Unit.ToString());
 
-                        // Only reference values are restored here; UUT readings and altitude
-                        // correction are not read back from the report.
+                        // Reference values, UUT readings and altitude correction are restored
+                        // from the report.
                         localSetPointData.AscRefValue = processData.AscRefValue.ToDoubleOrNaN();
                         localSetPointData.DescRefValue = processData.DescRefValue.ToDoubleOrNaN();
+                        localSetPointData.AscUUTValue = processData.AscUUTValue.ToDoubleOrNaN();
+                        localSetPointData.DescUUTValue = processData.DescUUTValue.ToDoubleOrNaN();
+                        localSetPointData.AltitudeCorrection = processData.AltitudeCorrection.ToDoubleOrNaN();
 
                         localTestData.PressureData.Add(localSetPointData);
                     }
