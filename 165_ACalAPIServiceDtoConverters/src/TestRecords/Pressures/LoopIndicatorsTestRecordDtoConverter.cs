@@ -88,9 +88,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                     for (int j = 0; j < cycles; j++)
                     {
-                        // Readings are read by the flat position i * cycles + j. With 3 cycles,
-                        // point 2 (i = 2), cycle 1 (j = 0) reads entry 6.
-                        int p = i * cycles + j;
+                        // Each set point holds its own readings, one per cycle, read by the
+                        // cycle position j.
+                        int p = j;
                         var subPointData = setPointData.SetPointDataList[p];
 
                         var subPoint = new LoopIndicatorSingleCycleSetPointData();
