@@ -59,10 +59,10 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 if (report.DUTInfo.TestProfile == null)
                     report.DUTInfo.TestProfile = testdata.Profile;
                 var cycles = pressuredata.Profile.Cycles;
-                // SourcePressureData is read cycle by cycle, so ratio is the number of set points
-                // per cycle. For example, 6 readings over 3 cycles give 2 set points. Integer
-                // division drops any leftover readings, and a Cycles value of zero throws
-                // DivideByZeroException.
+                // SourcePressureData holds all cycles of one set point before the next, and ratio
+                // is the number of set points. For example, 6 readings over 3 cycles give 2 set
+                // points. Integer division drops any leftover readings, and a Cycles value of zero
+                // throws DivideByZeroException.
                 var ratio = pressuredata.SourcePressureData.Count / cycles;
                 testdata.PressureDataResult = new System.Collections.Generic.List<SwitchPressureSetPointResult>();
                 for (int i = 0; i < ratio; i++)
@@ -72,12 +72,12 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     result.Index = i + 1;
                     // The set point is taken from the first cycle's entry, so every cycle is
                     // assumed to share it.
-                    result.SetPoint = pressuredata.SourcePressureData[i].SetPoint;
+                    result.SetPoint = pressuredata.SourcePressureData[i * cycles].SetPoint;
                     for (int j = 0; j < cycles; j++)
                     {
-                        // This picks the same set point from each cycle block. For example, with
-                        // ratio 2, set point i = 1 in cycle j = 2 is at 2 * 2 + 1 = 5.
-                        var index = j * ratio + i;
+                        // This picks each cycle from the set point's block. For example, with
+                        // 3 cycles, set point i = 1 in cycle j = 2 is at 1 * 3 + 2 = 5.
+                        var index = i * cycles + j;
                         PressureSwitchSetPointData pressuresetpoint = new PressureSwitchSetPointData();
                         pressuresetpoint.CycleIndex = pressuredata.SourcePressureData[index].CycleIndex;
                         pressuresetpoint.SetValue = pressuredata.SourcePressureData[index].SetValue;
@@ -124,8 +124,8 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 {
                     SwitchPressureSetPointResult result = testdata.PressureDataResult[i];
                     // Points are added set point by set point, with all cycles of one set point
-                    // before the next. This is the reverse of the cycle-major layout read in the
-                    // other direction.
+                    // before the next. This is the layout the test data builds and the other
+                    // direction reads.
                     for (int j = 0; j < result.ProcessData.Count; j++)
                     {
                         var index = i * result.ProcessData.Count + j;
