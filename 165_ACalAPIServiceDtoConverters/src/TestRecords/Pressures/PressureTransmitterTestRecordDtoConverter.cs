@@ -143,7 +143,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                         TransmitterPressureGaugeSetPointData spData = new TransmitterPressureGaugeSetPointData();
                         // The record counts cycles from zero and the report from one, so a stored
-                        // 0 becomes 1 here. The reverse direction copies CycleIndex unchanged.
+                        // 0 becomes 1 here. The reverse direction subtracts one again.
                         spData.CycleIndex = td.PressureData[index].CycleIndex + 1;
                         spData.AscRefValue = td.PressureData[index].AscRefValue;
                         spData.AscRefOutputValue = td.PressureData[index].AscRefEMF;
@@ -216,7 +216,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                         RoundTripPressureTransmitterSetPointData sp = new RoundTripPressureTransmitterSetPointData();
                         // Each reading points back to its owning test data.
                         sp.TestData = td;
-                        sp.CycleIndex = setpointFinalResults.ProcessData[j].CycleIndex;
+                        sp.CycleIndex = setpointFinalResults.ProcessData[j].CycleIndex - 1;
 
                         sp.SequenceNumber = setpointFinalResults.Index;
                         // Values that cannot be parsed become NaN rather than failing the
