@@ -104,10 +104,10 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                     for (int j = 0; j < cycleCount; j++)
                     {
-                        // Cycle readings are read from a flat list at offset i * Cycles + j, so
-                        // with 3 cycles set point 1 (i = 1) uses entries 3, 4 and 5. The list must
-                        // hold at least (i + 1) * Cycles entries, or the indexer throws.
-                        int index = i * cycleCount + j;
+                        // Cycle readings are read from the set point's own list at offset j, so
+                        // with 3 cycles every set point uses entries 0, 1 and 2. The list must
+                        // hold at least Cycles entries, or the indexer throws.
+                        int index = j;
                         Pro_TemperatureSwitch_SingleCyclePointData singlePoint = setPointData.SetPointDataList[index] as Pro_TemperatureSwitch_SingleCyclePointData;
                         TempSwitchSingleCycleSetPointData cyclePoint = new TempSwitchSingleCycleSetPointData();
 
@@ -189,7 +189,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 // points are then added to SwitchProcessData.
                 testData.SourceProcessData = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.Pro_SetPointData_Base>();
                 // The reverse direction fills each set point's own list with only its cycles,
-                // unlike the flat offset used when building the report.
+                // matching the per-set-point offset used when building the report.
                 for (int i = 0; i < item.SwitchDataResult.Count; i++)
                 {
                     TempSwitchSetPointResult point = item.SwitchDataResult[i];
