@@ -91,9 +91,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                     for (int j = 0; j < cycles; j++)
                     {
-                        // Readings are read by the flat position i * cycles + j. With 2 cycles,
-                        // point 1 (i = 1), cycle 2 (j = 1) reads entry 3.
-                        int p = i * cycles + j;
+                        // Each set point holds its own readings, one per cycle, so cycle j reads
+                        // entry j.
+                        int p = j;
                         var subPointData = setPointData.SetPointDataList[p];
 
                         var subPoint = new SignalIsolatorConverterSingleCycleSetPointData();
