@@ -259,7 +259,7 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureIndicatorSetPo
                     thermometerspd.UUTData.ForEach(t => acalThermometerspd.UUTData[index++] = new SetPointDataValue(t.ToDoubleOrNaN()));
                 }
 
-                thermometerspd.Corrected_t = acalThermometerspd.Corrected_t;
+                acalThermometerspd.Corrected_t = thermometerspd.Corrected_t.ToDoubleOrNaN();
             }
 
             var glassspd = dtospd as Selbera.ACal.Dto.Reports.Temperatures.GlassLiquidThermometerSetPointData;
