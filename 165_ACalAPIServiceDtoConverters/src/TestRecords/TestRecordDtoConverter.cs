@@ -147,12 +147,12 @@ namespace ACalAPIService.DtoConverters.TestRecords
                 var temperatureUnit = Unit.Parse(acalRecord.CalibrationInfo.AtmosphereUnit);
                 testReport.BarometricPressureRange = new PhysicalQuantityRange(down, up, temperatureUnit);
             }
-            // FirstOrDefault gives null when IndustryNorms is empty, so reading .Code then throws.
-            // The outer catch turns that into a null report.
+            // FirstOrDefault gives null when IndustryNorms is empty, so Code is left null in that
+            // case.
             testReport.TestSpecification = new TestSpecification()
                                                {
                                                    Type = EnumHelper<TestSpecificationType>.GetValue(acalRecord.UUTConfiguration.ID),
-                                                   Code = acalRecord.UUTConfiguration.IndustryNorms.FirstOrDefault().Code,
+                                                   Code = acalRecord.UUTConfiguration.IndustryNorms.FirstOrDefault()?.Code,
                                                    Name = acalRecord.UUTConfiguration.Name,
                                                };
             testReport.TestInstitution = new TestInstitution();
@@ -351,9 +351,10 @@ namespace ACalAPIService.DtoConverters.TestRecords
                 // EnvironmentRange takes the upper bound first and the lower bound second; the
                 // argument order matters.
                 calibrationRecord.CalibrationInfo.EnvitonmentTemperatureRange = new EnvironmentRange(up, down);
-                // This reads the unit from the single Temperature value, not from the range, so
-                // the range must come with a non-empty Temperature.
-                calibrationRecord.CalibrationInfo.TemperatureUnit = report.Temperature.Unit.ToString();
+                // The unit of a non-empty single Temperature, set above, is kept; otherwise the
+                // unit comes from the range itself.
+                if (report.Temperature.IsEmpty())
+                    calibrationRecord.CalibrationInfo.TemperatureUnit = report.TemperatureRange.Unit.ToString();
                 // IsEnvironmentRange becomes true if any one of the three ranges is present.
                 calibrationRecord.CalibrationInfo.IsEnvironmentRange = true;
             }
@@ -369,8 +370,10 @@ namespace ACalAPIService.DtoConverters.TestRecords
                 var down = report.BarometricPressureRange.LowerValue;
                 var up = report.BarometricPressureRange.UpperValue;
                 calibrationRecord.CalibrationInfo.EnvitonmentAtmosphereRange = new EnvironmentRange(up, down);
-                // The unit again comes from BarometricPressure, not from the range itself.
-                calibrationRecord.CalibrationInfo.AtmosphereUnit = report.BarometricPressure.Unit.ToString();
+                // Again the unit of a non-empty BarometricPressure is kept; otherwise the unit
+                // comes from the range itself.
+                if (report.BarometricPressure.IsEmpty())
+                    calibrationRecord.CalibrationInfo.AtmosphereUnit = report.BarometricPressureRange.Unit.ToString();
                 calibrationRecord.CalibrationInfo.IsEnvironmentRange = true;
             }
             // The profile is looked up by the enum's description text, the reverse of the
