@@ -2171,7 +2171,7 @@ namespace Cal2.Device.T01_U
                 catch { return null; }
 
                 tempBTC.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-                tempBTC.InterfaceID = typeof(ISThermocouple).Name;
+                tempBTC.InterfaceID = typeof(IBThermocouple).Name;
 
                 temperatureSensorInfo.TechnicalIndicator = tempBTC;
 
@@ -2204,7 +2204,7 @@ namespace Cal2.Device.T01_U
                 }
                 catch { return null; }
                 tempSPRTTechnicalIndicator.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-                tempSPRTTechnicalIndicator.InterfaceID = typeof(ISThermocouple).Name;
+                tempSPRTTechnicalIndicator.InterfaceID = typeof(IPlatinumThermalResistance).Name;
 
                 temperatureSensorInfo.TechnicalIndicator = tempSPRTTechnicalIndicator;
 
@@ -2561,7 +2561,7 @@ namespace Cal2.Device.T01_U
                 }
             }
 
-            data.Base64Data.TemperatureUnitId = sensor.TechnicalIndicator.Range.Unit.Value;
+            data.Base64Data.TemperatureUnitId = data.MeasureRange.Unit.Value;
             // The read-only flag mirrors the smart-sensor flag, and is read back as the "IsSmart"
             // attribute.
             data.Base64Data.IsReadOnly = sensor.TechnicalIndicator.IsSmartSensor;
