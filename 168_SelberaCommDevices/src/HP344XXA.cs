@@ -897,7 +897,7 @@ namespace Selbera.Comm.Devices
             string value = string.Empty;
             iErrorCode errcode = new iErrorCode();
 
-            string[] funcs = new string[] { "VOLT:AC", "VOLT:DC", "RES", "FRES", "CURR:AC", "CURR:DC", "FREQ", "TEMP", "PER", "DIOD", "CONT" };
+            string[] funcs = new string[] { "VOLT:AC", "VOLT:DC", "VOLT", "RES", "FRES", "CURR:AC", "CURR:DC", "CURR", "FREQ", "TEMP", "PER", "DIOD", "CONT" };
 
             int reTryCount = 0;
             while (true)
