@@ -1050,24 +1050,24 @@ namespace Cal2.Wpf.Modules.Settings
         /// <summary>获取业务类型独选数据.</summary>
         private void InitializeCheckedBusinessTypeList()
         {
-            // This writes the backing fields directly, so no setter runs here. The at-least-one
-            // warning is not triggered, the list is not added to twice, and no change notification
-            // is raised for the flags.
-            _CheckedBusinessTypeList = new ObservableCollection<BusinessType>();
+            // The flags are written through SetPropertyValue, so the flag setters do not run here.
+            // The at-least-one warning is not triggered, the list is not added to twice, and the
+            // view is still notified of the loaded values.
+            CheckedBusinessTypeList = new ObservableCollection<BusinessType>();
 
-            _IsShowVerification = ProfileParameterDisplay.IsShowVerification;
+            SetPropertyValue(ref _IsShowVerification, ProfileParameterDisplay.IsShowVerification, () => IsShowVerification);
             if (_IsShowVerification)
             {
                 CheckedBusinessTypeList.Add(BusinessType.Verification);
             }
 
-            _IsShowCalibration = ProfileParameterDisplay.IsShowCalibration;
+            SetPropertyValue(ref _IsShowCalibration, ProfileParameterDisplay.IsShowCalibration, () => IsShowCalibration);
             if (_IsShowCalibration)
             {
                 CheckedBusinessTypeList.Add(BusinessType.Calibration);
             }
 
-            _IsShowTest = ProfileParameterDisplay.IsShowTest;
+            SetPropertyValue(ref _IsShowTest, ProfileParameterDisplay.IsShowTest, () => IsShowTest);
             if (_IsShowTest)
             {
                 CheckedBusinessTypeList.Add(BusinessType.Test);
