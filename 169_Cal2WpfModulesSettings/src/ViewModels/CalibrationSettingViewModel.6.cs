@@ -467,16 +467,16 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
         #endregion
         public string RegulatorWithFlowmeterWordsOfCertificate {
             get { return _RegulatorWithFlowmeterWordsOfCertificate; }
-            // The change notification names RegulatorWordsOfCertificate, so bindings to this
+            // The change notification names RegulatorWithFlowmeterWordsOfCertificate, so bindings to this
             // property are told of a change under that name.
-            set { SetPropertyValue(ref _RegulatorWithFlowmeterWordsOfCertificate, value, "RegulatorWordsOfCertificate"); }
+            set { SetPropertyValue(ref _RegulatorWithFlowmeterWordsOfCertificate, value, "RegulatorWithFlowmeterWordsOfCertificate"); }
         }
 
         public int RegulatorWithFlowmeterSetPointNumber {
             get { return _RegulatorWithFlowmeterSetPointNumber; }
-            // The change notification here names RegulatorSetPointNumber, the name of another
-            // property.
-            set { SetPropertyValue(ref _RegulatorWithFlowmeterSetPointNumber, value, "RegulatorSetPointNumber"); }
+            // The change notification here names RegulatorWithFlowmeterSetPointNumber, the name of
+            // this property.
+            set { SetPropertyValue(ref _RegulatorWithFlowmeterSetPointNumber, value, "RegulatorWithFlowmeterSetPointNumber"); }
         }
 
         public int FlowmeterSetPointNumber {
@@ -486,15 +486,15 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
 
         public List<Double> RegulatorWithFlowmeterEstimatedAccuracyList {
             get { return _RegulatorWithFlowmeterEstimatedAccuracyList; }
-            // The notification name raised here is RegulatorEstimatedAccuracyList.
-            set { SetPropertyValue(ref _RegulatorWithFlowmeterEstimatedAccuracyList, value, "RegulatorEstimatedAccuracyList"); }
+            // The notification name raised here is RegulatorWithFlowmeterEstimatedAccuracyList.
+            set { SetPropertyValue(ref _RegulatorWithFlowmeterEstimatedAccuracyList, value, "RegulatorWithFlowmeterEstimatedAccuracyList"); }
         }
 
         public Double RegulatorWithFlowmeterSelectedEstimatedAccuracy {
             get { return _RegulatorWithFlowmeterSelectedEstimatedAccuracy; }
             set {
-                // The notification name raised here is RegulatorSelectedEstimatedAccuracy.
-                SetPropertyValue(ref _RegulatorWithFlowmeterSelectedEstimatedAccuracy, value, "RegulatorSelectedEstimatedAccuracy");
+                // The notification name raised here is RegulatorWithFlowmeterSelectedEstimatedAccuracy.
+                SetPropertyValue(ref _RegulatorWithFlowmeterSelectedEstimatedAccuracy, value, "RegulatorWithFlowmeterSelectedEstimatedAccuracy");
             }
         }
 
