@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels.SerialNumberWizard
             // Pads the sample sequence 1 to DisplayDigits with leading zeros, e.g. connector "-"
             // and 3 digits give "OrderNo-001". If DisplayDigits is less than 1, no padding is
             // added.
-            PreviewData = string.Format("OrderNo{0}{1}", Connector, "1".PadLeft(DisplayDigits, '0'));
+            PreviewData = string.Format("OrderNo{0}{1}", Connector, "1".PadLeft(Math.Max(DisplayDigits, 0), '0'));
         }
     }
 }
