@@ -340,7 +340,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             CalRecord.CalibrationInfo.UploadDate = null;
 
             CalRecord.CalibrationInfo.LabInfo = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
-            CalRecord.CalibrationInfo.CalibrationItemConfig = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList);
+            CalRecord.CalibrationInfo.CalibrationItemConfig =
+                (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null,
+                SerializerFactory.BinarySerialize(new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList)).GetBuffer());
             CalRecord.CalibrationInfo.BusinessType = BusinessType.Calibration;
             CalRecord.CalibrationInfo.CalFee = CalRecord.UUTInfo.CalFee;
 
