@@ -1268,8 +1268,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
         /// <summary>
         /// Makes a new test data object of the given type on a freshly built profile. Unlike
-        /// InitializeData, every part here takes its digits from the high pressure gauge's
-        /// resolution.
+        /// InitializeData, the flowmeter parts here take their digits from the high pressure
+        /// gauge's resolution.
         /// </summary>
         public override TestDataBase NewTestData(TestDataType dataType)
         {
@@ -1299,7 +1299,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             if (t_data.LowTestData != null)
             {
-                t_data.LowTestData.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(System.Math.Round((t_uutinfo.Resolution * GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy), 7));
+                t_data.LowTestData.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(System.Math.Round((t_uutinfo.Resolution2 * GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy), 7));
                 t_data.LowTestData.ReferenceDecimalDigits = t_data.LowTestData.UUTDecimalDigits + 1;
 
                 t_data.LowTestData.TestResult = CalibrationRecordTestItemStatus.InCalibration;
@@ -1865,8 +1865,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
         private void RangeTextChanged()
         {
-            this.RedoInitializeTestData(true);
             this.RangeHighChange();
+            this.RedoInitializeTestData(true);
         }
 
         private void RangeUnitSelectionChanged()
@@ -1887,8 +1887,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
         private void AccuracySelectionChanged()
         {
-            RedoInitializeTestData(false);
             RangeHighChange();
+            RedoInitializeTestData(false);
         }
 
         private void SafeValueChanged()
