@@ -1056,7 +1056,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                     // The milliseconds column is truncated toward zero before it is stored, for
                     // example 12.9 becomes 12. DateTime.Parse and double.Parse use the current
                     // culture, so the file has to match the machine's date and decimal format.
-                    points.Add(new Cal2Chart2DPoint { TimeAt = timeAt, TimeLong = new TimeSpan(0, 0, 0, (int)ms), YValue = yValue });
+                    points.Add(new Cal2Chart2DPoint { TimeAt = timeAt, TimeLong = new TimeSpan(0, 0, 0, 0, (int)ms), YValue = yValue });
                 }
                 return points;
             }
