@@ -1276,15 +1276,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         private void RangeTextChanged()
         {
             if (this.IsClosingWindow) return;
-            // A range change rebuilds all data before resolution is derived again from the new
-            // range.
-            RedoInitializeTestData(true);
-
+            // Resolution is derived again from the new range before all data is rebuilt.
             PressureScannerInfo pInfo = this.CalRecord.UUTInfo as PressureScannerInfo;
             if (pInfo != null)
             {
                 pInfo.GetResolution();
             }
+
+            RedoInitializeTestData(true);
         }
 
         /// <summary>
@@ -1319,12 +1318,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                         && e.RemovedItems[0] is PressureAccuracy removedItem
                         && e.AddedItems[0] is PressureAccuracy addedItem)
                     {
-                        // The data is rebuilt only when the number of characters in the full-scale
-                        // percentage changes, because that is the only case this code treats as
-                        // changing the point layout. For example, 0.1 to 0.2 keeps 3 characters
+                        // The data is rebuilt when the number of characters in the full-scale
+                        // percentage changes, or when the accuracy crosses the 0.1 %FS threshold
+                        // that sets the point count. For example, 0.1 to 0.2 keeps 3 characters
                         // and skips the rebuild, while 0.1 to 0.05 goes from 3 to 4 characters and
                         // rebuilds. With range groups on, the data is always rebuilt.
-                        redoData = removedItem.FSPercent.ToString().Length != addedItem.FSPercent.ToString().Length;
+                        redoData = removedItem.FSPercent.ToString().Length != addedItem.FSPercent.ToString().Length
+                            || (removedItem.FSPercent >= 0.1) != (addedItem.FSPercent >= 0.1);
                     }
                 }
             }
