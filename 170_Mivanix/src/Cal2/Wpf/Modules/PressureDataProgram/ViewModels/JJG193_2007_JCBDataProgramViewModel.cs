@@ -915,13 +915,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (MyViewWindow.DataContext == null)
                 return;
             LocomotivePressureGaugeInfo pInfo = CalRecord.UUTInfo as LocomotivePressureGaugeInfo;
-            // Upper limits below 600 are raised to 600 after a message. Both ends are rebuilt in
-            // kPa, so the lower value keeps its number but takes kPa as its unit. For example,
-            // 0–400 kPa becomes 0–600 kPa.
-            if (pInfo.Range.Up.P < 600)
+            // Upper limits below 600 kPa, in any unit, are raised to 600 kPa after a message. Both
+            // ends are rebuilt in kPa, the lower value converted to kPa. For example, 0–400 kPa
+            // or 0–0.4 MPa becomes 0–600 kPa.
+            if (pInfo.Range.Up.ConvertTo(PressureUnit.kPa).P < 600)
             {
                 ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_RANGEUPLESSTHANSIXHUNGRUD")));
-                pInfo.Range = new PressureRange(new Pressure(pInfo.Range.Down.P, PressureUnit.kPa.Name), new Pressure(600, PressureUnit.kPa.Name));
+                pInfo.Range = new PressureRange(pInfo.Range.Down.ConvertTo(PressureUnit.kPa), new Pressure(600, PressureUnit.kPa.Name));
             }
             // A range change rebuilds the data sets completely (initialAllInfo true), so points
             // derived from the old range are replaced.
