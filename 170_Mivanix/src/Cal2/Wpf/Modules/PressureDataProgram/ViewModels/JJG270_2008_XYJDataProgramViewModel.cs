@@ -669,6 +669,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 // so edits made in the item settings dialog change the record's copy and never the
                 // shared UUT configuration list.
                 CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                CalibrationItemList = new ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig);
             }
             else
                 CalibrationItemList =new ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>( CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
@@ -680,6 +681,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             {
                 CalibrationItemList = new ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
                 CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                CalibrationItemList = new ObservableCollection<DomainModel.TestConfiguration.CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig);
             }
 
             JJG270_2008_TestData data = testdata as JJG270_2008_TestData;
