@@ -1026,9 +1026,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
         private PressureCalibrationProfile InitializeProfile(DialPressureGaugeInfo pInfo)
         {
-            // Type 100100 gets a dial gauge profile; every other type gets an electric-contact
+            // Type 100105 gets an electric-contact profile; every other type gets a dial gauge
             // profile.
-            if (pInfo.UUTType.UUTTypeID == 100100)
+            if (pInfo.UUTType.UUTTypeID != 100105)
             {
                 var profile = new DialPressureGaugeCalibrationProfile()
                 {
