@@ -817,7 +817,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             }
             if (CalRecord.AsFoundData != null)
             {
-                CalRecord.AsFoundData.AccuracyGrades = GlobalParam.Instance.PressureTransmitter.Accuracy;
+                CalRecord.AsFoundData.AccuracyGrades = GlobalParam.Instance.PressureSwitch.Accuracy;
 
                 IsAsFoundDataHasValue = true;
             }
@@ -826,7 +826,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             if (CalRecord.AsLeftData != null)
             {
-                CalRecord.AsLeftData.AccuracyGrades = GlobalParam.Instance.PressureTransmitter.Accuracy;
+                CalRecord.AsLeftData.AccuracyGrades = GlobalParam.Instance.PressureSwitch.Accuracy;
 
                 IsAsLeftDataHasValue = true;
             }
