@@ -182,7 +182,8 @@ namespace Cal2.Device.ElteNoDYG1
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDevice)this).DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                ((IDevice)this).DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
