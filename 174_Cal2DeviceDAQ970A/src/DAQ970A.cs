@@ -720,10 +720,11 @@ namespace Cal2.Device.DAQ970A
 
         bool IMultimeter.SetMeasureGear(MeasuringGearBase gear, RTDWireType wire)
         {
-            // Outside secondary-box mode, every gear change first moves to channel 101.
+            // Outside secondary-box mode, every gear change first moves to channel 101, or to
+            // channel 122 for current.
             if (!_IsUseSecondaryBox)
             {
-                if (!SetMultimeterChanne1())
+                if (!(gear is CurrentMeasuringGear ? SetMultimeterChannel(MULTIMETER_CURR_CHANNEL_NAME) : SetMultimeterChanne1()))
                     return false;
             }
             bool result = false;
@@ -1484,6 +1485,23 @@ namespace Cal2.Device.DAQ970A
                 return true;
             }
         }
+        private bool SetMultimeterChannel(int channel)
+        {
+            lock (_lock)
+            {
+                if (CurrentChannel != channel)
+                {
+                    iResponse result = _DeviceCommInstance.Scan(channel);
+                    if (result != null && result.IsCorrect)
+                    {
+                        CurrentChannel = channel;
+                        return true;
+                    }
+                    return false;
+                }
+                return true;
+            }
+        }
         private DIFunctionMeasureConfigBase CreateChannelConfig(DataAcquisitionChannelInfoBase channel)
         {
             int channelIndex = channel.ChannelNumber;
@@ -1517,12 +1535,13 @@ namespace Cal2.Device.DAQ970A
             {
                 if (!_IsUseSecondaryBox)
                 {
-                    // After switching back to channel 101, the read waits one integration time
-                    // plus 500 ms. For example, Slow waits 1000 + 500 = 1500 ms before the first
-                    // reading.
-                    if (CurrentChannel != MULTIMETER_CHANNEL_INDEX)
+                    // After switching back to channel 101 (or 122 for current), the read waits
+                    // one integration time plus 500 ms. For example, Slow waits 1000 + 500 =
+                    // 1500 ms before the first reading.
+                    int multimeterChannel = _PresentMeasuringGear is CurrentMeasuringGear ? MULTIMETER_CURR_CHANNEL_NAME : MULTIMETER_CHANNEL_INDEX;
+                    if (CurrentChannel != multimeterChannel)
                     {
-                        if (!SetMultimeterChanne1())
+                        if (!SetMultimeterChannel(multimeterChannel))
                             return PhysicalQuantity.Empty;
                         int times = (this as IDataAcquisitionRate).GetIntegrationTimeMilliseconds();
                         Thread.Sleep(times + 500);
