@@ -254,6 +254,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     // The cache folder here is keyed by TestData.ID, while DownloadImage caches
                     // under RecordID.
                     string cachePath = GetImageCachePath(record.TestData.ID);
+                    bool recordSaved = true;
                     if (Directory.Exists(cachePath))
                     {
                         string[] files = Directory.GetFiles(cachePath);
@@ -267,6 +268,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                                 if (!SaveFiles(Cal2Context.ServerConfiguration.ServerUri, remoteDirectoryPath, files))
                                 {
                                     isSuccess = false;
+                                    recordSaved = false;
                                 }
                             }
                             else
@@ -275,12 +277,13 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                                 if (!SaveFiles(calibrationImageDirectoryPath, files))
                                 {
                                     isSuccess = false;
+                                    recordSaved = false;
                                 }
                             }
                         }
-                        // The cache is removed whenever clearCache is set, even when the upload or
-                        // copy just failed.
-                        if (clearCache)
+                        // The cache is removed when clearCache is set and this record's upload or
+                        // copy succeeded.
+                        if (clearCache && recordSaved)
                         {
                             Directory.Delete(cachePath, true);
                         }
@@ -1161,9 +1164,11 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     if (fi.Length > 1024 * size)
                     {
                         // Each pass over the size limit retries from the original source with
-                        // quality lowered by 10, e.g. 90, then 80, then 70.
+                        // quality lowered by 10, e.g. 90, then 80, then 70. Below 0 it stops and the
+                        // last file, still over the limit, is kept.
                         flag -= 10;
-                        CompressImage(sFile, dFile, flag, size, false);
+                        if (flag >= 0)
+                            return CompressImage(sFile, dFile, flag, size, false);
                     }
                 }
                 else
