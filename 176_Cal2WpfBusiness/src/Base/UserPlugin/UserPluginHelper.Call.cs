@@ -403,6 +403,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 lock (UserPlugin_SessionId_Lock) {
                     UserPlugin_SessionId = e.SessionId;
+                    UserPlugin_Request_CancellationTokenSource?.Cancel();
                     UserPlugin_Request_CancellationTokenSource = new CancellationTokenSource();
 
                     // 释放阻塞状态
@@ -437,7 +438,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (e != null && e.Args != null && e.Args.Length >= 4) {
                     args = e.Args;
                 } else {
-                    args = new string[] { @"""""", UserPluginProfile.ACalSessionID, UserPluginProfile.CurrentUser, UserPluginProfile.NewUserID };
+                    args = new string[] { @"""""", "\"" + UserPluginProfile.ACalSessionID + "\"", "\"" + UserPluginProfile.CurrentUser + "\"", "\"" + UserPluginProfile.NewUserID + "\"" };
                 }
 
                 string ResidentProcessArguments = string.Join(" ", args);
