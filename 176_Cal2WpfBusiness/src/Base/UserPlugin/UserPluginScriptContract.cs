@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 return null;
 
             //删除上次结果文件
-            FileSysHelper.DeleteFile(UserPluginProfile.SearchUUT_Interface_NewResponseFileName);
+            FileSysHelper.DeleteFile(UserPluginProfile.GetUUTByBarcode_Interface_ResponseFileName);
             // The request takes the user from UserPluginHelper.LoginUser, not from the static
             // field set by SetLoginUser. A type ID of zero or less is sent as an empty string.
             dynamic request = new
