@@ -1239,12 +1239,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         // The folder named here is what UpdateDatabaseFile upgrades before the
                         // source connection is opened. The version comparison further down depends
                         // on both files having been upgraded first.
-                        sourceFile = Path.Combine(targetDBFolder, Cal2FileSystem.Instance.StandaloneDbFileName);
+                        sourceFile = Path.Combine(sourceDBFolder, Cal2FileSystem.Instance.StandaloneDbFileName);
                         // GetSourceDB deletes the whole DBTempDeCompressFolder before it unpacks.
                         // It must therefore run before GetTargetDB, or it would wipe the TargetDB
                         // folder that GetTargetDB has just filled.
                         SourceDbConnectString = GetSourceDB(SourceStandaloneDbPath);
-                        targetFile = Path.Combine(sourceDBFolder, Cal2FileSystem.Instance.StandaloneDbFileName);
+                        targetFile = Path.Combine(targetDBFolder, Cal2FileSystem.Instance.StandaloneDbFileName);
                         TargetDbConnectString = GetTargetDB(TargetStandaloneDbPath);
                     }
                     // The source file is upgraded to the current schema before its version is
