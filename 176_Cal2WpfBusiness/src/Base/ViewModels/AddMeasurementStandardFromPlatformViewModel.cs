@@ -219,8 +219,10 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 
         private void Search()
         {
+            try
+            {
             // The constructor runs this, so the dialog opens only after the platform request
-            // returns, and a failure there propagates out of construction.
+            // returns, and a failure there is reported instead of being thrown.
             ILimsApiService limsApiService = LimsPlatform.Default.LimsApiService;
             var result2 = limsApiService.GetMeteringStandards(new MimeZo.Services.Param_Lims_GetMeteringStandards());
             MStandarInfoList = new ObservableCollection<MeasurementStandardInfo>(result2.ACalMeasurementStandardInfos);
@@ -232,6 +234,11 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             foreach (MeasurementStandardInfo item in MStandarInfoList)
             {
                 item.ApplicableUUTClassification = UUTClassifications.FirstOrDefault();
+            }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelper.HandleException(ex);
             }
 
         }
