@@ -774,6 +774,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // Dispatcher.
                 Thread thread = new Thread(() =>
                 {
+                  try
+                  {
                     if (this._uiVisualizer == null)
                     {
                         this._uiVisualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
@@ -857,6 +859,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                          this.IsShowWaitingIcon = false;
                          this._uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_SessionListView", vm, MyViewWindow);
                      }));
+                  }
+                  catch (Exception ex)
+                  {
+                      Cal2Logger.Instance.Exception(ex);
+                      this.IsShowWaitingIcon = false;
+                  }
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -1035,12 +1043,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         break;
                     }
                     string strTmp = string.Empty;
-                    // A zero second byte means the character fits in the first byte, so only that
-                    // byte is decoded. This is also how a terminator decodes to "\0".
+                    // Each character is decoded from its two UTF-16 bytes. This is also how a
+                    // terminator decodes to "\0".
                     if (b[j + 1] != 0)
-                        strTmp = Encoding.GetEncoding(0).GetString(b, j, 2);
+                        strTmp = Encoding.Unicode.GetString(b, j, 2);
                     else
-                        strTmp = Encoding.GetEncoding(0).GetString(b, j, 1);
+                        strTmp = Encoding.Unicode.GetString(b, j, 2);
                     if (strTmp != "\0")
                     {
                         s = s + strTmp;
