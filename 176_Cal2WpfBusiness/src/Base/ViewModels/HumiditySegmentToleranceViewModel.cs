@@ -71,12 +71,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 Unit = UUT.HumidityUnitObject.ToString();
             }
 
-            // When segments already exist the view edits that same collection, so Add/Delete
-            // changes reach UUT.SegmentTolerance even without OK.
+            // When segments already exist the view edits a copy of that collection, so Add/Delete
+            // changes reach UUT.SegmentTolerance only through OK.
             if (UUT.SegmentTolerance == null)
                 UUT.SegmentTolerance = new SegmentTolerance();
             else
-                ToleranceItems = UUT.SegmentTolerance.ToleranceItems;
+                ToleranceItems = new ObservableCollection<SegmentToleranceItem>(UUT.SegmentTolerance.ToleranceItems);
         }
 
         #region 公开的命令。
