@@ -285,7 +285,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         {
             List<ImportTemplateFileInfo> importFileInfos = new List<ImportTemplateFileInfo>();
 
-            if (SelectedBarcodeType != null || SelectedBarcodeType != TemplateTypeListItem.Empty)
+            if (SelectedBarcodeType != null && SelectedBarcodeType != TemplateTypeListItem.Empty)
             {
                 // The database record takes the file type from the barcode category, the tag from
                 // the current culture, Tag2 "UNKNOWN" and Tag3 from the printer; OwnerID is then
