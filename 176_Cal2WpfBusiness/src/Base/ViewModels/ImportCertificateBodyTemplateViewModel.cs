@@ -90,10 +90,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             get
             {
                 // This getter also sets BusinessTypeErrorMessage as a side effect, so every time
-                // the binding reads EnableOK the error text is refreshed. It reads BusinessTypes
-                // without a null check, which relies on a standard having been selected so the
-                // list is assigned.
-                if (this.BusinessTypes.Any(t => t.IsCheckedItem))
+                // the binding reads EnableOK the error text is refreshed. When no standard has
+                // been selected, BusinessTypes is null and counts as having nothing ticked.
+                if (this.BusinessTypes != null && this.BusinessTypes.Any(t => t.IsCheckedItem))
                 {
                     this.BusinessTypeErrorMessage = string.Empty;
                 }
