@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             var validItems = new List<ImportTemplateFileInfo>();
 
             // 合法性仅检查report类型，因为report类型是至强制性的
-            if (this.SelectedReportType != null || this.SelectedReportType != TemplateTypeListItem.Empty)
+            if (this.SelectedReportType != null && this.SelectedReportType != TemplateTypeListItem.Empty)
             {
                 // Tag is the current culture tag, Tag2 is always "UNKNOWN" and Tag3 comes from the
                 // calibration type. OwnerID is looked up from FileType, Tag2 and Tag3, so these
