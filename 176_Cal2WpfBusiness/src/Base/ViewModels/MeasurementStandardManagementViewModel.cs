@@ -185,6 +185,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             if (IsXCal) IsShowUserPluginSynchronize = false;
         }
 
+        private ObservableCollection<MeasurementStandardInfo> _gridSelectedItems;
+
         private void SelectionChanged(SelectionChangedEventArgs e)
         {
             // Keeps the multi-row grid selection; Delete works on this list, not on the single
@@ -192,6 +194,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             var source = (e.Source as DataGrid).SelectedItems;
 
             SelectedMStandarInfoList = new ObservableCollection<MeasurementStandardInfo>(source.OfType<MeasurementStandardInfo>());
+            _gridSelectedItems = SelectedMStandarInfoList;
         }
 
         private void SelectMeasurementStandar(object obj)
@@ -218,7 +221,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                     return;
                 // Every row in the grid selection is deleted, even though only
                 // SelectedMStandarInfo is checked for null above.
-                foreach (var info in SelectedMStandarInfoList)
+                foreach (var info in _gridSelectedItems ?? new ObservableCollection<MeasurementStandardInfo> { SelectedMStandarInfo })
                 {
                     MeasurementStandarDAO.Delete(info);
                 }
