@@ -124,9 +124,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             if (correction == null)
             {
                 // A new temperature correction sets SelectedCorrectionType, and that re-runs
-                // CorrectionTypeChanged, which builds a fresh instance. The other new types leave
-                // SelectedCorrectionType unset, so the frequency flag stays false until the user
-                // picks a type.
+                // CorrectionTypeChanged, which builds a fresh instance. A new AC correction does
+                // the same. The other new types leave SelectedCorrectionType unset, so the
+                // frequency flag stays false until the user picks a type.
                 if (ctype == CorrectionType.Unknow || ctype == CorrectionType.Temperature)
                 {
                     CorrectionInstance = new CorrectionBase
@@ -204,6 +204,11 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         HumidityUnit.RH
                     };
                 }
+                else if (ctype == CorrectionType.Current_AC || ctype == CorrectionType.Voltage_AC)
+                {
+                    CorrectionInstance = new CorrectionBase { Type = ctype };
+                    SelectedCorrectionType = ctype;
+                }
             }
             else
             {
@@ -254,8 +259,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             // This guard exits before any instance is built. It covers the constructor's edit path
             // and new instances whose Type is null.
             if (CorrectionInstance == null || CorrectionInstance.Type == null) return;
-            CorrectionInstance.Type = SelectedCorrectionType;
-            if (CorrectionInstance.Type == CorrectionType.Temperature)
+            if (SelectedCorrectionType == CorrectionType.Temperature)
             {
                 CorrectionInstance = new CorrectionBase
                 {
@@ -266,7 +270,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 };
                 UnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArrayKCF);
             }
-            else if (CorrectionInstance.Type == CorrectionType.Current)
+            else if (SelectedCorrectionType == CorrectionType.Current)
             {
 
                 CorrectionInstance = new CorrectionBase
@@ -283,7 +287,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         CurrentUnit.A
                     };
             }
-            else if (CorrectionInstance.Type == CorrectionType.Current_AC)
+            else if (SelectedCorrectionType == CorrectionType.Current_AC)
             {
                 CorrectionInstance = new CorrectionBase
                 {
@@ -300,7 +304,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         CurrentUnit.A
                     };
             }
-            else if (CorrectionInstance.Type == CorrectionType.Voltage)
+            else if (SelectedCorrectionType == CorrectionType.Voltage)
             {
                 CorrectionInstance = new CorrectionBase
                 {
@@ -316,7 +320,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         VoltageUnit.uV
                     };
             }
-            else if (CorrectionInstance.Type == CorrectionType.Voltage_AC)
+            else if (SelectedCorrectionType == CorrectionType.Voltage_AC)
             {
                 CorrectionInstance = new CorrectionBase
                 {
@@ -333,7 +337,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         VoltageUnit.uV
                     };
             }
-            else if (CorrectionInstance.Type == CorrectionType.Resistance)
+            else if (SelectedCorrectionType == CorrectionType.Resistance)
             {
                 CorrectionInstance = new CorrectionBase
                 {
@@ -349,7 +353,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                             ResistanceUnit.MOhm
                         };
             }
-            else if (CorrectionInstance.Type == CorrectionType.Humidity)
+            else if (SelectedCorrectionType == CorrectionType.Humidity)
             {
                 CorrectionInstance = new CorrectionBase
                 {
