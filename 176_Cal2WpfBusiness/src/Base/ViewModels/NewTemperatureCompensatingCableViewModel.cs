@@ -165,6 +165,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         private void OK()
         {
             //赋值
+            if (SelectedGraduationType == null)
+                return;
             CableInstance.SubTypeID = SelectedGraduationType.UUTTypeID;
 
             //判断有无ID
