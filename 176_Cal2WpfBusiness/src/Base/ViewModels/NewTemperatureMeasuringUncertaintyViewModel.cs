@@ -585,8 +585,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 			{
 				// An older record stores TemperatureMeasuringUncertaintySettings. It is converted
 				// into the DUT form against the default item list so the rest of the dialog works
-				// on one settings type.
-				tmuSettings = CompatibleUncertaintySettingsData(this.Uncertainty.UncertaintySettings as TemperatureMeasuringUncertaintySettings);
+				// on one settings type. Settings that cannot be converted start from the default items.
+				tmuSettings = CompatibleUncertaintySettingsData(this.Uncertainty.UncertaintySettings as TemperatureMeasuringUncertaintySettings) ?? InitializeUncertaintySettings();
 				InitializeUncertaintyCalItems();
 			}
 
