@@ -1065,6 +1065,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 propObserver = new PropertyObserver<TemperatureCalibrationSettings>(UUTParameter.CalibrationSetting);
                 propObserver.RegisterHandler(t => t.AnalogTemperatureSensorType, settings =>
                     {
+                        if (settings.AnalogTemperatureSensorType == null) return;
                         var tmpUUTType = UUTTypeHelper.GetUUTTypeBySubUUTTypeID(settings.AnalogTemperatureSensorType.UUTTypeID);
 
                         // The unit list is replaced through the dispatcher because the change
@@ -1275,7 +1276,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         UUTParameter.UUTSubTypeText = string.Join(",", subTypeText);
                         // When every sub-type is ticked, the display text becomes "ALL", while
                         // SubTypeIDList still lists each ID.
-                        if (SelectedBindingGraduationTypeList.Count == GraduationTypeList.Count)
+                        if (GraduationTypeList != null && SelectedBindingGraduationTypeList.Count == GraduationTypeList.Count)
                         {
                             UUTParameter.UUTSubTypeText = "ALL";
                         }
