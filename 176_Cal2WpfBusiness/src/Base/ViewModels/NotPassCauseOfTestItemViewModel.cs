@@ -133,6 +133,11 @@ namespace Cal2.Wpf.Business.Base.ViewModels {
             // The continuation runs without a UI scheduler. It assigns NotPassCauses and renumbers
             // the collection off the thread that created the view model.
             Task.Factory.StartNew(() => GetNotPassCauseOfCalibrationItems()).ContinueWith(t => {
+                if (t.IsFaulted) {
+                    MessageBox.Show(t.Exception.GetBaseException().Message);
+                    Application.Current.Dispatcher.Invoke(new Action(() => RaiseCloseRequest(false)));
+                    return;
+                }
                 NotPassCauses = t.Result;
                 if (NotPassCauses != null && NotPassCauses.Count > 0) {
                     SequencingService.SetCollectionSequence(NotPassCauses);
