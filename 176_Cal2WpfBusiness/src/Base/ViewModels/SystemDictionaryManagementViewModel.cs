@@ -209,13 +209,14 @@ namespace Cal2.Wpf.Business.Base.ViewModels {
 
         private void Delete() {
             // Unsaved rows have no ID and are only removed from the view. Afterwards the master
-            // list is reloaded from storage, but ResultSystemDics is not reloaded.
+            // list is reloaded from storage, and ResultSystemDics is remapped onto the reloaded entries.
             SystemDictionaryDAO.Delete(SelectedSystemDics.Where(t => !String.IsNullOrEmpty(t.ID)).Select(t => t.ID).ToList());
             foreach (var item in SelectedSystemDics) {
                 ResultSystemDics.Remove(item);
             }
             SelectedSystemDic = null;
             SystemDics = SystemDictionaryDAO.GetSystemDictionary(_Category, _UUTTypeID);
+            ResultSystemDics = new ObservableCollection<SystemDictionary>(ResultSystemDics.Select(r => String.IsNullOrEmpty(r.ID) ? r : SystemDics.FirstOrDefault(s => s.ID == r.ID)).Where(r => r != null));
         }
 
         /// <summary>
