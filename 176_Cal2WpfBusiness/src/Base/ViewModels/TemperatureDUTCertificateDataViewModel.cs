@@ -176,9 +176,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 
         private void SetDefaultSetPoint()
         {
-           // This replaces all current points with the defaults. SelectedSetPointData is not
-           // reset, so it can still point at a point from the old set.
-           CertData =  TemperatureDUTCalibrationProfile.GetDefaultTemperatureCertificateSetPoint(_UUTInfo);
+           // This replaces all current points with the defaults, when the device has any. The
+           // selection moves to the first point of the new set.
+           TemperatureDUTCertificateData defaults = TemperatureDUTCalibrationProfile.GetDefaultTemperatureCertificateSetPoint(_UUTInfo);
+           if (defaults == null) return;
+           CertData = defaults;
+           SelectedSetPointData = CertData.Points.FirstOrDefault();
         }
 
         private void SetNominalValue()
