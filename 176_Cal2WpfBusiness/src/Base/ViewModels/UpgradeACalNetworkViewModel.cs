@@ -175,10 +175,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 ServerConfig.DbServer = result2.Server;
 
 
-                // The host is taken from the address as the user typed it, not from the
-                // port-completed copy; with no explicit port this returns an empty string and the
-                // database server name is left as the service reported it.
-                string serverIP = GetServerUriIPAddress(ServerConfig.ServerUri);
+                // The host is taken from the port-completed copy of the address, so an address
+                // typed without a port still yields its host.
+                string serverIP = GetServerUriIPAddress(serverUri);
                 if (serverIP.Equals("127.0.0.1"))
                 {
                     // A loopback address is rewritten to localhost before it is used as the
