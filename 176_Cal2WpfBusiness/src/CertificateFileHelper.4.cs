@@ -54,9 +54,8 @@ namespace Cal2.Wpf.Business
             // 处理属性名。
             if (splitKey.Length > 1)
             {
-                // If anything throws while walking the path, the error is logged and the code
-                // falls through to the final write. That write then outputs the intermediate
-                // value's ToString() at the anchor cell.
+                // If anything throws while walking the path, the error is logged and nothing
+                // more is written for this key.
                 try
                 {
                     // 循环所有器具。
@@ -232,8 +231,7 @@ namespace Cal2.Wpf.Business
                             {
                                 var testData = list[0].TestData as JJG1107_2015_TestData;
                                 // This reads TestItemOfStability without a null check. If it
-                                // throws, the catch below logs the error, and the code then drops
-                                // to the plain write at the bottom.
+                                // throws, the catch below logs the error and the key is skipped.
                                 if (testData != null && testData.TestItemOfStability.IsCalibrationStatus == false)
                                 {
                                     return;
@@ -621,6 +619,7 @@ namespace Cal2.Wpf.Business
                 catch (Exception ex)
                 {
                     Cal2Logger.Instance.Exception(ex);
+                    return;
                 }
             }
 
