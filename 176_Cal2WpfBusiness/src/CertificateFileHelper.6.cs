@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Business
                         // the as-found profile has more than 3 cycles. The switch happens only if
                         // that sheet exists in the template.
                         if (configSheetNames == null || configSheetNames.Count == 0 || string.IsNullOrEmpty(configSheetNames[0]) ||
-                            ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400 || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600) && cert.CalRecord.AsFoundData.Profile.Cycles > 3))
+                            ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400 || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600) && cert.CalRecord.AsFoundData != null && cert.CalRecord.AsFoundData.Profile.Cycles > 3))
                         {
                             string recordXName = GetRecordXName(fileCongig, cert);
                             if (excel.IsExistSheet(recordXName))
