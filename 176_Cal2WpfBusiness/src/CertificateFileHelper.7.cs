@@ -134,9 +134,9 @@ namespace Cal2.Wpf.Business
 
                 var firstDisplayNeededSheet = string.Empty;
 
-                // Assumes SheetConfigParse returns at least one entry. If the first one is not in
-                // the workbook, the record-only sheet name is used instead.
-                if (builder.IsExistSheet(displayNeededSheet[0]))
+                // If SheetConfigParse returns no first entry, or it is not in the workbook, the
+                // record-only sheet name is used instead.
+                if (displayNeededSheet != null && displayNeededSheet.Count > 0 && builder.IsExistSheet(displayNeededSheet[0]))
                 {
                     firstDisplayNeededSheet = displayNeededSheet[0];
                     vsheetNames.Add(firstDisplayNeededSheet);
@@ -252,6 +252,7 @@ namespace Cal2.Wpf.Business
             var commentMappings = builder.GetSheetJsonCommentRules(vsheetNames, false);
 
             var mergeExportCounts = initialFuncs.Where(t => t.FunctionCode == "MergeExportMaxDutCount").ToList();
+            var originalMappingDict = exportProfile.MappingDict;
 
             var sheetNames = builder.GetAllDisplaySheets();
             List<string> multipleSheetNames = new List<string>();
@@ -339,8 +340,9 @@ namespace Cal2.Wpf.Business
 
                         // A certificate with only as-left data has its AsLeftData mappings moved
                         // to the sheet used by the AsFoundData mappings. This replaces
-                        // exportProfile.MappingDict, so the change stays in effect for every later
-                        // certificate and sheet in this call.
+                        // exportProfile.MappingDict for this certificate only; the original
+                        // mappings are restored before each certificate.
+                        exportProfile.MappingDict = originalMappingDict;
                         if (curcerts.CalRecord.AsFoundData == null&&curcerts.CalRecord.AsLeftData!=null)
                         {
                             //更改sheet name.......
