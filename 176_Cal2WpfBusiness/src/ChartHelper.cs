@@ -369,12 +369,12 @@ namespace Cal2.Wpf.Business
         /// <summary>
         /// 图表尺寸
         /// </summary>
-        public void SetPollterSize(double height, double width)
+        public void SetPollterSize(double width, double height)
         {
-            // The height argument goes to Width and the width argument goes to Height, while
-            // RenderSize uses them the other way round. The two can disagree.
-            plotter.Width = height;
-            plotter.Height = width;
+            // The height argument goes to Height and the width argument goes to Width, the same
+            // way RenderSize uses them.
+            plotter.Width = width;
+            plotter.Height = height;
             Size size = new Size(width, height);
             plotter.RenderSize = size;
         }
@@ -424,9 +424,8 @@ namespace Cal2.Wpf.Business
                 plotter.RenderSize = size;
             }
             var grid = new System.Windows.Controls.Grid();
-            // This uses the same off-screen layout as ShowChartInFile. Here the plotter is never
-            // removed from the grid, so a second export or file save fails when it tries to add
-            // the plotter again.
+            // This uses the same off-screen layout as ShowChartInFile. The plotter is removed from
+            // the grid after rendering, so a later export or file save can add it again.
             grid.Children.Add(plotter);
             plotter.Measure(new Size(plotter.RenderSize.Width, plotter.RenderSize.Height));
             plotter.Arrange(new Rect(0, 0, plotter.RenderSize.Width, plotter.RenderSize.Height));
@@ -438,7 +437,7 @@ namespace Cal2.Wpf.Business
             grid.Arrange(new Rect(0d, 0d, plotter.RenderSize.Width, plotter.RenderSize.Height));
             rtb.Render(grid);
 
-          
+            grid.Children.Remove(plotter);
 
             return BitmapSourceToBitmap(rtb);
 
