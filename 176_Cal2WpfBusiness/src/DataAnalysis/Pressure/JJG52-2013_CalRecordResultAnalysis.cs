@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Business.DataAnalysis.Pressure
             if (this.CalRecordAnalysisResults != null)
             {
                 // Class 1.5 is reported under 1.6. If 1.6 has no row, the 1.5 row is relabelled;
-                // otherwise its counts are added to the 1.6 row. This changes the stored results,
+                // otherwise its counts are added to the 1.6 row and the 1.5 row is removed. This changes the stored results,
                 // not just the output.
                 var caseSearch = CalRecordAnalysisResults.FirstOrDefault(t => t.UUTAccuracy == GetAccuracyString("1.6"));
                 JJG52_2013_CalRecordAnalysisResult result16 = caseSearch as JJG52_2013_CalRecordAnalysisResult;
@@ -141,6 +141,7 @@ namespace Cal2.Wpf.Business.DataAnalysis.Pressure
                         result16.HysteresisErrorUnPassNum += result15.HysteresisErrorUnPassNum;
                         result16.TappedChangesUnPassNum += result15.TappedChangesUnPassNum;
                         result16.OtherCheckUnPassNum += result15.OtherCheckUnPassNum;
+                        this.CalRecordAnalysisResults.Remove(result15);
                     }
                 }
 
