@@ -109,10 +109,10 @@ namespace Cal2.Wpf.Business.DataSync
                                 pageDataIDs.Add("'" + t.DataID?.Replace("'", "''") + "'");
                                 return true;
                             });
-                            // Each list entry holds one page's IDs joined by commas, so the delete
-                            // step below runs one IN statement per page.
-                            lsStrIDs.Add(string.Join(",", pageCertIDs));
-                            lsDataIDs.Add(string.Join(",", pageDataIDs));
+                            // Each list entry holds one quoted ID of the page, and the delete step
+                            // below joins them so it runs one IN statement per page.
+                            lsStrIDs.AddRange(pageCertIDs);
+                            lsDataIDs.AddRange(pageDataIDs);
                             #endregion
                         }
                     }
@@ -154,7 +154,7 @@ namespace Cal2.Wpf.Business.DataSync
                                         }
                                         else
                                         {
-                                            lsDataIDs.Remove(caldata.DataID);
+                                            lsDataIDs.Remove("'" + cert.DataID?.Replace("'", "''") + "'");
                                         }
                                     }
                                     var isExistCert = db.Certificates.Count(t => t.CertID == cert.CertID);
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Business.DataSync
                                         }
                                         else
                                         {
-                                            lsDataIDs.Remove(cert.CertID);
+                                            lsStrIDs.Remove("'" + cert.CertID?.Replace("'", "''") + "'");
                                         }
                                     }
                                 }
@@ -208,7 +208,7 @@ namespace Cal2.Wpf.Business.DataSync
                                     // Calibration data rows are deleted before certificate rows,
                                     // in the same transaction. A failure in either step rolls back
                                     // both.
-                                    foreach (string dids in lsDataIDs)
+                                    foreach (string dids in lsDataIDs.Count > 0 ? new[] { string.Join(",", lsDataIDs) } : new string[0])
                                     {
                                         var sql = string.Format("DELETE FROM CalibrationData where DataID IN ({0})", dids);
                                         // DoNotEnsureTransaction stops EF from opening its own
@@ -217,7 +217,7 @@ namespace Cal2.Wpf.Business.DataSync
                                         var resulta = db.Database.ExecuteSqlCommand(TransactionalBehavior.DoNotEnsureTransaction, sql);
                                         var resultb = db.SaveChanges();
                                     }
-                                    foreach (string certids in lsStrIDs)
+                                    foreach (string certids in lsStrIDs.Count > 0 ? new[] { string.Join(",", lsStrIDs) } : new string[0])
                                     {
                                         var sql = string.Format("DELETE FROM CertificateData where CertID IN ({0})", certids);
                                         var resulta = db.Database.ExecuteSqlCommand(TransactionalBehavior.DoNotEnsureTransaction, sql);
