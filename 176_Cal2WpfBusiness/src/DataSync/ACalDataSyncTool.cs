@@ -544,9 +544,9 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     // Loads configurations with their norms into the source context so the paged
-                    // entities carry IndustryNorms when matched later. Only non-deleted rows are
-                    // preloaded, while the page query below is not filtered on IsDelete.
-                    sourceDb.UUTConfigurations.Include(t => t.IndustryNorms).Where(t => t.IsDelete == false).Load();
+                    // entities carry IndustryNorms when matched later. Deleted rows are preloaded
+                    // too, matching the page query below, which is not filtered on IsDelete.
+                    sourceDb.UUTConfigurations.Include(t => t.IndustryNorms).Load();
                     int totalRecord;
                     sourceUUTConfigurations = sourceDb.GetPagingData<UUTConfiguration, DateTime>(t => t.ID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
