@@ -1014,6 +1014,10 @@ namespace Cal2.Wpf.Business.ExportData
                 // data appended; public info is added a second time below.
                 returnList = this.GetNPOIData(certificate);
             }
+            else
+            {
+                CalRecord = record.CalRecord;
+            }
 
             // Must be set before the uncertainty helpers run; they all read this property.
             UncertaintyRecord = record;
@@ -1445,14 +1449,14 @@ namespace Cal2.Wpf.Business.ExportData
             if ((this is ITelveria) && (ACalProductInfo.Company == CompanyName.Telveria))
             {
                 // startRow is shared by GetCoverParamResult and GetCoverResultOtherInfo; it is
-                // reset here so the as-left pass starts writing at row 3. The as-found pass
-                // continues from wherever the as-left pass left startRow, it is not reset between
-                // the two.
+                // reset here so the as-left pass starts writing at row 3. It is reset again before
+                // the as-found pass so that pass also starts at row 3.
                 startRow = 2;
                 // Order matters: result rows then blank padding for as-left, then the same for
                 // as-found, all advancing the same startRow counter.
                 List<NPOIValue> returnList = this.GetCoverResultInfo(true);
                 returnList.AddRange(this.GetCoverResultOtherInfo(true));
+                startRow = 2;
                 returnList.AddRange(this.GetCoverResultInfo(false));
                 returnList.AddRange(this.GetCoverResultOtherInfo(false));                
                 return returnList;
