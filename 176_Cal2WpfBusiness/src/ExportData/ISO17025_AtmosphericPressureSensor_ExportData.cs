@@ -154,11 +154,11 @@ namespace Cal2.Wpf.Business.ExportData
                                 int columnIndex = 23 + increaseColumn * SetPointDataIndex;
 
                                 // Columns use a six-wide stride starting at 23, but the first two
-                                // data points are pulled back by 21. Index 0 lands at column 2,
+                                // data points are pulled back by 21 and the later ones by 6. Index 0 lands at column 2,
                                 // index 1 at column 8, index 2 at column 29 and index 3 at column
                                 // 35. This leaves columns 14 to 25 free for the result block and
                                 // 59 to 62 for uncertainty.
-                                columnIndex = columnIndex - (SetPointDataIndex < 2 ? 21 : 0);
+                                columnIndex = columnIndex - (SetPointDataIndex < 2 ? 21 : 6);
 
                                 result.Add(new NPOIValue(sheetName, Row, columnIndex, SetPoint.SetPointDataList[SetPointDataIndex].AscRefValueString));
                                 // Signal columns are written only for electric-signal sensors;
