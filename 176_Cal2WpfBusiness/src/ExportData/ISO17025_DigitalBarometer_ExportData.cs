@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Business.ExportData
             // Only JJG1084_2013_TestData carries these per-point averages, and any other test data
             // yields an empty list.
             var testData = TestData as JJG1084_2013_TestData;
-            if (testData != null)
+            if ((testData != null) && (testData.SetPointResult != null))
             {
                 for (int i = 0; i < testData.SetPointResult.Count; i++)
                 {
