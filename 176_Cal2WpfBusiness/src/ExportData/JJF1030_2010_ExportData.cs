@@ -170,8 +170,9 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, 3, 7, level_Pitot_TestData.TestItemOfThermostaticBath.TestItemOfUniformity.UpperPlaneMaxDeviationString));
             data.Add(new NPOIValue(sheetName, 4, 7, level_Pitot_TestData.TestItemOfThermostaticBath.TestItemOfUniformity.LowerPlaneMaxDeviationString));
             data.Add(new NPOIValue(sheetName, 5, 7,  level_Pitot_TestData.TestItemOfThermostaticBath.TestItemOfUniformity.WorkingRangefMaxDeviationString));
-            // Takes the unit from the first set point, so at least one set point must exist.
-            data.Add(new NPOIValue(sheetName, 2, 8,  level_Pitot_TestData.TestItemOfThermostaticBath.SetPointDatas[0].TemperatureSetPoint.Unit));
+            // Takes the unit from the first set point. Nothing is written when there are no set points.
+            if (level_Pitot_TestData.TestItemOfThermostaticBath.SetPointDatas.Count > 0)
+                data.Add(new NPOIValue(sheetName, 2, 8,  level_Pitot_TestData.TestItemOfThermostaticBath.SetPointDatas[0].TemperatureSetPoint.Unit));
            
 
             return data;
