@@ -104,9 +104,9 @@ namespace Cal2.Wpf.Business.ExportData {
 
                     //测量时间
                     for (int i = 0; i < reading; i++) {
-                        // The format uses "hh", the 12-hour clock, so morning and afternoon times
-                        // with the same clock digits look alike in the sheet.
-                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.TemperatureBindingCollection[loop].DataCollectionTimes[i].ToString("hh:mm:ss")));
+                        // The format uses "HH", the 24-hour clock, so morning and afternoon times
+                        // stay distinct in the sheet.
+                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.TemperatureBindingCollection[loop].DataCollectionTimes[i].ToString("HH:mm:ss")));
                     }
 
                     //校准装置测量不确定度
@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Business.ExportData {
 
                     //测量时间
                     for (int i = 0; i < reading; i++) {
-                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.HumidityBindingCollection[loop].DataCollectionTimes[i].ToString("hh:mm:ss")));
+                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.HumidityBindingCollection[loop].DataCollectionTimes[i].ToString("HH:mm:ss")));
                     }
 
                     //校准装置测量不确定度
@@ -212,7 +212,7 @@ namespace Cal2.Wpf.Business.ExportData {
 
                     //测量时间
                     for (int i = 0; i < reading; i++) {
-                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.HumidityBindingCollection[loop].DataCollectionTimes[i].ToString("hh:mm:ss")));
+                        NPOIList.Add(new NPOIValue(sheetName, yPos_rowIndex + loop, xPos_columnIndex + 29 + i, JJF1076_2020.TestItemOfIndication.HumidityBindingCollection[loop].DataCollectionTimes[i].ToString("HH:mm:ss")));
                     }
 
                     //校准装置测量不确定度
