@@ -293,9 +293,9 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, i, j + 6, csPBase.EUUTCorrectionValue));
             data.Add(new NPOIValue(sheetName, i, j + 8, (csPBase.TestData as TemperatureTestData).DUTOutputSingalUnitString));
             data.Add(new NPOIValue(sheetName, i + 1, j + 6, csPBase.NominalUUTEValueString));
-            data.Add(new NPOIValue(sheetName, i, j + 8, (csPBase.TestData as TemperatureTestData).DUTOutputSingalUnitString));
+            data.Add(new NPOIValue(sheetName, i + 1, j + 8, (csPBase.TestData as TemperatureTestData).DUTOutputSingalUnitString));
             data.Add(new NPOIValue(sheetName, i + 2, j + 6, csPBase.NominalUUTDCString));
-            data.Add(new NPOIValue(sheetName, i, j + 8, "mV/" + csPBase.TemperatureSetPoint.Unit.ToString()));
+            data.Add(new NPOIValue(sheetName, i + 2, j + 8, "mV/" + csPBase.TemperatureSetPoint.Unit.ToString()));
             if (csPBase.EReference != null)
             {
                 data.Add(new NPOIValue(sheetName, i + 18, j + 6, csPBase.EReference.DeviceName));
