@@ -322,7 +322,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, p_spaceRow, p_spaceCol + 8, ((p_data as SetPointDataBase).TestData as TemperatureTestData).DUTOutputSingalUnitString));
 
             data.Add(new NPOIValue(sheetName, p_spaceRow + 2, p_spaceCol + 6, p_data.NominalUUTDCString));
-            data.Add(new NPOIValue(sheetName, p_spaceRow, p_spaceCol + 8, "mV/" + p_data.TemperatureSetPoint.Unit.ToString()));
+            data.Add(new NPOIValue(sheetName, p_spaceRow + 2, p_spaceCol + 8, "mV/" + p_data.TemperatureSetPoint.Unit.ToString()));
 
             // Electrical reference details are written only when such a device is attached.
             // Otherwise, rows +18 to +22 of column 13 stay as they are in the template.
