@@ -282,9 +282,9 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, x, g + 6, tS.EUUTCorrectionValue));
             data.Add(new NPOIValue(sheetName, x, g + 8, (tS.TestData as TemperatureTestData).DUTOutputSingalUnitString));
             data.Add(new NPOIValue(sheetName, x + 1, g + 6, tS.NominalUUTEValueString));
-            data.Add(new NPOIValue(sheetName, x, g + 8, (tS.TestData as TemperatureTestData).DUTOutputSingalUnitString));
+            data.Add(new NPOIValue(sheetName, x + 1, g + 8, (tS.TestData as TemperatureTestData).DUTOutputSingalUnitString));
             data.Add(new NPOIValue(sheetName, x + 2, g + 6, tS.NominalUUTDCString));
-            data.Add(new NPOIValue(sheetName, x, g + 8, "mV/" + tS.TemperatureSetPoint.Unit));
+            data.Add(new NPOIValue(sheetName, x + 2, g + 8, "mV/" + tS.TemperatureSetPoint.Unit));
 
             // Electrical reference rows are filled only when an electrical reference device is
             // present. Otherwise those cells keep the template contents.
