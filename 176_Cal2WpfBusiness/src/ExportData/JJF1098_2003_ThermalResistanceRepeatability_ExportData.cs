@@ -310,10 +310,10 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startIndex, col + 8, (pointData.TestData as TemperatureTestData).DUTOutputSingalUnitString));
 
             data.Add(new NPOIValue(sheetName, startIndex + 1, col + 6, pointData.NominalUUTEValueString));
-            data.Add(new NPOIValue(sheetName, startIndex, col + 8, (pointData.TestData as TemperatureTestData).DUTOutputSingalUnitString));
+            data.Add(new NPOIValue(sheetName, startIndex + 1, col + 8, (pointData.TestData as TemperatureTestData).DUTOutputSingalUnitString));
 
             data.Add(new NPOIValue(sheetName, startIndex + 2, col + 6, pointData.NominalUUTDCString));
-            data.Add(new NPOIValue(sheetName, startIndex, col + 8, "Ω" + pointData.TemperatureSetPoint.Unit.ToString()));
+            data.Add(new NPOIValue(sheetName, startIndex + 2, col + 8, "Ω/" + pointData.TemperatureSetPoint.Unit.ToString()));
 
             if (pointData.EReference != null)
             {
