@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Business.ExportData {
                 data.Add(new NPOIValue(sheetName, 4, 2, testData.TestItemOfIndicator.TestItemOfReadingError.ErrorStr));
                 data.Add(new NPOIValue(sheetName, 5, 2, testData.TestItemOfIndicator.TestItemOfReadingError.Tolerance.BindingString));
                 data.Add(new NPOIValue(sheetName, 2, 6, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfReadingError)));
-                data.Add(new NPOIValue(sheetName, 3, 6, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfReadingError)));
+                data.Add(new NPOIValue(sheetName, 3, 6, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfLabError)));
                 data.Add(new NPOIValue(sheetName, 4, 6, GetCalItemSettingTxt(testData.TestItemOfAppearanceCheck)));
                 data.Add(new NPOIValue(sheetName, 2, 8, testData.NoPassContent));
             }
