@@ -146,8 +146,8 @@ namespace Cal2.Wpf.Business.ExportData
                 }
                 data.Add(new NPOIValue(InfoSheetName, row + i, startCol, item.CalibrationPoint.BindingSetPoint));
                 // Shows the nominal UUT value of the ascending reading of the first round trip
-                // only. The cast result is not checked for null before it is used.
-                data.Add(new NPOIValue(InfoSheetName, row + i, startCol + 1, ((item.RoundTripSetPointData.FirstOrDefault() as TemperatureTransmitterRoundTripSetPointData).AscSetPointData as TemperatureTransmitterSetPointData).NominalUUTValueString));
+                // only. When that reading is missing, the cell gets no value.
+                data.Add(new NPOIValue(InfoSheetName, row + i, startCol + 1, ((item.RoundTripSetPointData.FirstOrDefault() as TemperatureTransmitterRoundTripSetPointData)?.AscSetPointData as TemperatureTransmitterSetPointData)?.NominalUUTValueString));
                 data.Add(new NPOIValue(InfoSheetName, row + i, startCol + 2, item.AverageString));
                 data.Add(new NPOIValue(InfoSheetName, row + i, startCol + 3, item.MaxReadingErrorStr));
                 data.Add(new NPOIValue(InfoSheetName, row + i, startCol + 4, item.MaxReadingErrorStr_t));
