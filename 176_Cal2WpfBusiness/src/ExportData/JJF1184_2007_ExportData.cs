@@ -77,7 +77,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(InfoSheetName, 5, 3, TechnicalIndicator.Range.Unit));
                     data.Add(new NPOIValue(InfoSheetName, 7, 3, TechnicalIndicator.AxialUniformity.Value));
                     data.Add(new NPOIValue(InfoSheetName, 9, 3, TechnicalIndicator.RadialUniformity.Value));
-                    data.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Unit));
+                    data.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Value));
                 }
             }
 
