@@ -86,7 +86,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(InfoSheetName, 5, 3, TechnicalIndicator.Range.Unit));
                     data.Add(new NPOIValue(InfoSheetName, 7, 3, TechnicalIndicator.AxialUniformity.Value));
                     data.Add(new NPOIValue(InfoSheetName, 9, 3, TechnicalIndicator.RadialUniformity.Value));
-                    data.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Unit));
+                    data.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Value));
                     // Writes the whole uncertainty text to row 13, then its U and k values to rows
                     // 14 and 15 when they can be found.
                     var Unc = temperatureCalContextReuseDUTInfo.DUTInfo.ExtendUncertainty;
@@ -142,7 +142,7 @@ namespace Cal2.Wpf.Business.ExportData
             // The number of set points is also the number of 80-row blocks filled on the data
             // sheet.
             data.Add(new NPOIValue(InfoSheetName, 9, 15, testData.TestItemOfCalibrationFurnace.SetPointDatas.Count));
-            data.Add(new NPOIValue(InfoSheetName, 11, 15, calibItem.TemperatureFieldBalanceMinutes));
+            data.Add(new NPOIValue(InfoSheetName, 11, 15, calibItem?.TemperatureFieldBalanceMinutes));
 
             return data;
         }
