@@ -499,14 +499,13 @@ namespace Cal2.Wpf.Business.ExportData
                             // start at row 128. With Cycles = 3 and i = 4, that is 128 + 1 + 35 =
                             // 164.
                             int row = LOWFIRSTLINE + (i / testData.Profile.Cycles) + ((i % testData.Profile.Cycles) * INTERVALSROWNUMBER);
-                            // For the low range the extra shift for cycles above 3 is 35 * (Cycles
-                            // - 1). With Cycles = 6 that is 175 rows, the same as the high range.
-                            // With other cycle counts the shift is different.
+                            // For the low range the extra shift for cycles above 3 is 5 * 35 = 175
+                            // rows, the same as the high range.
                             if (roundTripRegulatorSetPointData?.CycleNumber > 3)
                             {
-                                // The shift depends on Profile.Cycles, so any change to the cycle
-                                // count moves these rows.
-                                row += INTERVALSROWNUMBER * (testData.Profile.Cycles - 1);
+                                // The shift is fixed by the template layout and does not depend
+                                // on the cycle count.
+                                row += (INTERVALSROWNUMBER * 5);
                             }
                             lstNpoiValue.Add(new NPOIValue(sheetName, row, 1, roundTripRegulatorSetPointData.SequenceNumber));
                             lstNpoiValue.Add(new NPOIValue(sheetName, row, 2, roundTripRegulatorSetPointData.CalibrationPoint.BindingSetPoint));
