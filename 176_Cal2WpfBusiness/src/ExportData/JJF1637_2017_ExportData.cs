@@ -66,9 +66,10 @@ namespace Cal2.Wpf.Business.ExportData
         {
             List<NPOIValue> info = new List<NPOIValue>();
 
-            // Unlike the other overrides, there is no null check here, so this method expects
-            // TestData to be JJF1637_2017_TestData with a temperature calibration profile.
+            // As in the other overrides, test data of another type yields an empty list; this
+            // method expects JJF1637_2017_TestData to have a temperature calibration profile.
             JJF1637_2017_TestData testData = TestData as JJF1637_2017_TestData;
+            if (testData == null) return info;
             info.Add(new NPOIValue(InfoSheetName, 3, 15, testData.SetPointUnitString));
             info.Add(new NPOIValue(InfoSheetName, 7, 15, testData.TestItemOfIndicator.CalibrationItemProfile.Cycles));
             info.Add(new NPOIValue(InfoSheetName, 9, 15, (testData.Profile as TemperatureCalibrationProfile).PointDivisionMethod.ToString()));
