@@ -143,12 +143,12 @@ namespace Cal2.Wpf.Business.ExportData
 
                             for (int k = 0; k < cyc; k++)
                             {
-                                // Cycles below 4 start every 72 rows; from cycle 4 on, one extra
-                                // 72-row block is skipped. Cycle 3 starts at row offset 216, cycle
-                                // 4 at 360, not 288, which leaves rows 239 onward free for the
+                                // Cycles below 3 start every 72 rows; from cycle 3 on, one extra
+                                // 72-row block is skipped. Cycle 2 starts at row offset 144, cycle
+                                // 3 at 288, not 216, which leaves rows 239 onward free for the
                                 // average table. Point j then moves down 3 rows inside its block:
                                 // cycle 1, point 2 lands at 23 + 72 + 6 = 101.
-                                int k_i = k <= 3 ? 72 * k : 72 * (k + 1);
+                                int k_i = k < 3 ? 72 * k : 72 * (k + 1);
                                 k_i = k_i + 3 * j;
 
                                 var data = setpoint_m.GetSetPointData(k) as Pro_Display_SingleCyclePointData;
