@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Business.ExportData
                                     values.Add(new NPOIValue(sheetName, row, 5 + newColumn, pointData.DescReadingErrorString));
                                     values.Add(new NPOIValue(sheetName, row, 6 + newColumn, pointData.ReadingErrorString));
                                     values.Add(new NPOIValue(sheetName, row, 7 + newColumn, pointData.HysteresisErrorString));
-                                    values.Add(new NPOIValue(sheetName, row, 9, pointData.AltitudeCorrectionString));
+                                    values.Add(new NPOIValue(sheetName, row, 8 + newColumn, pointData.AltitudeCorrectionString));
                                 }
                             }
                         }
@@ -407,7 +407,7 @@ namespace Cal2.Wpf.Business.ExportData
                     PressureScannerInfo pressureScannerInfo = info.Record?.UUTInfo as PressureScannerInfo;
                     if (pressureScannerInfo != null)
                     {
-                        if (pressureScannerInfo.PressureScannerExtendInfo.IsMultiGroup)
+                        if (pressureScannerInfo.PressureScannerExtendInfo?.IsMultiGroup == true)
                         {
                             PressureScannerCalibrationProfile pressureProfile = info.Record.TestData?.Profile as PressureScannerCalibrationProfile;
                             // With several groups, the largest cycle count among sub-ranges
