@@ -188,7 +188,7 @@ namespace Cal2.Wpf.Business.ExportData
                             // eleven. DataCollectionTimes needs at least readTimes entries per
                             // point.
                             objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                         }
                         //测量不确定度
                         if(jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i]?.HumidityUncertainty != null)
@@ -257,7 +257,7 @@ namespace Cal2.Wpf.Business.ExportData
                             for(int j=0; j<readTimes; j++)
                             {
                                 objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                             }
                             //测量不确定度
                             if(jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i]?.HumidityUncertainty != null)
@@ -329,7 +329,7 @@ namespace Cal2.Wpf.Business.ExportData
                         for(int j=0; j<readTimes; j++)
                         {
                             objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                         }
                     }
                     //下行数据
@@ -380,7 +380,7 @@ namespace Cal2.Wpf.Business.ExportData
                             for(int j=0; j<readTimes; j++)
                             {
                                 objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                             }
                         }
                     }
@@ -439,7 +439,7 @@ namespace Cal2.Wpf.Business.ExportData
                         for(int j=0; j<readTimes; j++)
                         {
                             objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                         }
                         //测量不确定度
                         if(jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[i]?.HumidityUncertainty != null)
@@ -502,7 +502,7 @@ namespace Cal2.Wpf.Business.ExportData
                             for(int j=0; j<readTimes; j++)
                             {
                                 objsInfo_TestDataInfo.Add(new NPOIValue(sheetName, rowIndex+i, columnIndex+29+j,
-                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("hh:mm:ss")));
+                                                                    jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                             }
                             //测量不确定度
                             if(jJG003_2011_TestData.TestItemOfIndication.HumidityBindingCollection[PointCount-1-i]?.HumidityUncertainty != null)
