@@ -235,9 +235,9 @@ namespace Cal2.Wpf.Business.ExportData
 
                 //高板
                 int step = 0;
-                // Unlike the blocks above, this reads HighTestData without a null check. A record
-                // that has no high gauge data throws here.
-                if (testDataJG.HighTestData.PressureData != null && testDataJG.HighTestData.PressureData.Count > 0)
+                // As in the blocks above, a record that has no high gauge data skips this
+                // block.
+                if (testDataJG.HighTestData?.PressureData != null && testDataJG.HighTestData.PressureData.Count > 0)
                 {
                     foreach (RoundTripPressureRegulatorWithFlowmeterSetPointData item in testDataJG.HighTestData.PressureData)
                     {
@@ -260,9 +260,8 @@ namespace Cal2.Wpf.Business.ExportData
 
                 //低板
                 step = 0;
-                // The same null caveat applies to LowTestData, which is dereferenced before the
-                // ignore flag is checked.
-                if (testDataJG.LowTestData.PressureData != null && testDataJG.LowTestData.PressureData.Count > 0 && !testDataJG.IsIgnoreLowPressureGauge)
+                // A missing LowTestData skips this block, as does the ignore flag.
+                if (testDataJG.LowTestData?.PressureData != null && testDataJG.LowTestData.PressureData.Count > 0 && !testDataJG.IsIgnoreLowPressureGauge)
                 {
                     foreach (RoundTripPressureRegulatorWithFlowmeterSetPointData item in testDataJG.LowTestData.PressureData)
                     {
@@ -468,8 +467,8 @@ namespace Cal2.Wpf.Business.ExportData
                 }
 
                 // The final results start at a fixed row and advance only for items that are not
-                // null. No null check on HighTestData is made here.
-                if (testDataJG.HighTestData.SetPointResult != null && testDataJG.HighTestData.SetPointResult.Count > 0)
+                // null. A missing HighTestData skips them.
+                if (testDataJG.HighTestData?.SetPointResult != null && testDataJG.HighTestData.SetPointResult.Count > 0)
                 {
                     currentRow = HIGHFINALRESULTROWNUMBER;
                     foreach (PressureRegulatorWithFlowmeterSetPointFinalResult item in testDataJG.HighTestData.SetPointResult)
@@ -548,7 +547,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                 // The low gauge final results start at LOWFINALRESULTROWNUMBER and are gated on
                 // the ignore flag, checked after LowTestData is read.
-                if (testDataJG.LowTestData.SetPointResult != null && testDataJG.LowTestData.SetPointResult.Count > 0 && !testDataJG.IsIgnoreLowPressureGauge)
+                if (testDataJG.LowTestData?.SetPointResult != null && testDataJG.LowTestData.SetPointResult.Count > 0 && !testDataJG.IsIgnoreLowPressureGauge)
                 {
                     currentRow = LOWFINALRESULTROWNUMBER;
                     foreach (PressureRegulatorWithFlowmeterSetPointFinalResult item in testDataJG.LowTestData.SetPointResult)
