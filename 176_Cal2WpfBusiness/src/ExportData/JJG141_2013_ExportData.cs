@@ -595,9 +595,9 @@ namespace Cal2.Wpf.Business.ExportData
                     testData.TestItemOfIndicator.SetPointDatas[maxUncertaintyIndex].Uncertainty.K));
             }
 
-            // The unit headers are read from the first entry, so a non-null IndexingPoints list
-            // must hold at least one entry.
-            if (testData.IndexingPoints != null)
+            // The unit headers are read from the first entry, so this block runs only when the
+            // IndexingPoints list holds at least one entry.
+            if (testData.IndexingPoints != null && testData.IndexingPoints.Count > 0)
             {
                 nvs.Add(new NPOIValue(sheetName, 1, 17, testData.IndexingPoints[0].Unit));
                 nvs.Add(new NPOIValue(sheetName, 1, 18, testData.IndexingPoints[0].EUnit));
