@@ -337,17 +337,17 @@ namespace Cal2.Wpf.Business.ExportData
 
                     
                     // Skips past the 47-row reading section written by
-                    // GetData_TestDataSinglePointInfo, so the hysteresis rows land 63 and 64 rows
+                    // GetData_TestDataSinglePointInfo, so the hysteresis rows land 61 and 62 rows
                     // below the block start.
                     startRow += 47;
 
                     //当前设定点的允许重复性
-                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, rs.ToleranceOfHysteresisError.BindingString));
-                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, rs.TemperatureSetPoint.Unit));
+                    data.Add(new NPOIValue(sheetName, startRow + 14, startColumn, rs.ToleranceOfHysteresisError.BindingString));
+                    data.Add(new NPOIValue(sheetName, startRow + 14, startColumn + 2, rs.TemperatureSetPoint.Unit));
 
                     //当前设定点的最大误差
-                    data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, rs.HysteresisErrorStr));
-                    data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, rs.TemperatureSetPoint.Unit));
+                    data.Add(new NPOIValue(sheetName, startRow + 15, startColumn, rs.HysteresisErrorStr));
+                    data.Add(new NPOIValue(sheetName, startRow + 15, startColumn + 2, rs.TemperatureSetPoint.Unit));
                 }
             }
             return data;
