@@ -376,8 +376,8 @@ namespace Cal2.Wpf.Business.ExportData
                     }
 
                     list.Add(new NPOIValue(sheetName, startColumn + 1 + 2 * i, startRow + 24, test.TestItemOfHysteresis.HumiditySetPointDatas[i].DescPoint.UUTAverageReadingValue.HumidityValue.BindingString));
-                    list.Add(new NPOIValue(sheetName, startColumn + 1 + 2 * i, startRow + 31, test.TestItemOfHysteresis.HumiditySetPointDatas[i].DescPoint.Tolerance.BindingString));
-                    list.Add(new NPOIValue(sheetName, startColumn + 1 + 2 * i, startRow + 32, test.TestItemOfHysteresis.HumiditySetPointDatas[i].DescPoint.IndicationErrorString));
+                    list.Add(new NPOIValue(sheetName, startColumn + 1 + 2 * i, startRow + 31, test.TestItemOfHysteresis.HumiditySetPointDatas[i].DescPoint.HumidityTolerance.BindingString));
+                    list.Add(new NPOIValue(sheetName, startColumn + 1 + 2 * i, startRow + 32, test.TestItemOfHysteresis.HumiditySetPointDatas[i].DescPoint.HumidityIndicationErrorString));
                 }
             }
 
