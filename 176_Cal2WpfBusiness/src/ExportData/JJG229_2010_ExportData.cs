@@ -139,11 +139,12 @@ namespace Cal2.Wpf.Business.ExportData
                     break;
                 }
                 data.Add(new NPOIValue(InfoSheetName, row + i, column, SPVOfRef.CalibrationPoint.BindingSetPoint));
-                // Only the first round trip's ascending e is exported here. It needs at least one
-                // round trip whose ascending data is RTDSetPointData.
+                // Only the first round trip's ascending e is exported here. It is skipped when
+                // there is no round trip or its ascending data is not RTDSetPointData.
                 var roundTripSetPointData = SPVOfRef.RoundTripSetPointData.FirstOrDefault();
-                var roundTripSetPointDataAsc = roundTripSetPointData.AscSetPointData as RTDSetPointData;
-                data.Add(new NPOIValue(InfoSheetName, row + i, column + 1, DecimalDigitsRound.Round(roundTripSetPointDataAsc.e, TestData.UUTDecimalDigits)));
+                var roundTripSetPointDataAsc = roundTripSetPointData?.AscSetPointData as RTDSetPointData;
+                if (roundTripSetPointDataAsc != null)
+                    data.Add(new NPOIValue(InfoSheetName, row + i, column + 1, DecimalDigitsRound.Round(roundTripSetPointDataAsc.e, TestData.UUTDecimalDigits)));
 
             }
 
