@@ -100,7 +100,7 @@ namespace Cal2.Wpf.Business.ExportData
                     datas.Add(new NPOIValue(InfoSheetName, 5, 3, TechnicalIndicator.Range.Unit));
                     datas.Add(new NPOIValue(InfoSheetName, 7, 3, TechnicalIndicator.AxialUniformity.Value));//被校炉标称轴向温度场均匀性
                     datas.Add(new NPOIValue(InfoSheetName, 9, 3, TechnicalIndicator.RadialUniformity.Value));//被校炉标称径向温度场均匀性
-                    datas.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Unit));//被校炉标称波动性
+                    datas.Add(new NPOIValue(InfoSheetName, 11, 3, TechnicalIndicator.Fluctuation.Value));//被校炉标称波动性
                 }
             }
             return datas;
