@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Business.ExportData
                         // Reading times start at offset 29 and end before the uncertainty block at
                         // offset 40. DataCollectionTimes must hold at least ReadingTimes entries,
                         // as must both reading lists.
-                        npoiValues.Add(new NPOIValue(sheetName, startR + i, startC + 29 + j, data.TestItemOfIndication.TemperatureBindingCollection[i].DataCollectionTimes[j].ToString(@"hh:mm:ss")));
+                        npoiValues.Add(new NPOIValue(sheetName, startR + i, startC + 29 + j, data.TestItemOfIndication.TemperatureBindingCollection[i].DataCollectionTimes[j].ToString(@"HH:mm:ss")));
                     }
 
                     #region//不确定度
@@ -169,7 +169,7 @@ namespace Cal2.Wpf.Business.ExportData
                     npoiValues.Add(new NPOIValue(sheetName, startR + i, startC + 28, DecimalDigitsRound.Round(data.TestItemOfIndication.HumidityBindingCollection[i].HumidityIndicationError * -1d, data.TestItemOfIndication.HumidityBindingCollection[i].HumidityDataDigits)));
                     for (int j = 0; j < reading; j++)
                     {
-                        npoiValues.Add(new NPOIValue(sheetName, startR + i, startC + 29 + j, data.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString(@"hh:mm:ss")));
+                        npoiValues.Add(new NPOIValue(sheetName, startR + i, startC + 29 + j, data.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString(@"HH:mm:ss")));
                     }
                 }
             }
