@@ -173,7 +173,7 @@ namespace Cal2.Wpf.Business.ExportData
                 {
                     // Only the first point whose set point equals zero is used for the zero-point
                     // cell. If there is none, that cell stays empty.
-                    PrecisionPressureGaugeSetPointFinalResult zeroPointData = testData.PressureDataFinalResult.FirstOrDefault(s => s.SetPoint == 0);
+                    PrecisionPressureGaugeSetPointFinalResult zeroPointData = testData.PressureDataFinalResult.FirstOrDefault(s => s != null && s.SetPoint == 0);
                     if (zeroPointData != null)
                     {
                         returnList.Add(new NPOIValue(sheetName, 11, 1, zeroPointData.MaxReadingErrorString));
@@ -291,11 +291,13 @@ namespace Cal2.Wpf.Business.ExportData
                 if (testData.PressureDataFinalResult != null && testData.PressureDataFinalResult.Count > 0)
                 {
                     // The final results fill one row per point from FINALRESULTROWNUMBER down,
-                    // below the raw cycle blocks. Unlike the reading loop, a null entry here is
-                    // not skipped.
+                    // below the raw cycle blocks. A null entry here is skipped without using a
+                    // row.
                     int rowNumber = FINALRESULTROWNUMBER;
                     foreach (var p in testData.PressureDataFinalResult)
                     {
+                        if (p == null) continue;
+
                         returnList.Add(new NPOIValue(sheetName, rowNumber, 1, p.CalibrationPoint.SequenceNumber));
                         returnList.Add(new NPOIValue(sheetName, rowNumber, 2, p.CalibrationPoint.BindingSetPoint));
 
