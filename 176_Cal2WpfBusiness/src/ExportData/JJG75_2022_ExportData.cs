@@ -438,7 +438,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // All three unit headers come from the first indexing point and sit in row 1. Each
             // point then fills one row starting at row 2, in columns 17 to 19.
-            if (jJG75_2022_TestData.IndexingPoints != null)
+            if (jJG75_2022_TestData.IndexingPoints != null && jJG75_2022_TestData.IndexingPoints.Count > 0)
             {
                 //单位
                 returnData.Add(new NPOIValue(sheetName, 1, 17, jJG75_2022_TestData.IndexingPoints[0].Unit));
