@@ -99,7 +99,7 @@ namespace Cal2.Wpf.Business.ExportData
                 var transmitterInfo = testData.UUTInfo as PressureTransmitterInfo;
                 if (transmitterInfo != null)
                 {
-                    value.Add(new NPOIValue(InfoSheetName, 26, 20, transmitterInfo.OutputSignal.Unit));
+                    value.Add(new NPOIValue(InfoSheetName, 26, 20, transmitterInfo.OutputSignal?.Unit));
                 }
             }
             return value;
