@@ -117,10 +117,9 @@ namespace Cal2.Wpf.Business.ExportData
                 var info = rData.UUTInfo as PressureTransmitterInfo;
                 if (info != null)
                 {
-                    // Unlike the device info method, OutputSignal is dereferenced here without a
-                    // null check, so a transmitter record without an output signal throws at this
-                    // point.
-                    values.Add(new NPOIValue(InfoSheetName, 26, 20, info.OutputSignal.Unit));
+                    // As in the device info method, a transmitter record without an output signal
+                    // writes a null cell here.
+                    values.Add(new NPOIValue(InfoSheetName, 26, 20, info.OutputSignal?.Unit));
                 }
             }
 
