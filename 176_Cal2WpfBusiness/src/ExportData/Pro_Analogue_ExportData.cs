@@ -259,7 +259,7 @@ namespace Cal2.Wpf.Business.ExportData
                         // The first row of a cycle is the negative deviation point. It holds
                         // descending readings only: the nominal value, the reference reading and
                         // the error.
-                        listNPOIValue.Add(new NPOIValue(sheetName, row + 3 * subRow, subCol, uutInfo.NegativeDeviationValue));
+                        if (uutInfo != null) listNPOIValue.Add(new NPOIValue(sheetName, row + 3 * subRow, subCol, uutInfo.NegativeDeviationValue));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 3 * subRow, subCol + 1, pointdata.NegativeNominalValueStr));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 3 * subRow, subCol + 3, singleSetPointData.DescRefNegativeDeviationValueStr));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 3 * subRow, subCol + 9, singleSetPointData.DescNegativeDeviationReadingErrorStr));
@@ -282,7 +282,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                         // The third row is the positive deviation point, with ascending readings
                         // only.
-                        listNPOIValue.Add(new NPOIValue(sheetName, row + 2 + 3 * subRow, subCol, uutInfo.PositiveDeviationValue));
+                        if (uutInfo != null) listNPOIValue.Add(new NPOIValue(sheetName, row + 2 + 3 * subRow, subCol, uutInfo.PositiveDeviationValue));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 2 + 3 * subRow, subCol + 1, pointdata.PositiveNominalValueStr));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 2 + 3 * subRow, subCol + 2, singleSetPointData.AscRefPositiveDeviationValueStr));
                         listNPOIValue.Add(new NPOIValue(sheetName, row + 2 + 3 * subRow, subCol + 8, singleSetPointData.AscPositiveDeviationReadingErrorStr));
@@ -377,6 +377,7 @@ namespace Cal2.Wpf.Business.ExportData
             if (info != null && info.Record != null)
             {
                 Pro_AnalogIndicatorGaugeInfo uutInfo = info.Record.UUTInfo as Pro_AnalogIndicatorGaugeInfo;
+                if (uutInfo == null) return base.GetRemainingTemplateSheetNames(info);
 
                 // Gauges with deviation simulation use the deviation sheets: a deviation
                 // certificate when the result is a pass, and a deviation notice otherwise.
