@@ -72,8 +72,8 @@ namespace Cal2.Wpf.Business.ExportData
             // the same configured dead band and switch type.
             LOOPLimitSwitchesAlarmsCalibrationProfile profile = CalRecord.TestData?.Profile.Clone() as LOOPLimitSwitchesAlarmsCalibrationProfile;
             ObservableCollection<CalibrationPointInfo> configPoints = new ObservableCollection<CalibrationPointInfo>();
-            // Without a profile configPoints stays empty, and the configPoints[spcount] lookups
-            // further down then throw for any point that has cycle data.
+            // Without a profile configPoints stays empty, and the configuration columns of any
+            // point without a configured entry are then left blank.
             if (profile != null)
             {
                 configPoints = profile.Points;
@@ -106,10 +106,13 @@ namespace Cal2.Wpf.Business.ExportData
                                 // same cells on every cycle pass; only columns G-L move with
                                 // actualCount. The cast assumes every configured point is a
                                 // Pro_SwitchCalibrationPointInfo.
-                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("C", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).Type));
-                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("D", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).SwitchState.ToString()));
-                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("E", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMin));
-                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("F", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMax));
+                                if (configPoints != null && configPoints.Count > spcount)
+                                {
+                                    result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("C", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).Type));
+                                    result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("D", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).SwitchState.ToString()));
+                                    result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("E", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMin));
+                                    result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("F", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMax));
+                                }
                                 LOOPLimitSwitchesAlarms_SingleCyclePointData spData = setPointData.SetPointDataList[actualCount];
                                 result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("G", OneCycleWidthInExcel, actualCount, (FirstDataRow + spcount)), spData.SetValueStr));
                                 result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("H", OneCycleWidthInExcel, actualCount, (FirstDataRow + spcount)), spData.ResetValueStr));
@@ -189,13 +192,16 @@ namespace Cal2.Wpf.Business.ExportData
                         {
                             for (int actualCount = 0; actualCount < setPointData.SetPointDataList.Count; actualCount++)
                             {
-                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("C", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).Type));
-                                // Here SwitchState is passed as-is, while GetData1 writes its
-                                // ToString(), so the two sheets may receive different value types
-                                // for column D.
-                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("D", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).SwitchState));
-                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("E", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMin));
-                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("F", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMax));
+                                if (configPoints != null && configPoints.Count > spcount)
+                                {
+                                    result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("C", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).Type));
+                                    // Here SwitchState is passed as-is, while GetData1 writes its
+                                    // ToString(), so the two sheets may receive different value types
+                                    // for column D.
+                                    result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("D", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).SwitchState));
+                                    result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("E", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMin));
+                                    result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("F", OneCycleWidthInExcel, 0, (FirstDataRow + spcount)), (configPoints[spcount] as Pro_SwitchCalibrationPointInfo).DeadBandMax));
+                                }
                                 LOOPLimitSwitchesAlarms_SingleCyclePointData spData = setPointData.SetPointDataList[actualCount];
                                 result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("G", OneCycleWidthInExcel, actualCount, (FirstDataRow + spcount)), spData.SetValueStr));
                                 result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("H", OneCycleWidthInExcel, actualCount, (FirstDataRow + spcount)), spData.ResetValueStr));
