@@ -136,10 +136,10 @@ namespace Cal2.Wpf.Business.ExportData
                                 if (points != null && points.Count > i)
                                 {
                                     // Each points[i] must be a Pro_SwitchCalibrationPointInfo; any
-                                    // other type makes the cast null and throws here. The list
-                                    // holds two identical terms, so the maximum is |SetPointError
-                                    // − DeadBandMin|; e.g. error 0.3 and DeadBandMin 0.5 give 0.2.
-                                    List<double> ValuesOfAbs = new List<double>() { Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)), Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)) };
+                                    // other type makes the cast null and throws here. The maximum
+                                    // is the larger of |SetPointError − DeadBandMin| and
+                                    // |SetPointError − DeadBandMax|.
+                                    List<double> ValuesOfAbs = new List<double>() { Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)), Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMax)) };
                                     double MaxResetError = ValuesOfAbs.Max();
                                     // Rounded to the reference decimal digits of the
                                     // before-adjustment data so it matches the other figures on
@@ -222,10 +222,10 @@ namespace Cal2.Wpf.Business.ExportData
 
                                 if (points != null && points.Count > i)
                                 {
-                                    // Same single-term absolute difference as for the
+                                    // Same absolute differences as for the
                                     // before-adjustment sheet, using the same profile deadband
-                                    // minimum.
-                                    List<double> ValuesOfAbs = new List<double>() { Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)), Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)) };
+                                    // minimum and maximum.
+                                    List<double> ValuesOfAbs = new List<double>() { Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMin)), Math.Abs(data.SetPointError - ((points[i] as Pro_SwitchCalibrationPointInfo).DeadBandMax)) };
                                     double MaxResetErrorInAbs = ValuesOfAbs.Max();
                                     // Rounded to the reference decimal digits of the
                                     // after-adjustment data, which may differ from those of the
