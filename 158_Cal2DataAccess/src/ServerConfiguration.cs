@@ -1,3 +1,5 @@
+using System.Data.Common;
+using System.Text;
 using System.Windows;
 using Cal2.ServiceRef.BaseServiceReference;
 using Cal2.Windows.Mvvm;
@@ -182,7 +184,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Database)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                        return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3}", DbServer, Database, UserID, Password);
+                        return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3}", Quote(DbServer), Quote(Database), Quote(UserID), Quote(Password));
                     else
                         return string.Empty;
                 }
@@ -195,7 +197,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password)
                         && !string.IsNullOrEmpty(Port))
-                        return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};port={4};SslMode=Preferred", DbServer, Database, UserID, Password, Port);
+                        return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};port={4};SslMode=Preferred", Quote(DbServer), Quote(Database), Quote(UserID), Quote(Password), Quote(Port));
                     else
                         return string.Empty;
                 }
@@ -206,7 +208,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Database)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                        return string.Format("Data Source={0};Schema={1};User ID={2};Password={3}", DbServer, Database, UserID, Password);
+                        return string.Format("Data Source={0};Schema={1};User ID={2};Password={3}", Quote(DbServer), Quote(Database), Quote(UserID), Quote(Password));
                     else
                         return string.Empty;
                 }
@@ -229,7 +231,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Database)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                        return string.Format("Data Source={0};Initial Catalog=ACalEnvironment;User ID={1};Password={2}", DbServer, UserID, Password);
+                        return string.Format("Data Source={0};Initial Catalog=ACalEnvironment;User ID={1};Password={2}", Quote(DbServer), Quote(UserID), Quote(Password));
                     else
                         return string.Empty;
                 }
@@ -240,7 +242,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password)
                         && !string.IsNullOrEmpty(Port))
-                        return string.Format("Data Source={0};Initial Catalog=ACalEnvironment;User ID={1};Password={2};port={3};SslMode=Preferred", DbServer, UserID, Password, Port);
+                        return string.Format("Data Source={0};Initial Catalog=ACalEnvironment;User ID={1};Password={2};port={3};SslMode=Preferred", Quote(DbServer), Quote(UserID), Quote(Password), Quote(Port));
                     else
                         return string.Empty;
                 }
@@ -250,7 +252,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Database)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                        return string.Format("Data Source={0};Schema=ACalEnvironment;User ID={1};Password={2}", DbServer, UserID, Password);
+                        return string.Format("Data Source={0};Schema=ACalEnvironment;User ID={1};Password={2}", Quote(DbServer), Quote(UserID), Quote(Password));
                     else
                         return string.Empty;
                 }
@@ -273,7 +275,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(Database)
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password))
-                        return string.Format("Data Source={0};Initial Catalog=ACalLog;User ID={1};Password={2}", DbServer, UserID, Password);
+                        return string.Format("Data Source={0};Initial Catalog=ACalLog;User ID={1};Password={2}", Quote(DbServer), Quote(UserID), Quote(Password));
                     else
                         return string.Empty;
                 }
@@ -284,7 +286,7 @@ namespace Cal2.DataAccess
                         && !string.IsNullOrEmpty(UserID)
                         && !string.IsNullOrEmpty(Password)
                         && !string.IsNullOrEmpty(Port))
-                        return string.Format("Data Source={0};Initial Catalog=ACalLog;User ID={1};Password={2};port={3};SslMode=Preferred", DbServer, UserID, Password, Port);
+                        return string.Format("Data Source={0};Initial Catalog=ACalLog;User ID={1};Password={2};port={3};SslMode=Preferred", Quote(DbServer), Quote(UserID), Quote(Password), Quote(Port));
                     else
                         return string.Empty;
                 }
@@ -334,6 +336,16 @@ namespace Cal2.DataAccess
                 && string.IsNullOrEmpty(this.Database)
                 && string.IsNullOrEmpty(this.UserID)
                 && string.IsNullOrEmpty(this.Password);
+        }
+        /// <summary>
+        /// A value as it stands in a connection string: quoted when it holds a ';', '=', quote or
+        /// space, so it cannot end its key or add another.
+        /// </summary>
+        private static string Quote(string value)
+        {
+            StringBuilder builder = new StringBuilder();
+            DbConnectionStringBuilder.AppendKeyValuePair(builder, "k", value);
+            return builder.ToString(2, builder.Length - 2);
         }
         /// <summary>
         /// Returns ServerName, which may be null for an Empty configuration.
