@@ -31,10 +31,9 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // Shotpin on the DTO and StopPin on the internal model carry the same value in both
             // directions.
             instrument.Shotpin = pressurInfo.StopPin;
-            // The outgoing estimated accuracy always comes from the global configuration, not from
-            // the instrument's own value, yet the reverse direction copies the DTO value onto the
-            // instrument.
-            instrument.EstimatedAccuracy = GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy;
+            // The outgoing estimated accuracy is the instrument's own value, and the reverse
+            // direction copies the DTO value onto the instrument.
+            instrument.EstimatedAccuracy = pressurInfo.EstimatedAccuracy;
 
             // 10011001 is the common gauge and 10011002 the 300-box gauge. Any other sub-type is
             // exported as common.
