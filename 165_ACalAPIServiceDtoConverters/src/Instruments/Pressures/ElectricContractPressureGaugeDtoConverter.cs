@@ -38,9 +38,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             Convert(uutInfo, result);
 
             result.Shotpin = p.StopPin;
-            // The estimated accuracy comes from the global dial gauge setting, not from the
-            // record. Whatever the record holds is not exported.
-            result.EstimatedAccuracy = GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy;
+            // The estimated accuracy comes from the record.
+            result.EstimatedAccuracy = p.EstimatedAccuracy;
 
             // Anything other than three-adjustment is exported as two-adjustment, so no adjust
             // type value is left unmapped.
@@ -79,8 +78,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             p.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE);
 
             p.StopPin = dtoInsBase.Shotpin;
-            // This copies the imported estimated accuracy, whereas export always writes the global
-            // default.
+            // This copies the imported estimated accuracy, as export writes the record's own value.
             p.EstimatedAccuracy = dtoInsBase.EstimatedAccuracy;
             
             if (dtoInsBase.AdjustType == Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Three)
