@@ -240,9 +240,7 @@ namespace Cal2.Device.SOLTAFEN
                 }
             }
 
-            // The unit id comes from the original range unit, while TMin and TMax were converted
-            // to Celsius above, so these two can differ.
-            resultData.Base64Data.TemperatureUnitId = sensor.TechnicalIndicator.Range.Unit.Value;
+            resultData.Base64Data.TemperatureUnitId = resultData.MeasureRange.Unit.Value;
             resultData.Base64Data.IsReadOnly = sensor.TechnicalIndicator.IsSmartSensor;
             return resultData;
         }
