@@ -241,9 +241,7 @@ namespace Cal2.Device.T01
                     dataType.Base64Data.IndateDays = (date - sensor.CalDate.Value).Days;
                 }
             }
-            // The temperature unit ID comes from the indicator's original range, while TMin and
-            // TMax above are already in Celsius.
-            dataType.Base64Data.TemperatureUnitId = sensor.TechnicalIndicator.Range.Unit.Value;
+            dataType.Base64Data.TemperatureUnitId = dataType.MeasureRange.Unit.Value;
 
             dataType.Base64Data.IsReadOnly = sensor.TechnicalIndicator.IsSmartSensor;
             return dataType;
