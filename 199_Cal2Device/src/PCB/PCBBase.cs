@@ -2641,9 +2641,7 @@ namespace Cal2.Device.PCB
                     xmasSensorData.Base64Data.IndateDays = (next-xmasSensorData.Base64Data.CalibrateDate).Days;
                 }
             }
-            // Stores the unit of the original range, not of the Celsius-converted one used for
-            // TMin/TMax.
-            xmasSensorData.Base64Data.TemperatureUnitId = ((TTechnicalIndicatorBase)sensor.TechnicalIndicator).Range.Unit.Value;
+            xmasSensorData.Base64Data.TemperatureUnitId = xmasSensorData.MeasureRange.Unit.Value;
             xmasSensorData.Base64Data.IsReadOnly = sensor.TechnicalIndicator.IsSmartSensor;
             
 
