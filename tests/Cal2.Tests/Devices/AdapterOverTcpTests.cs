@@ -264,5 +264,40 @@ namespace Cal2.Tests.Devices
                 Assert.Contains("TARGET:TC=50", instrument.TextRequests(Encoding.ASCII));
             }
         }
+
+        [Fact]
+        public void DataAcquisitionUnitReadsCurrentFromTheCurrentChannel()
+        {
+            // The unit reads the channels of its scan list, which ROUT:SCAN and CONF both set;
+            // channel 122 carries the current, channel 101 a voltage.
+            string scanList = "101";
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
+            {
+                if (c.StartsWith("ROUT:SCAN (@") || c.StartsWith("CONF:"))
+                    scanList = c.Substring(c.IndexOf("(@") + 2, 3);
+                if (c == "SYST:ERR?")
+                    return "+0,\"No error\"";
+                if (c == "READ?")
+                    return scanList == "122" ? "+1.250000E-002 ADC,122" : "+2.000000E+000 VDC," + scanList;
+                return null;
+            }))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.DAQ970A.DAQ970A, Cal2.Device.DAQ970A", instrument.Port);
+                try
+                {
+                    Cal2.Device.Interfaces.Electrics.IMultimeter meter = (Cal2.Device.Interfaces.Electrics.IMultimeter)device;
+                    Assert.True(meter.SetMeasureGear(Cal2.Device.Base.Multimeters.CurrentMeasuringGear.I100mA));
+                    // A channel scan in between, as the temperature collection does.
+                    Assert.NotNull(((IReadingMultiChannelData)device).ScanChannel(new Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo(103)));
+                    var reading = meter.GetMeasurementValue();
+                    Assert.Equal(12.5, reading.Value, 6);
+                    Assert.Equal(Selbera.Domain.Unit.Parse("mA"), reading.Unit);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
     }
 }
