@@ -76,5 +76,34 @@ namespace Cal2.Tests.Comm
                 }
             }
         }
+
+        [Fact]
+        public void NanovoltmeterSetsTheNullStateInDcVoltage()
+        {
+            // The 34420A takes commands ending in CR and answers FUNC? with the short name "VOLT"
+            // in DC voltage.
+            string nullState = "0";
+            using (StandInInstrument instrument = StandInInstrument.Text('\r', Encoding.ASCII, c =>
+            {
+                if (c == "VOLT:NULL:STATe ON")
+                    nullState = "1";
+                return c == ":FUNCtion?" ? "\"VOLT\"\r\n" : c == "VOLT:NULL:STATe?" ? nullState + "\r\n" : null;
+            }))
+            {
+                HP34420A meter = new HP34420A(IPAddress.Loopback, instrument.Port);
+                meter.Policy = new Selbera.Comm.Commander.iPolicy(500, 50, 1);
+                try
+                {
+                    iResponse<bool> result = meter.OpenZero();
+                    Assert.True(result.IsCorrect);
+                    Assert.True(result.Result);
+                }
+                finally
+                {
+                    meter.Close();
+                }
+                Assert.Contains("VOLT:NULL:STATe ON", instrument.TextRequests(Encoding.ASCII));
+            }
+        }
     }
 }
