@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 }
                 tc.Range = new TemperatureRange(tsbdata.TMin, tsbdata.TMax, Selbera.Domain.Unit.Parse(tsbdata.TemperatureUnitId));
 
-                tc.InterfaceID = typeof(ISThermocouple).Name;
+                tc.InterfaceID = typeof(IBThermocouple).Name;
                 tSInfo.TechnicalIndicator = tc;
                 tSInfo.TechnicalIndicator.IsSmartSensor = tsbdata.IsReadOnly;
                 tSInfo.Name = tcData.Name;
@@ -544,9 +544,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 }
                 sprt.Range = new TemperatureRange(tsbdata.TMin, tsbdata.TMax, Selbera.Domain.Unit.Parse(tsbdata.TemperatureUnitId));
 
-                // SPRT indicators are tagged with the thermocouple interface name, as the
-                // thermocouple cases are; only the CVD resistance sensor uses ICVDSensor.
-                sprt.InterfaceID = typeof(ISThermocouple).Name;
+                sprt.InterfaceID = typeof(IPlatinumThermalResistance).Name;
                 tSInfo.TechnicalIndicator = sprt;
                 tSInfo.TechnicalIndicator.IsSmartSensor = tsbdata.IsReadOnly;
                 tSInfo.Name = sprtData.Name;
