@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                 }
 
                 technicalIndicator.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-                technicalIndicator.InterfaceID = typeof(ISThermocouple).Name;
+                technicalIndicator.InterfaceID = typeof(IBThermocouple).Name;
                 tSensorInfo.TechnicalIndicator = technicalIndicator;
                 tSensorInfo.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
 
