@@ -331,7 +331,7 @@ namespace Cal2.Device.SOLTAFEN
 				catch { return null; }
 				indicator.Range = new TemperatureRange(xmasSensorInfo.TMin,
 					xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-				indicator.InterfaceID = typeof(ISThermocouple).Name;
+				indicator.InterfaceID = typeof(IBThermocouple).Name;
 				sensor.TechnicalIndicator = indicator;
 				sensor.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
 				sensor.Name = tcbXmasSensor.Name;
