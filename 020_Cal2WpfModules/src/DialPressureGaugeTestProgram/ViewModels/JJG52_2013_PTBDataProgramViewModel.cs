@@ -1265,7 +1265,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         /// <returns></returns>
         private PressureCalibrationProfile InitializeProfile(DialPressureGaugeInfo pInfo)
         {
-            if (pInfo.UUTType.UUTTypeID == 100100)
+            if (pInfo.UUTType.UUTTypeID != 100105)
             {
                 PressureCalibrationProfile pt = new PressureCalibrationProfile();
                 pt.IsTapping = true;
@@ -1663,7 +1663,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 return;
             JJG52_2013_TestIemData dsData = data as JJG52_2013_TestIemData;
             // The profile must be the electric-contact profile; InitializeProfile gives one for
-            // every type other than 100100.
+            // type 100105 only.
             ElectricContactPressureGaugeCalibrationProfile eProfile = dsData.Profile as ElectricContactPressureGaugeCalibrationProfile;
             dsData.ElectricContactPressureData = new ObservableCollection<ElectricContactPressureGaugeSetPointData>();
             for (int i = 0; i < eProfile.ElectricContactSetPointNumber; i++)
