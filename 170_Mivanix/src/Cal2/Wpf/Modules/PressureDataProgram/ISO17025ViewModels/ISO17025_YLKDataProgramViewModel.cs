@@ -557,7 +557,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 ptInfo.SwitchType = PressureSwitchTypeList[0];
 
             //默认第一个工业标准
-            if (base.CalRecord.CalibrationInfo.IndustryNormList != null && base.CalRecord.CalibrationInfo.IndustryNormList.Count > 0)
+            if (base.CalRecord.CalibrationInfo.IndustryNormList != null && base.CalRecord.CalibrationInfo.IndustryNormList.Count > 0
+                && !base.CalRecord.CalibrationInfo.IndustryNormList.Any(n => n.Code == base.CalRecord.CalibrationInfo.IndustryNormCode))
             {
                 base.CalRecord.CalibrationInfo.IndustryNormCode = base.CalRecord.CalibrationInfo.IndustryNormList[0].Code;
                 base.CalRecord.CalibrationInfo.IndustryNormName = base.CalRecord.CalibrationInfo.IndustryNormList[0].Name;
