@@ -916,10 +916,10 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		{
 			PressureCalibrationProfile result = new AtmosphericPressureSensorCalibrationProfile();
 
-			// When the current test data already carries a pressure profile, that object is reused
-			// and changed in place instead of the fresh one built above, so range and set point
-			// counts are written onto the existing profile.
-			if (CalRecord.TestData != null && CalRecord.TestData.Profile != null & CalRecord.TestData.Profile is PressureCalibrationProfile)
+			// When the current test data already carries an atmospheric pressure sensor profile,
+			// that object is reused and changed in place instead of the fresh one built above, so
+			// range and set point counts are written onto the existing profile.
+			if (CalRecord.TestData != null && CalRecord.TestData.Profile != null & CalRecord.TestData.Profile is AtmosphericPressureSensorCalibrationProfile)
 			{
 				result = CalRecord.TestData.Profile as AtmosphericPressureSensorCalibrationProfile;
 			}
