@@ -1451,10 +1451,10 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
         private void RangeTextChanged()
         {
-            // Points are rebuilt first, then default resolutions are derived from the new span.
-            RedoInitializeTestData(true);
-
+            // Default resolutions are derived from the new span first, then points are rebuilt.
             RangeHighChange();
+
+            RedoInitializeTestData(true);
         }
 
 
@@ -1468,8 +1468,8 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
         }
         private void AccuracySelectionChanged()
         {
-            RedoInitializeTestData(false);
             RangeHighChange();
+            RedoInitializeTestData(false);
         }
 
         #endregion
