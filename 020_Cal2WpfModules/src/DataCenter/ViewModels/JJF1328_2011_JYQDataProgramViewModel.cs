@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
 
             CalRecord.CalibrationInfo.LabInfo = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
-            CalRecord.CalibrationInfo.CalibrationItemConfig = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList);
+            CalRecord.CalibrationInfo.CalibrationItemConfig = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList).CloneSerialiableObject();
             CalRecord.CalibrationInfo.BusinessType = BusinessType.Calibration;
 
             // This rebuilds the as-found data against the final UUT info and profile, replacing
