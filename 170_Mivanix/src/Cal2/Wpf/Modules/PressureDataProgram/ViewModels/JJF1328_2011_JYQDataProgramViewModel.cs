@@ -1305,9 +1305,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// </summary>
         private void RangeTextChanged()
         {
-            RedoInitializeTestData(true);
-
             RangeHighChange();
+
+            RedoInitializeTestData(true);
         }
 
         private void RangeUnitSelectionChanged()
@@ -1328,8 +1328,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
         private void AccuracySelectionChanged()
         {
-            RedoInitializeTestData(false);
             RangeHighChange();
+            RedoInitializeTestData(false);
         }
 
         private void SafeValueChanged()
