@@ -38,6 +38,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             // Source is the ScrollViewer itself, so the raised event starts at it and skips the
             // inner chart.
             mouseWheelEventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(mouseWheelEventArg);
         }
 
