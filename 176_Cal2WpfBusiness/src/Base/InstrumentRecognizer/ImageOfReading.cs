@@ -318,6 +318,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                             if (!SaveFiles(calibrationFileDirectory, files))
                             {
                                 isSuccess = false;
+                                continue;
                             }
                         }
                         if (clearCache)
@@ -356,6 +357,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                             if (!SaveFiles(serverConfiguration.ServerUri, calibrationFileDirectory, files))
                             {
                                 isSuccess = false;
+                                continue;
                             }
                         }
                         if (clearCache)
