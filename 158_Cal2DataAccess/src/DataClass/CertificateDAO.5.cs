@@ -509,9 +509,10 @@ namespace Cal2.DataAccess.DataClass
                     }
                     catch (Exception e)
                     {
-                        // Errors while expanding a path are logged rather than thrown. Execution
-                        // then continues below with this level's own value.
+                        // Errors while expanding a path are logged rather than thrown, and
+                        // nothing is written for this key.
                         Cal2Logger.Instance.Exception(e);
+                        return;
                     }
 
                 }
