@@ -227,8 +227,8 @@ namespace Cal2.DataAccess.DataClass
             else
             {
                 // Remaining segments mean we must descend further. Each branch below returns once
-                // it finishes, so the leaf formatting at the end only runs for a final segment, or
-                // after an exception was logged here.
+                // it finishes, as does the catch, so the leaf formatting at the end only runs for
+                // a final segment.
                 if (attributes.Length > 1)
                 {
                     try
@@ -369,6 +369,7 @@ namespace Cal2.DataAccess.DataClass
                     catch (Exception e)
                     {
                         Cal2Logger.Instance.Exception(e);
+                        return;
                     }
                     
                 }
