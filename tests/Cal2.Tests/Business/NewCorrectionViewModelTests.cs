@@ -1,0 +1,34 @@
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Base.ViewModels;
+using Selbera.Domain.Thermology;
+using Xunit;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
+namespace Cal2.Tests.Business
+{
+    /// <summary>
+    /// The correction dialog edits a correction the caller passes in; switching the type builds a
+    /// new correction and leaves the caller's one as it was.
+    /// </summary>
+    public class NewCorrectionViewModelTests
+    {
+        [Fact]
+        public void SwitchingTheTypeOfAnEditedCorrectionLeavesTheCallersCorrectionUnchanged()
+        {
+            CorrectionBase stored = new CorrectionBase
+            {
+                Type = CorrectionType.Temperature,
+                CorrectionID = "c1",
+                Range = new TemperatureRange(0, 100, TemperatureUnit.C),
+                CorrectionValue = new Temperature(0.5, TemperatureUnit.C)
+            };
+            NewCorrectionViewModel vm = new NewCorrectionViewModel(stored);
+
+            vm.SelectedCorrectionType = CorrectionType.Voltage;
+
+            Assert.True(vm.CorrectionInstance.Type == CorrectionType.Voltage);
+            Assert.True(stored.Type == CorrectionType.Temperature);
+        }
+    }
+}
