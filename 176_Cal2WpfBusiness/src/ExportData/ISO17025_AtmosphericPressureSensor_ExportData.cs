@@ -70,9 +70,9 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 isElectricSignalData = uut.IsElectricSignalData;
             }
-            if (data != null)
+            // As in GetData_TestDataInfo, a missing SetPointResult writes no rows.
+            if (data != null && data.SetPointResult != null)
             {
-                // SetPointResult is not checked for null here, unlike in GetData_TestDataInfo.
                 for (int i = 0; i < data.SetPointResult.Count; i++)
                 {
                     // Summary rows start at row 3, one per point. A null entry leaves its row
