@@ -60,10 +60,9 @@ namespace Cal2.Wpf.Business.ExportData
             var infoResults = new List<NPOIValue>();// 组织数据
 
             var jjg1084_2013_TestData = TestData as JJG1084_2013_TestData;
-            if (jjg1084_2013_TestData != null)
+            // As in GetData_TestDataInfo, a missing SetPointResult writes no rows.
+            if (jjg1084_2013_TestData != null && jjg1084_2013_TestData.SetPointResult != null)
             {
-                // SetPointResult is not checked for null here, unlike in GetData_TestDataInfo. A
-                // test record without set points would throw at this line.
                 for (int i = 0; i < jjg1084_2013_TestData.SetPointResult.Count; i++)
                 {
                     // Summary rows start at row 3 and follow the set-point index. As in the detail
