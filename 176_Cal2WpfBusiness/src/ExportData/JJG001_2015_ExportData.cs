@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Business.ExportData
             // non-electric and the signal columns stay empty.
             if (uut!=null)
             isElectric = uut.IsElectricSignalData;
-            if (testData != null)
+            if (testData != null && testData.SetPointResult != null)
             {
                 // Each set point takes one row from row 3 in the order of SetPointResult. Null
                 // entries are skipped but still use up their row and index, so numbering stays
@@ -135,7 +135,7 @@ namespace Cal2.Wpf.Business.ExportData
                 list.Add(new NPOIValue(sheetName, 14, 3, testData.UUTInfo.ServiceCondition));
                 list.Add(new NPOIValue(sheetName, 21, 3, GetCalItemSettingTxt(testData.TestResultWithCode)));
                 list.Add(new NPOIValue(sheetName, 2, 4, testData.NoPassContent));
-                for (int i = 0; i < testData.SetPointResult.Count; i++)
+                for (int i = 0; testData.SetPointResult != null && i < testData.SetPointResult.Count; i++)
                 {
                     var setPoint = testData.SetPointResult[i];
                     if (setPoint == null)
@@ -159,8 +159,7 @@ namespace Cal2.Wpf.Business.ExportData
              isElectric = uut.IsElectricSignalData;
             if (testData != null)
             {
-                // A null or empty SetPointResult list writes no per-point rows; the other methods
-                // call Count directly and expect the list to be set.
+                // A null or empty SetPointResult list writes no per-point rows.
                 if (testData.SetPointResult != null && testData.SetPointResult.Count > 0)
                 {
                     for (int i = 0; i < testData.SetPointResult.Count; i++)
