@@ -126,8 +126,8 @@ namespace Cal2.Wpf.Business.ExportData
 
                 values.Add(new NPOIValue(InfoSheetName, row + i, col, bimetalThermometerSetPointDataFinalResult.CalibrationPoint.BindingSetPoint));
                 
-                var ascSetPoint = bimetalThermometerSetPointDataFinalResult.RoundTripSetPointData.FirstOrDefault().AscSetPointData as ThermometerSetPointDataBase;
-                var descSetPoint = bimetalThermometerSetPointDataFinalResult.RoundTripSetPointData.FirstOrDefault().DescSetPointData as ThermometerSetPointDataBase;
+                var ascSetPoint = bimetalThermometerSetPointDataFinalResult.RoundTripSetPointData.FirstOrDefault()?.AscSetPointData as ThermometerSetPointDataBase;
+                var descSetPoint = bimetalThermometerSetPointDataFinalResult.RoundTripSetPointData.FirstOrDefault()?.DescSetPointData as ThermometerSetPointDataBase;
                 if (ascSetPoint != null) values.Add(new NPOIValue(InfoSheetName, row + i, col + 1, ascSetPoint.Delta_tString));
                 if (descSetPoint != null) values.Add(new NPOIValue(InfoSheetName, row + i, col + 2, descSetPoint.Delta_tString));
             }
