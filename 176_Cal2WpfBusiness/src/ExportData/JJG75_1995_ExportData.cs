@@ -290,9 +290,9 @@ namespace Cal2.Wpf.Business.ExportData{
                 data.Add(new NPOIValue(sheetName, 19, 2, testData.TestItemOfIndicator.SetPointDatas[imaxUncertaintyPointIndex].Uncertainty.K));
             }
 
-            // IndexingPoints[0] is read whenever the list is not null, so the list must hold at
-            // least one entry here; an empty list fails at this line.
-            if (testData.IndexingPoints != null){
+            // IndexingPoints[0] is read for the unit headers, so this block runs only when the
+            // list holds at least one entry.
+            if (testData.IndexingPoints != null && testData.IndexingPoints.Count > 0){
                 data.Add(new NPOIValue(sheetName, 1, 17, testData.IndexingPoints[0].Unit));
                 data.Add(new NPOIValue(sheetName, 1, 18, testData.IndexingPoints[0].EUnit));
                 data.Add(new NPOIValue(sheetName, 1, 19, testData.IndexingPoints[0].Unit));
