@@ -147,7 +147,7 @@ namespace Cal2.Wpf.Business.ExportData
                 {
                     // Row 13 takes the max reading error of the first final result whose set point
                     // is exactly 0. Nothing is written if there is none.
-                    DialPressureGaugeSetPointFinalResult finalresult0 = testDataTemp.PressureDataFinalResult.FirstOrDefault(s => s.SetPoint == 0);
+                    DialPressureGaugeSetPointFinalResult finalresult0 = testDataTemp.PressureDataFinalResult.FirstOrDefault(s => s != null && s.SetPoint == 0);
                     if (finalresult0 != null)
                     {
                         list.Add(new NPOIValue(sheetName, 13, 1, finalresult0.MaxReadingErrorString));
