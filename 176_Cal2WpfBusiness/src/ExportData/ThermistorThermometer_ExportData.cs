@@ -54,9 +54,9 @@ namespace Cal2.Wpf.Business.ExportData
         {
             var values = new List<NPOIValue>();
 
-            // The result of this cast is not checked for null, so this method expects TestData to
-            // be thermistor test data.
+            // As in the other overrides, test data of another type yields an empty list.
             ThermistorThermometerTestData testData = TestData as ThermistorThermometerTestData;
+            if (testData == null) return values;
             values.Add(new NPOIValue(InfoSheetName, 3, 15, testData.SetPointUnitString));
             values.Add(new NPOIValue(InfoSheetName, 7, 15, testData.TestItemOfIndicator.CalibrationItemProfile.Cycles));   //循环周期数
             // This reads the point division method from the profile, so the profile must be a
