@@ -1464,40 +1464,27 @@ namespace Cal2.Device.DAQ970A
 
         private bool SetMultimeterChanne1()
         {
-            lock (_lock)
-            {
-                // Skips the scan when channel 101 is already selected, because a repeat scan only
-                // costs time.
-                if (CurrentChannel != MULTIMETER_CHANNEL_INDEX)
-                {
-                    //在执行操作之前，我们需要先看下当前是否已经是通道1；不是的话才设置
-                    iResponse result = _DeviceCommInstance.Scan(MULTIMETER_CHANNEL_INDEX);
-                    if (result != null && result.IsCorrect)
-                    {
-                        CurrentChannel = MULTIMETER_CHANNEL_INDEX;
-                        return true;
-                    }
-                    else
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
+            return SetMultimeterChannel(MULTIMETER_CHANNEL_INDEX);
         }
         private bool SetMultimeterChannel(int channel)
         {
             lock (_lock)
             {
+                // Skips the scan when the channel is already selected, because a repeat scan only
+                // costs time.
                 if (CurrentChannel != channel)
                 {
+                    //在执行操作之前，我们需要先看下当前是否已经是通道1；不是的话才设置
                     iResponse result = _DeviceCommInstance.Scan(channel);
                     if (result != null && result.IsCorrect)
                     {
                         CurrentChannel = channel;
                         return true;
                     }
-                    return false;
+                    else
+                    {
+                        return false;
+                    }
                 }
                 return true;
             }
