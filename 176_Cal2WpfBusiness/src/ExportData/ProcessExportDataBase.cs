@@ -211,8 +211,12 @@ namespace Cal2.Wpf.Business.ExportData
                 // The string addresses are given as "column letter,row". For example, "D,4" is
                 // column D, row 4.
                 returnObj.Add(new NPOIValue(InfoSheetName, "D,4", UUTInfo.ServiceCondition.Description));//使用条件
-                returnObj.Add(new NPOIValue(InfoSheetName, "D,6", (UUTInfo as ProcessGaugeInfo).FullScaleAccuracy));//满量程精度
-                returnObj.Add(new NPOIValue(InfoSheetName, "D,8", (UUTInfo as ProcessGaugeInfo).Resolution));//分辨率
+                var processInfo = UUTInfo as ProcessGaugeInfo;
+                if (processInfo != null)
+                {
+                    returnObj.Add(new NPOIValue(InfoSheetName, "D,6", processInfo.FullScaleAccuracy));//满量程精度
+                    returnObj.Add(new NPOIValue(InfoSheetName, "D,8", processInfo.Resolution));//分辨率
+                }
             }
             return returnObj;
         }
