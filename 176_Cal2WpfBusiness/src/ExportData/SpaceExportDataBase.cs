@@ -493,12 +493,12 @@ namespace Cal2.Wpf.Business.ExportData
                 string result = string.Empty;
                 // On the cover, calibration work always shows the calibration-conclusion text
                 // whatever the test outcome. Other business types show qualified or unqualified,
-                // which requires TestData to be non-null on that path.
+                // or an empty string when TestData is null.
                 if (info.BusinessType == BusinessType.Calibration)
                 {
                     result = LanguageHelper.Instance.GetString("LANG_MODULE_USERTEMPLATECENTER_CALIBRATIONCONCLUSION");
                 }
-                else
+                else if (CalRecord.TestData != null)
                 {
                     // Any status other than Pass, not only an explicit failure, gives the
                     // unqualified text.
