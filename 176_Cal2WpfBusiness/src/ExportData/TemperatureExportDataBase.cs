@@ -774,8 +774,8 @@ namespace Cal2.Wpf.Business.ExportData
                             
                         }
                     }
-                    else if (!(CalRecord.UUTInfo is TemperatureUUTInfo) ||
-                        (CalRecord.UUTInfo as TemperatureUUTInfo).Accuracy == null)
+                    else if (CalRecord.TestData != null && (!(CalRecord.UUTInfo is TemperatureUUTInfo) ||
+                        (CalRecord.UUTInfo as TemperatureUUTInfo).Accuracy == null))
                     {
                         if (CalRecord.TestData.TestResult == CalibrationRecordTestItemStatus.Pass)
                         {
