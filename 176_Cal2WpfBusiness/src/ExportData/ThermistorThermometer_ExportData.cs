@@ -508,7 +508,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 25, startColumn, sP.Reference?.Model)); //型号            
             data.Add(new NPOIValue(sheetName, startRow + 26, startColumn, sP.Reference?.CalDate)); //校准日期           
             data.Add(new NPOIValue(sheetName, startRow + 27, startColumn, sP.Reference?.Reserve2));
-            data.Add(new NPOIValue(sheetName, startRow + 27, startColumn, sP.Reference?.Manufacturer)); //生产厂家
+            data.Add(new NPOIValue(sheetName, startRow + 28, startColumn, sP.Reference?.Manufacturer)); //生产厂家
 
             data.Add(new NPOIValue(sheetName, startRow + 29, startColumn, sP.Reference?.ManufactureDate)); //出厂日期
             data.Add(new NPOIValue(sheetName, startRow + 30, startColumn, sP.Reference?.Multimeter_Accuracy));  //测量误差
