@@ -260,17 +260,17 @@ namespace Cal2.Wpf.Business.ExportData
                 else
                 {
                     data.Add(new NPOIValue(InfoSheetName, 23, 13, calibrationInfo.EnvitonmentTemperatureRange?.ToString() + calibrationInfo.TemperatureUnit));
-                    data.Add(new NPOIValue(InfoSheetName, 24, 13, calibrationInfo.EnvitonmentTemperatureRange.Down));
+                    data.Add(new NPOIValue(InfoSheetName, 24, 13, calibrationInfo.EnvitonmentTemperatureRange?.Down));
                     data.Add(new NPOIValue(InfoSheetName, 25, 13, calibrationInfo.EnvitonmentTemperatureRange));
-                    data.Add(new NPOIValue(InfoSheetName, 26, 13, calibrationInfo.EnvitonmentTemperatureRange.Up));
+                    data.Add(new NPOIValue(InfoSheetName, 26, 13, calibrationInfo.EnvitonmentTemperatureRange?.Up));
                     data.Add(new NPOIValue(InfoSheetName, 29, 13, calibrationInfo.EnvitonmentHumidityRange?.ToString() + "%RH"));
-                    data.Add(new NPOIValue(InfoSheetName, 30, 13, calibrationInfo.EnvitonmentHumidityRange.Down));
+                    data.Add(new NPOIValue(InfoSheetName, 30, 13, calibrationInfo.EnvitonmentHumidityRange?.Down));
                     data.Add(new NPOIValue(InfoSheetName, 31, 13, calibrationInfo.EnvitonmentHumidityRange));
-                    data.Add(new NPOIValue(InfoSheetName, 32, 13, calibrationInfo.EnvitonmentHumidityRange.Up));
+                    data.Add(new NPOIValue(InfoSheetName, 32, 13, calibrationInfo.EnvitonmentHumidityRange?.Up));
                     data.Add(new NPOIValue(InfoSheetName, 35, 13, calibrationInfo.EnvitonmentAtmosphereRange?.ToString() + calibrationInfo.AtmosphereUnit));
-                    data.Add(new NPOIValue(InfoSheetName, 36, 13, calibrationInfo.EnvitonmentAtmosphereRange.Down));
+                    data.Add(new NPOIValue(InfoSheetName, 36, 13, calibrationInfo.EnvitonmentAtmosphereRange?.Down));
                     data.Add(new NPOIValue(InfoSheetName, 37, 13, calibrationInfo.EnvitonmentAtmosphereRange));
-                    data.Add(new NPOIValue(InfoSheetName, 38, 13, calibrationInfo.EnvitonmentAtmosphereRange.Up));
+                    data.Add(new NPOIValue(InfoSheetName, 38, 13, calibrationInfo.EnvitonmentAtmosphereRange?.Up));
                 }
 
                 // The unit cells are written in both branches above, so rows 27, 33 and 39 always
