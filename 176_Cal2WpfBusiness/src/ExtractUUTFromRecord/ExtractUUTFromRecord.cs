@@ -58,14 +58,15 @@ namespace Cal2.Wpf.Business.ExtractUUTFromRecord
                                 continue;
                             }
 
-                            // Only the first held instrument with this sample number is compared,
-                            // so records are judged against that entry rather than against every
-                            // entry for the sample number.
+                            // Only one instrument per sample number is held, so records are judged
+                            // against that single entry.
                             UUT lastestCalUUT = ResultUUTList.FirstOrDefault(u => u.SampleNo == newUUT.SampleNo);
                             // Adds the instrument when no entry with this sample number is held
-                            // yet, or when the first held entry has an earlier due date.
-                            if (lastestCalUUT == null || lastestCalUUT != null && lastestCalUUT.DueDate < newUUT.DueDate)
+                            // yet, and replaces the held entry when it has an earlier due date.
+                            if (lastestCalUUT == null)
                                 ResultUUTList.Add(newUUT);
+                            else if (lastestCalUUT.DueDate < newUUT.DueDate)
+                                ResultUUTList[ResultUUTList.FindIndex(u => u.SampleNo == newUUT.SampleNo)] = newUUT;
                         }
                     }
                     pageIndex++;
