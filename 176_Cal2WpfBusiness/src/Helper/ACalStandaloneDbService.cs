@@ -227,6 +227,7 @@ namespace Cal2.Wpf.Business.Helper
 
                 int myversion = GetDBVersion();
                 int sqlVersion = 0;
+                int doneVersion = myversion;
                 IDbTransaction tran = null;
                 string sql = "";
                 string fileName = "";
@@ -284,18 +285,24 @@ namespace Cal2.Wpf.Business.Helper
 
                                 }
                         }
+                        doneVersion = sqlVersion;
                     }
-                    // sqlVersion holds the number of the last file looked at, which is the highest
-                    // one when the loop ends without a break. If the loop broke on scriptNum, it
-                    // holds the number of the script that was not run.
-                    if (sqlVersion > myversion)
+                    // doneVersion holds the number of the last script that was run, or the stored
+                    // version when none ran.
+                    if (doneVersion > myversion)
                     {
                         // The commit happens only when the version row is written. If it fails,
-                        // the transaction is neither committed nor rolled back, yet the method
-                        // still returns true.
-                        if (this.UpdateDBVersion(sqlVersion))
+                        // the transaction is rolled back and the method returns false.
+                        if (this.UpdateDBVersion(doneVersion))
                             tran.Commit();
+                        else
+                        {
+                            tran.Rollback();
+                            return false;
+                        }
                     }
+                    else
+                        tran.Rollback();
 
                     return true;
                 }
