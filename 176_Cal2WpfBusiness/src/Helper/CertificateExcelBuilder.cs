@@ -283,7 +283,7 @@ namespace Cal2.Wpf.Business.Helper
                         InitialFunctionHelper.ExecuteCustomStateFunctions(templateExcel, functionArgs, certificateInfo.Certificate, "After");
 
                         // Read new Sheet State, then, remain visible template sheets
-                        Dictionary<string, string> remainTemplateSheetState = InitialFunctionHelper.ReadSheetsState(generatedCertificate);
+                        Dictionary<string, string> remainTemplateSheetState = InitialFunctionHelper.ReadSheetsState(templateExcel);
                         // Only sheets whose state reads "Visible" are kept as template sheets for
                         // this certificate.
                         templateSheetNames = remainTemplateSheetState.Where(kv => kv.Value == "Visible").Select(kv => kv.Key).ToList();
@@ -550,10 +550,10 @@ namespace Cal2.Wpf.Business.Helper
                         targetApp.InsertCommentPicture(targetSheetName, sigComment, geneFilePath);
                         // The cell is cleared after the picture is placed, so placeholder text in
                         // it does not show under the signature.
-                        targetApp.SetCellValue(sigComment.SheetName, sigComment.RowIndex, sigComment.ColumnIndex, string.Empty);
+                        targetApp.SetCellValue(targetSheetName, sigComment.RowIndex, sigComment.ColumnIndex, string.Empty);
                     }
                     if (hasENumber)
-                        targetApp.SetCellValue(sigComment.SheetName, sigComment.RowIndex, sigComment.ColumnIndex, geneSignStr);
+                        targetApp.SetCellValue(targetSheetName, sigComment.RowIndex, sigComment.ColumnIndex, geneSignStr);
                 }
             }
         }
@@ -641,7 +641,7 @@ namespace Cal2.Wpf.Business.Helper
                             if (sigComment.Value == "TempFieldModel")
                             {
                                 targetApp.InsertCommentPicture(targetSheetName, sigComment, bitmap);
-                                targetApp.SetCellValue(sigComment.SheetName, sigComment.RowIndex, sigComment.ColumnIndex, string.Empty);
+                                targetApp.SetCellValue(targetSheetName, sigComment.RowIndex, sigComment.ColumnIndex, string.Empty);
                             }
                         }
                     }
