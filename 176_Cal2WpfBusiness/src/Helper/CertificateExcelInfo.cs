@@ -316,8 +316,8 @@ namespace Cal2.Wpf.Business.Helper
 			// 超出默认配置，需要分Sheet的情况
 			if (allDataInSheetCount > MaxNumofRowsPerSheet)
 			{
-				int numOfSheet = allDataInSheetCount / MaxNumofRowsPerSheet + 1;
 				int maxBodyNumPerSheet = MaxNumofRowsPerSheet / headRowNum;
+				int numOfSheet = (dtSplit.Count + maxBodyNumPerSheet - 1) / maxBodyNumPerSheet;
 				int maxDataNumPerSheet = maxBodyNumPerSheet * bodyRowNum;
 
 				for (int i = 0; i < numOfSheet; i++)
@@ -374,7 +374,7 @@ namespace Cal2.Wpf.Business.Helper
 			// stored point is shifted by the given column and row intervals.
 			int lastRowNumber = Report.GetSheetLastRowNumber(configSheetName);
 
-			for (int rowIndex = 0; rowIndex < lastRowNumber; rowIndex++)
+			for (int rowIndex = 0; rowIndex <= lastRowNumber; rowIndex++)
 			{
 				int lastCellIndex = Report.GetLastCellIndex(configSheetName, rowIndex);
 				for (int columnIndex = 0; columnIndex < lastCellIndex; columnIndex++)
