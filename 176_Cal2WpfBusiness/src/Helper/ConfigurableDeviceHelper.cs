@@ -41,9 +41,9 @@ namespace Cal2.Wpf.Business.Helper
                     return reference.LabDeviceInfo.PressureGauge_RangeObject;
                 }
 
-                // Only runs when the range object exists but is empty, and in that case its text
+                // Only runs when the range object is missing or empty, and in that case its text
                 // form is parsed.
-                if (reference.LabDeviceInfo != null && reference.LabDeviceInfo.PressureGauge_RangeObject != null)
+                if (reference.LabDeviceInfo != null)
                 {
                     try
                     {
