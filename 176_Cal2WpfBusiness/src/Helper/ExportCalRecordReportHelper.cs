@@ -48,9 +48,8 @@ namespace Cal2.Wpf.Business.Helper
                 if (PreCalibrationDataViews != null && PreCalibrationDataViews.Count > 0)
                 {
                     // The lab name is taken from the first record's calibration record, and it is
-                    // set before each report is built. Because the temperature branch runs after
-                    // this one, the temperature lab name is the one in place when both reports are
-                    // written.
+                    // set before each report is built. It is set again just before each report is
+                    // written, so each report carries its own lab name.
                     this.CalibrationLabName = GetCalibritionLabName(ExportType.Pressure);
                     sfd.Filter = "Execl files (*.xls)|*.xls|CSV files (*.csv)|*.csv";
                     sfd.ShowDialog();
@@ -73,20 +72,16 @@ namespace Cal2.Wpf.Business.Helper
                     else
                     {
                         string second = LanguageHelper.Instance.GetString("MODULE_CLASS_TEMPERATUREINSTRUMENTS");
-                        // For CSV the temperature export goes to the same path as the pressure
-                        // one, so the second write replaces the first file. For .xls the
-                        // temperature file gets a localized suffix, for example "a.xls" becomes
-                        // "a_<temperature>.xls".
-                        if (Path.GetExtension(fileName) == ".csv")
-                            temFileName = fileName;
-                        else
-                            temFileName = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + "_" + second + Path.GetExtension(fileName));
+                        // The temperature file gets a localized suffix, for example "a.xls"
+                        // becomes "a_<temperature>.xls".
+                        temFileName = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + "_" + second + Path.GetExtension(fileName));
                     }
                 }
                 if (!string.IsNullOrEmpty(fileName))
                 {
                     // Every record here has class 100, so this is the single grouped key.
                     this.UUTClassID = (int)PreCalibrationDataViews.GroupBy(v => v.UUTClassID).Select(g => g.Key).FirstOrDefault();
+                    this.CalibrationLabName = GetCalibritionLabName(ExportType.Pressure);
                     this.InitializeReport(briefReportType);
                     this.InitializeReportData();
                     // If no report template could be built, nothing is written, and the
@@ -100,6 +95,7 @@ namespace Cal2.Wpf.Business.Helper
                     // instead of reusing the pressure one.
                     Report = null;
                     this.UUTClassID = (int)TemCalibrationDataViews.GroupBy(v => v.UUTClassID).Select(g => g.Key).FirstOrDefault();
+                    this.CalibrationLabName = GetCalibritionLabName(ExportType.Temperature);
                     this.InitializeReport(briefReportType);
                     this.InitializeTemperatureReportData();
                     if (Report == null) return;
@@ -483,6 +479,7 @@ namespace Cal2.Wpf.Business.Helper
             if (Path.GetExtension(fileName) == ".csv")
             {
                 //CSV
+                string tempFileName = null;
                 try
                 {
                     string tempFolder = System.IO.Path.Combine(Cal2FileSystem.Instance.TempsPath, "Report");
@@ -490,8 +487,8 @@ namespace Cal2.Wpf.Business.Helper
                         Directory.CreateDirectory(tempFolder);
                     // CSV is produced by writing a temporary .xls workbook under the temp Report
                     // folder and converting it. The temporary file is deleted afterwards. Errors
-                    // are only logged, so the user sees no message when a CSV export fails.
-                    string tempFileName = Path.Combine(tempFolder, Path.GetFileName(Path.ChangeExtension(fileName, ".xls")));
+                    // are logged and shown to the user.
+                    tempFileName = Path.Combine(tempFolder, Path.GetFileName(Path.ChangeExtension(fileName, ".xls")));
                     ///输出文件
                     Report.WriteToFile(tempFileName);
                     AsposeHelper.SaveExcelToCSV(tempFileName, fileName);
@@ -500,6 +497,9 @@ namespace Cal2.Wpf.Business.Helper
                 catch (Exception err)
                 {
                     Cal2Logger.Instance.Exception(err);
+                    if (tempFileName != null && File.Exists(tempFileName))
+                        File.Delete(tempFileName);
+                    ACalMessageBox.ShowError(err.Message);
                 }
             }
             else
@@ -588,6 +588,7 @@ namespace Cal2.Wpf.Business.Helper
                     cdv.Customer,
                     cdv.UUTManufacturer,
                     cdv.UUTCustomNo,
+                    cdv.DUTNo??string.Empty,
                     cdv.UUTFactoryNo,
                     cdv.UUTSampleNo,
                     cdv.ReserveNoOne,
@@ -631,11 +632,12 @@ namespace Cal2.Wpf.Business.Helper
                                 if (arrTemp[0].Trim().ToUpper() == "INSTALLLOCATION") continue;
                                 if (!columns.Contains(arrTemp[0].Trim(), StringComparer.OrdinalIgnoreCase))
                                     columns.Add(arrTemp[0].Trim());
-                                // Values are appended in the order of the record's own brief
-                                // report, while a new column name is added only the first time it
-                                // is seen. Rows whose keys differ in order or set therefore do not
-                                // line up with the column list.
-                                rowDataList.Add(arrTemp[1]);
+                                // Each value is placed at the index of its column name, padding
+                                // missing columns with empty values, so rows line up with the
+                                // column list.
+                                int colIndex = columns.FindIndex(c => string.Equals(c, arrTemp[0].Trim(), StringComparison.OrdinalIgnoreCase));
+                                while (rowDataList.Count <= colIndex) rowDataList.Add(string.Empty);
+                                rowDataList[colIndex] = arrTemp[1];
                             }
                         }
 
