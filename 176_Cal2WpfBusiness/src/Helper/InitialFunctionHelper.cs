@@ -832,9 +832,9 @@ namespace Cal2.Wpf.Business.Helper
             {
                 // When as-left data exists it overwrites both offsets set from as-found data, so
                 // the as-left profile decides which cycle blocks fold for both sections.
-                if (cert.CalRecord.AsLeftData.Profile != null)
+                if (cert.CalRecord.AsLeftData.Profile != null && cert.CalRecord.AsLeftData.Profile.Points != null)
                 {
-                    // Points is read here without the null check used for as-found data.
+                    // Points is read here with the same null check used for as-found data.
                     foundValuesOffset = cert.CalRecord.AsLeftData.Profile.Points.Count;
                     if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400)
                         cyclesOffset = cert.CalRecord.AsLeftData.Profile.Points.Count;
