@@ -214,9 +214,9 @@ namespace Cal2.Wpf.Business.Helper
             sbArgsofSumatraPDF.Append(strPrintSettings);
             sbArgsofSumatraPDF.Append("\"");
             string strArgsofSumatraPDF = string.Format("{0} \"{1}\"", sbArgsofSumatraPDF, pdfFilePath);
-            // The relative path is resolved against the current working directory, not the
-            // application folder.
-            pro.StartInfo = new ProcessStartInfo(@".\SumatraPDF.exe", strArgsofSumatraPDF);
+            // The path is resolved against the application folder, not the current working
+            // directory.
+            pro.StartInfo = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SumatraPDF.exe"), strArgsofSumatraPDF);
             pro.StartInfo.UseShellExecute = false;
             pro.Start();
         }
