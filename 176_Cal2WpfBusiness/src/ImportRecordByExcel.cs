@@ -216,9 +216,8 @@ namespace Cal2.Wpf.Business
         private void ImportPrecisionPressureGaugeRecord(DUTTypeConfig config)
         {
             time = DateTime.Now.ToLongTimeString().ToString();
-            // There is no row limit here; the loop stops only at the first row whose range is
-            // empty.
-            for (int i = config.FirstDataRow - 1; ; i++)
+            // Reading ends at MaxRow or at the first row whose range is empty.
+            for (int i = config.FirstDataRow - 1; i < MaxRow; i++)
             {
                 CalibrationRecord record = new CalibrationRecord();
                 record.TestConfiguration = null;//数据校验的时候会自动指派配置
@@ -303,7 +302,7 @@ namespace Cal2.Wpf.Business
                 else
                     GetDialPressureGaugeSetPointDatasByIndexData(config, row, uutInfo, originalPressure, ref profile, ref datas);
                 originalPressure.SourcePressureData = datas;
-                JJG49_2013_TestData testData = new JJG49_2013_TestData(originalPressure.UUTInfo, originalPressure.Profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
+                JJG49_2013_TestData testData = new JJG49_2013_TestData(originalPressure.UUTInfo, originalPressure.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy);
                 testData.PressureData = originalPressure.ConvertToRoundTripPressureData(testData);
                 testData.TestItemOfAppearanceCheck = GetRecordFieldValue(config.SheetName, KEY_APPEARANCE, row) == "合格" ? CalibrationRecordTestItemStatus.Pass : CalibrationRecordTestItemStatus.UnPass;
                 testData.TestItemOfIsPassZeroError = GetRecordFieldValue(config.SheetName, KEY_ZERO, row) == "合格" ? CalibrationRecordTestItemStatus.Pass : CalibrationRecordTestItemStatus.UnPass;
