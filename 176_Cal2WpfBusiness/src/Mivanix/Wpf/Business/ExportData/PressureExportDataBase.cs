@@ -236,9 +236,9 @@ namespace Cal2.Wpf.Business.ExportData
         {
             List<NPOIValue> list = new List<NPOIValue>();
             var uut = this.CalRecord.UUTInfo;
-            // UUTInfo is read without a null check here, while GetInfo_UUTInfo_UUTBaseInfo guards
+            // A null UUTInfo gives no customer, as GetInfo_UUTInfo_UUTBaseInfo also guards
             // against a null UUTInfo.
-            var customer = uut.CustomerObject;
+            var customer = uut?.CustomerObject;
             if (customer != null)
             {
                 list.Add(new NPOIValue(this.InfoSheetName, 67, 1, customer.Name));//单位
@@ -735,9 +735,9 @@ namespace Cal2.Wpf.Business.ExportData
                     list.Add(new NPOIValue(this.CoverHideSheetName, 9, 3, uut.Range.Up.P));//量程上限
                     list.Add(new NPOIValue(this.CoverHideSheetName, 11, 3, uut.Range.Unit));//量程单位
                 }
-                // Accuracy is read without a null check here, unlike GetInfo_UUTInfo_UUTIndexInfo.
-                list.Add(new NPOIValue(this.CoverHideSheetName, 13, 3, uut.Accuracy.FSPercent));//准确度等级
-                list.Add(new NPOIValue(this.CoverHideSheetName, 15, 3, uut.Accuracy.ToString()));//允许误差
+                // Accuracy may be null here, as in GetInfo_UUTInfo_UUTIndexInfo.
+                list.Add(new NPOIValue(this.CoverHideSheetName, 13, 3, uut.Accuracy?.FSPercent));//准确度等级
+                list.Add(new NPOIValue(this.CoverHideSheetName, 15, 3, uut.Accuracy?.ToString()));//允许误差
             }
             return list;
         }
@@ -754,8 +754,8 @@ namespace Cal2.Wpf.Business.ExportData
             if (this.CalRecord.TestData != null)
             {
                 // These two device types get a plain pass or fail word. All others get a grant or
-                // not-grant text formatted with the accuracy, which needs UUTInfo to be a
-                // PressureGaugeInfo with a non-null Accuracy.
+                // not-grant text formatted with the accuracy, which is blank when UUTInfo is not a
+                // PressureGaugeInfo or has no Accuracy.
                 if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == 100800
                     || this.CalRecord.UUTInfo.UUTType.UUTTypeID == 1001400)//标准压力计、气压计
                 {
@@ -772,11 +772,11 @@ namespace Cal2.Wpf.Business.ExportData
                 {
                     if (CalRecord.TestData.TestResult == CalibrationRecordTestItemStatus.Pass)
                     {
-                        returnStr = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_USERTEMPLATECENTER_GRANT"), (this.CalRecord.UUTInfo as PressureGaugeInfo).Accuracy.ToString());
+                        returnStr = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_USERTEMPLATECENTER_GRANT"), (this.CalRecord.UUTInfo as PressureGaugeInfo)?.Accuracy?.ToString());
                     }
                     else
                     {
-                        returnStr = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_USERTEMPLATECENTER_NOT_GRANT"), (this.CalRecord.UUTInfo as PressureGaugeInfo).Accuracy.ToString());
+                        returnStr = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_USERTEMPLATECENTER_NOT_GRANT"), (this.CalRecord.UUTInfo as PressureGaugeInfo)?.Accuracy?.ToString());
                     }
                 }
             }
