@@ -139,7 +139,8 @@ namespace Cal2.Wpf.Business
             var xlFixedQuality = Excel.XlFixedFormatQuality.xlQualityStandard;
             var ipdf = false;
             var ignorePrintError = true;
-            // This makes Excel open the PDF in the default viewer after publishing.
+            // Passed as IncludeDocProperties, the fourth argument; OpenAfterPublish, the eighth,
+            // gets ipdf, so the PDF is not opened in a viewer.
             var openAfterPublish = true;
 
             Excel.Application excelApp = null;
@@ -152,9 +153,10 @@ namespace Cal2.Wpf.Business
                 excelApp = new Excel.Application
                 { DisplayAlerts = false };
 
-                // The value 1 passed as UpdateLinks, the last Open argument.
+                // The value 1 passed as UpdateLinks, the second Open argument.
                 var updateLinks = 1;
                 workBook = excelApp.Workbooks.Open(sourceFilePath,
+                    updateLinks,
                     Type.Missing,
                     Type.Missing,
                     Type.Missing,
@@ -167,8 +169,7 @@ namespace Cal2.Wpf.Business
                     Type.Missing,
                     Type.Missing,
                     Type.Missing,
-                    Type.Missing,
-                    updateLinks);
+                    Type.Missing);
                 if (workBook != null)
                 {
                     try
@@ -432,6 +433,7 @@ namespace Cal2.Wpf.Business
 
                 var updateLinks = 1;
                 workBook = excelApp.Workbooks.Open(openFilePath,
+                    updateLinks,
                     Type.Missing,
                     Type.Missing,
                     Type.Missing,
@@ -444,8 +446,7 @@ namespace Cal2.Wpf.Business
                     Type.Missing,
                     Type.Missing,
                     Type.Missing,
-                    Type.Missing,
-                    updateLinks);
+                    Type.Missing);
                 if (workBook != null)
                 {
                     try
