@@ -111,7 +111,10 @@ namespace Cal2.Wpf.Business.ViewModels
             var v = new BroadcastSetting();
             v.Owner = MyViewWindow;
             v.ShowDialog();
-            listener.listeningPort = GetBroadCastDefaultPortServer2Client();
+            if (listener != null)
+            {
+                listener.listeningPort = GetBroadCastDefaultPortServer2Client();
+            }
             
         }
 
