@@ -200,6 +200,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 var dialogresult = BackupSuccessCount > 0;
                 this.CloseDialog(dialogresult);
             }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog; the close request has already been raised.
+            }
             catch (Exception ex)
             {
                 // A count of -1 marks an exception, as opposed to a run that finished with 0
