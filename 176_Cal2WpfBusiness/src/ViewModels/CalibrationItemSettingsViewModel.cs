@@ -556,8 +556,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     if (systemSet == null)
                     {
                         // A configuration with no stored entry gets a fresh NewID and default
-                        // texts for its first-calibration items. The conclusion item is not added
-                        // on this path.
+                        // texts for its first-calibration items and the conclusion item.
                         SystemSet systemSetN = null;
                         ConfigurationTestResultSetting configurationTestResultSetting = null;
                         systemSetN = new SystemSet
@@ -583,6 +582,9 @@ namespace Cal2.Wpf.Business.ViewModels
                                 configurationTestResultSetting.CalibrationItemSettings.Add(GetCalItemSettingObject(calItem.Code));
                             }
                         }
+
+                        //配置结论项目
+                        configurationTestResultSetting.CalibrationItemSettings.Add(GetCalItemSettingObject(ConclusionCode));
 
                         systemSetN.Value = JSONHelper.GetJSON(configurationTestResultSetting);
                         itemValue.Add(systemSetN);
@@ -812,6 +814,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 // Because the dialog view model is created once and reused, every field it reads
                 // is set again before each opening.
                 int bID = int.Parse(bizID.ToString());
+                applyCalibrationItemSettingsView.ConfigurationTestResultSettingList = ConfigurationTestResultSettingList;
                 applyCalibrationItemSettingsView.SelectedConfiguration = SelectedConfiguration;
                 applyCalibrationItemSettingsView.SelectedCalibrationItem = SelectedCalibrationItem;
                 applyCalibrationItemSettingsView.BizID = bID;
