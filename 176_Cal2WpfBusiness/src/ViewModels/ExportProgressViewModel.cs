@@ -833,7 +833,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     {
                         if (operationType == ExcelOperationType.Export)
                         {
-                            if (Path.GetExtension(exportPath) == ".pdf")
+                            if (this.certList.Count == 1 ? Path.GetExtension(exportPath) == ".pdf" : this._ExportFormat.ID == SaveFormatType.PDF.ID)
                             {
                                 string tempPdfFileName = string.Empty;
                                 OfficeHelper.ConvertToPDF(mergedCertExcelFileName, ref tempPdfFileName);
@@ -1169,9 +1169,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 // 显示进度                
                 PromptInfo = string.Format(promptFormat, ++certIndex);
 
-                // Cleared before generation so a record that fails keeps an empty path. With
-                // several records nothing else sets this path, so printing then gets an empty
-                // path.
+                // Cleared before generation so a record that fails keeps an empty path.
                 record.RecordFilePath = "";
                 string excelFileName = CalibrationRecordHelper.GenerateUncertaintyExcel(
                     new ObservableCollection<DomainModel.Uncertainty.EvaluationDatas.UncertaintyEvaluationRecord>() { record }).FirstOrDefault();
@@ -1218,6 +1216,35 @@ namespace Cal2.Wpf.Business.ViewModels
                             #region 赋值文件路径到CalibrationRecord实例
                             record.RecordFilePath = excelFileName;
                             #endregion
+                        }
+                    }
+                    else
+                    {
+                        if (operationType == ExcelOperationType.Export)
+                        {
+                            if (this._ExportFormat.ID == SaveFormatType.PDF.ID)
+                            {
+                                string tempPdfFileName = string.Empty;
+                                OfficeHelper.ConvertToPDF(excelFileName, ref tempPdfFileName);
+                                string formatedBackupPath = Path.Combine(exportPath, Path.GetFileName(tempPdfFileName));
+                                File.Copy(tempPdfFileName, formatedBackupPath, true);
+                                try
+                                {
+                                    FileSysHelper.DeleteFile(tempPdfFileName);
+                                }
+                                catch { }
+                                record.RecordFilePath = formatedBackupPath;
+                            }
+                            else
+                            {
+                                string backupFilePath = Path.Combine(exportPath, Path.GetFileName(excelFileName));
+                                File.Copy(excelFileName, backupFilePath, true);
+                                record.RecordFilePath = backupFilePath;
+                            }
+                        }
+                        else
+                        {
+                            record.RecordFilePath = excelFileName;
                         }
                     }
 
