@@ -36,6 +36,8 @@ namespace Cal2.Wpf.Business.ViewModels {
         private bool cameraEnable = false;
         private VideoCapture capture;
         private Mat latestFrameForRecognition;
+        private readonly object frameLock = new object();
+        private Task[] workerTasks;
         private AutoResetEvent frameAvailableEvent = new AutoResetEvent(false);
         private Mat latestFrameForComparison;
         private AutoResetEvent comparisonFrameAvailableEvent = new AutoResetEvent(false);
@@ -122,13 +124,15 @@ namespace Cal2.Wpf.Business.ViewModels {
             timeoutCts = new CancellationTokenSource();
 
             // 开始线程
-            Task.Factory.StartNew(() => CaptureLoop(captureCts.Token), TaskCreationOptions.LongRunning);
-            Task.Factory.StartNew(() => DetectionLoop(detectionCts.Token), TaskCreationOptions.LongRunning);
-            Task.Factory.StartNew(() => RecognitionLoop(recognitionCts.Token), TaskCreationOptions.LongRunning);
-            Task.Factory.StartNew(() => RecognitionLoop2(recognition2Cts.Token), TaskCreationOptions.LongRunning);
-            // Polls every 100 ms until startTime is more than timeoutDuration in the past, or
-            // until it is cancelled after a successful recognition.
-            Task.Factory.StartNew(() => TimeoutCheck(timeoutCts.Token));
+            workerTasks = new[] {
+                Task.Factory.StartNew(() => CaptureLoop(captureCts.Token), TaskCreationOptions.LongRunning),
+                Task.Factory.StartNew(() => DetectionLoop(detectionCts.Token), TaskCreationOptions.LongRunning),
+                Task.Factory.StartNew(() => RecognitionLoop(recognitionCts.Token), TaskCreationOptions.LongRunning),
+                Task.Factory.StartNew(() => RecognitionLoop2(recognition2Cts.Token), TaskCreationOptions.LongRunning),
+                // Polls every 100 ms until startTime is more than timeoutDuration in the past, or
+                // until it is cancelled after a successful recognition.
+                Task.Factory.StartNew(() => TimeoutCheck(timeoutCts.Token))
+            };
         }
 
         private void Initialize() {
@@ -152,7 +156,10 @@ namespace Cal2.Wpf.Business.ViewModels {
                             continue;
                         }
 
-                        latestFrameForRecognition = frame.Clone();
+                        lock (frameLock) {
+                            latestFrameForRecognition?.Dispose();
+                            latestFrameForRecognition = frame.Clone();
+                        }
                         frameAvailableEvent?.Set();
 
                         // Frames go to the two recognition loops in turn: odd counts feed the
@@ -161,11 +168,17 @@ namespace Cal2.Wpf.Business.ViewModels {
                         int toggle = Interlocked.Increment(ref recognitionThreadToggle);
                         if (toggle % 2 == 1) {
                             //秒单
-                            latestFrameForComparison = frame.Clone();
+                            lock (frameLock) {
+                                latestFrameForComparison?.Dispose();
+                                latestFrameForComparison = frame.Clone();
+                            }
                             comparisonFrameAvailableEvent?.Set();
                         } else {
                             //妙双
-                            latestFrameForComparison2 = frame.Clone();
+                            lock (frameLock) {
+                                latestFrameForComparison2?.Dispose();
+                                latestFrameForComparison2 = frame.Clone();
+                            }
                             comparisonFrameAvailableEvent2?.Set();
                         }
 
@@ -240,7 +253,10 @@ namespace Cal2.Wpf.Business.ViewModels {
 
                     // Works on a copy because the capture thread keeps replacing
                     // latestFrameForRecognition.
-                    var frame = latestFrameForRecognition.Clone();
+                    Mat frame;
+                    lock (frameLock) {
+                        frame = latestFrameForRecognition.Clone();
+                    }
 
                     using (frame) {
                         using (var resultFrame = processor.ProcessFrame(faceMainEngine, frame, false, false, out int faceCount, out var recognizedUser, out var faceRect, out bool outOfRange)) {
@@ -292,7 +308,9 @@ namespace Cal2.Wpf.Business.ViewModels {
                     if (latestFrameForComparison == null) {
                         continue;
                     }
-                    frame = latestFrameForComparison.Clone();
+                    lock (frameLock) {
+                        frame = latestFrameForComparison.Clone();
+                    }
 
                     using (frame) {
                         using (var resultFrame = processor.ProcessFrame(faceSecondEngine, frame, true, false, out var faceCount, out var recognizedUser, out var faceRect, out bool outOfRange)) {
@@ -348,7 +366,9 @@ namespace Cal2.Wpf.Business.ViewModels {
                     if (latestFrameForComparison2 == null) {
                         continue;
                     }
-                    frame = latestFrameForComparison2.Clone();
+                    lock (frameLock) {
+                        frame = latestFrameForComparison2.Clone();
+                    }
 
                     using (frame) {
                         using (var resultFrame = processor.ProcessFrame(faceThirdEngine, frame, true, false, out var faceCount, out var recognizedUser, out var faceRect, out bool outOfRange)) {
@@ -459,25 +479,36 @@ namespace Cal2.Wpf.Business.ViewModels {
 
         // 可在窗口关闭时调用以清理
         public void Cleanup() {
-            // Each source is cancelled before it is disposed, so loops still waiting on a token
-            // are woken before the source goes away.
+            // Every source is cancelled first; sources, camera, frames and events are released
+            // only after the worker loops have ended.
             captureCts?.Cancel();
+            detectionCts?.Cancel();
+            recognitionCts?.Cancel();
+            recognition2Cts?.Cancel();
+            timeoutCts?.Cancel();
+
+            var tasks = workerTasks;
+            workerTasks = null;
+            if (tasks != null) {
+                Task.Factory.ContinueWhenAll(tasks, _ => ReleaseResources());
+                return;
+            }
+            ReleaseResources();
+        }
+
+        private void ReleaseResources() {
             captureCts?.Dispose();
             captureCts = null;
 
-            detectionCts?.Cancel();
             detectionCts?.Dispose();
             detectionCts = null;
 
-            recognitionCts?.Cancel();
             recognitionCts?.Dispose();
             recognitionCts = null;
 
-            recognition2Cts?.Cancel();
             recognition2Cts?.Dispose();
             recognition2Cts = null;
 
-            timeoutCts?.Cancel();
             timeoutCts?.Dispose();
             timeoutCts = null;
 
