@@ -30,6 +30,7 @@ namespace Cal2.Wpf.Business.ViewModels
         private CancellationTokenSource detectionCts;
         private readonly object frameLock = new object();
         private readonly object detectionLock = new object();
+        private readonly object captureLock = new object();
         private Mat lastFrame;
         private Rect? cachedFaceRect = null;
         private bool cachedOutOfRange = false;
@@ -149,7 +150,10 @@ namespace Cal2.Wpf.Business.ViewModels
             {
                 // The photo is read straight from the camera, not from a detected frame, so it can
                 // differ from the frame that enabled the button.
-                capture.Read(frame);
+                lock (captureLock)
+                {
+                    capture.Read(frame);
+                }
                 // Flipped so the stored photo matches the mirrored live preview.
                 Cv2.Flip(frame, frame, FlipMode.Y); // ✅ 和实时流保持一致
                 // 当前预览图（用于显示）
@@ -282,9 +286,12 @@ namespace Cal2.Wpf.Business.ViewModels
             captureCts = null;
             detectionCts = null;
 
-            capture?.Release();
-            capture?.Dispose();
-            capture = null;
+            lock (captureLock)
+            {
+                capture?.Release();
+                capture?.Dispose();
+                capture = null;
+            }
 
             // Frames are disposed under their locks so a running loop never uses a disposed Mat.
             lock (frameLock)
@@ -323,7 +330,13 @@ namespace Cal2.Wpf.Business.ViewModels
 
                     using (var frame = new Mat())
                     {
-                        if (!capture.Read(frame) || frame.Empty())
+                        bool readOk;
+                        lock (captureLock)
+                        {
+                            if (capture == null) break;
+                            readOk = capture.Read(frame);
+                        }
+                        if (!readOk || frame.Empty())
                         {
                             // On a failed read the loop waits 30 ms before retrying, and quits at
                             // once if cancelled during the wait.
