@@ -487,7 +487,16 @@ namespace Cal2.Wpf.Business.ViewModels
             {
                 if (!Directory.Exists(DBI.Path))
                 {
-                    Directory.CreateDirectory(DBI.Path);
+                    try
+                    {
+                        Directory.CreateDirectory(DBI.Path);
+                    }
+                    catch (Exception e)
+                    {
+                        Cal2Logger.Instance.Exception(e);
+                        ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_SQLITEDB_INVALID_TARGET_PATH");
+                        return false;
+                    }
                 }
 
                 // Refusing an existing file keeps another database in the same folder from being
