@@ -233,6 +233,7 @@ namespace Cal2.Wpf.Business.ViewModels
         /// </summary>
         private void SaveLatestUsers()
         {
+            if (_LatestUsers == null) _LatestUsers = new ObservableCollection<LoginUserInfo>();
             if (!LatestUsers.Any(t => t.UserName == User.UserName))
             {
                 LoginUserInfo uInfo = new LoginUserInfo(User);
