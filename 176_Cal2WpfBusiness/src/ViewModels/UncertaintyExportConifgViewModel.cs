@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 dialog.FileName = UserTemplateFilePath;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    UserTemplateFilePath = dialog.FileName;
+                    UserTemplateFilePath = IsBatchExport ? Path.GetDirectoryName(dialog.FileName) : dialog.FileName;
                     int extensionIndex = dialog.FilterIndex - 1;
                     // The format is taken from the filter the user picked, not from the typed
                     // extension.
