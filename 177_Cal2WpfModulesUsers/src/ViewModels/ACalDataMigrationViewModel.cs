@@ -313,10 +313,11 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         /// </summary>
         void Start()
         {
-            // IsWorking is set only once the thread runs, so two quick calls before that can still
-            // start two threads.
+            // IsWorking is set here on the calling thread, so a second quick call cannot start
+            // another thread.
             if (IsWorking)
                 return;
+            IsWorking = true;
 
             syncThread = new Thread(RunSyncTool);
             syncThread.IsBackground = true;
@@ -438,6 +439,17 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 });
                 // Set only on success, so the window closes itself only after a finished copy.
                 userCloseFlag = true;
+            }
+            catch (ThreadAbortException)
+            {
+                throw;
+            }
+            catch (System.Exception ex)
+            {
+                DispatcherInvoke(() =>
+                {
+                    ACalMessageBox.ShowInfo(ex.Message);
+                });
             }
             finally
             {
