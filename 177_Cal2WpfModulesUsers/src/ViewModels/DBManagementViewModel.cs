@@ -376,10 +376,11 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
 
     private void TestConfigServer()
     {
+      ServerConfiguration previousConfig = Cal2Context.ServerConfiguration;
       try
       {
         // Cal2Context.Test checks whatever Cal2Context.ServerConfiguration holds, so this
-        // assignment has to come before the test. It stays set to the edited values after the
+        // assignment has to come before the test. The previous value is put back after the
         // test.
         Cal2Context.ServerConfiguration = ServerConfig;
 
@@ -449,6 +450,10 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
       catch (Exception e)
       {
         ExceptionHelper.HandleException(e);
+      }
+      finally
+      {
+        Cal2Context.ServerConfiguration = previousConfig;
       }
     }
 
@@ -608,9 +613,8 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
       {
         string result = string.Empty;
 
-        // The buffer is walked two bytes at a time, reads * 2 bytes in all. A pair with a non-zero
-        // second byte is decoded as one two-byte character in the system ANSI code page, and
-        // otherwise only its first byte is used. Each "\0" ends a section name, and that name is
+        // The buffer is walked two bytes at a time, reads * 2 bytes in all. Each pair is read as
+        // one UTF-16 code unit. Each "\0" ends a section name, and that name is
         // used to load one entry.
         for (int i = 0; i < reads * 2; i = i + 2)
         {
@@ -622,10 +626,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
           }
 
           string s = string.Empty;
-          if (buffer[i + 1] != 0)
-            s = Encoding.GetEncoding(0).GetString(buffer, i, 2);
-          else
-            s = Encoding.GetEncoding(0).GetString(buffer, i, 1);
+          s = BitConverter.ToChar(buffer, i).ToString();
 
           if (s != "\0")
           {
