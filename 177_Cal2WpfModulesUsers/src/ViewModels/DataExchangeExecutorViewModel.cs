@@ -184,6 +184,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             this.SelectMyLabServerCommand = new DelegateCommand(SelectMyLabServer, () => this.CanExecute);
             this.OKCommand = new DelegateCommand(Start, () => this.EnableOkCommand);
             this.CancelCommand = new DelegateCommand(Cancel);
+            this.OnClosingWindowCommand = new DelegateCommand<CancelEventArgs>(OnClosingWindow);
 
             _Mode = mode;
             // Runs before the titles are set so the OK button's state already reflects whether any
