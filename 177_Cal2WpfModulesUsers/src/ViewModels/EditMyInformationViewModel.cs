@@ -304,10 +304,20 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             var task = Task.Factory.StartNew(()=>
             {
                 IsUpdatingUser = true;
-                User user = User;
-                UserPluginHelper.BindingAccount(ref user);
-                User = user;
-                IsUpdatingUser = false;
+                try
+                {
+                    User user = User;
+                    UserPluginHelper.BindingAccount(ref user);
+                    User = user;
+                }
+                catch (Exception err)
+                {
+                    Cal2Logger.Instance.Exception(err);
+                }
+                finally
+                {
+                    IsUpdatingUser = false;
+                }
             });
         }
     }
