@@ -406,15 +406,22 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 // DispatcherInvoke.
                 Thread t = new Thread(() =>
                     {
-                        RefreshAllData();
-                        // The "all" flags are reset only after the lists are rebuilt. Every
-                        // rebuilt item starts selected, so each flag must read true to match.
-                        IsAllIP = true;
-                        IsAllPC = true;
-                        IsAllUser = true;
-                        IsAllLogType = true;
-                        IsAllSubLogType = true;
-                        IsAllOperation = true;
+                        try
+                        {
+                            RefreshAllData();
+                            // The "all" flags are reset only after the lists are rebuilt. Every
+                            // rebuilt item starts selected, so each flag must read true to match.
+                            IsAllIP = true;
+                            IsAllPC = true;
+                            IsAllUser = true;
+                            IsAllLogType = true;
+                            IsAllSubLogType = true;
+                            IsAllOperation = true;
+                        }
+                        catch (Exception ex)
+                        {
+                            DispatcherInvoke(() => ExceptionHelper.HandleException(ex));
+                        }
                     });
                 t.IsBackground = true;
                 t.Start();
