@@ -569,6 +569,8 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
 
         private void LogInForNetworkEdition()
         {
+            bool useFaceLogin = _useFaceLogin;
+            _useFaceLogin = false;
             IsNecessary = true;
             if (string.IsNullOrEmpty(UserName))
             {
@@ -762,7 +764,14 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                             }));
                         return;
                     }
-                    throw;
+                    DispatcherInvoke(
+                            new Action(
+                            () =>
+                            {
+                                ExceptionHelper.HandleException(ex);
+                            }));
+                    IsLoading = false;
+                    return;
                 }
                 catch (ThreadAbortException)
                 {
@@ -861,7 +870,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                         return;
                     }
 
-                    if (user.Password == MD5_16Encrypt(Password) || _useFaceLogin)
+                    if (user.Password == MD5_16Encrypt(Password) || useFaceLogin)
                     {
                         if (!string.IsNullOrEmpty(UserPolicyInfo))
                         {
@@ -1091,6 +1100,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             }
             else if (!ACalStandaloneDbService.Instance.CheckDatabase() && !Cal2Context.IsLoginNetworkVersion())
             {
+                _useFaceLogin = false;
                 return;
             }
             else
@@ -1101,6 +1111,8 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
 
         private void LogInForStandaloneEdition()
         {
+            bool useFaceLogin = _useFaceLogin;
+            _useFaceLogin = false;
             IsNecessary = true;
             if (string.IsNullOrEmpty(UserName))
             {
@@ -1343,7 +1355,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                         return;
                     }
 
-                    if (user.Password == MD5_16Encrypt(Password) || _useFaceLogin)
+                    if (user.Password == MD5_16Encrypt(Password) || useFaceLogin)
                     {
                         if (!string.IsNullOrEmpty(UserPolicyInfo))
                         {
