@@ -216,7 +216,7 @@ namespace Cal2.Device.TORRANIA5300
 
         bool ISolutionDevice.AsOneTypeOf(Type type)
         {
-            if (type == typeof(ITemperatureGauge) || type == typeof(ITemperatureReference)) return true; else return false;
+            if (type == typeof(IDewpointMeter) || type == typeof(IDewpointReference) || type == typeof(IDewpointController)) return true; else return false;
         }
 
         bool ISolutionDevice.AsDeviceHost(string deviceID)
