@@ -507,16 +507,16 @@ namespace Cal2.Device.YuDian
         {
             lock (_lock)
             {
-                var preTemp = _DeviceCommInstance.GetCurrentSetTemperature().Result;//获取当前设定值
+                var preTemp = _DeviceCommInstance.GetCurrentSetTemperature();//获取当前设定值
                 // The incoming value is converted to the communication library's temperature type
                 // keeping its unit; the comparison below is done in Celsius so equal values in
                 // different units count as the same set point.
                 var newTemp = new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit);
-                var crtState = _DeviceCommInstance.GetControlState().Result;
+                var crtState = _DeviceCommInstance.GetControlState();
                 // Skips the write only when the set point already matches in Celsius and the
                 // controller is in 自动; a matching set point in any other state is rewritten and
-                // control is restarted. Both reads use .Result without checking IsCorrect.
-                if (preTemp.ToUnit(TemperatureUnit.C).Value == newTemp.ToUnit(TemperatureUnit.C).Value && crtState == EnumAIJRunningState.自动)
+                // control is restarted. If either read fails, the set point is written.
+                if (preTemp.IsCorrect && crtState.IsCorrect && preTemp.Result.ToUnit(TemperatureUnit.C).Value == newTemp.ToUnit(TemperatureUnit.C).Value && crtState.Result == EnumAIJRunningState.自动)
                 {
                     return true;
                 }
@@ -709,12 +709,15 @@ namespace Cal2.Device.YuDian
 
         Cal2.MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the controller reads, this call takes no lock, so it can overlap another
+            // Like the controller reads, this call takes the lock, so it does not overlap another
             // command on the same connection.
-            var response = _DeviceCommInstance.GetCurrentTemperature();
-            if (response.IsCorrect)
-                return new MetrologyBase.Temperatures.Temperature(response.Result.Value, response.Result.Unit);
-            return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            lock (_lock)
+            {
+                var response = _DeviceCommInstance.GetCurrentTemperature();
+                if (response.IsCorrect)
+                    return new MetrologyBase.Temperatures.Temperature(response.Result.Value, response.Result.Unit);
+                return Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
