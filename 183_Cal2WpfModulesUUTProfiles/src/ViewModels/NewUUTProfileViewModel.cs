@@ -295,10 +295,10 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
                     var seltProgDefList = from pro in TestProgramDefinitionList
                                           where pro.ProgramID == Profile.TestProgramDefinition.ProgramID
                                           select pro;
-                    // A LINQ query is never null, so this guard never skips anything. ToList()[0]
-                    // throws when no listed program has the profile's ProgramID.
+                    // A LINQ query is never null, so this guard never skips anything. The selection
+                    // stays null when no listed program has the profile's ProgramID.
                     if (seltProgDefList != null)
-                        this.SelectedTestProgramDefinition = seltProgDefList.ToList()[0];
+                        this.SelectedTestProgramDefinition = seltProgDefList.FirstOrDefault();
                 }
                 if (Profile.DataProcessorDefinition != null)
                 {
@@ -306,7 +306,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
                                              where pro.ProgramID == Profile.DataProcessorDefinition.ProgramID
                                              select pro;
                     if (seltProDataDefList != null)
-                        this.SelectedDataProcessorDefinition = seltProDataDefList.ToList()[0];
+                        this.SelectedDataProcessorDefinition = seltProDataDefList.FirstOrDefault();
                 }
             }
             // CanSave is read each time the command asks whether it can run.
