@@ -183,11 +183,11 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             {
                 this.FileNameOneSelectedIndex = 1;
             }
-            // When both folder modes are stored as 0, they default to 3 and 2. These are only
+            // When both folder modes are stored as 0, they default to 1 and 2. These are only
             // display values until OK saves them.
             if (this.FolderModeOne == 0 && this.FolderModeTwo == 0)
             {
-                this.FolderModeOne = 3;
+                this.FolderModeOne = 1;
                 this.FolderModeTwo = 2;
             }
 
