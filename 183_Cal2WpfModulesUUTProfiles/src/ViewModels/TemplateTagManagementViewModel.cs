@@ -155,6 +155,8 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             // node's tag, so the parent must hold a DocumentTag.
             if (tag == null) // 新增
             {
+                if (parentTag == null)
+                    return;
                 tag = new DocumentTag
                 {
                     ParentID = parentTag.ID,
