@@ -233,13 +233,16 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
                     // The new collection holds the same objects, so the current selection is still
                     // one of its items after the sort.
                     UUTConfigurationList = new ObservableCollection<UUTConfiguration>(UUTConfigurationList.OrderBy(t => t.SequenceNumber).ToList());
-                    GroupedUUTConfigurationList = new ListCollectionView(UUTConfigurationList);
-                    // Position -1 leaves no current item, so the grid does not highlight a row of
-                    // its own when the view is created.
-                    GroupedUUTConfigurationList.MoveCurrentToPosition(-1);
-                    // The grouping follows the nested property path, so each profile is shown
-                    // under the name of its classification.
-                    GroupedUUTConfigurationList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentUUTClassification.Name"));
+                    Application.Current.Dispatcher.Invoke(new Action(delegate()
+                    {
+                        GroupedUUTConfigurationList = new ListCollectionView(UUTConfigurationList);
+                        // Position -1 leaves no current item, so the grid does not highlight a row of
+                        // its own when the view is created.
+                        GroupedUUTConfigurationList.MoveCurrentToPosition(-1);
+                        // The grouping follows the nested property path, so each profile is shown
+                        // under the name of its classification.
+                        GroupedUUTConfigurationList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentUUTClassification.Name"));
+                    }));
                 }
                 catch (Exception ex)
                 {
