@@ -17,9 +17,9 @@ namespace Selbera.Comm.Devices.Cspmk
             byte crcLow = 0xFF;
             byte crcHighPoly = 0xA0;
             byte crcLowPoly = 0x01;
-            // count is used as the end index, not a length. Bytes from startIndex up to count - 1
-            // are processed, so with a nonzero startIndex fewer than count bytes are included.
-            for (int i = startIndex; i < count; i++)
+            // count is used as a length. Bytes from startIndex up to startIndex + count - 1
+            // are processed.
+            for (int i = startIndex; i < startIndex + count; i++)
             {
                 crcLow ^= bytes[i];
                 for (int j = 0; j < 8; j++)
