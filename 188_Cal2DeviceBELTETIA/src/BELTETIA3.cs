@@ -484,9 +484,9 @@ namespace Cal2.Device.BELTETIA
 
         void IDisposable.Dispose()
         {
-            // Only the underlying comm instance is disposed, and this throws if Open was never
+            // Only the underlying comm instance is disposed, and nothing is done if Open was never
             // called.
-            this._DeviceCommInstance.CommInstance.Dispose();
+            if (this._DeviceCommInstance != null) this._DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
