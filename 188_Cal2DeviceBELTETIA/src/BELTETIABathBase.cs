@@ -379,7 +379,8 @@ namespace Cal2.Device.BELTETIA
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -448,8 +449,10 @@ namespace Cal2.Device.BELTETIA
                 {
                     iResponse r2 = _DeviceCommInstance.StartControl();
                     if(r2.IsCorrect)
-                    isManualControlMode = false;
-                    return true;
+                    {
+                        isManualControlMode = false;
+                        return true;
+                    }
                 }
                 return false;
 
