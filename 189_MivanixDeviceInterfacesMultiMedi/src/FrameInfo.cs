@@ -92,9 +92,10 @@ namespace Cal2.Device.Interfaces.MultiMedia
         {
             using (MemoryStream ms = new MemoryStream(data))
             {
-                Bitmap bmp = new Bitmap(ms);
-
-                return new Bitmap(bmp);
+                using (Bitmap bmp = new Bitmap(ms))
+                {
+                    return new Bitmap(bmp);
+                }
             }
         }
     }
