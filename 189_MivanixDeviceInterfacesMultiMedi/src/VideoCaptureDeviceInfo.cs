@@ -213,7 +213,8 @@ namespace Cal2.Device.Interfaces.MultiMedia
         /// </summary>
         public void Dispose()
         {
-            // Only drops the reference. The device is not stopped, so call Close first.
+            // Stops a running device, then drops the reference.
+            Close();
             this.VideoDevice = null;
         }
 
