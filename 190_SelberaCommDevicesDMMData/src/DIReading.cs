@@ -55,12 +55,14 @@ namespace Selbera.Comm.Devices.DMM.Data
             MemoryStream ms = new MemoryStream();
             try
             {
-                // If serialization fails the stream may be partly written; those bytes are still
-                // returned and checksummed.
+                // If serialization fails the stream may be partly written; the exception is passed
+                // on so those bytes are never returned or checksummed.
                 Serializer.Serialize(ms, readingInfo);
             }
             catch (Exception)
             {
+                ms.Dispose();
+                throw;
             }
 
             // Rewind before reading, otherwise Read starts at the end and copies nothing.
