@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 			Title = testPanelVM.PanelName + "-" + LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_QUICKADJUSTMENT");
 
 			// The connection is opened before the default points are read from the module below.
-			if (WorkingDigitalPressureGauge.CommInstance.Online)
+			if (!WorkingDigitalPressureGauge.CommInstance.Online)
 				WorkingDigitalPressureGauge.CommInstance.Open();
 
 			List<PressureCalibrationPointData> adjustmentDatas = BuildAdjustmentDataByCalData();
