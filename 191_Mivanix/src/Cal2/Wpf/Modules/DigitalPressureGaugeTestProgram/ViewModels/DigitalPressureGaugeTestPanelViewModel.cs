@@ -178,9 +178,9 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
         /// <returns></returns>
         protected override TestDataBase CreateTestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, AccuracyGradesSetting accuracy)
         {
-            // The gauge info is cast to PressureTransmitterInfo; any other kind reaches the
+            // The gauge info is cast to PressureGaugeInfo; any other kind reaches the
             // constructor as null.
-            return new JJG875_2005_TestData(uutInfo as PressureTransmitterInfo, profile, accuracy);
+            return new JJG875_2005_TestData(uutInfo as PressureGaugeInfo, profile, accuracy);
         }
 
         /// <summary>
