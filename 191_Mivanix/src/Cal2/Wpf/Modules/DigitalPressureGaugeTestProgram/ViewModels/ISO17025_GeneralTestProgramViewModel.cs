@@ -791,7 +791,9 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                         if (this.ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            pointIndex--;
+                            if (currStroke == TestStroke.Asc) pointIndex--;
+                            else pointIndex++;
+                            i--;
                             continue;
                         }
 
@@ -1782,11 +1784,13 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                 if (IsSameDevice(deletedPanel, sdev))
                                 {
                                     this.UUTTestPanels.RemoveAt(i); //删除当前选择的压力头
+                                    break;
                                 }
                             }
                             else if (!string.IsNullOrEmpty(deletedPanel.UUTInfo.UUTID) && sdev.UUTInfo.UUTID.Equals(deletedPanel.UUTInfo.UUTID))
                             {
                                 this.UUTTestPanels.RemoveAt(i); //删除当前选择的压力头
+                                break;
                             }
                         }
                     }
