@@ -789,10 +789,13 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                         if (this.ProgramStatus == TestProgramStatus.Pausing)
                         {
                             // A pause requested while devices are being prepared retries this
-                            // point. Only j is rewound here while i still advances, so after
-                            // repeated pauses the loop may end before every point has been
-                            // visited.
-                            j--;
+                            // point. Both i and j are rewound so the same point is visited again.
+                            if (stroke == TestStroke.Up)
+                                j--;
+                            else
+                                j++;
+
+                            i--;
                             continue;
                         }
                         if (this.ProgramStatus == TestProgramStatus.Stopping)
@@ -1776,7 +1779,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 else
                 {
                     // Iterates backward so RemoveAt does not shift the panels still to be checked.
-                    // A panel matching several scanned devices could be removed twice.
+                    // A panel is removed at most once, on its first matching scanned device.
                     for (int i = this.UUTTestPanels.Count - 1; i >= 0; i--)
                     {
                         var panelVm = this.UUTTestPanels[i] as DigitalPressureGaugeTestPanelViewModelBase;
@@ -1788,6 +1791,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 if (IsSameDevice(panelVm, sdev))
                                 {
                                     this.UUTTestPanels.RemoveAt(i);
+                                    break;
                                 }
                             }
                             else
@@ -1797,6 +1801,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 if (!string.IsNullOrEmpty(panelVm.UUTInfo.UUTID) && sdev.UUTInfo.UUTID.Equals(panelVm.UUTInfo.UUTID))
                                 {
                                     this.UUTTestPanels.RemoveAt(i);
+                                    break;
                                 }
                             }
                         }
