@@ -405,8 +405,8 @@ namespace Selbera.Comm.Devices
 
             iResponse ret;
             // This follows the same mode-change rules, with "Ohm" as the unit that skips standby.
-            // Note that the read-back reports "OHM", which is compared against "Ohm" with case
-            // sensitivity.
+            // Note that the read-back reports "OHM", which is compared against "Ohm" ignoring
+            // case.
             if (getSourceValueRet.Result .Unit == "Hz")
             {
                 ret = this.Standby();
@@ -420,7 +420,7 @@ namespace Selbera.Comm.Devices
                 results.AddRange(ret.Content);
                 Thread.Sleep(6666);
             }
-            else if (getSourceValueRet.Result.Unit != "Ohm")
+            else if (!string.Equals(getSourceValueRet.Result.Unit, "Ohm", StringComparison.OrdinalIgnoreCase))
             {
                 ret = this.Standby();
 
