@@ -595,7 +595,7 @@ namespace Selbera.Comm.Devices
             // The unit check is case-insensitive here but case-sensitive for V, A and CEL in the
             // other parsers. The 1e-10 tolerance effectively needs an exact echo, so any rounding
             // by the device counts as a mismatch (Fault3002).
-            if (vMess[1].ToUpper() == "OHM" && double.TryParse(vMess[0], out dblRet))
+            if (vMess[1].ToUpper() == "OHM" && iAnalyzer.ICStringToDouble(vMess[0], out dblRet))
             {
                 if (Math.Abs(dblRet - parameter.ToUnit(ResistanceUnit.Ohm).Value) < Math.Pow(10, -10))
                     return true;
