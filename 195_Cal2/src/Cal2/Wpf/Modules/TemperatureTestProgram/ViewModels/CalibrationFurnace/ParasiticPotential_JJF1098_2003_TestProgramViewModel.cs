@@ -1058,27 +1058,39 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
         public void SetValueToSetPointDatas(double value, int i, bool isCalculate)
         {
             // Set-point data are bound to the UI, so the write is posted to the WPF dispatcher
-            // rather than run on the calibration thread. Because it is queued, it may run after
-            // the caller has moved on. It also reads CurrentCycle only when it runs, which can be
-            // after the increment at the end of the cycle.
+            // rather than run on the calibration thread. The cycle is taken when the call is made,
+            // and a caller off the UI thread waits until the write has run.
+            int cycle = CurrentCycle;
+            var written = new ManualResetEventSlim(false);
             ThreadPool.QueueUserWorkItem(o =>
             {
                 SynchronizationContext.SetSynchronizationContext(
                     new DispatcherSynchronizationContext(Application.Current.Dispatcher));
                 SynchronizationContext.Current.Post(pl =>
                 {
-                    // Writes are dropped once CurrentCycle reaches the configured number of
-                    // cycles, which keeps the index within ParasiticPotentialDatas.
-                    if (CurrentCycle < CurrentCalibrationItem.Cycles)
+                    try
                     {
-                        SetPointDatas[0].BoxSetPointDatas[0].ChannelSetPointDatas[i].ParasiticPotentialDatas[CurrentCycle].Value = value;
-                        if (isCalculate)
+                        // Writes are dropped once the cycle reaches the configured number of
+                        // cycles, which keeps the index within ParasiticPotentialDatas.
+                        if (cycle < CurrentCalibrationItem.Cycles)
                         {
-                            SetPointDatas[0].Calculate();
+                            SetPointDatas[0].BoxSetPointDatas[0].ChannelSetPointDatas[i].ParasiticPotentialDatas[cycle].Value = value;
+                            if (isCalculate)
+                            {
+                                SetPointDatas[0].Calculate();
+                            }
                         }
+                    }
+                    finally
+                    {
+                        written.Set();
                     }
                 }, null);
             });
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                written.Wait();
+            }
         }
         public void SetCurrentSetPointDatasChannelState(bool isTesting, int i)
         {
