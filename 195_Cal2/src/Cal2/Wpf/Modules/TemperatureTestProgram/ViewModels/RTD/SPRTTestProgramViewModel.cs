@@ -252,9 +252,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 
             var currentDUTPanel = newVal1.currentTestPanel as TemperatureDUTTestPanel;
             
-            // WorkingMultiChannelTemperatureCollector is dereferenced without a null check here,
-            // unlike in ManualCollectDutData.
-            var smc = WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode;
+            // WorkingMultiChannelTemperatureCollector may be null here,
+            // as in ManualCollectDutData.
+            var smc = WorkingMultiChannelTemperatureCollector != null ? WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode : null;
             if (IsSquareRooting2Current && IsCanSetSqureRooting2Current && smc != null && currentDUTPanel != null)
                 SetmACurrent(currentDUTPanel, smc, false);
 
@@ -569,7 +569,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
         public void SwitchingWorkingCurrent(object obj)
         {
             var dp = obj as TemperatureDUTTestPanel;
-            var smc = WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode;
+            var smc = WorkingMultiChannelTemperatureCollector != null ? WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode : null;
 
 
             if (smc == null || dp == null)
@@ -596,7 +596,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
                 return;
 
             var currentDUTPanel = newVal1.currentTestPanel as TemperatureDUTTestPanel;
-            var smc = WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode;
+            var smc = WorkingMultiChannelTemperatureCollector != null ? WorkingMultiChannelTemperatureCollector.CommInstance as ISuperMeasurementMode : null;
             // Switches to the 2 mA current only when the device supports it and it is not already
             // on. The call is synchronous, so the current is set before the read starts.
             if (IsSquareRooting2Current==false && IsCanSetSqureRooting2Current && smc != null && currentDUTPanel != null)
