@@ -917,7 +917,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     // The worker thread polls until the item-selection dialog is closed on the UI
                     // side. The selection the operator makes there overrides the default chosen
                     // above.
-                    while (IsOpenSelectItemModalDialog) { Thread.Sleep(100); }
+                    while (IsOpenSelectItemModalDialog && IsContinueRunningTask()) { Thread.Sleep(100); }
+                    if (!IsContinueRunningTask())
+                        break;
 
                     switch (SelectedItemTestType)
                     {
@@ -1387,7 +1389,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         if (CurrentUniformityTestPoint.IsCompleted)
                         {
                             CurrentUniformityTestPoint.Calculate();
-                            IsUniformityTestCompleted = true;
+                            IsUniformityTestCompleted = UniformityTestData.All(t => t.IsCompleted);
                             SaveCurrentPointData();
                             RefreshCalTaskStatus();
                             break;
@@ -1579,6 +1581,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         dataCollectorForStablity.Add(StandardTemperature.Value);
                     }
                 } while (dataCollectorForStablity.IsStable == false);
+                if (!IsContinueRunningTask())
+                    return;
 
                 TemperatureFieldTestStatus = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_STABILITYDURATIONTIMEING");
                 // A fixed 10-minute hold at the start temperature, taken once stability is reached
@@ -1593,6 +1597,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     }
                     Thread.Sleep(100);
                 } while (!IsTemperatureFieldTestTimerFull);
+                if (!IsContinueRunningTask())
+                    return;
 
                 Thread.Sleep(TimeSpan.FromSeconds(1));
 
@@ -1645,7 +1651,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         do
                         {
                             Thread.Sleep(10);
-                        } while (!IsTemperatureFieldTestTimerFull);
+                        } while (!IsTemperatureFieldTestTimerFull && IsContinueRunningTask());
                         Thread.Sleep(TimeSpan.FromSeconds(1));
                     }
                     else
@@ -1655,10 +1661,12 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         do
                         {
                             Thread.Sleep(10);
-                        } while (!IsTemperatureFieldTestTimerFull);
+                        } while (!IsTemperatureFieldTestTimerFull && IsContinueRunningTask());
                         Thread.Sleep(TimeSpan.FromSeconds(1));
                     }
 
+                    if (!IsContinueRunningTask())
+                        return;
                     currentCount++;
                     CollectionDataBase CollectionOfTestPointData = null;
                     if (IsAsc)
