@@ -465,6 +465,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
         }
 
         public override bool BeforeCalibratingSetPoint() {
+            // A retest applies to one set point only; data already loaded with it is loaded again.
+            if(IsRetest) {
+                IsRetest = false;
+                InitTestData();
+            }
             if(!base.BeforeCalibratingSetPoint())
                 return false;
             // When everything is already complete the user is asked whether to retest; declining
@@ -572,6 +577,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
                     if(NextAxialUniformityTestPoint != null) {
                         break;
                     }
+                    else {
+                        ReopenIncompleteStrokes(AxialUniformityTestData_Asc);
+                    }
                 }
                 else {
                     // With radial testing disabled the loop falls back to axial and exits; the
@@ -614,6 +622,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
                     else {
                         // If radial is finished, axial is chosen again only when axial still has
                         // work; otherwise the completion check at the top of the loop ends it.
+                        ReopenIncompleteStrokes(RadialUniformityTestData_Asc);
                         if(IsRadialCompleted())
                             IsSelectedCalibrateAxialPoint = !IsAxialCompleted();
                     }
@@ -668,6 +677,16 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
                 result = RadialUniformityTestData_Asc.All(t => t.IsCompleted);
             }
             return result;
+        }
+
+        private void ReopenIncompleteStrokes(ObservableCollection<CalibrationFurnaceUniformityTestData> points) {
+            // When every incomplete point has used both strokes, its strokes are offered again.
+            if(points == null || !points.All(t => t.IsCompleted || (t.AscCompleted && t.DescCompleted)))
+                return;
+            foreach(var item in points.Where(t => !t.IsCompleted)) {
+                item.AscCompleted = false;
+                item.DescCompleted = false;
+            }
         }
 
         public void CalibrationCurrentUniformityTestPoint() {
@@ -992,7 +1011,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
                     // Descending radial data is loaded only for round-trip setups, and only into
                     // the separate descending collection.
                     if(CalibrationTask.CalSetting.IsRoundTripAxialTemperatureFieldTest) {
-                        var descData = RadialUniformityTestData_Desc.FirstOrDefault(t => t.RadialPoint == item.RadialTestPoint);
+                        var descData = RadialUniformityTestData_Desc == null ? null : RadialUniformityTestData_Desc.FirstOrDefault(t => t.RadialPoint == item.RadialTestPoint);
                         if(descData == null) continue;
                         if(!item.DescSetPointData.ValidData()) {
                             continue;
