@@ -409,8 +409,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                 else
                 {
                     // A section that has unfinished positions supplies the next radial point; when
-                    // none of its positions is left, the section is cleared so the next pass picks
-                    // another section.
+                    // none of its positions is left, the section is marked complete and cleared so
+                    // the next pass picks another section.
                     if (NextRadialSectionTestData != null && !NextRadialSectionTestData.IsCompleted)
                     {
                         DispatcherInvoke(() =>
@@ -432,6 +432,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         }
                         else
                         {
+                            NextRadialSectionTestData.IsCompleted = true;
                             NextRadialSectionTestData = null;
                         }
                     }
