@@ -237,10 +237,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                         // the values are 0, 1, 2, 3 because of integer division.
                         SVPositionChanged?.Invoke((index * 5) / DUTTestPanelList.Count);
                         if (!IsContinueRunningTask()) return;
-                        // A device that is not calibrating at this point is skipped only when it
-                        // has a channel; a device without a channel falls through and is still
-                        // read.
-                        if (!DUTTestPanelList[index].IsCalibrating(point) && DUTTestPanelList[index].ChannelInfo != null)
+                        // A device that is not calibrating at this point is skipped.
+                        if (!DUTTestPanelList[index].IsCalibrating(point))
                         {
                             continue;
                         }
@@ -285,7 +283,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                         SVPositionChanged?.Invoke((index * 5) / DUTTestPanelList.Count);
 
                         if (!IsContinueRunningTask()) return;
-                        if (!DUTTestPanelList[index].IsCalibrating(point) && DUTTestPanelList[index].ChannelInfo != null)
+                        if (!DUTTestPanelList[index].IsCalibrating(point))
                         {
                             continue;
                         }
