@@ -128,9 +128,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 #region TDAP mode
                 // Polls every 100 ms until the panel's live-data timestamp is later than the
                 // moment this read started, so the value taken is a fresh sample and not one
-                // received before the call. The loop has no other way out: it only ends once a
-                // newer sample has arrived.
-                var timeout = DateTime.Now; while (true) { if (dutPanel.LiveDataTime > timeout) break; Thread.Sleep(100); }
+                // received before the call. The loop ends once a newer sample has arrived, or
+                // returns no sample when the task is no longer running.
+                var timeout = DateTime.Now; while (true) { if (dutPanel.LiveDataTime > timeout) break; if (!this.IsContinueRunningTask()) return null; Thread.Sleep(100); }
                 result = new CollectionDataBase(dutPanel);
                 result.ElectricalValue = new PhysicalQuantity(dutPanel.UUTLiveData, dutPanel.UUTLiveDataUnit);
                 if (!result.ElectricalValue.IsEmpty())
