@@ -815,25 +815,24 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
         {
             // Queued to the thread pool and then posted to the WPF dispatcher so the collection
             // bound to the grid is only touched on the UI thread. Because of this the write runs
-            // after the caller has moved on, so it reads CurrentCycle at run time, not when it was
-            // queued. If the acquisition loop has already advanced CurrentCycle, the value lands
-            // in a later cycle's slot, or is dropped by the bound check below.
+            // after the caller has moved on, so the cycle index is captured when it is queued,
+            // and the value lands in the slot of the cycle in which it was read.
+            int cycle = CurrentCycle;
             ThreadPool.QueueUserWorkItem((b) =>
             {
                 System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Threading.DispatcherSynchronizationContext(System.Windows.Application.Current.Dispatcher));
                 System.Threading.SynchronizationContext.Current.Post((pl) =>
                 {
-                    // Guards the ChannelCollectDatas index. Once CurrentCycle reaches Cycles after
-                    // the last pass, late posts are discarded instead of indexing past the last
-                    // cycle slot.
-                    if (CurrentCycle < CurrentCalibrationItem.Cycles)
+                    // Guards the ChannelCollectDatas index, so a captured cycle outside the
+                    // configured cycles is discarded instead of indexing past the last cycle slot.
+                    if (cycle < CurrentCalibrationItem.Cycles)
                     {
                         // Only the first set point and the first box are written. Channel index i
                         // counts flat across main channels and thermocouple sub-channels, in the
                         // same order the acquisition loop visits them. Example: two channels with
                         // three TC sub-channels each give i = 0..5, so ChannelSetPointDatas must
                         // hold at least six entries.
-                        SetPointDatas[0].BoxSetPointDatas[0].ChannelSetPointDatas[i].ChannelCollectDatas[CurrentCycle].Value = value;
+                        SetPointDatas[0].BoxSetPointDatas[0].ChannelSetPointDatas[i].ChannelCollectDatas[cycle].Value = value;
                         if (isCalculate)
                         {
                             // The whole set point is recalculated after every single reading, so
