@@ -153,8 +153,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (dutSetPointData == null || dutSetPointData.RoundTripSetPointData == null || dutSetPointData.RoundTripSetPointData.Count < CurrentGroupIndex) return;
             var trSpData = dutSetPointData.RoundTripSetPointData[CurrentGroupIndex - 1];
             var indicatorData = this.BuildSetPointIndicatorData(trSpData, dutPanel);
-            (indicatorData as GlassLiquidThermometerSetPointData).RevealedColumnMapTemperature = Convert.ToDouble(dutPanel.RevealedColumnMapTemperature);
-            (indicatorData as GlassLiquidThermometerSetPointData).RevealedColumnTemperature = Convert.ToDouble(dutPanel.RevealedColumnTemperature);
+            double revealedColumnMapTemperature, revealedColumnTemperature;
+            if (double.TryParse(dutPanel.RevealedColumnMapTemperature, out revealedColumnMapTemperature))
+                (indicatorData as GlassLiquidThermometerSetPointData).RevealedColumnMapTemperature = revealedColumnMapTemperature;
+            if (double.TryParse(dutPanel.RevealedColumnTemperature, out revealedColumnTemperature))
+                (indicatorData as GlassLiquidThermometerSetPointData).RevealedColumnTemperature = revealedColumnTemperature;
             // The panel gets the built data before it is stored into the round-trip entry and
             // before the record is set, so SetCalRecordData sees this point's values.
             dutPanel.CurrentSetPointData = indicatorData;
