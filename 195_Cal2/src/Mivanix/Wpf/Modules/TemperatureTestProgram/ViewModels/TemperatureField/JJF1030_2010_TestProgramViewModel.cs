@@ -479,6 +479,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
             // the closing dialog starts another run.
             do
             {
+                if (messageResult == MessageBoxResult.No || messageResult == MessageBoxResult.Cancel)
+                    InitFluctuationCollectionData();
                 IsSwitchTetsPoint = false;
                 TemperatureFieldTestStatus = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_FLUCTUATION_COLLECT_DATA");
                 // 采集温场波动性数据
@@ -1007,7 +1009,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     for (int i = 0; i < CurrentUniformityTestPoint.FixedPointData.DataCount; i++)
                     {
                         tempPositionData.Ref1.RefData[i].Value = CurrentUniformityTestPoint.FixedPointData[i].ElectricalValue.Value;
-                        tempPositionData.Ref1.RefData_T[i].Value = CurrentUniformityTestPoint.FixedPointData[i].TemperatureValue.Value;
+                        if (tempPositionData.Ref1.RefData_T != null)
+                            tempPositionData.Ref1.RefData_T[i].Value = CurrentUniformityTestPoint.FixedPointData[i].TemperatureValue.Value;
                     }
                 }
                 if (CurrentUniformityTestPoint.MovePointData != null && tempPositionData.Ref2 != null)
@@ -1015,7 +1018,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     for (int i = 0; i < CurrentUniformityTestPoint.MovePointData.DataCount; i++)
                     {
                         tempPositionData.Ref2.RefData[i].Value = CurrentUniformityTestPoint.MovePointData[i].ElectricalValue.Value;
-                        tempPositionData.Ref2.RefData_T[i].Value = CurrentUniformityTestPoint.MovePointData[i].TemperatureValue.Value;
+                        if (tempPositionData.Ref2.RefData_T != null)
+                            tempPositionData.Ref2.RefData_T[i].Value = CurrentUniformityTestPoint.MovePointData[i].TemperatureValue.Value;
                     }
                 }
             }
