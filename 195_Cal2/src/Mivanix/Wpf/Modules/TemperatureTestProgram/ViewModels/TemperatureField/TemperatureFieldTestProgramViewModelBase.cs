@@ -74,6 +74,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
         /// </summary>
         private bool _IsJJF1184 = false;
 
+        /// <summary>
+        /// 列表视图中每个基准面板对应的曲线
+        /// </summary>
+        private List<Cal2Chart2DLine<Cal2Chart2DPoint>> _ListViewSecondaryTemperatureLines = new List<Cal2Chart2DLine<Cal2Chart2DPoint>>();
+
         #endregion
 
         #region 构造函数
@@ -305,8 +310,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     IsCollectionPanelClickRedo = false;
                     IsCollectionPanelClickOk = false;
                     IsVerifyCollectDataFinished = false;
-                    // Collection lists are replaced on the UI thread. StdTestPanelList[0] and [1]
-                    // are used, so at least two reference panels must exist here.
+                    // Collection lists are replaced on the UI thread. StdTestPanelList[0] is used,
+                    // and [1] only when a second reference panel exists.
                     DispatcherInvoke(() =>
                         {
                             StdTestPanelList.All(t =>
@@ -320,7 +325,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
                             //把列表中第一个设置为表单标准显示，默认第一个是主面板
                             StandardTestDataPanel = StdTestPanelList[0];
-                            StandardTestDataPanel2 = StdTestPanelList[1];
+                            if (StdTestPanelList.Count > 1)
+                                StandardTestDataPanel2 = StdTestPanelList[1];
                         });
 
                     // There is a 200 ms pause before the reference readings start.
@@ -359,7 +365,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         processInfoWithSolution.IsCollecting = false;
                     }
 
-                    processInfoWithSolution = StandardTestDataPanel2
+                    processInfoWithSolution = StandardTestDataPanel2 == null ? null : StandardTestDataPanel2
                         .CollectDataList.FirstOrDefault(t => t.CollectionIndex == 1);
 
                     if (processInfoWithSolution != null)
@@ -369,7 +375,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
                     // The second reference goes through the same steps against
                     // StandardTestDataPanel2.
-                    var ss2 = ReadStandardTemperatureSensor(2);
+                    var ss2 = StandardTestDataPanel2 == null ? null : ReadStandardTemperatureSensor(2);
 
                     if (ss2 != null)
                     {
@@ -509,6 +515,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     var useBrushes = new List<Brush>();
                     Brush brush = null;
                     SecondaryTemperatureLines = new List<Cal2Chart2DLine<Cal2Chart2DPoint>>();
+                    _ListViewSecondaryTemperatureLines = new List<Cal2Chart2DLine<Cal2Chart2DPoint>>();
                     StdTestPanelList.ForEach(t =>
                         {
                             index++;
@@ -527,6 +534,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                             // ends up holding the last panel's line.
                             ListViewSecondaryTemperatureLine = new Cal2Chart2DLine<Cal2Chart2DPoint>(refName, new List<Cal2Chart2DPoint>(), new Pen(brush, 1));
                             ListViewLines.Add(ListViewSecondaryTemperatureLine);
+                            _ListViewSecondaryTemperatureLines.Add(ListViewSecondaryTemperatureLine);
                         });
                 });
             }
@@ -809,9 +817,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
                             // Indexes line up because the secondary lines and these lists are both
                             // built in StdTestPanelList order.
-                            t.LastPointText = ListViewSecondaryTemperatureLine.LastPointText = stdTV[index].ToString(String.Format("F{0}", ControllerDisplayDecimals)) + stdTVUnit[index].ToString();
+                            t.LastPointText = _ListViewSecondaryTemperatureLines[index].LastPointText = stdTV[index].ToString(String.Format("F{0}", ControllerDisplayDecimals)) + stdTVUnit[index].ToString();
                             t.AppendPoints(new List<Cal2Chart2DPoint> { secondaryPoints[index] });
-                            ListViewSecondaryTemperatureLine.AppendPoints(new List<Cal2Chart2DPoint> { lvSecondaryPoints[index] });
+                            _ListViewSecondaryTemperatureLines[index].AppendPoints(new List<Cal2Chart2DPoint> { lvSecondaryPoints[index] });
                         });
                     }
                 });
