@@ -245,15 +245,21 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
             var data = obj as CollectionDataBase;
             if (data == null || !(data.currentTestPanel is TemperatureDUTTestPanel)) return;
             var testPanel = data.currentTestPanel as TemperatureDUTTestPanel;
-            var collectionData = ReadDutElectricy(testPanel);
-            if (collectionData != null)
+            Task.Factory.StartNew(() =>
             {
-                collectionData.CollectionIndex = data.CollectionIndex;
-                // First() throws if no panel has this UUTID.
-                DUTTestPanelList.Where(t => t.UUTInfo.UUTID == testPanel.UUTInfo.UUTID)
-                    .First()
-                    .CollectDataList.Add(collectionData);
-            }
+                var collectionData = ReadDutElectricy(testPanel);
+                if (collectionData != null)
+                {
+                    collectionData.CollectionIndex = data.CollectionIndex;
+                    DispatcherInvoke(() =>
+                    {
+                        // First() throws if no panel has this UUTID.
+                        DUTTestPanelList.Where(t => t.UUTInfo.UUTID == testPanel.UUTInfo.UUTID)
+                            .First()
+                            .CollectDataList.Add(collectionData);
+                    });
+                }
+            });
         }
         /// <summary>
         /// 自动采集数字显示仪表一组数据
