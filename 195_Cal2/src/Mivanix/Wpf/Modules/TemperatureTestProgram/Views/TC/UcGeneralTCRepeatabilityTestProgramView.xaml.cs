@@ -49,6 +49,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
                 Source = sender
             };
             (sender as UIElement).RaiseEvent(win);
+            e.Handled = true;
         }
 
         #endregion
