@@ -39,6 +39,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
             arg.RoutedEvent = MouseWheelEvent;
             // With the ScrollViewer as source, the chart type check fails for the re-raised event.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);            
             
         }
