@@ -41,6 +41,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
             // The ScrollViewer becomes the source, so the re-raised event is not taken for chart
             // zooming.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);            
         }
 	}
