@@ -219,8 +219,7 @@ namespace Cal2.Wpf.Modules.LabSolutions.ViewModels
                     base.IsWaittingStatus = true;
                     LabSolutionList = NewTestSolutionDAO.GetLabSolutions();
                     Cal2.Core.Services.SequencingService.SetCollectionSequence(LabSolutionList);
-                    // On an empty or null result the previous SelectedLabSolution and
-                    // GroupedSolutionList are left as they were.
+                    // On an empty or null result the selection and the grouped view are cleared.
                     if (LabSolutionList != null && LabSolutionList.Count > 0)
                     {
                         base.DispatcherInvoke(() =>
@@ -238,6 +237,15 @@ namespace Cal2.Wpf.Modules.LabSolutions.ViewModels
                             GroupedSolutionList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentSolutionType.Description")); 
                         });
 
+                    }
+                    else
+                    {
+                        base.DispatcherInvoke(() =>
+                        {
+                            SelectedLabSolution = null;
+                            SelectedLabSolutionList.Clear();
+                            GroupedSolutionList = null;
+                        });
                     }
                 }
                 catch (Exception ex)
