@@ -97,15 +97,18 @@ namespace Cal2.ServiceRef
 			DownFileRequest rs = new DownFileRequest(ClientIDHelper.BuildClientID(sessionID), savePath, serverFileName, "");
 			// The response body is a stream; it must be read before the next call on this client.
 			DownFileResult res = serviceClient.DownLoadFile(rs);
-			byte[] buffer = new byte[res.FileSize];
-			if(res.Status == CoreServiceResponseStatus.OK)
+			using(res.FileStream)
 			{
-				// FileMode.Create overwrites an existing local file; nothing is written unless the
-				// status is OK.
-				using(FileStream localStreamWriter = new FileStream(saveTolocalFileName, FileMode.Create, FileAccess.Write, FileShare.None))
+				byte[] buffer = new byte[res.FileSize];
+				if(res.Status == CoreServiceResponseStatus.OK)
 				{
-					res.FileStream.CopyTo(localStreamWriter);
-					res.FileStream.Close();
+					// FileMode.Create overwrites an existing local file; nothing is written unless the
+					// status is OK.
+					using(FileStream localStreamWriter = new FileStream(saveTolocalFileName, FileMode.Create, FileAccess.Write, FileShare.None))
+					{
+						res.FileStream.CopyTo(localStreamWriter);
+						res.FileStream.Close();
+					}
 				}
 			}
 			return res.Status;
