@@ -283,13 +283,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Camera
         /// </summary>
         public void OK()
         {
-            // First throws for a camera with no ticked panel, which leaves the loop; later cameras
-            // keep their earlier UUTPanelInfo and are not rebound.
+            // A camera with no ticked panel is left unbound; every other camera is rebound to
+            // the panel it has ticked.
             try
             {           
                     foreach (var camera in ScanedCameraList)
                     {
-                        camera.UUTPanelInfo = UUTPanelList.Where(t => t.SequenceNumber == camera.UUTPanelShowCameraList.Where(item => item.IsChecked).First().Sequence).First();
+                        var checkedPanel = camera.UUTPanelShowCameraList.Where(item => item.IsChecked).FirstOrDefault();
+                        camera.UUTPanelInfo = checkedPanel == null ? null : UUTPanelList.Where(t => t.SequenceNumber == checkedPanel.Sequence).FirstOrDefault();
                     }        
             }
             catch
