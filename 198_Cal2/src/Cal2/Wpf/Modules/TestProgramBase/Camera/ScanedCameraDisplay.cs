@@ -369,8 +369,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Camera
 #endif
                            
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Cal2Logger.Instance.Exception(ex);
+                            Thread.Sleep(100);
                         }
 
                     }
