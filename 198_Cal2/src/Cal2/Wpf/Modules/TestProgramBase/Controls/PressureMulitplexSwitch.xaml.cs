@@ -67,10 +67,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             {
                 ConfigurableDevice device = e.NewValue as ConfigurableDevice;
                 CommunicationConfiguration commConfig = device.CurrentCommunicationConfig;
-                // Close is only reached when both Open and IsExist succeed.
-                if (device.CommInstance.Open() && device.CommInstance.IsExist())
+                // Close is reached whenever Open succeeds, whether or not IsExist succeeds.
+                if (device.CommInstance.Open())
                 {
-                    commConfig.DeviceSN = device.CommInstance.GetDeviceCode();
+                    if (device.CommInstance.IsExist())
+                        commConfig.DeviceSN = device.CommInstance.GetDeviceCode();
                     device.CommInstance.Close();
                 }
                 pressureMulitplexSwitch.txtSN.Text = string.Format("{0}：{1}", "SN", string.IsNullOrEmpty(commConfig.DeviceSN) ? "------" : commConfig.DeviceSN);
