@@ -297,12 +297,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 		/// <returns></returns>
 		private string GetRoundFormat()
 		{
-			// Resolutions of 1 or more show no decimals. Below 1, the decimals are counted from
-			// the fraction's string form, so 0.05 gives "F2".
+			// Resolutions of 1 or more, and an unset 0, show no decimals. Below 1, the decimals are
+			// counted from the fraction's string form, so 0.05 gives "F2".
 			int integer = (int)Math.Truncate(Resolution);
 			int decimals = 0;
 
-			if (integer < integer.ToString().Length)
+			if (integer >= 1 || Resolution <= 0)
 			{
 				decimals = 0;
 			}
