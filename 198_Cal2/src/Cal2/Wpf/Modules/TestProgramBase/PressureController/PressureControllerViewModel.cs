@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows;
@@ -782,6 +783,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
                 if (pressureControllerMeasureValue == null)
                     continue;
 
+                try
+                {
                 // The display pressure comes from a separate gauge read, not from the live-data
                 // sample.
                 CurrentPressure = (this.PressureController.CommInstance as IPressureGauge).GetPressure();
@@ -853,6 +856,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
                 // Stability is taken from the same sample as the mode, so the two never come from
                 // different reads.
                 IsStable = pressureControllerMeasureValue.StableState;
+                }
+                catch (ThreadAbortException)
+                {
+                    throw;
+                }
+                catch (Exception ex)
+                {
+                    Cal2Logger.Instance.Exception(ex);
+                }
             }
         }
 
@@ -958,6 +970,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
                 // 初始化压力表
                 if (!this.PressureController.CommInstance.InitializeDevice(argument))
                 {
+                    this.PressureController.CommInstance.Close();
                     return false;
                 }
                 // Adaptive devices receive the command info from the temperature profile. The
@@ -970,6 +983,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
             }
             else
             {
+                this.PressureController.CommInstance.Close();
                 ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_USER_LOGIN_DBCONFIG_NOTCONNECTION"));
             }
             return false;
@@ -1015,10 +1029,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
         /// <returns>按精度重设的压力数据字符串</returns>
         private string SetValueResolution(Pressure pressure)
         {
-            // The split uses the culture-formatted string. A leading minus counts toward the
+            // The split uses the invariant-formatted string. A leading minus counts toward the
             // integer length, so -12.5 with Resolution 4 gives "-12.5". Output without a '.'
             // separator falls back to f0.
-            var tem = pressure.P.ToString().Split('.');
+            var tem = pressure.P.ToString(CultureInfo.InvariantCulture).Split('.');
             string strPnew = string.Empty;
 
             if (tem.Length == 2)
@@ -1051,7 +1065,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
         /// <returns>控制后数据</returns>
         private Pressure SetResolution(Pressure pressure)
         {
-            var temArray = pressure.P.ToString().Split('.');
+            var temArray = pressure.P.ToString(CultureInfo.InvariantCulture).Split('.');
             if (temArray.Length == 2)
             {
                 var b = temArray[1];
