@@ -475,11 +475,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         return;
                     }
 
-                    // Only the first match is used. If it is of the wrong type the method returns
-                    // with UUTList already emptied, so the grid is left blank.
+                    // Only the first match is used. If it is of the wrong type the earlier rows
+                    // are put back before the method returns.
                     UUTView uut = list[0];
                     if (uUTType != null && uut.UUTTypeID != uUTType.UUTTypeID)
                     {
+                        foreach (UUTView view in oldUUTList)
+                        {
+                            UUTList.Add(view);
+                        }
                         ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CODEISNOTRIGHT"));
                         return;
                     }
