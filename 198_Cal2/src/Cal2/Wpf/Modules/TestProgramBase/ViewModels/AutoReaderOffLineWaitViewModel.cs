@@ -61,6 +61,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             bool isOnLine = false;
             int successCount = 0;
             int loopCount = 0;
+            var autoReaders = AutoReaders;
 
             Message = string.Format(NotificationMessage, WaitTime);
             while (WaitTime > 0)
@@ -68,7 +69,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 if (cancellationToken.IsCancellationRequested) break;
 
                 // One open reader is enough; the check does not require all of them.
-                isOnLine = AutoReaders.Any(t => t.AIRStatus.IsOpen);
+                isOnLine = autoReaders.Any(t => t.AIRStatus.IsOpen);
                 if (isOnLine)
                 {
                     successCount++;
@@ -97,9 +98,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // The reader collection is dropped before closing, so the view model cannot poll
             // again.
             AutoReaders = null;
-            // The close result is the last check's status, so false means time ran out or OK
-            // cancelled the wait.
-            RaiseCloseRequest(isOnLine);
+            // The close result is whether the required run of online checks was reached, so false
+            // means time ran out or OK cancelled the wait.
+            RaiseCloseRequest(successCount >= SuccessCount);
         }
 
         private void OK()
