@@ -547,7 +547,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             Customer cur = SaveCustomer();
             foreach (var autoReaderVM in TestProgramViewModel.AutoReaderVmList)
             {
-                if (autoReaderVM.IsJoinCalibration && cur != null)
+                if (autoReaderVM.IsJoinCalibration && cur != null && autoReaderVM.RecognizedUUTInfo != null)
                 {
                     autoReaderVM.RecognizedUUTInfo.CustomerObject = cur;
                     autoReaderVM.RecognizedUUTInfo.Customer = cur.Name;
@@ -643,7 +643,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     CustomerText = cus.Name;
                     foreach (var autoReaderVM in TestProgramViewModel.AutoReaderVmList)
                     {
-                        if (autoReaderVM.IsJoinCalibration)
+                        if (autoReaderVM.IsJoinCalibration && autoReaderVM.RecognizedUUTInfo != null)
                         {
                             autoReaderVM.RecognizedUUTInfo.CustomerObject = cus;
                         }
@@ -667,6 +667,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     cus.Name = CustomerText;
                     NewCustomerViewModel ncViewModel = new NewCustomerViewModel(cus);
                     ncViewModel.OKCommand.Execute(null);
+                    cur = CustomerDAO.GetDataByCustomerName(CustomerText);
                 }
                 return cur;
             }
