@@ -1416,7 +1416,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             WorkingMultiSource = SolutionMultiSources.FirstOrDefault();
 
             #region 可切换标准源
-            IMultiSourcePortLine iMultiSourcePortLine = WorkingMultiSource.CommInstance as IMultiSourcePortLine;
+            IMultiSourcePortLine iMultiSourcePortLine = WorkingMultiSource?.CommInstance as IMultiSourcePortLine;
             if (iMultiSourcePortLine != null)
             {
                 this.RefSvgResourceKey = iMultiSourcePortLine.GetImageKey();
@@ -2671,7 +2671,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
         /// <returns></returns>
         protected virtual bool InitializeWorkingCheckSource()
         {
-            if (WorkingMultiSource == null || WorkingMultiSource.CommInstance == null && WorkingMultiSource.CommInstance.IsVirtualed)
+            if (WorkingMultiSource == null || WorkingMultiSource.CommInstance == null)
                 return false;
             if (SystemTestDevice.IsTestMode)
                 return true;
