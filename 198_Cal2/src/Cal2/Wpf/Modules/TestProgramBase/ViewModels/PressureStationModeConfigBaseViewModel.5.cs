@@ -323,11 +323,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
         if (!string.IsNullOrEmpty(section)) {
           string sec = INIFile.ReadINIValue(iniFileFullPath, "BusinessType", section);
           #region 局部方法
-          // The local function receives isTapping by capture, so clearing it for one business type
-          // leaves it false for every later entry in the loop. Only a "0" in the first character
-          // of the tapping code clears it; a code shorter than three characters is ignored and
+          // The local function copies the captured isTapping for each entry, so clearing it for one
+          // business type does not affect later entries in the loop. Only a "0" in the first character
+          // of the tapping code clears it; a code of exactly two characters is ignored and
           // keeps the caller's value.
           void setConfigValue(string configListStr, CustomizedBusinessConfiguration customConfig) {
+            bool tapping = isTapping;
             if (!string.IsNullOrEmpty(configListStr)) {
               //STB0;POST2 → 听诊开关状态；跳过程度状态
               string[] vals = configListStr.Split(';');
@@ -336,10 +337,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
               if (!string.IsNullOrEmpty(tappingConfigStr)) {
                 //三位状态码：开关;测量;在位;
                 //tappingConfigStr 长度<3 时，三位状态码不齐全；
-                if (tappingConfigStr.Length >= 3) {
+                if (tappingConfigStr.Length >= 3 || tappingConfigStr.Length == 1) {
                   //听诊开关位配置状态
                   string tappingSwitchStr = tappingConfigStr.Substring(0, 1);
-                  if (tappingSwitchStr == "0") isTapping = false;
+                  if (tappingSwitchStr == "0") tapping = false;
                 }
               }
               //跳济程度状态配置
@@ -348,7 +349,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
               // the existing flag as it was, so reading never clears a true value.
               if (!string.IsNullOrEmpty(jumpLevelConfigStr) && jumpLevelConfigStr == "1") customConfig.IsSkipStepDownTest = true;
               //更新听诊开关
-              customConfig.IsTapping = isTapping;
+              customConfig.IsTapping = tapping;
             }
           }
           #endregion
@@ -364,8 +365,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
     protected void SaveCustomBusinessConfigurations(string iniFileFullPath) {
       foreach (CustomizedBusinessConfiguration config in CustomizedBusinessConfigurationList) {
         // The saved format is "tapping;skip", for example "1;0". InitCustomBusinessConfigurations
-        // reads only the first character of a first field that is at least three characters long.
-        // A saved "1" or "0" therefore never changes IsTapping on reload.
+        // reads the first character of a first field that is one or at least three characters long.
+        // A saved "0" therefore clears IsTapping on reload.
         string value = (config.IsTapping ? "1" : "0") + ";" + (config.IsSkipStepDownTest ? "1" : "0");
         string section = string.Empty;
         if (config.BusinessType == BusinessType.Verification) {
