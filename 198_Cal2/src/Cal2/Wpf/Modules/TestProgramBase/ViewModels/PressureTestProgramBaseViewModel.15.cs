@@ -76,6 +76,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 //Step1 提前结束
                 if (ProgramStatus == TestProgramStatus.Stopping) return;
 
+                if (RealControllerValue == null) continue;
+
                 //Step2 判定控压仪控压状态(STAB,FILL)，此为程序暂停的首要条件
                 if (RealControllerValue.ControlMode == PressureControlMode.STAB || RealControllerValue.ControlMode == PressureControlMode.FILL)
                 {
@@ -132,9 +134,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     continue;
                 }
-                // Both devices missing means nothing can be read, so the reading loop ends. Note
-                // that the next check still reads WorkingReference, so a null gauge with a present
-                // controller is not covered here.
+                // Both devices missing means nothing can be read, so the reading loop ends. A null
+                // gauge with a present controller is handled by the next check.
                 if (this.WorkingReference == null && this.WorkingPressureController == null)
                 {
                     return;
@@ -143,8 +144,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // 连续监视压力表数据，
                 // 由于电性表类在刷新较高频率读取压力表，
                 // 可能出现仪表离线后callback异常卡住的情况
-                if ((!this.WorkingReference.CommInstance.IsVirtualed && !this.WorkingReference.CommInstance.Enabled)
-                    || ((this.WorkingReference.CommInstance.IsVirtualed || !this.WorkingReference.CommInstance.Enabled)
+                if ((this.WorkingReference != null && !this.WorkingReference.CommInstance.IsVirtualed && !this.WorkingReference.CommInstance.Enabled)
+                    || ((this.WorkingReference == null || this.WorkingReference.CommInstance.IsVirtualed || !this.WorkingReference.CommInstance.Enabled)
                         && (this.WorkingPressureController == null || !this.WorkingPressureController.CommInstance.Enabled)))
                 {
                     return;
@@ -229,11 +230,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             continue;
                         }
 
-                        // With IsUseSetPointValue the reading is replaced by the current set point
-                        // in the range unit. This needs CurrentSetPoint to be non-null.
+                        // With IsUseSetPointValue the reading is replaced by the current or exercise
+                        // set point converted to the range unit. This needs one of them to be non-null.
                         if (IsUseSetPointValue)
                         {
-                            value.CurrentPressure = new Pressure(this.CurrentSetPoint.SetPoint, curRange.Unit.Name);
+                            var setPoint = this.CurrentSetPoint != null ? this.CurrentSetPoint : this.CurrentExerciseSetPoint;
+                            var setPointPressure = new Pressure(setPoint.SetPoint, setPoint.Unit);
+                            value.CurrentPressure = new Pressure(
+                                UnitConverter.TransferUnit(setPointPressure.P, setPointPressure.Unit, curRange.Unit),
+                                curRange.Unit.Name);
                         }
                         else
                         {
@@ -348,7 +353,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             // Only a non-virtual gauge is read; for a virtual gauge
                             // RealReferencePressure keeps whatever GetWorkingSolutionDevice or
                             // manual input set, usually the set point value.
-                            if (!this.WorkingReference.CommInstance.IsVirtualed)
+                            if (this.WorkingReference != null && !this.WorkingReference.CommInstance.IsVirtualed)
                             {
                                 var pressure = (this.WorkingReference.CommInstance as IPressureGauge).GetPressure();
 
@@ -439,7 +444,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         Cal2Logger.Instance.Exception(ex);
 
                         // 提示异常
-                        if (this.WorkingReference.CommInstance != null && !this.WorkingReference.CommInstance.Online)
+                        if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && !this.WorkingReference.CommInstance.Online)
                         {
                             MessageBoxResult result = MessageBoxResult.None;
                             // The dialog is shown through the dispatcher, and result is read once
