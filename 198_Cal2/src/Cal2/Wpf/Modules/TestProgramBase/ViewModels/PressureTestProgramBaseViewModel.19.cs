@@ -711,7 +711,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             //目前默认的最小宽度
             if (onePanelWidth < TestProgramStations[0].UUTPanel.PanelMinWidth)
             {
-                int newStationCount = WindowWidth / (TestProgramStations[0].UUTPanel.PanelMinWidth);
+                int newStationCount = Math.Max(1, WindowWidth / (TestProgramStations[0].UUTPanel.PanelMinWidth));
                 onePanelWidth = WindowWidth / newStationCount;
             }
             //边框宽度补贴
@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             // Stations that do not fit in one row wrap into two half-height rows. Beyond two rows
             // the width is reduced to leave room for a horizontal scroll bar.
-            int maxColumnNumber = WindowWidth / minUUTPanelWidth;
+            int maxColumnNumber = Math.Max(1, WindowWidth / minUUTPanelWidth);
             if (stationCount <= maxColumnNumber)
             {
                 onePanelWidth = WindowWidth / stationCount;
