@@ -88,7 +88,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 			// Keeps the starting reading as the value the 2 % tolerance band is measured from
 			// further below.
-			Pressure targetPressure = new Pressure(p0.P, unit.Name);
+			Pressure targetPressure = Pressure.ConvertTo(p0, unit);
 			Pressure atmPressure = new Pressure(0d, PressureUnit.kPa.Name);
 
 			// Absolute sensors vent down to the profile's atmospheric pressure. Gauge sensors vent
@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 			// +1 means the line is above atmosphere, -1 means below. Equal means there is nothing
 			// to vent, so false lets Vent fall back to venting the controller alone.
-			int direction = Math.Sign(p0.P - atmPressureConvert.P);
+			int direction = Math.Sign(targetPressure.P - atmPressureConvert.P);
 
 			if (direction == 0)
 			{
@@ -457,9 +457,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 			catch (Exception eee)
 			{
-				// Exceptions are logged and not rethrown, so the method still returns true after
+				// Exceptions are logged and not rethrown, so the method returns false after
 				// the cleanup below.
 				Cal2Logger.Instance.Exception(eee);
+				return false;
 			}
 			finally
 			{
