@@ -286,9 +286,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 ConfigurableDevice pmWorkingPressureController = GetWorkingPressureController(null);
                 // Inner gauges of the controller are added only when the controller is a different
                 // device from the working reference, to avoid adding the same inner modules twice.
-                if (!pmWorkingReference.Equals(pmWorkingPressureController))
+                if (!object.Equals(pmWorkingReference, pmWorkingPressureController))
                 {
-                    if (!this.TestConfiguration.IsUsingSpecifiedReference && this.TestConfiguration.IsAddInnerModuleInfo && pmWorkingPressureController.InnerDevices != null)
+                    if (!this.TestConfiguration.IsUsingSpecifiedReference && this.TestConfiguration.IsAddInnerModuleInfo && pmWorkingPressureController != null && pmWorkingPressureController.InnerDevices != null)
                     {
                         ObservableCollection<ConfigurableDevice> workingReferenceDeviceSubDevices = LabDeviceDAO.GetConfigurableDevices(new ObservableCollection<LabDevice>(pmWorkingPressureController.InnerDevices));
                         if (workingReferenceDeviceSubDevices != null)
