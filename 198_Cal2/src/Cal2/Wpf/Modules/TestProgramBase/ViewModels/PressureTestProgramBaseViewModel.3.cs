@@ -450,13 +450,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 // Each cascade member is a clone of the working switch with its own comm config
                 // and comm instance. The working switch's connection is never reused for probing.
-                var dev = WorkingPressureMultiplexSwitch.Clone() as ConfigurableDevice;
-                dev.CurrentCommunicationConfig = ccConfig.GetCommConfig(t);
-                dev.CommInstance = null;
-                dev.CreateCommInstance();
-                dev.CommInstance.InitializeCommunication(dev.CurrentCommunicationConfig);
+                ConfigurableDevice dev = null;
                 try
                 {
+                    dev = WorkingPressureMultiplexSwitch.Clone() as ConfigurableDevice;
+                    dev.CurrentCommunicationConfig = ccConfig.GetCommConfig(t);
+                    dev.CommInstance = null;
+                    dev.CreateCommInstance();
+                    dev.CommInstance.InitializeCommunication(dev.CurrentCommunicationConfig);
                     if (dev.CommInstance.Open() && dev.CommInstance.IsExist())
                     {
                         // The link between the main control board and the front control board is
@@ -489,7 +490,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 finally
                 {
                     // The port is always closed after probing, whether or not the device answered.
-                    dev.CommInstance.Close();
+                    dev?.CommInstance?.Close();
                 }
             };
 
@@ -635,7 +636,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     var channels = (WorkingPressureMultiplexSwitch.CommInstance as IPressureSwitchOfChannelCount).Channels;
                     for (int i = 0; i < UUTTestPanels.Count; i++)
                     {
-                        if (i < channels.Count)
+                        if (channels != null && i < channels.Count)
                         {
                             // Each panel takes the first free channel that supports its measuring
                             // gear. The channel is then marked with the gauge so later panels skip
