@@ -337,6 +337,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 switchInstance = WorkingPressureMultiplexSwitchList.FirstOrDefault(t => t.CurrentCommunicationConfig.HostDeviceIndex == uutPanel.DeviceIndex);
             }
+            if (switchInstance == null)
+                return false;
             // The channel is range-checked, from 1 to PressureMultiplexSwitchChannelNums, only for
             // panels that show a device index.
             if (uutPanel.IsShowDeviceIndex)
