@@ -869,7 +869,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			{
 				// The handler is detached from the old collection before the swap, so a replaced
 				// collection no longer raises events into this model.
-				if (_UUTTestPanels != null)
+				if (_UUTTestPanels != null && !ReferenceEquals(_UUTTestPanels, value))
 				{
 					try
 					{
@@ -1164,7 +1164,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			{
 				// Same detach-then-attach order as UUTTestPanels, so only the current collection
 				// raises UsingReferences_CollectionChanged.
-				if (_UsingReferences != null)
+				if (_UsingReferences != null && !ReferenceEquals(_UsingReferences, value))
 				{
 					try
 					{
