@@ -497,7 +497,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         int index = 0;
                         foreach (UUTTestPanelViewModelBase CalibrationPanel in uutTestPanels)
                         {
-                            if (!CalibrationPanel.IsCheckedSave)
+                            if (!CalibrationPanel.IsCheckedSave || !CalibrationRecords.Contains(CalibrationPanel.CalRecord))
                             {
                                 continue;
                             }
