@@ -227,9 +227,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 Cal2Logger.Instance.Exception(ex);
             }
 
-            // This check runs outside the try block. It casts each enabled station's panel without
-            // a null check, so it assumes that every enabled station has a process panel.
-            if (TestProgramStations.Any(t => t.Enabled == true && (t.UUTPanel as ProcessUUTTestPanelViewModelBase).IsCalibrating == true))
+            // This check runs outside the try block. An enabled station without a process panel
+            // counts as not calibrating.
+            if (TestProgramStations.Any(t => t.Enabled == true && (t.UUTPanel as ProcessUUTTestPanelViewModelBase)?.IsCalibrating == true))
             {
                 IsShowStopCalButton = true;
                 IsShowPauseCalButton = true;
