@@ -238,11 +238,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // gaps. If the second of three saved stations is disabled, the names end
                         // in 1 and 2, while i, which picks the saved record, is 0 and 2.
                         var stationNumebr = 1; //工位命名自动完成
-                        for (var i = 0; i < TestConfiguration.StationNumber; i++)
+                        for (var i = 0; i < TestConfiguration.PressureStationInfomation.Count; i++)
                         {
-                            // The loop indexes PressureStationInfomation by StationNumber. That
-                            // list must hold at least StationNumber entries, or the catch below
-                            // reports the out-of-range exception.
+                            // The loop walks every saved entry, disabled ones included, because
+                            // StationNumber can count only the enabled stations.
                             var pInfo = TestConfiguration.PressureStationInfomation[i];
                             if (!pInfo.IsEnable) continue;
                             var station = CreateStation(null) ?? throw new ArgumentNullException(nameof(TestProgramStations));
@@ -444,14 +443,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             // The shared profile is taken over only when every panel has a record. The first
             // panel's UUT becomes the only UUT object. calPanel is null if no panel has a
-            // DUTProfile, and then the next line throws.
+            // DUTProfile, and then the current profile is kept.
             if (UUTTestPanels.All(t => t.CalRecord != null))
             {
                 TestConfiguration.UUTObjects.Clear();
                 TestConfiguration.UUTObjects.Add(UUTTestPanels[0].UUTInfo);
                 var calPanel = UUTTestPanels.Where(t => t.UUTInfo.DUTProfile != null).FirstOrDefault();
-                var calProfile = calPanel.UUTInfo.DUTProfile;
-                CalibrationProfile = calProfile as ProcessCalibrationProfile;
+                var calProfile = calPanel?.UUTInfo.DUTProfile;
+                if (calPanel != null) CalibrationProfile = calProfile as ProcessCalibrationProfile;
                 TestConfiguration.Profile = CalibrationProfile;
             }
             SetProfileSaveOption();
