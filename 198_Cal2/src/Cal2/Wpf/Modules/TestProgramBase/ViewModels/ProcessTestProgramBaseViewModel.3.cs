@@ -311,12 +311,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             if (!String.IsNullOrEmpty(station.AutoReader?.Device?.CurrentCommunicationConfig?.DeviceSN))
             {
-                st = caches.FirstOrDefault(t => t.IsAutoReader == true && station.Name.Contains(t.Name) && t.ReaderSN == station.AutoReader.Device.CurrentCommunicationConfig.DeviceSN);
+                st = caches.FirstOrDefault(t => t.IsAutoReader == true && station.Name == t.Name && t.ReaderSN == station.AutoReader.Device.CurrentCommunicationConfig.DeviceSN);
             }
             else
             {
-                if (station.IsAutoReader) st = caches.FirstOrDefault(t => t.IsAutoReader == true && station.Name.Contains(t.Name));
-                else st = caches.FirstOrDefault(t => t.IsAutoReader == false && station.Name.Contains(t.Name));
+                if (station.IsAutoReader) st = caches.FirstOrDefault(t => t.IsAutoReader == true && station.Name == t.Name);
+                else st = caches.FirstOrDefault(t => t.IsAutoReader == false && station.Name == t.Name);
             }
 
             return st;
@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             if (onePanelWidth < TestProgramStations[0].UUTPanel.PanelMinWidth)
             {
-                var panelInRow = WindowWidth / TestProgramStations[0].UUTPanel.PanelMinWidth;
+                var panelInRow = Math.Max(1, WindowWidth / TestProgramStations[0].UUTPanel.PanelMinWidth);
                 onePanelWidth = WindowWidth / panelInRow;
             }
             var left = 6;
@@ -434,7 +434,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             bool isShowHorizontalScrollBar = false;
 
-            int row = WindowWidth / fitWidth;
+            int row = Math.Max(1, WindowWidth / fitWidth);
             if (channelsDeviceMaxNumber > row)
             {
                 fitHalf = true;
