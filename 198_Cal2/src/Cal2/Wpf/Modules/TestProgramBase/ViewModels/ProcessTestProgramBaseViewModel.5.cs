@@ -863,7 +863,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				// The profile is valid when no real multiplex device needs channels, or when every
 				// panel has a channel assigned.
 				if (IsSupportStation)
-					return (!IsNeedInitTestPanelChannelProfile) || (TestProgramStations != null && TestProgramStations.All(t => t.UUTPanel.ChannelInfo != null));
+					return (!IsNeedInitTestPanelChannelProfile) || (TestProgramStations != null && TestProgramStations.All(t => t.UUTPanel == null || t.UUTPanel.ChannelInfo != null));
 				else
 					return (!IsNeedInitTestPanelChannelProfile) || (UUTTestPanels != null && new List<UUTTestPanelViewModelBase>(UUTTestPanels).All(t => t.ChannelInfo != null));
 			}
