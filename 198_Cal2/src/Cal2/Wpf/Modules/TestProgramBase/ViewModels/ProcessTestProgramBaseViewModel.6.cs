@@ -955,7 +955,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             get { return _UsingReferences; }
             set
             {
-                if (_UsingReferences != null)
+                if (_UsingReferences != null && !ReferenceEquals(_UsingReferences, value))
                 {
                     try
                     {
@@ -970,7 +970,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // and the three prompts that depend on references are raised then.
                 if (SetPropertyValue(ref _UsingReferences, value, "UsingReferences"))
                 {
-                    _UsingReferences.CollectionChanged += UsingReferences_CollectionChanged;
+                    if (_UsingReferences != null)
+                        _UsingReferences.CollectionChanged += UsingReferences_CollectionChanged;
                     RaisePropertyChanged("IsPromptAddReference");
                     RaisePropertyChanged(() => IsPromptAddUUT);
                     RaisePropertyChanged(() => IsPromptStartCalibration);
