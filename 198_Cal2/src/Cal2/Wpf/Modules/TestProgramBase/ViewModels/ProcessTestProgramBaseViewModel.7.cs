@@ -595,7 +595,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         int index = 0;   // 报错时从报错的后一个开始编号，防止在获取时的记录行数为0时重复编号
                         foreach (var panel in uutTestPanels)
                         {
-                            if (!panel.IsCheckedSave) continue;
+                            if (!panel.IsCheckedSave || !calRecords.Contains(panel.CalRecord)) continue;
                             if (string.IsNullOrEmpty(panel.CalRecord.CalibrationInfo.RecordNo))
                             {
                                 // 加判断条件，防止使用联网时可能存在的返回无法连接配置文件的问题
@@ -703,20 +703,22 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// </summary>
         protected virtual void Exit()
         {
-            if (TDAPComponentHelper != null)
-            {
-                StopGetLiveData();
-                TDAPComponentHelper.DisposeComponent();
-            }
-            // Live data is stopped and the component disposed before the station check. This means
-            // a refused exit still leaves the live data stopped.
+            // Live data is stopped and the component disposed only after the station check. This
+            // means a refused exit leaves the live data running.
             if (IsSupportStation && TestProgramStations != null && TestProgramStations.Any(t => t.UUTPanel != null && (t.UUTPanel as ProcessUUTTestPanelViewModelBase).IsCalibrating))
             {
                 ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                     LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CALIBRATIONCONNOTEXIT"));
             }
             else
+            {
+                if (TDAPComponentHelper != null)
+                {
+                    StopGetLiveData();
+                    TDAPComponentHelper.DisposeComponent();
+                }
                 this.RaiseCloseRequest(true);
+            }
         }
 
         public void ConfirmDataInput()
