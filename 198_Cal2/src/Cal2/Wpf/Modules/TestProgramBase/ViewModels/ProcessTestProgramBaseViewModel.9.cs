@@ -535,7 +535,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         protected virtual bool InitializeWorkingCheckSource()
         {
-            if (WorkingCheckSource == null || (WorkingCheckSource.CommInstance == null && WorkingCheckSource.CommInstance.IsVirtualed))
+            if (WorkingCheckSource == null || WorkingCheckSource.CommInstance == null)
             {
                 return false;
             }
