@@ -556,12 +556,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             get
             {
                 // Multi-source configuration needs at least one station with a multifunction
-                // source and no station whose panel is calibrating. Each UUTPanel must be a
-                // ProcessUUTTestPanelViewModelBase, or the cast yields null and the IsCalibrating
-                // read throws.
+                // source and no station whose panel is calibrating. A UUTPanel that is not a
+                // ProcessUUTTestPanelViewModelBase counts as not calibrating.
                 return TestProgramStations != null
                         && TestProgramStations.Count(t => t.MultifunctionSource != null) > 0
-                        && TestProgramStations.Count(t => (t.UUTPanel as ProcessUUTTestPanelViewModelBase).IsCalibrating) == 0;
+                        && TestProgramStations.Count(t => (t.UUTPanel as ProcessUUTTestPanelViewModelBase)?.IsCalibrating == true) == 0;
             }
         }
 
