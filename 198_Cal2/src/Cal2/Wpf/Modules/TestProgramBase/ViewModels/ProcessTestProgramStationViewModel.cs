@@ -104,7 +104,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 		[Import]
 		protected IUIVisualizer _uiVisualizer = null;
 
-		private ACalAlarmAudioHelper AudioHelper = null;
+		private ACalAlarmAudioHelper AudioHelper = new ACalAlarmAudioHelper();
 
 		public IDelegateCommand SynchronizationDataCommand
 		{
