@@ -420,10 +420,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 bool isValid = true;
                 ///过程输入信号下限值
-                if(double.IsNaN((UUTInfo as Pro_TemperatureGaugeInfoBase).InputSignalLRV))
+                var temperatureInfo = UUTInfo as Pro_TemperatureGaugeInfoBase;
+                if(temperatureInfo != null && double.IsNaN(temperatureInfo.InputSignalLRV))
                     isValid = false;
                 ///过程输入信号上限值
-                if(double.IsNaN((UUTInfo as Pro_TemperatureGaugeInfoBase).InputSignalURV))
+                if(temperatureInfo != null && double.IsNaN(temperatureInfo.InputSignalURV))
                     isValid = false;
                 // A profile with a null point list is accepted here; only an empty list fails.
                 if(UUTInfo.DUTProfile == null || (UUTInfo.DUTProfile.Points != null && UUTInfo.DUTProfile.Points.Count == 0))
@@ -781,10 +782,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                 for(int cycleIndex = 0; cycleIndex < profile.Cycles; cycleIndex++)
                 {
+                    if(!this.IsContinueRunning())
+                        return;
+
                     this.ProgramStatus = TestProgramStatus.Calibrating;
 
                     ///该方法响应暂停、停止校准操作
                     this.ButtonEvent();
+                    if(!this.IsContinueRunning())
+                        return;
 
                     this.CycleIndex = cycleIndex + 1;
                     this.PointIndex = 0;
@@ -836,6 +842,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             GlobalDAO.GetEnvironmentRealInfo(profile);
                             ///该方法响应暂停、停止校准操作
                             this.ButtonEvent();
+                            if(!this.IsContinueRunning())
+                                return;
 
                             ///工作站基于标准模式的一个检定点过程--结束>
 
@@ -1456,9 +1464,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             var cjModeType = profile != null ? (profile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType ? TemperatureSourceCJCMode.FixCompensation : TemperatureSourceCJCMode.InternalCompensation) : TemperatureSourceCJCMode.InternalCompensation;
             double cjTemperature = profile != null ? profile.CJCValue : 0.0f;
 
-            // profile is dereferenced here without a null check, so this method requires a
-            // ProcessCalibrationProfile on UUTInfo.
-            var cjTtemperature = new Cal2.MetrologyBase.Temperatures.Temperature(cjTemperature, Selbera.Domain.Thermology.TemperatureUnit.Parse(profile.InputSignalUnit));
+            // Without a ProcessCalibrationProfile the cold-junction temperature stays empty.
+            var cjTtemperature = profile == null ? Cal2.MetrologyBase.Temperatures.Temperature.Empty : new Cal2.MetrologyBase.Temperatures.Temperature(cjTemperature, Selbera.Domain.Thermology.TemperatureUnit.Parse(profile.InputSignalUnit));
             while(true)
             {
                 // Checked before every poll so the reader exits by itself once calibration ends,
