@@ -2109,10 +2109,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 		{
 			SystemDictionaryManagementViewModel viewModel = new SystemDictionaryManagementViewModel(category);
 			bool? result = _uiVisualizer.ShowDialog("Cal2UI_System_DictionaryManagementView", viewModel, MyViewWindow);
-			// The place list is replaced by whatever the dictionary dialog left, whatever the
-			// dialog result, and it is always marked changed.
-			CalPlaceList = new ObservableCollection<string>(viewModel.SystemDics.Select(t => t.Value).ToList());
-			IsCalPlaceListChanged = true;
+			// For the calibration place category, the place list is replaced by whatever the
+			// dictionary dialog left, whatever the dialog result, and it is always marked changed.
+			if (category != null && category.TypeName == DictionaryCategory.CalPlace.TypeName)
+			{
+				CalPlaceList = new ObservableCollection<string>(viewModel.SystemDics.Select(t => t.Value).ToList());
+				IsCalPlaceListChanged = true;
+			}
 		}
 
         #endregion
