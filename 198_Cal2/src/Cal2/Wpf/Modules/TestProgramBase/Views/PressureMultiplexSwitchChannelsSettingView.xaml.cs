@@ -140,8 +140,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views {
                 info.UUTPanelInfo = uut;
                 info.ToolTip = uut.UUTInfo.GetUUTToolTip();
                 // A unit counts as placed only when both ChannelNum and DeviceIndex are nonzero.
-                // If no switch has a matching HostDeviceIndex, the unit is shown nowhere.
-                if (info.UUTPanelInfo.ChannelNum != 0 && info.UUTPanelInfo.DeviceIndex != 0)
+                // If no switch has a matching HostDeviceIndex, the unit goes to the unassigned panel.
+                if (info.UUTPanelInfo.ChannelNum != 0 && info.UUTPanelInfo.DeviceIndex != 0
+                    && mulitplexswitchContainer.Children.OfType<PressureMulitplexSwitch>().Any(m => m.Device.CurrentCommunicationConfig.HostDeviceIndex == info.UUTPanelInfo.DeviceIndex))
                 {                 
                     foreach (PressureMulitplexSwitch multiplex in mulitplexswitchContainer.Children)
                     {                       
@@ -166,7 +167,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views {
 
         /// <summary>
         /// Unlike InitControl, this clears every unit's assignment in the panel view models, lists
-        /// all of them without checking IsNeedConfigChannel, and creates fresh switch controls with
+        /// those that need a channel in the panel, and creates fresh switch controls with
         /// empty channels.
         /// </summary>
         void ResetControl()
@@ -185,7 +186,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views {
                 info.UUTPanelInfo.ChannelNum=0;
                 info.UUTPanelInfo.DeviceIndex = 0;
                 
-                uutContainer.Children.Add(info);
+                if (uut.UUTInfo.IsNeedConfigChannel)
+                    uutContainer.Children.Add(info);
             }
 
             mulitplexswitchContainer.Children.Clear();
