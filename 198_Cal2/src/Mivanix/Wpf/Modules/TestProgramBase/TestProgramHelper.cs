@@ -100,6 +100,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                     ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTCENTER_ERRORPROMPT_TESTDATAUUTCONFIGURATIONREPEAT");
                     return false;
                 }
+                if (calibrationRecords.Count == 0 || calibrationRecords[0].UUTConfiguration == null) return false;
                 CalibrationProfileBase calProfile = null;
                 // The as-left profile wins over the as-found profile when both exist.
                 if (calibrationRecords.Count > 0 && calibrationRecords[0].AsLeftData != null)
@@ -204,6 +205,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                     ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTCENTER_ERRORPROMPT_TESTDATAUUTCONFIGURATIONREPEAT");
                     return false;
                 }
+                if (calibrationRecords.Count == 0 || calibrationRecords[0].UUTConfiguration == null) return false;
                 CalibrationProfileBase calProfile = null;
                 if (calibrationRecords.Count > 0 && calibrationRecords[0].AsLeftData != null)
                 {
@@ -803,8 +805,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             tp.TestConfiguration.StationLayoutMethod = selectedTestSolution.StationLayoutMethod;
             tp.TestConfiguration.StationChannelConfigsForMultiChannelSwitch = selectedTestSolution.StationChannelConfigsForMultiChannelSwitch;
             // This assignment runs after the branch above and overwrites the work medium with the
-            // solution's raw value, including an empty one.
-            tp.TestConfiguration.WorkMedium = selectedTestSolution.WorkMedium;
+            // solution's value only when that value is not empty.
+            if (!string.IsNullOrEmpty(selectedTestSolution.WorkMedium)) tp.TestConfiguration.WorkMedium = selectedTestSolution.WorkMedium;
             tp.TestConfiguration.SettingWorkMediumBeforeCal = selectedTestSolution.SettingWorkMediumBeforeCal;
             tp.TestConfiguration.VentControlDevice = selectedTestSolution.VentControlDevice;
 
