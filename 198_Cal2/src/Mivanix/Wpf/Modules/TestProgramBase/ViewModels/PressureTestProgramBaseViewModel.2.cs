@@ -101,7 +101,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         var findData = groupData.Where(t => t.Count() > 1);
                         foreach (var grpItem in findData)
                         {
-                            if (string.IsNullOrEmpty(grpItem.Key))
+                            if (string.IsNullOrEmpty(grpItem.Key.Replace(",", "")))
                             {
                                 continue;
                             }
