@@ -447,19 +447,17 @@ namespace Cal2.Wpf.Business.ExportData
                 else
                 {
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 23, 13, calibrationInfo.EnvitonmentTemperatureRange?.ToString() + calibrationInfo.TemperatureUnit));
-                    // The range's Down and Up are read without a null check, unlike the text
-                    // above.
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 24, 13, calibrationInfo.EnvitonmentTemperatureRange.Down));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 24, 13, calibrationInfo.EnvitonmentTemperatureRange?.Down));
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 25, 13, calibrationInfo.EnvitonmentTemperatureRange));
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 26, 13, calibrationInfo.EnvitonmentTemperatureRange.Up));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 26, 13, calibrationInfo.EnvitonmentTemperatureRange?.Up));
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 29, 13, calibrationInfo.EnvitonmentHumidityRange?.ToString() + "%RH"));
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 30, 13, calibrationInfo.EnvitonmentHumidityRange.Down));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 30, 13, calibrationInfo.EnvitonmentHumidityRange?.Down));
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 31, 13, calibrationInfo.EnvitonmentHumidityRange));
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 32, 13, calibrationInfo.EnvitonmentHumidityRange.Up));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 32, 13, calibrationInfo.EnvitonmentHumidityRange?.Up));
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 35, 13, calibrationInfo.EnvitonmentAtmosphereRange?.ToString() + calibrationInfo.AtmosphereUnit));
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 36, 13, calibrationInfo.EnvitonmentAtmosphereRange.Down));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 36, 13, calibrationInfo.EnvitonmentAtmosphereRange?.Down));
                     returnList.Add(new NPOIValue(this.CoverHideSheetName, 37, 13, calibrationInfo.EnvitonmentAtmosphereRange));
-                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 38, 13, calibrationInfo.EnvitonmentAtmosphereRange.Up));
+                    returnList.Add(new NPOIValue(this.CoverHideSheetName, 38, 13, calibrationInfo.EnvitonmentAtmosphereRange?.Up));
 
                 }
                 // Units are written in both cases so the template can show them separately.
