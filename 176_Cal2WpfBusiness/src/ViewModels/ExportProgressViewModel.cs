@@ -308,6 +308,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 #endregion
 
             }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog; the close request has already been raised.
+            }
             catch (Exception ex)
             {
                 // -1 marks a failed run so callers can tell it apart from a run that exported zero
@@ -746,6 +750,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 CloseDialog(true);
                 #endregion
             }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog; the close request has already been raised.
+            }
             catch (Exception ex)
             {
                 BackupSuccessCount = -1;//表示失败.
@@ -1119,6 +1127,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 userCloseFlag = true;
                 CloseDialog(true);
                 #endregion
+            }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog; the close request has already been raised.
             }
             catch (Exception ex)
             {
