@@ -312,6 +312,12 @@ namespace Cal2.Wpf.Business.ViewModels
                 var dialogresult = BackupSuccessCount > 0;
                 this.CloseDialog(dialogresult);
             }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog and its close request is already raised; -1 still
+                // keeps callers from reporting an upload error.
+                this.BackupSuccessCount = -1;
+            }
             catch (Exception ex)
             {
                 // A count of -1 marks an exception, so callers can tell it apart from a run that
@@ -405,6 +411,12 @@ namespace Cal2.Wpf.Business.ViewModels
                 var dialogresult = BackupSuccessCount > 0;
                 this.CloseDialog(dialogresult);
 
+            }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog and its close request is already raised; -1 still
+                // keeps callers from reporting an upload error.
+                this.BackupSuccessCount = -1;
             }
             catch (Exception ex)
             {
