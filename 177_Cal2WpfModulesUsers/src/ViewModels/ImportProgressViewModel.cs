@@ -76,6 +76,10 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 userCloseFlag = true;
                 CloseDialog(true);
             }
+            catch (ThreadAbortException)
+            {
+                // The user closed the dialog; the close request has already been raised.
+            }
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
