@@ -1261,9 +1261,10 @@ namespace Cal2.Device.ConST735
                         if (sRet.IsCorrect)
                         {
                             fRet = _DeviceCommInstance.GetHartFunctionValue();
-                            // The second read is used without checking IsCorrect. An unknown
-                            // process ID falls through to Empty.
-                            return PhysicalQuantity.CreateRightInstance(fRet.Result.Transmitter.Value, fRet.Result.Transmitter.Unit);
+                            // A failed second read or an unknown process ID falls through to
+                            // Empty.
+                            if (fRet.IsCorrect)
+                                return PhysicalQuantity.CreateRightInstance(fRet.Result.Transmitter.Value, fRet.Result.Transmitter.Unit);
                         }
                     }else if(hartProcessTypeID == HART.AO.ID)
                     {
@@ -1271,7 +1272,8 @@ namespace Cal2.Device.ConST735
                         if (sRet.IsCorrect)
                         {
                             fRet = _DeviceCommInstance.GetHartFunctionValue();
-                            return PhysicalQuantity.CreateRightInstance(fRet.Result.Transmitter.Value, fRet.Result.Transmitter.Unit);
+                            if (fRet.IsCorrect)
+                                return PhysicalQuantity.CreateRightInstance(fRet.Result.Transmitter.Value, fRet.Result.Transmitter.Unit);
                         }
                     }
                 }
