@@ -582,16 +582,19 @@ namespace Cal2.Device.BELTETIA
         {
             lock (_lock)
             {
-                // Control is started only after the target is accepted; the result of starting
-                // control does not change the return value.
+                // Control is started only after the target is accepted; true is returned only
+                // when control also starts.
                 iResponse responseTemperature = _DeviceCommInstance.SetTargetTemperature(new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit));
                 if (responseTemperature.IsCorrect)
                 {
                     iResponse responseStart = _DeviceCommInstance.StartControl();
                     // The manual flag is cleared only when control actually starts, so a failed
                     // start leaves SetSlewratePWM thinking manual mode is still on.
-                    if(responseStart.IsCorrect)isManualControlMode = false;
-                    return true;
+                    if(responseStart.IsCorrect)
+                    {
+                        isManualControlMode = false;
+                        return true;
+                    }
                 }
                 return false;
             }
