@@ -529,11 +529,13 @@ namespace Cal2.Device.YuDian
                     dateTime = DateTime.UtcNow;//重设时间
 
                     // Control is started after the set point is accepted; the method returns true
-                    // even if the start fails, but the manual flag is cleared only when the start
-                    // succeeds.
+                    // and clears the manual flag only when the start succeeds.
                     iResponse responseStart = _DeviceCommInstance.StartControl();
-                    if (responseStart.IsCorrect) isManualControlMode = false;
-                    return true;
+                    if (responseStart.IsCorrect)
+                    {
+                        isManualControlMode = false;
+                        return true;
+                    }
                 }
                 return false;
             }
