@@ -458,10 +458,20 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         private void BindAccount()
         {
             this.IsUpdatingUser = true;
-            var user = this.User;
-            UserPluginHelper.BindingAccount(ref user);
-            this.User = user;
-            this.IsUpdatingUser = false;
+            try
+            {
+                var user = this.User;
+                UserPluginHelper.BindingAccount(ref user);
+                this.User = user;
+            }
+            catch (Exception err)
+            {
+                Cal2Logger.Instance.Exception(err);
+            }
+            finally
+            {
+                this.IsUpdatingUser = false;
+            }
         }
         #endregion
     }
