@@ -299,5 +299,72 @@ namespace Cal2.Tests.Devices
                 }
             }
         }
+
+        /// <summary>
+        /// A Modbus controller that echoes register writes and answers reads, and the run-state
+        /// write when <paramref name="refuseStart"/>, with exception 4.
+        /// </summary>
+        private static StandInInstrument ModbusController(bool refuseStart)
+        {
+            return StandInInstrument.Binary(r => r[1] == 0x03 || (refuseStart && r[1] == 0x06)
+                ? Cal2.Tests.Comm.ModbusDeviceOverTcpTests.WithCrc(r[0], (byte)(r[1] | 0x80), 0x04)
+                : Cal2.Tests.Comm.ModbusDeviceOverTcpTests.WithCrc(r[0], r[1], r[2], r[3], r[4], r[5]));
+        }
+
+        [Fact]
+        public void AIJ5WritesTheSetPointWhenItsReadsFail()
+        {
+            using (StandInInstrument instrument = ModbusController(false))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.YuDian.AIJ5, Cal2.Device.YuDian", instrument.Port);
+                try
+                {
+                    Assert.True(((ITemperatureController)device).SetTargetTemperature(new Cal2.MetrologyBase.Temperatures.Temperature(50, Selbera.Domain.Thermology.TemperatureUnit.C)));
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+                Assert.Contains(instrument.Requests, r => r[1] == 0x10);
+            }
+        }
+
+        [Fact]
+        public void BathReportsAFailedSetWhenControlDoesNotStart()
+        {
+            using (StandInInstrument instrument = ModbusController(true))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.BELTETIA.BELTETIA4, Cal2.Device.BELTETIA", instrument.Port);
+                try
+                {
+                    Assert.False(((ITemperatureController)device).SetTargetTemperature(new Cal2.MetrologyBase.Temperatures.Temperature(50, Selbera.Domain.Thermology.TemperatureUnit.C)));
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void ConST735GivesAnEmptyHartValueWhenTheSecondReadFails()
+        {
+            // The first MVAL is answered, the switch to HART taken, every later MVAL refused.
+            int reads = 0;
+            using (StandInInstrument instrument = StandInInstrument.Text('\0', Encoding.GetEncoding("iso-8859-1"), c =>
+                c.Contains(":HARTSW:") ? "\x81:F:HARTSW:OK\0" : reads++ == 0 ? "\x81:F:MVAL:0:4.0:mA:1.0:kPa\0" : "\x81:E:MVAL:1013\0"))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.ConST735.ConST735, Cal2.Device.ConST735", instrument.Port);
+                try
+                {
+                    var value = ((Cal2.Device.Interfaces.Electrics.IHARTTransmitter)device).GetHARTProcessValue(Cal2.DomainModel.HART.PV.ID);
+                    Assert.True(value.IsEmpty());
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
     }
 }
