@@ -101,13 +101,15 @@ namespace Cal2.Device.Webcam.AForgeVideo
         public static Bitmap Bytes2Bitmap(byte[] data)
         {
             // GDI+ needs the source stream for as long as a bitmap made from it lives. Copying
-            // into a new Bitmap lets the stream be disposed. tempBmp itself is not disposed here.
+            // into a new Bitmap lets the stream be disposed.
             using (MemoryStream ms = new MemoryStream(data))
             {
-                var tempBmp = new Bitmap(ms);
-                Bitmap resultBmp = new Bitmap(tempBmp);
+                using (var tempBmp = new Bitmap(ms))
+                {
+                    Bitmap resultBmp = new Bitmap(tempBmp);
 
-                return resultBmp;
+                    return resultBmp;
+                }
             }
         }
 
