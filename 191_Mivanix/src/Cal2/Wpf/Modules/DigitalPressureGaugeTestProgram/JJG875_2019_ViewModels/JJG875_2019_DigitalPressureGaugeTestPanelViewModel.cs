@@ -192,9 +192,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModel
 
         protected override TestDataBase CreateTestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, AccuracyGradesSetting accuracy)
         {
-            // Unlike InitializeTestData, this passes the unit info as a transmitter info; for any
-            // other info type the cast gives null.
-            return new JJG875_2019_TestData(uutInfo as PressureTransmitterInfo, profile, accuracy);
+            // The unit info is passed as a gauge info; for any other info type the cast gives null.
+            return new JJG875_2019_TestData(uutInfo as PressureGaugeInfo, profile, accuracy);
         }
 
         /// <summary>
