@@ -1373,9 +1373,8 @@ namespace Selbera.Comm.Devices
             }
 
             double rest = double.NaN;
-            // The unit comparison is case-insensitive, and the number is parsed with
-            // culture-dependent double.TryParse instead of ICStringToDouble.
-            if (strList[1].ToUpper () == "OHM" && double.TryParse(strList[0], out rest))
+            // The unit comparison is case-insensitive.
+            if (strList[1].ToUpper () == "OHM" && iAnalyzer.ICStringToDouble(strList[0], out rest))
             {
                 if (new Resistance(rest, ResistanceUnit.Ohm) == parameter)
                     return true;
