@@ -260,7 +260,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
         protected void ShowCalDataLastTimeInfo(CalibrationRecord record)
         {
             // A null record hides the bar and clears every field. When CalibrationInfo is null,
-            // the ID is skipped but the date lines below still dereference it. When there is no
+            // the ID and the date lines are skipped. When there is no
             // due date, the previous due date text stays.
             if (record != null)
             {
@@ -271,11 +271,13 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 }
 
                 this.CalDataLastTimeOperator = record.Operator;
-                var calDate = record.CalibrationInfo.CalibrationDate;
-                this.CalDataLastTimeCalDate = record.CalibrationInfo.CalibrationDate.ToShortDateString();
-                if (record.CalibrationInfo.DueDate.HasValue)
+                if (record.CalibrationInfo != null)
                 {
-                    this.CalDataLastTimeDueDate = record.CalibrationInfo.DueDate.Value.ToShortDateString();
+                    this.CalDataLastTimeCalDate = record.CalibrationInfo.CalibrationDate.ToShortDateString();
+                    if (record.CalibrationInfo.DueDate.HasValue)
+                    {
+                        this.CalDataLastTimeDueDate = record.CalibrationInfo.DueDate.Value.ToShortDateString();
+                    }
                 }
             }
             else
