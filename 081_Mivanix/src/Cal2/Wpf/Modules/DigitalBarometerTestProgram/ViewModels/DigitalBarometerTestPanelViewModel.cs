@@ -646,12 +646,13 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                     this.CalDataLastTimeID = record.CalibrationInfo.RecordNo;
                 }
                 this.CalDataLastTimeOperator = record.Operator;
-                // Only RecordNo is guarded against a null CalibrationInfo; the lines below still
-                // read it directly.
-                this.CalDataLastTimeCalDate = record.CalibrationInfo.CalibrationDate.ToShortDateString();
-                if (record.CalibrationInfo.DueDate != null)
+                if (record.CalibrationInfo != null)
                 {
-                    this.CalDataLastTimeDueDate = record.CalibrationInfo.DueDate.Value.ToShortDateString();
+                    this.CalDataLastTimeCalDate = record.CalibrationInfo.CalibrationDate.ToShortDateString();
+                    if (record.CalibrationInfo.DueDate != null)
+                    {
+                        this.CalDataLastTimeDueDate = record.CalibrationInfo.DueDate.Value.ToShortDateString();
+                    }
                 }
             }
             else
