@@ -660,7 +660,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     _BlackBLEMacs.Clear();
                     foreach (var device in _UsingSolutionDevices)
                     {
-                        if (device.CurrentCommunicationConfig.CommunicationMode == CommunicationMode.Bluetooth)
+                        if (device.CurrentCommunicationConfig != null && device.CurrentCommunicationConfig.CommunicationMode == CommunicationMode.Bluetooth)
                         {
                             _BlackBLEMacs.Add(device.CurrentCommunicationConfig.BLEMacAddress);
                         }
@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     // A master counts as closed when no enumerated USB device has its VID and PID.
                     // Its slaves are then dropped and the master is removed.
-                    for (int i = 0; i < ZigBeeMasterList.Count; i++)//检查已关闭的master
+                    for (int i = ZigBeeMasterList.Count - 1; i >= 0; i--)//检查已关闭的master
                     {
                         bool closed = true;
                         foreach (var values in outlist.Values)
@@ -819,7 +819,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         }
                         if (closed)
                         {
-                            for (int j = 0; j < ScanedDeviceList.Count; j++)
+                            for (int j = ScanedDeviceList.Count - 1; j >= 0; j--)
                             {
                                 if (ScanedDeviceList[j].CommConfig.Vid.Equals(ZigBeeMasterList[i].CommConfig.Vid) && ScanedDeviceList[j].CommConfig.Pid.Equals(ZigBeeMasterList[i].CommConfig.Pid)) ScanedDeviceList.RemoveAt(j);
                             }
@@ -855,7 +855,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         }
                         else
                         {
-                            ACalMessageBox.ShowResxInfo("LANG_MODULES_TESTSOLUTION_VERIFICATIONDEVICE", "LANG_MODULES_TESTSOLUTION_DEVICEUNCONNECTED");
+                            if (rescanMode) ACalMessageBox.ShowResxInfo("LANG_MODULES_TESTSOLUTION_VERIFICATIONDEVICE", "LANG_MODULES_TESTSOLUTION_DEVICEUNCONNECTED");
                             // Without a dongle the scan still runs, falling back to COM1.
                             SelectedBLEDSerialPort = "COM1";
                         }
@@ -1165,7 +1165,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             base.DispatcherInvoke(() =>
             {
                 // A ZigBee pass finishing after the mode was switched clears all lists.
-                if (SelectedCommunicationMode != CommunicationMode.ZIGBEE)
+                if (commConfig.CommunicationMode != CommunicationMode.ZIGBEE)
                 {
                     //退出扫描
                     ScanedDeviceList.Clear();
@@ -1250,7 +1250,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     List<IAsyncResult> tasks = new List<IAsyncResult>();
                     List<CommSettings> cfgs = new List<CommSettings>();
-                    if (SelectedCommunicationMode == CommunicationMode.ZIGBEE)
+                    if (commConfig.CommunicationMode == CommunicationMode.ZIGBEE)
                     {
                         for (int i = 0; i < ZigBeeMasterList.Count; i++)
                         {
@@ -1387,7 +1387,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         }
                         else
                         {
-                            if (SelectedCommunicationMode == CommunicationMode.ZIGBEE)
+                            if (commConfig.CommunicationMode == CommunicationMode.ZIGBEE)
                             {
                                 for (int i = 0; i < ZigBeeMasterList.Count; i++)
                                 {
@@ -2072,8 +2072,8 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             }
                             else
                             {
-                                Selbera.Comm.Core.BLEDCommSettings bledsetting = blesetting as Selbera.Comm.Core.BLEDCommSettings;
-                                bledsetting.SerialPort = config.SerialPort;
+                                Selbera.Comm.Core.BLEDCommSettings bledsetting = new Selbera.Comm.Core.BLEDCommSettings(config.BLEDSerialPort,
+                                    blesetting.MacAddress, blesetting.ServiceUuid, blesetting.CharacteristicUuid, blesetting.WriteCharacteristicUuid, blesetting.AdvVersion);
                                 bledsetting.WorkMode = Selbera.Comm.Core.CommMode.TDAPD;
                                 isd.CommSettings = bledsetting as CommSettings;
                             }
@@ -2199,7 +2199,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
             internal void ScanSELVENO2005()
             {
-                Byte[] Data = Encoding.ASCII.GetBytes("\u00FF:R:OVER:\0");
+                Byte[] Data = Encoding.GetEncoding(28591).GetBytes("\u00FF:R:OVER:\0");
                 Selbera.Comm.Commander.iCommand Command = new iBinaryCommand(Data);
                 iResult result;
                 lock (_lock)
