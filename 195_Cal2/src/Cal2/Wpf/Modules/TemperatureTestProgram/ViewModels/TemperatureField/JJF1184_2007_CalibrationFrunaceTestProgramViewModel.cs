@@ -603,6 +603,12 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
         /// <returns>返回预置处理是否执行</returns>
         public override bool BeforeCalibratingSetPoint()
         {
+            // A retest applies to one set point only; data already loaded with it is loaded again.
+            if (IsRetest)
+            {
+                IsRetest = false;
+                InitTestData();
+            }
             if (!base.BeforeCalibratingSetPoint())
                 return false;
 
