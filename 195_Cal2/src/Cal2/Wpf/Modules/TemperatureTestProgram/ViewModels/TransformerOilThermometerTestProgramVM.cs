@@ -595,7 +595,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         //在Write表格数据到monitorPanel的地方已经有对此时间的判断方式
                         //因为已经没必要再判断，在此处也有判断所以有性能损失，由于通道配置中有对未校准时间界面设置为自动读数时导致重读所以返回
 
-                        if (!DUTTestPanelList[i].IsCalibrating(point) && DUTTestPanelList[i].ChannelInfo != null)
+                        if (!DUTTestPanelList[i].IsCalibrating(point))
                         {
                             continue;
                         }
@@ -690,7 +690,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         //在Write表格数据到monitorPanel的地方已经有对此时间的判断方式
                         //因为已经没必要再判断，在此处也有判断所以有性能损失，由于通道配置中有对未校准时间界面设置为自动读数时导致重读所以返回
 
-                        if (!DUTTestPanelList[i].IsCalibrating(point) && DUTTestPanelList[i].ChannelInfo != null)
+                        if (!DUTTestPanelList[i].IsCalibrating(point))
                         {
                             continue;
                         }
