@@ -1069,10 +1069,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                             return;
                         }
 
-                        // A panel that is not calibrating at this point is skipped only when it
-                        // has a channel. A panel without a channel still goes on, and its read
-                        // then returns an empty reading.
-                        if (!DUTTestPanelList[i].IsCalibrating(point) && DUTTestPanelList[i].ChannelInfo != null)
+                        // A panel that is not calibrating at this point is skipped.
+                        if (!DUTTestPanelList[i].IsCalibrating(point))
                             continue;
 
                         if (DUTTestPanelList[i].IsEnableMultichannel)
@@ -1139,7 +1137,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                             return;
                         }
 
-                        if (!DUTTestPanelList[i].IsCalibrating(point) && DUTTestPanelList[i].ChannelInfo != null)
+                        if (!DUTTestPanelList[i].IsCalibrating(point))
                             continue;
 
                         if (DUTTestPanelList[i].IsEnableMultichannel)
