@@ -37,6 +37,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
                 return;
 
             var mwe = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = UIElement.MouseWheelEvent, Source = sender, };
+            e.Handled = true;
             ((UIElement) sender).RaiseEvent(mwe);
         }
     }
