@@ -39,6 +39,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
             // ancestors see the wheel coming from it, not from an inner child.
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         } 
         #endregion
