@@ -40,6 +40,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
             // see the ScrollViewer as the origin.
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         }
         #endregion
