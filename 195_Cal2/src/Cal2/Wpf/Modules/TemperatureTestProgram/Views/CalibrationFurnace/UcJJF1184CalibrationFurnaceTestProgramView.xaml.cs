@@ -37,6 +37,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.CalibrationFurnace
             var ne = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             ne.RoutedEvent = MouseWheelEvent;
             ne.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(ne);
         }
 
