@@ -41,6 +41,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
                 RoutedEvent = MouseWheelEvent,
                 Source = sender
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
     }
