@@ -47,6 +47,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
                 RoutedEvent = MouseWheelEvent,
                 Source = sender
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(win);
         }
 
