@@ -43,6 +43,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
             // The source becomes the ScrollViewer itself, so the exact-type check on the chart
             // does not match the re-raised event.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);            
         }
 	
