@@ -40,6 +40,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
             arg.RoutedEvent = MouseWheelEvent;
             // Marks the ScrollViewer as source, so the chart check is false for this event.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);            
         }
 	}
