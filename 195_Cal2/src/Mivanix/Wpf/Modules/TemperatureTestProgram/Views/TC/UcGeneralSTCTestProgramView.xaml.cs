@@ -48,6 +48,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
                 RoutedEvent = MouseWheelEvent,
                 Source = sender
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(win);
         }
 
