@@ -41,6 +41,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
             // Setting the ScrollViewer as source keeps the re-raised event from looking like chart
             // zooming.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);            
         }
 	
