@@ -1904,7 +1904,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     for (int i = 0; i < CurrentUniformityTestPoint.FixedPointData.DataCount; i++)
                     {
                         positionSetPointData.Ref1.RefData[i].Value = CurrentUniformityTestPoint.FixedPointData[i].ElectricalValue.Value;
-                        positionSetPointData.Ref1.RefData_T[i].Value = CurrentUniformityTestPoint.FixedPointData[i].TemperatureValue.Value;
+                        if (positionSetPointData.Ref1.RefData_T != null)
+                            positionSetPointData.Ref1.RefData_T[i].Value = CurrentUniformityTestPoint.FixedPointData[i].TemperatureValue.Value;
                     }
                 }
                 if (CurrentUniformityTestPoint.MovePointData != null && positionSetPointData.Ref2 != null)
@@ -1912,7 +1913,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     for (int i = 0; i < CurrentUniformityTestPoint.MovePointData.DataCount; i++)
                     {
                         positionSetPointData.Ref2.RefData[i].Value = CurrentUniformityTestPoint.MovePointData[i].ElectricalValue.Value;
-                        positionSetPointData.Ref2.RefData_T[i].Value = CurrentUniformityTestPoint.MovePointData[i].TemperatureValue.Value;
+                        if (positionSetPointData.Ref2.RefData_T != null)
+                            positionSetPointData.Ref2.RefData_T[i].Value = CurrentUniformityTestPoint.MovePointData[i].TemperatureValue.Value;
                     }
                 }
             }
