@@ -741,6 +741,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 
                         if (!TemperatureController.CommInstance.InitializeDevice(arg))
                         {
+                            TemperatureController.CommInstance.Close();
                             return false;
                         }
                         if (TemperatureController.CommInstance is IAdaptiveCommandDevice)
