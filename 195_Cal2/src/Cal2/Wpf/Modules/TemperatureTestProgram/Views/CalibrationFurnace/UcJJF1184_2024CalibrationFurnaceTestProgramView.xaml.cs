@@ -34,7 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.CalibrationFurnace
             }
 
             // Re-raises the event as a bubbling MouseWheel on the ScrollViewer so that it scrolls.
-            // The original preview event is not marked handled, so it keeps tunneling as well.
+            // The original preview event is marked handled, so the page does not scroll twice.
             var ne = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             ne.RoutedEvent = MouseWheelEvent;
             ne.Source = sender;
