@@ -36,6 +36,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
             MouseWheelEventArgs arg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             arg.RoutedEvent = UIElement.MouseWheelEvent;
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
     }
