@@ -37,6 +37,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
             // Source is set to the sender so handlers further up see this control, not the inner
             // element, as the origin.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
     }
