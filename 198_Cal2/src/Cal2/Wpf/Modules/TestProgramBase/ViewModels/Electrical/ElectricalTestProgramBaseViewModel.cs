@@ -2543,7 +2543,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                             int cc = 0;
                             foreach (var panel in uutTestPanels)
                             {
-                                if (!panel.IsCheckedSave)
+                                if (!panel.IsCheckedSave || !calibrationRecords.Contains(panel.CalRecord))
                                     continue;
                                 if (string.IsNullOrEmpty(panel.CalRecord.CalibrationInfo.RecordNo))
                                 {
