@@ -646,7 +646,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
 
                         //如果有一个站是校准状态
-                        if (TestProgramStations.Any(t => t.Enabled && (t.UUTPanel as ProcessUUTTestPanelViewModelBase).IsCalibrating))
+                        if (TestProgramStations.Any(t => t.Enabled && (t.UUTPanel as ProcessUUTTestPanelViewModelBase)?.IsCalibrating == true))
                         {
                             IsShowStopCalButton = true;
                             IsShowPauseCalButton = true;
