@@ -860,9 +860,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     MeasurementStandardInfo MSInfo = MeasurementStandarDAO.GetMeasurementStandarInfoByID(assetID);
                     if (MSInfo != null)
                     {
-                        // The match is a substring test on UUTTypeID text, so type 1 also matches
-                        // an entry containing "12".
-                        if (MSInfo.UUTTypeID.Contains(TestConfiguration.UUTType.UUTTypeID.ToString()))
+                        // The UUTTypeID text is split on non-digit characters and whole IDs are
+                        // compared, so type 100100 does not match an entry listing 1001000.
+                        if (MSInfo.UUTTypeID.Split(MSInfo.UUTTypeID.Where(c => !char.IsDigit(c)).Distinct().ToArray(), StringSplitOptions.RemoveEmptyEntries)
+                            .Contains(TestConfiguration.UUTType.UUTTypeID.ToString()))
                         {
                             measurementStandards.Add(MSInfo);
                         }
