@@ -403,10 +403,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     var model = MeasurementStandarDAO.GetMeasurementStandarInfoByID(item);
                     if (model != null)
                     {
-                        // The check is a substring test on the standard's UUTTypeID text. A
-                        // standard is listed only when that text contains the current UUT type ID.
+                        // A standard is listed only when its UUTTypeID text, split on non-digit
+                        // characters, lists the current UUT type ID as a whole ID.
                         // IDs that fail to load are skipped silently.
-                        if (model.UUTTypeID.Contains(TestConfiguration.UUTType.UUTTypeID.ToString()))
+                        if (model.UUTTypeID.Split(model.UUTTypeID.Where(c => !char.IsDigit(c)).Distinct().ToArray(), StringSplitOptions.RemoveEmptyEntries)
+                            .Contains(TestConfiguration.UUTType.UUTTypeID.ToString()))
                         {
                             result.Add(model);
                         }
