@@ -252,6 +252,28 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void ADialGaugeRunUsesOnlyTheStandardsListedForItsType()
+        {
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
+            {
+                UUTConfiguration profile = new UUTConfiguration();
+                NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
+                editor.ProfileName = "Dial gauges";
+                editor.OKCommand.Execute(null);
+                PressureTestProgramBaseViewModel program = StartPressureCalibration(profile.ID);
+
+                // One standard is for locomotive gauges (1001000) only, the other for dial gauges
+                // (100100); the solution names both.
+                MeasurementStandardInfo locomotive = new MeasurementStandardInfo { Name = "Locomotive", UUTTypeID = "|1001000|" };
+                MeasurementStandardInfo dial = new MeasurementStandardInfo { Name = "Dial", UUTTypeID = "|100100|100300|" };
+                Assert.True(MeasurementStandarDAO.Save(locomotive) && MeasurementStandarDAO.Save(dial));
+                program.UsingMeasurementStandards = new List<string> { locomotive.ID, dial.ID };
+
+                Assert.Equal(new[] { "Dial" }, program.GetUsingMeasurementStandars().Select(t => t.Name));
+            }
+        }
+
         /// <summary>
         /// 148 StartPressureCalibration's set-up of the profile's test program: the profile read
         /// again with its item settings, the program found by its key, its configuration (the
