@@ -597,18 +597,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 if (!string.IsNullOrEmpty(station.AutoReader?.Device?.CurrentCommunicationConfig?.DeviceSN))
                 {
-                    // With a Gen2 recognizer the match uses Contains, so a cached name that is a
-                    // substring of the station name also matches; when the reader serial is known,
-                    // it must match as well.
-                    tmp = stationsCacheInfo.FirstOrDefault(t => t.IsAutoReader && station.Name.Contains(t.Name)
+                    // With a Gen2 recognizer the names must match; when the reader serial is
+                    // known, it must match as well.
+                    tmp = stationsCacheInfo.FirstOrDefault(t => t.IsAutoReader && station.Name == t.Name
                         &&
                             t.ReaderSN == station.AutoReader.Device.CurrentCommunicationConfig.DeviceSN);
                 }
                 else
                 {
-                    // Without a reader serial, the first auto-reader entry whose name is contained
-                    // in the station name is taken.
-                    tmp = stationsCacheInfo.FirstOrDefault(t => t.IsAutoReader && station.Name.Contains(t.Name));
+                    // Without a reader serial, the first auto-reader entry with the station name
+                    // is taken.
+                    tmp = stationsCacheInfo.FirstOrDefault(t => t.IsAutoReader && station.Name == t.Name);
                 }
             }
             else
