@@ -4036,11 +4036,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                 {
                     if (!string.IsNullOrEmpty(station.AutoReader?.Device?.CurrentCommunicationConfig?.DeviceSN))
                     {
-                        stationInfo = stationInfos.FirstOrDefault(t => t.IsAutoReader && station.Name.Contains(t.Name)&&t.ReaderSN == station.AutoReader.Device.CurrentCommunicationConfig.DeviceSN);
+                        stationInfo = stationInfos.FirstOrDefault(t => t.IsAutoReader && station.Name == t.Name&&t.ReaderSN == station.AutoReader.Device.CurrentCommunicationConfig.DeviceSN);
                     }
                     else
                     {
-                        stationInfo = stationInfos.FirstOrDefault(t => t.IsAutoReader && station.Name.Contains(t.Name));
+                        stationInfo = stationInfos.FirstOrDefault(t => t.IsAutoReader && station.Name == t.Name);
                     }
                 }
                 else
