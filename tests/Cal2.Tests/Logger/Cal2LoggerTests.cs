@@ -10,8 +10,9 @@ namespace Cal2.Tests.Logger
 {
     /// <summary>
     /// The logger writes the levels it is given to the file that Initialize names.
-    /// (One class, so the tests, which share the process-wide logger, run one after another.)
+    /// (One class, run apart from all others, so no other test writes to the process-wide logger meanwhile.)
     /// </summary>
+    [Collection("Logger")]
     public class Cal2LoggerTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "Cal2LoggerTests_" + Guid.NewGuid().ToString("N"));
@@ -67,5 +68,10 @@ namespace Cal2.Tests.Logger
             Assert.Equal(200, lines.Select(l => l.Substring(l.IndexOf("entry ", StringComparison.Ordinal)).Trim()).Distinct().Count());
             Assert.All(lines, l => Assert.Contains(" DEBUG entry ", l));
         }
+    }
+
+    [CollectionDefinition("Logger", DisableParallelization = true)]
+    public class LoggerCollection
+    {
     }
 }
