@@ -19,13 +19,14 @@ namespace Cal2.Wpf.Modules.DataCenter.ISO17025Views
 
         /// <summary>
         /// Raises a fresh MouseWheel with the same device, timestamp and delta on the ScrollViewer
-        /// itself, so it gets the wheel directly. The original event is not marked handled.
+        /// itself, so it gets the wheel directly. The original event is marked handled, so it does not scroll twice.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
