@@ -32,6 +32,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Views
             var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         }
         /// <summary>
