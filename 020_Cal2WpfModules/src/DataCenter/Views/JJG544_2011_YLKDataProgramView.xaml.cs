@@ -31,6 +31,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Views {
                 RoutedEvent = UIElement.MouseWheelEvent,
                 Source = sender
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
