@@ -43,6 +43,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             // Raising from the sender makes the event bubble upward from the nested area to the
             // scroll viewers above it.
             eventArgs.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArgs);
         }
 
