@@ -43,6 +43,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             // The source is set to the sender so handlers further up see the nested element as the
             // origin.
             eventArgs.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArgs);
         }
 
