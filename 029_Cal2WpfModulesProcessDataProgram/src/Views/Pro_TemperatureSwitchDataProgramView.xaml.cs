@@ -42,6 +42,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             eventArgs.RoutedEvent = MouseWheelEvent;
             // Raised from the sender, the event bubbles from the inner area to its containers.
             eventArgs.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArgs);
         }
 
