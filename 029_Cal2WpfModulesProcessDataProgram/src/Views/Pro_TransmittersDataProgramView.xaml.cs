@@ -26,13 +26,14 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
 
         /// <summary>
         /// Raises a new MouseWheel from the sender so it bubbles to enclosing elements. The
-        /// original Preview event stays unhandled. A non-UIElement sender makes the call throw.
+        /// original Preview event is marked handled. A non-UIElement sender makes the call throw.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
