@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
 
         /// <summary>
         /// Re-raises the wheel as a bubbling MouseWheel event from the sender. The incoming Preview
-        /// event is not marked handled, so it also keeps routing as usual. Sender must be a
+        /// event is marked handled, so the viewer does not scroll twice. Sender must be a
         /// UIElement, or the cast yields null and RaiseEvent throws.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
@@ -34,6 +34,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
