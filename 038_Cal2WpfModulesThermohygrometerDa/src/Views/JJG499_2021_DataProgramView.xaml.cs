@@ -31,6 +31,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.Views
             newEvent.RoutedEvent = UIElement.MouseWheelEvent;
             newEvent.Source = sender;
             var parent = sender as UIElement;
+            e.Handled = true;
             parent.RaiseEvent(newEvent);
         }
 
