@@ -26,6 +26,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Controls
                 Source = sender
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
