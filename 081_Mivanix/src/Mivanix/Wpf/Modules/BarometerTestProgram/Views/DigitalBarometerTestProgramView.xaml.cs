@@ -89,6 +89,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
             var mEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             mEvent.RoutedEvent = MouseWheelEvent;
             mEvent.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(mEvent);
         }
 
