@@ -19,13 +19,14 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.CalibratingFurnace
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             // Re-raises the preview wheel input as a MouseWheel event sourced at the sender, with
-            // the same device, timestamp and delta. The incoming preview event is not marked
+            // the same device, timestamp and delta. The incoming preview event is marked
             // handled.
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
             {
                 RoutedEvent = MouseWheelEvent,
                 Source = sender
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
