@@ -34,6 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.CheapMetalTC
                 Source = sender,
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eClone);
         }
 
