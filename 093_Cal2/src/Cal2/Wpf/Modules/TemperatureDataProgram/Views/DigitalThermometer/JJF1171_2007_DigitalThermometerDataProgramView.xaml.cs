@@ -25,6 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.DigitalThermometer
         Source = sender,
       };
 
+      e.Handled = true;
       (sender as UIElement).RaiseEvent(eventArg);
     }
 
