@@ -34,6 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JBT6302_2016
                 RoutedEvent = MouseWheelEvent,
                 Source = sender,
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
