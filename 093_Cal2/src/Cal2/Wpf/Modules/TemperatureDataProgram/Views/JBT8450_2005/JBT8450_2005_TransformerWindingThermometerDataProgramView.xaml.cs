@@ -34,6 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JBT8450_2005
                 RoutedEvent = MouseWheelEvent,
                 Source = sender,
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
