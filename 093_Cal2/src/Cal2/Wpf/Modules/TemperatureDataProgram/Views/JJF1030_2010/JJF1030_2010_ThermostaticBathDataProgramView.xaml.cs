@@ -34,6 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJF1030_2010
                 RoutedEvent = MouseWheelEvent,
                 Source = sender,
             };
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
