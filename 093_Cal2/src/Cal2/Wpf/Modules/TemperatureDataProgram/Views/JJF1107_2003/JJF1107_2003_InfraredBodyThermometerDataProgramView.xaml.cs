@@ -32,6 +32,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJF1107_2003
                 Source = sender
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
