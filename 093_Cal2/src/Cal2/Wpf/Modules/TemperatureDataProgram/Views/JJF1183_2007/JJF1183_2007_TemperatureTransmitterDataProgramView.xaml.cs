@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJF1183_2007
                 Source = sender
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
