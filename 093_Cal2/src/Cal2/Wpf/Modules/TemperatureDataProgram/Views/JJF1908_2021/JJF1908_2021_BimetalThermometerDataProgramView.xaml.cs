@@ -27,6 +27,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJF1908_2021
         {
             var eventArg =
                     new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = MouseWheelEvent, Source = sender };
+            e.Handled = true;
             ((UIElement)sender).RaiseEvent(eventArg);
         }
 
