@@ -32,6 +32,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJF1909_2021
 			mouseEventArg.RoutedEvent = MouseWheelEvent;
 			// Source is the sender, so downstream handlers see the forwarding element.
 			mouseEventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(mouseEventArg);
 		}
 
