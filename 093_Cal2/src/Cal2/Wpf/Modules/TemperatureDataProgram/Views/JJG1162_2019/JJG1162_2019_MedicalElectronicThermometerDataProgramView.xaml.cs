@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG1162_2019
                 Source = sender
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
