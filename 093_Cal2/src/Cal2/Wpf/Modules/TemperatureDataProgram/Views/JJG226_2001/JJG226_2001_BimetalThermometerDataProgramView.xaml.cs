@@ -26,6 +26,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG226_2001
         {
             var eventArg =
                     new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = MouseWheelEvent, Source = sender };
+            e.Handled = true;
             ((UIElement)sender).RaiseEvent(eventArg);
         }
 
