@@ -32,6 +32,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG229_2010
 			mouseEventArg.RoutedEvent = MouseWheelEvent;
 			// Sender is reported as the event's Source.
 			mouseEventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(mouseEventArg);
 		}
 
