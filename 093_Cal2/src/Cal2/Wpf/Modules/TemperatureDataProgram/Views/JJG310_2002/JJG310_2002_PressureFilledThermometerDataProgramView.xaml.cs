@@ -32,6 +32,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG310_2002
 			mouseEventArg.RoutedEvent = MouseWheelEvent;
 			// Marks the sender as origin of the re-raised event.
 			mouseEventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(mouseEventArg);
 		}
 
