@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG75_1995
 			// The sender becomes Source so later handlers treat it as where the wheel event
 			// started.
 			mouseEventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(mouseEventArg);
 		}
 
