@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG874_2007
 			// Source is set to the sender so handlers further along see the forwarding element as
 			// the origin.
 			mouseEventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(mouseEventArg);
 		}
 
