@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.ParasiticPotential
                 Source = sender,
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eClone);
         }
 
