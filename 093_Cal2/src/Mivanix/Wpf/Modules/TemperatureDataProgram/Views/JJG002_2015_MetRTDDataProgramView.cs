@@ -29,6 +29,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
             var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             ((UIElement)sender).RaiseEvent(e2);
         }
     }
