@@ -52,6 +52,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Views
             var cent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             cent.RoutedEvent = MouseWheelEvent;
             cent.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(cent);
         }
 
