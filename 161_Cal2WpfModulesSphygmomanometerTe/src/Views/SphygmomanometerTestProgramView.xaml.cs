@@ -67,6 +67,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.Views
             MouseWheelEventArgs mew = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             mew.RoutedEvent = UIElement.MouseWheelEvent;
             mew.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(mew);
         }
 
