@@ -35,6 +35,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             // Outer handlers see the ScrollViewer as the origin, not the inner control under the
             // pointer.
             w.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(w);
         }
 
@@ -71,6 +72,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             MouseWheelEventArgs w = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             w.RoutedEvent = MouseWheelEvent;
             w.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(w);
         }
 
@@ -120,6 +122,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             MouseWheelEventArgs w = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             w.RoutedEvent = MouseWheelEvent;
             w.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(w);
         }
 
@@ -169,6 +172,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             MouseWheelEventArgs w = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             w.RoutedEvent = MouseWheelEvent;
             w.Source = sender;
+            e.Handled = true;
             (sender as System.Windows.UIElement).RaiseEvent(w);
         }
 
@@ -216,6 +220,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             MouseWheelEventArgs w = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             w.RoutedEvent = MouseWheelEvent;
             w.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(w);
         }
 
@@ -262,6 +267,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             MouseWheelEventArgs w = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             w.RoutedEvent = MouseWheelEvent;
             w.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(w);
         }
 
