@@ -29,6 +29,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
             var parent = sender as UIElement;
+            e.Handled = true;
             // This throws when the sender is not a UIElement.
             parent.RaiseEvent(e2 as RoutedEventArgs);
         }
