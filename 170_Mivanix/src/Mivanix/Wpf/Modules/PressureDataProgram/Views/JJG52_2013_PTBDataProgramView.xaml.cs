@@ -37,6 +37,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             arg.RoutedEvent = MouseWheelEvent;
             // Source is the ScrollViewer that caught the preview event.
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
     }
