@@ -30,6 +30,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
                 Source = sender
             };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(scrollEventArg);
         }
 
