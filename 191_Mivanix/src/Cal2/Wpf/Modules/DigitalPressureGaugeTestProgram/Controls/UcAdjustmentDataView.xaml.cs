@@ -27,6 +27,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
             // Without setting this, the new args would have no routed event to raise.
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2 as RoutedEventArgs);
         }
     }
