@@ -100,6 +100,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_Views
             newEvent.RoutedEvent = UIElement.MouseWheelEvent;
             newEvent.Source = sender;
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(newEvent);
         }
 
