@@ -99,6 +99,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
