@@ -136,13 +136,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
 		/// <summary>
 		/// Handles PreviewMouseWheel on each tab's ScrollViewer. It raises a new bubbling
 		/// MouseWheel event with the ScrollViewer as source, using the same device, timestamp and
-		/// delta. The original event is not marked handled.
+		/// delta. The original event is marked handled, so the viewer does not scroll twice.
 		/// </summary>
 		private void MouseWheel(object sender, MouseWheelEventArgs e)
 		{
 			var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
 			eventArg.RoutedEvent = MouseWheelEvent;
 			eventArg.Source = sender;
+			e.Handled = true;
 			(sender as UIElement).RaiseEvent(eventArg);
 		}
 
