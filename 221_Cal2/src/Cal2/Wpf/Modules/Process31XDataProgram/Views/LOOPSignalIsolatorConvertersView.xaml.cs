@@ -38,6 +38,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
             eventArg.RoutedEvent = MouseWheelEvent;
             // The event now starts from the sender and bubbles up to enclosing panels.
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
