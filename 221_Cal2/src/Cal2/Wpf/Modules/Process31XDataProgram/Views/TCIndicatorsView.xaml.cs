@@ -23,13 +23,14 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
         /// <summary>
         /// Repeats the wheel turn as a MouseWheel event raised on the ScrollViewer, with the same
         /// device, timestamp and delta, so a turn over an inner control also reaches the viewer.
-        /// The incoming event is not marked handled.
+        /// The incoming event is marked handled, so the viewer does not scroll twice.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
