@@ -22,13 +22,14 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
 
         /// <summary>
         /// Raises MouseWheel on the ScrollViewer with the original device, timestamp and delta, so
-        /// inner controls don't stop the viewer scrolling. The preview event is left unhandled.
+        /// inner controls don't stop the viewer scrolling. The preview event is marked handled.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
