@@ -22,14 +22,15 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
 
         /// <summary>
         /// Re-raises the wheel turn as MouseWheel on the ScrollViewer, keeping device, timestamp
-        /// and delta, so scrolling works over inner combo boxes and panels. The preview event stays
-        /// unhandled.
+        /// and delta, so scrolling works over inner combo boxes and panels. The preview event is
+        /// marked handled, so the viewer does not scroll twice.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
