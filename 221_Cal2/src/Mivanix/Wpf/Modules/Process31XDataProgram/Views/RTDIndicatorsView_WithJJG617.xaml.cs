@@ -25,7 +25,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
         /// <summary>
         /// Handles PreviewMouseWheel on a ScrollViewer and raises a fresh MouseWheel event on that
         /// same element, so the wheel also bubbles from the viewer up to its parents. The original
-        /// event is not marked handled.
+        /// event is marked handled, so the viewer does not scroll twice.
         /// </summary>
         void MouseWheel(object sender, MouseWheelEventArgs e)
         {
@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
             // A new event needs its RoutedEvent set before RaiseEvent, or WPF throws.
             newEvent.RoutedEvent = UIElement.MouseWheelEvent;
             newEvent.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(newEvent);
         }
 
@@ -75,6 +76,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
             MouseWheelEventArgs newEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             newEvent.RoutedEvent = UIElement.MouseWheelEvent;
             newEvent.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(newEvent);
         }
 
@@ -114,6 +116,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
             MouseWheelEventArgs newEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             newEvent.RoutedEvent = UIElement.MouseWheelEvent;
             newEvent.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(newEvent);
         }
 
