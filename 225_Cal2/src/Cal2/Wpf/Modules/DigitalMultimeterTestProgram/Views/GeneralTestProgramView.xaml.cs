@@ -43,6 +43,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Views
             MouseWheelEventArgs arg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             arg.RoutedEvent = MouseWheelEvent;
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
