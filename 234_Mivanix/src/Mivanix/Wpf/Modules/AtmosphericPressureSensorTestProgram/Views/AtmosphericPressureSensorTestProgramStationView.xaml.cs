@@ -50,6 +50,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
             // passes wheel input on instead of keeping it.
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         }
 
