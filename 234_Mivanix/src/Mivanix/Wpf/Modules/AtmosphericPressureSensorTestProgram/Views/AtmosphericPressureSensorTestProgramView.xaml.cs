@@ -91,6 +91,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
             // outer scroller receives it instead of the inner list.
             e2.RoutedEvent = MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         }
 
