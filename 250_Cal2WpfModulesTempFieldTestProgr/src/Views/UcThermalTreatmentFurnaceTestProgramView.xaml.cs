@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.Views
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
