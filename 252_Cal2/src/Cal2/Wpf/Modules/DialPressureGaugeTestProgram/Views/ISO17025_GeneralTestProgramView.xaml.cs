@@ -60,6 +60,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Views
             MouseWheelEventArgs eventArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArgs.RoutedEvent = UIElement.MouseWheelEvent;
             eventArgs.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArgs);
         }
         /// <summary>
