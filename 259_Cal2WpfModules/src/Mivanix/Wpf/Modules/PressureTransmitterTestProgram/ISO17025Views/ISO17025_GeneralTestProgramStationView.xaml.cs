@@ -82,10 +82,11 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ISO17025Views
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             // The wheel event is re-raised from the scroll viewer as a fresh bubbling MouseWheel,
-            // so the original preview event continues unchanged.
+            // and the original preview event is marked handled, so the page does not scroll twice.
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
