@@ -71,6 +71,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views {
             var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
         private void dataView_SelectionChanged(object sender, SelectionChangedEventArgs e) {
