@@ -62,6 +62,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.Views
             MouseWheelEventArgs e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e2);
         }
 
