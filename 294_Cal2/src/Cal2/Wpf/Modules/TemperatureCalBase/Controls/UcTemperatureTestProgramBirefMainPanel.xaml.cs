@@ -16,7 +16,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls
         /// <summary>
         /// The wheel event is raised again as a bubbling MouseWheel from the sender. This lets an
         /// outer scroller receive scrolling that the inner ScrollViewer would otherwise consume.
-        /// The original event is not marked handled.
+        /// The original event is marked handled, so the viewer does not scroll twice.
         /// </summary>
         void scrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
@@ -25,6 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls
             // Setting Source to the sender makes the re-raised event look as if it came from the
             // scroll viewer itself.
             e1.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e1);
         }
     }
