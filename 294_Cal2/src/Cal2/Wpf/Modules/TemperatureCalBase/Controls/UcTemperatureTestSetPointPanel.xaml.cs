@@ -20,6 +20,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls
             MouseWheelEventArgs e1 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e1.RoutedEvent = MouseWheelEvent;
             e1.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(e1);
         }
 
