@@ -71,6 +71,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
             MouseWheelEventArgs mouseWheelEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             mouseWheelEvent.RoutedEvent = MouseWheelEvent;
             mouseWheelEvent.Source = sender;
+            e.Handled = true;
             (sender as System.Windows.UIElement).RaiseEvent(mouseWheelEvent);
         }
 
