@@ -30,6 +30,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
             MouseWheelEventArgs new_e = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             new_e.RoutedEvent = MouseWheelEvent;
             new_e.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(new_e);
         }
     }
