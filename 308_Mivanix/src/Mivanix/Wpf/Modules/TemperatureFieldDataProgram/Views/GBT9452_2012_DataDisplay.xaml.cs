@@ -30,6 +30,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 			MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
 			eventArg.RoutedEvent = UIElement.MouseWheelEvent;
 			eventArg.Source = sender;
+			e.Handled = true;
 
 			// The cast is unchecked; this handler must only be wired to UIElement senders or the
 			// next line throws on null.
