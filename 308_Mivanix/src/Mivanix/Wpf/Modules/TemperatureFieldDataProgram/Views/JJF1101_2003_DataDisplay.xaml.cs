@@ -30,6 +30,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 			MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
 			eventArg.RoutedEvent = UIElement.MouseWheelEvent;
 			eventArg.Source = sender;
+			e.Handled = true;
 
 			// The cast is unchecked; a sender that is not a UIElement makes the next line throw.
 			UIElement ser = sender as UIElement;
