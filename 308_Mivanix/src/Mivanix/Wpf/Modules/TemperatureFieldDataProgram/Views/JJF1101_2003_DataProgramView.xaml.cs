@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 			eventArg.Source = sender;
 
 			UIElement ser = sender as UIElement;
+			e.Handled = true;
 			ser.RaiseEvent(eventArg);
 		}
 
