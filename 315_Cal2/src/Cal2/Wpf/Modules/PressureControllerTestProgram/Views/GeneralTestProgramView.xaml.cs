@@ -104,6 +104,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.Views
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = sender;
             var parent = ((UIElement)sender);
+            e.Handled = true;
             parent.RaiseEvent(eventArg);
         }
 
