@@ -77,6 +77,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Views
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             ((UIElement)sender).RaiseEvent(eventArg);
         }
 
