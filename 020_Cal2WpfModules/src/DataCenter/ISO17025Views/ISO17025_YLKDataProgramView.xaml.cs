@@ -31,6 +31,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ISO17025Views
             System.Windows.Input.MouseWheelEventArgs arg = new System.Windows.Input.MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             arg.RoutedEvent=UIElement.MouseWheelEvent;
             arg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(arg);
         }
 
