@@ -49,6 +49,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             eventArg.Source = sender;
 
             //最后，由sender重新激发该消息
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
 
             //上层容器ScrollViewer就能捕获到消息，执行响应的操作
