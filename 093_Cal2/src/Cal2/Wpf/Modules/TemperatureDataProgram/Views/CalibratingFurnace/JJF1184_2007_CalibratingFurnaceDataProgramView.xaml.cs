@@ -39,6 +39,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.CalibratingFurnace
                     Source = sender
                 };
 
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
