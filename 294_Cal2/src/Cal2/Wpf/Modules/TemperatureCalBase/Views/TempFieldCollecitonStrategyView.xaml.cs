@@ -24,6 +24,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
             System.Windows.Input.MouseWheelEventArgs new_e = new System.Windows.Input.MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             new_e.RoutedEvent = System.Windows.Controls.Control.MouseWheelEvent;
             new_e.Source = sender;
+            e.Handled = true;
             (sender as System.Windows.UIElement).RaiseEvent(new_e);
         }
     }
