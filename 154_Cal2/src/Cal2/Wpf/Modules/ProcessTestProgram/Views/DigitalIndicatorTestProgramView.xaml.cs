@@ -97,6 +97,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             // Passes the wheel scroll up to the outer ScrollViewer.
             eventArg.RoutedEvent = Control.MouseWheelEvent;
             eventArg.Source = sender;
+            e.Handled = true;
             (sender as UIElement).RaiseEvent(eventArg);
         }
 
