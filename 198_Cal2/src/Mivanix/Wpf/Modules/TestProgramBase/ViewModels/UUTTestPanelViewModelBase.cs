@@ -1169,7 +1169,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // null) gets no due date, interval type or value, even if set above.
                 if (GlobalParam.Instance.AllowNotCalculateCalibrationCycle)
                 {
-                    if (CalRecord.UUTInfo.UUT.IsCycleCal != true)
+                    if ((CalRecord.UUTInfo.UUT != null ? CalRecord.UUTInfo.UUT.IsCycleCal : CalRecord.UUTInfo.IsCycleCal) != true)
                     {
                         CalRecord.CalibrationInfo.DueDate = null;
                         CalRecord.CalibrationInfo.CalIntervalDateTypeObject = DomainModel.Common.CalibrationIntervalDateType.None;
