@@ -48,11 +48,11 @@ namespace Selbera.Drivers.DriverInstaller
         /// </summary>
         private static string GetDevconnExePath()
         {
-            // This path uses the current directory, not the assembly folder used for the inf and
-            // xml files. The two agree only when the process starts in its own folder.
+            // This path uses the assembly folder, the same folder used for the inf and xml files.
+            string assemblyFolder = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             if(System.Environment.Is64BitOperatingSystem)
-               return System.Environment.CurrentDirectory + @"\Drivers\USB\Devcon\Devconx64.exe";
-            return System.Environment.CurrentDirectory + @"\Drivers\USB\Devcon\Devconx86.exe";
+               return assemblyFolder + @"\Drivers\USB\Devcon\Devconx64.exe";
+            return assemblyFolder + @"\Drivers\USB\Devcon\Devconx86.exe";
         }
 
         private static string ExecuteCommand(string fileName, string arguments)
