@@ -61,7 +61,9 @@ namespace Selbera.Drivers.DriverInstaller.Forms
         private void dgvDeviceList_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // CellContentClick also fires for text cells, and an installer is built on every
-            // click, even when the column is neither install button.
+            // click on a device row, even when the column is neither install button.
+            if (e.RowIndex < 0 || e.ColumnIndex < 0)
+                return;
             DeviceInfo deviceInfo = this.dgvDeviceList.Rows[e.RowIndex].Tag as DeviceInfo;
             USBDriverInstaller drvInstaller = new USBDriverInstaller(deviceInfo.DeviceName, deviceInfo.Vid, deviceInfo.Pid);
 
