@@ -137,7 +137,8 @@ namespace Selbera.Drivers.DriverInstaller
             else
             {
                 // The enum member name has to equal the software "name" attribute exactly.
-                TelveriaSoftware soft = SoftwareList.FirstOrDefault(t => t.Name == softName.ToString());
+                List<TelveriaSoftware> softwareList = SoftwareList;
+                TelveriaSoftware soft = softwareList == null ? null : softwareList.FirstOrDefault(t => t.Name == softName.ToString());
                 if (soft != null)
                     deviceList = soft.SupportDevices;
                 else
