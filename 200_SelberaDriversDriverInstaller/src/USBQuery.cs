@@ -224,9 +224,9 @@ namespace Selbera.Drivers.DriverInstaller
                         // The search skips the first and last character of t, which are the
                         // surrounding quotes. The text is compared ignoring case, and any
                         // substring counts as a match. Note that t still holds doubled
-                        // backslashes, so a PNPDeviceID with single backslashes will not match
-                        // across a path separator.
-                        if (t.Length < 2 || t.IndexOf(PNPDeviceID, 1, t.Length - 2, StringComparison.OrdinalIgnoreCase) == -1)
+                        // backslashes, so the backslashes in PNPDeviceID are doubled before the
+                        // comparison.
+                        if (t.Length < 2 || t.IndexOf(PNPDeviceID.Replace("\\", "\\\\"), 1, t.Length - 2, StringComparison.OrdinalIgnoreCase) == -1)
                         {
                             continue;
                         }
