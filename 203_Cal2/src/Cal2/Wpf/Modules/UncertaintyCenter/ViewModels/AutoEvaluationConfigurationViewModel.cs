@@ -95,10 +95,9 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                             Dictionary<string, string> dirModel = modelList.ToDictionary((p) => p.ID, (p) => p.Name);
 
                             //Get Preview Data
-                            var dataList    = UncertaintyAccessDataDAO.GetDataByCondition(PagingInfo, SelectedUUTTypeNode, true);
-                            // Unlike the model and manual lookups, this one uses the configuration
-                            // page's paging, so a preview record outside that page leaves DataName
-                            // unset rather than failing.
+                            var dataList    = UncertaintyAccessDataDAO.GetDataByCondition(Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode, true);
+                            // Like the model and manual lookups, this one is fetched without
+                            // paging so a preview record on any page can be found.
                             Dictionary<string, string> dirPreview = dataList.ToDictionary((p) => p.ID, (p) => p.DataNo);
 
                             //Get Manual Data
@@ -165,6 +164,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 catch (Exception ex)
                 {
                     ExceptionHelper.HandleException(ex);
+                }
+                finally
+                {
+                    IsWaittingStatus   = false;
                 }
             }));
 
@@ -233,13 +236,6 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             {
                 ExceptionHelper.HandleException(ex);
             }
-
-
-            // After the try block a second delete and refresh run whenever a single item is still
-            // selected.
-            if (SelectedUncertaintyConfiguration == null) return;
-            UncertaintyConfigurationDAO.Delete(SelectedUncertaintyConfiguration.ID);    
-            Refresh();
         }
 
         public void DoubleEditComponent(MouseButtonEventArgs e)
