@@ -277,6 +277,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 {
                     ExceptionHelper.HandleException(ex);
                 }
+                finally
+                {
+                    this.IsWaittingStatus = false;
+                }
             }));
             thread.IsBackground = true;
             // The worker thread gets the UI culture so localized text produced on it matches the
@@ -330,8 +334,8 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         /// </summary>
         public void Copy()
         {
-            // A copy is always read from and opened as a lab component, whatever tab is selected.
-            UncertaintyComponent component = UncertaintyComponentDAO.GetDataByID(this.SelectedComponent.ID, false);
+            // A copy is read from the selected tab's set and always opened as a lab component.
+            UncertaintyComponent component = UncertaintyComponentDAO.GetDataByID(this.SelectedComponent.ID, IsSystemComponent);
             NewComponentViewModel viewModel = new NewComponentViewModel(component, false);
             viewModel.CopySet();
             bool? r = _uiVisualizer.ShowDialog("CalUI_NewComponentView", viewModel);
