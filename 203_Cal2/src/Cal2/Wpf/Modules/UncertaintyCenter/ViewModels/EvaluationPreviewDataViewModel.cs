@@ -587,6 +587,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                         {
                             ExceptionHelper.HandleException(ex);
                         }
+                        finally
+                        {
+                            IsWaittingStatus = false;
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -1035,7 +1039,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 }
                 //拷贝源库的校准数据到目标库
                 string connString = Cal2Context.GetStandaloneConnectionString(targetDbPath);
-                bool dataResult = ArchiveCalibrationData(connString, SelectedUncertaintyAccessDatas.ToList());
+                bool dataResult = ArchiveCalibrationData(connString, SelectedUncertaintyAccessDatas?.ToList());
 
                 if (dataResult == true)
                 {
@@ -1163,8 +1167,9 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         /// <summary>
         /// Returns the UUT type used when adding a model record. A root node gives the first type
         /// of its first classification, a classification node gives its first type, and a type node
-        /// gives its own type. Anything else gives 0. An empty classification makes FirstOrDefault
-        /// return null, and the line then throws.
+        /// gives its own type. Anything else gives 0. A classification node with no types gives 0.
+        /// For a root node, an empty first classification makes FirstOrDefault return null, and the
+        /// line then throws.
         /// </summary>
         public int GetUUTTypeID()
         {
@@ -1179,7 +1184,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             }
             else if (SelectedUUTTypeNode is UUTClassificationsTreeviewNode)
             {
-                uutTypeID = (SelectedUUTTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification).UUTTypeList.FirstOrDefault().UUTTypeID;
+                uutTypeID = (SelectedUUTTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification).UUTTypeList.FirstOrDefault()?.UUTTypeID ?? 0;
             }
             else if (SelectedUUTTypeNode is UUTTypeTreeviewNode)
             {
