@@ -65,9 +65,8 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
         private UncertaintySettingType _UncertaintySettingType = UncertaintySettingType.Auto;
         /// <summary>
-        /// Keyed by uncertainty model ID. The query also takes the UUT type and configuration that
-        /// were current when the entry was first filled; a later lookup with the same model ID
-        /// reuses those rows.
+        /// Keyed by UUT type ID, UUT configuration ID and uncertainty model ID, which are the
+        /// arguments of the record query.
         /// </summary>
         private Dictionary<string, ObservableCollection<UncertaintyEvaluationRecord>> _CacheUncertaintyRecordList = new Dictionary<string, ObservableCollection<UncertaintyEvaluationRecord>>();
         private Dictionary<string, ObservableCollection<MeasuringUncertainty>> _CacheManualRecordList = new Dictionary<string, ObservableCollection<MeasuringUncertainty>>();
@@ -255,6 +254,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                     UncertaintyModelList = CacheUncertaintyModelList[value.ID];
                     // Selecting the first model cascades into loading and selecting that model's
                     // evaluation records.
+                    SelectedUncertaintyModel = null;
                     SelectedUncertaintyModel = UncertaintyModelList.FirstOrDefault();
 
                     if (!CacheManualRecordList.ContainsKey(value.ID))
@@ -306,9 +306,9 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                         // Reading SelectedUUTType and SelectedUUTConfiguration here assumes both
                         // are already set. That holds because this setter is only reached through
                         // their cascade or after them.
-                        if (!CacheUncertaintyRecordList.ContainsKey(value.ID))
-                            CacheUncertaintyRecordList.Add(value.ID, UncertaintyAccessDataDAO.GetDataByUUTType(SelectedUUTType.UUTTypeID, SelectedUUTConfiguration.ID,value.ID, true));
-                        UncertaintyRecordList = CacheUncertaintyRecordList[value.ID];
+                        if (!CacheUncertaintyRecordList.ContainsKey(GetRecordCacheKey(value.ID)))
+                            CacheUncertaintyRecordList.Add(GetRecordCacheKey(value.ID), UncertaintyAccessDataDAO.GetDataByUUTType(SelectedUUTType.UUTTypeID, SelectedUUTConfiguration.ID,value.ID, true));
+                        UncertaintyRecordList = CacheUncertaintyRecordList[GetRecordCacheKey(value.ID)];
                         // A model with no records leaves the selection null. OK then refuses
                         // ModelPreview.
                         SelectedUncertaintyRecord = UncertaintyRecordList.FirstOrDefault();
@@ -521,7 +521,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 {  
                     // The stored model's records were cached when the model was selected on the
                     // line above.
-                    UncertaintyRecordList = CacheUncertaintyRecordList[SelectedUncertaintyModel.ID];
+                    UncertaintyRecordList = CacheUncertaintyRecordList[GetRecordCacheKey(SelectedUncertaintyModel.ID)];
                 }
                
                 // The stored RecordID is matched against both the evaluation records and the
@@ -545,11 +545,16 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (!CacheUncertaintyModelList.ContainsKey(SelectedUUTConfiguration.ID))
                 CacheUncertaintyModelList.Add(SelectedUUTConfiguration.ID, UncertaintyModelDAO.GetDataByUUTConfigurationID(SelectedUUTConfiguration.ID));
 
-            if (SelectedUncertaintyModel != null && !CacheUncertaintyRecordList.ContainsKey(SelectedUncertaintyModel.ID))
-                CacheUncertaintyRecordList.Add(SelectedUncertaintyModel.ID, UncertaintyAccessDataDAO.GetDataByUUTType(SelectedUUTType.UUTTypeID, SelectedUUTConfiguration.ID, SelectedUncertaintyModel.ID, true));
+            if (SelectedUncertaintyModel != null && !CacheUncertaintyRecordList.ContainsKey(GetRecordCacheKey(SelectedUncertaintyModel.ID)))
+                CacheUncertaintyRecordList.Add(GetRecordCacheKey(SelectedUncertaintyModel.ID), UncertaintyAccessDataDAO.GetDataByUUTType(SelectedUUTType.UUTTypeID, SelectedUUTConfiguration.ID, SelectedUncertaintyModel.ID, true));
 
             if (!CacheManualRecordList.ContainsKey(SelectedUUTConfiguration.ID))
                 CacheManualRecordList.Add(SelectedUUTConfiguration.ID, MeasuringUncertaintyDAO.GetMeasuringUncertaintys(SelectedUUTConfiguration.ID));
+        }
+
+        private string GetRecordCacheKey(string modelID)
+        {
+            return string.Format("{0}|{1}|{2}", SelectedUUTType.UUTTypeID, SelectedUUTConfiguration.ID, modelID);
         }
 
         public void GetUncertaintyCalibrationItemTypeList(UUTType type)
