@@ -61,8 +61,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 // configuration through its setter.
                 CurrentUUTConfiguration = UUTConfigurationList.Where(p => p.ID == configuration.ID).FirstOrDefault();
                 // ClassID 100 selects pressure units and 200 selects temperature units; any other
-                // class leaves Units null, and later calls to Units.FirstOrDefault() will then
-                // throw.
+                // class gets an empty unit list.
                 if (CurrentUUTType.ClassID == 100)
                 {
                     Units = PressureUnit.GetPressureUnitValues().ToList();
@@ -70,6 +69,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 else if (CurrentUUTType.ClassID == 200)
                 {
                     Units = Unit.GetTemperatureUnits().Select(t => t.Name).ToList();
+                }
+                else
+                {
+                    Units = new List<string>();
                 }
             }
          
@@ -104,6 +107,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             // Must follow InitializeCalibrationRecord, which creates EvaluationRecord;
             // SetCalibrationRecord does nothing while it is null.
             SetCalibrationRecord(record);
+            InitializeCalDeviceList();
             if (record.CalibrationInfo != null)
             {
                 // The record number of the calibration is only copied when present, so an empty
