@@ -277,6 +277,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                  {
                      ExceptionHelper.HandleException(e);
                  }
+                 finally
+                 {
+                     IsWaittingStatus = false;
+                 }
              });
             thread.IsBackground = true;
             LanguageHelper.Instance.SetNonUIThreadCulture(thread);
@@ -342,9 +346,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         public void Copy()
         {
             if (SelectedModel == null) return;
-            // Always read from the user store and opened as a user model, so a copy of a system
-            // model becomes a user model.
-            UncertaintyModel model = UncertaintyModelDAO.GetDataByID(SelectedModel.ID, false);
+            // Read from the store matching the current tab and opened as a user model, so a copy
+            // of a system model becomes a user model. System models are shared cached objects, so
+            // the dialog gets a clone.
+            UncertaintyModel model = Cal2.Core.Extensions.ObjectCloner.Clone(UncertaintyModelDAO.GetDataByID(SelectedModel.ID, IsSystemModel));
             NewModelViewModel viewModel = new NewModelViewModel(model, false);
             viewModel.CopySet();
             var result = _uiVisualizer.ShowDialog("CalUI_NewModelView", viewModel);
