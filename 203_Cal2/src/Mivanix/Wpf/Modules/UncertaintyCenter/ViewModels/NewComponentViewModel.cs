@@ -963,14 +963,15 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (SelectedSensitivityDataSource != null)
             {
                 // The sensitivity parameters are rebuilt from the selected source whenever one is
-                // set, even if the type just became FixedValue. The system parameter gets no code
-                // here.
+                // set, even if the type just became FixedValue. The system parameter takes code
+                // "a".
                 Component.Sensitivity.Parameters = new ObservableCollection<ComponentCalParameter>();
                 var par = new ComponentCalParameter()
                 {
                     DataSource = SelectedSensitivityDataSource,
                     Name = SelectedSensitivityDataSource.Name,
                     ResxName = SelectedSensitivityDataSource.ResxName,
+                    Code = "a",
                     IsSystem = true
                 };
                 Component.Sensitivity.Parameters.Add(par);
@@ -1027,6 +1028,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             // The nested dialog opens in edit mode on the loaded copy. The entry held in
             // SubComponents is not replaced by it.
             NewComponentViewModel viewModel = new NewComponentViewModel(selectedComponent);
+            viewModel._uiVisualizer = _uiVisualizer;
             _uiVisualizer.ShowDialog("CalUI_NewComponentView", viewModel);
         }
 
