@@ -95,6 +95,13 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         {
             OKCommand = new DelegateCommand(OK);
             CancelCommand = new DelegateCommand(Cancel);
+            PagingRefreshCommand = new DelegateCommand(() =>
+            {
+                if (CurrentUUTType != null)
+                {
+                    CalibrationDataList = CalibrationDataViewDAO.GetViewDataByUUTTypeID(this.PagingInfo, uutTypeID);
+                }
+            });
 
             // If no device type is found for the ID, CalibrationDataList stays null and the dialog
             // opens with no records.
