@@ -185,7 +185,7 @@ public partial class App : Application
             if (MapServiceInfoConfig.MultiServiceNumbers != null)
             {
                 var multiServiceNumber = MapServiceInfoConfig.MultiServiceNumbers.FirstOrDefault(x => x.IsNowShow);
-                if (multiServiceNumber.ServiceName != "ACalAPIService")
+                if (multiServiceNumber != null && multiServiceNumber.ServiceName != "ACalAPIService")
                 {
                     APIServiceIPAddress = ACalInstallerProfile.Current.APIServiceIPAddress.Replace("8600", multiServiceNumber.ApiPort);
                 }
