@@ -243,6 +243,7 @@ namespace ACalMobileServer.ViewModel
             this.IsTestRunning = true;
             this.RemoteMqttConnectionStatusText = Localization.GetString("RemoteMqtt_Status_Testing");
             this.RemoteMqttConnectionStatusBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#E6A23C"));
+            var testedPort = this.RemoteMqttPort;
 
             var t = new Thread(() =>
             {
@@ -256,11 +257,14 @@ namespace ACalMobileServer.ViewModel
                     // are the ones tested. The port, though, is the one validated before the
                     // thread started.
                     var ip = (this.RemoteMqttIp ?? string.Empty).Trim();
+                    var useAuth = this.RemoteMqttUseAuth;
+                    var user = this.RemoteMqttUsername;
+                    var pwd = this.RemoteMqttPassword;
                     // With login on, the timeout overload is not used. Without login, the check
                     // gets a 5000 ms timeout, so a failed attempt takes about 5 s of wait plus up
                     // to 5 s of check.
-                    bool result = this.RemoteMqttUseAuth
-                        ? MqttConnectionChecker.IsMqttReachable(ip, portInt, this.RemoteMqttUsername, this.RemoteMqttPassword)
+                    bool result = useAuth
+                        ? MqttConnectionChecker.IsMqttReachable(ip, portInt, user, pwd)
                         : MqttConnectionChecker.IsMqttReachable(ip, portInt, 5000);
 
                     // With no application object, such as after shutdown has begun, the result is
@@ -272,6 +276,10 @@ namespace ACalMobileServer.ViewModel
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             IsTestRunning = false;
+                            if (testedPort != RemoteMqttPort || ip != (RemoteMqttIp ?? string.Empty).Trim() || useAuth != RemoteMqttUseAuth || user != RemoteMqttUsername || pwd != RemoteMqttPassword)
+                            {
+                                return;
+                            }
                             IsRemoteMqttTestPassed = result;
                             IsTestResultVisible = true;
                             RemoteMqttConnectionStatusText = Localization.GetString(result ? "RemoteMqtt_Status_Usable" : "RemoteMqtt_Status_ApplyBlocked");
