@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -23,6 +24,8 @@ namespace ACalMobileServer.ViewModel
         public IDelegateCommand CancelCommand { get; private set; }
 
         private MultiServiceNumber _MultiServiceNumber;
+
+        private MultiServiceNumber _originalValues;
 
         private bool _isDbPasswordVisible;
         /// <summary>
@@ -79,6 +82,11 @@ namespace ACalMobileServer.ViewModel
             OKCommand = new DelegateCommand(Save);
             CancelCommand = new DelegateCommand(Cancel);
             MultiServiceNumber = model;
+            if (model != null)
+            {
+                _originalValues = new MultiServiceNumber();
+                CopyProperties(model, _originalValues);
+            }
             _IsAdd = false;
         }
         #endregion
@@ -132,7 +140,22 @@ namespace ACalMobileServer.ViewModel
 
         private void Cancel()
         {
+            if (!_IsAdd && _originalValues != null && MultiServiceNumber != null)
+            {
+                CopyProperties(_originalValues, MultiServiceNumber);
+            }
             CloseAction?.Invoke();
+        }
+
+        private static void CopyProperties(MultiServiceNumber from, MultiServiceNumber to)
+        {
+            foreach (PropertyInfo p in typeof(MultiServiceNumber).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0)
+                {
+                    p.SetValue(to, p.GetValue(from));
+                }
+            }
         }
 
         /// <summary>
