@@ -108,9 +108,9 @@ namespace ACalMobileServer.ViewModel
             }
             else
             {
-                // A state that is neither Enabled nor Disabled shows as the first entry,
-                // "enabled". Saving without a change then stores Enabled.
-                this.StateType = StateTypeList.FirstOrDefault();
+                // A state that is neither Enabled nor Disabled shows as "disabled". Saving
+                // without a change then stores Disabled.
+                this.StateType = StateTypeList.FirstOrDefault(x => x.BoolValue == false);
             }
         }
 
