@@ -547,7 +547,7 @@ namespace Selbera.Comm.Devices.PCB
         /// <returns>成功返回true，失败返回false</returns>
         public iResponse SetSemiAutomaticControlState(string TargetTemperature, string DiffTemperature1, string DiffTemperature2, string SlewRate)
         {
-            string cmdString = string.Format("SENSe:CONTrol :STATus:SEMiAuto {0},{1},{2},{3}",
+            string cmdString = string.Format("SENSe:CONTrol:STATus:SEMiAuto {0},{1},{2},{3}",
                 TargetTemperature, DiffTemperature1, DiffTemperature2, SlewRate);
             return OnExecuteCheckError(cmdString);
         }
