@@ -359,12 +359,15 @@ namespace MES.WPF.Binding
             }
             else
             {
-                this.AREInsert.Reset();
-                this.SynchronizationContext.Send(RaiseInsertItem, args);
-                // Send has already returned by here. AREInsert is reset above and set in
-                // RaiseInsertItem's finally, so this wait returns even when the insert throws on
-                // the context thread.
-                this.SynchronizationContext.Wait(new IntPtr[] { this.AREInsert.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                lock (this._lockAREInsert)
+                {
+                    this.AREInsert.Reset();
+                    this.SynchronizationContext.Send(RaiseInsertItem, args);
+                    // Send has already returned by here. AREInsert is reset above and set in
+                    // RaiseInsertItem's finally, so this wait returns even when the insert throws on
+                    // the context thread.
+                    this.SynchronizationContext.Wait(new IntPtr[] { this.AREInsert.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                }
             }
         }
 
