@@ -78,16 +78,6 @@ namespace MES.WPF.Controls
             // A null address leaves the boxes and flags as they are.
             if (ip == null)
                 return;
-            if (control.DisableIPAddressList != null)
-            {
-                // The message is set before the flag so that OnIsIPAddressCorrect copies the
-                // blocked-address text into the tooltips.
-                if (control.DisableIPAddressList.Contains(ip))
-                {
-                    control.IPErrorMessage = "Disable IPAddress";
-                    control.IsIPAddressCorrect = false;
-                }
-            }
             // Only the first four bytes are read, so an IPv4 address gives one byte per box.
             var bytes = ip.GetAddressBytes();
             control.IP1 = bytes[0];
@@ -101,6 +91,16 @@ namespace MES.WPF.Controls
             control.txt2.Text = bytes[1].ToString();
             control.txt3.Text = bytes[2].ToString();
             control.txt4.Text = bytes[3].ToString();
+            if (control.DisableIPAddressList != null)
+            {
+                // The message is set before the flag so that OnIsIPAddressCorrect copies the
+                // blocked-address text into the tooltips.
+                if (control.DisableIPAddressList.Contains(ip))
+                {
+                    control.IPErrorMessage = "Disable IPAddress";
+                    control.IsIPAddressCorrect = false;
+                }
+            }
         }
 
         public static readonly DependencyProperty IP1Property =
@@ -546,7 +546,13 @@ namespace MES.WPF.Controls
                     }
                     // The flag is raised last so that OnIsPortCorrect sees the updated endpoint
                     // state.
-                    IsPortCorrect = true;
+                    if (DisablePortList != null && DisablePortList.Contains(port))
+                    {
+                        PortErrorMessage = "Disable Port";
+                        IsPortCorrect = false;
+                    }
+                    else
+                        IsPortCorrect = true;
                 }
                 else
                 {
