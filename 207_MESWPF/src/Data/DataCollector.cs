@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MES.WPF.Binding;
 using System.Linq;
+using System.Globalization;
 
 namespace MES.WPF.Data
 {
@@ -521,16 +522,16 @@ namespace MES.WPF.Data
             if (DataList.Count > 1)
             {
                 // Builds path markup with the reading index as x and the value as y. Only the
-                // first value has a fixed six-decimal format; the rest use the current culture, so
-                // a comma decimal separator would change the text.
-                string resultStr = "M" + 0 + "," + DataList[0].Value.ToString("F6") + "L";
+                // first value has a fixed six-decimal format; all values use the invariant culture,
+                // so the decimal separator is always a point.
+                string resultStr = "M" + 0 + "," + DataList[0].Value.ToString("F6", CultureInfo.InvariantCulture) + "L";
                 double minData = DataList[0].Value;
                 double maxData = DataList[0].Value;
                 // Max and min here cover the raw list including outliers, for scaling the drawn
                 // line.
                 for (int i = 1; i < DataList.Count; ++i)
                 {                    
-                    resultStr += (i.ToString() + "," + DataList[i].Value.ToString() + " ");
+                    resultStr += (i.ToString() + "," + DataList[i].Value.ToString(CultureInfo.InvariantCulture) + " ");
                     if (DataList[i].Value > maxData) maxData = DataList[i].Value;
                     if (DataList[i].Value < minData) minData = DataList[i].Value;
                 }
