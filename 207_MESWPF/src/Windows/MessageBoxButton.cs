@@ -387,7 +387,7 @@ namespace MES.WPF.Windows
                     {
                         // Results and captions here are set independently. What a button returns
                         // comes from this array, not from its caption.
-                        _YesNoRetry = new MessageBoxButton(new MessageBoxResult[] { MessageBoxResult.Yes, MessageBoxResult.No, MessageBoxResult.Cancel })
+                        _YesNoRetry = new MessageBoxButton(new MessageBoxResult[] { MessageBoxResult.Yes, MessageBoxResult.No, MessageBoxResult.Retry })
                         {
                             Button1Visible = true,
                             Button2Visible = true,
