@@ -522,15 +522,15 @@ namespace Selbera.Comm.Devices
                 return response;
 
 
-            // If the unit string contains a comma, the type name goes just before it; otherwise it
+            // If the unit string contains a comma, the type letter goes just before it; otherwise it
             // is appended. Example: "XX,4" with type T becomes "XXT,4".
             if (unitString.IndexOf(",") > 0)
             {
-                unitString = unitString.Insert(unitString.IndexOf(","), response.Result.ToString());
+                unitString = unitString.Insert(unitString.IndexOf(","), PressureTypeLetter(response.Result));
             }
             else
             {
-                unitString = unitString + response.Result.ToString();
+                unitString = unitString + PressureTypeLetter(response.Result);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<Unit> handler = (String returnValue, Unit parameter, out iErrorCode errorCode) =>
@@ -660,14 +660,13 @@ namespace Selbera.Comm.Devices
 
             if (unitString.IndexOf(",") > 0)
             {
-                // The type enum's name is inserted as text. The echo check compares the
-                // upper-cased letter with parameter.ToString(), so this only succeeds if the enum
-                // names match the letters the device returns.
-                unitString = unitString.Insert( unitString.IndexOf(",") , type.ToString());
+                // The type letter (G or A) is inserted as text. The echo check compares the
+                // upper-cased letter the device returns with the same letter.
+                unitString = unitString.Insert( unitString.IndexOf(",") , PressureTypeLetter(type));
             }
             else
             {
-                unitString =  unitString + type.ToString();
+                unitString =  unitString + PressureTypeLetter(type);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<PressureType> handler = (String returnValue, PressureType parameter, out iErrorCode errorCode) =>
@@ -687,10 +686,9 @@ namespace Selbera.Comm.Devices
                     {
                         returnValue = returnValue.Substring(returnValue.Length - 1);
                     }
-                    // The device letter is upper-cased, but parameter.ToString() is not, so the
-                    // enum names must already be written the way the device letter appears in
-                    // upper case.
-                    if (returnValue.ToUpper().Equals(parameter.ToString()))
+                    // The device letter is upper-cased and compared with the type letter of the
+                    // requested enum value.
+                    if (returnValue.ToUpper().Equals(PressureTypeLetter(parameter)))
                     {
                         errorCode = iErrorCode.Empty;
                         return true;
@@ -1324,9 +1322,8 @@ namespace Selbera.Comm.Devices
                     if (DateTime.TryParse(returnValue, out now))
                     {
                         // The echo is compared by TimeOfDay, so it must parse to exactly the same
-                        // hours, minutes, seconds and milliseconds. A parameter with milliseconds
-                        // therefore never matches.
-                        if (now.TimeOfDay == parameter.TimeOfDay)
+                        // hours, minutes and seconds. Sub-second parts of the parameter are ignored.
+                        if (now.TimeOfDay == new TimeSpan(parameter.Hour, parameter.Minute, parameter.Second))
                         {
                             errorCode = iErrorCode.Empty;
                             return true;
@@ -2219,11 +2216,11 @@ namespace Selbera.Comm.Devices
 
             if (unitString.IndexOf(",") > 0)
             {
-                unitString = unitString.Insert(unitString.IndexOf(","), type.ToString());
+                unitString = unitString.Insert(unitString.IndexOf(","), PressureTypeLetter(type));
             }
             else
             {
-                unitString = unitString + type.ToString();
+                unitString = unitString + PressureTypeLetter(type);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<String> handler = (String returnValue, String parameter, out iErrorCode errorCode) =>
@@ -4889,6 +4886,11 @@ namespace Selbera.Comm.Devices
                 return new iErrorCode(code, FaultIDConverter.FaultDictionary[code]);
             else
                 return new iErrorCode(code, String.Empty);
+        }
+
+        private static String PressureTypeLetter(PressureType type)
+        {
+            return type.ToString().Substring(0, 1).ToUpper();
         }
 
         /// <summary>
