@@ -1193,7 +1193,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetDate(DateTime date)
         {
-            string cmd = "DATE=" + date.Year.ToString() + date.Month.ToString() + date.Day.ToString();
+            string cmd = "DATE=" + date.Year.ToString() + date.Month.ToString("00") + date.Day.ToString("00");
 
             AnalyseReturnValueHandler_Fluke_Check<DateTime> analyzeHandler = delegate(string returnValue, DateTime parameter, out iErrorCode errorCode)
             {
@@ -1291,9 +1291,9 @@ namespace Selbera.Comm.Devices
                     DateTime dt = DateTime.MinValue;
                     if (DateTime.TryParse(returnValue, out dt))
                     {
-                        // The comparison uses TimeOfDay, so milliseconds in the argument must be
-                        // zero, or the exact echo can never match.
-                        if (dt.TimeOfDay == parameter.TimeOfDay)
+                        // The comparison uses TimeOfDay in whole seconds, because the echo carries
+                        // no fraction of a second.
+                        if (dt.TimeOfDay == TimeSpan.FromTicks(parameter.TimeOfDay.Ticks - parameter.TimeOfDay.Ticks % TimeSpan.TicksPerSecond))
                         {
                             errorCode = iErrorCode.Empty;
                             return true;
@@ -4438,9 +4438,9 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetSensorCalibrationInfor(SensorCalibrationInfor sensorCalibrationInfor)
         {
-            // The calibration date is written as year, month and day, concatenated without
-            // padding.
-            string NewStr = sensorCalibrationInfor.CalDate.Year.ToString() + sensorCalibrationInfor.CalDate.Month.ToString() + sensorCalibrationInfor.CalDate.Day.ToString();
+            // The calibration date is written as year, month and day, concatenated with month
+            // and day padded to two digits.
+            string NewStr = sensorCalibrationInfor.CalDate.Year.ToString() + sensorCalibrationInfor.CalDate.Month.ToString("00") + sensorCalibrationInfor.CalDate.Day.ToString("00");
             string cmd = "PCAL:IH=" + sensorCalibrationInfor.Adder.ToString() + "," + sensorCalibrationInfor.Mult.ToString() + "," + NewStr + "," + sensorCalibrationInfor.GaOnly.ToString();
 
             AnalyseReturnValueHandler_Fluke_Check<SensorCalibrationInfor> analyzeHandler = delegate(string returnValue, SensorCalibrationInfor parameter, out iErrorCode errorCode)
@@ -4566,7 +4566,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetBarometerCalibrationInfor(SensorCalibrationInfor sensorCalibrationInfor)
         {
-            string NewStr = sensorCalibrationInfor.CalDate.Year.ToString() + sensorCalibrationInfor.CalDate.Month.ToString() + sensorCalibrationInfor.CalDate.Day.ToString();
+            string NewStr = sensorCalibrationInfor.CalDate.Year.ToString() + sensorCalibrationInfor.CalDate.Month.ToString("00") + sensorCalibrationInfor.CalDate.Day.ToString("00");
             string cmd = "CALAMB=" + sensorCalibrationInfor.Adder.ToString() + "," + sensorCalibrationInfor.Mult.ToString() + "," + NewStr;
 
             AnalyseReturnValueHandler_Fluke_Check<SensorCalibrationInfor> analyzeHandler = delegate(string returnValue, SensorCalibrationInfor parameter, out iErrorCode errorCode)
