@@ -76,9 +76,9 @@ namespace TemperatureSensorConversion.Conversion
                     var above = SensorConversion.TtoE(new Cal2.MetrologyBase.Temperatures.Temperature(T, TemperatureUnit));
                     var below = SensorConversion.TtoE(new Cal2.MetrologyBase.Temperatures.Temperature(RefT, TemperatureUnit));
                     var dc = SensorConversion.DC(new Cal2.MetrologyBase.Temperatures.Temperature(T, TemperatureUnit));
-                    // The junction emf is not checked against the failure markers, so a failed
-                    // junction lookup still feeds into E.
-                    if (above != -99999 && dc != -99999 && !double.IsNaN(above) && !double.IsNaN(dc))
+                    // The junction emf is checked against the failure markers, so a failed
+                    // junction lookup does not feed into E.
+                    if (above != -99999 && below != -99999 && dc != -99999 && !double.IsNaN(above) && !double.IsNaN(below) && !double.IsNaN(dc))
                     {
                         E = above - below;
                         DC = dc;
