@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.IO.Ports;
 using System.Text.RegularExpressions;
@@ -109,6 +110,8 @@ namespace Selbera.Comm.Devices.MensorCPT61X0
                         // yields 101.325 and any text after it is ignored.
                         Regex pattern = new Regex(@"^\S\s*(-?\d*\.?\d+)");
                         Match m = pattern.Match(raw);
+                        if (m.Success == false)
+                            ec = iErrorCode.Fault2001;
 
                         if (m.Success)
                         {
@@ -141,7 +144,7 @@ namespace Selbera.Comm.Devices.MensorCPT61X0
             }
 
             // ec keeps the error from the last attempt only; if the regex did not match, it is
-            // whatever AnalyseResult set on that pass.
+            // Fault2001.
             return new iResponse<Pressure>(protocolinfos,
                 ec, default(Pressure)
                 );
@@ -343,9 +346,9 @@ namespace Selbera.Comm.Devices.MensorCPT61X0
                     else
                     {
                         double upper = double.NaN;
-                        // double.TryParse here uses the current culture, so the decimal separator
-                        // depends on the machine's locale settings.
-                        if (double.TryParse(trips[2].Trim(), out upper))
+                        // double.TryParse here uses the invariant culture, so the decimal separator
+                        // does not depend on the machine's locale settings.
+                        if (double.TryParse(trips[2].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out upper))
                         {
                             return new iResponse<double>(protocolinfos, upper);
                         }
@@ -389,8 +392,8 @@ namespace Selbera.Comm.Devices.MensorCPT61X0
                     {
                         double lower = double.NaN;
                         // Parsed the same way as the upper limit, from the third space-separated
-                        // field, with the current culture.
-                        if (double.TryParse(trips[2].Trim(), out lower))
+                        // field, with the invariant culture.
+                        if (double.TryParse(trips[2].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out lower))
                         {
                             return new iResponse<double>(protocolinfos, lower);
                         }
