@@ -632,6 +632,8 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             IsOpenOrClose = "pack://application:,,,/Image/Open.ico";
             TimerSource = "pack://application:,,,/Image/TimerOn.ico";
             IsRegularSend = false;
+            RegularThreadFlag = false;
+            IsReadOnly = false;
             CommStatus = LanguageHelper.Manager.GetString("CONNECT");
             TimerToolTip = LanguageHelper.Manager.GetString("START_TIMING");
         }
@@ -722,8 +724,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 view.Dispatcher.BeginInvoke((Action)(() => { view.txtSendArea.ScrollToEnd(); }));
                 sc.Command = 1;
                 sc.CommandCount = sc.Command.ToString();
-                // Adding to the ObservableCollection goes through the dispatcher because Send is
-                // also called from the timer thread in RegularSend.
+                // Adding to the ObservableCollection goes through the dispatcher.
                 view.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     SendCommandList.Add(sc);
@@ -1110,16 +1111,23 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 XmlDocument xmlDoc = new XmlDocument();
                 // A null XmlResolver stops external entities and DTDs from being fetched while
                 // loading. Loading replaces the history. Entries come back with IsHex at its
-                // default, and an element missing ReSendedText throws.
+                // default, and a file that cannot be read shows a warning.
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load(ofd.FileName);
-                XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName("Command");
-                SendCommandList.Clear();
-                foreach (XmlNode d in xmlNodeList)
+                try
                 {
-                    SendedCommand scTemp = new SendedCommand(this);
-                    scTemp.ReSendedText = d.Attributes["ReSendedText"].Value;
-                    SendCommandList.Add(scTemp);
+                    xmlDoc.Load(ofd.FileName);
+                    XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName("Command");
+                    SendCommandList.Clear();
+                    foreach (XmlNode d in xmlNodeList)
+                    {
+                        SendedCommand scTemp = new SendedCommand(this);
+                        scTemp.ReSendedText = d.Attributes["ReSendedText"].Value;
+                        SendCommandList.Add(scTemp);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, LanguageHelper.Manager.GetString("WARNING"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 }
 
             }
@@ -1129,18 +1137,20 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
         /// Called after IsHexSend has been toggled, so it converts the pending text to the newly
         /// chosen form. Text to hex turns "AB" into "41 42" using the connection's encoding. Hex to
         /// text trims trailing spaces and decodes the bytes. Both branches read
-        /// ClientInstance.Settings, so a connection must be open.
+        /// ClientInstance.Settings, so without a connection the text is left as it is.
         /// </summary>
         public void SendHexOrNot()
         {
             if (IsHexSend)
             {
                 HexSendBackGround = "#FF52AAC1";
-                if (SendingText == null)
+                if (SendingText == null || ClientInstance == null)
                     return;
                 // CR and LF are dropped before conversion, so a multi-line entry becomes one byte
-                // string. An empty SendingText gives a zero-length array, and then bb[0] throws.
+                // string. An empty result leaves the text as it is.
                 byte[] bb = ClientInstance.Settings.Encoding.GetBytes(SendingText.Replace("\n", string.Empty).Replace("\r", string.Empty));
+                if (bb.Length == 0)
+                    return;
                 this.SendingText = null;
                 this.SendingText = string.Format(bb[0].ToString("X2"));
                 for (int i = 1; i < bb.Length; i++)
@@ -1151,7 +1161,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             if (!IsHexSend)
             {
                 HexSendBackGround = "#FFC2D1D1";
-                if (SendingText == null)
+                if (SendingText == null || ClientInstance == null)
                     return;
                 // Trailing spaces are removed first, because Split(' ') would otherwise make empty
                 // tokens that turn into 0x00 bytes.
@@ -1212,19 +1222,24 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
         }
         /// <summary>
         /// Re-sends SendingText every TimeInterval milliseconds, or every 100 ms if TimeInterval is
-        /// not an integer. It stops quietly once the connection is gone. Send here runs off the UI
-        /// thread.
+        /// not an integer. It stops quietly once the connection is gone. Send here is run on the
+        /// UI thread through the view's dispatcher.
         /// </summary>
         private void RegularSend()
         {
-            while (RegularThreadFlag)
+            Thread current = Thread.CurrentThread;
+            while (RegularThreadFlag && RegularSendCommandThread == current)
             {
                 int num = 0;
                 if (int.TryParse(TimeInterval, out num))
                     Thread.Sleep(num);
                 else Thread.Sleep(100);
                 if (ClientInstance == null || !ClientInstance.IsOpen) return;
-                Send();
+                view.Dispatcher.Invoke((Action)(() =>
+                {
+                    if (RegularThreadFlag && RegularSendCommandThread == current)
+                        Send();
+                }));
             }
         }
         private void ShowHexOrNot()
