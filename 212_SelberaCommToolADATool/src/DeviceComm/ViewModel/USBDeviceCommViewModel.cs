@@ -77,11 +77,11 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                         }
 
 
-                        // Matches on the raw text as typed, so hex "1fc9" does not enable the area
-                        // here, while OperateRecData upper-cases VID before comparing.
+                        // VID is upper-cased before matching, as OperateRecData does, so hex "1fc9"
+                        // also enables the area here.
                         if (((USBProfileViewModel)Profile).IsHex == true)
                         {
-                            if (((USBProfileViewModel)Profile).VID == "1FC9" && ((USBProfileViewModel)Profile).PID == "9003")
+                            if (((USBProfileViewModel)Profile).VID.ToUpper() == "1FC9" && ((USBProfileViewModel)Profile).PID == "9003")
                             {
                                 AreaThickNess = "2";
                                 AreaWidth = "120";
