@@ -313,24 +313,33 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
         /// <summary>
         /// Polls the socket every 10 ms rather than blocking in Receive. The buffer is sized from
         /// Available, and data is read only when Available is above zero, so an empty read never
-        /// happens. The loop has no exit.
+        /// happens. The loop ends when the peer disconnects, and the client socket is then closed.
         /// </summary>
         private void OnReceivingTCP(object obj)
         {
             SingleClientViewModel ClientInstance = obj as SingleClientViewModel;
             
-            while (true)
+            try
             {
-                byte[] buffer = new byte[ClientInstance.skt.Available];
-                if (ClientInstance.skt.Available > 0)
+                while (true)
                 {
-                    int len = ClientInstance.skt.Receive(buffer);
-                    // Bytes are decoded as ASCII, so any byte above 0x7F shows as '?'. A
-                    // multi-byte message split across two polls is appended as two pieces.
-                    ClientInstance.RecText = ClientInstance.RecText + Encoding.ASCII.GetString(buffer, 0, len);
+                    if (ClientInstance.skt.Poll(0, SelectMode.SelectRead) && ClientInstance.skt.Available == 0)
+                        break;
+                    byte[] buffer = new byte[ClientInstance.skt.Available];
+                    if (ClientInstance.skt.Available > 0)
+                    {
+                        int len = ClientInstance.skt.Receive(buffer);
+                        // Bytes are decoded as ASCII, so any byte above 0x7F shows as '?'. A
+                        // multi-byte message split across two polls is appended as two pieces.
+                        ClientInstance.RecText = ClientInstance.RecText + Encoding.ASCII.GetString(buffer, 0, len);
+                    }
+                    Thread.Sleep(10);
                 }
-                Thread.Sleep(10);
             }
+            catch (SocketException)
+            {
+            }
+            ClientInstance.skt.Close();
         }
 
         public bool StartUDP()
@@ -375,10 +384,24 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 // placeholder with the sender's endpoint.
                 IPEndPoint senderRemote = new IPEndPoint(IPAddress.Any, 0);
                 EndPoint Remote = (EndPoint)(senderRemote);
-                int recLen = UDPserver.ReceiveFrom(buff, ref Remote);
+                int recLen;
+                try
+                {
+                    recLen = sk.ReceiveFrom(buff, ref Remote);
+                }
+                catch (SocketException e)
+                {
+                    if (e.SocketErrorCode == SocketError.MessageSize || e.SocketErrorCode == SocketError.ConnectionReset)
+                        continue;
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
                 // When no clients exist yet, this branch creates the first one, and it does the
                 // same as the new-client path below.
-                if (ClientIndexList == null || ClientIndexList.Count == 0)
+                if (ClientInstanceList == null || ClientInstanceList.Count == 0)
                 {
                     ClientInstanceIndex cii = new ClientInstanceIndex();
                     cii.ClientID = Remote.ToString();
@@ -397,11 +420,11 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 }
                 else
                 {
-                    foreach (ClientInstanceIndex cii in ClientIndexList)
+                    for (int i = 0; i < ClientInstanceList.Count; i++)
                     {
-                        if (cii.ClientID.Equals(Remote.ToString()))
+                        if (ClientInstanceList[i].Remote != null && ClientInstanceList[i].Remote.ToString().Equals(Remote.ToString()))
                         {
-                            ClientInstanceList[ClientIndexList.IndexOf(cii)].RecText = ClientInstanceList[ClientIndexList.IndexOf(cii)].RecText + Encoding.ASCII.GetString(buff, 0, recLen);
+                            ClientInstanceList[i].RecText = ClientInstanceList[i].RecText + Encoding.ASCII.GetString(buff, 0, recLen);
                             isReceivedFromNewClient = false;
                         }
                     }
