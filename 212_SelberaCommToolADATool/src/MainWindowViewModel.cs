@@ -69,8 +69,8 @@ namespace Selbera.CommTool.ADATool
         /// <summary>
         /// Maps an index to a tab ContentId. Key 0 is the help tab, key 101 is the socket server
         /// tab, and connection tabs take keys from 1 upwards. The key of a restored tab is read
-        /// back from the last character of its ContentId, so the key and that trailing digit have
-        /// to agree.
+        /// back from the number after the last '_' of its ContentId, so the key and that trailing
+        /// number have to agree.
         /// </summary>
         private SortedList<int, string> _ContentIDs = new SortedList<int, string>();
 
@@ -334,9 +334,9 @@ namespace Selbera.CommTool.ADATool
             anchor.Content = wsv;
             // This fixed ContentId is how the other methods recognise the socket server tab and
             // leave it out of connection handling. Key 101 is outside the small numbers used for
-            // connection tabs. A second server tab throws on Add because the key is already taken.
+            // connection tabs. A second server tab reuses the same key.
             anchor.ContentId = "192.168.81.16";
-            ContentIDs.Add(101, anchor.ContentId);
+            ContentIDs[101] = anchor.ContentId;
             anchor.AddToLayout(view.dockingManager, AnchorableShowStrategy.Right);
             anchor.IsSelected = true;
         }
@@ -508,10 +508,9 @@ namespace Selbera.CommTool.ADATool
                                }
                                else
                                {
-                                   // The key is the single last character of the ContentId. A tab
-                                   // ending in "_12" would therefore be registered as key 2, and
-                                   // Add throws if that key already exists.
-                                   ContentIDs.Add(int.Parse(u.ContentId.Substring(u.ContentId.Length - 1)), u.ContentId);
+                                   // The key is the number after the last '_' of the ContentId,
+                                   // and the socket server tab keeps key 101.
+                                   ContentIDs[u.ContentId == "192.168.81.16" ? 101 : int.Parse(u.ContentId.Substring(u.ContentId.LastIndexOf('_') + 1))] = u.ContentId;
                                }
                                //save connection info to ContentIds list
 
@@ -590,10 +589,10 @@ namespace Selbera.CommTool.ADATool
                     sendProfileXml.SetAttribute("IsHexSend", dcv.dcbvm.IsHexSend.ToString());
                     sendProfileXml.SetAttribute("IsHexShow", dcv.dcbvm.IsHexShow.ToString());
                     sendProfileXml.SetAttribute("TimeInterval", dcv.dcbvm.TimeInterval);
-                    if (!dcv.dcbvm.SelectedRecInterval.Equals("") && dcv.dcbvm.SelectedRecInterval != string.Empty && dcv.dcbvm.SelectedRecInterval != null)
+                    if (dcv.dcbvm.SelectedRecInterval != null && !dcv.dcbvm.SelectedRecInterval.Equals("") && dcv.dcbvm.SelectedRecInterval != string.Empty)
                         sendProfileXml.SetAttribute("SelectedRecInterval", dcv.dcbvm.RecIntervalList.IndexOf(dcv.dcbvm.SelectedRecInterval).ToString());
                     sendProfileXml.SetAttribute("SelectedTerminator", dcv.dcbvm.SelectedTerminator);
-                    if (!dcv.dcbvm.SelectedTimeShow.Equals("") && dcv.dcbvm.SelectedTimeShow != string.Empty && dcv.dcbvm.SelectedTimeShow != null)
+                    if (dcv.dcbvm.SelectedTimeShow != null && !dcv.dcbvm.SelectedTimeShow.Equals("") && dcv.dcbvm.SelectedTimeShow != string.Empty)
                         sendProfileXml.SetAttribute("SelectedTimeShow", dcv.dcbvm.TimeShowList.IndexOf(dcv.dcbvm.SelectedTimeShow).ToString());
 
                     switch (dcv.dcbvm.Profile.Identify)
@@ -613,7 +612,7 @@ namespace Selbera.CommTool.ADATool
                             WebProfileViewModel wv = dcv.dcbvm.Profile as WebProfileViewModel;
                             profileXml.SetAttribute("IP", wv.IP);
                             profileXml.SetAttribute("Port", wv.Port);
-                            if (!wv.SelectedProtocol.Equals("") && wv.SelectedProtocol != string.Empty && wv.SelectedProtocol != null)
+                            if (wv.SelectedProtocol != null && !wv.SelectedProtocol.Equals("") && wv.SelectedProtocol != string.Empty)
                                 profileXml.SetAttribute("SelectedProtocol", wv.ProtocolList.IndexOf(wv.SelectedProtocol).ToString());
                             break;
                         case DeviceCommTypes.USB:
@@ -659,15 +658,16 @@ namespace Selbera.CommTool.ADATool
                         // The restored view needs its anchorable back reference, just as CreateNew
                         // sets it for new tabs.
                         dcv.anchor = l;
+                        l.Hiding += CloseComAnchorable;
                         string sendStr = "/LayoutRoot/DeviceComms/" + l.ContentId + "/" + l.ContentId + "_SendProfile";
                         XmlNode sendNodelist = xmldoc.SelectSingleNode(sendStr);
                         dcv.dcbvm.IsHexSend = bool.Parse(sendNodelist.Attributes["IsHexSend"].Value);
                         dcv.dcbvm.IsHexShow = bool.Parse(sendNodelist.Attributes["IsHexShow"].Value);
                         dcv.dcbvm.TimeInterval = sendNodelist.Attributes["TimeInterval"].Value;
-                        if (sendNodelist.Attributes["SelectedRecInterval"].Value != "")
+                        if (sendNodelist.Attributes["SelectedRecInterval"] != null && sendNodelist.Attributes["SelectedRecInterval"].Value != "")
                             dcv.dcbvm.SelectedRecInterval = dcv.dcbvm.RecIntervalList[int.Parse(sendNodelist.Attributes["SelectedRecInterval"].Value)];
                         dcv.dcbvm.SelectedTerminator = sendNodelist.Attributes["SelectedTerminator"].Value;
-                        if (sendNodelist.Attributes["SelectedTimeShow"].Value != "")
+                        if (sendNodelist.Attributes["SelectedTimeShow"] != null && sendNodelist.Attributes["SelectedTimeShow"].Value != "")
                             dcv.dcbvm.SelectedTimeShow = dcv.dcbvm.TimeShowList[int.Parse(sendNodelist.Attributes["SelectedTimeShow"].Value)];
 
                         switch (dcv.dcbvm.Profile.Identify)
@@ -691,7 +691,7 @@ namespace Selbera.CommTool.ADATool
                                 XmlNode profileNodelist1 = xmldoc.SelectSingleNode(profileStr1);
                                 wv.IP = profileNodelist1.Attributes["IP"].Value;
                                 wv.Port = profileNodelist1.Attributes["Port"].Value;
-                                if (profileNodelist1.Attributes["SelectedProtocol"].Value != "")
+                                if (profileNodelist1.Attributes["SelectedProtocol"] != null && profileNodelist1.Attributes["SelectedProtocol"].Value != "")
                                     wv.SelectedProtocol = wv.ProtocolList[int.Parse(profileNodelist1.Attributes["SelectedProtocol"].Value)];
                                 break;
                             case DeviceCommTypes.USB:
@@ -768,6 +768,8 @@ namespace Selbera.CommTool.ADATool
             {
                 RecoverLayout(sfd.FileName);
                 //set connection enable
+                view.Dispatcher.BeginInvoke((System.Threading.ThreadStart)delegate
+                {
                 var panel = view.dockingManager.Layout.Descendents().OfType<LayoutAnchorable>().ToList();
                 foreach (var u in panel)
                 {
@@ -779,6 +781,7 @@ namespace Selbera.CommTool.ADATool
                         this.ClearSessionPath = "pack://application:,,,/Image/ClearEnable.ico";
                     }
                 }
+                }, null);
 
             }
         }
@@ -867,6 +870,8 @@ namespace Selbera.CommTool.ADATool
             {
                 RecoverLayout(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Common ComTool Profiles/Layout.xml");
                 //set connection enable
+                view.Dispatcher.BeginInvoke((System.Threading.ThreadStart)delegate
+                {
                 var panel = view.dockingManager.Layout.Descendents().OfType<LayoutAnchorable>().ToList();
                 foreach (var u in panel)
                 {
@@ -878,6 +883,7 @@ namespace Selbera.CommTool.ADATool
                         this.ClearSessionPath = "pack://application:,,,/Image/ClearEnable.ico";
                     }
                 }
+                }, null);
             }
         }
         //close and clear all connection
