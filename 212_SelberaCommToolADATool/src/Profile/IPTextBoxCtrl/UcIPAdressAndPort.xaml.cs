@@ -199,30 +199,27 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
         }
         #endregion
 
+        private void UpdateIPProperty(TextBox tb)
+        {
+            if (tb.Name == "txtIP1")
+                IP1 = tb.Text;
+            else if (tb.Name == "txtIP2")
+                IP2 = tb.Text;
+            else if (tb.Name == "txtIP3")
+                IP3 = tb.Text;
+            else if (tb.Name == "txtIP4")
+                IP4 = tb.Text;
+        }
+
         private void IPTextChanged(object sender, TextChangedEventArgs e)
         {
             TextBox tb = sender as TextBox;
             // Skipping empty text also stops the Text = string.Empty assignments below from
             // feeding back into this handler.
             if (tb.Text.Length == 0)
+            {
+                UpdateIPProperty(tb);
                 return;
-            // The bound property takes the raw text before it is checked. A rejected value such as
-            // "300" is cleared in the box but stays in IP1 to IP4.
-            if (tb.Name == "txtIP1")
-            {
-                IP1 = tb.Text;
-            }
-            else if (tb.Name == "txtIP2")
-            {
-                IP2 = tb.Text;
-            }
-            else if (tb.Name == "txtIP3")
-            {
-                IP3 = tb.Text;
-            }
-            else if (tb.Name == "txtIP4")
-            {
-                IP4 = tb.Text;
             }
             //判断是否为合法的数字
             string inputStr = RemoveFirstZero(tb);
@@ -243,6 +240,9 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
                 tb.Text = string.Empty;
             }
 
+            // The bound property takes the text once it has been checked.
+            UpdateIPProperty(tb);
+
             // Moves on automatically after three digits, or after two digits above 25, since no
             // third digit could then stay within 255 (e.g. "26" then anything is at least 260).
             SetNextFocus(tb, false);
@@ -253,8 +253,10 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
         {
             TextBox tb = sender as TextBox;
             if (tb.Text.Length == 0)
+            {
+                Port = string.Empty;
                 return;
-            Port = tb.Text;
+            }
             //判断是否为合法的数字
             string inputStr = RemoveFirstZero(tb);
             if (CheckIntegerNumber(inputStr, 5) == true)
@@ -273,6 +275,7 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
             {
                 tb.Text = string.Empty;
             }
+            Port = tb.Text;
         }
 
         #region IP Cmd Operation
@@ -309,7 +312,7 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
                 }
             }
 
-            // Backspace is always handled here. It removes the first character, not the one before
+            // Backspace is always handled here. It removes the selection, or else the character before
             // the caret, and clears the box when everything is selected. On an empty box it steps
             // back to the previous octet, except in the first box.
             if (e.Key == Key.Back)
@@ -328,8 +331,17 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
                     }
                     else
                     {
-                        tb.Text = tb.Text.Substring(1, tb.Text.Length - 1);
-                        tb.Select(tb.Text.Length, 0);
+                        int start = tb.SelectionStart;
+                        if (tb.SelectionLength > 0)
+                        {
+                            tb.Text = tb.Text.Remove(start, tb.SelectionLength);
+                            tb.Select(Math.Min(start, tb.Text.Length), 0);
+                        }
+                        else if (start > 0)
+                        {
+                            tb.Text = tb.Text.Remove(start - 1, 1);
+                            tb.Select(Math.Min(start - 1, tb.Text.Length), 0);
+                        }
                     }
                 }
 
@@ -388,8 +400,17 @@ namespace Selbera.CommTool.ADATool.Profile.IPTextBoxCtrl
                     }
                     else
                     {
-                        tb.Text = tb.Text.Substring(1, tb.Text.Length - 1);
-                        tb.Select(tb.Text.Length, 0);
+                        int start = tb.SelectionStart;
+                        if (tb.SelectionLength > 0)
+                        {
+                            tb.Text = tb.Text.Remove(start, tb.SelectionLength);
+                            tb.Select(Math.Min(start, tb.Text.Length), 0);
+                        }
+                        else if (start > 0)
+                        {
+                            tb.Text = tb.Text.Remove(start - 1, 1);
+                            tb.Select(Math.Min(start - 1, tb.Text.Length), 0);
+                        }
                     }
                 }
 
