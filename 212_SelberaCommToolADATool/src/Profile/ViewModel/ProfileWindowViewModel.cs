@@ -230,6 +230,10 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
                 }
             }
 
+            // With no link type chosen there is no profile to open or save, so the window stays open.
+            if (Profile == null)
+                return;
+
             ///only ok do close the config window
 
             ViewClose(true);
@@ -377,7 +381,7 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
                 xn1.Attributes["Is218"].Value = Is218.ToString();
 
 
-                // Throws if Profile is null, which happens when no link type flag is set.
+                // OK returns before saving when Profile is null, so it is set here.
                 switch (Profile.Identify)
                 {
                     case DeviceCommTypes.Serial:
