@@ -406,15 +406,15 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
             while (RegularThreadFlag)
             {
                 int Interval = 0;
-                // TimeInterval is in milliseconds; a value that is not a number falls back to 100,
-                // so "abc" sends every 100 ms.
-                if (int.TryParse(TimeInterval, out Interval))
+                // TimeInterval is in milliseconds; a value that is not a number, or is negative,
+                // falls back to 100, so "abc" sends every 100 ms.
+                if (int.TryParse(TimeInterval, out Interval) && Interval >= 0)
                     Thread.Sleep(Interval);
                 else
                     Thread.Sleep(100);
 
                 //平凡抛出空引用异常, 表示会出现空引用对象
-                if (view.dcbvm.ClientInstance == null || !view.dcbvm.ClientInstance.IsOpen)
+                if (RegularSendCommandThread != Thread.CurrentThread || view.dcbvm.ClientInstance == null || !view.dcbvm.ClientInstance.IsOpen)
                     return;
                 view.dcbvm.Send();
             }
