@@ -86,7 +86,7 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
         /// instances.
         /// </summary>
         private static ObservableCollection<int> _BaudRateList = new ObservableCollection<int> 
-{ 4800, 9600, 14400, 19200, 38400, 56000, 576000, 115200, 128000, 256000 };
+{ 4800, 9600, 14400, 19200, 38400, 56000, 57600, 115200, 128000, 256000 };
         public static ObservableCollection<int> BaudRateList
         {
             get { return _BaudRateList; }
