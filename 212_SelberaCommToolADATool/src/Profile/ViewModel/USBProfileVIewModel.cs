@@ -236,12 +236,12 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
 
             List<DeviceProperties> list = new List<DeviceProperties>();
             int vid, pid;
-            // IsDecimal decides how the text is read. Hex text that does not parse leaves the ID
-            // at zero and still searches; decimal text that does not parse throws.
+            // IsDecimal decides how the text is read. Text that does not parse, in either format,
+            // leaves the ID at zero and still searches.
             if (IsDecimal)
             {
-                vid = int.Parse(VID);
-                pid = int.Parse(PID);
+                int.TryParse(VID, out vid);
+                int.TryParse(PID, out pid);
             }
             else
             {
@@ -344,6 +344,7 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
                     PID = Convert.ToInt32(SelectedDevice.Split('&')[1].Split(' ')[0].Substring(4), 16).ToString();
                 }
 
+                Location = SelectedDevice.Split('&')[1].Split(' ')[1];
             }
         }
         #endregion
