@@ -4,7 +4,7 @@ using System.Windows.Input;
 namespace Selbera.CommTool.ADATool.TipWindow
 {
     /// <summary>
-    /// Backs the load-layout prompt; both commands only close the window and set no DialogResult.
+    /// Backs the load-layout prompt; each command sets DialogResult, which closes the window.
     /// </summary>
     public class LoadLayoutTipViewModel
     {
@@ -21,11 +21,11 @@ namespace Selbera.CommTool.ADATool.TipWindow
         private void LoadLayout()
         {
             // Needs lltv set by the view first, otherwise this throws.
-            lltv.Close();
+            lltv.DialogResult = true;
         }
         private void NoLoadLayout()
         {
-            lltv.Close();
+            lltv.DialogResult = false;
         }
     }
 
