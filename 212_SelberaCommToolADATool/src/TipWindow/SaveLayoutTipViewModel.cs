@@ -28,9 +28,9 @@ namespace Selbera.CommTool.ADATool.TipWindow
         }
         private void NoSaveLayout()
         {
-            // Passes true just as SaveLayout does, so the caller sees the same DialogResult for
-            // either button.
-            ViewClose(true);
+            // Passes false, unlike SaveLayout, so the caller sees a different DialogResult for
+            // each button.
+            ViewClose(false);
         }
     }
 }
