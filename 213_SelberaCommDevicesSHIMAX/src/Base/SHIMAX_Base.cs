@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
@@ -270,7 +271,11 @@ namespace Selbera.Comm.Devices.SHIMAX.Base
             {
                 int i = 0;
                 //取接收过来的校验码
-                byte jybRecievedNum = Convert.ToByte(dataStrTemp.Substring(endIndex + 1, 2), 16);
+                byte jybRecievedNum;
+                if (!byte.TryParse(dataStrTemp.Substring(endIndex + 1, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out jybRecievedNum))
+                {
+                    return false;
+                }
                 //计算校验码（异或）
                 for (int j = 1; j <= endIndex; j++)
                 {
