@@ -484,7 +484,8 @@ namespace Selbera.Comm.Devices.SHIMAX
             }
 
             //将传入的温度架构的温度值保留配置的小数点位数并转换为控制器单位的温度值数值型
-            var value = Math.Round(targetT.ToUnit(TemperatureUnit.C).Value, this.decimals);
+            Unit targetUnit = _unit.IsEmpty() ? (Unit)TemperatureUnit.C : _unit;
+            var value = Math.Round(targetT.ToUnit(targetUnit).Value, this.decimals);
             byte[] cmd = this.GetCommandStr(false, 0x0300, this.GetDataBytes(false, 1, Convert.ToInt16(value)));
             return this.OnExecuteCheckError(cmd);
         }
