@@ -339,7 +339,9 @@ namespace Selbera.Comm.Devices.SHIMAX
             byte[] cmd;
 
             //将传入的温度架构的温度值保留配置的小数点位数并转换为控制器单位的温度值数值型
-            var value = (targetT.ToUnit(TemperatureUnit.C).Value) * Math.Pow(10, this.Decimals);
+            // An unknown controller unit falls back to Celsius, since converting to it gives no number.
+            Unit unit = this.CurrentUnit;
+            var value = (targetT.ToUnit(unit.IsEmpty() ? (Unit)TemperatureUnit.C : unit).Value) * Math.Pow(10, this.Decimals);
             cmd = this.GetCommandStr(false, 0x0300, this.GetDataBytes(false, 1, Convert.ToInt16(value)));
             return this.OnExecuteCheckError(cmd);
         }
@@ -378,7 +380,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 if (returnValue.Length == 0)
                     return false;
                 double value = BitConverter.ToInt16(returnValue, 0) / Math.Pow(10, this.Decimals);
-                result = new Temperature(value, TemperatureUnit.C);
+                result = new Temperature(value, this.CurrentUnit);
                 return true;
             };
             var tempResult = this.OnExecute(handler, cmd);
@@ -486,7 +488,10 @@ namespace Selbera.Comm.Devices.SHIMAX
             else
                 return new iResponse();
             byte[] cmd = this.GetCommandStr(false, 0x0704, this.GetDataBytes(false, 1, (short)word));
-            return this.OnExecuteCheckError(cmd);
+            var r = this.OnExecuteCheckError(cmd);
+            if (r.IsCorrect)
+                _CurrentUnit = unit;
+            return r;
         }
 
         /// <summary>
