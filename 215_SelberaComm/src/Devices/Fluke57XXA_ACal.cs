@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Threading;
 using System.Net;
 using System.IO.Ports;
@@ -293,12 +294,12 @@ namespace Selbera.Comm.Devices
                     }
 
                     double returnRValue;
-                    // The readback passes if the unit is OHM and the relative shortfall is under
+                    // The readback passes if the unit is OHM and the relative deviation is under
                     // 5%. For example, with 100 Ω requested, 96 passes (0.04) and 94 fails (0.06).
-                    // A readback higher than requested gives a negative ratio and always passes. A
-                    // requested value of 0 or below skips the tolerance check.
+                    // The deviation is taken in either direction, so a readback more than 5% higher
+                    // also fails. A requested value of 0 or below skips the tolerance check.
                     if (values[1] == "OHM" && iAnalyzer.ICStringToDouble(values[0], out returnRValue) &&
-                            (otherParameter.Value <= 0 || ((otherParameter.ToUnit(ResistanceUnit.Ohm).Value - returnRValue) / otherParameter.ToUnit(ResistanceUnit.Ohm).Value) < 0.05)
+                            (otherParameter.Value <= 0 || Math.Abs((otherParameter.ToUnit(ResistanceUnit.Ohm).Value - returnRValue) / otherParameter.ToUnit(ResistanceUnit.Ohm).Value) < 0.05)
                         )
                     {
                         return true;
@@ -313,7 +314,7 @@ namespace Selbera.Comm.Devices
             List<iResult> results = new List<iResult>();
 
             iResponse response = OnExecute<Resistance>(callback,
-                string.Format("OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
+                string.Format(CultureInfo.InvariantCulture, "OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
             results.AddRange(response.Content);
 
             if (!response.IsCorrect)
@@ -356,7 +357,7 @@ namespace Selbera.Comm.Devices
             List<iResult> results = new List<iResult>();
 
             iResponse response = OnExecute<Tuple<Voltage, Frequency>>(parser,
-                string.Format("OUT {0}V,{1}HZ;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, frequency.ToUnit(FrequencyUnit.Hz).Value),
+                string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}HZ;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, frequency.ToUnit(FrequencyUnit.Hz).Value),
                 new Tuple<Voltage, Frequency>(voltage, frequency)); //'这里必须带OUT?，因为ISR?里无法查询电压与频率
             results.AddRange(response.Content);
 
@@ -396,7 +397,7 @@ namespace Selbera.Comm.Devices
             List<iResult> results = new List<iResult>();
 
             iResponse response = OnExecute<Tuple<Current, Frequency>>(parser,
-                string.Format("OUT {0}A,{1}HZ;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, frequency.ToUnit(FrequencyUnit.Hz).Value),
+                string.Format(CultureInfo.InvariantCulture, "OUT {0}A,{1}HZ;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, frequency.ToUnit(FrequencyUnit.Hz).Value),
                     new Tuple<Current, Frequency>(current, frequency)); //'这里必须带OUT?，因为ISR?里无法查询电流与频率
             results.AddRange(response.Content);
 
