@@ -573,6 +573,7 @@ namespace AccuracyToTolerence
         public bool IsValid()
         {
             bool IsValid = true;
+            double parsed;
             if (!IsValialRange())
             {
                 IsValid = false;
@@ -585,7 +586,7 @@ namespace AccuracyToTolerence
             }
             else if (CurrentAccuracyTypeName == AccuracyType.FullSpan.Name)
             {
-                if (String.IsNullOrEmpty(_CurrentFullSpanGradeStr))
+                if (String.IsNullOrEmpty(_CurrentFullSpanGradeStr) || !double.TryParse(_CurrentFullSpanGradeStr, out parsed))
                     IsValid = false;
             }
             else if (CurrentAccuracyTypeName == AccuracyType.ASMEGrade.Name)
@@ -595,7 +596,8 @@ namespace AccuracyToTolerence
             }
             else if (CurrentAccuracyTypeName == AccuracyType.Custom.Name)
             {
-                if (String.IsNullOrEmpty(_CurrentAccuracyCustomFSGradeStr) || String.IsNullOrEmpty(_CurrentAccuracyCustomRDGradeStr) || String.IsNullOrEmpty(_SetPointStr))
+                if (String.IsNullOrEmpty(_CurrentAccuracyCustomFSGradeStr) || String.IsNullOrEmpty(_CurrentAccuracyCustomRDGradeStr) || String.IsNullOrEmpty(_SetPointStr)
+                    || !double.TryParse(_CurrentAccuracyCustomFSGradeStr, out parsed) || !double.TryParse(_CurrentAccuracyCustomRDGradeStr, out parsed) || !double.TryParse(_SetPointStr, out parsed))
                     IsValid = false;
             }
             else
@@ -614,8 +616,11 @@ namespace AccuracyToTolerence
             {
 
 
-                Low = Convert.ToDouble(_RangeLowStr);
-                Up = Convert.ToDouble(_RangeUpStr);
+                double lowParsed, upParsed;
+                if (!double.TryParse(_RangeLowStr, out lowParsed) || !double.TryParse(_RangeUpStr, out upParsed))
+                    return false;
+                Low = lowParsed;
+                Up = upParsed;
 
                 if (!(double.IsNaN(Up.Value) || double.IsNaN(Low.Value)))
                 {
@@ -931,7 +936,7 @@ namespace AccuracyToTolerence
                     }
                     else
                     {
-                        if (textboxOldvalue != "")
+                        if (textboxOldvalue != "" && double.TryParse(textboxOldvalue, out result))
                         {
                             functionStr = Convert.ToDouble(textboxOldvalue);
                             //当输入框的值为小数的时候
