@@ -719,10 +719,9 @@ namespace Selbera.Comm.Devices
           ok = true;
       }
 
-      // If the mode reads correctly but is not Vent, resMode.ErrorCode may carry no fault, so this
-      // failure can be reported without a specific code.
+      // If the mode reads correctly but is not Vent, the failure is reported as Fault3002.
       if (!ok)
-        ErrorCode = resMode.ErrorCode;
+        ErrorCode = resMode.IsCorrect ? iErrorCode.Fault3002 : resMode.ErrorCode;
 
       if (ok)
         return new iResponse(resList);
@@ -1051,7 +1050,7 @@ namespace Selbera.Comm.Devices
       while (true)
       {
         var res = HadNoneErrorMessage();
-        if (!res.Result)
+        if (res.Result)
           break;
         r++;
         if (r > 10)
@@ -1194,9 +1193,8 @@ namespace Selbera.Comm.Devices
 
       Thread.Sleep(20);
 
-      // p.Value is formatted with the current culture, so a culture that uses a decimal comma
-      // produces a comma in the command.
-      iResult res = this.ExetuteNonQuery("SOURCE:PRESsure:LEVel " + p.Value);
+      // p.Value is formatted with the invariant culture, so the command always uses a decimal dot.
+      iResult res = this.ExetuteNonQuery("SOURCE:PRESsure:LEVel " + p.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
       resList.Add(res);
 
       int reTry2 = 0; //位置重试2...
