@@ -191,7 +191,8 @@ namespace Cal2.Device.ScanivalveScanner
         {
             // Disposes the underlying transport without closing the device first; call Close
             // beforehand if the second output must be turned off.
-            this._DeviceCommInstance.CommInstance.Dispose();
+            if (this._DeviceCommInstance != null)
+                this._DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
