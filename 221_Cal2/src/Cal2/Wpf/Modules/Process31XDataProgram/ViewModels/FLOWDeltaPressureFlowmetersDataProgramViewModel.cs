@@ -839,9 +839,9 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             FLOWDeltaPressureFlowmetersGaugeInfo uutInfo = CalRecord.UUTInfo as FLOWDeltaPressureFlowmetersGaugeInfo;
-            // The configuration profile is rebuilt on every call, even when initialAllInfo is
-            // false.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(uutInfo);
+            // The configuration profile is rebuilt only when initialAllInfo is true.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(uutInfo);
             if (data != null)
             {
                 //将输入的记录为null，则重新生成记录时会丢失原来的类型强制类型（修理前，检定,修理后）
