@@ -1005,7 +1005,8 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             FLOWTachometersVortexMetersGaugeInfo Info = this.CalRecord.UUTInfo as FLOWTachometersVortexMetersGaugeInfo;
-            this.CalRecord.TestConfiguration.Profile = InitializeProfile(Info);
+            if (initialAllInfo)
+                this.CalRecord.TestConfiguration.Profile = InitializeProfile(Info);
             if (data != null)
             {
                 TestDataType dataType = data.DataType;
