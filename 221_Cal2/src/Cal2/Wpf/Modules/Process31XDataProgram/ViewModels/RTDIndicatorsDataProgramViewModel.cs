@@ -826,9 +826,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         {
             RTDIndicatorGaugeInfo pInfo = CalRecord.UUTInfo as RTDIndicatorGaugeInfo;
 
-            // The configuration profile is rebuilt from the device range on every call, which
-            // resets cycles to 1 and set points to 5.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
+            // The configuration profile is rebuilt from the device range only on a full rebuild,
+            // which resets cycles to 1 and set points to 5.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
             if (data != null)
             {
                 TestDataType oldType = data.DataType;
