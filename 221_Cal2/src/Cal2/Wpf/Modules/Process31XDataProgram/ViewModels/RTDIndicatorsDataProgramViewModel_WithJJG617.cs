@@ -1289,7 +1289,17 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(itemList));
             }
             else
+            {
                 itemList = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
+                if (itemList.Count == 0)
+                {
+                    // Items for a condition not yet stored are copied from the configuration and
+                    // kept in the record alongside the items already stored.
+                    itemList = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition))));
+                    foreach (var item in itemList)
+                        CalRecord.CalibrationInfo.CalibrationItemConfig.Add(item);
+                }
+            }
 
             Process_RTD_Indicator_TestData data = testdata as Process_RTD_Indicator_TestData;
             if (data != null)
