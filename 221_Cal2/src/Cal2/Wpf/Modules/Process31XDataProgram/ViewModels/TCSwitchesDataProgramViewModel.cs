@@ -1009,9 +1009,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             TCSwitchesGaugeInfo uutInfo = base.CalRecord.UUTInfo as TCSwitchesGaugeInfo;
-            // The profile is rebuilt from the current range on every call, even when only values
-            // are reset. This also resets cycles and set points.
-            base.CalRecord.TestConfiguration.Profile = InitializeProfile(uutInfo);
+            // The profile is rebuilt from the current range only on a full rebuild. This also
+            // resets cycles and set points.
+            if (initialAllInfo)
+                base.CalRecord.TestConfiguration.Profile = InitializeProfile(uutInfo);
 
             if (data != null)
             {
