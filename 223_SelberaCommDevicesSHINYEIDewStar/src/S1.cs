@@ -142,19 +142,19 @@ namespace Selbera.Comm.Devices.SHINYEIDewStar
                                 double tD;
                                 // Each group is expected as name=value. A value that does not
                                 // parse leaves that property null instead of failing the reading.
-                                if (double.TryParse(groups[0].Split('=')[1], out tD))
+                                if (double.TryParse(groups[0].Split('=')[1].Trim().TrimEnd('C'), out tD))
                                     this.CurrentData.DewPointTemperature = new Domain.Thermology.Temperature(tD, Domain.Thermology.TemperatureUnit.C);
 
                                 //第二组数据中测试温度为: Ts
                                 //当前测点是间隔发送中断命令数据格式为:Ts=30.7C
                                 double tS;
-                                if (double.TryParse(groups[1].Split('=')[1], out tS))
+                                if (double.TryParse(groups[1].Split('=')[1].Trim().TrimEnd('C'), out tS))
                                     this.CurrentData.CurrentTemperature = new Domain.Thermology.Temperature(tS, Domain.Thermology.TemperatureUnit.C);
 
                                 //第三组数据中相对湿度为: RH
                                 //当前测点是间隔发送中断命令数据格式为:RH=86.9%
                                 double rH;
-                                if (double.TryParse(groups[2].Split('=')[1], out rH))
+                                if (double.TryParse(groups[2].Split('=')[1].Trim().TrimEnd('%'), out rH))
                                     this.CurrentData.RelativeHumidity = new Domain.Thermology.Humidity(rH, Domain.Thermology.HumidityUnit.RH);
                             }
                         }
@@ -178,9 +178,9 @@ namespace Selbera.Comm.Devices.SHINYEIDewStar
             //当前测点是间隔发送中断命令数据格式为:Td=32.1C,Ts=30.7C,RH=86.9%
             for (int i = 0; i < items.Length; i++)
             {
-                // Only lines longer than 40 characters are kept; shorter pieces between line
-                // breaks never reach the parser.
-                if (items[i].Length > 40)
+                // Only lines with at least three comma-separated groups are kept; other pieces
+                // between line breaks never reach the parser.
+                if (items[i].Split(',').Length >= 3)
                     strList.Add(items[i]);
                 else
                     continue;
