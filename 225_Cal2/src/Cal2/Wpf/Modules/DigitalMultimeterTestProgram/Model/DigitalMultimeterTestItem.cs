@@ -154,6 +154,8 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             textBox.Background = (Brush)new SolidColorBrush(System.Windows.Media.Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
             textBox.TextAlignment = TextAlignment.Left;
             textBox.IsReadOnly = false;
+            textBox.Focusable = true;
+            textBox.Focus();
             textBox.SelectAll();
         }
 
