@@ -431,10 +431,10 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                                         }
                                         else
                                         {
-                                            // After an AC/DC change the knob must also report AC;
+                                            // After an AC/DC change the knob must also report the expected AC/DC mode;
                                             // until it does, the check fails regardless of angle.
                                             KnobGearInfo knobGearInfo = TestProgramVM.SolutionAutoReaders[0].GetKnobGearInfo();
-                                            if (!knobGearInfo.IsAC)
+                                            if (knobGearInfo.IsAC != CurrentIsAC)
                                             {
                                                 IsGearSuccess = false;
                                                 continue;
