@@ -299,10 +299,10 @@ namespace Selbera.Comm.Devices
                 results.Add(result);
                 if (this.AnalyseResult(out _result, out error, result, "MPV"))
                 {
-                    // The parse result is ignored, so an unparsable value gives a correct response
-                    // holding NaN °C.
-                    iAnalyzer.ICStringToDouble(_result,out value);
-                    return new iResponse<Temperature>(results, new Temperature(value, TemperatureUnit.C));
+                    // A value that does not parse is treated as Fault2003 and retried.
+                    if (iAnalyzer.ICStringToDouble(_result,out value))
+                        return new iResponse<Temperature>(results, new Temperature(value, TemperatureUnit.C));
+                    error = iErrorCode.Fault2003;
                 }
                 count++;
                 if (count > RetryCount)
@@ -328,10 +328,11 @@ namespace Selbera.Comm.Devices
                 results.Add(result);
                 if (this.AnalyseResult(out _result, out error, result, "OSV"))
                 {
-                    // As with the measured value, a failed parse yields NaN °C instead of an
-                    // error.
-                    iAnalyzer.ICStringToDouble(_result, out value);
-                    return new iResponse<Temperature>(results, new Temperature(value, TemperatureUnit.C));
+                    // As with the measured value, a failed parse is treated as Fault2003 and
+                    // retried.
+                    if (iAnalyzer.ICStringToDouble(_result, out value))
+                        return new iResponse<Temperature>(results, new Temperature(value, TemperatureUnit.C));
+                    error = iErrorCode.Fault2003;
                 }
                 count++;
                 if (count > RetryCount)
@@ -450,7 +451,7 @@ namespace Selbera.Comm.Devices
                 if (this.AnalyseResult(out _result, out error, result, "OPWM"))
                 {
                     double value = 0;
-                    // Unlike the temperature reads, a reply that does not parse here is treated as
+                    // As with the temperature reads, a reply that does not parse here is treated as
                     // Fault2003 and retried.
                     if (iAnalyzer.ICStringToDouble(_result,out value))
                     {
