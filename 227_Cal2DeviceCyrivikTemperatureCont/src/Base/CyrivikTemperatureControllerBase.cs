@@ -347,12 +347,13 @@ namespace Cal2.Device.CyrivikTemperatureController.Base
 
         #region IDisposal Members
         /// <summary>
-        /// Only the underlying communication object is disposed, and _DeviceCommInstance must be
-        /// non-null at this point.
+        /// Only the underlying communication object is disposed, and nothing is done if Open has
+        /// not created it.
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            if (_DeviceCommInstance != null)
+                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
         #endregion
 
