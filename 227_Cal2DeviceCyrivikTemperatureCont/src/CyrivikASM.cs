@@ -428,6 +428,7 @@ namespace Cal2.Device.CyrivikTemperatureController
 
         void IDevice.Close()
         {
+            if (_DeviceCommInstance == null) return;
             // Scanning is stopped before the link closes.
             _DeviceCommInstance.StopScanChannel();
             _DeviceCommInstance.Close();
@@ -494,7 +495,8 @@ namespace Cal2.Device.CyrivikTemperatureController
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null && _DeviceCommInstance.CommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
