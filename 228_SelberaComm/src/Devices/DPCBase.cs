@@ -514,21 +514,21 @@ namespace Selbera.Comm.Devices
                         languageList.Add(Languages.English_Simplify);
                     if (returnValue.Contains("0x0410"))
                         languageList.Add(Languages.German_Simplify);
-                    // All the entries from here down test the same code as German, so they are
-                    // added exactly when German is present.
-                    if (returnValue.Contains("0x0410"))
+                    // Each entry from here down tests its own language code, the same codes
+                    // GetLanguage uses.
+                    if (returnValue.Contains("0x040c"))
                         languageList.Add(Languages.French_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x040A"))
                         languageList.Add(Languages.Spanish_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x0407"))
                         languageList.Add(Languages.Italian_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x0816"))
                         languageList.Add(Languages.Portuguese_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x0419"))
                         languageList.Add(Languages.Russian_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x0411"))
                         languageList.Add(Languages.Japanese_Simplify);
-                    if (returnValue.Contains("0x0410"))
+                    if (returnValue.Contains("0x0404"))
                         languageList.Add(Languages.Chinese_Traditional);
                     return new iResponse<List<Languages>>(resultsTemp, languageList);
                 }
@@ -543,19 +543,19 @@ namespace Selbera.Comm.Devices
                             languageList.Add(Languages.English_Simplify);
                         if (returnValue[0].Contains("0x0410"))
                             languageList.Add(Languages.German_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x040c"))
                             languageList.Add(Languages.French_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x040A"))
                             languageList.Add(Languages.Spanish_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x0407"))
                             languageList.Add(Languages.Italian_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x0816"))
                             languageList.Add(Languages.Portuguese_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x0419"))
                             languageList.Add(Languages.Russian_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x0411"))
                             languageList.Add(Languages.Japanese_Simplify);
-                        if (returnValue[0].Contains("0x0410"))
+                        if (returnValue[0].Contains("0x0404"))
                             languageList.Add(Languages.Chinese_Traditional);
                         return new iResponse<List<Languages>>(resultsTemp, languageList);
                     }
@@ -1616,9 +1616,9 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse SetSourceValue_OHM(Resistance value)
         {
-            // ToString here uses the current culture, not DoubleToICString. The "0" picks the ohm
+            // The value is formatted with DoubleToICString. The "0" picks the ohm
             // range, and the value is always sent in ohms.
-            return InnerSetParams("SOHM", "0", value.ToUnit(ResistanceUnit.Ohm).Value.ToString());
+            return InnerSetParams("SOHM", "0", DataConverter.DoubleToICString(value.ToUnit(ResistanceUnit.Ohm).Value));
         }
 
         /// <summary>
@@ -2472,14 +2472,13 @@ namespace Selbera.Comm.Devices
         {
             AnalyseReturnValueHandler<bool> function = delegate (string[] returnValue, out bool result)
             {
-                // Any reply containing "TRUE" counts as testing. Since the delegate returns its
-                // result, a "not testing" reply is treated as a parse failure and retried, and
-                // ends in an error rather than false.
+                // Any reply containing "TRUE" counts as testing, and any other reply means not
+                // testing.
                 if (returnValue[0].Contains("TRUE"))
                     result = true;
                 else
                     result = false;
-                return result;
+                return true;
             };
             return OnExecute<bool>(function, RWMark.Read, "TESTINGMODE", 4, 3);
         }
@@ -3684,15 +3683,16 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse ECal_2_SetMeasurePoints(ElectricalCalItem_Measure calibrateItemIndex, List<double> theoryValues)
         {
-            // Theory values are joined with colons into one field using the current culture's
-            // ToString. On error 1022 the method finishes without saving, to clear a calibration
-            // left open by an earlier session, and returns that result instead of the original
+            // Theory values are joined with colons into one field using DoubleToICString.
+            // On error 1022 the method finishes without saving, to clear a calibration
+            // left open by an earlier session, and still returns the original
             // error.
-            iResponse iR = InnerSetParams(RWMark.SetWithoutCheck, "CALPOINTS", Data.Common.CalType.Measure.ToString(), ((int)calibrateItemIndex).ToString(), String.Join(":", theoryValues.Select(v => v.ToString()).ToArray()));
+            iResponse iR = InnerSetParams(RWMark.SetWithoutCheck, "CALPOINTS", Data.Common.CalType.Measure.ToString(), ((int)calibrateItemIndex).ToString(), String.Join(":", theoryValues.Select(v => DataConverter.DoubleToICString(v)).ToArray()));
             if (iR.IsCorrect) return iR;
             else if (iR.ErrorCode.Code == "1022")
             {
-                return ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                return iR;
             }
             else return iR;
         }
@@ -3926,6 +3926,7 @@ namespace Selbera.Comm.Devices
             {
                 // The checks below accept a reply that contains the sync word or starts with "1".
                 iResponse<string> iRCheck = SendCmd(sCheckAutoBaudRate, new iPolicy(4000, 200, 1));
+                ic = iRCheck.ErrorCode;
                 if (iRCheck.IsCorrect)
                 {
                     ret = iRCheck.Result;
@@ -3946,6 +3947,7 @@ namespace Selbera.Comm.Devices
             while (true)  //传递合作的自动波特率
             {
                 iResponse<string> iRCheck = SendCmd(sOnlyAutoBaudRate, new iPolicy(4000, 500, 1));
+                ic = iRCheck.ErrorCode;
                 if (iRCheck.IsCorrect)
                 {
                     ret = iRCheck.Result;
@@ -3965,6 +3967,7 @@ namespace Selbera.Comm.Devices
             {
                 // Always sends 12000, not the kHz argument, which is unused.
                 iResponse<string> iRCheck = SendCmd(String.Format("{0:d}", 12000), new iPolicy(4000, 4000, 1));
+                ic = iRCheck.ErrorCode;
                 if (iRCheck.IsCorrect)
                 {
                     ret = iRCheck.Result;
@@ -3979,7 +3982,7 @@ namespace Selbera.Comm.Devices
                     break;
                 Thread.Sleep(RetryTimeSpan);  
             }
-            // iRList is never filled and ic is only set on failed attempts. The caller gets no
+            // iRList is never filled and ic holds the last attempt's error code. The caller gets no
             // proof that the handshake succeeded, only the last error seen.
             return new iResponse<bool>(iRList, ic);
         }
@@ -4316,7 +4319,12 @@ namespace Selbera.Comm.Devices
             String datas = null;
             uuDatas = null;
             checkSum = 0;
-            datas = SendCmd(sReadFlash, new iPolicy()).Result;
+            CmdPostfixs = new char[] { '\r', '\n' };
+            iResult readResult = Execute(new iTextCommand(sReadFlash), new iPolicy());
+            CmdPostfixs = new char[1];
+            if (readResult == null || !readResult.IsCorrect)
+                return false;
+            datas = readResult.GetResultString().Replace(sReadFlash, "");
             // Splits on both CR and LF and drops the empty pieces, so either line ending works.
             string[] datas2 = datas.Split("\r\n".ToCharArray());
             List<String> datas3 = new List<string>(datas2.Length);
