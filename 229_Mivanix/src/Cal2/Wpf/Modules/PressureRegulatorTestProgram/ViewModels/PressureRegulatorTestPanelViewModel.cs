@@ -403,10 +403,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
             DialControlGotFocusMessage infoMsg = new DialControlGotFocusMessage();
             PressureRegulatorInfo pRegulatorInfo = UUTInfo as PressureRegulatorInfo;
             double resolution = (TestProgramViewModel as GeneralTestProgramViewModel).IsHigh ? pRegulatorInfo.Resolution : pRegulatorInfo.Resolution2;
-            // The dial range always uses the high gauge range, even when the low gauge is under
-            // test.
-            infoMsg.RangeStart = pRegulatorInfo.Range.Down.P;
-            infoMsg.RangeEnd = pRegulatorInfo.Range.Up.P;
+            // The dial range uses the range of the gauge under test.
+            infoMsg.RangeStart = (TestProgramViewModel as GeneralTestProgramViewModel).IsHigh ? pRegulatorInfo.Range.Down.P : pRegulatorInfo.Range2.Down.P;
+            infoMsg.RangeEnd = (TestProgramViewModel as GeneralTestProgramViewModel).IsHigh ? pRegulatorInfo.Range.Up.P : pRegulatorInfo.Range2.Up.P;
             infoMsg.Resolution = Math.Round(resolution * GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy, 7);
             infoMsg.Tolerance = (TestProgramViewModel as GeneralTestProgramViewModel).IsHigh ? pRegulatorInfo.GetTolerance(TestProgramViewModel.DialControlSetPoint, RefValue) : pRegulatorInfo.GetTolerance2(TestProgramViewModel.DialControlSetPoint, RefValue);
             infoMsg.SetPoint = DecimalDigitsRound.RoundDoubleDataByResolution(TestProgramViewModel.DialControlSetPoint, resolution, GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy);
