@@ -168,6 +168,7 @@ namespace Cal2.Device.SELVENO40011
             lock (_lock)
             {
                 _IsInitialized = false;
+                _PresentMeasuringGear = -1;
 
                 bool setDefaultState = false;
 
@@ -477,6 +478,7 @@ namespace Cal2.Device.SELVENO40011
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
                 _DeviceCommInstance = new ConST40011(ISolutionDeviceInterface.CommSettings);
+                _PresentMeasuringGear = -1;
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
             }
@@ -528,7 +530,8 @@ namespace Cal2.Device.SELVENO40011
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion Members
