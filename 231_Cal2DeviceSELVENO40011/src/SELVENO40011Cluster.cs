@@ -379,8 +379,9 @@ namespace Cal2.Device.SELVENO40011
         #region IDisposable Region
         void IDisposable.Dispose()
         {
-            // Disposes the underlying comm object. This requires Open to have run.
-            _DeviceCommInstance.CommInstance.Dispose();
+            // Disposes the underlying comm object when Open has created it.
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
