@@ -856,6 +856,10 @@ namespace Cal2.Device.P15
                                 cjcValues.Add(result.Result.CJCValue);
                             }
                         }
+                        else
+                        {
+                            break;
+                        }
 
                     } while (tValues.Count < channel.Times);
 
@@ -1304,10 +1308,10 @@ namespace Cal2.Device.P15
 
                         }
 
-                        // This can be null when the caller passed no profile for channel i. Using
-                        // key below then throws, and the catch returns null for the whole set, not
-                        // just for that channel.
+                        // This can be null when the caller passed no profile for channel i. That
+                        // channel is then skipped.
                         var key = channelData.Where(t => t.ChannelInfo.ChannelNumber == i).FirstOrDefault();
+                        if (key == null) continue;
 
                         //读出了数据
                         if (tValues.Count > 0)
