@@ -1260,12 +1260,13 @@ namespace Cal2.Device.P15
                                     var r_resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).GetRTDMeasureValue();
                                     if (!r_resp.IsCorrect)
                                     {
+                                        ChangeToMeasure_RTD(channel, OhmWires.Threecore);
                                         r_try_count++;
                                         if (r_try_count > 3)
                                             return null;
-                                        // This retry goes back to the loop condition while the
-                                        // channel is still wired 2-wire. The next pass reads the
-                                        // main value in that state before switching again.
+                                        // This retry goes back to the loop condition after the
+                                        // channel is switched back to 3-wire, so the next pass
+                                        // reads the main value in 3-wire.
                                         continue;
                                     }
 
@@ -1296,17 +1297,22 @@ namespace Cal2.Device.P15
                         else
                         {
                             // All other gears read the calibrator's generic measured value. An
-                            // Empty quantity is skipped without counting as a failure, so the loop
-                            // keeps polling.
+                            // Empty quantity is skipped and counted as a failed read.
                             var resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).GetCalibratorMeasureValue();   //由校准源测得的测量值
                             if (resp.IsCorrect)
                             {
-                                r_try_count = 0;
                                 var val = PhysicalQuantity.CreateRightInstance(resp.Result.ValueAndUnit.Value, resp.Result.ValueAndUnit.Unit);
                                 if (val != PhysicalQuantity.Empty)
                                 {
+                                    r_try_count = 0;
                                     values.Add(val.Value);
                                     measureUnit = val.Unit;
+                                }
+                                else
+                                {
+                                    r_try_count++;
+                                    if (r_try_count > 3)
+                                        return null;
                                 }
                             }
                             else
