@@ -883,8 +883,8 @@ namespace Cal2.Device.P15
         }
 
         /// <summary>
-        /// The 010 group is always online. For the 020 group, only a correct reply is required, not
-        /// a true result. The 030 and 040 groups need both a correct reply and a true result.
+        /// The 010 group is always online. The 020, 030 and 040 groups need both a correct reply
+        /// and a true result.
         /// Unlisted IDs are offline.
         /// </summary>
         bool IFieldbusTransmitter.IsTransmitterOnline(int transmitterTypeID)
@@ -903,7 +903,7 @@ namespace Cal2.Device.P15
                     case 22001020:
                     case 40002020:
                         iResponse<bool> iResponseIsHartDeviceConnected = this.DeviceCommInstance.IsHartDeviceConnected();
-                        result = iResponseIsHartDeviceConnected.IsCorrect;
+                        result = iResponseIsHartDeviceConnected.IsCorrect && iResponseIsHartDeviceConnected.Result;
                         break;
                     case 10030030:
                     case 22001030:
