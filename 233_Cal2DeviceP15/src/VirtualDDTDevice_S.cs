@@ -233,13 +233,16 @@ namespace Cal2.Device.P15
         }
 
        /// <summary>
-       /// Sets the flag before subscribing. DeviceCommInstance returns null here, so this
-       /// dereference throws.
+       /// Sets the flag before subscribing. Does nothing when there is no communication
+       /// instance, as DeviceCommInstance returns null here.
        /// </summary>
        void IDevice.RegisterAsyncReceivedHandler()
         {
+            BaseDevice comm = ISolutionDeviceInterface.DeviceCommInstance;
+            IClient client = comm == null ? null : comm.CommInstance as IClient;
+            if (client == null) return;
             _IsASyncReceived = true;
-            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance as IClient).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            client.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -268,7 +271,10 @@ namespace Cal2.Device.P15
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance as IClient).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            BaseDevice comm = ISolutionDeviceInterface.DeviceCommInstance;
+            IClient client = comm == null ? null : comm.CommInstance as IClient;
+            if (client != null)
+                client.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
 
