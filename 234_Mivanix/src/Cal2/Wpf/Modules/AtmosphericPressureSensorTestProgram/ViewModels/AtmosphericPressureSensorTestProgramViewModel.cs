@@ -645,13 +645,14 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                     this.IsOpenDataInputPanel = false;
                     this.IsOpenCycleStabilityDataPanel = true;
                     // Waits for the operator to confirm last-cycle stability data, which closes
-                    // the panel; Pausing leaves the wait and the run still finishes.
+                    // the panel; Pausing holds the wait until the run resumes.
                     while (true)
                     {
                         if (ProgramStatus == TestProgramStatus.Stopping) return;
                         if (ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            break;
+                            SetPauseStatus();
+                            continue;
                         }
                         DispatcherSleeper.Sleep(0.1);
                         if (IsOpenCycleStabilityDataPanel == false) break;
@@ -906,10 +907,10 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         //处理正在等待,取消校准，暂停校准和跳到下一点检定等状态
                         if (ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            // Pause here steps only pointIndex back, so j still advances and this
-                            // point uses up one of the stroke's points.Count passes.
-                            pointIndex--;
-                            continue;
+                            // Pause here steps the cursor and j back one so the same point is
+                            // visited again on the next pass.
+                            if (stroke == TestStroke.Asc) pointIndex--; else pointIndex++;
+                            j--; continue;
                         }
                         if (ProgramStatus == TestProgramStatus.Stopping) return;
 
