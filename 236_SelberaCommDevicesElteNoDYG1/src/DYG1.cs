@@ -484,7 +484,7 @@ namespace Selbera.Comm.Devices.ElteNoDYG1
         public iResponse<PressureRange> GetRange()
         {
             // The range is a fixed value, so no device traffic happens.
-            return new iResponse<PressureRange>(new List<iResult>(), new PressureRange(450, 1100, PressureUnit.kPa));
+            return new iResponse<PressureRange>(new List<iResult>(), new PressureRange(450, 1100, PressureUnit.hPa));
         }
 
 
