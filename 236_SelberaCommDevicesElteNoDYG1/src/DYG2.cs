@@ -180,6 +180,7 @@ namespace Selbera.Comm.Devices.ElteNoDYG1
                                 {
                                     if (TryParsePressure(strTemps[i], out Pressure p))
                                     {
+                                        CurrentPressure = p;
                                         break;
 
                                     }
@@ -199,8 +200,8 @@ namespace Selbera.Comm.Devices.ElteNoDYG1
 
 
         /// <summary>
-        /// A line is accepted only if it starts with this exact lower-case prefix after trimming,
-        /// and holds a number followed by a unit in parentheses, e.g. "sample station baro:
+        /// A line is accepted only if it starts with this prefix, in any letter case, after trimming,
+        /// and holds a number followed by a unit, optionally in parentheses, e.g. "sample station baro:
         /// 24.103(kPa)". Group 1 is the value, which may be negative, and group 3 is the unit.
         /// </summary>
         public static bool TryParsePressure(string line, out Pressure pressure)
@@ -212,12 +213,12 @@ namespace Selbera.Comm.Devices.ElteNoDYG1
             line = line.Trim();
 
             // 必须以 "sample station baro:" 开头
-            if (!line.StartsWith("sample station baro:"))
+            if (!line.StartsWith("sample station baro:", StringComparison.OrdinalIgnoreCase))
                 return false;
 
-            // 正则表达式：匹配数字 + 括号中的单位（支持负号、小数）
-            string pattern = @"\s*(-?\d+(\.\d+)?)\((.+?)\)";
-            // A value not directly followed by "(" does not match, so "760.30 hPa" fails.
+            // 正则表达式：匹配数字 + 单位，单位可带括号（支持负号、小数）
+            string pattern = @"\s*(-?\d+(\.\d+)?)\s*\(?([^\s()]+)\)?";
+            // The unit may follow the value after spaces or inside parentheses, so "760.30 hPa" matches.
             Match match = Regex.Match(line, pattern);
 
             if (!match.Success)
