@@ -1098,9 +1098,8 @@ namespace Cal2.Device.T01
             // items.
             var setting = calTask.CalSetting.GetParameter(calTask.CalProfile.TestItems.SelectMany(item => item.Points.Select(point => point.BindingCalPointTemperature)).OrderBy(t => t.Value).FirstOrDefault());
             task.TestInfo = new DITestInfo();
-            // CalDate.Value is read here, so a task without a calibration date throws, even though
-            // CreateTime above allows a missing one.
-            task.TestInfo.ExecuteDateTime = calTask.CalDate.Value;
+            // A task without a calibration date uses the current time, as CreateTime above does.
+            task.TestInfo.ExecuteDateTime = !calTask.CalDate.HasValue ? DateTime.Now : calTask.CalDate.Value;
             task.TestInfo.Operator = calTask.CalConfiguration.Operator;
 
             task.TestInfo.ProcessTestSetting = new DIProcessTestSettings();
