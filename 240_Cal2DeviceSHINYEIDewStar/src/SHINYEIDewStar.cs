@@ -492,7 +492,8 @@ namespace Cal2.Device.SHINYEIDewStar
         /// </summary>
         void IDevice.Close()
         {
-            _DeviceCommInstance.Close();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.Close();
         }
 
         /// <summary>
@@ -581,7 +582,8 @@ namespace Cal2.Device.SHINYEIDewStar
         void IDisposable.Dispose()
         {
             // The comm instance exists only after Open has run at least once.
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
