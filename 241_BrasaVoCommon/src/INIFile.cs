@@ -25,7 +25,9 @@ namespace BrasaVo.Common
             // CreateDirectory on an existing folder does nothing.
             if (!Directory.Exists(FilePath))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                var dir = Path.GetDirectoryName(FilePath);
+                if (!string.IsNullOrEmpty(dir))
+                    Directory.CreateDirectory(dir);
             }
             // The Win32 return value is ignored, so write failures go unreported.
             var rtn = WritePrivateProfileString(Section, Key, Value, FilePath);
