@@ -163,12 +163,12 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
         /// <param name="message"></param>
         public async void ReplyMessageAsync(ProcessResponseMessage message, TimeSpan timeout, CancellationToken cancellationToken)
         {
-            if (this._Stream == null || !this._Stream.IsConnected)
-            {
-                throw new InvalidOperationException("Client is not connected");
-            }
             try
             {
+                if (this._Stream == null || !this._Stream.IsConnected)
+                {
+                    throw new InvalidOperationException("Client is not connected");
+                }
                 var data = BinarySerializationHelper.Serialize(message);
                 await TaskEx.Run(() => this.WriteMessageLocked(data), cancellationToken);
             }
@@ -236,7 +236,10 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
             }
             finally
             {
-                this.Stop();
+                if (!token.IsCancellationRequested)
+                {
+                    this.Stop();
+                }
             }
         }
 
