@@ -105,7 +105,12 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
                             PipeOptions.Asynchronous
                         );
                     connectionTask = Task.Factory.FromAsync(pipeServer.BeginWaitForConnection, pipeServer.EndWaitForConnection, null);
-                    await TaskEx.Run(() => connectionTask, token);
+                    NamedPipeServerStream waitingServer = pipeServer;
+                    using (token.Register(() => waitingServer.Dispose()))
+                    {
+                        await connectionTask;
+                    }
+                    token.ThrowIfCancellationRequested();
                     pipeServerConnection = new PipeServerConnection(pipeServer, this);
                     pipeServerConnection.Start();
 
@@ -120,6 +125,10 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
                 }
                 catch (Exception ex2)
                 {
+                    if (token.IsCancellationRequested)
+                    {
+                        break;
+                    }
                     asyncException = ex2;
                 }
 
@@ -312,12 +321,12 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
             }
             public async void ReplyMessageAsync(ProcessResponseMessage message, TimeSpan timeout, CancellationToken cancellationToken)
             {
-                if (_Stream == null || !_Stream.IsConnected)
-                {
-                    throw new InvalidOperationException("Stream is not connected");
-                }
                 try
                 {
+                    if (_Stream == null || !_Stream.IsConnected)
+                    {
+                        throw new InvalidOperationException("Stream is not connected");
+                    }
                     byte[] data = BinarySerializationHelper.Serialize(message);
                     await TaskEx.Run(() => WriteMessageLocked(data), cancellationToken);
                 }
