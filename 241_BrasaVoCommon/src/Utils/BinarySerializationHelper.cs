@@ -69,7 +69,7 @@ namespace BrasaVo.Common.Utils
             if (string.IsNullOrEmpty(fileName)) throw new ArgumentNullException(nameof(fileName));
             if (!File.Exists(fileName)) throw new FileNotFoundException("指定的文件不存在", fileName);
 
-            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new AllowedTypesBinder(typeof(T));
