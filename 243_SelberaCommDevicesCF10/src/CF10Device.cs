@@ -388,13 +388,13 @@ namespace Selbera.Comm.Devices.CF10
         {
 
             // The unit acknowledges with a reply whose first byte is 0x41. Any other first byte
-            // gives Fault3001, and an empty reply gives Fault3002. Otherwise the incoming code is
-            // returned unchanged.
+            // gives Fault3001, and an empty reply gives Fault3002. Otherwise an empty code is
+            // returned.
             if (result.Data.Length != 0)
             {
                 if (result.Data[0].Equals((byte)0x41))
                 {
-                    return errCode;
+                    return new iErrorCode();
                 }
                 else
                 {
