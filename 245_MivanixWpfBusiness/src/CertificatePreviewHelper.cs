@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Business
                 {
                     // A file that is itself a PDF is kept. Only a derived PDF next to a non-PDF
                     // source is deleted.
-                    if (Path.GetExtension(certFileName) != ".pdf")
+                    if (!string.Equals(Path.GetExtension(certFileName), ".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         string destPdfFile = Path.ChangeExtension(certFileName, ".pdf");
                         if (File.Exists(destPdfFile))
@@ -204,9 +204,9 @@ namespace Cal2.Wpf.Business
                         }
                         pdfWindow.Show();
                         pdfWindow.Focus();
-                        // Processing stops at the first already-open window, so later files are
-                        // not shown.
-                        return;
+                        // An already-open window is brought forward and later files are still
+                        // shown.
+                        continue;
                     }
                     else
                     {
