@@ -157,9 +157,9 @@ namespace Cal2.Wpf.Business
                             pdfWindow.Show();
                             pdfWindow.Focus();
                         }));
-                        // The method stops at the first file whose window is already open. Files
-                        // later in the dictionary are not previewed.
-                        return;
+                        // The loop moves on from a file whose window is already open. Files
+                        // later in the dictionary are still previewed.
+                        continue;
                     }
                     else
                     {
@@ -213,7 +213,7 @@ namespace Cal2.Wpf.Business
                 {
                     // A file that is already a PDF must not be deleted. Only a sibling PDF of a
                     // non-PDF source is removed.
-                    if (Path.GetExtension(recordFileName) != ".pdf")
+                    if (!string.Equals(Path.GetExtension(recordFileName), ".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         string destPdfFile = Path.ChangeExtension(recordFileName, ".pdf");
                         if (File.Exists(destPdfFile))
