@@ -59,7 +59,7 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     // Only the first range entry is used; missing start or end becomes NaN.
                     var start = (double?)token.SelectToken("$[0].start");
                     var end = (double?)token.SelectToken("$[0].end");
-                    var u = token.SelectToken("$[0].unit").ToString();
+                    var u = token.SelectToken("$[0].unit")?.ToString();
                     Unit unit = default;
                     Unit.TryParse(u, out unit);
                     property.Range = new Selbera.ACal.Dto.PhysicalQuantityRange
