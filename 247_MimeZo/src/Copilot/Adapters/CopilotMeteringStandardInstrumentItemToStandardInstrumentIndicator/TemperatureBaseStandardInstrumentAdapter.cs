@@ -66,7 +66,7 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     // rather than zero.
                     var start = (double?)token.SelectToken("$[0].start");
                     var end = (double?)token.SelectToken("$[0].end");
-                    var u = token.SelectToken("$[0].unit").ToString();
+                    var u = token.SelectToken("$[0].unit")?.ToString();
                     Unit unit = default;
                     // If the unit text does not parse, the unit stays at its default value.
                     Unit.TryParse(u, out unit);
