@@ -58,15 +58,27 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     // Each value is set only when present and convertible to a number, so absent
                     // keys keep the property's defaults.
                     double? dd = null;
-                    dd = (double?)token.SelectToken("$.Zinc");
+                    dd = ToNullableDouble(token.SelectToken("$.Zinc"));
                     if (dd is double) property.Zinc = dd.Value;
-                    dd = (double?)token.SelectToken("$.Aluminum");
+                    dd = ToNullableDouble(token.SelectToken("$.Aluminum"));
                     if (dd is double) property.Aluminum = dd.Value;
-                    dd = (double?)token.SelectToken("$.Antimony");
+                    dd = ToNullableDouble(token.SelectToken("$.Antimony"));
                     if (dd is double) property.Antimony = dd.Value;
-                    dd = (double?)token.SelectToken("$.Copper");
+                    dd = ToNullableDouble(token.SelectToken("$.Copper"));
                     if (dd is double) property.Copper = dd.Value;
                 }
+            }
+        }
+
+        private static double? ToNullableDouble(JToken value)
+        {
+            try
+            {
+                return (double?)value;
+            }
+            catch (FormatException)
+            {
+                return null;
             }
         }
     }
