@@ -381,7 +381,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
                     if (jToken != null) {
                         var start = (double?)jToken.SelectToken($"$[?(@.type == '{"pressure_up"}')].start");
                         var end = (double?)jToken.SelectToken($"$[?(@.type == '{"pressure_up"}')].end");
-                        var unit = jToken.SelectToken($"$[?(@.type == '{"pressure_up"}')].unit").ToString();
+                        var unit = jToken.SelectToken($"$[?(@.type == '{"pressure_up"}')].unit")?.ToString() ?? string.Empty;
                         // The TryParse result is ignored, so an unparsable unit leaves Unit at
                         // whatever TryParse writes to its out value on failure.
                         Unit.TryParse(unit, out var tryUnit);
@@ -443,7 +443,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
                     if (jToken != null) {
                         var start = (double?)jToken.SelectToken($"$[?(@.type == '{"pressure_down"}')].start");
                         var end = (double?)jToken.SelectToken($"$[?(@.type == '{"pressure_down"}')].end");
-                        var unit = jToken.SelectToken($"$[?(@.type == '{"pressure_down"}')].unit").ToString();
+                        var unit = jToken.SelectToken($"$[?(@.type == '{"pressure_down"}')].unit")?.ToString() ?? string.Empty;
                         Unit.TryParse(unit, out var tryUnit);
                         instrument.LowRange = new PhysicalQuantityRange() {
                             LowerValue = start ?? double.NaN,
