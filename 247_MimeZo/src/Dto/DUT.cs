@@ -59,13 +59,13 @@ namespace MimeZo.Dto
         public object Clone()
         {
             // CloneObject gives a shallow copy, so the reference members below are cloned again to
-            // avoid sharing them with the source. A null InputRange, OutPutRange or Owner makes
-            // this throw.
+            // avoid sharing them with the source. A null InputRange, OutPutRange or Owner stays
+            // null in the copy.
             var newDUT = this.CloneObject() as DUT;
             //深度克隆
-            newDUT.InputRange = InputRange.CloneObject() as Range;
-            newDUT.OutPutRange = OutPutRange.CloneObject() as Range;
-            newDUT.Owner = Owner.CloneObject() as InstrumentOwner;
+            newDUT.InputRange = InputRange?.CloneObject() as Range;
+            newDUT.OutPutRange = OutPutRange?.CloneObject() as Range;
+            newDUT.Owner = Owner?.CloneObject() as InstrumentOwner;
 
             return newDUT;
         }
