@@ -95,15 +95,15 @@ namespace MimeZo.Services
             result = new Result_Lims_GetTaskList();
             result.Status = forStatus.Status;
             result.Message = forStatus.Message;
-            // SelectMany assumes every successful source has a non-null Duts list.
-            result.Duts = okList.SelectMany(r => r.Duts).ToList();
+            // A successful source with a null Duts list contributes no DUTs.
+            result.Duts = okList.SelectMany(r => r.Duts ?? Enumerable.Empty<DUT>()).ToList();
             if(forStatus.PagingInfo!=null)
             {
                 result.PagingInfo = new QueryPagingInfo();
                 // Only the item count is carried over; page number and page size stay null. Sum
-                // skips null counts, e.g. 10, null and 5 give 15, but a successful source with no
-                // PagingInfo object fails here.
-                result.PagingInfo.ItemsCount = okList.Sum(r=>r.PagingInfo.ItemsCount);
+                // skips null counts, e.g. 10, null and 5 give 15, and a successful source with no
+                // PagingInfo object counts as a null count.
+                result.PagingInfo.ItemsCount = okList.Sum(r=>r.PagingInfo == null ? (long?)null : r.PagingInfo.ItemsCount);
             }
             return result;
         }
