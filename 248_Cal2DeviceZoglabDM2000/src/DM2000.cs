@@ -346,9 +346,8 @@ namespace Cal2.Device.ZoglabDM2000
 
         bool IDevice.Online
         {
-            // The cast is made on the field directly, so reading Online before the first Open
-            // throws a NullReferenceException.
-            get { return ((BaseDevice)this._DeviceCommInstance).Connected; }
+            // Before the first Open there is no comm instance, so Online reports false.
+            get { return this._DeviceCommInstance != null && ((BaseDevice)this._DeviceCommInstance).Connected; }
         }
 
         bool IDevice.Enabled
