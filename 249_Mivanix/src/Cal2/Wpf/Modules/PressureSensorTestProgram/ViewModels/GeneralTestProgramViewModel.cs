@@ -154,8 +154,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             base.OpenDataInputPanel();
 
             // flag ends false if any non-TDAP panel lacks a real, valid meter, which opens manual
-            // input. A TDAP panel sets it true again, so its position in the list decides the
-            // result.
+            // input. TDAP panels do not affect it.
             bool flag = true;
             for (int i = 0; i < UUTTestPanels.Count; i++)
             {
@@ -164,7 +163,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 {
                     panelVM.IsConfirmUUTValue = true;
                 }
-                else
+                else if (!panelVM.IsTDAPDevice)
                 {
                     flag = false;
                 }
@@ -174,7 +173,6 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     // A TDAP panel counts as confirmed only if its last live data arrived after
                     // the current point's start time.
                     panelVM.IsConfirmUUTValue = panelVM.LiveDataTime > liveDataLimitTime;
-                    flag = true;
                 }
             }
             IsOpenDataInputPanel = !flag;
