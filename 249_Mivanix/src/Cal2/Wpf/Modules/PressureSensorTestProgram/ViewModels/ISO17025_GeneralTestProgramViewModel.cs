@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 {
                     panel.IsConfirmUUTValue = true;
                 }
-                else
+                else if (!panel.IsTDAPDevice)
                 {
                     allCanCommunicate = false;
                 }
@@ -93,7 +93,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     panel.IsConfirmUUTValue = panel.LiveDataTime > liveDataLimitTime;
                     // TDAP panels never force the input panel open, even when they have no
                     // multimeter.
-                    allCanCommunicate = true;
+                    continue;
                 }
             }
             // The input panel opens only when some non-TDAP panel lacks a real multimeter.
