@@ -254,6 +254,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 
         private void Confirm()
         {
+            bool confirmed = false;
             try
             {
                 // The list is rebuilt on every attempt so a cancelled confirm leaves no stale
@@ -312,6 +313,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NODEVICESCANING"));
                     return;
                 }
+                confirmed = true;
             }
             catch (Exception exp)
             {
@@ -319,11 +321,13 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             }
             finally
             {
-                // The finally block runs even after the early returns above, so the scan is
-                // stopped and the dialog closes with a true result whenever Confirm returns,
-                // including when validation failed or no sensor was selected.
-                ThreadAbort();
-                RaiseCloseRequest(true);
+                // The scan is stopped and the dialog closes with a true result only when every
+                // check above passed; otherwise the dialog stays open.
+                if (confirmed)
+                {
+                    ThreadAbort();
+                    RaiseCloseRequest(true);
+                }
             }
         }
 
