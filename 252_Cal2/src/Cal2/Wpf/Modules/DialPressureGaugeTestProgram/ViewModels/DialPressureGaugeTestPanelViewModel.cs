@@ -722,19 +722,25 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    // Without tapping the recognizer is used without a null check;
-                    // RetryWhenAbnormalReading returns NaN for a null recognizer.
-                    double value = RetryWhenAbnormalReading(recognizer);
-                    UUTValue = GetRecognizerCorrectionValue(value, setPoint);
-                    if (value != UUTValue)
+                    // Without a reading recognizer the set point stands in as the gauge value.
+                    if (recognizer != null && recognizer.IsStartReading)
                     {
-                        this.ImageFileName = string.Format("{0}_{1}", value, UUTValue);
+                        double value = RetryWhenAbnormalReading(recognizer);
+                        UUTValue = GetRecognizerCorrectionValue(value, setPoint);
+                        if (value != UUTValue)
+                        {
+                            this.ImageFileName = string.Format("{0}_{1}", value, UUTValue);
+                        }
+                        else
+                        {
+                            this.ImageFileName = string.Empty;
+                        }
+                        NotTappedUUTValueImageFileID = this.SaveCameraImage(recognizer);
                     }
                     else
                     {
-                        this.ImageFileName = string.Empty;
+                        UUTValue = (UUTTestData as JJG52_2013_TestIemData).PressureDataFinalResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1].SetPoint;
                     }
-                    NotTappedUUTValueImageFileID = this.SaveCameraImage(recognizer);
                     IsConfirmUUTValue = true;
                 }
             }
@@ -924,10 +930,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 var curTimestamp = new DateTime?(result.TimeStamp);
                 // A result whose timestamp is not newer than the previous one is a repeated frame;
-                // it is skipped without counting toward the three attempts, so this loop ends only
-                // once three fresh frames have been read.
+                // it is skipped but still counts toward the three attempts, so a stalled frame
+                // cannot keep this loop running.
                 if (curTimestamp.HasValue && prevTimestamp.HasValue && (curTimestamp.Value <= prevTimestamp.Value))
+                {
+                    i++;
                     continue;
+                }
                 else if (curTimestamp.HasValue)
                     prevTimestamp = curTimestamp;
 
