@@ -750,7 +750,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 var calRecord = CalRecord;
 
-                if (calRecord.AsFoundData == null && calRecord.AsLeftData == null)
+                if (calRecord.AsFoundData == null)
                 {
                     if (calRecord.SourceCalData == null)
                     {
