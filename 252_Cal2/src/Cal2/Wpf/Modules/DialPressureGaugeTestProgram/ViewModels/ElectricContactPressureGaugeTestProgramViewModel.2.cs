@@ -452,13 +452,17 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     RealControllerValue = liveValue;
                                     // This loop waits until the controller is stable or within 5%
                                     // of span of the target. For example, on a 0 to 10 range that
-                                    // is within 0.5. Pause and stop are not checked inside this
-                                    // loop.
+                                    // is within 0.5. Stop is checked inside this loop; pause is
+                                    // not.
                                     while (true)
                                     {
                                         if (SystemTestDevice.IsTestMode)
                                         {
                                             break;
+                                        }
+                                        if (ProgramStatus == TestProgramStatus.Stopping)
+                                        {
+                                            return;
                                         }
                                         DispatcherSleeper.Sleep(0.1);
                                         if (_SwitchHelper.IsRealControllerStable() || _SwitchHelper.IsRealReferencePressureCloseToTarget(defaultTargetPressure, CalibrationProfile.Range.GetSpan() * 0.05))
@@ -1293,6 +1297,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         if (SystemTestDevice.IsTestMode)
                                         {
                                             break;
+                                        }
+                                        if (ProgramStatus == TestProgramStatus.Stopping)
+                                        {
+                                            return;
                                         }
                                         DispatcherSleeper.Sleep(0.1);
                                         if (_SwitchHelper.IsRealControllerStable() || _SwitchHelper.IsRealReferencePressureCloseToTarget(defaultTargetPressure, CalibrationProfile.Range.GetSpan() * 0.05))
