@@ -263,9 +263,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                         if (ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            // i is stepped back so that the next pass of the loop re-enters this
-                            // same point. j is not lowered here.
-                            i--;
+                            // i and j are stepped back so that the next pass of the loop re-enters
+                            // this same point.
+                            if (test == TestStroke.Asc)
+                                i--;
+                            else
+                                i++;
+                            j--;
                             continue;
                         }
 
