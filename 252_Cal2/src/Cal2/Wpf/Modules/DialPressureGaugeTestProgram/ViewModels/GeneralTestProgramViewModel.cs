@@ -694,7 +694,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (this.ProgramStatus == TestProgramStatus.Pausing)
                         {
                             // 检定点索引保持不变
-                            pointIndex -= 1;
+                            if (currStroke == TestStroke.Asc)
+                                pointIndex -= 1;
+                            else
+                                pointIndex += 1;
+                            strokeIndex -= 1;
                             continue;
                         }
                         // 需要判断是否在检定过程中点击停止按钮，停止全部程序流程为
