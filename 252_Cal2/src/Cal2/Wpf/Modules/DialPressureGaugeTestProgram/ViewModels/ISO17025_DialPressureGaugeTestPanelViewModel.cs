@@ -759,15 +759,17 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             DateTime? timeStamp = null;
             int i = 0;
             // Each pass takes one recognizer result; a result whose time stamp is not newer than
-            // the last one seen is skipped without counting, so the three attempts are three
-            // distinct readings. If the recognizer keeps returning the same stamp, this loop does
-            // not end.
+            // the last one seen is skipped but still counts as an attempt, so the loop ends after
+            // three attempts even if the recognizer keeps returning the same stamp.
             while (i < 3)
             {
                 var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 DateTime? newTime = result.TimeStamp;
                 if (newTime != null && timeStamp != null && newTime <= timeStamp)
+                {
+                    i++;
                     continue;
+                }
                 if (newTime != null)
                     timeStamp = newTime;
 
