@@ -639,13 +639,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else if (dataType == TestDataType.AsFoundAndAsLeft)
             {
                 //asleft在前
+                var previousAsLeftData = this.CalRecord.AsLeftData;
                 this.CalRecord.AsLeftData = this.UUTTestData;
 
                 //从数据库导入时是as left在前
                 //导入失败的asLeft，asFound，和Now创建的都满足
                 //do得到CalRecord的TestItemDataCollection数组；TestItemDataCollection是asFoundData,TestItemDataCollection则是asLeftData
                 var calRecord = this.CalRecord;
-                if (calRecord.AsFoundData == null && calRecord.AsLeftData == null)
+                if (calRecord.AsFoundData == null && previousAsLeftData == null)
                 {
                     if (calRecord.SourceCalData == null)
                     {
