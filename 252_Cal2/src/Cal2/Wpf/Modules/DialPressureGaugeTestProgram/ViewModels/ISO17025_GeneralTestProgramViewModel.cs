@@ -824,7 +824,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                             if (ProgramStatus == TestProgramStatus.Pausing)
                             {
-                                pointIndex--;
+                                if (currStroke == TestStroke.Asc)
+                                    --pointIndex;
+                                else
+                                    ++pointIndex;
+                                --pointCount;
                                 continue;
                             }
 
@@ -2875,7 +2879,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 for (int i = 0; i < uutTestPanelVMs.Count; i++)
                 {
-                    (UUTTestPanels[i] as ISO17025_DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping, true);
+                    (uutTestPanelVMs[i] as ISO17025_DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping, true);
                 }
             }
         }
