@@ -511,7 +511,7 @@ namespace Cal2.Device.PCB
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            _DeviceCommInstance?.CommInstance?.Dispose();
         }
 
         #region iTemperatureController 成员
@@ -2033,9 +2033,8 @@ namespace Cal2.Device.PCB
             TemperatureCalibrationParameter param = calTask.CalSetting.GetParameter(calTask.CalProfile.TestItems.SelectMany(item => item.Points.Select(point => point.BindingCalPointTemperature)).OrderBy(t => t.Value).FirstOrDefault());
 
             dITask.TestInfo = new DITestInfo();
-            // CalDate.Value throws if CalDate is null, even though CreateTime above falls back to
-            // DateTime.Now in that case.
-            dITask.TestInfo.ExecuteDateTime = calTask.CalDate.Value;
+            // Falls back to DateTime.Now when CalDate is null, as CreateTime above does.
+            dITask.TestInfo.ExecuteDateTime = calTask.CalDate ?? DateTime.Now;
             dITask.TestInfo.Operator = calTask.CalConfiguration.Operator;
             #region 工艺测试参数
             dITask.TestInfo.ProcessTestSetting = new DIProcessTestSettings();
@@ -2080,16 +2079,19 @@ namespace Cal2.Device.PCB
                         // SetPointConfigDicts must hold an entry for every point's InnerID; a
                         // missing key throws KeyNotFoundException.
                         List<string> uutIDlist = item.SetPointConfigDicts[point.InnerID];
-                        // Every point is added for every UUT in the chunk, but all land in
-                        // FirstTestPoints; the enabled flag records whether that UUT is assigned
-                        // to this point in SetPointConfigDicts.
-                        uuts.All(t =>
+                        // Every point is added for every UUT in the chunk, into that UUT's slot
+                        // list; the enabled flag records whether that UUT is assigned to this
+                        // point in SetPointConfigDicts.
+                        for (int k = 0; k < uuts.Count; k++)
                         {
                             // InnerID must be a parseable Guid, or Guid.Parse throws and the whole
                             // conversion fails.
-                            dITask.TestInfo.ProcessTestSetting.FirstTestPoints.Add(new DIPoint(System.Guid.Parse(point.InnerID), uutIDlist.Contains(t.UUTID), point.SetPoint, 1));
-                            return true;
-                        });
+                            var slot = k == 0 ? dITask.TestInfo.ProcessTestSetting.FirstTestPoints
+                                : k == 1 ? dITask.TestInfo.ProcessTestSetting.SecondTestPoints
+                                : k == 2 ? dITask.TestInfo.ProcessTestSetting.ThirdTestPoints
+                                : dITask.TestInfo.ProcessTestSetting.FourthTestPoints;
+                            slot.Add(new DIPoint(System.Guid.Parse(point.InnerID), uutIDlist.Contains(uuts[k].UUTID), point.SetPoint, 1));
+                        }
                     }
                 }
             #endregion
@@ -2318,7 +2320,7 @@ namespace Cal2.Device.PCB
                     return null;
                 }
                 stci.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-                stci.InterfaceID = typeof(ISThermocouple).Name;
+                stci.InterfaceID = typeof(IBThermocouple).Name;
                 sensor.TechnicalIndicator = stci;
                 sensor.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 sensor.Name = xmasSensorRaw.Name;
@@ -2350,7 +2352,7 @@ namespace Cal2.Device.PCB
                 }
 
                 stci.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
-                stci.InterfaceID = typeof(ISThermocouple).Name;
+                stci.InterfaceID = typeof(IPlatinumThermalResistance).Name;
                 sensor.TechnicalIndicator = stci;
                 sensor.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 sensor.Name = xmasSensorRaw.Name;
