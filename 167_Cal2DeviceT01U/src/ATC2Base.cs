@@ -427,7 +427,7 @@ namespace Cal2.Device.T01_U
 
         void IDisposable.Dispose()
         {
-            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Dispose();
+            ISolutionDeviceInterface.DeviceCommInstance?.CommInstance?.Dispose();
         }
 
         #endregion
@@ -1975,7 +1975,7 @@ namespace Cal2.Device.T01_U
             // GetParameter.
             var dic = calTask.CalSetting.GetParameter(calTask.CalProfile.TestItems.SelectMany(item => item.Points.Select(point => point.BindingCalPointTemperature)).OrderBy(t => t.Value).FirstOrDefault());
             dITask.TestInfo = new DITestInfo();
-            dITask.TestInfo.ExecuteDateTime = calTask.CalDate.Value;
+            dITask.TestInfo.ExecuteDateTime = calTask.CalDate ?? DateTime.Now;
             dITask.TestInfo.Operator = calTask.CalConfiguration.Operator;
             dITask.TestInfo.ProcessTestSetting = new DIProcessTestSettings();
             // A OneWay division maps to Descending; every other division method runs as Normal.
@@ -2028,17 +2028,17 @@ namespace Cal2.Device.T01_U
                 {
                     var uutIDlist = testGroup.SetPointConfigDicts[point.InnerID];
 
-                    uuts.All(
-                        t =>
-                        {
-                            // Each indication point is added once per instrument in the chunk,
-                            // always into FirstTestPoints. The bool records whether that
-                            // instrument is configured for the point. For example, 3 points and 4
-                            // instruments give 12 entries.
-                            dITask.TestInfo.ProcessTestSetting.FirstTestPoints.Add(new DIPoint(Guid.Parse(point.InnerID), uutIDlist.Contains(t.UUTID), point.SetPoint, 1));
-
-                            return true;
-                        });
+                    for (int k = 0; k < uuts.Count; k++)
+                    {
+                        // Each indication point is added once per instrument in the chunk, into
+                        // that instrument's channel list. The bool records whether that
+                        // instrument is configured for the point.
+                        var channelPoints = k == 0 ? dITask.TestInfo.ProcessTestSetting.FirstTestPoints
+                            : k == 1 ? dITask.TestInfo.ProcessTestSetting.SecondTestPoints
+                            : k == 2 ? dITask.TestInfo.ProcessTestSetting.ThirdTestPoints
+                            : dITask.TestInfo.ProcessTestSetting.FourthTestPoints;
+                        channelPoints.Add(new DIPoint(Guid.Parse(point.InnerID), uutIDlist.Contains(uuts[k].UUTID), point.SetPoint, 1));
+                    }
 
                 }
                 #endregion
