@@ -348,6 +348,10 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         {
           ExceptionHelper.HandleException(e);
         }
+        finally
+        {
+          IsWaittingStatus = false;
+        }
       });
       thread.IsBackground = true;
       // The culture is applied before Start so that localized strings resolved on this thread
@@ -721,7 +725,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
       else if (SelectedUUTTypeNode is Cal2.Wpf.ModuleBase.Configuration.UUTClassificationsTreeviewNode)
       {
         var data = SelectedUUTTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification;
-        uutType = data.UUTTypeList.FirstOrDefault().UUTTypeID;
+        uutType = data.UUTTypeList.FirstOrDefault()?.UUTTypeID ?? 0;
       }
       else if (SelectedUUTTypeNode is Cal2.Wpf.ModuleBase.Configuration.UUTTypeTreeviewNode)
       {
