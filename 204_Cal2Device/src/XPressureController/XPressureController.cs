@@ -28,8 +28,7 @@ namespace Cal2.Device.XPressureController
 {
     /// <summary>
     /// This driver sends every instrument command through the script contract. Gauge and identity
-    /// calls, and the rated-range lookup, are serialized on _lock. The controller commands do not
-    /// take _lock.
+    /// calls, the rated-range lookup and the controller commands are serialized on _lock.
     /// </summary>
     public class XPressureController : IPressureController, ISolutionDevice, IDevice, IDisposable, IPressureGauge, ICustomDevice, IMeasuringCapability
     {
@@ -177,27 +176,33 @@ namespace Cal2.Device.XPressureController
         /// </summary>
         bool IPressureController.SetMeasureMode()
         {
-            if (scriptContract.SetMeasureMode(_DeviceCommInstance))
+            lock (_lock)
             {
-                _IsControlMode = false;
-                return true;
-            }
-            else
-            {
-                return false;
+                if (scriptContract.SetMeasureMode(_DeviceCommInstance))
+                {
+                    _IsControlMode = false;
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
 
         bool IPressureController.SetControlMode()
         {
-            if (scriptContract.SetControlMode(_DeviceCommInstance))
+            lock (_lock)
             {
-                _IsControlMode = true;
-                return true;
-            }
-            else
-            {
-                return false;
+                if (scriptContract.SetControlMode(_DeviceCommInstance))
+                {
+                    _IsControlMode = true;
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
 
@@ -206,14 +211,17 @@ namespace Cal2.Device.XPressureController
         /// </summary>
         bool IPressureController.Vent()
         {
-            if (scriptContract.Vent(_DeviceCommInstance))
+            lock (_lock)
             {
-                _IsControlMode = false;
-                return true;
-            }
-            else
-            {
-                return false;
+                if (scriptContract.Vent(_DeviceCommInstance))
+                {
+                    _IsControlMode = false;
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
 
@@ -224,12 +232,18 @@ namespace Cal2.Device.XPressureController
 
         bool IPressureController.Zero()
         {
-            return scriptContract.Zero(_DeviceCommInstance);
+            lock (_lock)
+            {
+                return scriptContract.Zero(_DeviceCommInstance);
+            }
         }
 
         bool IPressureController.SetTargetPressure(Pressure pressure)
         {
-            return scriptContract.SetTargetPressure(_DeviceCommInstance, pressure);
+            lock (_lock)
+            {
+                return scriptContract.SetTargetPressure(_DeviceCommInstance, pressure);
+            }
         }
 
         PressureRange IPressureController.GetSlewrateRange()
@@ -239,7 +253,10 @@ namespace Cal2.Device.XPressureController
 
         bool IPressureController.SetPressureControllerUnit(string unit)
         {
-            return scriptContract.SetPressureUnit(_DeviceCommInstance, unit);
+            lock (_lock)
+            {
+                return scriptContract.SetPressureUnit(_DeviceCommInstance, unit);
+            }
         }
 
         SlewRateType IPressureController.SlewRateType
@@ -249,17 +266,26 @@ namespace Cal2.Device.XPressureController
 
         bool IPressureController.SetMaxSlewrateValue()
         {
-            return scriptContract.SetMaxSlewrateValue(_DeviceCommInstance);
+            lock (_lock)
+            {
+                return scriptContract.SetMaxSlewrateValue(_DeviceCommInstance);
+            }
         }
 
         bool IPressureController.SetSlewrateValue(Pressure value)
         {
-            return scriptContract.SetSlewrateValue(_DeviceCommInstance, value);
+            lock (_lock)
+            {
+                return scriptContract.SetSlewrateValue(_DeviceCommInstance, value);
+            }
         }
 
         bool IPressureController.SetSlewrate(SlewRateMode mode)
         {
-            return scriptContract.SetSlewrate(_DeviceCommInstance, mode);
+            lock (_lock)
+            {
+                return scriptContract.SetSlewrate(_DeviceCommInstance, mode);
+            }
         }
 
         Pressure IPressureController.GetTargetPressure()
@@ -269,12 +295,18 @@ namespace Cal2.Device.XPressureController
 
         PressureControllerMeasureValue IPressureController.GetPressureControllerLiveData()
         {
-            return scriptContract.GetPressureControllerLiveData(_DeviceCommInstance);
+            lock (_lock)
+            {
+                return scriptContract.GetPressureControllerLiveData(_DeviceCommInstance);
+            }
         }
 
         bool IPressureController.SetPressureType(PressureSensorType sensorType)
         {
-            return scriptContract.SetPressureType(_DeviceCommInstance, sensorType);
+            lock (_lock)
+            {
+                return scriptContract.SetPressureType(_DeviceCommInstance, sensorType);
+            }
         }
 
         PressureSensorType IPressureController.GetPressureType()
@@ -299,7 +331,7 @@ namespace Cal2.Device.XPressureController
 
         int IPressureController.VentWaitSeconds
         {
-            get { return scriptContract.GetVentWaitSeconds(_DeviceCommInstance); }
+            get { lock (_lock) { return scriptContract.GetVentWaitSeconds(_DeviceCommInstance); } }
         }
 
         T IPressureController.GetPressureRate<T>()
