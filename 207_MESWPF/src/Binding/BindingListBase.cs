@@ -402,11 +402,14 @@ namespace MES.WPF.Binding
             }
             else
             {
-                this.ARERemove.Reset();
-                // The index is boxed here and unboxed in RaiseRemoveItem, which must cast back to
-                // Int32.
-                this.SynchronizationContext.Send(RaiseRemoveItem, index);
-                this.SynchronizationContext.Wait(new IntPtr[] { this.ARERemove.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                lock (this._lockARERemove)
+                {
+                    this.ARERemove.Reset();
+                    // The index is boxed here and unboxed in RaiseRemoveItem, which must cast back to
+                    // Int32.
+                    this.SynchronizationContext.Send(RaiseRemoveItem, index);
+                    this.SynchronizationContext.Wait(new IntPtr[] { this.ARERemove.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                }
             }
         }
         
@@ -440,9 +443,12 @@ namespace MES.WPF.Binding
             }
             else
             {
-                this.AREListChanged.Reset();
-                this.SynchronizationContext.Send(RaiseOnListChanged, e);
-                this.SynchronizationContext.Wait(new IntPtr[] { this.AREListChanged.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                lock (this._lockAREListChanged)
+                {
+                    this.AREListChanged.Reset();
+                    this.SynchronizationContext.Send(RaiseOnListChanged, e);
+                    this.SynchronizationContext.Wait(new IntPtr[] { this.AREListChanged.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                }
             }
         }
 
@@ -469,10 +475,13 @@ namespace MES.WPF.Binding
             }
             else
             {
-                this.AREClear.Reset();
-                // Send passes no state because clearing needs no arguments.
-                this.SynchronizationContext.Send(RaiseClearItems, null);
-                this.SynchronizationContext.Wait(new IntPtr[] { this.AREClear.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                lock (this._lockAREClear)
+                {
+                    this.AREClear.Reset();
+                    // Send passes no state because clearing needs no arguments.
+                    this.SynchronizationContext.Send(RaiseClearItems, null);
+                    this.SynchronizationContext.Wait(new IntPtr[] { this.AREClear.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                }
             }
         }
 
@@ -504,9 +513,12 @@ namespace MES.WPF.Binding
             }
             else
             {
-                this.ARESet.Reset();
-                this.SynchronizationContext.Send(RaiseSetItem, args);
-                this.SynchronizationContext.Wait(new IntPtr[] { this.ARESet.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                lock (this._lockARESet)
+                {
+                    this.ARESet.Reset();
+                    this.SynchronizationContext.Send(RaiseSetItem, args);
+                    this.SynchronizationContext.Wait(new IntPtr[] { this.ARESet.SafeWaitHandle.DangerousGetHandle() }, true, Timeout.Infinite);
+                }
             }
         }
         
