@@ -66,16 +66,6 @@ namespace Selbera.UserControls.TextBoxs
             ucIPAddress thisControl = (ucIPAddress)d;
             IPAddress ipEntPoi = (IPAddress)e.NewValue;
             if (ipEntPoi == null) return;
-            // A blocked address only sets the error flag here; nothing in this callback sets it
-            // back to true when a later address is not in the list.
-            if (thisControl.DisableIPAddressList != null)
-            {
-                if (thisControl.DisableIPAddressList.Contains(ipEntPoi))
-                {
-                    thisControl.IPErrorMessage = "Disable IPAddress";
-                    thisControl.IsIPAddressCorrect = false;
-                }
-            }
             // Assumes four bytes; an IPv6 address would pass its first four bytes and drop the
             // rest.
             byte[] ipAry = ipEntPoi.GetAddressBytes();
@@ -89,6 +79,16 @@ namespace Selbera.UserControls.TextBoxs
             thisControl.txt2.Text = ipAry[1].ToString();
             thisControl.txt3.Text = ipAry[2].ToString();
             thisControl.txt4.Text = ipAry[3].ToString();
+            // A blocked address only sets the error flag here; nothing in this callback sets it
+            // back to true when a later address is not in the list.
+            if (thisControl.DisableIPAddressList != null)
+            {
+                if (thisControl.DisableIPAddressList.Contains(ipEntPoi))
+                {
+                    thisControl.IPErrorMessage = "Disable IPAddress";
+                    thisControl.IsIPAddressCorrect = false;
+                }
+            }
         }
 
         public static readonly DependencyProperty IP1Property
@@ -578,7 +578,13 @@ namespace Selbera.UserControls.TextBoxs
                         // change notice.
                         IPandPort.Port = (int)Port;            //IPandPortの変更
                     }
-                    IsPortCorrect = true;
+                    if (DisablePortList != null && DisablePortList.Contains(port))
+                    {
+                        PortErrorMessage = "Disable Port";
+                        IsPortCorrect = false;
+                    }
+                    else
+                        IsPortCorrect = true;
                 }
                 else
                 {//Parse出来ない→変な文字を打ち込もうとしている
