@@ -938,11 +938,11 @@ namespace ACalMobileServer.ViewModel
         private void InitializeMapService(bool showMqttTestingStatus = true)
         {
 
-            // Expects one service number marked IsNowShow. APIServiceName is read from it on the
-            // next line.
+            // APIServiceName is read from the service number marked IsNowShow; with none marked it
+            // is null.
             NowServiceNumber = App.MapServiceInfoConfig.MultiServiceNumbers.FirstOrDefault(x => x.IsNowShow == true);
 
-            APIServiceName = NowServiceNumber.ServiceName;
+            APIServiceName = NowServiceNumber?.ServiceName;
 
             if (Application.Current != null)
             {
@@ -1059,7 +1059,7 @@ namespace ACalMobileServer.ViewModel
                         // When tenant management is licensed and the current service number has
                         // its own database, the shared server configuration is pointed at that
                         // database.
-                        if (!string.IsNullOrEmpty(nowServerNumber.DbDatabase))
+                        if (nowServerNumber != null && !string.IsNullOrEmpty(nowServerNumber.DbDatabase))
                         {
                             string cloneDbDatabase = Cal2Context.ServerConfiguration.Database;
 
