@@ -499,11 +499,11 @@ namespace Selbera.Comm.Devices
             // "inWa,20C" with G becomes "inWaG,20C", and "kPa" with A becomes "kPaA".
             if (PressureUnitString.IndexOf(",") > 0)
             {
-                PressureUnitString = PressureUnitString.Insert(PressureUnitString.IndexOf(","), response.Result.ToString());
+                PressureUnitString = PressureUnitString.Insert(PressureUnitString.IndexOf(","), PressureTypeLetter(response.Result));
             }
             else
             {
-                PressureUnitString += response.Result.ToString();
+                PressureUnitString += PressureTypeLetter(response.Result);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<DomainUnit> analyzeHandler = delegate(string returnValue, DomainUnit parameter, out iErrorCode errorCode)
@@ -633,11 +633,11 @@ namespace Selbera.Comm.Devices
 
             if (UnitString.IndexOf(",") > 0)
             {
-                UnitString = UnitString.Insert(UnitString.IndexOf(","), type.ToString());
+                UnitString = UnitString.Insert(UnitString.IndexOf(","), PressureTypeLetter(type));
             }
             else
             {
-                UnitString += type.ToString();
+                UnitString += PressureTypeLetter(type);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<PressureType> analyzeHandler = delegate(string returnValue, PressureType parameter, out iErrorCode errorCode)
@@ -658,9 +658,8 @@ namespace Selbera.Comm.Devices
                         returnValue = returnValue.Substring(returnValue.Length - 1);
                     }
 
-                    // Compares against PressureType.ToString(), so the enum names G and A must
-                    // stay equal to the device letters.
-                    if (returnValue.ToUpper().Equals(parameter.ToString()))
+                    // Compares against the type letter (G or A) of the requested enum value.
+                    if (returnValue.ToUpper().Equals(PressureTypeLetter(parameter)))
                     {
                         errorCode = iErrorCode.Empty;
                         return true;
@@ -673,6 +672,11 @@ namespace Selbera.Comm.Devices
                 }
             };
             return OnExecute<PressureType>(analyzeHandler, "UNIT=" + UnitString, type);
+        }
+
+        private static string PressureTypeLetter(PressureType type)
+        {
+            return type.ToString().Substring(0, 1).ToUpper();
         }
 
         #endregion
@@ -2181,11 +2185,11 @@ namespace Selbera.Comm.Devices
             // For example, "psi" with G becomes "psiG".
             if (PressureUnitString.IndexOf(",") > 0)
             {
-                PressureUnitString = PressureUnitString.Insert(PressureUnitString.IndexOf(","), type.ToString());
+                PressureUnitString = PressureUnitString.Insert(PressureUnitString.IndexOf(","), PressureTypeLetter(type));
             }
             else
             {
-                PressureUnitString += type.ToString();
+                PressureUnitString += PressureTypeLetter(type);
             }
 
             AnalyseReturnValueHandler_Fluke_Check<string> analyzeHandler = delegate(string returnValue, string parameter, out iErrorCode errorCode)
