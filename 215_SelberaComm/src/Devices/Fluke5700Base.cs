@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Net;
 using System.IO.Ports;
 using System.Runtime.InteropServices;
@@ -384,9 +385,9 @@ namespace Selbera.Comm.Devices
         public iResponse LockVoltageRange(Voltage value)
         {
             List<iResult> results = new List<iResult>();
-            // The value is formatted with the current culture's number format. Locking only takes
+            // The value is formatted with the invariant number format. Locking only takes
             // effect once the output is on the range chosen for this value.
-            iResult result = ExetuteNonQuery(string.Format("OUT {0}{1};RANGELCK ON", value.Value, value.Unit.ToString())); //按最小量程上限锁定设置命令
+            iResult result = ExetuteNonQuery(string.Format(CultureInfo.InvariantCulture, "OUT {0}{1};RANGELCK ON", value.Value, value.Unit.ToString())); //按最小量程上限锁定设置命令
             results.Add(result);
             return new iResponse(results);
         }
@@ -399,7 +400,7 @@ namespace Selbera.Comm.Devices
         public iResponse LockCurrentRange(Current value)
         {
             List<iResult> results = new List<iResult>();
-            iResult result = ExetuteNonQuery(string.Format("OUT {0}{1};RANGELCK ON", value.Value, value.Unit.ToString())); //按最小量程上限锁定设置命令   
+            iResult result = ExetuteNonQuery(string.Format(CultureInfo.InvariantCulture, "OUT {0}{1};RANGELCK ON", value.Value, value.Unit.ToString())); //按最小量程上限锁定设置命令   
             results.Add(result);
             return new iResponse(results);
         }
@@ -671,7 +672,7 @@ namespace Selbera.Comm.Devices
             }
             // The command sets the value, clears status, enables the output and reads back in one
             // transaction. 0HZ selects DC.
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}A,0HZ;*CLS;OPER;OUT?", value.ToUnit(CurrentUnit.A).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}A,0HZ;*CLS;OPER;OUT?", value.ToUnit(CurrentUnit.A).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -810,7 +811,7 @@ namespace Selbera.Comm.Devices
                 if (!rsp1.IsCorrect)
                     return new iResponse(results, rsp1.ErrorCode);
             }
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}V,0HZ;*CLS;OPER;OUT?", value.ToUnit(VoltageUnit.V).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,0HZ;*CLS;OPER;OUT?", value.ToUnit(VoltageUnit.V).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -930,11 +931,10 @@ namespace Selbera.Comm.Devices
                         // dividing by zero in the tolerance check.
                         if (parameter.Value > 0)
                         {
-                            // The relative difference is signed, so only read-backs more than 5 %
-                            // below the request fail. Example: requesting 100 Ω with a reply of 94
-                            // gives 0.06, which is rejected; a reply of 200 gives −1, which is
-                            // accepted.
-                            if ((parameter.Value - val) / parameter.Value < 0.05)
+                            // The relative difference is taken in either direction, so read-backs
+                            // more than 5 % below or above the request fail. Example: requesting
+                            // 100 Ω with a reply of 94 or 106 gives 0.06, which is rejected.
+                            if (Math.Abs((parameter.Value - val) / parameter.Value) < 0.05)
                                 return true;
                         }
                         else
@@ -962,7 +962,7 @@ namespace Selbera.Comm.Devices
                 if (!rsp1.IsCorrect)
                     return new iResponse(results, rsp1.ErrorCode);
             }
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -1099,7 +1099,7 @@ namespace Selbera.Comm.Devices
             }
 
             // Only the frequency is verified on read-back; the amplitude is not checked.
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}V,{1}HZ;*CLS;OPER;OUT?", amplitude.ToUnit(VoltageUnit.V).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}HZ;*CLS;OPER;OUT?", amplitude.ToUnit(VoltageUnit.V).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -1143,7 +1143,7 @@ namespace Selbera.Comm.Devices
 
             // This path skips the pre-read and the standby step, so it switches function directly
             // while the output may be operating.
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}V,{1}HZ;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}HZ;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -1185,7 +1185,7 @@ namespace Selbera.Comm.Devices
             List<iResult> results = new List<iResult>();
             iErrorCode error = iErrorCode.Empty;
 
-            iResponse rsp2 = OnExecute(validation, string.Format("OUT {0}A,{1}HZ;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
+            iResponse rsp2 = OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0}A,{1}HZ;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
             results.AddRange(rsp2.Content);
             if (!rsp2.IsCorrect)
                 return new iResponse(results, rsp2.ErrorCode);
@@ -1320,8 +1320,8 @@ namespace Selbera.Comm.Devices
                 }
             };
             // No unit is sent, so the instrument keeps its present function and unit. The number
-            // is written in the current culture's format.
-            return OnExecute(validation, string.Format("OUT {0};OUT?", sourceValue), sourceValue);
+            // is written in the invariant number format.
+            return OnExecute(validation, string.Format(CultureInfo.InvariantCulture, "OUT {0};OUT?", sourceValue), sourceValue);
         }
         #endregion
 
