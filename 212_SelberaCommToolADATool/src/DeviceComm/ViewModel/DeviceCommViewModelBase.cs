@@ -1222,7 +1222,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
         }
         /// <summary>
         /// Re-sends SendingText every TimeInterval milliseconds, or every 100 ms if TimeInterval is
-        /// not an integer. It stops quietly once the connection is gone. Send here is run on the
+        /// not an integer or is negative. It stops quietly once the connection is gone. Send here is run on the
         /// UI thread through the view's dispatcher.
         /// </summary>
         private void RegularSend()
@@ -1231,7 +1231,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             while (RegularThreadFlag && RegularSendCommandThread == current)
             {
                 int num = 0;
-                if (int.TryParse(TimeInterval, out num))
+                if (int.TryParse(TimeInterval, out num) && num >= 0)
                     Thread.Sleep(num);
                 else Thread.Sleep(100);
                 if (ClientInstance == null || !ClientInstance.IsOpen) return;
