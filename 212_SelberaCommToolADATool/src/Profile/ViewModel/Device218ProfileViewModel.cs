@@ -66,6 +66,10 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
                 if (_SelectedDevice != value)
                 {
                     _SelectedDevice = value;
+                    // The location follows the chosen entry, so another device in the list is opened
+                    // by its own location.
+                    if (value != null)
+                        Location = value.Split(new char[] { '&' })[1].Split(new char[] { ' ' })[1];
                     NotifyPropertyChanged("SelectedDevice");
                 }
             }
