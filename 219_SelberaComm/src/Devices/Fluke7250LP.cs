@@ -901,9 +901,8 @@ namespace Selbera.Comm.Devices
             ErrorCode = iErrorCode.Fault3002;
         }
 
-        // This replaces the Fault3002 set just above with resMode.ErrorCode whenever the mode is
-        // wrong.
-        if (!ok)
+        // A mode read that failed reports its own error; a wrong mode keeps Fault3002 set above.
+        if (!resMode.IsCorrect)
           ErrorCode = resMode.ErrorCode;
 
         // The error queue is checked even after a mode failure; a non-zero device error overrides
@@ -1092,7 +1091,7 @@ namespace Selbera.Comm.Devices
       }
 
       if (!ok)
-        ErrorCode = resMode.ErrorCode;
+        ErrorCode = resMode.IsCorrect ? iErrorCode.Fault3002 : resMode.ErrorCode;
 
       // A non-zero error entry makes the switch fail even when the mode reads back as Control.
       var resErr = this.HadNoneErrorMessage();
