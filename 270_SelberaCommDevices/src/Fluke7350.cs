@@ -969,9 +969,8 @@ namespace Selbera.Comm.Devices
             
             Thread.Sleep(20);
 
-            // This uses the current culture's ToString, so the text the device receives depends on
-            // the culture's decimal separator.
-            iResult r1 = this.ExetuteNonQuery("SOURCE:PRESsure:LEVel " + p.Value.ToString());
+            // The value is written with a decimal point whatever the current culture.
+            iResult r1 = this.ExetuteNonQuery("SOURCE:PRESsure:LEVel " + iAnalyzer.DoubleToICString(p.Value));
             list.Add(r1);
 
             int n = 0;
