@@ -444,7 +444,7 @@ namespace Selbera.Comm.Devices
             // OUTP:STAT 1 comes last and switches the device into control mode after the target is
             // confirmed.
             string unitCmdStr = "UNIT:PRESsure " + p.Unit.ToString();
-            string setCmdStr = "SOURce:PRESsure:LEVel:IMMediate:AMPLitude " + p.Value.ToString();
+            string setCmdStr = "SOURce:PRESsure:LEVel:IMMediate:AMPLitude " + iAnalyzer.DoubleToICString(p.Value);
             string qUnitCmdStr = "UNIT:PRESsure?";
             string qCmdStr = "SOURce:PRESsure:LEVel:IMMediate:AMPLitude?";
             string startCmdStr = "OUTP:STAT 1";
