@@ -1036,7 +1036,17 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(calibrationSpecsTemp));
             }
             else
+            {
                 calibrationSpecsTemp = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
+                if (calibrationSpecsTemp.Count == 0)
+                {
+                    // Items for a condition not yet stored are copied from the configuration and
+                    // kept in the record alongside the items already stored.
+                    calibrationSpecsTemp = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition))));
+                    foreach (var item in calibrationSpecsTemp)
+                        CalRecord.CalibrationInfo.CalibrationItemConfig.Add(item);
+                }
+            }
 
 
             Process_TC_Indicator_TestData indata = testdata as Process_TC_Indicator_TestData;
