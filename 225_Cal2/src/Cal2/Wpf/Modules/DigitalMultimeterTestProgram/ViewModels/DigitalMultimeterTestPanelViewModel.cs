@@ -444,7 +444,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                 }
 
                 result = (WorkingDigitalMultimeterGauge?.CommInstance as IMultimeterRangeGear)
-                    .SetRangeGear(currentRange.Range, rtd, currentRange.IsACTestItem);
+                    ?.SetRangeGear(currentRange.Range, rtd, currentRange.IsACTestItem) ?? false;
                 digits = currentRange.DecimailDigits;
             }
 
@@ -496,7 +496,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                 var now = DateTime.Now;
                 while (!finished)
                 {
-                    if (DateTime.Now - now > new TimeSpan(0, 0, maxWaitTime) && !double.IsNaN(UUTValue))
+                    if (DateTime.Now - now > new TimeSpan(0, 0, maxWaitTime))
                     {
                         break;
                     }
