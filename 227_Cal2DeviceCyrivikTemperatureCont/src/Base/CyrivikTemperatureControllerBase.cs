@@ -284,7 +284,8 @@ namespace Cal2.Device.CyrivikTemperatureController.Base
         }
         void IDevice.Close()
         {
-            _DeviceCommInstance.Close();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.Close();
         }
         
         private bool _IsASyncReceived;
