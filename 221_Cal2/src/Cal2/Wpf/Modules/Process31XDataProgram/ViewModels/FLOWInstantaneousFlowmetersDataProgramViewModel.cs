@@ -866,9 +866,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override Cal2.DomainModel.Calibration.TestData.TestDataBase InitializeData(Cal2.DomainModel.Calibration.TestData.TestDataBase data, bool initialAllInfo)
         {
             FLOWInstantaneousFlowmetersGaugeInfo info = CalRecord.UUTInfo as FLOWInstantaneousFlowmetersGaugeInfo;
-            // The profile is rebuilt from the current UUT range on every call, so a changed range
-            // or unit reaches the test points.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(info);
+            // The profile is rebuilt from the current UUT range on a full rebuild, so a changed
+            // range or unit reaches the test points.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(info);
             if (data != null)
             {
                 TestDataType DataType = data.DataType;
