@@ -767,7 +767,8 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
     public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
     {
       var dialInfo = CalRecord.UUTInfo as LOOPIndicatorsGaugeInfo;
-      CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
+      if (initialAllInfo)
+        CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
       if (data != null)
       {
         TestDataType tDataType = data.DataType;
