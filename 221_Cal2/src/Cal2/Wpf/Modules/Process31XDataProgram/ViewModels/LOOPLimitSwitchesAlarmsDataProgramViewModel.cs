@@ -895,9 +895,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             var ins = CalRecord.UUTInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
-            // Every call rebuilds the configuration profile from the UUT input range before the
+            // A full rebuild rebuilds the configuration profile from the UUT input range before the
             // data is touched.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(ins);
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(ins);
             if (data != null)
             {
                 // The data type is kept across the rebuild, because the new object would otherwise
