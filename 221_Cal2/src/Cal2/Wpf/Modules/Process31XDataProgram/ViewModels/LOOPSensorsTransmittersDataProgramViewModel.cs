@@ -741,9 +741,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         {
             //获得数据后，给数据赋初始化值
             LOOPSensorsTransmittersGaugeInfo gaugeInfo = base.CalRecord.UUTInfo as LOOPSensorsTransmittersGaugeInfo;
-            // The profile is rebuilt from the gauge info on every call, so range edits reach the
+            // The profile is rebuilt from the gauge info on a full rebuild, so range edits reach the
             // test data. Any manual point layout in the test program configuration is replaced.
-            base.CalRecord.TestConfiguration.Profile = InitializeProfile(gaugeInfo);
+            if (initialAllInfo)
+                base.CalRecord.TestConfiguration.Profile = InitializeProfile(gaugeInfo);
 
             if (data != null)
             {
