@@ -605,15 +605,17 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         }
 
         /// <summary>
-        /// Rebuilds the profile from the current UUT output range, then refreshes the data's
-        /// digits, grades and status. With initialAllInfo true, a new data object replaces the one
-        /// passed in and keeps only its DataType. With false, the same object is updated in place.
-        /// A null data is returned as null, but the profile is still rebuilt.
+        /// On a full rebuild, rebuilds the profile from the current UUT output range; then refreshes
+        /// the data's digits, grades and status. With initialAllInfo true, a new data object replaces
+        /// the one passed in and keeps only its DataType. With false, the same object is updated in
+        /// place and the profile is kept. A null data is returned as null, but the profile is still
+        /// rebuilt on a full rebuild.
         /// </summary>
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             LOOPSignalIsolatorConvertersGaugeInfo dialInfo = this.CalRecord.UUTInfo as LOOPSignalIsolatorConvertersGaugeInfo;
-            this.CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
+            if (initialAllInfo)
+                this.CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
             if (data != null)
             {
                 TestDataType existedDataType = data.DataType;
