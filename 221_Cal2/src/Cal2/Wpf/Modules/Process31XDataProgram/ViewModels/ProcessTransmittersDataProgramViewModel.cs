@@ -795,9 +795,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 
             ProcessTransmittersGaugeInfo dialInfo = base.CalRecord.UUTInfo as ProcessTransmittersGaugeInfo;
 
-            // The configuration profile is rebuilt from the current basic data before the data
-            // objects read it.
-            base.CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
+            // On a full rebuild the configuration profile is rebuilt from the current basic data
+            // before the data objects read it.
+            if (initialAllInfo)
+                base.CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
 
             if (data != null)
             {
