@@ -1216,9 +1216,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         {
             var IndicatorInfo = CalRecord.UUTInfo as RTDIndicatorGaugeInfo;
 
-            // The profile is rebuilt from the device info on every call, which resets the cycles,
-            // point count and set points.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(IndicatorInfo);
+            // The profile is rebuilt from the device info only on a full rebuild, which resets the
+            // cycles, point count and set points.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(IndicatorInfo);
 
             // 初始化数据
             if (data != null)
