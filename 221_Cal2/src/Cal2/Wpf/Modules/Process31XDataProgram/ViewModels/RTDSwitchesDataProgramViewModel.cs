@@ -1017,9 +1017,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(Cal2.DomainModel.Calibration.TestData.TestDataBase data, bool initialAllInfo)
         {
             UUTInfo.Process.RTDSwitchesGaugeInfo pInfo = CalRecord.UUTInfo as UUTInfo.Process.RTDSwitchesGaugeInfo;
-            // Rebuilds the configuration profile before any test data is created, so the new data
-            // below is bound to the current range and unit of the gauge info.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
+            // A full rebuild rebuilds the configuration profile before any test data is created, so
+            // the new data below is bound to the current range and unit of the gauge info.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
             if (data != null)
             {
                 // The data type is kept from the incoming object because, when initialAllInfo is
