@@ -720,9 +720,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             RTDTransmittersGaugeInfo dialData = this.CalRecord.UUTInfo as RTDTransmittersGaugeInfo;
-            // Every call rebuilds the profile from the device range, so range edits reach the test
-            // points.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(dialData);
+            // A full rebuild rebuilds the profile from the device range, so range edits reach the
+            // test points.
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(dialData);
             if (data != null)
             {
                 TestDataType dataType = data.DataType;
