@@ -773,10 +773,11 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         /// <returns></returns>
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
-            // The profile is regenerated from the current range on every call. This replaces
+            // The profile is regenerated from the current range on a full rebuild. This replaces
             // CalRecord.TestConfiguration.Profile before the data is built.
             TCIndicatorGaugeInfo pInfo = CalRecord.UUTInfo as TCIndicatorGaugeInfo;
-            CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
             if (data != null)
             {
                 // The data type is captured before the object may be replaced, so the rebuilt data
