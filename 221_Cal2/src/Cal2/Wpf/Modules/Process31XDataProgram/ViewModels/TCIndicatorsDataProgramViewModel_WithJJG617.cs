@@ -964,7 +964,8 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         {
             TCIndicatorGaugeInfo pInfo = CalRecord.UUTInfo as TCIndicatorGaugeInfo;
             //初始化测试数据
-            CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
 
             if (data != null)
             {
