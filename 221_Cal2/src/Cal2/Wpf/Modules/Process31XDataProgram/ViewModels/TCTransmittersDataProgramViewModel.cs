@@ -857,9 +857,10 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
         {
             TCTransmittersGaugeInfo dialInfo = (CalRecord.UUTInfo as TCTransmittersGaugeInfo);
-            // Every call rebuilds the configuration profile from the current range and unit. It
+            // A full rebuild rebuilds the configuration profile from the current range and unit. It
             // resets the profile to 1 cycle and 5 symmetric points.
-            CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
+            if (initialAllInfo)
+                CalRecord.TestConfiguration.Profile = InitializeProfile(dialInfo);
             if (data != null)
             {
                 // The data type is saved before the object may be replaced, so as-found and
