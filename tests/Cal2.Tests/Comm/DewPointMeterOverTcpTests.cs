@@ -60,5 +60,27 @@ namespace Cal2.Tests.Comm
                 }
             }
         }
+
+        [Fact]
+        public void DewStarReadingsAreTakenFromAReportWithUnits()
+        {
+            using (StandInInstrument instrument = StandInInstrument.Streaming("Td=32.1C,Ts=30.7C,RH=86.9%", 200))
+            {
+                Selbera.Comm.Devices.SHINYEIDewStar.S1 meter = new Selbera.Comm.Devices.SHINYEIDewStar.S1(IPAddress.Loopback, instrument.Port);
+                try
+                {
+                    Selbera.Comm.Devices.SHINYEIDewStar.DeviceCurrentInfo data = meter.GetCurrentData();
+
+                    Assert.NotNull(data);
+                    Assert.Equal(32.1, data.DewPointTemperature.Value, 6);
+                    Assert.Equal(30.7, data.CurrentTemperature.Value, 6);
+                    Assert.Equal(86.9, data.RelativeHumidity.Value, 6);
+                }
+                finally
+                {
+                    meter.Close();
+                }
+            }
+        }
     }
 }
