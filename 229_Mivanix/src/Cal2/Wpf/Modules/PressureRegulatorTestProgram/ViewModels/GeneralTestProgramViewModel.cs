@@ -1234,11 +1234,13 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             RealReferencePressure = new Pressure(CurrentSetPoint.SetPoint, CurrentSetPoint.Unit);
                         }
 
-                        // A pause at this stage backs the index up by one, so the same point is
-                        // run again after resuming. stepCount is not reduced here.
+                        // A pause at this stage steps the index back by one, so the same point is
+                        // run again after resuming. stepCount is stepped back too.
                         if (ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            pointIndex--;
+                            if (stroke == TestStroke.Up) pointIndex--;
+                            else pointIndex++;
+                            stepCount--;
                             continue;
                         }
 
@@ -1532,10 +1534,11 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                                             // If pressure becomes unstable during the delay after
                                             // stability, the whole stability wait is run again
                                             // through isReRun.
-                                            if (!RealControllerValue.StableState)
+                                            PressureControllerMeasureValue liveValue = RealControllerValue;
+                                            if (liveValue == null || !liveValue.StableState)
                                             {
                                                 isReRun = true;
-                                                PressureControllerStableState = RealControllerValue.StableState;
+                                                PressureControllerStableState = false;
                                                 break;
                                             }
 
@@ -2051,13 +2054,13 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
         public override bool IsReferencePressureCloseToCurrentSetPoint(double maxTolerance)
         {
-            // Closeness uses the first UUT's Range span. Example: an AllowDeviationParameter of
-            // 0.5 on a 1000 kPa span allows up to 5 kPa.
-            Cal2.MetrologyBase.PressureRange range = (this.UUTTestPanels[0].UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureGaugeInfo).Range;
+            // Closeness uses the first UUT's Range span, or its Range2 span for the low gauge.
+            // Example: an AllowDeviationParameter of 0.5 on a 1000 kPa span allows up to 5 kPa.
+            Cal2.MetrologyBase.PressureRange range = IsHigh ? (this.UUTTestPanels[0].UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureGaugeInfo).Range : (this.UUTTestPanels[0].UUTInfo as PressureRegulatorInfo).Range2;
 
             if (CurrentSetPoint != null && RealReferencePressure != null)
             {
-                Pressure targetPressure = new Pressure(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit.Name);
+                Pressure targetPressure = new Pressure(CurrentSetPoint.SetPoint, GetCurrentCalibrationProfileRangeUnit().Name);
 
                 double labDeviceTolerance = CalibrationProfile.AllowDeviationParameter * 0.01 * range.GetSpan();
 
