@@ -365,40 +365,43 @@ namespace Cal2.Device.Fluke6270A
         /// <returns>成功返回true，失败返回false</returns>
         bool IPressureController.SetSlewrateValue(Cal2.MetrologyBase.Pressure value)
         {
-            Selbera.Domain.Mechanics.PressureRange r = Selbera.Domain.Mechanics.PressureRange.Empty;
-            iResponse<Selbera.Domain.Mechanics.PressureRange> resp = _DeviceCommInstance.GetPressureRateRange();
-            if (resp.IsCorrect)
+            lock (_lock)
             {
-                r = resp.Result;
-            }
-
-            // An empty rate range means the device reply failed or had no data. Nothing is sent in
-            // that case.
-            if (r.IsEmpty()) return false;
-
-            // A null, empty or NaN rate returns false without sending anything to the device.
-            if (value == null || value.IsEmpty() || double.IsNaN(value.P)) return false;
-
-            // The caller's per-second rate is multiplied by 60 to match the device's per-minute
-            // rate range before comparing. For example, 0.05 becomes 3.0.
-            Selbera.Domain.Mechanics.Pressure v = new Selbera.Domain.Mechanics.Pressure(value.P * 60, Selbera.Domain.Unit.Parse(value.Unit.Name));
-
-            // A value outside the device range is clamped to the nearer bound instead of being
-            // rejected, so the call still succeeds for out-of-range input.
-            if (!r.Contains(v))
-            {
-                if (v < r.Lower)
+                Selbera.Domain.Mechanics.PressureRange r = Selbera.Domain.Mechanics.PressureRange.Empty;
+                iResponse<Selbera.Domain.Mechanics.PressureRange> resp = _DeviceCommInstance.GetPressureRateRange();
+                if (resp.IsCorrect)
                 {
-                    v = r.Lower;
+                    r = resp.Result;
                 }
-                else if (v > r.Upper)
-                {
-                    v = r.Upper;
-                }
-            }
 
-            iResponse res = _DeviceCommInstance.SetPressureRate(v);
-            return res.IsCorrect;
+                // An empty rate range means the device reply failed or had no data. Nothing is sent in
+                // that case.
+                if (r.IsEmpty()) return false;
+
+                // A null, empty or NaN rate returns false without sending anything to the device.
+                if (value == null || value.IsEmpty() || double.IsNaN(value.P)) return false;
+
+                // The caller's per-second rate is multiplied by 60 to match the device's per-minute
+                // rate range before comparing. For example, 0.05 becomes 3.0.
+                Selbera.Domain.Mechanics.Pressure v = new Selbera.Domain.Mechanics.Pressure(value.P * 60, Selbera.Domain.Unit.Parse(value.Unit.Name));
+
+                // A value outside the device range is clamped to the nearer bound instead of being
+                // rejected, so the call still succeeds for out-of-range input.
+                if (!r.Contains(v))
+                {
+                    if (v < r.Lower)
+                    {
+                        v = r.Lower;
+                    }
+                    else if (v > r.Upper)
+                    {
+                        v = r.Upper;
+                    }
+                }
+
+                iResponse res = _DeviceCommInstance.SetPressureRate(v);
+                return res.IsCorrect;
+            }
         }
 
         bool IPressureController.SetSlewrate(Cal2.MetrologyBase.SlewRateMode mode)
