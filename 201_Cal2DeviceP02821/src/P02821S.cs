@@ -903,38 +903,41 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
         bool IPressureController.SetSlewrateValue(Pressure value)
         {
-            //20190730增加压缩空气的压力斜率设置，因此通过斜率范围将设置值进行限度后再进行设置
-            Selbera.Domain.Mechanics.PressureRange range = Selbera.Domain.Mechanics.PressureRange.Empty;
-            var ret1 = _DeviceCommInstance.GetPressureRateRange();
-            if (ret1.IsCorrect)
+            lock (_lock)
             {
-                range = ret1.Result;
-            }
-            // An empty or unreadable slew-rate range rejects the request.
-            if (range.IsEmpty())
-                return false;
-            var controlSlewrate = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
-            // A value outside the range is clamped to the nearest bound. For example, with a range
-            // of 1 to 10 units, a request of 12 becomes 10.
-            if (!range.Contains(controlSlewrate))
-            {
-                if (controlSlewrate < range.Lower)
+                //20190730增加压缩空气的压力斜率设置，因此通过斜率范围将设置值进行限度后再进行设置
+                Selbera.Domain.Mechanics.PressureRange range = Selbera.Domain.Mechanics.PressureRange.Empty;
+                var ret1 = _DeviceCommInstance.GetPressureRateRange();
+                if (ret1.IsCorrect)
                 {
-                    controlSlewrate = range.Lower;
+                    range = ret1.Result;
                 }
-                else if (controlSlewrate > range.Upper)
+                // An empty or unreadable slew-rate range rejects the request.
+                if (range.IsEmpty())
+                    return false;
+                var controlSlewrate = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
+                // A value outside the range is clamped to the nearest bound. For example, with a range
+                // of 1 to 10 units, a request of 12 becomes 10.
+                if (!range.Contains(controlSlewrate))
                 {
-                    controlSlewrate = range.Upper;
+                    if (controlSlewrate < range.Lower)
+                    {
+                        controlSlewrate = range.Lower;
+                    }
+                    else if (controlSlewrate > range.Upper)
+                    {
+                        controlSlewrate = range.Upper;
+                    }
                 }
+                // A rate at or above the upper bound switches to MAX_SPEED mode instead of sending a
+                // numeric rate.
+                if (controlSlewrate >= range.Upper)
+                {
+                    return (this as IPressureController).SetMaxSlewrateValue();
+                }
+                var ret = _DeviceCommInstance.SetPressureRate(controlSlewrate);
+                return ret.IsCorrect;
             }
-            // A rate at or above the upper bound switches to MAX_SPEED mode instead of sending a
-            // numeric rate.
-            if (controlSlewrate >= range.Upper)
-            {
-                return (this as IPressureController).SetMaxSlewrateValue();
-            }
-            var ret = _DeviceCommInstance.SetPressureRate(controlSlewrate);
-            return ret.IsCorrect;
         }
 
         /// <summary>
