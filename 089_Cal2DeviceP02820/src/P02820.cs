@@ -405,36 +405,39 @@ namespace Cal2.Device.P02820
         /// <returns>设定结果</returns>
         bool IPressureController.SetSlewrateValue(Pressure value)
         {
-            Selbera.Domain.Mechanics.PressureRange internalRange = Selbera.Domain.Mechanics.PressureRange.Empty;
-            var rangeResult = this._DeviceCommInstance.GetPressureRateRange();
-            if (rangeResult.IsCorrect)
+            lock (this._lock)
             {
-                internalRange = rangeResult.Result;
-            }
-            // The device rate range is needed for clamping, so if it cannot be read, nothing is
-            // sent and the call fails.
-            if (internalRange.IsEmpty()) return false;
-            Selbera.Domain.Mechanics.Pressure newValue = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
-            // A rate outside the device range is clamped to the nearer limit rather than rejected.
-            if (!internalRange.Contains(newValue))
-            {
-                if (newValue < internalRange.Lower)
+                Selbera.Domain.Mechanics.PressureRange internalRange = Selbera.Domain.Mechanics.PressureRange.Empty;
+                var rangeResult = this._DeviceCommInstance.GetPressureRateRange();
+                if (rangeResult.IsCorrect)
                 {
-                    newValue = internalRange.Lower;
+                    internalRange = rangeResult.Result;
                 }
-                else if (newValue > internalRange.Upper)
+                // The device rate range is needed for clamping, so if it cannot be read, nothing is
+                // sent and the call fails.
+                if (internalRange.IsEmpty()) return false;
+                Selbera.Domain.Mechanics.Pressure newValue = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
+                // A rate outside the device range is clamped to the nearer limit rather than rejected.
+                if (!internalRange.Contains(newValue))
                 {
-                    newValue = internalRange.Upper;
+                    if (newValue < internalRange.Lower)
+                    {
+                        newValue = internalRange.Lower;
+                    }
+                    else if (newValue > internalRange.Upper)
+                    {
+                        newValue = internalRange.Upper;
+                    }
                 }
+                // This check runs after clamping, so any request at or above the top of the device's
+                // rate range switches the device to its maximum-rate type instead of sending a number.
+                // For example, with a range of 0 to 100 and a request of 150, the value is clamped to
+                // 100 and SetMaxSlewrateValue is used.
+                if (newValue >= internalRange.Upper)
+                    return ((IPressureController)this).SetMaxSlewrateValue();
+                var result = this._DeviceCommInstance.SetPressureRate(newValue);
+                return result.IsCorrect;
             }
-            // This check runs after clamping, so any request at or above the top of the device's
-            // rate range switches the device to its maximum-rate type instead of sending a number.
-            // For example, with a range of 0 to 100 and a request of 150, the value is clamped to
-            // 100 and SetMaxSlewrateValue is used.
-            if (newValue >= internalRange.Upper)
-                return ((IPressureController)this).SetMaxSlewrateValue();
-            var result = this._DeviceCommInstance.SetPressureRate(newValue);
-            return result.IsCorrect;
         }
 
         /// <summary>
