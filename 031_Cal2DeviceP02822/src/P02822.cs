@@ -386,36 +386,39 @@ namespace Cal2.Device.P02822
 
         bool IPressureController.SetSlewrateValue(MetrologyBase.Pressure value)
         {
-            Selbera.Domain.Mechanics.PressureRange rateRange = Selbera.Domain.Mechanics.PressureRange.Empty;
-            var result = _DeviceCommInstance.GetPressureRateRange();
-            if (result.IsCorrect)
+            lock (_lock)
             {
-                rateRange = result.Result;
-            }
-            // If the rate range cannot be read, nothing is sent and false is returned.
-            if (rateRange.IsEmpty()) return false;
-            Selbera.Domain.Mechanics.Pressure rate = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
-            // A rate outside the device's rate range is clamped to the nearer limit. For example,
-            // with a range of 1 to 50 and a request of 80, the rate becomes 50.
-            if (!rateRange.Contains(rate))
-            {
-                if (rate < rateRange.Lower)
+                Selbera.Domain.Mechanics.PressureRange rateRange = Selbera.Domain.Mechanics.PressureRange.Empty;
+                var result = _DeviceCommInstance.GetPressureRateRange();
+                if (result.IsCorrect)
                 {
-                    rate = rateRange.Lower;
+                    rateRange = result.Result;
                 }
-                else if (rate > rateRange.Upper)
+                // If the rate range cannot be read, nothing is sent and false is returned.
+                if (rateRange.IsEmpty()) return false;
+                Selbera.Domain.Mechanics.Pressure rate = new Selbera.Domain.Mechanics.Pressure(value.P, Selbera.Domain.Unit.Parse(value.Unit.Name));
+                // A rate outside the device's rate range is clamped to the nearer limit. For example,
+                // with a range of 1 to 50 and a request of 80, the rate becomes 50.
+                if (!rateRange.Contains(rate))
                 {
-                    rate = rateRange.Upper;
+                    if (rate < rateRange.Lower)
+                    {
+                        rate = rateRange.Lower;
+                    }
+                    else if (rate > rateRange.Upper)
+                    {
+                        rate = rateRange.Upper;
+                    }
                 }
+                // A rate at or above the upper limit is sent as the SETMAX rate type instead of a
+                // numeric rate.
+                if (rate >= rateRange.Upper)
+                {
+                    return (this as IPressureController).SetMaxSlewrateValue();
+                }
+                var setResult = _DeviceCommInstance.SetPressureRate(rate);
+                return setResult.IsCorrect;
             }
-            // A rate at or above the upper limit is sent as the SETMAX rate type instead of a
-            // numeric rate.
-            if (rate >= rateRange.Upper)
-            {
-                return (this as IPressureController).SetMaxSlewrateValue();
-            }
-            var setResult = _DeviceCommInstance.SetPressureRate(rate);
-            return setResult.IsCorrect;
         }
 
         bool IPressureController.SetSlewrate(SlewRateMode mode)
