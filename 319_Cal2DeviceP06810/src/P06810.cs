@@ -981,35 +981,38 @@ namespace Cal2.Device.P06810
 
         bool IPressureController.SetSlewrateValue(Pressure value)
         {
-            Selbera.Domain.Mechanics.PressureRange processPressureRange = Selbera.Domain.Mechanics.PressureRange.Empty;
-            var processPressureRangeResponse = _DeviceCommInstance.GetPressureRateRange();
-            if (processPressureRangeResponse.IsCorrect)
+            lock (_lock)
             {
-                processPressureRange = processPressureRangeResponse.Result;
-            }
-
-            if (processPressureRange.IsEmpty()) return false;
-
-            var processPressure = value.ToSelbera();
-            processPressure = processPressure.ToUnit(processPressureRange.Unit);
-
-            // A requested rate outside the device's allowed range is clamped to the nearest limit
-            // rather than rejected. The request is first converted into the unit of that range.
-            if (!processPressureRange.Contains(processPressure))
-            {
-                if (processPressure > processPressureRange.Upper)
+                Selbera.Domain.Mechanics.PressureRange processPressureRange = Selbera.Domain.Mechanics.PressureRange.Empty;
+                var processPressureRangeResponse = _DeviceCommInstance.GetPressureRateRange();
+                if (processPressureRangeResponse.IsCorrect)
                 {
-                    processPressure = processPressureRange.Upper;
+                    processPressureRange = processPressureRangeResponse.Result;
                 }
-                else if (processPressure < processPressureRange.Lower)
+
+                if (processPressureRange.IsEmpty()) return false;
+
+                var processPressure = value.ToSelbera();
+                processPressure = processPressure.ToUnit(processPressureRange.Unit);
+
+                // A requested rate outside the device's allowed range is clamped to the nearest limit
+                // rather than rejected. The request is first converted into the unit of that range.
+                if (!processPressureRange.Contains(processPressure))
                 {
-                    processPressure = processPressureRange.Lower;
+                    if (processPressure > processPressureRange.Upper)
+                    {
+                        processPressure = processPressureRange.Upper;
+                    }
+                    else if (processPressure < processPressureRange.Lower)
+                    {
+                        processPressure = processPressureRange.Lower;
+                    }
                 }
+
+                var response = _DeviceCommInstance.SetPressureRate(processPressure);
+
+                return response.IsCorrect;
             }
-
-            var response = _DeviceCommInstance.SetPressureRate(processPressure);
-
-            return response.IsCorrect;
         }
 
         bool IPressureController.SetSlewrate(SlewRateMode mode)
