@@ -1764,8 +1764,8 @@ namespace Cal2.Device.P15
         }
 
         /// <summary>
-        /// For HART, any correct reply to the connection query counts as online, whatever the reply
-        /// says. For PA and FF, the reply must also report connected. Unknown IDs are offline.
+        /// For HART, PA and FF, the reply to the connection query must be correct and report
+        /// connected. Unknown IDs are offline.
         /// </summary>
         bool IFieldbusTransmitter.IsTransmitterOnline(int transmitterTypeID)
         {
@@ -1784,7 +1784,7 @@ namespace Cal2.Device.P15
                     case 40002020:
                         //在配置Hart设备之后，Hart将自动上电
                         var resp = this.DeviceCommInstance.IsHartDeviceConnected();
-                        suc = resp.IsCorrect;
+                        suc = resp.IsCorrect && resp.Result;
                         break;
                     case 10030030:
                     case 22001030:
