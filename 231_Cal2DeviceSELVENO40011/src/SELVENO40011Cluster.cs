@@ -163,6 +163,7 @@ namespace Cal2.Device.SELVENO40011
         bool ISolutionDevice.InitializeDevice(DeviceInitializationArgument argument)
         {
             bool retFlag = false;
+            _PresentMeasuringGear = -1;
             this._IsSupportCurrentCommutation = false;
             this._IsSupportChangingChannelWiringMethod = false;
 
@@ -338,6 +339,7 @@ namespace Cal2.Device.SELVENO40011
                 // The comm instance is created only here. Members that use _DeviceCommInstance
                 // fail if called before Open.
                 this._DeviceCommInstance = new Selbera.Comm.Devices.ConST40011(ISolutionDeviceInterface.CommSettings);
+                _PresentMeasuringGear = -1;
                 this._DeviceCommInstance.RetryCount = 2;
                 return this._DeviceCommInstance.Open();
             }
