@@ -660,13 +660,13 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                                 Threading.Thread.Sleep(30);
                                                 Dispatcher.CurrentDispatcher.DoEvents();
 
-                                                // RealControllerValue is assumed non-null here
-                                                // because the wait above only ended once it was
-                                                // non-null and stable.
-                                                if (!RealControllerValue.StableState)
+                                                // The reader thread can set RealControllerValue to
+                                                // null on an invalid reading, so it is read once.
+                                                PressureControllerMeasureValue liveValue = RealControllerValue;
+                                                if (liveValue == null || !liveValue.StableState)
                                                 {
                                                     needRestart = true;
-                                                    PressureControllerStableState = RealControllerValue.StableState;
+                                                    PressureControllerStableState = false;
                                                     break;
                                                 }
 
