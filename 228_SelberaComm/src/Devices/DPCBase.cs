@@ -913,10 +913,7 @@ namespace Selbera.Comm.Devices
         /// <returns>返回PASS表示切换成功</returns>
         public iResponse ChangeToSource_V(Double value)
         {
-            // value.ToString() uses the current culture, unlike the setters that go through
-            // DataConverter.DoubleToICString, so the decimal separator can differ between
-            // machines.
-            return InnerSetParams("SVOLT", value.ToString());
+            return InnerSetParams("SVOLT", DataConverter.DoubleToICString(value));
         }
 
         /// <summary>
@@ -936,7 +933,7 @@ namespace Selbera.Comm.Devices
         {
             // Amplitude and frequency are sent raw. No unit conversion is done, unlike
             // SetSourceValue_Hz.
-            return InnerSetParams("SFREQ", Amplitude.ToString(), value.ToString());
+            return InnerSetParams("SFREQ", Amplitude.ToString(), DataConverter.DoubleToICString(value));
         }
 
         /// <summary>
@@ -1654,7 +1651,7 @@ namespace Selbera.Comm.Devices
         {
             // The "1" picks the kilohm range, yet the value is still converted to ohms before
             // sending. For example, 2 kΩ is sent as "2000".
-            return InnerSetParams("SOHM", "1", value.ToUnit(ResistanceUnit.Ohm).Value.ToString());
+            return InnerSetParams("SOHM", "1", DataConverter.DoubleToICString(value.ToUnit(ResistanceUnit.Ohm).Value));
         }
 
         /// <summary>
@@ -3705,11 +3702,12 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse ECal_2_SetSourcePoints(ElectricalCalItem_Source calibrateItemIndex, List<double> theoryValues)
         {
-            iResponse iR = InnerSetParams(RWMark.SetWithoutCheck, "CALPOINTS", Data.Common.CalType.Source.ToString(), ((int)calibrateItemIndex).ToString(), String.Join(":", theoryValues.Select(v => v.ToString()).ToArray()));
+            iResponse iR = InnerSetParams(RWMark.SetWithoutCheck, "CALPOINTS", Data.Common.CalType.Source.ToString(), ((int)calibrateItemIndex).ToString(), String.Join(":", theoryValues.Select(v => DataConverter.DoubleToICString(v)).ToArray()));
             if (iR.IsCorrect) return iR;
             else if (iR.ErrorCode.Code == "1022")
             {
-                return ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                return iR;
             }
             else return iR;
         }
@@ -3728,12 +3726,13 @@ namespace Selbera.Comm.Devices
             if (theoryValues == null || theoryValues.Count == 0)
                 iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Measure.ToString(), ((int)calibrateItemIndex).ToString());
             else
-                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Measure.ToString(), ((int)calibrateItemIndex).ToString(), "CUR", String.Join(":", theoryValues.Select(v => v.ToString()).ToArray()));
+                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Measure.ToString(), ((int)calibrateItemIndex).ToString(), "CUR", String.Join(":", theoryValues.Select(v => DataConverter.DoubleToICString(v)).ToArray()));
 
             if (iR.IsCorrect) return iR;
             else if (iR.ErrorCode.Code == "1022")
             {
-                return ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                return iR;
             }
             else return iR;
         }
@@ -3750,12 +3749,13 @@ namespace Selbera.Comm.Devices
             if (theoryValues == null || theoryValues.Count == 0)
                 iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), ((int)calibrateItemIndex).ToString());
             else
-                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), ((int)calibrateItemIndex).ToString(), "CUR", String.Join(":", theoryValues.Select(v => v.ToString()).ToArray()));
+                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), ((int)calibrateItemIndex).ToString(), "CUR", String.Join(":", theoryValues.Select(v => DataConverter.DoubleToICString(v)).ToArray()));
 
             if (iR.IsCorrect) return iR;
             else if (iR.ErrorCode.Code == "1022")
             {
-                return ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                return iR;
             }
             else return iR;
         }
@@ -3771,12 +3771,13 @@ namespace Selbera.Comm.Devices
             if (theoryValues == null || theoryValues.Count == 0)
                 iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), "6");  //（输出RTD单位阻值）
             else
-                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), "6", "CUR", String.Join(":", theoryValues.Select(v => v.ToString()).ToArray()));
+                iR = InnerSetParams(RWMark.SetWithoutCheck, "CALRUN", "START", Data.Common.CalType.Source.ToString(), "6", "CUR", String.Join(":", theoryValues.Select(v => DataConverter.DoubleToICString(v)).ToArray()));
 
             if (iR.IsCorrect) return iR;
             else if (iR.ErrorCode.Code == "1022")
             {
-                return ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                ECal_6_Finish(false);  // 异常校准，让程序退出去（由于可能上一次程序退出造成的校准异常
+                return iR;
             }
             else return iR;
         }
