@@ -1051,8 +1051,8 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// The result is true only when the reply contains "TRUE". A FALSE reply is reported as a
-        /// failed read.
+        /// The result is true only when the reply contains "TRUE"; any other reply means not
+        /// testing.
         /// </summary>
         public iResponse<bool> GetIsTestingModule()
         {
@@ -1065,7 +1065,7 @@ namespace Selbera.Comm.Devices
                 {
                     result = false;
                 }
-                return result;
+                return true;
             }, ConST.RWMark.Read, "OINITTESTING", 4);
         }
 
