@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using Selbera.Comm.Commander;
@@ -9,7 +10,7 @@ using Xunit;
 namespace Cal2.Tests.Comm
 {
     /// <summary>
-    /// The LPC calibrator driver (ConST) against a stand-in that answers ConST frames
+    /// The LPC and DPC calibrator drivers (ConST) against a stand-in that answers ConST frames
     /// "address:mark:command" with "address:F:command:values" or "address:E:command:code".
     /// </summary>
     [Collection("Instruments")]
@@ -68,6 +69,28 @@ namespace Cal2.Tests.Comm
                 finally
                 {
                     lpc.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void DpcLanguageListHasTheLanguagesOfTheCodesInTheReply()
+        {
+            using (StandInInstrument instrument = StandInInstrument.Text('\0', Encoding.ASCII,
+                request => request.StartsWith("255:R:OMULTILINGUAL") ? "255:F:OMULTILINGUAL:0x0804:0x040c\0" : null))
+            {
+                DPC dpc = new DPC(IPAddress.Loopback, instrument.Port);
+                dpc.Policy = new iPolicy(10000, 100, 1);
+                try
+                {
+                    iResponse<List<Languages>> languages = dpc.GetLanguageList();
+
+                    Assert.True(languages.IsCorrect);
+                    Assert.Equal(new[] { Languages.Chinese_Simplify, Languages.French_Simplify }, languages.Result.ToArray());
+                }
+                finally
+                {
+                    dpc.Close();
                 }
             }
         }
