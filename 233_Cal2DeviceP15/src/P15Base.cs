@@ -131,7 +131,7 @@ namespace Cal2.Device.P15
         /// <summary>
         /// Calibrator mode is switched on before any output setup. If that command fails, no TC or
         /// RTD output is configured and false is returned. With no comm instance the mode step is
-        /// skipped.
+        /// skipped, and a TC or RTD output setup returns false.
         /// </summary>
         bool ISolutionDevice.InitializeDevice(DeviceInitializationArgument argument)
         {
@@ -175,7 +175,7 @@ namespace Cal2.Device.P15
                         tc.TCUnit = argument.Unit;
                         tc.WireType = OhmWires.Four;
                        
-                        if (!_DeviceCommInstance.SetCalibratorTCOutputFunction(tc).IsCorrect)
+                        if (_DeviceCommInstance == null || !_DeviceCommInstance.SetCalibratorTCOutputFunction(tc).IsCorrect)
                         {
                             return false;
                         }
@@ -189,7 +189,7 @@ namespace Cal2.Device.P15
                         rtds.RTDUnit = argument.Unit;
                         rtds.WireType = OhmWires.Four;
                         
-                        if (!_DeviceCommInstance.SetCalibratorRTDOutputFunction(rtds).IsCorrect)
+                        if (_DeviceCommInstance == null || !_DeviceCommInstance.SetCalibratorRTDOutputFunction(rtds).IsCorrect)
                         {
                             return false;
                         }
