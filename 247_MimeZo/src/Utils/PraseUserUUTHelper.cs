@@ -20,7 +20,7 @@ namespace MimeZo.Utils
             string rgx4 = @"(?<unit>[/A-Za-z0-9]+)";
             // Brackets may be ASCII or full-width and are optional. The separator may be a hyphen,
             // full-width hyphen, tilde or full-width tilde.
-            string rgx1 = $@"[(（]?\s*{rgx2}\s*[\-－~～]\s*{rgx3}\s*[)）]?\s*{rgx4}";
+            string rgx1 = $@"[(（]?\s*{rgx2}\s*[\-－~～]\s*(?>{rgx3})\s*[)）]?\s*{rgx4}";
             var regex = new Regex(rgx1);
             var match = regex.Match(userUUTRange);
             if (match.Success)
@@ -203,7 +203,7 @@ namespace MimeZo.Utils
             if (match.Success)
             {
                 string accuracyStr = match.Groups["accuracy"].Value;
-                bool ok = double.TryParse(accuracyStr.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
+                bool ok = double.TryParse(accuracyStr.Replace(',', '.').Replace("±", ""), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
                 if (ok)
                 {
                     return true;
