@@ -83,7 +83,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             // '/', so a range with no unit does not match. Example: "(0~1.6)MPa" gives 0, 1.6,
             // MPa; "-100-100kpa" gives -100, 100, kPa.
             string sUnitPa = @"(?<unit>[/A-Za-z0-9]+)";
-            string sRangeUnitPa = $"[(（]?\\s*{low}\\s*[\\-－~～]\\s*{high}\\s*[)）]?\\s*{sUnitPa}";
+            string sRangeUnitPa = $"[(（]?\\s*{low}\\s*[\\-－~～]\\s*(?>{high})\\s*[)）]?\\s*{sUnitPa}";
             Regex regRangeUnitPa = new Regex(sRangeUnitPa);
 
             Match matchUnitPa = regRangeUnitPa.Match(userUUTRange);
@@ -307,7 +307,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             if (match.Success)
             {
                 string acc = match.Groups["accuracy"].Value;
-                bool flag = double.TryParse(acc.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
+                bool flag = double.TryParse(acc.Replace(',', '.').Replace("±", ""), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
                 if (flag)
                 {
                     return true;
