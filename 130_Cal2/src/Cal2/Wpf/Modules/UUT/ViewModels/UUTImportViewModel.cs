@@ -508,7 +508,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             string unit = "(?<unit>[/A-Za-z0-9]+)";
             // Brackets and dash or tilde separators are accepted in both ASCII and full-width
             // forms, e.g. "(0-1.6)MPa" gives low 0, high 1.6, unit MPa.
-            string regex = string.Format(@"[(（]?\s*{0}\s*[\-－~～]\s*{1}\s*[)）]?\s*{2}",
+            string regex = string.Format(@"[(（]?\s*{0}\s*[\-－~～]\s*(?>{1})\s*[)）]?\s*{2}",
                 lower, high, unit);
             Regex re = new Regex(regex);
             Match m = re.Match(userUUTRange);
