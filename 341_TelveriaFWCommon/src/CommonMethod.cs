@@ -45,7 +45,9 @@ namespace Telveria.FW.Common
         {
             if (!Directory.Exists(FilePath))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                var dir = Path.GetDirectoryName(FilePath);
+                if (!string.IsNullOrEmpty(dir))
+                    Directory.CreateDirectory(dir);
             }
 
             WritePrivateProfileString(Section, Key, Value, FilePath);
