@@ -3,6 +3,7 @@ using MimeZo.Services;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Selbera.ACal.Dto.References;
@@ -183,10 +184,10 @@ namespace MimeZo.Copilot.Adapters
 		protected bool TryGetIndicatorStringToDouble(CopilotMeteringStandardInstrumentItem source, string jsonPath, out double parsedValue)
 		{
 			parsedValue = double.NaN;
-			string tmpString = source.Indicator.SelectToken(jsonPath)?.ToString();
-			// This uses the current culture, and a missing token gives false with 0 rather than
+			string tmpString = (source.Indicator.SelectToken(jsonPath) as JValue)?.ToString(CultureInfo.InvariantCulture);
+			// This uses the invariant culture, and a missing token gives false with 0 rather than
 			// NaN.
-			return double.TryParse(tmpString, out parsedValue);
+			return double.TryParse(tmpString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedValue);
 		}
 
 		/// <summary>
