@@ -55,10 +55,10 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                 if (measuringRangeArray != null)
                 {
                     // Only the first array entry is read. Missing start or end values become NaN,
-                    // and a missing unit token throws.
+                    // and a missing unit token leaves the unit unparsed.
                     var start = (double?)measuringRangeArray.SelectToken("$[0].start");
                     var end = (double?)measuringRangeArray.SelectToken("$[0].end");
-                    var unit = measuringRangeArray.SelectToken("$[0].unit").ToString();
+                    var unit = measuringRangeArray.SelectToken("$[0].unit")?.ToString();
                     // Despite the name, this variable holds the pressure unit parsed from the
                     // range. It stays default(Unit) if parsing fails.
                     Unit temperatureUnit = default(Unit);
