@@ -39,10 +39,10 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                 if (measuringRangeArray != null)
                 {
                     // Only the first array entry is read, whatever its type. An empty array gives
-                    // null start and end, which become NaN, but the unit line below then throws.
+                    // null start and end, which become NaN, and no unit.
                     var start = (double?)measuringRangeArray.SelectToken("$[0].start");
                     var end = (double?)measuringRangeArray.SelectToken("$[0].end");
-                    var unit = measuringRangeArray.SelectToken("$[0].unit").ToString();
+                    var unit = measuringRangeArray.SelectToken("$[0].unit")?.ToString();
                     Unit temperatureUnit = default(Unit);
                     Unit.TryParse(unit, out temperatureUnit);
                     temperatureDUTInfo.MeasureRange = new PhysicalQuantityRange()
