@@ -74,15 +74,27 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                 if (!(token is null))
                 {
                     double? dd = null;
-                    dd = (double?)token.SelectToken("$.R0");
+                    dd = ToNullableDouble(token.SelectToken("$.R0"));
                     if (dd is double) property.R0 = dd.Value;
-                    dd = (double?)token.SelectToken("$.a");
+                    dd = ToNullableDouble(token.SelectToken("$.a"));
                     if (dd is double) property.a = dd.Value;
-                    dd = (double?)token.SelectToken("$.b");
+                    dd = ToNullableDouble(token.SelectToken("$.b"));
                     if (dd is double) property.b = dd.Value;
-                    dd = (double?)token.SelectToken("$.c");
+                    dd = ToNullableDouble(token.SelectToken("$.c"));
                     if (dd is double) property.c = dd.Value;
                 }
+            }
+        }
+
+        private static double? ToNullableDouble(JToken value)
+        {
+            try
+            {
+                return (double?)value;
+            }
+            catch (FormatException)
+            {
+                return null;
             }
         }
     }
