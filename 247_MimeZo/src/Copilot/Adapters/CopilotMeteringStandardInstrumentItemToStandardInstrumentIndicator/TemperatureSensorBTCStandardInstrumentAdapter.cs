@@ -52,17 +52,29 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                 {
                     // Each coefficient is set only when its key is present and holds a number, so
                     // a partial object updates just the keys it contains.
-                    if ((double?)jToken.SelectToken($"$.C1100") is double C1100)
+                    if (ToNullableDouble(jToken.SelectToken($"$.C1100")) is double C1100)
                         property.C1100 = C1100;
-                    if ((double?)jToken.SelectToken($"$.C1200") is double C1200)
+                    if (ToNullableDouble(jToken.SelectToken($"$.C1200")) is double C1200)
                         property.C1200 = C1200;
-                    if ((double?)jToken.SelectToken($"$.C1300") is double C1300)
+                    if (ToNullableDouble(jToken.SelectToken($"$.C1300")) is double C1300)
                         property.C1300 = C1300;
-                    if ((double?)jToken.SelectToken($"$.C1400") is double C1400)
+                    if (ToNullableDouble(jToken.SelectToken($"$.C1400")) is double C1400)
                         property.C1400 = C1400;
-                    if ((double?)jToken.SelectToken($"$.C1500") is double C1500)
+                    if (ToNullableDouble(jToken.SelectToken($"$.C1500")) is double C1500)
                         property.C1500 = C1500;
                 }
+            }
+        }
+
+        private static double? ToNullableDouble(JToken value)
+        {
+            try
+            {
+                return (double?)value;
+            }
+            catch (FormatException)
+            {
+                return null;
             }
         }
     }
