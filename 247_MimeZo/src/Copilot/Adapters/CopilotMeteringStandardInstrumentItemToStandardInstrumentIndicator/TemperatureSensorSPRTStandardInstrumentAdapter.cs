@@ -90,7 +90,7 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                             break;
                     }
 
-                    dd = (double?)token.SelectToken("$.Rtp");
+                    dd = ToNullableDouble(token.SelectToken("$.Rtp"));
                     if (dd is double) property.Rtp = dd.Value;
 
                     s = (string)token.SelectToken("$.LRType");
@@ -117,15 +117,15 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     switch (property.LRType)
                     {
                         case SPRT_LR_Type.A4B4:
-                            dd = (double?)token.SelectToken("$.a4");
+                            dd = ToNullableDouble(token.SelectToken("$.a4"));
                             if (dd is double) property.a4 = dd.Value;
-                            dd = (double?)token.SelectToken("$.b4");
+                            dd = ToNullableDouble(token.SelectToken("$.b4"));
                             if (dd is double) property.b4 = dd.Value;
                             break;
                         case SPRT_LR_Type.A5B5:
-                            dd = (double?)token.SelectToken("$.a5");
+                            dd = ToNullableDouble(token.SelectToken("$.a5"));
                             if (dd is double) property.a4 = dd.Value;
-                            dd = (double?)token.SelectToken("$.b5");
+                            dd = ToNullableDouble(token.SelectToken("$.b5"));
                             if (dd is double) property.b4 = dd.Value;
                             break;
                         case SPRT_LR_Type.None:
@@ -168,44 +168,44 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     switch (property.HRType)
                     {
                         case SPRT_HR_Type.A6B6C6D6W660_323:
-                            dd = (double?)token.SelectToken("$.a6");
+                            dd = ToNullableDouble(token.SelectToken("$.a6"));
                             if (dd is double) property.a = dd.Value;
-                            dd = (double?)token.SelectToken("$.b6");
+                            dd = ToNullableDouble(token.SelectToken("$.b6"));
                             if (dd is double) property.b = dd.Value;
-                            dd = (double?)token.SelectToken("$.c6");
+                            dd = ToNullableDouble(token.SelectToken("$.c6"));
                             if (dd is double) property.c = dd.Value;
-                            dd = (double?)token.SelectToken("$.d6");
+                            dd = ToNullableDouble(token.SelectToken("$.d6"));
                             if (dd is double) property.d = dd.Value;
-                            dd = (double?)token.SelectToken("$.W660_323");
+                            dd = ToNullableDouble(token.SelectToken("$.W660_323"));
                             if (dd is double) property.W660_323 = dd.Value;
 
                             break;
                         case SPRT_HR_Type.A7B7C7:
-                            dd = (double?)token.SelectToken("$.a7");
+                            dd = ToNullableDouble(token.SelectToken("$.a7"));
                             if (dd is double) property.a = dd.Value;
-                            dd = (double?)token.SelectToken("$.b7");
+                            dd = ToNullableDouble(token.SelectToken("$.b7"));
                             if (dd is double) property.b = dd.Value;
-                            dd = (double?)token.SelectToken("$.c7");
+                            dd = ToNullableDouble(token.SelectToken("$.c7"));
                             if (dd is double) property.c = dd.Value;
                             break;
                         case SPRT_HR_Type.A8B8:
-                            dd = (double?)token.SelectToken("$.a8");
+                            dd = ToNullableDouble(token.SelectToken("$.a8"));
                             if (dd is double) property.a = dd.Value;
-                            dd = (double?)token.SelectToken("$.b8");
+                            dd = ToNullableDouble(token.SelectToken("$.b8"));
                             if (dd is double) property.b = dd.Value;
                             break;
                         case SPRT_HR_Type.A9B9:
-                            dd = (double?)token.SelectToken("$.a9");
+                            dd = ToNullableDouble(token.SelectToken("$.a9"));
                             if (dd is double) property.a = dd.Value;
-                            dd = (double?)token.SelectToken("$.b9");
+                            dd = ToNullableDouble(token.SelectToken("$.b9"));
                             if (dd is double) property.b = dd.Value;
                             break;
                         case SPRT_HR_Type.A10:
-                            dd = (double?)token.SelectToken("$.a10");
+                            dd = ToNullableDouble(token.SelectToken("$.a10"));
                             if (dd is double) property.a = dd.Value;
                             break;
                         case SPRT_HR_Type.A11:
-                            dd = (double?)token.SelectToken("$.a11");
+                            dd = ToNullableDouble(token.SelectToken("$.a11"));
                             if (dd is double) property.a = dd.Value;
                             break;
                         case SPRT_HR_Type.None:
@@ -213,9 +213,21 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                     }
 
                     // W100 is read regardless of the chosen range types.
-                    dd = (double?)token.SelectToken("$.W100");
+                    dd = ToNullableDouble(token.SelectToken("$.W100"));
                     if (dd is double) property.W100 = dd.Value;
                 }
+            }
+        }
+
+        private static double? ToNullableDouble(JToken value)
+        {
+            try
+            {
+                return (double?)value;
+            }
+            catch (FormatException)
+            {
+                return null;
             }
         }
     }
