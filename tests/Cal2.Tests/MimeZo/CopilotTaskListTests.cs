@@ -72,5 +72,23 @@ namespace Cal2.Tests.MimeZo
             Assert.Equal(1.6, result.Duts[1].InputRange.RangeUp);
             Assert.Equal(0.25, result.Duts[1].AccurateValue);
         }
+
+        [Fact]
+        public void AnAccuracyWithAPlusMinusSignIsRead()
+        {
+            Result_Lims_GetTaskList result = Read(@"{ ""instrumentClassifyId"": ""pid_unknown"", ""accuracy"": ""±0.5"", ""indicator"": { } }");
+
+            Assert.Equal(0.5, Assert.Single(result.Duts).AccurateValue);
+        }
+
+        [Fact]
+        public void ARangeWithoutAUnitStillGivesTheInstrument()
+        {
+            Result_Lims_GetTaskList result = Read(@"{ ""instrumentClassifyId"": ""pid_pressure_003"",
+                ""indicator"": { ""measuring_range_json"": ""[{\""start\"": 0, \""end\"": 1.6}]"" } }");
+
+            PreciseDialPressureGauge gauge = Assert.IsType<PreciseDialPressureGauge>(Assert.Single(result.Duts).Instrument);
+            Assert.Equal(1.6, gauge.Range.UpperValue);
+        }
     }
 }
