@@ -460,6 +460,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         // In test mode the stabilisation wait is skipped.
                                         if (SystemTestDevice.IsTestMode) break;
+                                        if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping) return;
                                         DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         // The wait also ends once the pressure is within 5 % of
                                         // span of the target. On a 0–100 range that window is 5.
@@ -1292,6 +1293,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     while (true)
                                     {
                                         if (SystemTestDevice.IsTestMode) break;
+                                        if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping) return;
                                         DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         if (this._SwitchHelper.IsRealControllerStable() || this._SwitchHelper.IsRealReferencePressureCloseToTarget(firstStabilizedPressure, this.CalibrationProfile.Range.GetSpan() * 0.05))
                                         {
