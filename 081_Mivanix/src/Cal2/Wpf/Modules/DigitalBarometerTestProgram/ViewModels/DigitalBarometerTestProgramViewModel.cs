@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                 {
                     panelVm.IsConfirmUUTValue = true;
                 }
-                else
+                else if (!panelVm.IsTDAPDevice)
                 {
                     flag = false;
                 }
@@ -388,12 +388,11 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                     // A TDAP panel is confirmed only when its live data arrived after the current
                     // collection started.
                     panelVm.IsConfirmUUTValue = panelVm.LiveDataTime > liveDataLimitTime;
-                    flag = true;
                 }
             }
 
             // The manual input panel opens only when some non-TDAP panel has no real
-            // communication. TDAP panels force the flag back to true.
+            // communication. TDAP panels do not affect it.
             base.IsOpenDataInputPanel = !flag;
         }
 
