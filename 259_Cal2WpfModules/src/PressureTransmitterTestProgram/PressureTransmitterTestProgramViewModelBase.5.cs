@@ -202,16 +202,15 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 }
                             }
                         }
-                        ifOpenInputPanel = false;
+                        if (!testPanel.IsTDAPDevice)
+                            ifOpenInputPanel = false;
                     }
                     // TDAP panels never force the input panel open. Their value counts as
                     // confirmed only once live data has been flowing for longer than
-                    // liveDataLimitTime. Because this resets the flag to true, a TDAP panel later
-                    // in the list also overrides a manual panel earlier in the list.
+                    // liveDataLimitTime.
                     if (testPanel.IsTDAPDevice)
                     {
                         testPanel.IsConfirmUUTValue = (testPanel.LiveDataTime > liveDataLimitTime);
-                        ifOpenInputPanel = true;
                     }
 
                 }
