@@ -251,7 +251,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
 
 
-                        isAllMultimeterReady = false;
+                        if (!myUUTTestPanel.IsTDAPDevice)
+                            isAllMultimeterReady = false;
                     }
 
                     // A TDAP device counts as ready whatever happened above; its value is
@@ -259,7 +260,6 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     if (myUUTTestPanel.IsTDAPDevice)
                     {
                         myUUTTestPanel.IsConfirmUUTValue = myUUTTestPanel.LiveDataTime > this.liveDataLimitTime;
-                        isAllMultimeterReady = true;
                     }
                 }
 
