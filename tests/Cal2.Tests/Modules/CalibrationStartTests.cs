@@ -274,6 +274,32 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void APressureSensorWithoutAMeterOpensTheDataInputThoughATDAPSensorFollowsIt()
+        {
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
+            {
+                UUTConfiguration profile = FactoryDatabaseCopy.NewProfile(100, UUTTypeConstant.P_SENSOR, "Cal2PressureSensorTestProgramVM",
+                    "Cal2DataProgram_JJG860_2015_CGQDataProgramViewModel", "Pressure sensors");
+                PressureTestProgramBaseViewModel program = StartPressureCalibration(profile.ID);
+                // Two 0-100 kPa sensors, each on its panel.
+                MethodInfo addPanel = program.GetType().GetMethod("AddUUTPanel", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(UUTBaseInfo) }, null);
+                foreach (string serial in new[] { "S-1", "S-2" })
+                {
+                    UUT sensor = new UUT { CurrentUUTType = profile.CurrentUUTType, Name = "Pressure sensor", FactoryNo = serial,
+                        InputSignalLRV = 0, InputSignalURV = 100, InputSignalUnitObject = Unit.GetUnit("kPa") };
+                    addPanel.Invoke(program, new object[] { UUTBaseInfo.CreateInstance(sensor) });
+                }
+                Assert.Equal(2, program.UUTTestPanels.Count);
+
+                // The first sensor has no meter, so its reading is typed; the second is read over
+                // TDAP. The data input opens for the first, whatever follows it in the list.
+                program.UUTTestPanels[1].IsTDAPDevice = true;
+                program.GetType().GetMethod("OpenDataInputPanel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(program, null);
+                Assert.True(program.IsOpenDataInputPanel);
+            }
+        }
+
         /// <summary>
         /// 148 StartPressureCalibration's set-up of the profile's test program: the profile read
         /// again with its item settings, the program found by its key, its configuration (the
