@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Net;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
@@ -217,9 +218,9 @@ namespace Selbera.Comm.Devices
             List<iResult> lstResult = new List<iResult>();
             // Order matters: set the output, clear status with *CLS, switch to operate, then read
             // back with OUT?, so the checked reply reflects the value just sent. The value goes
-            // out in ohms through the default number format, e.g. 100 Ω gives "OUT
+            // out in ohms through the invariant number format, e.g. 100 Ω gives "OUT
             // 100OHM,0HZ;*CLS;OPER;OUT?".
-            var iresponse = base.OnExecute<Resistance>(handler, string.Format("OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
+            var iresponse = base.OnExecute<Resistance>(handler, string.Format(CultureInfo.InvariantCulture, "OUT {0}OHM,0HZ;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
             lstResult.AddRange(iresponse.Content);
             if (!iresponse.IsCorrect)
                 return new iResponse(lstResult, iresponse.ErrorCode);
@@ -255,7 +256,7 @@ namespace Selbera.Comm.Devices
             // The voltage is converted to V and the frequency to Hz first, e.g. 500 mV at 1 kHz
             // gives "OUT 0.5V,1000Hz;*CLS;OPER;OUT?". Both values must read back within 1e-10 of
             // what was sent.
-            var iresponse = base.OnExecute<Tuple<Voltage, Frequency>>(handler, string.Format("OUT {0}V,{1}Hz;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, frequency.ToUnit(FrequencyUnit.Hz).Value), new Tuple<Voltage, Frequency>(voltage, frequency));
+            var iresponse = base.OnExecute<Tuple<Voltage, Frequency>>(handler, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}Hz;*CLS;OPER;OUT?", voltage.ToUnit(VoltageUnit.V).Value, frequency.ToUnit(FrequencyUnit.Hz).Value), new Tuple<Voltage, Frequency>(voltage, frequency));
             lstResult.AddRange(iresponse.Content);
             if (!iresponse.IsCorrect)
                 return new iResponse(lstResult, iresponse.ErrorCode);
@@ -275,7 +276,7 @@ namespace Selbera.Comm.Devices
             // The current is converted to A and the frequency to Hz, e.g. 10 mA at 50 Hz gives
             // "OUT 0.01A,50Hz;*CLS;OPER;OUT?". Both values must read back within 1e-10 of what was
             // sent.
-            var iresponse = base.OnExecute<Tuple<Current, Frequency>>(handler, string.Format("OUT {0}A,{1}Hz;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, frequency.ToUnit(FrequencyUnit.Hz).Value), new Tuple<Current, Frequency>(current,frequency));
+            var iresponse = base.OnExecute<Tuple<Current, Frequency>>(handler, string.Format(CultureInfo.InvariantCulture, "OUT {0}A,{1}Hz;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, frequency.ToUnit(FrequencyUnit.Hz).Value), new Tuple<Current, Frequency>(current,frequency));
             lstResult.AddRange(iresponse.Content);
             if (!iresponse.IsCorrect)
                 return new iResponse(lstResult, iresponse.ErrorCode);
@@ -333,7 +334,7 @@ namespace Selbera.Comm.Devices
             // Internal reference is the default; only EXT sends a temperature, converted to °C and
             // followed by the CEL unit token.
             if (cjc == CJCType.EXT)
-                cmd = string.Format("TC_REF EXT, {0} {1};*CLS;OPER;TC_REF?", temperature.ToUnit(TemperatureUnit.C).Value, Unit.CEL.ToString());
+                cmd = string.Format(CultureInfo.InvariantCulture, "TC_REF EXT, {0} {1};*CLS;OPER;TC_REF?", temperature.ToUnit(TemperatureUnit.C).Value, Unit.CEL.ToString());
             var iresponse = base.OnExecute<CJCType>(handler, cmd, cjc);
             lstResult.AddRange(iresponse.Content);
             if (!iresponse.IsCorrect)
@@ -374,7 +375,7 @@ namespace Selbera.Comm.Devices
             List<iResult> lstResult = new List<iResult>();
             iErrorCode iecode = iErrorCode.Empty;
             //发送cmd 1
-            var iresponse = base.OnExecute<Temperature>(handler, string.Format("OUT {0}CEL;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
+            var iresponse = base.OnExecute<Temperature>(handler, string.Format(CultureInfo.InvariantCulture, "OUT {0}CEL;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
             lstResult.AddRange(iresponse.Content);
             if (!iresponse.IsCorrect)
                 return new iResponse(lstResult, iresponse.ErrorCode);
