@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Selbera.Comm.Data.Common;
 using System.IO.Ports;
 using Selbera.Domain.Thermology;
@@ -283,7 +284,7 @@ namespace Selbera.Comm.Devices
             // The value is always sent in amperes, for example 12 mA becomes "OUT 0.012A". *CLS
             // clears status, OPER enables output, and OUT? is read back and checked against the
             // requested value.
-            ret = this.OnExecute(processer, string.Format("OUT {0}A;*CLS;OPER;OUT?", value.ToUnit(CurrentUnit.A  ).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}A;*CLS;OPER;OUT?", value.ToUnit(CurrentUnit.A  ).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -367,7 +368,7 @@ namespace Selbera.Comm.Devices
             }
 
             // Volts are always written out, and the read-back is compared as a Voltage in V.
-            ret = this.OnExecute(processer, string.Format("OUT {0}V;*CLS;OPER;OUT?", value.ToUnit(VoltageUnit.V).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}V;*CLS;OPER;OUT?", value.ToUnit(VoltageUnit.V).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -431,7 +432,7 @@ namespace Selbera.Comm.Devices
             }
 
             // Resistance is sent in ohms, for example 1.5 kΩ becomes "OUT 1500OHM".
-            ret = this.OnExecute(processer, string.Format("OUT {0}OHM;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}OHM;*CLS;OPER;OUT?", value.ToUnit(ResistanceUnit.Ohm).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -497,7 +498,7 @@ namespace Selbera.Comm.Devices
 
             // The amplitude is sent in V and the frequency in Hz. Only the frequency is checked
             // against the read-back.
-            ret = this.OnExecute(processer, string.Format("OUT {0}V,{1}Hz;*CLS;OPER;OUT?", amplitude .ToUnit (VoltageUnit.V).Value , value.ToUnit(FrequencyUnit .Hz).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}Hz;*CLS;OPER;OUT?", amplitude .ToUnit (VoltageUnit.V).Value , value.ToUnit(FrequencyUnit .Hz).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -521,7 +522,7 @@ namespace Selbera.Comm.Devices
 
             // Unlike the other setters, this does not query the current mode and does not go to
             // standby first.
-            iResponse ret = this.OnExecute(processer, string.Format("OUT {0}V,{1}Hz;*CLS;OPER;OUT?", voltage .ToUnit (VoltageUnit .V ).Value , value .ToUnit(FrequencyUnit .Hz ).Value), value);
+            iResponse ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}V,{1}Hz;*CLS;OPER;OUT?", voltage .ToUnit (VoltageUnit .V ).Value , value .ToUnit(FrequencyUnit .Hz ).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -545,7 +546,7 @@ namespace Selbera.Comm.Devices
 
             // The current is sent in A without any prior standby. Only the frequency is checked in
             // the reply.
-            iResponse ret = this.OnExecute(processer, string.Format("OUT {0}A,{1}Hz;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
+            iResponse ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}A,{1}Hz;*CLS;OPER;OUT?", current.ToUnit(CurrentUnit.A).Value, value.ToUnit(FrequencyUnit.Hz).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -597,7 +598,7 @@ namespace Selbera.Comm.Devices
 
             // TC_REF INT is always forced here, so a previously set external reference is
             // replaced.
-            ret = this.OnExecute(processer, string.Format("OUT {0}CEL;TC_REF INT;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}CEL;TC_REF INT;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -653,7 +654,7 @@ namespace Selbera.Comm.Devices
             // "TC_REF EXT, 25 C".
             string cmdstr = string.Format("TC_REF INT;*CLS;OPER;TC_REF?");
             if (cjc == CJCType.EXT)
-                cmdstr = string.Format("TC_REF EXT, {0} {1};*CLS;OPER;TC_REF?",t,unit.ToString ());
+                cmdstr = string.Format(CultureInfo.InvariantCulture, "TC_REF EXT, {0} {1};*CLS;OPER;TC_REF?",t,unit.ToString ());
             ret = this.OnExecute(processer, cmdstr, cjc);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
@@ -759,7 +760,7 @@ namespace Selbera.Comm.Devices
 
             // Celsius is always sent. The doc comment gives the range as -200 to 850 °C, but it is
             // not enforced here.
-            ret = this.OnExecute(processer, string.Format("OUT {0}CEL;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
+            ret = this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0}CEL;*CLS;OPER;OUT?", value.ToUnit(TemperatureUnit.C).Value), value);
             results.AddRange(ret.Content);
             if (!ret.IsCorrect)
                 return new iResponse(results, ret.ErrorCode);
@@ -803,7 +804,7 @@ namespace Selbera.Comm.Devices
 
             // The raw number is sent with no unit and no OPER. The read-back must match within
             // 1e-6 in whatever unit the instrument reports.
-            return this.OnExecute(processer, string.Format("OUT {0};OUT?", sourceValue), sourceValue);
+            return this.OnExecute(processer, string.Format(CultureInfo.InvariantCulture, "OUT {0};OUT?", sourceValue), sourceValue);
 
         }
         #endregion
