@@ -112,5 +112,20 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                 property.KofUncertainty = decimalD;
             }
         }
+
+        /// <summary>
+        /// Reads a number from a JSON value; a value that is not a number gives null.
+        /// </summary>
+        protected static double? ToNullableDouble(JToken value)
+        {
+            try
+            {
+                return (double?)value;
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
+        }
     }
 }

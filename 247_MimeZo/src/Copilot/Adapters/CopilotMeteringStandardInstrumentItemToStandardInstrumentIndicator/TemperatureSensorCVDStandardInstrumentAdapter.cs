@@ -85,17 +85,5 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
                 }
             }
         }
-
-        private static double? ToNullableDouble(JToken value)
-        {
-            try
-            {
-                return (double?)value;
-            }
-            catch (FormatException)
-            {
-                return null;
-            }
-        }
     }
 }
