@@ -568,7 +568,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // tolerance can still come back. NaN is returned only when the recognizer or the
             // current set point is missing, or every attempt yields NaN.
             var setPoint = TestProgramViewModel.CurrentSetPoint.SetPoint;
-            double first = double.NaN, success = double.NaN;
+            double first = double.NaN, success = double.NaN, last = double.NaN;
 
             for (int i = 0; i < 3; i++)
             {
@@ -580,6 +580,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     continue;
 
                 var read = first;
+                last = first;
                 // Only the first attempt uses the strict band. Widening it on the retries stops a
                 // gauge that is truly out of tolerance from being re-read forever, while still
                 // filtering a first bad read.
@@ -593,10 +594,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
             }
 
-            // When every attempt was NaN, "first" still holds NaN and falls through to the final
-            // NaN return. The success branch always wins over a later non-NaN first.
+            // When every attempt was NaN, "last" still holds NaN and falls through to the final
+            // NaN return. The success branch always wins over a later non-NaN last.
             if (!double.IsNaN(success)) return success;
-            else if (!double.IsNaN(first)) return first;
+            else if (!double.IsNaN(last)) return last;
             else return double.NaN;
         }
 
