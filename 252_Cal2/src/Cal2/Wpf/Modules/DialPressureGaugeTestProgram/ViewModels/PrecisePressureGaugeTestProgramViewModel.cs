@@ -475,10 +475,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             else
                             {
                                 // The chained assignment evaluates right to left, so all four
-                                // fields end up with AscTappedValue. The same holds for the image
-                                // IDs on the next line.
+                                // fields end up with AscTappedValue. Both descending image IDs take
+                                // the ascending not-tapped image ID on the next line.
                                 data.DescNotTappedValue = data.AscNotTappedValue = data.DescTappedValue = data.AscTappedValue;
-                                data.DescNotTappedImageFileID = data.DescTappedImageFileID = data.AscNotTappedImageFileID = data.AscTappedImageFileID;
+                                data.DescNotTappedImageFileID = data.DescTappedImageFileID = data.AscNotTappedImageFileID;
                             }
                             // AssignmentData and Calculate run after the copy, so the derived
                             // results reflect the copied descending values. FinishTestDate then
@@ -677,7 +677,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // back so the loop returns to the same point.
                         if (ProgramStatus == TestProgramStatus.Pausing)
                         {
-                            currPointIndex--;
+                            if (currStroke == TestStroke.Asc)
+                                currPointIndex--;
+                            else
+                                currPointIndex++;
+                            i--;
                             continue;
                         }
 
