@@ -287,7 +287,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             // Steps stpi back so that the next pass lands on this same point again
                             // after the pause.
-                            stpi--;
+                            if (ts == TestStroke.Asc) stpi--;
+                            else stpi++;
+                            pointLoopCount--;
                             continue;
                         }
 
