@@ -639,18 +639,21 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
         {
             if (SystemTestDevice.IsTestMode)
             {
-                // Same 25.00..30.00 °C simulation as the controller path; this method does not
-                // take _lock, unlike the controller reads.
+                // Same 25.00..30.00 °C simulation as the controller path; this test-mode branch
+                // does not take _lock, unlike the controller reads.
                 double value = new Random(Guid.NewGuid().GetHashCode()).Next(25, 30) + Math.Round(new Random(Guid.NewGuid().GetHashCode()).NextDouble(), 2);
                 return new Cal2.MetrologyBase.Temperatures.Temperature(value, Selbera.Domain.Thermology.TemperatureUnit.C);
             }
-            // Not under _lock, so this exchange can interleave with a locked controller call on
+            // Under _lock, so this exchange cannot interleave with a locked controller call on
             // the same comm instance.
-            var result = _DeviceCommInstance.GetCurrentTemperature();
-            if (result.IsCorrect)
-                return new Cal2.MetrologyBase.Temperatures.Temperature(result.Result.Value, result.Result.Unit);
-            else
-                return Temperature.Empty;
+            lock (_lock)
+            {
+                var result = _DeviceCommInstance.GetCurrentTemperature();
+                if (result.IsCorrect)
+                    return new Cal2.MetrologyBase.Temperatures.Temperature(result.Result.Value, result.Result.Unit);
+                else
+                    return Temperature.Empty;
+            }
 
 
         }
