@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
@@ -201,7 +202,7 @@ namespace Selbera.Comm.Devices.Kambic.Base
 
                         string str = GetValueString(data, index);
 
-                        result = new Temperature(Double.Parse(str), TemperatureUnit.C);
+                        result = new Temperature(Double.Parse(str, CultureInfo.InvariantCulture), TemperatureUnit.C);
                     }
 
                     // Returns true even when "T=" is absent, so a reply with no temperature yields
@@ -229,9 +230,9 @@ namespace Selbera.Comm.Devices.Kambic.Base
         {
             
             double value = targetT.ToUnit(TemperatureUnit.C).Value;
-            // value.ToString() uses the current culture, so with a comma-decimal culture 37.5 is
-            // sent as "SETTEMP=37,5".
-            string cmd = string.Format("SETTEMP={0}", value.ToString());
+            // The value is formatted with the invariant culture, so 37.5 is always sent as
+            // "SETTEMP=37.5".
+            string cmd = string.Format("SETTEMP={0}", value.ToString(CultureInfo.InvariantCulture));
 
 
             iResult data = this.Execute(new iTextCommand(cmd), this.Policy);
@@ -275,7 +276,7 @@ namespace Selbera.Comm.Devices.Kambic.Base
                     // example, "SETTEMP= 37.5" gives 37.5 °C.
                     string str = data.Substring(startIndex, data.Length - startIndex);
 
-                    result = new Temperature(Double.Parse(str), TemperatureUnit.C);
+                    result = new Temperature(Double.Parse(str, CultureInfo.InvariantCulture), TemperatureUnit.C);
                 }
                 catch
                 {
