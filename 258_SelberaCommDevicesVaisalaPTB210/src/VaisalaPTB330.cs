@@ -263,7 +263,8 @@ namespace Selbera.Comm.Devices.VaisalaPTB210
             if (resultstrings == null || resultstrings.Length == 0) return;
             List<string> infos = new List<string>()
             {
-                SERIALNUMBER
+                SERIALNUMBER,
+                PRESSURE_RANGE
             };
             // Rebuilt only after a non-empty reply, so an empty reply leaves the previous cache
             // intact.
