@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 // A null description, whether from localization or from a setter, is replaced once
                 // by Unknow's text and cached. If Unknow's own description is null, this getter
                 // only returns null.
-                if (_Desc == null)
+                if (_Desc == null && !ReferenceEquals(this, Unknow))
                     _Desc = Unknow.Description;
                 return _Desc;
             }
