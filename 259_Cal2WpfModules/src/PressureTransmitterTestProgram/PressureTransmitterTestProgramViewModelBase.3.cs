@@ -77,6 +77,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 }
 
                 IA11PressureTransmitter a11Transmitter = null;
+                bool a11CycleAnnounced = false;
                 for (int i = 0; i < UUTTestPanels.Count; i++)
                 {
                     var panel = UUTTestPanels[i] as PressureTransmitterTestPanelViewModelBase;
@@ -100,15 +101,15 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                             // The message box is shown through the dispatcher because this method
                             // can run off the UI thread.
-                            DispatcherInvoke((Action)delegate
-                            {
-                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SCHEDULE_POPUPCONTENT"));
-                            });
+                            if (!a11CycleAnnounced)
+                                DispatcherInvoke((Action)delegate
+                                {
+                                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SCHEDULE_POPUPCONTENT"));
+                                });
 
-                            // Only the first A11 transmitter whose communication cycle is nonzero
-                            // is switched and announced; later A11 panels are left at their
-                            // current cycle.
-                            break;
+                            // Every A11 transmitter whose communication cycle is nonzero is
+                            // switched; the change is announced only once.
+                            a11CycleAnnounced = true;
                         }
                     }
                 }
