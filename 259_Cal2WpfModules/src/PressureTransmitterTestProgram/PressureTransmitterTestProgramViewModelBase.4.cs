@@ -263,7 +263,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     // A pause that is requested while the set point is being prepared makes the
                     // point run again.
                     if (ProgramStatus == TestProgramStatus.Pausing)
-                        pointIndex--; //暂停后，会重新执行检定
+                    {
+                        //暂停后，会重新执行检定
+                        if (course == TestStroke.Asc)
+                            pointIndex--;
+                        else
+                            pointIndex++;
+                        ct--;
+                    }
                     else if (ProgramStatus == TestProgramStatus.Stopping)
                         return;//仅结束程序运行
                     else
