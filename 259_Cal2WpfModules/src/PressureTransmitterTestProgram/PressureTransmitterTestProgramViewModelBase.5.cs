@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 {
                     // Only the electric-signal branch refreshes RefValue here; the other branch
                     // keeps whatever reference value the panel already holds.
-                    testPanel.RefValue = this.RealReferencePressure.P;
+                    testPanel.RefValue = tinfo.PressureToEMF(this.RealReferencePressure.P);
                     testPanel.UUTValue = tinfo.PressureToEMF(this.CurrentSetPoint.SetPoint);
                     testPanel.UUTValueString = testPanel.UUTValue.ToString();
                     testPanel.UUTUnitString = tinfo.OutputSignal.Unit;
