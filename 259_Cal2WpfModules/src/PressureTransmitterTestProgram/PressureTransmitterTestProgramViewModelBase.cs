@@ -510,12 +510,11 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
             if (result.HasValue && result.Value)
             {
                 // Walk panels from the end so RemoveAt(i) does not shift the indices still to be
-                // visited. A panel can match several scanned devices, so more than one RemoveAt(i)
-                // may run for the same i; the empty catch swallows any error this raises.
-                for (int i = UUTTestPanels.Count - 1; i >= 0; i--)
+                // visited. A panel is removed at most once, on its first matching scanned device.
+                for (int i = isStationMode ? 0 : UUTTestPanels.Count - 1; i >= 0; i--)
                 {
                     // In station mode the scan results are handed to each enabled station instead
-                    // of replacing panels, and this is repeated once per existing panel; the panel
+                    // of replacing panels, and this is done once; the panel
                     // list itself is left untouched.
                     if (isStationMode)
                     {
@@ -528,7 +527,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 (station as PressureTransmitterStationViewModel).SetScanUUTToStation(currentStationDevice);
                             }
                         }
-                        continue;
+                        break;
                     }
                     PressureTransmitterTestPanelViewModelBase currUUTPanel;
                     currUUTPanel = UUTTestPanels[i] as PressureTransmitterTestPanelViewModelBase;
@@ -543,6 +542,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 || (!string.IsNullOrEmpty(currUUTPanel.UUTInfo.UUTID) && !string.IsNullOrEmpty(scanedDevice.UUTInfo.UUTID) && scanedDevice.UUTInfo.UUTID.Equals(currUUTPanel.UUTInfo.UUTID)))
                             {
                                 UUTTestPanels.RemoveAt(i);
+                                break;
                             }
                             else if (currUUTPanel.WorkingMultimeter != null && currUUTPanel.WorkingMultimeter.CurrentCommunicationConfig != null && scanedDevice.CommConfig != null)
                             {
@@ -556,6 +556,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                         if (SameArray(currUUTPanel.Address64, scanedDevice.CommConfig.Address64))
                                         {
                                             UUTTestPanels.RemoveAt(i);
+                                            break;
                                         }
                                     }
                                 }
