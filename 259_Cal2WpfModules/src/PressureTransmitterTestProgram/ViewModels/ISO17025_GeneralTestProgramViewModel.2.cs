@@ -246,8 +246,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     }
 
                     // A pause here rewinds p_index so the same point is retried on resume. i is
-                    // not rewound, so this path uses up one of the stroke's Count iterations.
-                    if (ProgramStatus == TestProgramStatus.Pausing) { p_index--; continue; }
+                    // rewound as well, so this path does not use up one of the stroke's Count iterations.
+                    if (ProgramStatus == TestProgramStatus.Pausing) { if (stroke == TestStroke.Asc) p_index--; else p_index++; i--; continue; }
                     if (ProgramStatus == TestProgramStatus.Stopping) { return; }
                     
                     if (this.WorkingPressureController != null && !this.WorkingPressureController.CommInstance.IsVirtualed)
