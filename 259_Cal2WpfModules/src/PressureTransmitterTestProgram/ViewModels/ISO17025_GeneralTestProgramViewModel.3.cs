@@ -35,7 +35,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     {
                         // Only the electric-signal branch updates RefValue; the pressure-display
                         // branch leaves the reference as it was last set.
-                        panel.RefValue = RealReferencePressure.P;
+                        panel.RefValue = uutInfo.PressureToEMF(RealReferencePressure.P);
                         // The expected output is derived from the nominal set point, not from the
                         // measured reference pressure, so it is the ideal reading at this point.
                         panel.UUTValue = uutInfo.PressureToEMF(CurrentSetPoint.SetPoint);
