@@ -108,12 +108,11 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 if (result.HasValue && result.Value)
                 {
                     // Runs backwards because panels are removed by index inside the loop.
-                    for (int i = UUTTestPanels.Count - 1; i >= 0; i--)
+                    for (int i = isStationMode ? 0 : UUTTestPanels.Count - 1; i >= 0; i--)
                     {
-                        // In station mode this block does not depend on i. Every enabled station
-                        // gets the first scanned device with its name on each pass of the outer
-                        // loop, so it repeats once per panel. If there are no panels, no station
-                        // is filled.
+                        // In station mode this block does not depend on i, and the outer loop
+                        // makes a single pass. Every enabled station gets the first scanned
+                        // device with its name.
                         if (isStationMode)
                         {
                             foreach (var station in TestProgramStations)
@@ -144,10 +143,10 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     // non-empty, so two blank IDs never match.
                                     if (device.UUTInfo.FactoryNo.Equals(uutPanel.UUTInfo.FactoryNo) || (!string.IsNullOrEmpty(uutPanel.UUTInfo.UUTID) && !string.IsNullOrEmpty(device.UUTInfo.UUTID) && device.UUTInfo.UUTID.Equals(uutPanel.UUTInfo.UUTID)))
                                     {
-                                        // The inner loop keeps going after this removal. If a
-                                        // later device also matches, i is removed a second time
-                                        // and a different panel is taken out.
+                                        // The inner loop stops after this removal, so index i
+                                        // is removed only once.
                                         this.UUTTestPanels.RemoveAt(i);
+                                        break;
                                     }
                                     else
                                     {
@@ -161,6 +160,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                 if (uutPanel.WorkingMultimeter.CurrentCommunicationConfig.SerialPort == device.CommConfig.SerialPort && SameArray(uutPanel.Address64, device.CommConfig.Address64))
                                                 {
                                                     this.UUTTestPanels.RemoveAt(i);
+                                                    break;
                                                 }
                                             }
                                         }
