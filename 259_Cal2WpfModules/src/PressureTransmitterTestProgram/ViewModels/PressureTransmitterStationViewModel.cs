@@ -162,12 +162,13 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 uut.OutputSignalUnit = "mA";
             }
 
-            // Whatever non-empty unit the UUT holds, the selected item is set to "mA", and the
-            // setter writes that name back into OutputSignalUnit and OutputSignalUnitString.
+            // A non-empty unit on the UUT selects the matching item, or "mA" when none matches,
+            // and the setter writes that name back into OutputSignalUnit and OutputSignalUnitString.
             if (!string.IsNullOrEmpty(uut.OutputSignalUnit))
             {
                 OutputSignalUnitSelectedItem =
-                    OutputSignalUnitList.Where(t => t.Name == "mA").FirstOrDefault();
+                    OutputSignalUnitList.Where(t => t.Name == uut.OutputSignalUnit).FirstOrDefault()
+                    ?? OutputSignalUnitList.Where(t => t.Name == "mA").FirstOrDefault();
             }
             // A NaN resolution is handled like a missing one and gets the 0.0001 default.
             if (!uut.Resolution.HasValue || double.IsNaN(uut.Resolution.Value))
