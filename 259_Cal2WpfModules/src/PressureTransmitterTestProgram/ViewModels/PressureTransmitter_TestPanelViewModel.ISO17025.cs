@@ -491,7 +491,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     int multiMeterCount = 0;
                     // This counts the A11 panels that share this multimeter's serial port, this
                     // panel included. The port is closed only when no other panel still uses it.
-                    foreach (PressureTransmitterTestPanelViewModel itemPanel in this.TestProgramViewModel.UUTTestPanels)
+                    foreach (ISO17025_PressureTransmitterTestPanelViewModel itemPanel in this.TestProgramViewModel.UUTTestPanels.OfType<ISO17025_PressureTransmitterTestPanelViewModel>())
                     {
                         if (itemPanel.TransmitterCommType == PressureTransmitterCommType.A11)
                         {
