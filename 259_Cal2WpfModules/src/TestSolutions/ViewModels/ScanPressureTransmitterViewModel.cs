@@ -671,6 +671,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
         private void Confirm()
         {
+            bool isConfirmed = false;
             try
             {
                 if (!IsStationMode)
@@ -695,8 +696,8 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             this.EditUUT();
 
                             info = device.UUTInfo as PressureTransmitterInfo;
-                            // If the info is still incomplete after editing, the loop is left. The
-                            // finally block below still runs and raises the close request.
+                            // If the info is still incomplete after editing, the loop is left and
+                            // the dialog stays open.
                             if (string.IsNullOrEmpty(info.UUTName) || info.Range == null || info.Range.IsEmpty() || string.IsNullOrEmpty(info.AccuracyStr) || string.IsNullOrEmpty(info.ResolutionStr)) return;
                         }
 
@@ -716,8 +717,8 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
                     }
 
-                    // If nothing is checked and complete, the user is told so. Because of finally,
-                    // the close request is raised here as well.
+                    // If nothing is checked and complete, the user is told so and the dialog
+                    // stays open.
                     if (_AvailableList.Count == 0)
                     {
                         ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
@@ -729,18 +730,23 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
 
                 }
+                isConfirmed = true;
             }
             catch (Exception e)
             {
                 Cal2Logger.Instance.Exception(e);
+                isConfirmed = true;
             }
             finally
             {
                 // userCloseFlag tells OnClosingWindow that the threads are already stopped and the
                 // close is already requested, so it does not repeat the work.
-                userCloseFlag = true;
-                this.ThreadAbort();
-                this.RaiseCloseRequest(true);
+                if (isConfirmed)
+                {
+                    userCloseFlag = true;
+                    this.ThreadAbort();
+                    this.RaiseCloseRequest(true);
+                }
             }
         }
 
@@ -1007,7 +1013,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 // Coordinators that the solution did not supply are dropped, so that they are
                 // detected again. Supplied ones are kept, because closing or replacing them would
                 // affect the solution.
-                for (int i = 0; i < ScanedCoordinatorList.Count; i++)
+                for (int i = ScanedCoordinatorList.Count - 1; i >= 0; i--)
                 {
                     if (!IsdList.Contains(ScanedCoordinatorList.Values.ElementAt(i))) ScanedCoordinatorList.Remove(ScanedCoordinatorList.Keys.ElementAt(i));
                 }
@@ -1111,10 +1117,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 
                     if (!existenceDevice)
                     {
+                        ISolutionDevice iSolutionDevice = null;
                         try
                         {
                             string interfaceName = "Cal2.Device.BeetechBS922.BeetechBS922, Cal2.Device.BeetechBS922";
-                            ISolutionDevice iSolutionDevice = Activator.CreateInstance(Type.GetType(interfaceName), new object[] { this.IPAddress, this.Port }) as ISolutionDevice;
+                            iSolutionDevice = Activator.CreateInstance(Type.GetType(interfaceName), new object[] { this.IPAddress, this.Port }) as ISolutionDevice;
 
                             iSolutionDevice.InitializeCommunication(new CommunicationConfiguration { CommunicationMode = CommunicationMode.Network, IPAddress = this.IPAddress, Port = this.Port.ToString() });
 
@@ -1146,7 +1153,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                         // This one is what is handed over for testing, while the
                                         // probing instance is closed after the loop.
                                         ISolutionDevice isd = Activator.CreateInstance(Type.GetType(interfaceName), new object[] { this.IPAddress, this.Port }) as ISolutionDevice;
-                                        iSolutionDevice.InitializeCommunication(new CommunicationConfiguration { CommunicationMode = CommunicationMode.Network, IPAddress = this.IPAddress, Port = this.Port.ToString() });
+                                        isd.InitializeCommunication(new CommunicationConfiguration { CommunicationMode = CommunicationMode.Network, IPAddress = this.IPAddress, Port = this.Port.ToString() });
                                         (isd as IA11PressureTransmitter).CurrentAddress64 = address64;
                                         (isd as IA11PressureTransmitter).DelayedDataCollectionTime = TimeSpan.FromSeconds(DelayedDataCollectionTime);
                                         scannedDevice.DeviceInfo.CommInstance = isd;
@@ -1162,10 +1169,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                 }
                                 iSolutionDevice.Close();
                             }
+                            else iSolutionDevice.Close();
                         }
                         catch
                         {
-
+                            try { iSolutionDevice?.Close(); } catch { }
                         }
                     }
 
@@ -1437,15 +1445,23 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     if (completedNums == iarList.Count)
                     {
                         bool isEmpty = false;
-                        foreach (ScanedDevice device in ScanedDeviceList)
+                        try
                         {
-                            if (device.DeviceInfo == null || device.DeviceInfo.CommInstance == null || device.UUTInfo == null)
+                            foreach (ScanedDevice device in ScanedDeviceList)
                             {
-                                continue;
-                            }
+                                if (device.DeviceInfo == null || device.DeviceInfo.CommInstance == null || device.UUTInfo == null)
+                                {
+                                    continue;
+                                }
 
-                            isEmpty = true;
-                            break;
+                                isEmpty = true;
+                                break;
+                            }
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // The list changed on the UI thread during the check; it is checked again.
+                            continue;
                         }
                         ScanMessage = isEmpty ? string.Empty : LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NODEVICESCANING");
                         break;
