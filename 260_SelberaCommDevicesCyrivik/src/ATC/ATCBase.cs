@@ -259,10 +259,7 @@ namespace Selbera.Comm.Devices.Cyrivik.ATC
             // must hold at least 5 bytes.
             byte[] sentBuffer = BinaryHelper.GetCommandBuffer(0x0d);
 
-            // This sends the command once on its own, before the parsed request below. The
-            // tolerance is taken from byte 2 of this first raw reply, not from the resolved
-            // payload.
-            var response = Execute(new iBinaryCommand(sentBuffer));
+            // The tolerance is taken from byte 2 of the resolved payload.
             AnalyseReturnValueHandler_Byte<KeyValuePair<Unit, int>> del = (byte[] returnValue, out KeyValuePair<Unit, int> result) =>
             {
                 Unit mode = TemperatureUnit.C;
@@ -289,7 +286,7 @@ namespace Selbera.Comm.Devices.Cyrivik.ATC
                             mode = TemperatureUnit.C;
                             break;
                     }
-                    tolerance = response.Data[2];
+                    tolerance = data[2];
                     result = new KeyValuePair<Unit, int>(mode, tolerance);
                     return true;
                 }
