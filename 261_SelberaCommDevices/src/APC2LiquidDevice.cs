@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.IO.Ports;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using Selbera.Comm.Core;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Devices.APC2;
@@ -802,9 +803,8 @@ namespace Selbera.Comm.Devices
             // NaN is false.
             if (value >= 0.0 && value <= 1.0)
             {
-                // The double is formatted with the current culture, so 0.5 may be sent as "0,5"
-                // under a comma-decimal culture.
-                string strValue = String.Format("DIAGnostic:CONTroller:Liquid:PUMP:OUTPut {0}", value);
+                // The double is formatted with the invariant culture, so 0.5 is always sent as "0.5".
+                string strValue = String.Format(CultureInfo.InvariantCulture, "DIAGnostic:CONTroller:Liquid:PUMP:OUTPut {0}", value);
                 return OnExecuteCheckError(strValue);
             }
             else
@@ -824,7 +824,7 @@ namespace Selbera.Comm.Devices
             {
                 // The command text starts with a space, which the instrument receives as part of
                 // the command.
-                string strValue = String.Format(" DIAGnostic:CONTroller:Liquid:PISTon:OUTPut {0}", value);
+                string strValue = String.Format(CultureInfo.InvariantCulture, " DIAGnostic:CONTroller:Liquid:PISTon:OUTPut {0}", value);
                 return OnExecuteCheckError(strValue);
             }
             else
@@ -843,7 +843,7 @@ namespace Selbera.Comm.Devices
 
             if (value >= 0.0 && value <= 1.0)
             {
-                string strValue = String.Format("DIAGnostic:CONTroller:Liquid:VALVe {0}", value);
+                string strValue = String.Format(CultureInfo.InvariantCulture, "DIAGnostic:CONTroller:Liquid:VALVe {0}", value);
                 return OnExecuteCheckError(strValue);
             }
             else
@@ -866,7 +866,7 @@ namespace Selbera.Comm.Devices
             // returned.
             if (vLin >= 0.0 && vLin <= 1.0 && vOut >= 0.0 && vOut <= 1.0 && vHin >= 0.0 && vHin <= 1.0 && vHout >= 0.0 && vHout <= 1.0)
             {
-                string strValue = String.Format("DIAGnostic:CONTroller:Liquid:CTRLingValve {0},{1},{2},{3}", vLin, vOut, vHin, vHout);
+                string strValue = String.Format(CultureInfo.InvariantCulture, "DIAGnostic:CONTroller:Liquid:CTRLingValve {0},{1},{2},{3}", vLin, vOut, vHin, vHout);
                 return OnExecuteCheckError(strValue);
             }
             else
@@ -908,14 +908,14 @@ namespace Selbera.Comm.Devices
                     {
                         // Only "1" means the isolation valve is open.
                         returnValue.IsolationIsOpen = temp[0] == "1"; ;
-                        // double.Parse uses the current culture, so a '.' decimal reply can fail
-                        // or misparse under a comma-decimal culture and then counts as Fault3001.
-                        returnValue.PumpStatus = double.Parse(temp[1]);
-                        returnValue.PistonSpeed = double.Parse(temp[2]);
-                        returnValue.VLinStatus = double.Parse(temp[3]);
-                        returnValue.VLoutStatus = double.Parse(temp[4]);
-                        returnValue.VHinStatus = double.Parse(temp[5]);
-                        returnValue.VHoutStatus = double.Parse(temp[6]);
+                        // double.Parse uses the invariant culture, so a '.' decimal reply is read
+                        // the same under any culture; an unparsable value counts as Fault3001.
+                        returnValue.PumpStatus = double.Parse(temp[1], CultureInfo.InvariantCulture);
+                        returnValue.PistonSpeed = double.Parse(temp[2], CultureInfo.InvariantCulture);
+                        returnValue.VLinStatus = double.Parse(temp[3], CultureInfo.InvariantCulture);
+                        returnValue.VLoutStatus = double.Parse(temp[4], CultureInfo.InvariantCulture);
+                        returnValue.VHinStatus = double.Parse(temp[5], CultureInfo.InvariantCulture);
+                        returnValue.VHoutStatus = double.Parse(temp[6], CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
