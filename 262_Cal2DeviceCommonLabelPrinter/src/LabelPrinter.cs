@@ -211,7 +211,7 @@ namespace Cal2.Device.CommonLabelPrinter
                 if (!File.Exists(templateFilePath)) return false;
 
                 //根据模板生成Document对象
-                LabelDocument labelDocument = LabelDocument.Open(templateFileName);
+                LabelDocument labelDocument = LabelDocument.Open(templateFilePath);
 
                 if (labelDocument == null) return false;
 
