@@ -48,14 +48,15 @@ namespace PlatformUUTSearch.ViewModels {
 		
 		/// <summary>
 		/// Dotted paths recurse one segment at a time, e.g. "A.B.C" reads A, then "B.C"; a null
-		/// intermediate value throws ArgumentException.
+		/// intermediate value yields null.
 		/// </summary>
 		protected static object? GetPropertyValue(object src, string propPath) { 
 			if(src == null) throw new ArgumentException($"Value cannot be null.", nameof(src));
 			if(propPath == null) throw new ArgumentException($"Value cannot be null.", nameof(propPath));
 			if(propPath.Contains(@".")){
 				var pathParts = propPath.Split(new[] { '.' }, 2);
-				return GetPropertyValue(GetPropertyValue(src, pathParts[0]), pathParts[1]);
+				var head = GetPropertyValue(src, pathParts[0]);
+				return head != null ? GetPropertyValue(head, pathParts[1]) : null;
 			}else{
 				var prop = src.GetType().GetProperty(propPath);
 				// An unknown property name yields null, so the item is rejected.
