@@ -113,6 +113,13 @@ namespace PlatformUUTSearch.ViewModels
         /// </summary>
         private bool _IsProcessingSearch { get; set; }
 
+        /// <summary>
+        /// A search was asked for while another was running; it runs once the current one ends.
+        /// </summary>
+        private bool _IsSearchPending;
+
+        private readonly object _SearchLock = new object();
+
         private bool _IsLoading = false;
 
         /// <summary>
@@ -1016,13 +1023,11 @@ namespace PlatformUUTSearch.ViewModels
             // The paging control re-runs the same search, which reads PagingInfo.QueryPageNumber
             // for the page wanted.
             PagingRefreshCommand = FindCommand;
+            // The list is created before LoadSearchParam, so a saved EnableFilter reaches every
+            // filter through its setter.
+            DutFieldFilters = CreateDutFilters();
             //加载搜索参数
             LoadSearchParam();
-
-            // The list is only created here, after LoadSearchParam. If the saved EnableFilter
-            // differs from the default, its setter calls ForEach on DutFieldFilters while the list
-            // is still null.
-            DutFieldFilters = CreateDutFilters();
 
             UUTClassificationList = new List<UUTClassification>(Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.LoadUUTClassifications());
             // If no classification matches the class ID, SelectedUUTClassification is null and the
@@ -1247,15 +1252,22 @@ namespace PlatformUUTSearch.ViewModels
         /// </summary>
         public void Find()
         {
-            // The flag is only reset in the finally block of FindThreadRun, so calls made while a
-            // search runs are dropped rather than queued. Selection changes and the paging control
-            // all reach this method.
-            if (!_IsProcessingSearch)
+            // The flag is only reset in the finally block of FindThreadRun. Calls made while a
+            // search runs are folded into one search that starts when the current one ends.
+            // Selection changes and the paging control all reach this method.
+            lock (_SearchLock)
             {
-                _IsProcessingSearch = true;
-                Thread thread = new Thread(FindThreadRun);
-                thread.IsBackground = true;
-                thread.Start();
+                if (!_IsProcessingSearch)
+                {
+                    _IsProcessingSearch = true;
+                    Thread thread = new Thread(FindThreadRun);
+                    thread.IsBackground = true;
+                    thread.Start();
+                }
+                else
+                {
+                    _IsSearchPending = true;
+                }
             }
         }
 
@@ -1322,8 +1334,10 @@ namespace PlatformUUTSearch.ViewModels
                 UUTDAO.SaveUserPluginUUTs(GetUUTs(), null, true, GlobalParam.Instance.LoginUser.NewUserID);
                 this.RaiseCloseRequest(true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Cal2Logger.Instance.Exception(ex);
+                MessageBox.Show(MyViewWindow, ex.Message);
             }
         }
         /// <summary>
@@ -1387,8 +1401,13 @@ namespace PlatformUUTSearch.ViewModels
                 // from that property once the close request arrives.
                 this.RaiseCloseRequest(true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Cal2Logger.Instance.Exception(ex);
+                MyViewWindow.Dispatcher.Invoke(() =>
+                {
+                    MessageBox.Show(MyViewWindow, ex.Message);
+                });
             }
 
             // An early return inside the try skips this line, so after an empty selection
@@ -1477,8 +1496,7 @@ namespace PlatformUUTSearch.ViewModels
                 }
 
                 // When the platform call throws, result is still the empty list, so the grid is
-                // cleared; but response may be null here, and the paging step below reads
-                // response.Duts.
+                // cleared; response may be null here, so the paging step below counts result.
                 TaskSummaryList = new ObservableCollection<DUT>(result.OrderByDescending(d => d.ReceivedDate));
 
                 //已完成设定
@@ -1492,15 +1510,15 @@ namespace PlatformUUTSearch.ViewModels
                 // Without one, everything returned is treated as a single page: 37 rows give a
                 // page size of 37 and a total of 37.
                 int itemsCountPerPage = PagingInfo.ItemsCountPerPage;
-                int itemsCount = response.Duts.Count;
-                if (response.PagingInfo != null && response.PagingInfo.ItemsCount.HasValue)
+                int itemsCount = result.Count;
+                if (response?.PagingInfo != null && response.PagingInfo.ItemsCount.HasValue)
                 {
                     itemsCount = (int)response.PagingInfo.ItemsCount.Value;
                 }
-                else
+                else if (response != null)
                 {
-                    itemsCountPerPage = response.Duts.Count;
-                    itemsCount = response.Duts.Count;
+                    itemsCountPerPage = result.Count;
+                    itemsCount = result.Count;
                 }
 
                 // PagingInfo is bound to the view, so it is updated on the UI thread.
@@ -1527,7 +1545,15 @@ namespace PlatformUUTSearch.ViewModels
             {
                 IsLoading = false;
                 IsEnabledSearch = true;
-                _IsProcessingSearch = false;
+                lock (_SearchLock)
+                {
+                    _IsProcessingSearch = false;
+                    if (_IsSearchPending)
+                    {
+                        _IsSearchPending = false;
+                        Find();
+                    }
+                }
             }
 
         }
