@@ -109,6 +109,7 @@ namespace PlatformUUTSearch.ViewModels
 
         private void Cancel()
         {
+            Reset();
             // The working entries are swapped for the snapshot objects themselves, not for copies.
             _SearchDutConditionConfigs = _OriginSearchDutConditionConfigs;
             RaiseCloseRequest(false);
