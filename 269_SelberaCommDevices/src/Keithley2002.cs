@@ -3,6 +3,7 @@ using System.Net;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
+using System.Globalization;
 
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
@@ -168,7 +169,8 @@ namespace Selbera.Comm.Devices
                     string value = t_array[0];
                     // The number ends where the first 'N' begins, so the unit suffix is cut off
                     // before parsing. For example, "1.5E-3N…" is parsed as 1.5E-3.
-                    if (iAnalyzer.ICStringToDouble(value.Remove(value.IndexOf('N')), out resValue))
+                    int cut = value.IndexOf('N');
+                    if (cut >= 0 && iAnalyzer.ICStringToDouble(value.Remove(cut), out resValue))
                     {
                         return new iResponse<double>(results, resValue);
                     }
@@ -212,7 +214,7 @@ namespace Selbera.Comm.Devices
                                   ":CURRent:DC:AVERage:STATe 1",  //开启统计值显示，参考手册章节4-87
                                   ":CURRent:DC:AVERage:TCONtrol MOV",   //统计值类型为移动平均
                                   ":CURRent:DC:AVERage:COUNT 10",   //平均个数
-                                  string.Format(":CURRent:DC:NPLCycles {0}", nplc), //NPLC
+                                  string.Format(CultureInfo.InvariantCulture, ":CURRent:DC:NPLCycles {0}", nplc), //NPLC
                                   ":INITiate:CONTinuous 1",
                                   ":CONFigure?"
                               };
