@@ -132,6 +132,7 @@ namespace Selbera.Comm.Devices
                 // :READ? starts a new measurement and waits for it. Unlike the Keithley2002's
                 // :FETCH?, it does not depend on continuous triggering, which the ChangeToMeasure_
                 // methods turn off here.
+                this.ExetuteNonQuery(":TRIGger:COUNt 1");
                 iResult result = this.Execute(":READ?");
                 results.Add(result);
 
@@ -229,7 +230,7 @@ namespace Selbera.Comm.Devices
                                ":CONFigure:CURRent:AC",                                                                //初始设置
                                ":INITiate:CONTinuous 0",
                                ":TRIGger:Count INF",
-                               string.Format(":CURRent:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]), //量程
+                               string.Format(":CURRent:AC:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]), //量程
                                ":CURRent:AC:AVERage:STATe 1",   //开启统计值显示，参考手册章节4-87
                                ":CURRent:AC:AVERage:TCONtrol MOV",  //统计值类型为移动平均
                                ":CURRent:AC:AVERage:COUNT 10",      //平均个数
@@ -339,7 +340,7 @@ namespace Selbera.Comm.Devices
                                ":INITiate:CONTinuous 0",
                                ":TRIGger:Count INF",
                                ":UNIT:VOLTage:AC V",
-                               string.Format(":VOLTage:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),      //量程
+                               string.Format(":VOLTage:AC:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),      //量程
                                ":VOLTage:AC:AVERage:STATe 1",       //开启统计值显示，参考手册章节4-87
                                ":VOLTage:AC:AVERage:TCONtrol MOV",  //统计值类型为移动平均
                                ":VOLTage:AC:AVERage:COUNT 10",      //平均个数
