@@ -268,10 +268,10 @@ namespace Selbera.Comm.Devices
 
                 if (!rcV.IsCorrect || !rcV.Result) return new iResponse<bool>(list, rcV.ErrorCode, false);
 
-                Pressure maxValue = InUseMaxMPaPressure();
+                Pressure maxValue = InUseMaxMPaPressure().ToUnit(range.Unit);
 
-                // The new range is sent in MPa with no unit, but the readback uses the display
-                // unit just set. The two are equal only when range.Unit is MPa.
+                // The new range is sent in the display unit just set, and the readback uses the
+                // same display unit.
                 iResult r1 = this.ExetuteNonQuery("SENSE:PRESSure:RANGE " + maxValue.ToString());
                 list.Add(r1);
 
@@ -562,11 +562,11 @@ namespace Selbera.Comm.Devices
         public bool SetPressureValue(Pressure p)
         {
             // Drains the device error queue, up to 11 reads, and stops at the first read that is
-            // not clean. This is meant to clear stale errors before the new target is set.
+            // clean. This is meant to clear stale errors before the new target is set.
             int count = 0;
             while(true)
             {
-                if (!this.HadNoneErrorMessage().Result) break;
+                if (this.HadNoneErrorMessage().Result) break;
                 count++;
                 if (count > 10) break;
             }
@@ -600,10 +600,13 @@ namespace Selbera.Comm.Devices
                         if (r2.ErrorCode == iErrorCode.Fault0000) return new iResponse<bool>(list, r2.ErrorCode, false);
                     }
 
-                    // This loop has no time limit or retry cap. It ends only when a reading is
-                    // below 5 MPa or a read fails with Fault0000.
+                    // This loop ends when a reading is below 5 MPa, a read fails with Fault0000,
+                    // or 120 s pass.
+                    DateTime tStart = DateTime.Now;
                     while (true)
                     {
+                        if (DateTime.Now - tStart > TimeSpan.FromSeconds(120)) return new iResponse<bool>(list, iErrorCode.Fault3002, false);
+
                         r0 = this.GetCurrentPressure();
                         Thread.Sleep(500);
 
@@ -1724,9 +1727,9 @@ namespace Selbera.Comm.Devices
 
         private PressureControlMode ConvetToPressureControlMode(string controlMode)
         {
-            // The comparisons are exact and case-sensitive, so any text that is not "MEASure" or
-            // "VENT" maps to Control.
-            if (controlMode == "MEASure")
+            // The measure comparison ignores case; any text that is not "MEASure" or "VENT" maps
+            // to Control.
+            if (controlMode != null && controlMode.Equals("MEASure", StringComparison.OrdinalIgnoreCase))
             {
                 return PressureControlMode.Measure;
             }
