@@ -493,15 +493,14 @@ namespace Selbera.Comm.Devices.LorranoLabPG6000
             // only after the setpoint is accepted, and the first failure stops the sequence.
             iResponse response = SetTargetPressureHandle(pressure);
             results.AddRange(response.Content);
-            // The step's error code is not passed on here; the returned error is the fresh default
-            // iErrorCode.
+            // The failing step's error code is passed on to the caller.
             if (!response.IsCorrect)
-                return new iResponse(results, err);
+                return new iResponse(results, response.ErrorCode);
 
             response = ChangeToPressureControl();
             results.AddRange(response.Content);
             if (!response.IsCorrect)
-                return new iResponse(results, err);
+                return new iResponse(results, response.ErrorCode);
 
             return new iResponse(results);
         }
