@@ -388,10 +388,10 @@ namespace Selbera.Comm.Devices.CF610
             var live = BitConverter.ToUInt32(ExceptionBytes, 0); //获取当前的异常
             var mask = BitConverter.ToUInt32(ctrlExceptionData.ExceptionBytes, 0);//获取包含的异常掩码
 
-            // (live ^ mask) & mask equals mask & ~live, so this is true when a bit set in the
-            // stored mask is clear in the live data. Example: mask 0x06, live 0x02 gives 0x04,
+            // (live ^ mask) & live equals live & ~mask, so this is true when a bit set in the
+            // live data is clear in the stored mask. Example: mask 0x02, live 0x06 gives 0x04,
             // which is nonzero, so the result is true.
-            return ((live ^ mask) & mask) != 0; //判断两项异常的结果
+            return ((live ^ mask) & live) != 0; //判断两项异常的结果
         }
 
     }
