@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Selbera.Comm.Devices.CF610
 {
@@ -73,8 +74,8 @@ namespace Selbera.Comm.Devices.CF610
                     //去掉首位的引号
                     string[] val1 = str[1].Substring(1, str[1].Length - 2).Split(',');
                     string[] val2 = str[2].Substring(1, str[2].Length - 2).Split(',');
-                    // When the counts do not match, cd is still returned, with empty arrays, not
-                    // null.
+                    // When the counts do not match, null is returned; an empty table, 0,"","",
+                    // gives empty arrays.
                     if (count == val1.Length && count == val2.Length)
                     {
                         // Allocating through the setters stores copies, but writing into the
@@ -83,8 +84,8 @@ namespace Selbera.Comm.Devices.CF610
                         cd.Actuals = new float[count];
                         for (int i = 0; i < count; i++)
                         {
-                            cd.CalPoints[i] = float.Parse(val1[i]);
-                            cd.Actuals[i] = float.Parse(val2[i]);
+                            cd.CalPoints[i] = float.Parse(val1[i], CultureInfo.InvariantCulture);
+                            cd.Actuals[i] = float.Parse(val2[i], CultureInfo.InvariantCulture);
                             if (i != 0)
                             {
                                 // Both lists must rise strictly. A repeated or falling value
@@ -96,6 +97,8 @@ namespace Selbera.Comm.Devices.CF610
                             }
                         }
                     }
+                    else if (count != 0 || str[1].Length + str[2].Length != 4)
+                        return null;
                     return cd;
                 }
                 else
@@ -204,8 +207,7 @@ namespace Selbera.Comm.Devices.CF610
         }
 
         /// <summary>
-        /// Produces the same layout that Parse reads, though float.ToString uses the current
-        /// culture.
+        /// Produces the same layout that Parse reads, using the invariant culture for numbers.
         /// </summary>
         public override string ToString()
         {
@@ -215,12 +217,12 @@ namespace Selbera.Comm.Devices.CF610
             string val2="";
             for (int i = 0; i < CalPointCount; i++)
             {
-                val1 = val1 + CalPoints[i].ToString() + ",";
+                val1 = val1 + CalPoints[i].ToString(CultureInfo.InvariantCulture) + ",";
             }
             val1 = "\"" + val1.TrimEnd(',') + "\"";
             for (int i = 0; i < CalPointCount; i++)
             {
-                val2 = val2 + Actuals[i].ToString() + ",";
+                val2 = val2 + Actuals[i].ToString(CultureInfo.InvariantCulture) + ",";
             }
             val2 = "\"" + val2.TrimEnd(',') + "\"";
             return sRet + ',' + val1 + ',' + val2;
