@@ -591,6 +591,13 @@ using Cal2.Util;
             UserLoginXmlHelper xmlHelper = new UserLoginXmlHelper(xmlFilePath);
             List<LoginUserInfo> loginUsers = xmlHelper.Read();
 
+            if (loginUsers == null)
+            {
+                xmlHelper = new UserLoginXmlHelper(xmlFilePath);
+                xmlHelper.CreateNewXmlDocument();
+                loginUsers = new List<LoginUserInfo>();
+            }
+
             var updatedUser = loginUsers.FirstOrDefault(u => u != null && u.UserName == newUser.UserName);
 
             if (updatedUser != null)
