@@ -395,8 +395,8 @@ namespace Cal2.DomainModel
                             _CacheApplicableUUTTypes.Add(value.ClassID, value.UUTTypeList);
                         }
                         // The first UUT type of the incoming classification is preselected. An
-                        // empty UUTTypeList makes First() throw.
-                        if (_CacheApplicableUUTTypes.ContainsKey(value.ClassID)) CreateTestSolutionComboBoxViewModel(_CacheApplicableUUTTypes[value.ClassID], value.UUTTypeList.First().UUTTypeID.ToString());
+                        // empty UUTTypeList preselects nothing.
+                        if (_CacheApplicableUUTTypes.ContainsKey(value.ClassID)) CreateTestSolutionComboBoxViewModel(_CacheApplicableUUTTypes[value.ClassID], value.UUTTypeList.Select(t => t.UUTTypeID.ToString()).FirstOrDefault() ?? string.Empty);
                     }
                 }
             }
