@@ -171,16 +171,15 @@ namespace Cal2.DomainModel.Multimeter {
         private static MultimeterTestItem _DCOHM;
 
         /// <summary>
-        /// Display names are read once here, so they follow the language in use at first touch of
-        /// the type.
+        /// Resource keys are stored here, so display names follow the language in use when read.
         /// </summary>
         static MultimeterTestItem() {
-            _Unkown = new MultimeterTestItem(0, "未知", LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN"), "");
-            _DCAMP = new MultimeterTestItem(1, "直流电流", LanguageHelper.Instance.GetString("LANG_MULTIMETER_TESTITEM_DCAMP"), "appbar_gear_dcamp");
-            _ACAMP = new MultimeterTestItem(2, "交流电流", LanguageHelper.Instance.GetString("LANG_MULTIMETER_TESTITEM_ACAMP"), "appbar_gear_acamp");
-            _DCVOLT = new MultimeterTestItem(3, "直流电压", LanguageHelper.Instance.GetString("LANG_MULTIMETER_TESTITEM_DCVOLT"), "appbar_gear_dcvolt");
-            _ACVOLT = new MultimeterTestItem(4, "交流电压", LanguageHelper.Instance.GetString("LANG_MULTIMETER_TESTITEM_ACVOLT"), "appbar_gear_acvolt");
-            _DCOHM = new MultimeterTestItem(5, "直流电阻", LanguageHelper.Instance.GetString("LANG_MULTIMETER_TESTITEM_DCOHM"), "appbar_gear_ohm");
+            _Unkown = new MultimeterTestItem(0, "未知", "LANG_COMMONTYPE_UNKNOWN", "");
+            _DCAMP = new MultimeterTestItem(1, "直流电流", "LANG_MULTIMETER_TESTITEM_DCAMP", "appbar_gear_dcamp");
+            _ACAMP = new MultimeterTestItem(2, "交流电流", "LANG_MULTIMETER_TESTITEM_ACAMP", "appbar_gear_acamp");
+            _DCVOLT = new MultimeterTestItem(3, "直流电压", "LANG_MULTIMETER_TESTITEM_DCVOLT", "appbar_gear_dcvolt");
+            _ACVOLT = new MultimeterTestItem(4, "交流电压", "LANG_MULTIMETER_TESTITEM_ACVOLT", "appbar_gear_acvolt");
+            _DCOHM = new MultimeterTestItem(5, "直流电阻", "LANG_MULTIMETER_TESTITEM_DCOHM", "appbar_gear_ohm");
         }
 
         /// <summary>
