@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 using Cal2.MetrologyBase;
@@ -37,7 +38,7 @@ namespace Cal2.DomainModel
                 // The accuracy is matched by its text form, so only values that format as "0.2",
                 // "0.25", "0.5", "1" or "1.5" are found. Any other value falls through to the
                 // warning.
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -52,7 +53,7 @@ namespace Cal2.DomainModel
             }
             else if (staticPressureTemp <= 16.0)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -68,7 +69,7 @@ namespace Cal2.DomainModel
             else if (staticPressureTemp <= 25.0)
             {
                 // Above 16 MPa the span no longer changes the result.
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -83,7 +84,7 @@ namespace Cal2.DomainModel
             }
             else if (staticPressureTemp <= 32.0)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -98,7 +99,7 @@ namespace Cal2.DomainModel
             }
             else if (staticPressureTemp <= 40.0)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
