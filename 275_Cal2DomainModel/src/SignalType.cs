@@ -220,13 +220,14 @@ namespace Cal2.DomainModel
         }
 
         /// <summary>
-        /// Only IDs 10, 20 and 30 are matched. Any other id yields Unknow, never null.
+        /// Only IDs 10, 20, 30 and 40 are matched. Any other id yields Unknow, never null.
         /// </summary>
         public static SignalType Parse(long id)
         {
                  if (_ElectricSignal.ID == id) return _ElectricSignal;
             else if (_Pressure.ID == id) return _Pressure;
             else if (_Temperature.ID == id) return _Temperature;
+            else if (_Humidity.ID == id) return _Humidity;
             else return _Unknow;
         }
 
