@@ -36,22 +36,23 @@ namespace Cal2.DomainModel.Temperatures
         {
             if (Tolerances == null || Tolerances.Count == 0) return null;
 
-            var nonFormulas = Tolerances.Where(x => x.Type == TemperatureToleranceType.Temperature);
+            var nonFormulas = Tolerances.Where(x => x.Type == TemperatureToleranceType.Temperature).ToList();
             var result = nonFormulas.FirstOrDefault(x => x.Range.Contains(setPoint));
 
             if (result == null)
             {
-                // 如果 setPoint低於最小的TemperatureTolerance MinValue 則回傳 Tolerances[0]
-                // 如果 setPoint大於TemperatureTolerance MaxValue則回傳 Tolerance[Tolerances.Count-1]
+                // 如果 setPoint低於最小的TemperatureTolerance MinValue 則回傳 nonFormulas[0]
+                // 如果 setPoint大於TemperatureTolerance MaxValue則回傳 nonFormulas[nonFormulas.Count-1]
+                if (nonFormulas.Count == 0) return null;
 
-                // (1) SetPoint低於第一個TemperatureTolerance MinValue 則回傳 Tolerances[0]
-                var minTemperatureRange = new TemperatureRange(double.MinValue, Tolerances[0].Range.Lower.Value, Tolerances[0].ToleranceUnit);
-                if (minTemperatureRange.Contains(setPoint)) return Tolerances[0];
+                // (1) SetPoint低於第一個TemperatureTolerance MinValue 則回傳 nonFormulas[0]
+                var minTemperatureRange = new TemperatureRange(double.MinValue, nonFormulas[0].Range.Lower.Value, nonFormulas[0].ToleranceUnit);
+                if (minTemperatureRange.Contains(setPoint)) return nonFormulas[0];
 
-                // (2) SetPoint大於TemperatureTolerance MaxValue則回傳 Tolerance[Tolerances.Count-1]
-                var maxTemperatureRange = new TemperatureRange(Tolerances[Tolerances.Count - 1].Range.Upper.Value, double.MaxValue, Tolerances[Tolerances.Count - 1].ToleranceUnit);
+                // (2) SetPoint大於TemperatureTolerance MaxValue則回傳 nonFormulas[nonFormulas.Count-1]
+                var maxTemperatureRange = new TemperatureRange(nonFormulas[nonFormulas.Count - 1].Range.Upper.Value, double.MaxValue, nonFormulas[nonFormulas.Count - 1].ToleranceUnit);
                 if (maxTemperatureRange.Contains(setPoint))
-                    return Tolerances[Tolerances.Count - 1];
+                    return nonFormulas[nonFormulas.Count - 1];
             }
 
             return result;
