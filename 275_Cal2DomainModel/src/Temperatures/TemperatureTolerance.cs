@@ -420,7 +420,7 @@ namespace Cal2.DomainModel.Temperatures
             {
                 if (!this.IsDifferenceFormula)
                 {
-                    Temperature t = GetTemperatureTolerance(setPoint, UpToleranceFormula);
+                    Temperature t = GetTemperatureTolerance(setPoint, string.IsNullOrEmpty(DownToleranceFormula) ? UpToleranceFormula : DownToleranceFormula);
 
                     if (!t.IsEmpty())
                     {
@@ -465,7 +465,7 @@ namespace Cal2.DomainModel.Temperatures
                 {
                     double result;
 
-                    if (this.EvaluateTemperatureExpression(UpToleranceFormula, setPoint, out result))
+                    if (this.EvaluateTemperatureExpression(string.IsNullOrEmpty(DownToleranceFormula) ? UpToleranceFormula : DownToleranceFormula, setPoint, out result))
                     {
                         Temperature t = new Temperature(result, this.Range.Unit).ToUnit_Span(setPoint.Unit);
                         return Math.Abs(uutError) <= Math.Abs(t.Value);
