@@ -166,7 +166,8 @@ namespace Cal2.DomainModel
             RecentlyPasswordCount = 5;
             // The null-conditional allows for a list replaced with null through the setter.
             RecentlyPasswords?.Clear();
-            // ForbidChangeFullName and ThirdPartyPlatformAccountInfoJson keep their current values
+            ForbidChangeFullName = false;
+            // ThirdPartyPlatformAccountInfoJson keeps its current value
             // here.
             ForbidChangeESignature = false;
         }
