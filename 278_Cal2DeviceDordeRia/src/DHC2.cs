@@ -367,8 +367,8 @@ namespace Cal2.Device.DordeRia
             }
         }
         /// <summary>
-        /// Reports false before the first Open instead of throwing, unlike Enabled, Close and
-        /// Dispose, which dereference _DeviceCommInstance directly.
+        /// Reports false before the first Open instead of throwing, unlike Enabled and Close,
+        /// which dereference _DeviceCommInstance directly.
         /// </summary>
         bool IDevice.Online
         {
@@ -495,7 +495,8 @@ namespace Cal2.Device.DordeRia
             if (SystemTestDevice.IsTestMode)
                 return;
 
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
         private object _lock = new object();
