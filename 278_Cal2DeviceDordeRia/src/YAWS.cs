@@ -481,8 +481,8 @@ namespace Cal2.Device.DordeRia
                 if (SystemTestDevice.IsTestMode) return true;
                 else
                 {
-                    // Online is the only device-backed member here that tolerates a null comm
-                    // object; reading Enabled, Close, Dispose or any reading before Open would
+                    // Online and Dispose are the device-backed members here that tolerate a null
+                    // comm object; reading Enabled, Close or any reading before Open would
                     // dereference null.
                     if (_DeviceCommInstance == null)
                         return false;
@@ -636,7 +636,7 @@ namespace Cal2.Device.DordeRia
         {
             if (SystemTestDevice.IsTestMode) return;
 
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            ((IDisposable)_DeviceCommInstance?.CommInstance)?.Dispose();
         }
 
         #endregion
