@@ -231,9 +231,9 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
                         bimetalThermometerSwitchSetPointData.LowSwitchingValue.Add(new SetPointDataValue(double.NaN));
                     }
                 }
-                // Switch points are added only while the devices listed in field 78 beyond the set
-                // points are fewer than the switch points; otherwise none are added and the switch
-                // item below is marked not calibrated.
+                // While the devices listed in field 78 beyond the set points are fewer than the
+                // switch points, the device is looked up as below; otherwise each switch point
+                // takes the positional device after the set-point devices.
                 if (LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices).Count - this.migrationDataResult.calibrationRecord.AsFoundData.Profile.SetPointNumber < temperatureSwitchCalibrationItem.Points.Count)
                 {
                     // The first three switch points take their device from the switch temperature
@@ -249,8 +249,13 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
                         bimetalThermometerSwitchSetPointData.Reference = LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[j + this.migrationDataResult.calibrationRecord.AsFoundData.Profile.SetPointNumber];
                         bimetalThermometerSwitchSetPointData.ReferenceID = bimetalThermometerSwitchSetPointData.Reference.DeviceID;
                     }
-                    (this.migrationDataResult.calibrationRecord.AsFoundData as JJG226_2001_TestData).TestItemOfSwitch.SetPointDatas.Add(bimetalThermometerSwitchSetPointData);
                 }
+                else
+                {
+                    bimetalThermometerSwitchSetPointData.Reference = LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[j + this.migrationDataResult.calibrationRecord.AsFoundData.Profile.SetPointNumber];
+                    bimetalThermometerSwitchSetPointData.ReferenceID = bimetalThermometerSwitchSetPointData.Reference.DeviceID;
+                }
+                (this.migrationDataResult.calibrationRecord.AsFoundData as JJG226_2001_TestData).TestItemOfSwitch.SetPointDatas.Add(bimetalThermometerSwitchSetPointData);
             }
             // With no switch data the switch item is unchecked and reported as not calibrated.
             if ((this.migrationDataResult.calibrationRecord.AsFoundData as JJG226_2001_TestData).TestItemOfSwitch.SetPointDatas.Count == 0)
