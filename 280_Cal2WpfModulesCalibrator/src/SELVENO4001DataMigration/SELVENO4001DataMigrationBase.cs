@@ -216,8 +216,8 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
             this.migrationDataResult.UUTInfo.CustomerObject.Email = defaultData[55];
             this.migrationDataResult.UUTInfo.CustomerObject.Fax = defaultData[46];
             this.migrationDataResult.UUTInfo.CustomerObject.Telephone = defaultData[45];
-            // Matching is by exact description text. A non-empty value that matches no condition
-            // type leaves ServiceCondition null.
+            // Matching is by exact description text. A missing or unmatched condition falls back
+            // to first calibration.
             if (defaultData[29] != "") this.migrationDataResult.UUTInfo.ServiceCondition = ServiceConditionType.GetServiceConditionType().Where(t => t.Description == defaultData[29]).FirstOrDefault();
             if (this.migrationDataResult.UUTInfo.ServiceCondition.Description == "") this.migrationDataResult.UUTInfo.ServiceCondition = ServiceConditionType.FirstCalibration;
             // DateTime.Parse uses the current culture, so the exported date text must be in a
@@ -304,7 +304,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
                 if (defaultData[366 + count * 10] != "") sprt.a = DataConverter.ICStringToDouble(defaultData[366 + count * 10]);
                 if (defaultData[367 + count * 10] != "") sprt.b = DataConverter.ICStringToDouble(defaultData[367 + count * 10]);
                 if (defaultData[368 + count * 10] != "") sprt.c = DataConverter.ICStringToDouble(defaultData[368 + count * 10]);
-                if (defaultData[368 + count * 10] != "") sprt.W100 = DataConverter.ICStringToDouble(defaultData[369 + count * 10]);
+                if (defaultData[369 + count * 10] != "") sprt.W100 = DataConverter.ICStringToDouble(defaultData[369 + count * 10]);
                 sprt.WireType = RTDWireType.GetRTDWireTypes().Where(t => t.RTDName == defaultData[369 + count * 10]).FirstOrDefault();
                 reference.TechnicalIndicators = new List<TechnicalIndicatorBase>();
                 reference.TechnicalIndicators.Add(sprt);
