@@ -142,21 +142,21 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                             SourcePressureDataForNotTapped.CalibrationPoint = calPointInfo;
                             SourcePressureDataForDown.CalibrationPoint = calPointInfo;
                             SourcePressureDataForNotTapped.RefValue = ascResultPoint != null ? ascResultPoint.InputValue : double.NaN;
-                            SourcePressureDataForDown.RefValue = descResultPoint.InputValue;
+                            SourcePressureDataForDown.RefValue = descResultPoint != null ? descResultPoint.InputValue : double.NaN;
                             SourcePressureDataForNotTapped.NotTappedUUTValue = ascResultPoint != null ? ascResultPoint.OutputValue : double.NaN;
-                            SourcePressureDataForDown.NotTappedUUTValue = descResultPoint.OutputValue;
+                            SourcePressureDataForDown.NotTappedUUTValue = descResultPoint != null ? descResultPoint.OutputValue : double.NaN;
                             // Without tapping, the tapped column copies the untapped reading, so
                             // both columns are equal and later error figures see no tapping
                             // difference.
                             if (isTapped)
                             {
                                 SourcePressureDataForNotTapped.TappedUUTValue = ascResultPoint != null ? ascResultPoint.OutputSecondValue : double.NaN;
-                                SourcePressureDataForDown.TappedUUTValue = descResultPoint.OutputSecondValue;
+                                SourcePressureDataForDown.TappedUUTValue = descResultPoint != null ? descResultPoint.OutputSecondValue : double.NaN;
                             }
                             else
                             {
                                 SourcePressureDataForNotTapped.TappedUUTValue = ascResultPoint != null ? ascResultPoint.OutputValue : double.NaN;
-                                SourcePressureDataForDown.TappedUUTValue = descResultPoint.OutputValue;
+                                SourcePressureDataForDown.TappedUUTValue = descResultPoint != null ? descResultPoint.OutputValue : double.NaN;
                             }
                             DialPressureGaugeSourcePressureDatasForNotTapped.Add(SourcePressureDataForNotTapped);
                             DialPressureGaugeSourcePressureDatasForDown.Add(SourcePressureDataForDown);
@@ -194,8 +194,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         SourcePressureDataForNotTapped.CalibrationPoint = calPointInfo;
                         // Switching values are the recorded action pressures. In one-way mode the
                         // descending value repeats the ascending one.
-                        SourcePressureDataForNotTapped.AscSwitchingValue = ascResultPoint.ActionValue;
-                        SourcePressureDataForNotTapped.DescSwitchingValue = descResultPoint.ActionValue;
+                        SourcePressureDataForNotTapped.AscSwitchingValue = ascResultPoint != null ? ascResultPoint.ActionValue : double.NaN;
+                        SourcePressureDataForNotTapped.DescSwitchingValue = descResultPoint != null ? descResultPoint.ActionValue : double.NaN;
                         ElectricContactSourceDatas.Add(SourcePressureDataForNotTapped);
                     }
                 }
