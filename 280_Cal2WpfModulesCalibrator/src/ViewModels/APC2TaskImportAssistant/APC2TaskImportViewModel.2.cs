@@ -196,6 +196,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     // and flags are set directly from this thread.
                     Thread importTaskThread = new Thread(() =>
                     {
+                        try
+                        {
                         if (!IsFolderStyle)
                         {
                             #region 类型数据导入
@@ -290,10 +292,33 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         BarCurrentValue = 0;
                         IsEnableOperatorResult = true;
                         // The device connection is closed only at the end of the background
-                        // import; an exception inside this thread is not caught by the outer try,
-                        // so it would skip the reset of the bar values and the re-enabling of the
-                        // buttons.
+                        // import; an exception inside this thread is caught below, which resets
+                        // the bar values, re-enables the buttons and closes the device.
                         APC2deviceInstance.Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            StatusFlag = 4;
+                            BarMaxValue = 0;
+                            BarCurrentValue = 0;
+                            string importFailedInfo = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
+                            string msg = LanguageHelper.Instance.GetString("HPCTASKIMPORTASSISTANT_IMPORTFAILED");
+                            DispatcherInvoke(new Action(() =>
+                            {
+                                IsBarVisibleFlag = false;
+                                ACalMessageBox.ShowInfo(importFailedInfo, msg);
+                                ExceptionHelper.HandleException(ex);
+                            }));
+                            IsEnableOperatorResult = true;
+                            try
+                            {
+                                APC2deviceInstance.Close();
+                            }
+                            catch (Exception closeEx)
+                            {
+                                DispatcherInvoke(new Action(() => ExceptionHelper.HandleException(closeEx)));
+                            }
+                        }
                     });
                     // A background thread does not keep the process alive, so closing the
                     // application ends an unfinished import.
