@@ -64,8 +64,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     // the first top-level tree node as a level 1 node.
                     if (parentId == System.Guid.Empty.ToString("N").ToUpper())
                     {
+                        // The new folder is taken to be the top-level folder with the latest
+                        // UpdateTime.
+                        var rootListResult = APC2deviceInstance.GetFolderList(0, APC2deviceInstance.GetFoldersCount().Result, System.Guid.Empty.ToString());
+                        var newFolder = rootListResult.IsCorrect && rootListResult.Result != null ? rootListResult.Result.OrderByDescending(t => t.UpdateTime).FirstOrDefault() : null;
                         var node = new TreeViewNode(FolderName, null, AllFolderNodeList.FirstOrDefault());
-                        node.ID = parentId;
+                        node.ID = newFolder != null ? newFolder.ID.ToString("N").ToUpper() : null;
                         node.ExpandedIcon = DownloadTaskViewModel.iconOpenUrl;
                         node.NotExpandedIcon = DownloadTaskViewModel.iconClosedUrl;
                         node.IsExpanded = false;
@@ -290,6 +294,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 // the bound ScanedTaskTypeList are routed through DispatcherInvoke.
                 ReadDataThr = new Thread(new ThreadStart(() =>
                 {
+                  try
+                  {
                     ScanedTaskType scanType;
                     //指针式压力表
                     if (searchVM.IsSelectedDial)
@@ -442,6 +448,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     APC2deviceInstance.Close();
                     IsEnableOperatorResult = true;
                     StatusFlag = 1;
+                  }
+                  catch (Exception ex)
+                  {
+                    try { APC2deviceInstance.Close(); } catch (Exception) { }
+                    IsEnableOperatorResult = true;
+                    StatusFlag = 1;
+                    DispatcherInvoke(() => ExceptionHelper.HandleException(ex));
+                  }
                 }));
                 // Background threads do not keep the process alive when the window closes.
                 ReadDataThr.IsBackground = true;
