@@ -182,7 +182,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                             // The group Guid is formatted as 32 uppercase hex digits without
                             // dashes to match the folder node IDs. Tasks whose group has no node
                             // are added to the flat list only.
-                            GetNodeWithID(AllFolderNodeList.FirstOrDefault(), ref findNode, item.GroupID.ToString("N").ToUpper());
+                            if (AllFolderNodeList.FirstOrDefault() != null)
+                                GetNodeWithID(AllFolderNodeList.FirstOrDefault(), ref findNode, item.GroupID.ToString("N").ToUpper());
                             if (findNode != null)
                             {
                                 if (findNode.DataContext == null)
@@ -200,8 +201,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 if (this.SeletedFolderNode != null)
                 {
                     var list = this.SeletedFolderNode.DataContext as ObservableCollection<APC2DutData>;
-                    if (list != null)
-                        this.GroupedDeviceTaskList = new ListCollectionView(list);
+                    if (list == null)
+                        return;
+                    this.GroupedDeviceTaskList = new ListCollectionView(list);
                 }
                 else
                 {
