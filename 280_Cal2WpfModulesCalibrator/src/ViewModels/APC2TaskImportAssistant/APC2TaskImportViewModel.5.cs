@@ -440,10 +440,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     #region CalibrationPointInfo
                     int negativeSetPointNumber = 0;
                     int setPointNumber = 0;
-                    // Point values are rounded to the decimals of the output range. Because
-                    // OutputRange is read here without a null check, an instrument with no output
-                    // range throws and the method returns null.
-                    int decimals = (dIInstrument as DIInstrument).OutputRange.Decimals;
+                    // Point values are rounded to the decimals of the output range. An instrument
+                    // with no output range rounds to a fixed 7 decimals, as contact points do.
+                    int decimals = range != null ? range.Decimals : 7;
 
                     IList<DITPoint> testPoints = null;
                     if ((dIInstrument as DIInstrument).TestInfo != null)
