@@ -237,12 +237,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             GetFoldersCount();
             if (FoldersCount > 0)
             {
-                // If this call fails, FolderOfRoot stays null and the foreach in BuidlTreeView
-                // would then dereference null.
+                // If this call fails, FolderOfRoot is set to an empty list so BuidlTreeView
+                // still shows the root node.
                 iResponse<List<DITGroup>> getFolderList = APC2Device.GetFolderList(0, FoldersCount, Guid.Empty.ToString());
                 if (getFolderList.IsCorrect)
                 {
                     FolderOfRoot = getFolderList.Result;
+                }
+                if (FolderOfRoot == null)
+                {
+                    FolderOfRoot = new List<DITGroup>();
                 }
             }
             else
@@ -376,16 +380,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 iResponse<int> addFolder = APC2Device.AddFolder(FolderName, id);
                 if (addFolder.IsCorrect)
                 {
+                    FoldersCount++;
                     // Only top-level folders are searched, because FolderOfRoot holds just the
                     // first level. A parent deeper down therefore gets no new node from this
                     // block.
                     DITGroup currentGroup = FolderOfRoot.Where(t => t.ID.ToString("N").ToUpper() == id).FirstOrDefault();
                     if (currentGroup != null)
                     {
-                        // Asks for one more entry than the previous child count so the new folder
-                        // is included. The newest UpdateTime is then taken as the folder just
+                        // Asks for up to the current total folder count so the new folder is
+                        // included. The newest UpdateTime is then taken as the folder just
                         // created.
-                        int limit = currentGroup.ChildGroupCount + 1;
+                        int limit = FoldersCount;
                         iResponse<List<DITGroup>> getFolderList = APC2Device.GetFolderList(0, limit, id);
                         if (getFolderList.IsCorrect)
                         {
@@ -399,11 +404,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     }
 
                     // For the device root, the new node is added directly under the root. It
-                    // carries the root's ID rather than the new folder's ID.
+                    // carries the ID of the newest top-level folder on the device.
                     if (id == Guid.Empty.ToString("N").ToUpper())
                     {
                         TreeViewNode node = new TreeViewNode(FolderName, null, this.AllFolderNodeList.FirstOrDefault());
-                        node.ID = id;
+                        iResponse<List<DITGroup>> getRootList = APC2Device.GetFolderList(0, FoldersCount, Guid.Empty.ToString());
+                        DITGroup newGroup = (getRootList.IsCorrect && getRootList.Result != null) ? getRootList.Result.OrderByDescending(t => t.UpdateTime).FirstOrDefault() : null;
+                        node.ID = newGroup != null ? newGroup.ID.ToString("N").ToUpper() : null;
                         node.ExpandedIcon = iconOpenUrl;
                         node.NotExpandedIcon = iconClosedUrl;
                         node.IsExpanded = false;
