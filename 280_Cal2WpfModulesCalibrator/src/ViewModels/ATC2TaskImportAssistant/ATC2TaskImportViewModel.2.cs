@@ -390,7 +390,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 
             CalibrationRecord calRecord = CreateCalibrationRecord(labInfo, atcResult);
 
-            if (CalibrationDataBAO.SaveForDataCenter(calRecord))
+            if (calRecord != null && CalibrationDataBAO.SaveForDataCenter(calRecord))
             {
                 if (SaveDUTWhileSaveRecord) SaveUUTByResult(atcResult);
                 return ImportResultType.Success;
@@ -564,7 +564,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             calRecord.CalibrationInfo.ImportIndustryNorms(calRecord.UUTConfiguration.IndustryNorms);
             var CalDevices = GetCalibrationDevices(atcResult).Where(d => d.DeviceNo != labDevice.DeviceNo);
             calRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>(CalDevices);
-            ImportData(calRecord, atcResult, labDevice);
+            if (!ImportData(calRecord, atcResult, labDevice))
+                return null;
             CalibrationRecordCalculateHelper.CalculateRecord(calRecord);
             if (isUpdateRecordNo)
             {
