@@ -387,11 +387,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                     // the order the calibrator numbered its processes, e.g. the third set point
                     // (spIndex 2) reads the list with ProcessIndex 2.
                     var itemResult = result.DIResult.ResultData.ContactResultPointLists.FirstOrDefault(t => t.ResultPoints.Any(p => p.ProcessIndex == spIndex));
-                    // Returning here stops the whole switch item, so set points after the first
-                    // one without a contact list are not filled either.
+                    // A set point without a contact list is skipped, and the following set points
+                    // are still filled.
                     if (itemResult == null)
                     {
-                        return;
+                        continue;
                     }
 
                     if (setPointData.HighSwitchingValue != null)
