@@ -443,17 +443,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                         }
                         //插入开关
                         existDutProfile.TestItems.Add(hardCodedSwitchDevice);
+                        result.CalProfileData = SerializerFactory.BinarySerialize(existDutProfile).GetBuffer();
                     }
                     else
                     {
                         //开始强制hard code
                         TemperatureDUTCalibrationProfile temp = new TemperatureDUTCalibrationProfile();
-                        // This new profile is built with a switch item and an indicator item, but
-                        // it is not assigned to the record here.
+                        // This new profile is built with a switch item and an indicator item, and
+                        // is stored in the record here.
                         temp.TestItems = new List<TemperatureCalibrationItem>();
                         TemperatureIndicatorCalibrationItem tempTemp = new TemperatureIndicatorCalibrationItem();
                         temp.TestItems.Add(hardCodedSwitchDevice);
                         temp.TestItems.Add(tempTemp);
+                        result.CalProfileData = SerializerFactory.BinarySerialize(temp).GetBuffer();
                     }
                 }
 
