@@ -273,7 +273,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     StringBuilder importCanceled = new StringBuilder();
                     foreach (var atcResult in dataList.Where(t => t.IsSelected))
                     {
-                        var importResult = importDataFunction(atcResult);
+                        ImportResultType importResult;
+                        try
+                        {
+                            importResult = importDataFunction(atcResult);
+                        }
+                        catch (Exception ex)
+                        {
+                            Cal2Logger.Instance.Exception(ex);
+                            importResult = ImportResultType.Failed;
+                        }
                         switch (importResult)
                         {
                             case ImportResultType.Success:
@@ -420,6 +429,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 
             //创建记录并保存
             var record = CreateCalibrationRecord(labInfo, atcResult);
+            if (record == null)
+                return ImportResultType.Failed;
 
             //保存数据
             if (CalibrationDataBAO.SaveForDataCenter(record))
@@ -633,7 +644,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             {
             }
 
-            ImportData(calRecord, atcResult, labDevice);
+            if (!ImportData(calRecord, atcResult, labDevice))
+                return null;
 
             //强制最后一次处理
             CalibrationRecordCalculateHelper.CalculateRecord(calRecord);
