@@ -165,9 +165,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels
         {
             ScanCalibratorViewModel vm = new ScanCalibratorViewModel(false);
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_PressureDataProgram_TaskManagement_ScanCalibratorView", vm);
-            // result.Value throws if the dialog returns null. The other dialog calls in this class
-            // check HasValue before reading Value.
-            if (result.Value)
+            // The dialog can return null. This call, like the other dialog calls in this class,
+            // checks HasValue before reading Value.
+            if (result.HasValue && result.Value)
             {
                 // The saved list can load as null, so it is created here the first time a scan is
                 // confirmed.
