@@ -87,6 +87,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
                         //找出当前漏迭代中升压的结果
                         var ascResult = Results.Where(t => t.ProcessDirection == ProcessDirection.UpLoadProcessPoint && t.SetValue == setPointData.SetPoint).FirstOrDefault();
+                        if (ascResult == null)
+                            continue;
 
                         Initialize_ProgressPointData(ascResult);
 
@@ -143,8 +145,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                             descResult = ascResult;
 
                         // Both lookups use FirstOrDefault, so a set point with no rising result
-                        // for this repeat leaves ascResult null, and the reads of InputValue and
-                        // OutputValue below would throw.
+                        // for this repeat leaves ascResult null, and that repeat is skipped.
+                        if (ascResult == null)
+                            continue;
                         Initialize_ProgressPointData(ascResult);
                         Initialize_ProgressPointData(descResult);
 
