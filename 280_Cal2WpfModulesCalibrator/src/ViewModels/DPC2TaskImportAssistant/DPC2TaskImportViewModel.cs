@@ -1670,6 +1670,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     catch (Exception ex)
                     {
                         ExceptionHelper.HandleException(ex);
+                        this.DeviceInstance.Close();
+                        this.StatusFlag = 1;
+                        DispatcherInvoke(() =>
+                        {
+                            this.IsEnableOperate = true;
+                        });
                     }
                 });
                 ReadDataThr.IsBackground = true;
