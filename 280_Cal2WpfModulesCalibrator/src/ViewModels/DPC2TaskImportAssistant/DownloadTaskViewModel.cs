@@ -167,6 +167,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 {
                     FolderOfRoot = iResponse.Result;
                 }
+                else
+                {
+                    FolderOfRoot = new List<DITGroup>();
+                }
             }
             else
             {
@@ -547,7 +551,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         {
             // A folder the device no longer has is reported as no selection, so the caller gets
             // null rather than a stale node.
-            if (!IsExistFolder(SeletedNode.ID))
+            if (SeletedNode != null && !IsExistFolder(SeletedNode.ID))
             {
                 SeletedNode = null;
             }
