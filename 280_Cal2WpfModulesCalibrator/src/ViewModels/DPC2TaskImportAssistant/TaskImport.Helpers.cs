@@ -82,9 +82,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         // no readings.
                         List<DITResultProcessPoint> resultPointListTemp = ResultProcessPointData.ResultPoints.Where(t => t.RepeatIndex == cycleIndex).ToList();
                         // Matching is by exact double equality of SetValue within one repeat. If
-                        // no reading matches, FirstOrDefault gives null, and the reads of
-                        // InputValue below then throw.
+                        // no reading matches, FirstOrDefault gives null, and that repeat is
+                        // skipped for this set point.
                         DITResultProcessPoint upwardPoint = resultPointListTemp.Where(t => t.ProcessDirection == ProcessDirection.Upward && t.SetValue == setPointData.SetPoint).FirstOrDefault();
+                        if (upwardPoint == null) continue;
                         Initialize_ProgressPointData(upwardPoint);
                         Pro_DigitalIndicator_SingleCyclePointData singleCyclePointData = new Pro_DigitalIndicator_SingleCyclePointData(temperatureIndicatorData, profile.Points[i]);
                         singleCyclePointData.SequenceNumber = i + 1;
@@ -127,6 +128,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         List<DITResultProcessPoint> resultPointListTemp = ResultProcessPointData.ResultPoints.Where(t => t.RepeatIndex == cycleIndex).ToList();
                         DITResultProcessPoint upwardPoint = resultPointListTemp.Where(t => t.ProcessDirection == ProcessDirection.Upward && t.SetValue == setPointData.SetPoint).FirstOrDefault();
                         DITResultProcessPoint downwardPoint = resultPointListTemp.Where(t => t.ProcessDirection == ProcessDirection.Downward && t.SetValue == setPointData.SetPoint).FirstOrDefault();
+                        if (upwardPoint == null) continue;
                         // A point without a downward reading reuses the upward reading, so the
                         // descending values equal the ascending ones and every later dereference
                         // has an object to read.
