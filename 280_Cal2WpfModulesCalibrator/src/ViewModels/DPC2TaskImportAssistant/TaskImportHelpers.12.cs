@@ -371,17 +371,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             for (int cycleIndex = 0; cycleIndex < Cycles; cycleIndex++)//Cycles
             {
 
-                // Every cycle runs the same query, so each cycle receives the first matching OFF
-                // contact and all cycles end up with the same values.
+                // Each cycle takes the matching OFF contact of its own repeat.
                 var contactsU = allContactValues[0].ResultPoints;
-                // The first OFF normally closed contact gives the set value, and the first OFF
+                // The cycle's OFF normally closed contact gives the set value, and its OFF
                 // normally open contact gives the reset value.
                 var contactU = contactsU.Where(t => t.ContactStatus == DITResultContactPoint.CONTACTSTATUS_OFF
-                    && t.ContactMode == DITResultContactPoint.CONTACTMODE_NC)
+                    && t.ContactMode == DITResultContactPoint.CONTACTMODE_NC && t.RepeatIndex == cycleIndex)
                     .FirstOrDefault();
 
                 var contactD = contactsU.Where(t => t.ContactStatus == DITResultContactPoint.CONTACTSTATUS_OFF
-                    && t.ContactMode == DITResultContactPoint.CONTACTMODE_NO)
+                    && t.ContactMode == DITResultContactPoint.CONTACTMODE_NO && t.RepeatIndex == cycleIndex)
                     .FirstOrDefault();
                 Initialize_ContactPointData(contactU);
                 Initialize_ContactPointData(contactD);
