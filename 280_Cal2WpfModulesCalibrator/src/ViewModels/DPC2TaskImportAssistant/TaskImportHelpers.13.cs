@@ -67,6 +67,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                             // with no contact keep their previous value.
                             spdat.HighSwitchingValue[groupIndex].Value = tempResultPoint.ActionValue;
                         }
+                        if (tempResultPoint == null)
+                            continue;
 
                         // The control direction is inferred from the switch status at the action
                         // point. For this item type, a falling test with Abnormal status, or a
@@ -97,6 +99,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         {
                             spdat.LowSwitchingValue[groupIndex].Value = tempResultPoint.ActionValue;
                         }
+                        if (tempResultPoint == null)
+                            continue;
 
                         // The low block runs after the high block. If both blocks match for the
                         // same set point, this block's High setting replaces the Low written
@@ -153,6 +157,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         {
                             spdat.HighSwitchingValue[groupIndex].Value = tempResultPoint.ActionValue;
                         }
+                        if (tempResultPoint == null)
+                            continue;
 
                         // The status test is the reverse of the base overload. Here a falling test
                         // with Normal status, or a rising test with Abnormal status, marks the
@@ -183,6 +189,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         {
                             spdat.LowSwitchingValue[groupIndex].Value = tempResultPoint.ActionValue;
                         }
+                        if (tempResultPoint == null)
+                            continue;
 
                         // Same as the base overload: when both blocks match, the High set here
                         // wins over the Low set in the high-value block, because this block runs
