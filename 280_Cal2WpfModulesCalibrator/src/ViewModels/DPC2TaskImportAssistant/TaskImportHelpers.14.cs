@@ -89,6 +89,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         // found, and FirstOrDefault then gives null.
                         var cyclePoint = cycleData.Where(t => t.ProcessDirection == ProcessDirection.Ascending &&
                                                          t.SetValue == processPoint.SetPoint).FirstOrDefault();
+                        if (cyclePoint == null)
+                            continue;
                         Initialize_ProgressPointData(cyclePoint);
                         var singleData = new LOOPSignalIsolatorConverters_SingleCyclePointData(testData,
                                                                                               profile.Points[
@@ -147,6 +149,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         // reading stands in for it, so both directions hold the same values.
                         if (descPoint == null)
                             descPoint = ascPoint;
+                        if (ascPoint == null)
+                            continue;
                         Initialize_ProgressPointData(ascPoint);
                         Initialize_ProgressPointData(descPoint);
                         var singleData = new LOOPSignalIsolatorConverters_SingleCyclePointData(testData,
