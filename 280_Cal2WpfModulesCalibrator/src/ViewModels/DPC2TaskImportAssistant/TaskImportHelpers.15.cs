@@ -226,13 +226,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             setPointData.Type = PressureSwitchSetPointControlType.High;
             setPointData.MinSwitchingValue = instrumentInfo.DeadbandMin.RoundDouble(LimitSwitchesAlarms_TestData.UUTDecimalDigits);
             setPointData.MaxSwitchingValue = instrumentInfo.DeadbandMax.RoundDouble(LimitSwitchesAlarms_TestData.UUTDecimalDigits);
-            // Each cycle reads the same list and takes its first Up and first Down point, so every
-            // cycle holds the same set and reset values.
+            // Each cycle reads the same list and takes the Up and Down points of its own repeat,
+            // so every cycle holds its own set and reset values.
             for (int cycleIndex = 0; cycleIndex < repeats; cycleIndex++)
             {
                 var resultContactPoints = resultContactPointLists.ResultPoints;
-                var resultContactPoint = resultContactPoints.Where(t => t.ContactDirection == ContactDirection.Up).FirstOrDefault();
-                var resultContactPoint2 = resultContactPoints.Where(t => t.ContactDirection == ContactDirection.Down).FirstOrDefault();
+                var resultContactPoint = resultContactPoints.Where(t => t.ContactDirection == ContactDirection.Up && t.RepeatIndex == cycleIndex).FirstOrDefault();
+                var resultContactPoint2 = resultContactPoints.Where(t => t.ContactDirection == ContactDirection.Down && t.RepeatIndex == cycleIndex).FirstOrDefault();
                 Initialize_ContactPointData(resultContactPoint);
                 Initialize_ContactPointData(resultContactPoint2);
 
