@@ -53,10 +53,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 new Process_FLOW_InstantaneousFlowmeters_TestData( processUUTInfo,
                     profile, new DomainModel.Calibration.AccuracyGradesSetting() );
 
-            // bTest is true for any process mode other than DIStroke.OneWay. Both the division
+            // bTest is true only for the DIStroke.OneWay process mode. Both the division
             // method and the branch taken below depend on it.
             var bTest = instrumentResultData.TestInfo.ProcessSetting.ProcessMode == DIStroke.OneWay
-                ? false : true;
+                ? true : false;
             int repeatCount = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             // Any existing source data is cleared first, so the test data ends up holding only the
