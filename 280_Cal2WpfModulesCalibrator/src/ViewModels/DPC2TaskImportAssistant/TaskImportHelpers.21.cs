@@ -383,7 +383,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         tempInfo = null;
                     }
 
-                    if (tempInfo != null)
+                    if (tempInfo != null && tempInfo.Base64Data != null)
                     {
                         //匹配或添加标准温度计
                         var tsInfo = ConvertSensorInfo(tempInfo);
