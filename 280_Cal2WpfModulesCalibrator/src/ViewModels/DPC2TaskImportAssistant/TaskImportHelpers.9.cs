@@ -104,6 +104,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         var processPointUpper = pList.Where(t => t.ProcessDirection == ProcessDirection.Up && t.SetValue == calPointInfo.SetPoint).FirstOrDefault();
                         //反程 用于提供数据
                         var processPointLower = pList.Where(t => t.ProcessDirection == ProcessDirection.Down && t.SetValue == calPointInfo.SetPoint).FirstOrDefault();
+                        if (processPointUpper == null || processPointLower == null)
+                            continue;
                         //processPoint不为空 DataInit
                         Initialize_ProgressPointData(processPointUpper);
                         // Both matched points go through Initialize_ProgressPointData before any
@@ -285,6 +287,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
                         //反程 用于提供数据
                         var processPointLower = pList.Where(t => t.ProcessDirection == ProcessDirection.Down && t.SetValue == calPointInfo.SetPoint).FirstOrDefault();
+                        if (processPointUpper == null || processPointLower == null)
+                            continue;
                         //processPoint不为空 DataInit
                         Initialize_ProgressPointData(processPointUpper);
                         Initialize_ProgressPointData(processPointLower);
