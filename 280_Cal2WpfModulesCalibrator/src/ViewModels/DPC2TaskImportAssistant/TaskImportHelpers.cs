@@ -309,7 +309,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
             //先进性top采集
             List<DITPoint> tPoints = null;
-            if (dIInstrument.TestInfo != null)
+            if (dIInstrument.TestInfo != null && dIInstrument.TestInfo.ProcessSetting != null)
             {
                 tPoints = dIInstrument.TestInfo.ProcessSetting.TestPointList;
             }
