@@ -583,12 +583,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     node.IsExpanded = true;
                     String name = node.Nodes[j].Name;
                     String img = node.Nodes[j].Icon;
+                    TreeViewNode oldChildNode = node.Nodes[j];
                     // The child is not edited in place. It is removed and a new node is inserted
-                    // at the same index. The new node keeps the old name, ID and icon, but this
-                    // code does not copy the old node's children or other properties.
+                    // at the same index. The new node keeps the old name, ID, icon, children and
+                    // task list, but this code does not copy the old node's other properties.
                     node.Nodes.RemoveAt(j);
                     TreeViewNode newChildNode = new TreeViewNode(name, null, node);
                     newChildNode.ID = id;
+                    newChildNode.DataContext = oldChildNode.DataContext;
+                    if (oldChildNode.Nodes != null)
+                    {
+                        foreach (TreeViewNode grandChild in oldChildNode.Nodes)
+                        {
+                            grandChild.ParentNode = newChildNode;
+                            newChildNode.Nodes.Add(grandChild);
+                        }
+                    }
                     // The replacement node is given level 99.
                     newChildNode.Level = 99;
                     newChildNode.Icon = img;
