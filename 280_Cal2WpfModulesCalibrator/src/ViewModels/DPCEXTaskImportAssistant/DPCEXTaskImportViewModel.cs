@@ -1722,7 +1722,33 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                                     // records, is read from the device only at import time, one
                                     // task at a time. .Result blocks this worker thread until the
                                     // device answers.
-                                    TaskInstrument hpcInstance = DeviceInstance.GetTaskInstrumentAll(task.TaskHeader).Result;
+                                    TaskInstrument hpcInstance = null;
+
+                                    try
+
+                                    {
+
+                                        hpcInstance = DeviceInstance.GetTaskInstrumentAll(task.TaskHeader).Result;
+
+                                    }
+
+                                    catch (Exception readEx)
+
+                                    {
+
+                                        Cal2Logger.Instance.Exception(readEx);
+
+                                    }
+
+                                    if (hpcInstance == null)
+
+                                    {
+
+                                        importFailInfos.Add(detailInfo);
+
+                                        continue;
+
+                                    }
 
 
 
