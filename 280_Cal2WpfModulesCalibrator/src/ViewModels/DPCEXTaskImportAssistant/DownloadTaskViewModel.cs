@@ -107,6 +107,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
         {
             // The name becomes the label of the root node of the folder tree.
             this.DeviceName = name;
+            BuidlTreeView();
         }
 
         #region Init
