@@ -117,10 +117,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                         singleData.AscUUTValue = resultData.ResultInfo.Datas[n].Ups[m].Output;
                         singleData.AscUUTValueStr = singleData.AscUUTValue.Round45(testData.UUTDecimalDigits);
 
+                        var downLists = resultData.ResultInfo.Datas[n].Downs;
+                        if (downLists == null || downLists.Count == 0)
+                        {
+                            downLists = resultData.ResultInfo.Datas[n].Ups.Select(item => item).ToList();
+                            downLists.Reverse();
+                        }
 
-                        singleData.DescRefValue = resultData.ResultInfo.Datas[n].Ups[m].Input;
+                        singleData.DescRefValue = downLists[calibrationTimes - m - 1].Input;
                         singleData.DescRefValueStr = singleData.DescRefValue.Round45(testData.ReferenceDecimalDigits);
-                        singleData.DescUUTValue = resultData.ResultInfo.Datas[n].Ups[m].Output;
+                        singleData.DescUUTValue = downLists[calibrationTimes - m - 1].Output;
                         singleData.DescUUTValueStr = singleData.DescUUTValue.Round45(testData.UUTDecimalDigits);
 
                         pointData.SetPointDataList.Add(singleData);
@@ -353,10 +359,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                         singleData.AscUUTValue = resultData.ResultInfo.Datas[n].Ups[m].Output;
                         singleData.AscUUTValueStr = singleData.AscUUTValue.Round45(testData.UUTDecimalDigits);
 
+                        var downLists = resultData.ResultInfo.Datas[n].Downs;
+                        if (downLists == null || downLists.Count == 0)
+                        {
+                            downLists = resultData.ResultInfo.Datas[n].Ups.Select(item => item).ToList();
+                            downLists.Reverse();
+                        }
 
-                        singleData.DescRefValue = resultData.ResultInfo.Datas[n].Ups[m].Input;
+                        singleData.DescRefValue = downLists[calibrationTimes - m - 1].Input;
                         singleData.DescRefValueStr = singleData.DescRefValue.Round45(testData.ReferenceDecimalDigits);
-                        singleData.DescUUTValue = resultData.ResultInfo.Datas[n].Ups[m].Output;
+                        singleData.DescUUTValue = downLists[calibrationTimes - m - 1].Output;
                         singleData.DescUUTValueStr = singleData.DescUUTValue.Round45(testData.UUTDecimalDigits);
 
                         pointData.SetPointDataList.Add(singleData);
