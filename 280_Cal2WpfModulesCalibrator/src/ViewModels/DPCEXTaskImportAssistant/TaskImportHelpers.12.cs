@@ -257,7 +257,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
             uutInfo.Range = new PressureRange(lrv, urv, unit);
 
             // 名义压力类型的设置 
-            uutInfo.SensorType = SetUUTPressureSensorType(scanedTask.PressureInstrument.pressureType);
+            if (scanedTask.PressureInstrument != null)
+                uutInfo.SensorType = SetUUTPressureSensorType(scanedTask.PressureInstrument.pressureType);
             // 2016-7-14 四色五入精度
             double rhgAccuracy = Math.Round(scanedTask.Instrument.Error.Errors[0].Tolerance.Value, scanedTask.Instrument.Error.Errors[0].Tolerance.Decimals);
 
@@ -345,7 +346,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
             uutInfo.TransferFunction = ConvertTransferFunction(scanedTask.Instrument.Transformation);
 
             // 名义压力类型的设置 
-            uutInfo.SensorType = SetUUTPressureSensorType(scanedTask.PressureInstrument.pressureType);
+            if (scanedTask.PressureInstrument != null)
+                uutInfo.SensorType = SetUUTPressureSensorType(scanedTask.PressureInstrument.pressureType);
 
             // 示值误差考核指标的设置 
             // 2016-1-12 通过任务单数据集读取精度
