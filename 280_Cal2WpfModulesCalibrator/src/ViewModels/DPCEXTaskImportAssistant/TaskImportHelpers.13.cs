@@ -197,17 +197,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
             try
             {
                 double fSPercent = uutInfo.Accuracy.FSPercent;
-                accuracy = (from t in GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable()
+                accuracy = (from t in GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable()
                             where Math.Abs(t - fSPercent) < 1e-5
                             select t).First();
             }
             catch
             {
-                // Nothing matched in the precision pressure gauge grade list, so the value goes
-                // into that list's custom grades. The line written to settings below is built from
-                // the IPConverters custom list instead, so the two lists can hold different
-                // content.
-                GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add(uutInfo.Accuracy.FSPercent);
+                // Nothing matched in the IP converter grade list, so the value goes into that
+                // list's custom grades, and the whole custom list is written to settings below.
+                GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.Add(uutInfo.Accuracy.FSPercent);
 
                 SystemSetDAO systemSetDAO = new SystemSetDAO("", "CalSettings");
                 systemSetDAO.SetValue("", "CalSettings",
