@@ -168,12 +168,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                         singleSetPoint.AscRefValueString = DecimalDigitsRound.Round45(singleSetPoint.AscRefValue, testData.ReferenceDecimalDigits);
                         singleSetPoint.AscUUTValue = resultData.ResultInfo.Datas[j].Ups[i].Output;
                         singleSetPoint.AscUUTValueString = DecimalDigitsRound.Round45(singleSetPoint.AscUUTValue, testData.UUTDecimalDigits);
-                        // For up-and-down runs, Downs[i] is indexed in the same order as Ups[i].
+                        // For up-and-down runs, Downs is read from its far end, since the down
+                        // sweep runs from the highest point to the lowest.
                         // Unlike the indicator path, nothing here checks for a missing or empty
                         // Downs list.
-                        singleSetPoint.DescRefValue = resultData.ResultInfo.Datas[j].Downs[i].Input;
+                        singleSetPoint.DescRefValue = resultData.ResultInfo.Datas[j].Downs[pointNumber - i - 1].Input;
                         singleSetPoint.DescRefValueString = DecimalDigitsRound.Round45(singleSetPoint.DescRefValue, testData.ReferenceDecimalDigits);
-                        singleSetPoint.DescUUTValue = resultData.ResultInfo.Datas[j].Downs[i].Output;
+                        singleSetPoint.DescUUTValue = resultData.ResultInfo.Datas[j].Downs[pointNumber - i - 1].Output;
                         singleSetPoint.DescUUTValueString = DecimalDigitsRound.Round45(singleSetPoint.DescUUTValue, testData.UUTDecimalDigits);
 
                         //添加到数据
