@@ -312,6 +312,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                                 if (roundPoint.DescSetPointData != null)
                                 {
                                     var datas = resultPoint.Downs;
+                                    // A cycle with no falling readings reuses its rising readings,
+                                    // copied and reversed to match the falling-order indexing.
+                                    if (datas == null || datas.Count == 0)
+                                    {
+                                        datas = resultPoint.Ups.Select(item => item).ToList();
+                                        datas.Reverse();
+                                    }
                                     var descData = roundPoint.DescSetPointData;
 
                                     descData.ReferenceDecimalDigits_T = descData.ReferenceDecimalDigits = (int)resultData.ResultInfo.inputDecimals;
@@ -321,7 +328,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                                         // Falling data is stored in reverse order, so set point i
                                         // reads from index SetPointDatas.Count - 1 - i. This
                                         // assumes Downs has as many entries as there are set
-                                        // points. An empty or short Downs list throws here.
+                                        // points. A short Downs list throws here.
                                         refdata.Value = datas[temperatureIndicatorTestDataItem.SetPointDatas.Count - 1 - i].Input;
                                     }
 
