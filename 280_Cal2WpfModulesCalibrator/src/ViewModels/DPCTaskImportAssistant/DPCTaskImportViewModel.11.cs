@@ -140,9 +140,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
             }
              // The due date is derived from the calibration date plus the interval value in the
              // chosen unit.
-             calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
-                  calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
-                 calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+             if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                 calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+                      calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
+                     calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
               // The first norm of the profile becomes the record's primary code and name; every
               // norm is also copied into a serializable list.
               if (calibrationRecord.UUTConfiguration.IndustryNorms != null && calibrationRecord.UUTConfiguration.IndustryNorms.Count > 0)
