@@ -168,11 +168,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = calPeriodObject.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            // CalIntervalValue.Value throws when the interval is null. It is set only when
-            // CalibratingPeriodDAO returns a period, so any earlier value has to be present when
-            // no period is stored.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
-            calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            // CalIntervalValue is set only when CalibratingPeriodDAO returns a period, so the due
+            // date is computed only when an interval value is present.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
+                calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
             //获取环境信息
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
