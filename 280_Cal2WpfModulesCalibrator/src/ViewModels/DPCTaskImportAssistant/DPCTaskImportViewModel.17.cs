@@ -158,10 +158,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 calibrationRecord.CalibrationInfo.CalIntervalValue = Calper.Value;
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = Calper.DateType.ID;
             }
-            // If no calibration period is found, the interval keeps its earlier value. The .Value
-            // below then throws when that value is null.
+            // If no calibration period is found, the interval keeps its earlier value. The due
+            // date is only computed when that value is set.
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
                                                                                 calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
                                                                                 calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // Environment info is loaded first, then overwritten with the humidity, temperature
