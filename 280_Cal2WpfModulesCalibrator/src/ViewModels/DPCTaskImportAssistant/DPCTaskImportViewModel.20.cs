@@ -152,9 +152,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 DomainModel.Calibration.CalibrationPoint.Pro_SwitchCalibrationPointInfo pro_switchCalibrationPointInfo = new DomainModel.Calibration.CalibrationPoint.Pro_SwitchCalibrationPointInfo();
                 pro_switchCalibrationPointInfo.SequenceNumber = (i + 1);
-                // Every set point takes the first entry of TaskCalPointList, whatever the value of
-                // i. Only SequenceNumber changes from one point to the next.
-                pro_switchCalibrationPointInfo.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
+                // Each set point takes the entry of TaskCalPointList at index i.
+                pro_switchCalibrationPointInfo.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[i];
                 // Only AlwaysOpen maps to AlwaysOpen. Any other state becomes AlwaysClose.
                 pro_switchCalibrationPointInfo.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.Open ? DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysOpen : DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysClose;
                 // A trip type of Pressure maps to High. Any other trip type maps to Low.
