@@ -185,7 +185,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 Pro_SwitchCalibrationPointInfo p = new Pro_SwitchCalibrationPointInfo();
                 p.SequenceNumber = j + 1;
-                p.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
+                p.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[j];
                 //HTA优先接点设置 
                 p.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == SwitchState.Open ?
                 SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
