@@ -110,12 +110,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             #endregion
 
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            // CalIntervalValue.Value throws when no interval was set, either by the period
+            // The due date is computed only when an interval was set, either by the period
             // definition above or earlier on the record.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
-                calibrationRecord.CalibrationInfo.CalibrationDate
-                , calibrationRecord.CalibrationInfo.CalIntervalValue.Value
-                , calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+                    calibrationRecord.CalibrationInfo.CalibrationDate
+                    , calibrationRecord.CalibrationInfo.CalIntervalValue.Value
+                    , calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
             // This loads the stored environment defaults first, and the task's humidity and
             // temperature then overwrite them. The order must stay this way, or the defaults would
@@ -271,10 +272,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             #endregion
 
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
-                calibrationRecord.CalibrationInfo.CalibrationDate
-                , calibrationRecord.CalibrationInfo.CalIntervalValue.Value
-                , calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+                    calibrationRecord.CalibrationInfo.CalibrationDate
+                    , calibrationRecord.CalibrationInfo.CalIntervalValue.Value
+                    , calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);//没有温湿度
             calibrationRecord.CalibrationInfo.Humidity = scanedTask.TaskCalInfo.TaskHumidity.ToString();
