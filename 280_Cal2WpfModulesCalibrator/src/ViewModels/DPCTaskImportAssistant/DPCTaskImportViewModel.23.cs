@@ -377,12 +377,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         calibrationRecord.AsLeftData = null;//清除校后数据
                         break;
                     case ExcuteState.AsLeft:
-                        // Outside calibration mode with a JJG standard, an as-left-only task keeps
-                        // the as-found half and drops as-left. This is the reverse of the other
-                        // case, so the saved result then comes from the as-found data.
+                        // Outside calibration mode with a JJG standard, an as-left-only task also
+                        // drops the as-found half, since only as-left was measured, so the saved
+                        // result comes from the as-left data.
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;//清除校前数据
