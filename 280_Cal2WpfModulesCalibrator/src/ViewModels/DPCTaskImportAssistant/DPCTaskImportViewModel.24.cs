@@ -115,10 +115,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     // cycles from the as-found side.
                     int switchCycleCountAsLeft = GetSwitchCycleCount(scanedTask, false);
 
-                    // The as-left set point data is built from AsFoundData, and its rounding
-                    // digits are also taken from AsFoundData. AsFoundData must therefore still be
-                    // non-null here, even when only as-left was calibrated.
-                    RTDSwitches_SetPointData asLeftSetPointData = new RTDSwitches_SetPointData(calibrationRecord.AsFoundData);
+                    // The as-left set point data is built from AsLeftData, and its rounding
+                    // digits are also taken from AsLeftData.
+                    RTDSwitches_SetPointData asLeftSetPointData = new RTDSwitches_SetPointData(calibrationRecord.AsLeftData);
 
                     asLeftSetPointData.SetPoint = (double)scanedTask.TaskCalInfo.TaskCalPointList[0];
                     asLeftSetPointData.SequenceNumber = 1;
@@ -131,12 +130,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         asLeftTestData.SetPoint = (double)scanedTask.TaskCalInfo.TaskCalPointList[0];
                         asLeftTestData.CycleIndex = i + 1;
                         asLeftTestData.SetValue = (double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[i];
-                        asLeftTestData.SetValueStr = DecimalDigitsRound.Round(asLeftTestData.SetValue, calibrationRecord.AsFoundData.ReferenceDecimalDigits);
+                        asLeftTestData.SetValueStr = DecimalDigitsRound.Round(asLeftTestData.SetValue, calibrationRecord.AsLeftData.ReferenceDecimalDigits);
                         asLeftTestData.ResetValue = (double)scanedTask.TaskCalData.CalDataAsLeft.DownProcessOutputPointList[i];
-                        asLeftTestData.ResetValueStr = DecimalDigitsRound.Round(asLeftTestData.ResetValue, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                        asLeftTestData.ResetValueStr = DecimalDigitsRound.Round(asLeftTestData.ResetValue, calibrationRecord.AsLeftData.UUTDecimalDigits);
                         if (!double.IsNaN(asLeftTestData.SetPointError))
                         {
-                            asLeftTestData.SetPointErrorStr = DecimalDigitsRound.Round(asLeftTestData.SetPointError, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                            asLeftTestData.SetPointErrorStr = DecimalDigitsRound.Round(asLeftTestData.SetPointError, calibrationRecord.AsLeftData.UUTDecimalDigits);
                         }
 
                         if (calibrationRecord.TestConfiguration != null && calibrationRecord.TestConfiguration.Profile != null && calibrationRecord.TestConfiguration.Profile.Points != null && calibrationRecord.TestConfiguration.Profile.Points.Count > 0)
@@ -340,10 +339,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     {
                         for (int i = 0; i < bNoNaNCount; i++)
                         {
-                            // As in the switch import, as-left points are built from AsFoundData,
-                            // and all rounding digits come from AsFoundData. AsFoundData must be
-                            // non-null at this point.
-                            TCIndicator_SetPointData asLeftTestData = new TCIndicator_SetPointData(calibrationRecord.AsFoundData);
+                            // As-left points are built from AsLeftData, while all rounding digits
+                            // come from AsFoundData. AsFoundData must be non-null at this point.
+                            TCIndicator_SetPointData asLeftTestData = new TCIndicator_SetPointData(calibrationRecord.AsLeftData);
 
                             //铣测点
                             asLeftTestData.SetPoint = (double)scanedTask.TaskCalInfo.TaskCalPointList[i];
@@ -373,7 +371,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         //只有Asc
                         for (int i = 0; i < bNoNaNCount; i++)
                         {
-                            TCIndicator_SetPointData asLeftTestData = new TCIndicator_SetPointData(calibrationRecord.AsFoundData);
+                            TCIndicator_SetPointData asLeftTestData = new TCIndicator_SetPointData(calibrationRecord.AsLeftData);
 
                             //铣测点
                             asLeftTestData.SetPoint = (double)scanedTask.TaskCalInfo.TaskCalPointList[i];
