@@ -258,14 +258,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 }
 
                 // The as-left switch data reads the CalDataAsLeft lists for its values. Its
-                // container and its rounding digits are taken from AsFoundData.
+                // container and its rounding digits are taken from AsLeftData.
                 if (TestStateAsLeft)
                 {
                     ObservableCollection<TCSwitches_SetPointData> processSetPointDataList = new ObservableCollection<TCSwitches_SetPointData>();
 
                     int CalibratedCycles = GetSwitchCycleCount(scanedTask, false);
 
-                    TCSwitches_SetPointData processSetpointData = new TCSwitches_SetPointData(calibrationRecord.AsFoundData);
+                    TCSwitches_SetPointData processSetpointData = new TCSwitches_SetPointData(calibrationRecord.AsLeftData);
                     processSetpointData.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
                     processSetpointData.SequenceNumber = 1;
 
@@ -277,14 +277,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         singlecyclePoint.CycleIndex                      = i + 1;
                         //被检表的值
                         singlecyclePoint.SetValue = scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[i];
-                        singlecyclePoint.SetValueStr = DecimalDigitsRound.Round(singlecyclePoint.SetValue, calibrationRecord.AsFoundData.ReferenceDecimalDigits);
+                        singlecyclePoint.SetValueStr = DecimalDigitsRound.Round(singlecyclePoint.SetValue, calibrationRecord.AsLeftData.ReferenceDecimalDigits);
                         //增减信息获取
                         singlecyclePoint.ResetValue = scanedTask.TaskCalData.CalDataAsLeft.DownProcessOutputPointList[i];
-                        singlecyclePoint.ResetValueStr = DecimalDigitsRound.Round(singlecyclePoint.ResetValue, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                        singlecyclePoint.ResetValueStr = DecimalDigitsRound.Round(singlecyclePoint.ResetValue, calibrationRecord.AsLeftData.UUTDecimalDigits);
 
                         if (!double.IsNaN(singlecyclePoint.SetPointError))
                         {
-                            singlecyclePoint.SetPointErrorStr = DecimalDigitsRound.Round(singlecyclePoint.SetPointError, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                            singlecyclePoint.SetPointErrorStr = DecimalDigitsRound.Round(singlecyclePoint.SetPointError, calibrationRecord.AsLeftData.UUTDecimalDigits);
                         }
                         if (calibrationRecord.TestConfiguration != null && calibrationRecord.TestConfiguration.Profile != null && calibrationRecord.TestConfiguration.Profile.Points != null && calibrationRecord.TestConfiguration.Profile.Points.Count > 0)
                         {
