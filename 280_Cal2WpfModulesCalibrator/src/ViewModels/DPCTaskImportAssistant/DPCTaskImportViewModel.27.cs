@@ -120,7 +120,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         = new ObservableCollection<LOOPLimitSwitchesAlarms_SetPointData>();
                     //new SetPointData
                     LOOPLimitSwitchesAlarms_SetPointData spd_create
-                        = new LOOPLimitSwitchesAlarms_SetPointData(calibrationRecord.AsFoundData);
+                        = new LOOPLimitSwitchesAlarms_SetPointData(calibrationRecord.AsLeftData);
                     spd_create.SetPoint = (Double)scanedTask.TaskCalInfo.TaskCalPointList[0];
                     spd_create.SequenceNumber = 1;
 
@@ -132,14 +132,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         singleCyclePointData.SetPoint = (Double)scanedTask.TaskCalInfo.TaskCalPointList[0];
                         singleCyclePointData.CycleIndex = index + 1;
                         singleCyclePointData.SetValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[index];
-                        singleCyclePointData.SetValueStr = DecimalDigitsRound.Round(singleCyclePointData.SetValue, calibrationRecord.AsFoundData.ReferenceDecimalDigits);
+                        singleCyclePointData.SetValueStr = DecimalDigitsRound.Round(singleCyclePointData.SetValue, calibrationRecord.AsLeftData.ReferenceDecimalDigits);
 
                         singleCyclePointData.ResetValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.DownProcessOutputPointList[index];
-                        singleCyclePointData.ResetValueStr = DecimalDigitsRound.Round(singleCyclePointData.ResetValue, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                        singleCyclePointData.ResetValueStr = DecimalDigitsRound.Round(singleCyclePointData.ResetValue, calibrationRecord.AsLeftData.UUTDecimalDigits);
 
                         if (!Double.IsNaN(singleCyclePointData.SetPointError))
                         {
-                            singleCyclePointData.SetPointErrorStr = DecimalDigitsRound.Round(singleCyclePointData.SetPointError, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                            singleCyclePointData.SetPointErrorStr = DecimalDigitsRound.Round(singleCyclePointData.SetPointError, calibrationRecord.AsLeftData.UUTDecimalDigits);
                         }
 
                         if (calibrationRecord.TestConfiguration != null && calibrationRecord.TestConfiguration.Profile != null && calibrationRecord.TestConfiguration.Profile.Points != null && calibrationRecord.TestConfiguration.Profile.Points.Count > 0)
@@ -458,7 +458,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     for (Int32 index = 0; index < count; index++)
                     {
                         LOOPSignalIsolatorConverters_SetPointData spd_create
-                             = new LOOPSignalIsolatorConverters_SetPointData(calibrationRecord.AsFoundData);
+                             = new LOOPSignalIsolatorConverters_SetPointData(calibrationRecord.AsLeftData);
                         spd_create.SetPoint = (Double)scanedTask.TaskCalInfo.TaskCalPointList[index];
                         spd_create.SequenceNumber = index + 1;
 
@@ -466,13 +466,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         spd.SequenceNumber = index + 1;
                         spd.SetPoint = (Double)scanedTask.TaskCalInfo.TaskCalPointList[index];
                         spd.AscRefValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessInputPointList[index];
-                        spd.AscRefValueStr = DecimalDigitsRound.Round(spd.AscRefValue, calibrationRecord.AsFoundData.ReferenceDecimalDigits);
+                        spd.AscRefValueStr = DecimalDigitsRound.Round(spd.AscRefValue, calibrationRecord.AsLeftData.ReferenceDecimalDigits);
                         spd.AscUUTValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[index];
-                        spd.AscUUTValueStr = DecimalDigitsRound.Round(spd.AscUUTValue, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                        spd.AscUUTValueStr = DecimalDigitsRound.Round(spd.AscUUTValue, calibrationRecord.AsLeftData.UUTDecimalDigits);
                         spd.DescRefValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.DownProcessInputPointList[index];
-                        spd.DescRefValueStr = DecimalDigitsRound.Round(spd.DescRefValue, calibrationRecord.AsFoundData.ReferenceDecimalDigits);
+                        spd.DescRefValueStr = DecimalDigitsRound.Round(spd.DescRefValue, calibrationRecord.AsLeftData.ReferenceDecimalDigits);
                         spd.DescUUTValue = (Double)scanedTask.TaskCalData.CalDataAsLeft.DownProcessOutputPointList[index];
-                        spd.DescUUTValueStr = DecimalDigitsRound.Round(spd.DescUUTValue, calibrationRecord.AsFoundData.UUTDecimalDigits);
+                        spd.DescUUTValueStr = DecimalDigitsRound.Round(spd.DescUUTValue, calibrationRecord.AsLeftData.UUTDecimalDigits);
 
                         spd_create.SetPointDataList.Add(spd);
                         asLeftSPDList.Add(spd_create);
