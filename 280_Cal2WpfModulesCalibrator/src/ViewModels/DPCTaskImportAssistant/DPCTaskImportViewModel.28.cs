@@ -101,8 +101,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // Decides which phases survive to calculation and save. An AsFound task drops
                 // AsLeftData even if as-left readings were imported above. An AsLeft task keeps
                 // AsLeftData in calibration mode or for non-JJG standards. Otherwise (verification
-                // mode under JJG) it drops AsLeftData and keeps AsFoundData. This holds even
-                // though the as-found list was filled only when IsCalibratedAsFound was set.
+                // mode under JJG) it drops AsLeftData and keeps AsFoundData when as-found readings
+                // were imported; if they were not, it keeps AsLeftData instead.
                 switch (scanedTask.CalState)
                 {
                     case ExcuteState.AsFound: calibrationRecord.AsLeftData = null;
@@ -110,8 +110,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (GlobalParam.Instance.IsCalibrationMode || (calibrationRecord.UUTConfiguration.StandardType != MetrologyBase.IndustryStandardType.JJG))
                         { calibrationRecord.AsFoundData = null; }
-                        else
+                        else if (isForImport)
                         { calibrationRecord.AsLeftData = null; }
+                        else
+                        { calibrationRecord.AsFoundData = null; }
                         break;
                     case ExcuteState.AsFoundAndAsLeft:
                         // When not in calibration mode and the standard is JJG, only the as-found
