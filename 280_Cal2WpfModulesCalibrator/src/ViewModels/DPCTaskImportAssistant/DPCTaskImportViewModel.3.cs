@@ -266,6 +266,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // by the lambda and built up across all tasks.
                 Thread thread = new Thread(() =>
                 {
+                    try
+                    {
                     foreach (DeviceTaskType taskType in DeviceTypeList)
                     {
                         SelectedTaskType = taskType;
@@ -521,7 +523,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                             }
                         }
                     }
-                    // Controls are re-enabled once every task has been processed, before the
+                    }
+                    catch (Exception exp)
+                    {
+                        Cal2Logger.Instance.Exception(exp);
+                    }
+                    // Controls are re-enabled once the task loop has ended, before the
                     // device is closed and results are shown.
                     DispatcherInvoke(new Action(() =>
                     {
