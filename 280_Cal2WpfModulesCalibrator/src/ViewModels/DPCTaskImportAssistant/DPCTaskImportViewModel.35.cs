@@ -235,9 +235,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                             pointData.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[i];
                             pointData.SequenceNumber = i + 1;
                             pointData.UUTRefValue = scanedTask.TaskCalInfo.TaskCalPointList[i];
-                            // For as-left, the reference electric and EMF values are copied
-                            // straight from the set point temperature with no EMF conversion.
-                            pointData.UUTRefElectricValue = pointData.UUTRefMEFValue = pointData.UUTRefValue;
+                            // For as-left, the set point temperature is converted to EMF, and the
+                            // electric and EMF reference values share that result.
+                            pointData.UUTRefElectricValue = pointData.UUTRefMEFValue = UUT.TemperatureToEMF(pointData.SetPoint);
 
                             Pro_MovingCoilIndicator_SingleCyclePointData singlePointData = new Pro_MovingCoilIndicator_SingleCyclePointData(pointData.TestData);
                             singlePointData.SequenceNumber = i + 1;
@@ -260,7 +260,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                             pointData.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[i];
                             pointData.SequenceNumber = i + 1;
                             pointData.UUTRefValue = scanedTask.TaskCalInfo.TaskCalPointList[i];
-                            pointData.UUTRefElectricValue = pointData.UUTRefMEFValue = pointData.UUTRefValue;
+                            pointData.UUTRefElectricValue = pointData.UUTRefMEFValue = UUT.TemperatureToEMF(pointData.SetPoint);
 
                             Pro_MovingCoilIndicator_SingleCyclePointData singlePointData = new Pro_MovingCoilIndicator_SingleCyclePointData(pointData.TestData);
                             singlePointData.SequenceNumber = i + 1;
