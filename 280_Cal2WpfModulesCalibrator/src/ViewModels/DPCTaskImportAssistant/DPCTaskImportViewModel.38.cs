@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 }
                 if (IsCalibratedAsLeft)
                 {
-                    int CycleCount = GetSwitchCycleCount(scanedTask, true);
+                    int CycleCount = GetSwitchCycleCount(scanedTask, false);
                     ObservableCollection<Pro_TemperatureSwitch_SetPointData> switchProcessData = new ObservableCollection<Pro_TemperatureSwitch_SetPointData>();
                     Pro_TemperatureSwitch_SetPointData item = new Pro_TemperatureSwitch_SetPointData(calibrationRecord.AsLeftData, new CalibrationPointInfo());
                     item.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
@@ -192,8 +192,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         singleCyclePointData.SequenceNumber = 1;
                         singleCyclePointData.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
                         singleCyclePointData.CycleIndex = i + 1;
-                        singleCyclePointData.SetValue = scanedTask.TaskCalData.CalDataAsFound.UpProcessOutputPointList[i];
-                        singleCyclePointData.ResetValue = scanedTask.TaskCalData.CalDataAsFound.DownProcessOutputPointList[i];
+                        singleCyclePointData.SetValue = scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[i];
+                        singleCyclePointData.ResetValue = scanedTask.TaskCalData.CalDataAsLeft.DownProcessOutputPointList[i];
                         item.SetPointDataList.Add(singleCyclePointData);
                     }
                     SwitchOptions switchOptions = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt;
