@@ -145,10 +145,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 {
                     Cal2Logger.Instance.Exception(exception);
                 }
-                // The (int) cast throws when CalIntervalValue is still null, which happens when no
+                // No due date is set when CalIntervalValue is still null, which happens when no
                 // UUT interval was found and the default period lookup returned null. If the task
                 // time failed to parse, CalibrationDate keeps whatever value it already held.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue != null)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                 
                 // The first norm becomes the record's code and name, and every norm is copied into
                 // a serializable list.
@@ -295,8 +296,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     }
                 }
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-                // Same rule as the dial branch: a null interval value makes the cast throw.
-                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                // Same rule as the dial branch: a null interval value leaves the due date unset.
+                if (calibrationRecord.CalibrationInfo.CalIntervalValue != null)
+                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
                 if (calibrationRecord.UUTConfiguration.IndustryNorms != null && calibrationRecord.UUTConfiguration.IndustryNorms.Count > 0)
                 {
