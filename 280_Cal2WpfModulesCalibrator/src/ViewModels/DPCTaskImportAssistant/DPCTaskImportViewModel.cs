@@ -753,19 +753,37 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 this.IsEnableImport = false;
 
                 // Device calls block on .Result from this background thread; an exception here is
-                // not caught, so the thread ends with IsReadingData still true.
-                int taskCount = DPCdeviceInstance.GetTaskCount().Result;
-                for (int count = 0; count < taskCount; count++)
+                // logged, the device is closed and the reading state is cleared.
+                try
                 {
+                    int taskCount = DPCdeviceInstance.GetTaskCount().Result;
+                    for (int count = 0; count < taskCount; count++)
+                    {
 
-                    TaskCPPICalInfoStruct taskInfo = new TaskCPPICalInfoStruct();
+                        TaskCPPICalInfoStruct taskInfo = new TaskCPPICalInfoStruct();
 
-                    taskInfo = DPCdeviceInstance.GetTaskInfo(count).Result;
+                        taskInfo = DPCdeviceInstance.GetTaskInfo(count).Result;
 
-                    // totalCalInfoList is filled from this worker thread and later read by
-                    // phaseTaskInfo on the same thread, so the whole list is complete before any
-                    // grouping starts.
-                    totalCalInfoList.Add(taskInfo);
+                        // totalCalInfoList is filled from this worker thread and later read by
+                        // phaseTaskInfo on the same thread, so the whole list is complete before any
+                        // grouping starts.
+                        totalCalInfoList.Add(taskInfo);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Cal2Logger.Instance.Exception(ex);
+                    try
+                    {
+                        this.DPCdeviceInstance.Close();
+                    }
+                    catch
+                    {
+                    }
+
+                    this.IsReadingData = false;
+                    this.IsEnableClear = true;
+                    return;
                 }
 
 
