@@ -158,15 +158,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             {
                                 DIInstrumentPressure device = null;
                                 // This call bypasses the three-attempt retry in GetTaskInstrument
-                                // and reads Result directly; the cast requires the device to
-                                // return a dial-gauge instrument for every dial task.
+                                // and reads Result directly; a task without a dial-gauge
+                                // instrument is placed in the normal group.
                                 device = this.HPCdeviceInstance.GetTaskInstrument(item.TaskInstrument.Id).Result as DIInstrumentPressure;
 
                                 DIInstrumentPressureDialGauge pressureGauge = device as DIInstrumentPressureDialGauge;
                                 // Accuracy of 1 %FS or worse (for example 1.6) counts as normal;
                                 // anything below 1 (for example 0.4) counts as precise and gets
                                 // type ID 100110.
-                                if (pressureGauge.AccuracyFS >= 1)
+                                if (pressureGauge == null || pressureGauge.AccuracyFS >= 1)
                                 {
                                     normal.Add(item);
 
@@ -510,8 +510,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             ScanedTask scanedTask = new ScanedTask();
 
                             // When all three attempts fail GetTaskInstrument returns null and
-                            // .Result throws, which aborts the scan thread.
-                            scanedTask.TaskInstrument = GetTaskInstrument(briefInfoList[i].InstrumentID).Result as DIInstrumentPressure;
+                            // the task is skipped.
+                            iResponse<DIInstrument> instrumentRes = GetTaskInstrument(briefInfoList[i].InstrumentID);
+                            if (instrumentRes == null)
+                                continue;
+                            scanedTask.TaskInstrument = instrumentRes.Result as DIInstrumentPressure;
 
                             // RankNumber is 1-based and follows the device's brief-info order, for
                             // example 1, 2, 3 for three tasks.
