@@ -432,6 +432,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // While an import is running, the exit request is ignored and the view stays open.
             if (IsImportTask)
             {
+                if (e != null)
+                    e.Cancel = true;
             }
             else
             {
