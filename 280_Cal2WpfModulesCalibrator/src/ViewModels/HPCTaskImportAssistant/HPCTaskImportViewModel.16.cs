@@ -31,13 +31,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
                         return Resultdata;
                     }
-                    // The counter only moves on an incorrect response. A thrown exception skips
-                    // this line, so the loop goes around again without counting the try.
+                    // An incorrect response uses one try. A thrown exception uses one in the catch.
                     ii++;
                 }
                 catch
                 {
-
+                    ii++;
                 }
             } while (ii < 3);
             return null;
@@ -60,12 +59,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
                         return Resultdata;
                     }
-                    // As in GetTaskInstrument, an exception does not advance the counter and only
-                    // a null result counts as a used try.
+                    // As in GetTaskInstrument, a null result and an exception each count as a
+                    // used try.
                     ii++;
                 }
                 catch
                 {
+                    ii++;
                 }
             } while (ii < 3);
             return null;
