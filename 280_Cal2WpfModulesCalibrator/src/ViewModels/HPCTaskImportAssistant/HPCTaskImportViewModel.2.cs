@@ -644,9 +644,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // when no headers came back, so an empty task is not asked for again.
             if (!mytask.IsHaveReadTask)
             {
+                bool wasReading = IsReadingData;
                 IsReadingData = true;
                 // This is a device round trip. The device connection is closed again at the end of
-                // each read, so every read reopens it.
+                // each standalone read, so every such read reopens it.
                 List<DITestResultInfoHeader> resultHeaderList = GetInstrumentResultHeader(HPCdeviceInstance, mytask.TaskInstrument.Id);
                 if (resultHeaderList.Count > 0)
                 {
@@ -753,9 +754,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     }                   
                 }
                 mytask.IsHaveReadTask = true;
-                IsReadingData = false;
-                StatusFlag = 1;
-                HPCdeviceInstance.Close();
+                if (!wasReading)
+                {
+                    IsReadingData = false;
+                    StatusFlag = 1;
+                    HPCdeviceInstance.Close();
+                }
             }
         }
 
