@@ -186,24 +186,28 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             ImportDutInfo(DutList.Cast<HPCDutData>(), ImportDUT);
         }
         /// <summary>
-        /// Any exception from ImportTask is swallowed, and IsImportTask is set to true whether the
-        /// import succeeded or not.
+        /// Any exception from ImportTask is logged and clears IsImportTask, as no import is then
+        /// running; otherwise the import thread clears it when it ends.
         /// </summary>
         void ImportTaskComd()
         {
+            bool imported = false;
             try
             {
                 try
                 {
                     ImportTask();
+                    imported = true;
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Cal2Logger.Instance.Exception(ex);
                 }
             }
             finally
             {
-                IsImportTask = true;
+                if (!imported)
+                    IsImportTask = false;
             }
         }
 
