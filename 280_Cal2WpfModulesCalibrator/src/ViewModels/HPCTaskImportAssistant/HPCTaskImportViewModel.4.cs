@@ -59,9 +59,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     // value compares against FactoryNo.
                     if (GlobalParam.Instance.IsUpdateTaskNotMap && uut == null && !string.IsNullOrWhiteSpace(dIInstrument.SN))
                     {
-                        // This fallback filters UUTClassID by the type value, unlike the ID lookup
-                        // above, which filters UUTTypeID.
-                        var searchData = dbSet.UUTs.Include(t => t.Customer).Where(t => t.IsDelete != true && t.UUTClassID == uutType);
+                        // This fallback filters UUTTypeID by the type value, like the ID lookup
+                        // above.
+                        var searchData = dbSet.UUTs.Include(t => t.Customer).Where(t => t.IsDelete != true && t.UUTTypeID == uutType);
                         var taskNameNoSetting = GlobalParam.Instance.SelectedTaskNameNoSetting.ID;
                         switch (taskNameNoSetting)
                         {
