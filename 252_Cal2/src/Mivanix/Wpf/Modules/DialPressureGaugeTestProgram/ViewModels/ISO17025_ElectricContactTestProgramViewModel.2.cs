@@ -387,6 +387,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // Stops auto-measure on the controller before the next point. The handler signals
                 // _WaitCalibrationProcessEvent when it finishes.
                 InvokeHandleCalibrationEvent(Process_SetSwitchAutoMeasureStop, e);
+                if (_IsHandleCalibrationEvent) _WaitCalibrationProcessEvent.WaitOne();
                 IsUnknownRealControllerValueTargetPressurePressureStringValue = false;
                 TestDataBase tdb = pstpvm.UUTTestData;
                 tdb.Calculate();
