@@ -464,6 +464,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // Auto-measurement is stopped after every set point, because
                 // BeforeGetControlerCalActionValue starts it again for the next point.
                 this.InvokeHandleCalibrationEvent(this.Process_SetSwitchAutoMeasureStop, e);
+                if (_IsHandleCalibrationEvent) _WaitCalibrationProcessEvent.WaitOne();
                 //在新点开始改当前数据
                 this.IsUnknownRealControllerValueTargetPressurePressureStringValue = false;
                 //刷新误差显示
