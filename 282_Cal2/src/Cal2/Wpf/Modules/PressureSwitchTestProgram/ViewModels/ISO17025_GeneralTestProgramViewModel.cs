@@ -3514,6 +3514,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     targetSourcePressureData.Calculate();
                 }
                 InvokeHandleCalibrationEvent(Process_SetSwitchAutoMeasureStop, e);
+                if (_IsHandleCalibrationEvent)
+                    _WaitCalibrationProcessEvent.WaitOne();
                 IsUnknownRealControllerValueTargetPressurePressureStringValue = false;
                 var ts = pstpvm.UUTTestData;
                 ts.Calculate();
