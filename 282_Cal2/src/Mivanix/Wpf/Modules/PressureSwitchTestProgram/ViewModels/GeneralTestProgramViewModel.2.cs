@@ -354,6 +354,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 }
 
                 InvokeHandleCalibrationEvent(Process_SetSwitchAutoMeasureStop, e);
+                if (_IsHandleCalibrationEvent)
+                    _WaitCalibrationProcessEvent.WaitOne();
 
                 this.IsUnknownRealControllerValueTargetPressurePressureStringValue = false;
 
