@@ -775,15 +775,16 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
             for (int i = 0; i < 3; i++)
             {
-                value1 = AutoReaderValueOptimizer.GetRecognizeValue(ir, this.UUTInfo
+                var read = AutoReaderValueOptimizer.GetRecognizeValue(ir, this.UUTInfo
                     , MeterType.DialPressureGauge, true
                     , ReadingModeOfIntelligentRecognizer.Analysis, this.TestConfiguration.IntegratedTapperProfile.CollectCount);
 
-                if (double.IsNaN(value1))
+                if (double.IsNaN(read))
                 {
                 }
                 else
                 {
+                    value1 = read;
                     var newValue1 = value1;
                     // The first attempt must meet the plain tolerance, while retries accept five
                     // times the tolerance. A second or third read is therefore taken unless the
@@ -799,8 +800,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 }
             }
 
-            // value1 holds only the last attempt. If the third read is NaN, an earlier non-NaN
-            // reading is not used and NaN is returned.
+            // value1 holds the last non-NaN attempt, so a NaN third read falls back to an earlier
+            // reading.
             if (!double.IsNaN(retryValue1))
                 return retryValue1;
             if (!double.IsNaN(value1))
