@@ -941,9 +941,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     prevTimestamp = curTimestamp;
 
                 i++;
-                value = result.Value;
-                if (double.IsNaN(value))
+                if (double.IsNaN(result.Value))
                     continue;
+                value = result.Value;
 
                 double value_ = value;
                 // The first counted attempt is checked against the plain tolerance and later
