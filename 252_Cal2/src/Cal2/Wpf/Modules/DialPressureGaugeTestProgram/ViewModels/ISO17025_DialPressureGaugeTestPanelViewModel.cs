@@ -774,9 +774,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     timeStamp = newTime;
 
                 i++;
-                value = result.Value;
-                if (double.IsNaN(value))
+                if (double.IsNaN(result.Value))
                     continue;
+                value = result.Value;
                 var tmpValue = value;
                 // The first attempt must fall within one tolerance of the set point; later
                 // attempts accept up to five tolerances, so a reading that is only roughly right
