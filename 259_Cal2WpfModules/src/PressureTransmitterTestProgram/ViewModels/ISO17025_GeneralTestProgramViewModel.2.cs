@@ -641,7 +641,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        testPanel.RefValue = this.RealReferencePressure.P;
+                                        testPanel.RefValue = info.PressureToEMF(this.RealReferencePressure.P);
                                         testPanel.UUTValue = info.PressureToEMF(this.CurrentSetPoint.SetPoint);
                                         testPanel.UUTValueString = testPanel.UUTValue.ToString();
                                         testPanel.UUTUnitString = info.OutputSignal.Unit;
