@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         // output signal unit, others get the set point in its own unit.
                         if (uutInfo.IsElectricSignalData)
                         {
-                            myUUTTestPanel.RefValue = RealReferencePressure.P;
+                            myUUTTestPanel.RefValue = uutInfo.PressureToEMF(RealReferencePressure.P);
                             myUUTTestPanel.UUTValue = uutInfo.PressureToEMF(CurrentSetPoint.SetPoint);
                             myUUTTestPanel.UUTValueString = myUUTTestPanel.UUTValue.ToString();
                             myUUTTestPanel.UUTUnitString = uutInfo.OutputSignal.Unit;
