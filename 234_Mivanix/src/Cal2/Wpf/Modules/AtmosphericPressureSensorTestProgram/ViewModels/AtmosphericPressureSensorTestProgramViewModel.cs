@@ -1249,7 +1249,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                                 if (uutInfo.IsElectricSignalData)
                                 {
-                                    testPanelViewModel.RefValue = RealReferencePressure.P;
+                                    testPanelViewModel.RefValue = uutInfo.PressureToEMF(RealReferencePressure.P);
                                     testPanelViewModel.UUTValue = uutInfo.PressureToEMF(CurrentSetPoint.SetPoint);
                                     testPanelViewModel.UUTValueString = testPanelViewModel.UUTValue.ToString();
                                     testPanelViewModel.UUTUnitString = uutInfo.OutputSignal.Unit;
@@ -1462,7 +1462,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                 if (uutInfo.IsElectricSignalData)
                 {
-                    testPanelViewModel.RefValue = RealReferencePressure.P;
+                    testPanelViewModel.RefValue = uutInfo.PressureToEMF(RealReferencePressure.P);
                     testPanelViewModel.UUTValue = uutInfo.PressureToEMF(CurrentSetPoint.SetPoint);
                     testPanelViewModel.UUTValueString = testPanelViewModel.UUTValue.ToString();
                     testPanelViewModel.UUTUnitString = uutInfo.OutputSignal.Unit;
