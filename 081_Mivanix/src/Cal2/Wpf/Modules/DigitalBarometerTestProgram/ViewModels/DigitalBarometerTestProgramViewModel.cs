@@ -1346,6 +1346,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                 if (item1.UUTInfo.FactoryNo.Equals(item.UUTInfo.FactoryNo))
                                 {
                                     base.UUTTestPanels.RemoveAt(i);
+                                    break;
                                 }
                                 else if (item.WorkingDigitalBarometer.CurrentCommunicationConfig != null && item1.CommConfig != null)
                                 {
@@ -1354,6 +1355,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                         if (item.WorkingDigitalBarometer.CurrentCommunicationConfig.SerialPort == item1.CommConfig.SerialPort)
                                         {
                                             base.UUTTestPanels.RemoveAt(i);
+                                            break;
                                         }
                                     }
                                     else if (item.WorkingDigitalBarometer.CurrentCommunicationConfig.CommunicationMode == CommunicationMode.Network && item.WorkingDigitalBarometer.CurrentCommunicationConfig.CommunicationMode == item1.CommConfig.CommunicationMode)
@@ -1361,6 +1363,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                         if (item.WorkingDigitalBarometer.CurrentCommunicationConfig.IPAddress == item1.CommConfig.IPAddress && item.WorkingDigitalBarometer.CurrentCommunicationConfig.Port == item1.CommConfig.Port)
                                         {
                                             base.UUTTestPanels.RemoveAt(i);
+                                            break;
                                         }
                                     }
                                     else if (item.WorkingDigitalBarometer.CurrentCommunicationConfig.CommunicationMode == CommunicationMode.USB && item.WorkingDigitalBarometer.CurrentCommunicationConfig.CommunicationMode == item1.CommConfig.CommunicationMode)
@@ -1368,6 +1371,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                         if (item.WorkingDigitalBarometer.CurrentCommunicationConfig.Location == item1.CommConfig.Location)
                                         {
                                             base.UUTTestPanels.RemoveAt(i);
+                                            break;
                                         }
                                     }
                                 }
@@ -1382,6 +1386,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                             if (!string.IsNullOrEmpty(item.UUTInfo.UUTID) && item1.UUTInfo.UUTID.Equals(item.UUTInfo.UUTID))
                             {
                                 base.UUTTestPanels.RemoveAt(i);
+                                break;
                             }
                         }
                     }
