@@ -812,12 +812,15 @@ namespace Cal2.Device.BELTETIA
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            // This reads without taking _lock, unlike the controller interface methods.
-            iResponse<Selbera.Domain.Thermology.Temperature> response = _DeviceCommInstance.GetCurrentTemperature();
-            if (response.IsCorrect)
-                return new Temperature(response.Result.Value, response.Result.Unit);
-            else
-                return Temperature.Empty;
+            lock (_lock)
+            {
+                // Like the controller interface methods, this reads under _lock.
+                iResponse<Selbera.Domain.Thermology.Temperature> response = _DeviceCommInstance.GetCurrentTemperature();
+                if (response.IsCorrect)
+                    return new Temperature(response.Result.Value, response.Result.Unit);
+                else
+                    return Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Selbera.Domain.Unit unit)
