@@ -518,12 +518,15 @@ namespace Cal2.Device.CyrivikTemperatureController.Base
         }
         Temperature ITemperatureGauge.GetTemperature()
         {
-            // Unlike the controller members, this read does not take _lock.
-            iResponse<Selbera.Domain.Thermology.Temperature> temResponse = _DeviceCommInstance. GetCurrentTemperature();
-            if (temResponse.IsCorrect)
-                return new Temperature(temResponse.Result.Value, temResponse.Result.Unit);
-            else
-                return Temperature.Empty;
+            lock (_lock)
+            {
+                // Like the controller members, this read takes _lock.
+                iResponse<Selbera.Domain.Thermology.Temperature> temResponse = _DeviceCommInstance. GetCurrentTemperature();
+                if (temResponse.IsCorrect)
+                    return new Temperature(temResponse.Result.Value, temResponse.Result.Unit);
+                else
+                    return Temperature.Empty;
+            }
         }
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
         {
