@@ -500,21 +500,24 @@ namespace Cal2.Device.CF55
         }
 
         /// <summary>
-        /// Unlike the other device reads, this one takes no lock, so it can interleave with a
+        /// Like the other device reads, this one takes the lock, so it cannot interleave with a
         /// locked query on the same connection.
         /// </summary>
         MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
-            Selbera.Domain.Thermology.Temperature stdTemperature = Selbera.Domain.Thermology.Temperature.Empty;
-            iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(out stdTemperature);
-            if (iRsp.IsCorrect)
+            lock (_lock)
             {
-                // An empty reference temperature from a successful query is reported the same way
-                // as a failed query.
-                if (!stdTemperature.IsEmpty())
-                    return new MetrologyBase.Temperatures.Temperature(stdTemperature.Value, stdTemperature.Unit);
+                Selbera.Domain.Thermology.Temperature stdTemperature = Selbera.Domain.Thermology.Temperature.Empty;
+                iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(out stdTemperature);
+                if (iRsp.IsCorrect)
+                {
+                    // An empty reference temperature from a successful query is reported the same way
+                    // as a failed query.
+                    if (!stdTemperature.IsEmpty())
+                        return new MetrologyBase.Temperatures.Temperature(stdTemperature.Value, stdTemperature.Unit);
+                }
+                return MetrologyBase.Temperatures.Temperature.Empty;
             }
-            return MetrologyBase.Temperatures.Temperature.Empty;
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
