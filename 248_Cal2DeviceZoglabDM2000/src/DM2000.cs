@@ -452,8 +452,9 @@ namespace Cal2.Device.ZoglabDM2000
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-             // This read is not taken under _lock, unlike the other reads; a missing connection, a
+             // Like the other reads, this one is taken under _lock; a missing connection, a
              // failed response or an empty value all give Temperature.Empty.
+             lock (this._lock)
              if (this._DeviceCommInstance != null)
             {
                 var response = this._DeviceCommInstance.GetTemperature();
