@@ -903,11 +903,14 @@ namespace Cal2.Device.PCB
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            iResponse<Selbera.Comm.Data.Common.TemperatureControllerProcessValue> response = _DeviceCommInstance.GetCurrentControlData();
-            if (response.IsCorrect)
-                return new Temperature(response.Result.MeasureTemperature.Value, response.Result.MeasureTemperature.Unit);
-            else
-                return Temperature.Empty;
+            lock (_lock)
+            {
+                iResponse<Selbera.Comm.Data.Common.TemperatureControllerProcessValue> response = _DeviceCommInstance.GetCurrentControlData();
+                if (response.IsCorrect)
+                    return new Temperature(response.Result.MeasureTemperature.Value, response.Result.MeasureTemperature.Unit);
+                else
+                    return Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
