@@ -743,9 +743,12 @@ namespace Cal2.Device.T01_U
 
         Temperature ITemperatureGauge.GetTemperature()
         {
-            var response = _DeviceCommInstance.GetCurrentControlData();
-            if (response.IsCorrect) return new Temperature(response.Result.MeasureTemperature.Value, response.Result.MeasureTemperature.Unit);
-            return Temperature.Empty;
+            lock (_lock)
+            {
+                var response = _DeviceCommInstance.GetCurrentControlData();
+                if (response.IsCorrect) return new Temperature(response.Result.MeasureTemperature.Value, response.Result.MeasureTemperature.Unit);
+                return Temperature.Empty;
+            }
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Unit unit)
