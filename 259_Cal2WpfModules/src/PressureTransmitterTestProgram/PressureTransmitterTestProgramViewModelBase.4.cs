@@ -621,7 +621,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                         isValidUUTData = false;
                                         if (pressureTransmitterInfo.IsElectricSignalData)
                                         {
-                                            uutTestPanelViewModel.RefValue = RealReferencePressure.P;
+                                            uutTestPanelViewModel.RefValue = pressureTransmitterInfo.PressureToEMF(RealReferencePressure.P);
                                             uutTestPanelViewModel.UUTValue =
                                                 pressureTransmitterInfo.PressureToEMF(
                                                     this.CurrentSetPoint.SetPoint);
