@@ -216,18 +216,20 @@ namespace Cal2.Tests.Modules
                 // the transmitter's output and confirms. 12.040 mA at 50 kPa is 0.040 mA high, beyond
                 // the 0.032 mA (0.2 % of 16 mA) the class permits. The top point is read once.
                 double[] up = { 4.004, 8.004, 12.040, 16.004, 20.004 }, down = { 4.012, 8.012, 12.030, 16.012 };
-                List<double> shown = new List<double>();
+                List<double> shown = new List<double>(), references = new List<double>();
                 for (int reading = 0; reading < 10 && WaitFor(() => program.ProgramStatus == TestProgramStatus.Finished
                     || program.ProgramStatus == TestProgramStatus.CollectingData && !panel.IsConfirmUUTValue)
                     && program.ProgramStatus != TestProgramStatus.Finished; reading++)
                 {
                     Thread.Sleep(100);
                     shown.Add(panel.UUTValue);
+                    references.Add(panel.RefValue);
                     int point = (int)(program.CurrentSetPoint.SetPoint / 25);
                     panel.UUTValue = reading < up.Length ? up[point] : down[point];
                     program.ConfirmDataInputCommand.Execute(null);
                 }
                 Assert.Equal(new[] { 4, 8, 12, 16, 20, 16.004, 12.04, 8.004, 4.004 }, shown);
+                Assert.Equal(new double[] { 4, 8, 12, 16, 20, 16, 12, 8, 4 }, references);
                 Assert.True(WaitFor(() => user.WasShown("OperationOptionsOnFinishingTestView")), "The run ended without storing its record.");
 
                 // JJG 882-2004: the error is the output less the expected output, up and down, the
