@@ -94,9 +94,8 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetBumpRun(double value)
         {
-            // The double is formatted with the current culture. A locale that uses a comma as the
-            // decimal separator would send a value the device could misread as two arguments.
-            string cmd = string.Format(string.Format("DIAGnostic:CONTroller:Liquid:PISTon:OUTPut {0}", value));
+            // The double is formatted with the invariant culture, so 0.5 is always sent as "0.5".
+            string cmd = string.Format(string.Format(System.Globalization.CultureInfo.InvariantCulture, "DIAGnostic:CONTroller:Liquid:PISTon:OUTPut {0}", value));
             return OnExecuteCheckError(cmd);
         }
 
