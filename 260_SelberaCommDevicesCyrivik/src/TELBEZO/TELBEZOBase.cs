@@ -297,7 +297,6 @@ namespace Selbera.Comm.Devices.Cyrivik.TELBEZO
             // Command 0x0d reads the unit flags. Bit 0 selects Fahrenheit (set) or Celsius
             // (clear). Bit 1 maps to a tolerance of 1 when set and 0 when clear.
             byte[] sentBuffer = BinaryHelper.GetCommandBuffer(0x0d);
-            iResult req = Execute(new iBinaryCommand(sentBuffer));
             AnalyseReturnValueHandler_Byte<KeyValuePair<Unit, int>> del = (byte[] returnValue, out KeyValuePair<Unit, int> result) =>
             {
                 Unit mode = TemperatureUnit.C;
