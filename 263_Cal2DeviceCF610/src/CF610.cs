@@ -524,7 +524,9 @@ namespace Cal2.Device.CF610
           return new Temperature(temperatureValue, temperatureUnit);
         var response = _DeviceCommInstance.GetTargetHumiture();
         // Index 0 of the target reply is temperature in °C, index 1 humidity.
-        return new Temperature(response.Result[0], TemperatureUnit.C).ToUnit(temperatureUnit);
+        if (response.IsCorrect)
+          return new Temperature(response.Result[0], TemperatureUnit.C).ToUnit(temperatureUnit);
+        return null;
        
       }
     }
@@ -602,9 +604,14 @@ namespace Cal2.Device.CF610
 
     Humidity IHygroController.GetTargetHumidity()
     {
-      if (SystemTestDevice.IsTestMode) return new Humidity(humidityValue);
-      var response = _DeviceCommInstance.GetTargetHumiture();
-      return new Humidity(response.Result[1]);
+      lock (_lock)
+      {
+        if (SystemTestDevice.IsTestMode) return new Humidity(humidityValue);
+        var response = _DeviceCommInstance.GetTargetHumiture();
+        if (response.IsCorrect)
+          return new Humidity(response.Result[1]);
+        return null;
+      }
     }
 
     Humidity IHygroController.GetCurrentHumidity()
@@ -697,12 +704,15 @@ namespace Cal2.Device.CF610
       else
       {
         // The chamber is driven by temperature and humidity, so a dew-point target becomes a
-        // humidity target at a fixed 20 °C air temperature. The value is used as °C whatever its
-        // unit. Example: a 10 °C dew point at 20 °C air comes to roughly 50 to 55 %.
-        double c = DewToHumidity(20d, temperature.Value);
-        // Unlike the other setters, this one does not switch the control mode or take the lock.
+        // humidity target at a fixed 20 °C air temperature. The value is converted to °C first.
+        // Example: a 10 °C dew point at 20 °C air comes to roughly 50 to 55 %.
+        double c = DewToHumidity(20d, temperature.ToUnit(TemperatureUnit.C).Value);
+        // Unlike the other setters, this one does not take the lock.
         var response = _DeviceCommInstance.SetTargetHumiture(20d, c);
-        return response.IsCorrect;
+        // Temperature and humidity control are both enabled, so the setpoint takes effect.
+        if (response.IsCorrect)
+          return _DeviceCommInstance.SetHumitureControlMode(true, true).IsCorrect;
+        return false;
 
       }
     }
@@ -724,7 +734,7 @@ namespace Cal2.Device.CF610
     {
       if (SystemTestDevice.IsTestMode)
         return new Temperature(Math.Round(dewpointValue+ran.NextDouble()-0.5, 3), temperatureUnit);
-      var response = _DeviceCommInstance.GetCurrentControlData();
+      var response = _DeviceCommInstance.GetControllerDataStatus();
       if (response.IsCorrect && response.Result!=null)
       {
         // The current dew point is derived from the current temperature and humidity, not read
@@ -854,19 +864,19 @@ namespace Cal2.Device.CF610
       }
       else
       {
-        var response = _DeviceCommInstance.GetTargetHumiture();
-        if (response.IsCorrect && response.Result != null && response.Result.Length == 2)
+        var response = _DeviceCommInstance.GetControllerDataStatus();
+        if (response.IsCorrect && response.Result != null)
         {
 
-          // Built from the target setpoints, not from measured values. The dew point here stays in
-          // °C, while the temperature is converted to the caller's unit.
-          double res = HumidityToDew(response.Result[0], response.Result[1]);
+          // Built from the current measured values. The dew point and the temperature are both
+          // converted to the caller's unit.
+          double res = HumidityToDew(response.Result.Temperature, response.Result.Humidity);
           return new DewDataInfo()
           {
-            RelativeHumidity = new Humidity(response.Result[1], HumidityUnit.RH),
+            RelativeHumidity = new Humidity(response.Result.Humidity, HumidityUnit.RH),
 
-            CurrentTemperature = new Temperature(response.Result[0], TemperatureUnit.C).ToUnit(temperatureUnit),
-            DewPointTemperature = new Temperature(res, TemperatureUnit.C),
+            CurrentTemperature = new Temperature(response.Result.Temperature, TemperatureUnit.C).ToUnit(temperatureUnit),
+            DewPointTemperature = new Temperature(res, TemperatureUnit.C).ToUnit(temperatureUnit),
           };
         }
         else return null;
