@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Net;
 using System.Text;
+using System.Threading;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -104,6 +106,30 @@ namespace Cal2.Tests.Comm
                 }
                 finally
                 {
+                    controller.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void APC2LiquidValveOpeningsAreSentWithThePointDecimalUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (StandInInstrument instrument = StandInInstrument.Lines(c => c == "SYST:ERR?" ? "0,\"No error\"" : null))
+            {
+                APC2LiquidDevice controller = new APC2LiquidDevice(IPAddress.Loopback, instrument.Port);
+                controller.Policy = new iPolicy(2000, 50, 1);
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    iResponse response = controller.SetLiquidControlValveState(0.25, 0.5, 0, 1);
+
+                    Assert.True(response.IsCorrect);
+                    Assert.Equal("DIAGnostic:CONTroller:Liquid:CTRLingValve 0.25,0.5,0,1", instrument.TextRequests(Encoding.ASCII)[0]);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
                     controller.Close();
                 }
             }
