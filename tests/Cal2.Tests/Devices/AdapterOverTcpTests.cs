@@ -266,6 +266,31 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void CF610GivesItsMeasuredValuesAsDewData()
+        {
+            // The chamber measures 23.5 C and 40 %RH while its targets are 20 C and 60 %RH; it
+            // also answers the echo probe of Open and the keyboard query of Close.
+            using (StandInInstrument instrument = StandInInstrument.Text('\0', Encoding.UTF8, c =>
+                c == "MEASure:SCALar:HUMiture?" ? "23.5,40" + string.Concat(Enumerable.Repeat(",0", 20)) + "\0"
+                : c == "SOURce:HUMiture:TARGet?" ? "20,60\0"
+                : c == "255:R:OVER" ? "255:F:OVER:0\0"
+                : c == "SYSTem:KLOCk?" ? "0\0" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.CF610.CF610, Cal2.Device.CF610", instrument.Port);
+                try
+                {
+                    var dew = ((Cal2.Device.Interfaces.Thermohygrometer.IDewpointMeter)device).GetDewDataInfo();
+                    Assert.Equal(23.5, dew.CurrentTemperature.Value, 6);
+                    Assert.Equal(40, dew.RelativeHumidity.Value, 6);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
         public void DataAcquisitionUnitReadsCurrentFromTheCurrentChannel()
         {
             // The unit reads the channels of its scan list, which ROUT:SCAN and CONF both set;
