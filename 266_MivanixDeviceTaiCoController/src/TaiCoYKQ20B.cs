@@ -630,7 +630,7 @@ namespace Cal2.Device.TaiCoController
         {
             lock (_lock)
             {
-                return false;
+                return controlModel == PressureControlMode.PressureControl;
             }
         }
 
