@@ -266,7 +266,7 @@ namespace Selbera.Comm.Devices
                                ":VOLTage:DC:AVERage:STATe 1",  //开启统计值显示，参考手册章节4-87
                                ":VOLTage:DC:AVERage:TCONtrol MOV",   //统计值类型为移动平均
                                ":VOLTage:DC:AVERage:COUNT 10",   //平均个数
-                               string.Format(":VOLTage:DC:NPLCycles {0}",nplc), //NPLC
+                               string.Format(CultureInfo.InvariantCulture, ":VOLTage:DC:NPLCycles {0}",nplc), //NPLC
                                ":INITiate:CONTinuous 1",
                                ":CONFigure?"
                             };
@@ -314,7 +314,7 @@ namespace Selbera.Comm.Devices
                                         ":CONFigure:FRESistance",                                                                //初始设置
                                         ":TRIGger:Count INF",
                                         string.Format(":FRESistance:RANGe{0}",Keithley20XX.Data.Kel2002RangeInfo.ResistanceRangeDictionary[resistanceRange]), //量程
-                                        string.Format(":FRESistance:NPLCycles {0}",nplc),                                                //NPLC
+                                        string.Format(CultureInfo.InvariantCulture, ":FRESistance:NPLCycles {0}",nplc),                                                //NPLC
                                         ":FRESistance:AVERage:STATe 0", //关闭统计值显示，参考手册章节4-87
                                         ":INITiate:CONTinuous 1",
                                         ":CONFigure?"
@@ -326,7 +326,7 @@ namespace Selbera.Comm.Devices
                                         ":CONFigure:RESistance",                                                                //初始设置
                                         ":TRIGger:Count INF",
                                         string.Format(":RESistance:RANGe{0}",Keithley20XX.Data.Kel2002RangeInfo.ResistanceRangeDictionary[resistanceRange]), //量程
-                                        string.Format(":RESistance:NPLCycles {0}",nplc),                                                //NPLC
+                                        string.Format(CultureInfo.InvariantCulture, ":RESistance:NPLCycles {0}",nplc),                                                //NPLC
                                         ":RESistance:AVERage:STATe 0", //关闭统计值显示，参考手册章节4-87
                                         ":INITiate:CONTinuous 1",
                                         ":CONFigure?"
