@@ -3,6 +3,7 @@ using System.Net;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
+using System.Globalization;
 
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
@@ -179,7 +180,7 @@ namespace Selbera.Comm.Devices
                                ":CURRent:DC:AVERage:STATe 1",   //开启统计值显示，参考手册章节4-87
                                ":CURRent:DC:AVERage:TCONtrol MOV",  //统计值类型为移动平均
                                ":CURRent:DC:AVERage:COUNT 10",      //平均个数
-                               string.Format(":CURRent:DC:NPLCycles {0}",nplc),   //NPLC
+                               string.Format(CultureInfo.InvariantCulture, ":CURRent:DC:NPLCycles {0}",nplc),   //NPLC
                             };
 
             int i = 0;
@@ -299,7 +300,7 @@ namespace Selbera.Comm.Devices
                                ":VOLTage:DC:AVERage:STATe 1",  //开启统计值显示，参考手册章节4-87
                                ":VOLTage:DC:AVERage:TCONtrol MOV",   //统计值类型为移动平均
                                ":VOLTage:DC:AVERage:COUNT 10",   //平均个数
-                               string.Format(":VOLTage:DC:NPLCycles {0}",nplc), //NPLC
+                               string.Format(CultureInfo.InvariantCulture, ":VOLTage:DC:NPLCycles {0}",nplc), //NPLC
                             };
 
             int i = 0;
@@ -405,7 +406,7 @@ namespace Selbera.Comm.Devices
                                         ":INITiate:CONTinuous OFF",
                                         ":TRIGger:Count INF",
                                         string.Format(":FRESistance:RANGe{0}",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //量程
-                                        string.Format(":FRESistance:NPLCycles {0}",nplc),                                                //NPLC
+                                        string.Format(CultureInfo.InvariantCulture, ":FRESistance:NPLCycles {0}",nplc),                                                //NPLC
                                         ":FRESistance:AVERage:STATe 0", //关闭统计值显示，参考手册章节4-87
                                     };
             }
@@ -416,7 +417,7 @@ namespace Selbera.Comm.Devices
                                         ":INITiate:CONTinuous OFF",
                                         ":TRIGger:Count INF",
                                         string.Format(":RESistance:RANGe{0}",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //量程
-                                        string.Format(":RESistance:NPLCycles {0}",nplc),                                                //NPLC
+                                        string.Format(CultureInfo.InvariantCulture, ":RESistance:NPLCycles {0}",nplc),                                                //NPLC
                                         ":RESistance:AVERage:STATe 0", //关闭统计值显示，参考手册章节4-87
                                     };
             }
