@@ -191,6 +191,7 @@ namespace Selbera.Comm.Devices
                 iPolicy p = CommInstance is GPIBClient ? new iPolicy(3000, 500, 2) : Policy;
                 // Each attempt sends the query again, and every raw result is kept in rss so the
                 // caller sees all attempts.
+                ExetuteNonQuery(":TRIGger:COUNt 1");
                 iResult rs1 = Execute(p, ":READ?");
                 rss.Add(rs1);
 
@@ -297,7 +298,7 @@ namespace Selbera.Comm.Devices
                                     ":CONFigure:CURRent:AC",     //设为测量交流电流
                                     ":INITiate:CONTinuous 0",    //关闭连续方式
                                     ":TRIGger:Count INF",        //无穷
-                                    String.Format(":CURRent:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
+                                    String.Format(":CURRent:AC:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
                                     ":CURRent:AC:AVERage:STATe 1",  //打开平均滤波
                                     ":CURRent:AC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":CURRent:AC:AVERage:COUNT 10"        //滤波个数为10个
@@ -412,7 +413,7 @@ namespace Selbera.Comm.Devices
                                     ":INITiate:CONTinuous 0",   //关闭连续方式
                                     ":TRIGger:Count INF",      //无穷
                                     ":UNIT:VOLTage:AC V",      //V 单位
-                                    String.Format(":VOLTage:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
+                                    String.Format(":VOLTage:AC:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
                                     ":VOLTage:AC:AVERage:STATe 1",  //打开平均滤波
                                     ":VOLTage:AC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":VOLTage:AC:AVERage:COUNT 10"        //滤波个数为10个
