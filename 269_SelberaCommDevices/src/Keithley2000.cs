@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
@@ -246,7 +247,7 @@ namespace Selbera.Comm.Devices
                                     ":CURRent:DC:AVERage:STATe 1",  //打开平均滤波
                                     ":CURRent:DC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":CURRent:DC:AVERage:COUNT 10",        //滤波个数为10个
-                                    String.Format(":CURRent:DC:NPLCycles {0}",nplc),   //积分时间设置
+                                    String.Format(CultureInfo.InvariantCulture, ":CURRent:DC:NPLCycles {0}",nplc),   //积分时间设置
                                 };
 
             int k = 0;
@@ -370,7 +371,7 @@ namespace Selbera.Comm.Devices
                                     ":VOLTage:DC:AVERage:STATe 1",  //打开平均滤波
                                     ":VOLTage:DC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":VOLTage:DC:AVERage:COUNT 10",        //滤波个数为10个
-                                    String.Format(":VOLTage:DC:NPLCycles {0}",nplc),  //积分时间设置
+                                    String.Format(CultureInfo.InvariantCulture, ":VOLTage:DC:NPLCycles {0}",nplc),  //积分时间设置
                                 };
 
             int k = 0;
@@ -476,7 +477,7 @@ namespace Selbera.Comm.Devices
                                 ":TRIGger:Count INF",       //无穷
                                 ":FRESistance:RANGe:AUTO ON", //选择自动量程
                                 ":FRESistance:AVERage:STATe 1", //打开平均滤波
-                                String.Format(":FRESistance:NPLCycles {0}",nplc), //积分时间设置
+                                String.Format(CultureInfo.InvariantCulture, ":FRESistance:NPLCycles {0}",nplc), //积分时间设置
                                 ":FRESistance:AVERage:TCONtrol MOV", //滤波方式设置为 MOVing
                                 ":FRESistance:AVERage:COUNT 20"//滤波个数为20个
                             };
@@ -491,7 +492,7 @@ namespace Selbera.Comm.Devices
                                ":INITiate:CONTinuous OFF", //关闭连续方式
                                ":TRIGger:Count INF",       //无穷
                                String.Format(":RESistance:RANGe{0}",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
-                               String.Format(":RESistance:NPLCycles {0}",nplc), //积分时间设置
+                               String.Format(CultureInfo.InvariantCulture, ":RESistance:NPLCycles {0}",nplc), //积分时间设置
                                ":RESistance:AVERage:STATe 0"//关闭平均值
                            };
             }
