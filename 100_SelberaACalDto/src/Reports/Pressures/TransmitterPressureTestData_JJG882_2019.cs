@@ -1,6 +1,7 @@
 namespace Selbera.ACal.Dto.Reports.Pressures
 {
     using System;
+    using System.Globalization;
     using Selbera.ACal.Dto.Base.Rounds;
     using Selbera.ACal.Dto.Data;
     using Selbera.ACal.Dto.Attributes;
@@ -202,7 +203,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             {
                 // The match is on the text of the double, so 0.2 and 0.25 share one row. A value
                 // such as 0.20000001 matches nothing.
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -219,7 +220,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             }
             else if (upperpressure <= 16f)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                         case "0.2":
                         case "0.25":
@@ -236,7 +237,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             }
             else if (upperpressure <= 25f) 
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -253,7 +254,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             }
             else if (upperpressure <= 32f)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.2":
                     case "0.25":
@@ -270,7 +271,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             }
             else if (upperpressure <= 40f)
             {
-                switch (accuracy.ToString())
+                switch (accuracy.ToString(CultureInfo.InvariantCulture))
                 {
                         case "0.2":
                         case "0.25":
