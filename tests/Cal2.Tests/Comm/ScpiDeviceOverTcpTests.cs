@@ -105,5 +105,28 @@ namespace Cal2.Tests.Comm
                 Assert.Contains("VOLT:NULL:STATe ON", instrument.TextRequests(Encoding.ASCII));
             }
         }
+
+        [Fact]
+        public void Keithley2002ReadingWithoutTheNormalStatusLetterIsAFailedRead()
+        {
+            // An overflowed reading carries no 'N' (normal) status letter after the number.
+            using (StandInInstrument instrument = StandInInstrument.Text('\n', Encoding.ASCII,
+                command => command == ":FETCH?" ? "+9.900000E+37OVDC\n" : null))
+            {
+                Keithley2002 meter = new Keithley2002(IPAddress.Loopback, instrument.Port);
+                meter.Policy = new Selbera.Comm.Commander.iPolicy(500, 50, 1);
+                meter.RetryCount = 0;
+                try
+                {
+                    iResponse<double> reading = meter.GetMeasureValue();
+                    Assert.False(reading.IsCorrect);
+                    Assert.Equal(Selbera.Comm.Commander.iErrorCode.Fault3001, reading.ErrorCode);
+                }
+                finally
+                {
+                    meter.Close();
+                }
+            }
+        }
     }
 }
