@@ -45,9 +45,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     var parentFolder = downloadTaskViewModel.FolderOfRoot.Where(t => t.ID.ToString("N").ToUpper() == parentId).FirstOrDefault();
                     if (parentFolder != null)
                     {
-                        // One more folder than the parent had before is requested so that the
-                        // folder just added is included.
-                        var childListResult = APC2deviceInstance.GetFolderList(0, parentFolder.ChildGroupCount + 1, parentId);
+                        // The parent's cached child count is raised by one and requested, so that
+                        // the folder just added is included, also on a later add.
+                        var childListResult = APC2deviceInstance.GetFolderList(0, ++parentFolder.ChildGroupCount, parentId);
                         if (childListResult.IsCorrect)
                         {
                             // The newly created folder is taken to be the child with the latest
