@@ -422,7 +422,7 @@ using System.Threading;
             // The record number is assigned inside CreateCalibrationRecord (isUpdateRecordNo is
             // true), after all data has been computed.
             CalibrationRecord calRecord = CreateCalibrationRecord(labInfo, testResult, true);
-            if (CalibrationDataBAO.SaveForDataCenter(calRecord))
+            if (calRecord != null && CalibrationDataBAO.SaveForDataCenter(calRecord))
             {
                 if (SaveDUTWhileSaveRecord)
                     SaveUUTByResult(testResult);
@@ -628,7 +628,8 @@ using System.Threading;
             IEnumerable<LabDevice> listLabDevices = GetCalibrationDevices(atcResult).Where(d => d.DeviceNo != labDevice.DeviceNo);
             calRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>(listLabDevices);
 
-            ImportData(calRecord, atcResult, labDevice);
+            if (!ImportData(calRecord, atcResult, labDevice))
+                return null;
             // Values are calculated only after the test data is attached, and the record number is
             // set only after that.
             Cal2.Wpf.Business.Helper.CalibrationRecordCalculateHelper.CalculateRecord(calRecord);
