@@ -386,7 +386,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                                         // saved again. The DUT is saved as well only when
                                         // SaveDUTWhileSaveRecord is set.
                                         var record = CreateCalibrationRecord(labInfo, result as PCBTestResult, false);
-                                        if (CalibrationDataBAO.SaveForDataCenter(record))
+                                        if (record != null && CalibrationDataBAO.SaveForDataCenter(record))
                                         {
                                             if (SaveDUTWhileSaveRecord)
                                                 SaveUUTByResult(result as PCBTestResult);
