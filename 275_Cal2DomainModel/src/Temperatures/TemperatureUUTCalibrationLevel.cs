@@ -257,16 +257,16 @@ namespace Cal2.DomainModel.Temperatures
             if (Tolerances == null || Tolerances.Count == 0)
                 return null;
 
-            var subEnum = Tolerances.Where(x => x.Type == TemperatureToleranceType.Temperature);
+            var subEnum = Tolerances.Where(x => x.Type == TemperatureToleranceType.Temperature).ToList();
             var tolerance = subEnum.FirstOrDefault(x => x.Range.Contains(setPoint));
-            if ((object)tolerance == null)
+            if ((object)tolerance == null && subEnum.Count > 0)
             {
-                var lowRange = new TemperatureRange(double.MinValue, Tolerances[0].Range.Lower.Value, Tolerances[0].ToleranceUnit);
+                var lowRange = new TemperatureRange(double.MinValue, subEnum[0].Range.Lower.Value, subEnum[0].ToleranceUnit);
                 if (lowRange.Contains(setPoint))
-                    return Tolerances[0];
-                var upperRange = new TemperatureRange(Tolerances[Tolerances.Count - 1].Range.Upper.Value, double.MaxValue, Tolerances[Tolerances.Count - 1].ToleranceUnit);
+                    return subEnum[0];
+                var upperRange = new TemperatureRange(subEnum[subEnum.Count - 1].Range.Upper.Value, double.MaxValue, subEnum[subEnum.Count - 1].ToleranceUnit);
                 if (upperRange.Contains(setPoint))
-                    return Tolerances[Tolerances.Count - 1];
+                    return subEnum[subEnum.Count - 1];
             }
             return tolerance;
         }
