@@ -1,8 +1,12 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
+using Selbera.Domain.Electricity;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Xunit;
 
@@ -27,6 +31,45 @@ namespace Cal2.Tests.DomainModel
 
             Assert.Equal(8, uut.TemperatureToOutputSignal(50), 9);
             Assert.Equal(50, uut.OutputSignalToTemperature(8), 9);
+        }
+
+        [Fact]
+        public void ASetPointBelowEveryCustomRangeTakesTheFirstTemperatureRow()
+        {
+            // The first row is a voltage row (mV tolerance), the second the only temperature row,
+            // ±0.5 ℃ over 100~200 ℃. At -10 ℃ no row holds the point, so the nearest temperature
+            // row gives the band, never the voltage row.
+            TemperatureTolerance voltageRow = new TemperatureTolerance
+            {
+                Range = new TemperatureRange(0, 100, TemperatureUnit.C),
+                Type = TemperatureToleranceType.Voltage,
+                ToleranceUnit = VoltageUnit.mV,
+                DownToleranceFormula = "0.01",
+            };
+            TemperatureTolerance temperatureRow = new TemperatureTolerance
+            {
+                Range = new TemperatureRange(100, 200, TemperatureUnit.C),
+                Type = TemperatureToleranceType.Temperature,
+                ToleranceUnit = TemperatureUnit.C,
+                DownToleranceFormula = "0.5",
+            };
+            TemperatureTransmitterInfo uut = new TemperatureTransmitterInfo
+            {
+                MeasureRange = new TemperatureRange(-50, 200, TemperatureUnit.C),
+                Accuracy = new TemperatureAccuracy
+                {
+                    Type = TemperatureAccuracyType.Custom,
+                    CustomTolerance = new CustomTemperatureTolerance
+                    {
+                        Tolerances = new ObservableCollection<TemperatureTolerance> { voltageRow, temperatureRow },
+                    },
+                },
+            };
+
+            TemperatureRange band = uut.GetTolerance(new Temperature(-10, TemperatureUnit.C));
+
+            Assert.Equal(0.5, band.Upper.Value, 9);
+            Assert.Equal(TemperatureUnit.C, band.Upper.Unit);
         }
 
         [Fact]
