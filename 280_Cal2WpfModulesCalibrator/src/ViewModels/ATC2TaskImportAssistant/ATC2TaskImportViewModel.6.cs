@@ -55,12 +55,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                     continue;
                 }
                 // A set point is matched to the first contact group holding any point whose
-                // ProcessIndex equals the set point's position; if none matches, all later set
-                // points are left unfilled too, not just this one.
+                // ProcessIndex equals the set point's position; if none matches, only this set
+                // point is skipped and the later ones are still filled.
                 var group = result.DIResult.ResultData.ContactResultPointLists.FirstOrDefault(t => t.ResultPoints.Any(p => p.ProcessIndex == spIndex));
                 if (group == null)
                 {
-                    return;
+                    continue;
                 }
                 if (setPointData.HighSwitchingValue != null)
                 {
