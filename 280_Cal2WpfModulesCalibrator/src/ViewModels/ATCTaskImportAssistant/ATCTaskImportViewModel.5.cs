@@ -370,10 +370,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     result.DIResult.ResultData.ContactResultPointLists.FirstOrDefault(t =>
                         t.ResultPoints.Any(p => p.ProcessIndex == spIndex));
 
-                // A missing contact list ends the whole import for this item, not just this set
-                // point, so every later set point keeps its previous switching values.
+                // A missing contact list skips only this set point; later set points are still
+                // filled.
                 if (processContactResult == null)
-                    return;
+                    continue;
 
                 // High switching values come only from ascending result points and low switching
                 // values only from descending ones; the group index is matched against
