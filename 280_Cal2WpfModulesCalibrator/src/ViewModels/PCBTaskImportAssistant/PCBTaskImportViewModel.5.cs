@@ -415,10 +415,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 // set point's index as ProcessIndex. The first such list wins.
                 var resultPointList = result.DIResult.ResultData.ContactResultPointLists.FirstOrDefault(
                     t => t.ResultPoints.Any(p => p.ProcessIndex == spIndex));
-                // This is a return, not a continue. A set point with no matching list ends the
-                // import for this item, so later set points keep their old values.
+                // A set point with no matching list is skipped, and later set points are still
+                // filled.
                 if (resultPointList == null)
-                    return;
+                    continue;
 
                 if (spData.HighSwitchingValue != null)
                 {
