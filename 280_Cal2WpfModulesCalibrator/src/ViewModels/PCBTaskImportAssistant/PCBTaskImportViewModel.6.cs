@@ -49,9 +49,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 // order.
                 DIResults.DIContactResultPointList groupPoints = result.DIResult.ResultData.ContactResultPointLists.FirstOrDefault(t => t.ResultPoints.Any(p => p.ProcessIndex == spIndex));
 
-                // Returns rather than continues: once one set point has no result group, no later
-                // set point is filled either.
-                if (groupPoints == null) return;
+                // A set point with no result group is skipped; later set points are still filled.
+                if (groupPoints == null) continue;
 
                 // The control type is decided by the last matching point across both loops, so the
                 // low-value loop below can overwrite a Low set here with High.
