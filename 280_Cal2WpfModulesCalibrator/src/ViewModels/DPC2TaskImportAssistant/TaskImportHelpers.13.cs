@@ -46,9 +46,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     result.ResultData.ContactPointLists.FirstOrDefault(a => a.Point == spIndex);
                 if (contactPointList == null)
                 {
-                    // Import stops at the first set point without a contact list. All later set
-                    // points keep their existing values, even if lists exist for them.
-                    return;
+                    // A set point without a contact list is skipped; later set points are still
+                    // filled from their own lists.
+                    continue;
                 }
 
                 var resultPoints = contactPointList.ResultPoints;
@@ -140,9 +140,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     result.ResultData.ContactPointLists.FirstOrDefault(a => a.Point == spIndex);
                 if (contactPointList == null)
                 {
-                    // Import stops at the first set point without a list, and the set points after
-                    // it are left unchanged.
-                    return;
+                    // A set point without a list is skipped, and the set points after it are
+                    // still filled.
+                    continue;
                 }
 
                 var resultPoints = contactPointList.ResultPoints;
