@@ -405,6 +405,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                             prof.TestItems.Remove(existItem); //目前只有开关的示值检定条目
                         }
                         prof.TestItems.Add(itemw);
+                        yourUUT.CalProfileData = SerializerFactory.BinarySerialize(prof).GetBuffer();
                     }
                     else
                     {
@@ -415,6 +416,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                         prof2.TestItems.Add(itemw);
 
                         prof2.TestItems.Add(item);
+                        yourUUT.CalProfileData = SerializerFactory.BinarySerialize(prof2).GetBuffer();
                     }
 
                 }
