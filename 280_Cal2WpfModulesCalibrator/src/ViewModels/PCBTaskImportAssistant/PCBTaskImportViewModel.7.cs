@@ -338,6 +338,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         var sw = profile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                         if (sw != null) profile.TestItems.Remove(sw);
                         profile.TestItems.Add(newProfile);
+                        result.CalProfileData = SerializerFactory.BinarySerialize(profile).GetBuffer();
                     }
                     else
                     {
@@ -346,6 +347,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         TemperatureIndicatorCalibrationItem tempItem = new TemperatureIndicatorCalibrationItem();
                         newProfile2.TestItems.Add(newProfile);
                         newProfile2.TestItems.Add(tempItem);
+                        result.CalProfileData = SerializerFactory.BinarySerialize(newProfile2).GetBuffer();
                     }
                 }
                 return result;
