@@ -196,12 +196,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
                         // Readings are matched to a set point by exact double equality with the
                         // configured set value and by direction; if no reading matches,
-                        // FirstOrDefault returns null and the property reads below will throw.
+                        // FirstOrDefault returns null and the set point is skipped for this cycle.
                         DITResultProcessPoint resultProcessPoint1 = currentProcessPointList.Where(t => t.ProcessDirection == ProcessDirection.Up && t.SetValue == calPointInfo.SetPoint).FirstOrDefault();
                         Initialize_ProgressPointData(resultProcessPoint1);
 
                         DITResultProcessPoint resultProcessPoint2 = currentProcessPointList.Where(t => t.ProcessDirection == ProcessDirection.Down && t.SetValue == calPointInfo.SetPoint).FirstOrDefault();
                         Initialize_ProgressPointData(resultProcessPoint2);
+                        if (resultProcessPoint1 == null || resultProcessPoint2 == null)
+                            continue;
 
                         data1.SequenceNumber = (i + 1);
                         // The second row counts backwards from the end of the full up-and-down
