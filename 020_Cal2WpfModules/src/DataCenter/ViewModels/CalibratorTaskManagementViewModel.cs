@@ -784,9 +784,9 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
     private void SearchCalibrator()
     {
       ScanCalibratorViewModel scanViewModel = new ScanCalibratorViewModel();
-      // ShowDialog returns a nullable bool, and .Value throws if it is null. A false result leaves
-      // the current device and import view unchanged.
-      if (_uiVisualizer.ShowDialog("Cal2UI_PressureDataProgram_TaskManagement_ScanCalibratorView", scanViewModel).Value)
+      // ShowDialog returns a nullable bool; a null or false result leaves the current device and
+      // import view unchanged.
+      if (_uiVisualizer.ShowDialog("Cal2UI_PressureDataProgram_TaskManagement_ScanCalibratorView", scanViewModel) == true)
       {
         CalibratorDevice = scanViewModel.SelectedScanedDevice;
         // The device's comm name picks the import view. APC and HPC get dedicated views built from
