@@ -93,10 +93,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = intervalSetting.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            // CalIntervalValue.Value throws InvalidOperationException when no interval setting was
-            // found above and the value was not already set, so a missing CalibratingPeriodDAO
-            // entry makes the import fail here.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+            // The due date is computed only when an interval was found above or already set.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
                                                                calibrationRecord.CalibrationInfo.CalibrationDate,
                                                                calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
                                                                calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
@@ -211,10 +210,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = intervalSetting.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            // CalIntervalValue.Value throws InvalidOperationException when no interval setting was
-            // found above and the value was not already set, so a missing CalibratingPeriodDAO
-            // entry makes the import fail here.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
+            // The due date is computed only when an interval was found above or already set.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(
                                                                calibrationRecord.CalibrationInfo.CalibrationDate,
                                                                calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
                                                                calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
