@@ -143,7 +143,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.CalIntervalTypes = DomainModel.Common.CalibrationIntervalDateType.GetData();
             // The due date is computed from the calibration date and interval set above, so it
             // must come after them.
-            calibrationRecord.CalibrationInfo.DueDate = DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // Environment defaults are loaded first. The task's own humidity and temperature then
             // overwrite them.
             DataAccess.GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
@@ -297,7 +298,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = DomainModel.Common.CalibrationIntervalDateType.GetData();
             // The due date depends on the calibration date and interval set just above.
-            calibrationRecord.CalibrationInfo.DueDate = DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // Environment defaults are loaded before the task's humidity and temperature overwrite
             // them.
             DataAccess.GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
