@@ -132,7 +132,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = cycle.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             //设置环境信息            
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
             // These task values overwrite the environment that GlobalDAO.GetEnvironmentInfo has
@@ -290,7 +291,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = cycle.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             //设置环境信息            
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
             // The scanned humidity and temperature replace the values loaded from GlobalDAO just
