@@ -139,13 +139,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes =
                 CalibrationIntervalDateType.GetData();
-            // CalIntervalValue.Value throws if no interval value exists. That value comes either
+            // The due date is computed only when an interval value exists. That value comes either
             // from the period lookup above or from what the record already held.
-            calibrationRecord.CalibrationInfo.DueDate =
-                CalibrationIntervalDateType.GetCalRecordDueDatetime(
-                calibrationRecord.CalibrationInfo.CalibrationDate,
-                calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
-                calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate =
+                    CalibrationIntervalDateType.GetCalRecordDueDatetime(
+                    calibrationRecord.CalibrationInfo.CalibrationDate,
+                    calibrationRecord.CalibrationInfo.CalIntervalValue.Value,
+                    calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             //get environment data
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
             // This runs after GetEnvironmentInfo, so the humidity, temperature and operator from
