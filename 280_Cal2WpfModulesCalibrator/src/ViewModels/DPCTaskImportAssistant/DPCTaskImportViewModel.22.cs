@@ -157,10 +157,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 Pro_SwitchCalibrationPointInfo item;
                 item = new Pro_SwitchCalibrationPointInfo();
                 item.SequenceNumber = i + 1;
-                // Every point uses the first set point from the task, so TaskCalPointList must not
-                // be empty whenever CalPointCounts is above zero. Each point differs from the
-                // others only by its sequence number.
-                item.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];//设置点*
+                // Each point takes the entry of TaskCalPointList at index i.
+                item.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[i];//设置点*
                 // Only AlwaysOpen is mapped directly. Any other device state is treated as always
                 // closed.
                 item.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
