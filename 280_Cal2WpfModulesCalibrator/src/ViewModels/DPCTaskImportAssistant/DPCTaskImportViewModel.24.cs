@@ -161,10 +161,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         calibrationRecord.AsLeftData = null;
                         break;
                     case ExcuteState.AsLeft:
-                        //非校准模式且为JJG标准时,只保留AsFound数据
+                        // Only as-left was measured, so the as-found half is dropped in every mode.
                         if (GlobalParam.Instance.IsCalibrationMode == false && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                         {
