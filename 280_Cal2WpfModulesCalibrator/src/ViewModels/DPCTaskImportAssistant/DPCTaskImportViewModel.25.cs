@@ -121,9 +121,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     
                 }
                 // Which sides survive is decided only by CalState, after both sides were built.
-                // AsFound keeps only as-found. AsLeft keeps as-left, except outside calibration
-                // mode under a JJG standard, where as-found is kept and as-left is dropped.
-                // AsFoundAndAsLeft keeps both, unless that same JJG condition drops as-left.
+                // AsFound keeps only as-found. AsLeft keeps as-left, the only measured half.
+                // AsFoundAndAsLeft keeps both, unless outside calibration mode under a JJG
+                // standard, where as-left is dropped.
                 switch (scanedTask.CalState)
                 {
                     case ExcuteState.AsFound:
@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;
@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         break;
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
@@ -443,7 +443,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;
