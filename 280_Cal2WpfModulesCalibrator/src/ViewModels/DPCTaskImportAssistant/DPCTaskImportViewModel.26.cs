@@ -128,12 +128,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         calibrationRecord.AsLeftData = null;
                         break;
                     case ExcuteState.AsLeft:
-                        // Outside calibration mode, under the JJG standard, only the as-found data
-                        // is kept even for an AsLeft task. In every other case an AsLeft task
-                        // keeps only the as-left data.
+                        // An AsLeft task keeps only the as-left data, the only measured half.
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;
@@ -310,7 +308,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;
@@ -465,7 +463,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                             calibrationRecord.AsFoundData = null;
