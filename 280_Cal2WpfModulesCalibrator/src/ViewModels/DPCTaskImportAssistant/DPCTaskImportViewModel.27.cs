@@ -157,9 +157,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 }
 
                 // Only the snapshot matching the task's execution state is kept. AsFound keeps
-                // only as-found data. AsLeft keeps only as-left data, except under the JJG
-                // standard outside calibration mode, where as-left is dropped and as-found is
-                // kept. AsFoundAndAsLeft keeps both unless that same JJG condition holds.
+                // only as-found data. AsLeft keeps only as-left data. AsFoundAndAsLeft keeps
+                // both, except under the JJG standard outside calibration mode, where as-left is
+                // dropped.
                 switch (scanedTask.CalState)
                 {
                     case ExcuteState.AsFound:
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                         {
@@ -336,7 +336,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                         {
@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
-                            calibrationRecord.AsLeftData = null;
+                            calibrationRecord.AsFoundData = null;
                         }
                         else
                         {
