@@ -205,8 +205,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     ((Pro_TemperatureSwitch_TestData)calibrationRecord.AsLeftData).SwitchProcessData = switchProcessData;
                 }
                 // Only the stage the task was run in is kept. An as-found task drops the as-left
-                // data. An as-left task drops the as-found data, except outside calibration mode
-                // under JJG, where the as-left data is dropped instead.
+                // data. An as-left task drops the as-found data, since only as-left was measured.
                 if (scanedTask.CalState == ExcuteState.AsFound)
                 {
                     calibrationRecord.AsLeftData = null;
@@ -215,7 +214,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 {
                     if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                     {
-                        calibrationRecord.AsLeftData = null;
+                        calibrationRecord.AsFoundData = null;
                     }
                     else
                     {
