@@ -169,7 +169,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
             // The due date is computed from the calibration date and interval chosen above, so
             // those steps must run first.
-            calibrationRecord.CalibrationInfo.DueDate =
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue != null)
+                calibrationRecord.CalibrationInfo.DueDate =
                 CalibrationIntervalDateType.GetCalRecordDueDatetime(
                     calibrationRecord.CalibrationInfo.CalibrationDate,
                     (int)calibrationRecord.CalibrationInfo.CalIntervalValue,
