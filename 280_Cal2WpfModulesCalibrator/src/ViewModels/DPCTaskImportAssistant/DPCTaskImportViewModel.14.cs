@@ -142,7 +142,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // The due date is derived from CalibrationDate, so it has to follow the date
             // assignment above. If no period was found, the interval value and type already on the
             // record are used, and the value is truncated to int.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue != null)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // The stored environment is loaded first so that the task's humidity, temperature and
             // operator written below overwrite it.
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
@@ -314,7 +315,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
             // This depends on CalibrationDate having been set above. The interval falls back to
             // whatever the record already holds when no period is found.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue != null)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // This must run before the task's humidity and temperature are written, or it would
             // replace them.
             GlobalDAO.GetEnvironmentInfo(calibrationRecord.CalibrationInfo);
