@@ -208,9 +208,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = CalibratingPeriodDefinitionModel.DateType.ID;
             }
             calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            // .Value throws if CalIntervalValue is still null because no period definition was
-            // found and none was preset.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
+            // The due date is left unset if CalIntervalValue is still null because no period
+            // definition was found and none was preset.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
                 calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // Environment values are loaded first. The task's humidity, temperature and operator
             // then overwrite them.
