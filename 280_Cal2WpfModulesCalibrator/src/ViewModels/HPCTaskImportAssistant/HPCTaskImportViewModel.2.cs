@@ -181,7 +181,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // a standard dial gauge. Anything finer counts as precision.
                                     // Example: 1.6 goes to the standard group and 0.4 to the
                                     // precision group.
-                                    if (myPressInstrument.AccuracyFS >= 1f)
+                                    if (myPressInstrument == null || myPressInstrument.AccuracyFS >= 1f)
                                     {
                                         listdail.Add(st);
                                     }
@@ -525,7 +525,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         ScanedTask task = new ScanedTask();
                         // This waits synchronously on the asynchronous fetch. That is acceptable
                         // only because ShowBriefInfo runs on the background read thread.
-                        task.TaskInstrument = GetTaskInstrument(list[i].InstrumentID).Result as DIInstrumentPressure;
+                        iResponse<DIInstrument> instrumentRes = GetTaskInstrument(list[i].InstrumentID);
+                        if (instrumentRes == null)
+                            continue;
+                        task.TaskInstrument = instrumentRes.Result as DIInstrumentPressure;
                         task.RankNumber = i + 1;
                         mytaskList.Add(task);
                     }
