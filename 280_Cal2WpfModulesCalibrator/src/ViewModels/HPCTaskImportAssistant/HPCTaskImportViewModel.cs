@@ -699,8 +699,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         taskInfo.IsSelected = true;
                                         // Each brief entry triggers a further device call for the
                                         // full instrument, which GetACalUUTType needs to tell
-                                        // precise dial gauges apart.
-                                        taskInfo.DIInstrument = GetTaskInstrument(Result.Result[taskbriefcount].InstrumentID).Result;
+                                        // precise dial gauges apart; an entry whose read fails all
+                                        // three tries is skipped.
+                                        iResponse<Selbera.Comm.Devices.HPCTask.DIInstrument> instrumentRes = GetTaskInstrument(Result.Result[taskbriefcount].InstrumentID);
+                                        if(instrumentRes == null)
+                                            continue;
+                                        taskInfo.DIInstrument = instrumentRes.Result;
                                         taskInfo.Category = Result.Result[taskbriefcount].Category;
                                         taskInfo.DeviceType = GetACalUUTType(Result.Result[taskbriefcount].Category , taskInfo.DIInstrument);
                                  
