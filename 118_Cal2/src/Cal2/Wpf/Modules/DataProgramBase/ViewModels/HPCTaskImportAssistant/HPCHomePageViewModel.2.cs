@@ -158,7 +158,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 // group (100100), and anything below 1 goes to the precise group
                                 // (100110). For example, 1.6 goes to 100100 and 0.4 goes to
                                 // 100110.
-                                if (instrumat.AccuracyFS >= 1)
+                                if (instrumat == null || instrumat.AccuracyFS >= 1)
                                 {
                                     Accuracylt1.Add(task);
                                 }
