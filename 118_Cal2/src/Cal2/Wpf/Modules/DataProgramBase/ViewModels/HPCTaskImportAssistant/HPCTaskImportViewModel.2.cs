@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 // dial group. Values below 1 go to the precise group under a
                                 // separate type ID. For example, 1.6 is ordinary and 0.4 is
                                 // precise.
-                                if (dial.AccuracyFS >= 1)
+                                if (dial == null || dial.AccuracyFS >= 1)
                                 {
                                     big.Add(task);
                                 }
