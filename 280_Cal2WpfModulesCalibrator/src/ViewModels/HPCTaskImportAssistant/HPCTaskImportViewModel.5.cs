@@ -556,10 +556,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
         private void Exit(System.ComponentModel.CancelEventArgs e)
         {
-            // While an import runs, nothing is done here. The device stays open and no close
+            // While an import runs, the close is cancelled. The device stays open and no close
             // request is raised.
             if (IsImportTask)
             {
+                if (e != null)
+                    e.Cancel = true;
             }
             else
             {
