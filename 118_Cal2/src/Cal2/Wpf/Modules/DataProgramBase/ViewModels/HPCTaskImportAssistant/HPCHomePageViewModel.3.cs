@@ -329,7 +329,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
             // the window is closed only when no import is running.
             if (this.IsImportTask)
             {
-                
+                if (e != null)
+                    e.Cancel = true;
             }
             else
             {
