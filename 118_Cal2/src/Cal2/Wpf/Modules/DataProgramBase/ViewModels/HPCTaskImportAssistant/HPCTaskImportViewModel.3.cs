@@ -298,9 +298,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
         /// </summary>
         private void Exit(CancelEventArgs e)
         {
-            // While an import runs, closing does nothing, so the window stays open.
+            // While an import runs, the close is cancelled, so the window stays open.
             if (IsImportTask)
             {
+                if (e != null)
+                    e.Cancel = true;
             }
             else
             {//否则直接退出
