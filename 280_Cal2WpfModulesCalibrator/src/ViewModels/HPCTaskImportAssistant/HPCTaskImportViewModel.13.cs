@@ -60,8 +60,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 }
 
                 // isup controls how the up-stroke and down-stroke readings map to high and low
-                // switching values under JJG. In mode true it is left false when both found and
-                // left are selected, so that path always uses the High mapping.
+                // switching values under JJG. In mode true it takes the as-found direction whenever
+                // an as-found result is selected, and the as-left direction otherwise.
                 bool isup = false;
                 // Mode false: each selected result is imported on its own, so one task can produce
                 // several records.
@@ -371,14 +371,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 calibrationRecord.AsFoundData.UUTInfo = calibrationRecord.UUTInfo;
                                 calibrationRecord.AsFoundData.Calculate();
                                 calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsFoundData.TestResult;
-                                // When as-left data was filled, its result is calculated
-                                // afterwards and overwrites CalibrationResult. The recorded result
-                                // is therefore the as-left outcome whenever as-left data exists.
+                                // When as-left data was filled, it is calculated afterwards. For a
+                                // Left result its outcome overwrites CalibrationResult; a Found
+                                // result keeps the as-found outcome, as its as-left data has no
+                                // readings.
                                 if (GlobalParam.Instance.IsCalibrationMode || calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.ISO17025)
                                 {
                                     calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                                     calibrationRecord.AsLeftData.Calculate();
-                                    calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
+                                    if (CurrentResultInfo.ResultType != Selbera.Comm.Devices.HPCTask.TaskResultTypes.Found)
+                                        calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
                                 }
 
                                 // Saving comes before the record number is read, so the number
@@ -686,7 +688,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         calibrationRecord.AsLeftData.Calculate();
-                        calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
+                        // Without a selected as-left result the as-left data has no readings, so
+                        // the as-found outcome is kept.
+                        if (isLeftChoosed)
+                            calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
                         SaveToDataCenterAndDUT(calibrationRecord, switchInstance);
                         recordNos = recordNos + string.Format("[{0}]  ", calibrationRecord.CalibrationInfo.RecordNo);
                         ImportTaskCount++;
