@@ -351,8 +351,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 record.AsFoundData.UUTInfo = record.UUTInfo;
                                 record.AsFoundData.Calculate();
                                 // The overall result is taken from as-found first and then
-                                // replaced by as-left wherever as-left is calculated, so as-left
-                                // wins when both exist.
+                                // replaced by as-left wherever as-left holds the readings; a
+                                // point-detection result keeps the as-found outcome.
                                 record.CalibrationInfo.CalibrationResult = record.AsFoundData.TestResult;
                                 // This is the same condition that decides whether as-left entries
                                 // were built above. Without it, an empty as-left set would be
@@ -361,7 +361,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 {
                                     record.AsLeftData.UUTInfo = record.UUTInfo;
                                     record.AsLeftData.Calculate();
-                                    record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
+                                    if (ptResultInfo.ResultType != TaskResultTypes.PointDetection)
+                                        record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
                                 }
 
 
@@ -637,13 +638,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
                         }
                         // Both sides are always calculated in this mode, and the as-left result
-                        // becomes the final calibration result.
+                        // becomes the final calibration result when an as-left result exists.
                         recordReslut.AsFoundData.UUTInfo = recordReslut.UUTInfo;
                         recordReslut.AsFoundData.Calculate();
                         recordReslut.CalibrationInfo.CalibrationResult = recordReslut.AsFoundData.TestResult;
                         recordReslut.AsLeftData.UUTInfo = recordReslut.UUTInfo;
                         recordReslut.AsLeftData.Calculate();
-                        recordReslut.CalibrationInfo.CalibrationResult = recordReslut.AsLeftData.TestResult;
+                        if (isLeftHaveResult)
+                            recordReslut.CalibrationInfo.CalibrationResult = recordReslut.AsLeftData.TestResult;
 
                         CalibrationDataBAO.SaveForDataCenter(recordReslut);
                         recordNos = recordNos + string.Format("[{0}]  ", recordReslut.CalibrationInfo.RecordNo);
