@@ -362,12 +362,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 record.AsFoundData.Calculate ();
                                 record.CalibrationInfo.CalibrationResult = record.AsFoundData.TestResult;
                                 // When as-left data was filled, its result overwrites the as-found
-                                // result as the record's calibration result.
+                                // result as the record's calibration result, except for an
+                                // ascending result, whose as-left data has no readings.
                                 if (GlobalParam.Instance.IsCalibrationMode == true || record.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                                 {
                                     record.AsLeftData.UUTInfo = record.UUTInfo;
                                     record.AsLeftData.Calculate ();
-                                    record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
+                                    if (tResultInfo.ResultType != TaskResultTypes.Ascending)
+                                        record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
                                 }
                                 CalibrationDataDAO.SaveForDataCenter (record);
                                 // Each record number is appended as "[RecordNo]" followed by two
@@ -655,14 +657,16 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 
                                 }
                             }
-                            // Both data sets are always calculated here. The as-left result is
-                            // written last, so it becomes the record's calibration result.
+                            // Both data sets are always calculated here. When a left result is
+                            // selected, the as-left result is written last, so it becomes the
+                            // record's calibration result.
                             record.AsFoundData.UUTInfo = record.UUTInfo;
                             record.AsFoundData.Calculate ();
                             record.CalibrationInfo.CalibrationResult = record.AsFoundData.TestResult;
                             record.AsLeftData.UUTInfo = record.UUTInfo;
                             record.AsLeftData.Calculate ();
-                            record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
+                            if (isIsoTaskEmpty)
+                                record.CalibrationInfo.CalibrationResult = record.AsLeftData.TestResult;
                             CalibrationDataDAO.SaveForDataCenter (record);
                             recordNos = recordNos + string.Format ("[{0}]  ", record.CalibrationInfo.RecordNo);
                             ImportTaskCount++;
