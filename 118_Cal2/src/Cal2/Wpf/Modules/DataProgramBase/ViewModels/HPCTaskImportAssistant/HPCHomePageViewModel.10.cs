@@ -361,8 +361,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 matchedData.AsFoundData.UUTInfo = matchedData.UUTInfo;
                                 matchedData.AsFoundData.Calculate();
                                 // The as-left result replaces this one when as-left data is also
-                                // calculated below, so the saved result is the as-left result in
-                                // that case.
+                                // calculated below and holds the readings (any result type but
+                                // negative), so the saved result is the as-left result in that case.
                                 matchedData.CalibrationInfo.CalibrationResult = matchedData.AsFoundData.TestResult;
                                 // This is the same condition that decided whether as-left rows
                                 // were built in the cycle loop.
@@ -370,7 +370,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 {
                                     matchedData.AsLeftData.UUTInfo = matchedData.UUTInfo;
                                     matchedData.AsLeftData.Calculate();
-                                    matchedData.CalibrationInfo.CalibrationResult = matchedData.AsLeftData.TestResult;
+                                    if (taskResultInfoBoth.ResultType != TaskResultTypes.negative)
+                                        matchedData.CalibrationInfo.CalibrationResult = matchedData.AsLeftData.TestResult;
                                 }
                                 // The record is saved before the next item is processed, so a
                                 // later failure does not undo it.
@@ -672,11 +673,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                         amatchData.AsFoundData.Calculate();
                         amatchData.CalibrationInfo.CalibrationResult = amatchData.AsFoundData.TestResult;
 
-                        // Both sides are calculated in this mode. The as-left result is the one
-                        // left on the record.
+                        // Both sides are calculated in this mode. When as-left data was read,
+                        // the as-left result is the one left on the record.
                         amatchData.AsLeftData.UUTInfo = amatchData.UUTInfo;
                         amatchData.AsLeftData.Calculate();
-                        amatchData.CalibrationInfo.CalibrationResult = amatchData.AsLeftData.TestResult;
+                        if (hasLeftData)
+                            amatchData.CalibrationInfo.CalibrationResult = amatchData.AsLeftData.TestResult;
 
                         CalibrationDataDAO.SaveForDataCenter(amatchData);
 
