@@ -4,10 +4,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant;
@@ -78,6 +80,48 @@ namespace Cal2.Tests.Modules
                     CalibratingPeriodDAO.Save(periods);
                 }
             }
+        }
+
+        [Fact]
+        public void AStoredGaugeIsFoundBySerialNumberWhenItsIdIsNew()
+        {
+            using (new FactoryDatabaseCopy(nameof(HPCTaskImportViewModelTests)))
+            {
+                using (Cal2Context context = Cal2Context.CreateInstance())
+                {
+                    context.UUTs.Add(new UUT { UUTID = "U-1", Name = "Gauge", UUTClassID = 100, UUTTypeID = 100200, FactoryNo = "SN-1" });
+                    Assert.Equal(1, context.SaveChanges());
+                }
+                var assistant = (HPCTaskImportViewModel)FormatterServices.GetUninitializedObject(typeof(HPCTaskImportViewModel));
+                var gauge = new DIInstrumentPressureDigitialGauge { Id = Guid.NewGuid(), Category = InstrumentCategory.DigitalPressureGauge, DeviceName = "Gauge", SN = "SN-1" };
+                var import = typeof(HPCTaskImportViewModel).GetMethod("DIInstrumentToUUT", BindingFlags.Instance | BindingFlags.NonPublic);
+                object[] arguments = { gauge, null };
+                GlobalParam.Instance.IsUpdateTaskNotMap = true;
+                try
+                {
+                    import.Invoke(assistant, arguments);
+                }
+                finally
+                {
+                    GlobalParam.Instance.IsUpdateTaskNotMap = false;
+                }
+
+                // The stored gauge is updated, not a second one created.
+                Assert.False((bool)arguments[1]);
+            }
+        }
+
+        [Fact]
+        public void AResultReadThatAlwaysThrowsGivesUpAfterThreeTries()
+        {
+            // No device: every read throws.
+            var assistant = (HPCTaskImportViewModel)FormatterServices.GetUninitializedObject(typeof(HPCTaskImportViewModel));
+            var read = typeof(HPCTaskImportViewModel).GetMethod("GetTaskAResult", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            var reading = System.Threading.Tasks.Task.Run(() => read.Invoke(assistant, new object[] { Guid.NewGuid() }));
+
+            Assert.True(reading.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Null(reading.Result);
         }
     }
 }
