@@ -6,6 +6,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.FRS4;
+using Selbera.Comm.Devices.LorranoLabPG6000;
 using Selbera.Domain.Mechanics;
 using Xunit;
 
@@ -130,6 +131,29 @@ namespace Cal2.Tests.Comm
                 finally
                 {
                     Thread.CurrentThread.CurrentCulture = culture;
+                    controller.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void PG6000ReportsARefusedSetPointAsAFailure()
+        {
+            // The stand-in answers the set point without the "OK!" success marker.
+            using (StandInInstrument instrument = StandInInstrument.Lines(command => command.StartsWith("AT+SetPoint") ? "ERR" : null))
+            {
+                PG6000 controller = new PG6000(IPAddress.Loopback, instrument.Port);
+                controller.Policy = new iPolicy(2000, 50, 1);
+                controller.RetryCount = 0;
+                try
+                {
+                    iResponse response = controller.SetTargetPressure(new Pressure(100, PressureUnit.kPa));
+
+                    Assert.False(response.IsCorrect);
+                    Assert.Equal(iErrorCode.Fault3002, response.ErrorCode);
+                }
+                finally
+                {
                     controller.Close();
                 }
             }
