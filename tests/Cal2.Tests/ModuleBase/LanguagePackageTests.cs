@@ -12,7 +12,7 @@ using Xunit;
 namespace Cal2.Tests.ModuleBase
 {
     /// <summary>
-    /// The built-in language packages (issue 30) as CalApp's start takes them: LanguageHelper lists
+    /// The built-in language packages as CalApp's start takes them: LanguageHelper lists
     /// the packages (GetAllLanguagePackages, which its static constructor runs) and SetCulture loads
     /// the chosen one's URL. Under Mono the load itself cannot run: LoadLanguageFile builds a WPF
     /// ResourceDictionary from the package's pack URI. So each package is taken where that URI

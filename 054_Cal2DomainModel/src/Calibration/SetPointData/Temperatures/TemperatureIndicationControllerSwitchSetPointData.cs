@@ -52,7 +52,6 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     ToleranceOfSetPointError.SetToleranceValue(calPoint.LowerToleranceRange, TestData.UUTDecimalDigits);
                 }
 
-                // issue 8591 解法(2)
                 if (!calPoint.UpperToleranceRange.IsEmpty() && !calPoint.LowerToleranceRange.IsEmpty())
                 {
                     IsHighSetPointErrorPassed = calPoint.UpperToleranceRange.Contains_Span(new Temperature(HighSwitchingSetPointError, TemperatureUnit.Parse(this.CalibrationPoint.Unit)));
