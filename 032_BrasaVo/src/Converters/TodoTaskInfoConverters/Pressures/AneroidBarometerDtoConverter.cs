@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute maps task type 1001200 to the aneroid barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_ANEROID_BAROMETER, (TaskType)1001200)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_ANEROID_BAROMETER, TaskType.Pressure_AneroidBarometer)]
     public class AneroidBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute routes task type 1001400 to the atmospheric pressure sensor type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR, (TaskType)1001400)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR, TaskType.Pressure_AtmosphericPressureSensor)]
     public class AtmosphericPressureSensorDtoConvert : ACalTaskInfoConverter
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute maps task type 1001210 to the digital barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_BAROMETER, (TaskType)1001210)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_BAROMETER, TaskType.Pressure_DigitalBarometer)]
     public class DigitalBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

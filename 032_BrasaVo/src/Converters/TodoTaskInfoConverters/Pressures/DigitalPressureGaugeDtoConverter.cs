@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute routes task type 100200 to the digital pressure gauge instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, (TaskType)100200)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, TaskType.Pressure_DigitalPressureGauge)]
     public class DigitalPressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

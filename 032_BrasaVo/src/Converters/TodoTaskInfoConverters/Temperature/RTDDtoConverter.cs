@@ -13,7 +13,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute pairs this converter with the RTD instrument type and task type 200200. Tasks
     /// of that type are routed here, so changing either value changes which tasks reach this class.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_RTD, (TaskType)200200)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_RTD, TaskType.Temperature_RTD)]
     public class RTDDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute maps task type 200500 to the SPRT instrument type. The dispatcher relies on
     /// this pairing to pick this converter.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_SPRT, (TaskType)200500)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_SPRT, TaskType.Temperarure_SPRT)]
     public class SPRTDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

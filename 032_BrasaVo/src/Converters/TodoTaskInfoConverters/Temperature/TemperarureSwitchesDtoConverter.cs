@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute routes task type 220020 to the temperature switch instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_SWITCHES, (TaskType)220020)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_SWITCHES, TaskType.Temperarure_Switches)]
     public class TemperarureSwitchesDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

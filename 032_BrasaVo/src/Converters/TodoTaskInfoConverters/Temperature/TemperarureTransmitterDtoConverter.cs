@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute maps task type 220010 to the temperature transmitter instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSMITTER, (TaskType)220010)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSMITTER, TaskType.Temperarure_Transmitter)]
     public class TemperarureTransmitterDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

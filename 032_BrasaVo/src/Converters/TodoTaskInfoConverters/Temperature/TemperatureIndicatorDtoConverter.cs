@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute routes task type 220000 to the temperature indication instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_INDICATOR, (TaskType)220000)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_INDICATOR, TaskType.Temperarure_Indicator)]
     public class TemperatureIndicatorDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute maps task type 200400 to the thermistor instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_THERMISTOR, (TaskType)200400)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_THERMISTOR, TaskType.Temperarure_Thermistor)]
     public class ThermistorDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute routes task type 210060 to the transformer winding thermometer instrument
     /// type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, (TaskType)210060)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, TaskType.Temperarure_TransformerWindingThermometer)]
     public class TransformerWindingThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
