@@ -54,7 +54,7 @@ namespace Cal2.Device.P02820
         #region IPressureController
 
         MPC _DeviceCommInstance = null;
-        PressureChannelType _PressureChannelType = (PressureChannelType)255;
+        PressureChannelType _PressureChannelType = PressureChannelType.Default;
         bool _EnableSetTargetPressureIgnoreExternalLimit;
         PressureRange[] _ControllerRanges;
         DeviceModel _DeviceModel = default(DeviceModel);

@@ -91,7 +91,7 @@ namespace Cal2.UserPlugin
                     try
                     {
                         ////开始默认填写系统属性
-                        uut.UUTClassID = (int)UUTClassificationConstant.UNKNOWN;
+                        uut.UUTClassID = UUTClassificationConstant.UNKNOWN;
                         //设备类型
                         XmlNode uutTypeIDNode = node.SelectSingleNode("UUTTypeID");
                         if (uutTypeIDNode == null)
@@ -118,19 +118,19 @@ namespace Cal2.UserPlugin
 
                             //0=压力表 1=电接点压力表 2=精密压力表 3=数字压力表 4=压力变送器 5=压力开关 压力控制器(默认RegulateType.Unknow 0) 压力校验仪(未填充示值部分)
 
-                            if (type == "0") { uut.UUTTypeID = (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE; }
-                            else if (type == "1") { uut.UUTTypeID = (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE; }
+                            if (type == "0") { uut.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE; }
+                            else if (type == "1") { uut.UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE; }
                             else if (type == "2")
                             {
-                                uut.UUTTypeID = (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
+                                uut.UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
                                 //0=精密压力表 1=普通真空压力表 2=负压表 3=真空度测量仪
                                 if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.StandardVacuumGauge;
                                 else uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_GENERAL;
                             }
-                            else if (type == "3") { uut.UUTTypeID = (int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE; }
+                            else if (type == "3") { uut.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE; }
                             else if (type == "4")
                             {
-                                uut.UUTTypeID = (int)UUTTypeConstant.P_TRANSMITTER;
+                                uut.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                                 //0=压力变送器 1=智能压力变送器 2=网络压力变送器 3= 差压变送器 4=RTK压力变送器
                                 if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL;
                                 else if (subtype == "1") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_HART;
@@ -140,7 +140,7 @@ namespace Cal2.UserPlugin
                             }
                             else if (type == "5")
                             {
-                                uut.UUTTypeID = (int)UUTTypeConstant.P_SWITCHES;
+                                uut.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                                 //0=机械压力开关 1=微动压力开关 2=电子压力开关 3=远传力开关 4=低压控制器
                                 if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_SWITCH_MECH;
                                 else if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.LowVoltageMicroPressureSwitch;
@@ -156,7 +156,7 @@ namespace Cal2.UserPlugin
                             }
                             else if (type == "7") //CalibrationResetAccount
                             {
-                                uut.UUTTypeID = (int)UUTTypeConstant.P_CONTROLLER;
+                                uut.UUTTypeID = UUTTypeConstant.P_CONTROLLER;
                             }
                             else if (type == "8") //TankGauge
                             {
@@ -519,12 +519,12 @@ namespace Cal2.UserPlugin
                             if (workMediumNode.InnerText == "0")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
-                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
+                                if (uut.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_AIR");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_GAS");
                                 }
@@ -532,12 +532,12 @@ namespace Cal2.UserPlugin
                             else if (workMediumNode.InnerText == "1")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
-                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
+                                if (uut.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_OIL");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_WATER");
                                 }
@@ -545,12 +545,12 @@ namespace Cal2.UserPlugin
                             else if (workMediumNode.InnerText == "2")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
-                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
+                                if (uut.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_TRANSFORMEROIL");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_LIQUID");
                                 }
@@ -763,7 +763,7 @@ namespace Cal2.UserPlugin
                         }
 
                         //传函
-                        if (uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES)
+                        if (uut.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         {
                             XmlNode transferFuncationNode = node.SelectSingleNode("TransferFuncation");
                             //1=Linear 2=Square
@@ -975,7 +975,7 @@ namespace Cal2.UserPlugin
                         }
 
                         //EUT24181-压力控制器的前置选项增加第二路压力参数  (RegulatedUUT)
-                        if (uut.UUTTypeID.HasValue && uut.UUTTypeID == (int)UUTTypeConstant.P_CONTROLLER)
+                        if (uut.UUTTypeID.HasValue && uut.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                         {
                             XmlNode inputSignal2Node = node.SelectSingleNode("InputSignal2");
                             bool isUseDefault2 = false;

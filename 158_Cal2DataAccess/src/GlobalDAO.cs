@@ -692,9 +692,9 @@ namespace Cal2.DataAccess
                 IApp app = Application.Current as IApp;
                 // Thermal-instrument tasks created by the current user that are not finished.
                 if (IsShowTemperatureCal)//温度校准中心任务数
-                    TempCalTaskCount = context.CalTaskDataViews.Count(t => t.UUTClassID == (int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && t.CreateUser == app.LoginUser && t.TaskStatus != TemperatureCalTaskStatus.Finished.ID);
+                    TempCalTaskCount = context.CalTaskDataViews.Count(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && t.CreateUser == app.LoginUser && t.TaskStatus != TemperatureCalTaskStatus.Finished.ID);
                 if (IsShowTempFieldTestCenter)//現場校準中心任務數
-                    TempFieldTestTaskCount = context.CalTaskDataViews.Count(t => t.UUTClassID == (int)UUTClassificationConstant.TEMP_FEILD_TEST && t.CreateUser == app.LoginUser && t.TaskStatus != TemperatureCalTaskStatus.Finished.ID);
+                    TempFieldTestTaskCount = context.CalTaskDataViews.Count(t => t.UUTClassID == UUTClassificationConstant.TEMP_FEILD_TEST && t.CreateUser == app.LoginUser && t.TaskStatus != TemperatureCalTaskStatus.Finished.ID);
 
                 if (IsShowMyUUTTestQueue)
                     MyUUTTestQueueCount = context.MyUUTTestQueueViews.Count(t => t.LoginUserID == app.NewUserID);

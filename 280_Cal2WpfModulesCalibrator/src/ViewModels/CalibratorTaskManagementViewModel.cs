@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels
             Calibrators = CalibratorConfigSaveHelper.LoadCalibratorList();
             MyselectView = new TaskImportBaseViewModel();
 
-            var tempClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            var tempClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             // Both temperature download panels start visible only if the temperature
             // classification exists and has at least one UUT type. SetCurrentCalibrator hides them
             // again.
@@ -109,21 +109,21 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels
         {
             get
             {
-                return UUTTypeHelper.IsContainClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+                return UUTTypeHelper.IsContainClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             }
         }
         public bool IsShowTemperature
         {
             get
             {
-                return UUTTypeHelper.IsContainClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+                return UUTTypeHelper.IsContainClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             }
         }
         public bool IsShowProcess
         {
             get
             {
-                return UUTTypeHelper.IsContainClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS) || UUTTypeHelper.IsContainClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS) || UUTTypeHelper.IsContainProcessClassification();
+                return UUTTypeHelper.IsContainClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS) || UUTTypeHelper.IsContainClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS) || UUTTypeHelper.IsContainProcessClassification();
             }
         }
 

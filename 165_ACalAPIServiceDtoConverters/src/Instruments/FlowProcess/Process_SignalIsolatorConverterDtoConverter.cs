@@ -18,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Binds this converter to UUT type 330020 and instrument type 432. The same 330020 is written
     /// back when converting a DTO into the domain model.
     /// </summary>
-    [InstrumentObjectConvert(330020, (InstrumentType)432)]
+    [InstrumentObjectConvert(330020, InstrumentType.Process_SignalIsolatorConverter)]
     public class Process_SignalIsolatorConverterDtoConverter : LoopProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

@@ -17,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210020 and instrument type 210. The reverse conversion sets
     /// the same 210020.
     /// </summary>
-    [InstrumentObjectConvert(210020, (InstrumentType)210)]
+    [InstrumentObjectConvert(210020, InstrumentType.Temperarure_BimetalThermometer)]
     public class BimetalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

@@ -18,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 200100 and instrument type 202. The reverse conversion sets
     /// the same 200100.
     /// </summary>
-    [InstrumentObjectConvert(200100, (InstrumentType)202)]
+    [InstrumentObjectConvert(200100, InstrumentType.Temperature_CheapMetalTC)]
     public class CheapMetalTCDtoConverter : TCDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

@@ -16,7 +16,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210050 and instrument type 213. The reverse conversion sets
     /// the same 210050.
     /// </summary>
-    [InstrumentObjectConvert(210050, (InstrumentType)213)]
+    [InstrumentObjectConvert(210050, InstrumentType.Temperarure_GlassBodyThermometer)]
     public class ClinicalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

@@ -17,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210040 and instrument type 212. The reverse conversion sets
     /// the same 210040.
     /// </summary>
-    [InstrumentObjectConvert(210040, (InstrumentType)212)]
+    [InstrumentObjectConvert(210040, InstrumentType.Temperarure_DigitalThermometer)]
     public class DigitalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

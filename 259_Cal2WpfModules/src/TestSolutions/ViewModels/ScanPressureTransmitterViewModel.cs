@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     uut.SampleNo = SelectedScanedDevice.UUTInfo.SampleNo;
                     uut.ManufacturerName = SelectedScanedDevice.UUTInfo.Manufacturer;
 
-                    Cal2.DomainModel.UUT lastUpdateUUT = UUTDAO.GetLastUpdateUUT((int)UUTTypeConstant.P_TRANSMITTER);
+                    Cal2.DomainModel.UUT lastUpdateUUT = UUTDAO.GetLastUpdateUUT(UUTTypeConstant.P_TRANSMITTER);
                     if ((SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).Range != null)
                     {
                         // A NaN bound means the scan gave no range limit. The last UUT's bound is
@@ -838,14 +838,14 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         uut.ToleranceSpan = lastUpdateUUT?.ToleranceSpan ?? default(double?);
                     }
 
-                    uut.CompareUUTTypeID = (int)UUTTypeConstant.P_TRANSMITTER;
+                    uut.CompareUUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                     uut.TransferFunctionObject = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).TransferFunction;
                     uut.Resolution = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).Resolution;
                     uut.PressureTransimitterOutputSignalTypeObject = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).OutputSignal.Type;
                 }
 
                 uut.IsScanEdit = true;
-                uut.CurrentUUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_TRANSMITTER);
+                uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
                 // The subtype is set only for HART, PROFIBUS and FF. For A11 and TDAP, the UUT
                 // keeps whatever subtype it already has.
                 if (this.SelectedInstrumentType == PressureTransmitterCommType.HART)
@@ -2089,7 +2089,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 Cal2.DomainModel.UUT uut = Cal2.DataAccess.DataClass.UUTDAO.GetUUTByFactoryNo(dut.SerialNumber);
                 // A stored UUT is used only when its category is pressure transmitter. Otherwise a
                 // new info is built from the live data.
-                if (uut != null && uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER)
+                if (uut != null && uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     scanedDevice.UUTInfo = UUTBaseInfo.CreateInstance(uut);
                     scanedDevice.UUTInfo.IsTDAPDevice = true;
@@ -2101,7 +2101,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     //创建UUT类
                     PressureTransmitterInfo info = PressureTransmitterInfo.CreateInstance(_UUTProfile);
-                    info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_TRANSMITTER);
+                    info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
                     info.FactoryNo = dut.SerialNumber;
                     info.DeviceAddress = dut.DeviceAddress;
                     info.TdapDCInfo = deviceLiveData.DCInfo;

@@ -20,7 +20,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
         {
             var uutInfo = new DewPointHygrometerInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS),
+                UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS),
                 UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Humidity_DewPointmeter)
             };
             return uutInfo;

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute maps task type 1001200 to the aneroid barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_ANEROID_BAROMETER, TaskType.Pressure_AneroidBarometer)]
+    [TodoTaskConvert(UUTTypeConstant.P_ANEROID_BAROMETER, TaskType.Pressure_AneroidBarometer)]
     public class AneroidBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new AneroidBarometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_ANEROID_BAROMETER);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ANEROID_BAROMETER);
             return info;
         }
 

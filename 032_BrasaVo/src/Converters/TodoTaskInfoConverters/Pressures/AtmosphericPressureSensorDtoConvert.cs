@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute routes task type 1001400 to the atmospheric pressure sensor type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR, TaskType.Pressure_AtmosphericPressureSensor)]
+    [TodoTaskConvert(UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR, TaskType.Pressure_AtmosphericPressureSensor)]
     public class AtmosphericPressureSensorDtoConvert : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new AtmosphericPressureSensorInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
             return info;
         }
 

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute maps task type 1001210 to the digital barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_BAROMETER, TaskType.Pressure_DigitalBarometer)]
+    [TodoTaskConvert(UUTTypeConstant.P_DIGITAL_BAROMETER, TaskType.Pressure_DigitalBarometer)]
     public class DigitalBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new DigitalBarometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_DIGITAL_BAROMETER);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// <summary>
     /// The attribute routes task type 100200 to the digital pressure gauge instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, TaskType.Pressure_DigitalPressureGauge)]
+    [TodoTaskConvert(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, TaskType.Pressure_DigitalPressureGauge)]
     public class DigitalPressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new DigitalPressureGaugeInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -23,7 +23,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         {
             var uutInfo = new ElectricContactPressureGaugeInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                 UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_ElectricContactDialPressureGauge)
             };
             return uutInfo;

@@ -19,7 +19,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         {
             var uutInfo = new PressureControllerInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                 UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PressureController)
             };
             return uutInfo;

@@ -18,7 +18,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         {
             var uutInfo = new PressureSwitchInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                 UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PressureSwitch),
             };
             return uutInfo;

@@ -18,7 +18,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         {
             var uutInfo = new SphygmomanometerInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                 UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_Sphygmomanometer)
             };
             return uutInfo;

@@ -13,7 +13,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute pairs this converter with the RTD instrument type and task type 200200. Tasks
     /// of that type are routed here, so changing either value changes which tasks reach this class.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_RTD, TaskType.Temperature_RTD)]
+    [TodoTaskConvert(UUTTypeConstant.T_RTD, TaskType.Temperature_RTD)]
     public class RTDDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -23,8 +23,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new RTDInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_RTD);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_RTD);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

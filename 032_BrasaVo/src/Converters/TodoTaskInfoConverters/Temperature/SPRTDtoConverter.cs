@@ -16,7 +16,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute maps task type 200500 to the SPRT instrument type. The dispatcher relies on
     /// this pairing to pick this converter.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_SPRT, TaskType.Temperarure_SPRT)]
+    [TodoTaskConvert(UUTTypeConstant.T_SPRT, TaskType.Temperarure_SPRT)]
     public class SPRTDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -26,8 +26,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new SPRTInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_SPRT);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SPRT);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute routes task type 220020 to the temperature switch instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_SWITCHES, TaskType.Temperarure_Switches)]
+    [TodoTaskConvert(UUTTypeConstant.T_SWITCHES, TaskType.Temperarure_Switches)]
     public class TemperarureSwitchesDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TemperatureSwitchInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_SWITCHES);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SWITCHES);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

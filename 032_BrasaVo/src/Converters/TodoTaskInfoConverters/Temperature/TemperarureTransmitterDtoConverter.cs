@@ -12,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// The attribute maps task type 220010 to the temperature transmitter instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSMITTER, TaskType.Temperarure_Transmitter)]
+    [TodoTaskConvert(UUTTypeConstant.T_TRANSMITTER, TaskType.Temperarure_Transmitter)]
     public class TemperarureTransmitterDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -22,8 +22,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TemperatureTransmitterInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_TRANSMITTER);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSMITTER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

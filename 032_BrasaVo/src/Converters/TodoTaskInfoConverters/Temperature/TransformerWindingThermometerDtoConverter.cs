@@ -13,7 +13,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// The attribute routes task type 210060 to the transformer winding thermometer instrument
     /// type.
     /// </summary>
-    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, TaskType.Temperarure_TransformerWindingThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, TaskType.Temperarure_TransformerWindingThermometer)]
     public class TransformerWindingThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -23,8 +23,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TransformerWindingThermometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

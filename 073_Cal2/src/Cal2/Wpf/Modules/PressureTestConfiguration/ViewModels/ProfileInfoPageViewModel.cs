@@ -95,17 +95,17 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // that type.
             switch (TestConfig.UUTType.UUTTypeID)
             {
-                case (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                     return new DialPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                     return new PrecisionPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                     return new ElectricContactPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     return new DigitalPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTTypeConstant.P_SWITCHES:
+                case UUTTypeConstant.P_SWITCHES:
                     return new PressureSwitchProfileViewModel(TestConfig);
-                case (int)UUTTypeConstant.P_TRANSMITTER:
+                case UUTTypeConstant.P_TRANSMITTER:
                     return new PressureTransmitterProfileViewModel(TestConfig);
             }
             return null;
