@@ -41,7 +41,7 @@ namespace ACalAPIService.Json
             return JsonSerializerHelper.Deserialize<T>(jsonStr);
         }
 
-        //ACAL-2321 数据上报时时间出错问题
+        //数据上报时时间出错问题
         /// <summary>
         /// 解码base64的字节数组转对象
         /// </summary>

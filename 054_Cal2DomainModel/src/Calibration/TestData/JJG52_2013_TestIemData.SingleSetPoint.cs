@@ -330,8 +330,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                         return true;
                     }
 
-                    //[BUG#170] [初校20130528]　有輕敵項目，不做示值誤差項目
-                    //[BUG#171] [初校20130528]　做了示值誤差項目，但是軟體里不致能項次
+                    //[初校20130528]　有輕敵項目，不做示值誤差項目
+                    //[初校20130528]　做了示值誤差項目，但是軟體里不致能項次
                     if (this.TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration)
                     {
                         // When the reading error item is not calibrated, nothing is computed and
@@ -387,7 +387,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                     temp.AltitudeCorrectionString = DecimalDigitsRound.Round(temp.AltitudeCorrection, this.ErrorDecimalDigits);
 
-                    //[BUG#180] [初校20130528]　當作非輕敵時「無輕敵值」的計算方法有問題
+                    //[初校20130528]　當作非輕敵時「無輕敵值」的計算方法有問題
                     if (this.TestItemOfTappedChanges == CalibrationRecordTestItemStatus.NotCalibration)
                     {
                         //升壓修正值計算

@@ -36,7 +36,7 @@ namespace ACalAPIService.DataContracts.TestReports
         [DataMember]
         public DateTime EndDate { get; set; }
 
-        //NES2021R1-286: 对生成的ExcelData数据文件字节流进行zip压缩（初衷是为减少传输流量，优化网络带宽）； 
+        //对生成的ExcelData数据文件字节流进行zip压缩（初衷是为减少传输流量，优化网络带宽）； 
         //false: 不进行压缩；true: 对字节流先进行zip压缩再对压缩后的字节流做Base64编码 （即：先压缩再编码）
         [DataMember]
         public bool ExcelDataCompressionToZIP { get; set; } = false;

@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     var atcDeviceIDStr = APC2DataBase.GetACalGUID(dIInstrument.ID);
                     var simpleUUTTypem = this.GetACalUUTType(dIInstrument.Category);
                     var uutTypeID = simpleUUTTypem.UUTTypeID;
-                    //Bug#2233 按任务导入被检设备通过GUID（PK）来判断被检设备是否已经存在。而不是判断业务ID。
+                    //按任务导入被检设备通过GUID（PK）来判断被检设备是否已经存在。而不是判断业务ID。
                     uut = context.UUTs.Include(t => t.Customer).Include(t => t.UUTCategory).
                         Where(t => t.IsDelete != true && (t.UUTID.Equals(atcDeviceGUID) || t.UUTID.Equals(atcDeviceIDStr))).FirstOrDefault();
                     // Fallback matching by business number runs only when the IsUpdateTaskNotMap

@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 this.Name = APC2deviceInstance.GetName();
                 this.SN = APC2deviceInstance.GetSN();
                 this.Version = APC2deviceInstance.GetVersion().Result;
-                // Cal2 - defect 3668. While trying to import tasks after closing the GUI app,
+                // While trying to import tasks after closing the GUI app,
                 // GUI app fails to import the tasks because device is busy. Add try count to
                 // number of tries while opening the device.
                 APC2deviceInstance.Policy.TryCount = 3;

@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             uut.Resolution = 1 / Math.Pow(10, (instrument.TError.Errors[0].Tolerace as DISpanErrorTolerance).AccuracyDecimals);
             #endregion
 
-            //过程校准器UUT输入输出信号类型不全,现在只能根据具体类型为UUT匹配输入信号类型, ref:RATA2-262
+            //过程校准器UUT输入输出信号类型不全,现在只能根据具体类型为UUT匹配输入信号类型
             #region 为uut匹配输入信号类型以及对应的TC/RTD型号,以便序列化二进制数组以及在UUT设置界面中显示
 
             List<UUTType> temperatureSignalTypes = new List<UUTType>();
@@ -357,7 +357,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             }
             #endregion
 
-            #region ref: RATA2-155
+            #region
             //没有相关解释，只知道DUT上读取不到这2个值，仪表也没有相关的设置（TC508） 
             uut.Resolution = 2;
             uut.Resolution2 = 3;

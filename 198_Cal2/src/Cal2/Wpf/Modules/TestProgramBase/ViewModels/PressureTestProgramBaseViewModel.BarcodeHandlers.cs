@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             autoReader = QueryAutoReaderByXmasCommInstance(value.Sender);
                         }
 
-                        //存在多个空仪表面板，无法定位问题 MEM-10476
+                        //存在多个空仪表面板，无法定位问题
                         if (autoReader == null)
                         {
                             // No matching reader, for example when several empty panels exist,
