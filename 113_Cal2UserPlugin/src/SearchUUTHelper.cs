@@ -124,35 +124,35 @@ namespace Cal2.UserPlugin
                             {
                                 uut.UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
                                 //0=精密压力表 1=普通真空压力表 2=负压表 3=真空度测量仪
-                                if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.StandardVacuumGauge;
-                                else uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_GENERAL;
+                                if (subtype == "1") uut.UUTSubTypeID = UUTType.StandardVacuumGauge;
+                                else uut.UUTSubTypeID = SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_GENERAL;
                             }
                             else if (type == "3") { uut.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE; }
                             else if (type == "4")
                             {
                                 uut.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                                 //0=压力变送器 1=智能压力变送器 2=网络压力变送器 3= 差压变送器 4=RTK压力变送器
-                                if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_HART;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.NetworkPressureTransmitter;
-                                else if (subtype == "3") uut.UUTSubTypeID = (int)UUTType.DifferentialPressureTransmitter;
-                                else { uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL; }
+                                if (subtype == "0") uut.UUTSubTypeID = SubUUTTypeConstant.P_TRANSMITTER_GENERAL;
+                                else if (subtype == "1") uut.UUTSubTypeID = SubUUTTypeConstant.P_TRANSMITTER_HART;
+                                else if (subtype == "2") uut.UUTSubTypeID = UUTType.NetworkPressureTransmitter;
+                                else if (subtype == "3") uut.UUTSubTypeID = UUTType.DifferentialPressureTransmitter;
+                                else { uut.UUTSubTypeID = SubUUTTypeConstant.P_TRANSMITTER_GENERAL; }
                             }
                             else if (type == "5")
                             {
                                 uut.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                                 //0=机械压力开关 1=微动压力开关 2=电子压力开关 3=远传力开关 4=低压控制器
-                                if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_SWITCH_MECH;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.LowVoltageMicroPressureSwitch;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.ElectronicPressureSwitch;
-                                else { uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_SWITCH_MECH; }
+                                if (subtype == "0") uut.UUTSubTypeID = SubUUTTypeConstant.P_SWITCH_MECH;
+                                else if (subtype == "1") uut.UUTSubTypeID = UUTType.LowVoltageMicroPressureSwitch;
+                                else if (subtype == "2") uut.UUTSubTypeID = UUTType.ElectronicPressureSwitch;
+                                else { uut.UUTSubTypeID = SubUUTTypeConstant.P_SWITCH_MECH; }
                             }
                             else if (type == "6") //SlaveControllerPressure
                             {
-                                uut.UUTTypeID = (int)UUTType.SlaveControllerPressure;
+                                uut.UUTTypeID = UUTType.SlaveControllerPressure;
                                 //0=从表功能 1=感压控制表功能
-                                if (subtype == "0") uut.UUTSubTypeID = (int)UUTType.SlaveTableFunction;
-                                else uut.UUTSubTypeID = (int)UUTType.PressureControlMeterFunction;
+                                if (subtype == "0") uut.UUTSubTypeID = UUTType.SlaveTableFunction;
+                                else uut.UUTSubTypeID = UUTType.PressureControlMeterFunction;
                             }
                             else if (type == "7") //CalibrationResetAccount
                             {
@@ -160,17 +160,17 @@ namespace Cal2.UserPlugin
                             }
                             else if (type == "8") //TankGauge
                             {
-                                uut.UUTTypeID = (int)UUTType.TankGauge;
+                                uut.UUTTypeID = UUTType.TankGauge;
                                 //0=SENTRONIC伺服液位计 1=SAAB VISLONIC液位计 2 = Satake SIMS2000常规液位计 3  = Enraf伺服液位计 4 = Honeywell伺服液位计
-                                if (subtype == "0") uut.UUTSubTypeID = (int)UUTType.Sentronic;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.SontayVislonic;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.SatakeSims2000;
-                                else if (subtype == "3") uut.UUTSubTypeID = (int)UUTType.Enraf;
-                                else uut.UUTSubTypeID = (int)UUTType.HoneywellServo;
+                                if (subtype == "0") uut.UUTSubTypeID = UUTType.Sentronic;
+                                else if (subtype == "1") uut.UUTSubTypeID = UUTType.SontayVislonic;
+                                else if (subtype == "2") uut.UUTSubTypeID = UUTType.SatakeSims2000;
+                                else if (subtype == "3") uut.UUTSubTypeID = UUTType.Enraf;
+                                else uut.UUTSubTypeID = UUTType.HoneywellServo;
                             }
                             else if (type == "9") //级Scientific_Printer
                             {
-                                uut.UUTTypeID = (int)UUTType.Scientific_Printer;
+                                uut.UUTTypeID = UUTType.Scientific_Printer;
                             }
                             else
                             {
@@ -524,7 +524,7 @@ namespace Cal2.UserPlugin
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_AIR");
                                 }
-                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_GAS");
                                 }
@@ -537,7 +537,7 @@ namespace Cal2.UserPlugin
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_OIL");
                                 }
-                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_WATER");
                                 }
@@ -550,7 +550,7 @@ namespace Cal2.UserPlugin
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_TRANSFORMEROIL");
                                 }
-                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_LIQUID");
                                 }
@@ -641,7 +641,7 @@ namespace Cal2.UserPlugin
 
 
                         //输出信号
-                        if (uut.UUTSubTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
+                        if (uut.UUTSubTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                         {
                             //异常信号传属性
                             XmlNode outputSignalTypeIDNode = node.SelectSingleNode("OutputSignalTypeID");
@@ -742,7 +742,7 @@ namespace Cal2.UserPlugin
                                 }//end if
                             }
                         }
-                        else if (uut.UUTSubTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
+                        else if (uut.UUTSubTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                         {
                             //固定为(4=mA～20mA)
                             uut.OutputSignalTypeID = SignalType.ElectricSignal.ID;
@@ -751,7 +751,7 @@ namespace Cal2.UserPlugin
                             uut.OutputSignalUnit = "mA";
                             uut.OutputSignalString = "(4~20)mA";
                         }
-                        else if (uut.UUTSubTypeID == (int)UUTType.NetworkPressureTransmitter || uut.UUTSubTypeID == (int)UUTType.DifferentialPressureTransmitter)
+                        else if (uut.UUTSubTypeID == UUTType.NetworkPressureTransmitter || uut.UUTSubTypeID == UUTType.DifferentialPressureTransmitter)
                         {
                             //同示值
 

@@ -161,7 +161,7 @@ namespace Cal2.Device.P15EX
         private TaskInstrument InitPressureTask(CalibratorTaskInfo taskInfo, TaskInstrument newTask)
         {
             //Pressure
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.压力 && taskInfo.UUT.UUTSubType.UUTTypeID == SubUUTTypeConstant.压力_HART)
+            if (taskInfo.UUT.UUTTypeID == UUTType.压力 && taskInfo.UUT.UUTSubType.UUTTypeID == SubUUTTypeConstant.压力_HART)
             {
                 // Only HART pressure devices are marked as HART; hartMainValue defaults to 0 (PV)
                 // and any other process item also leaves it at 0.
@@ -380,7 +380,7 @@ namespace Cal2.Device.P15EX
             newTask.LoopInstrument.basicInfor = newTask.Instrument;
 
             //LoopRelay
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.回路继电器)
+            if (taskInfo.UUT.UUTTypeID == UUTType.回路继电器)
             {
                 CalibrationProfileBase calPro = CalibrationProfileBase.GetUUTCalibrationProfile(taskInfo.UUT.CalProfileData);
                 // Loop relays are expected to carry exactly one switch point at index 0; an empty
@@ -458,11 +458,11 @@ namespace Cal2.Device.P15EX
             {
                 newTask.FlowInstrument.Decimals = 0;
             }
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.流量计_流量显示)
+            if (taskInfo.UUT.UUTTypeID == UUTType.流量计_流量显示)
             {
                 newTask.FlowInstrument.totalFlowUnitName = taskInfo.UUT.OutputSignalUnit;
             }
-            else if (taskInfo.UUT.UUTTypeID == (int)UUTType.流量计_脉冲)
+            else if (taskInfo.UUT.UUTTypeID == UUTType.流量计_脉冲)
             {
                 // Missing pulse values are sent as 0 rather than left unset.
                 newTask.FlowInstrument.Frequency = taskInfo.UUT.PulseFrequency.HasValue?(float)taskInfo.UUT.PulseFrequency.Value:0;
@@ -518,7 +518,7 @@ namespace Cal2.Device.P15EX
 
 
             #region 温度变送器
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.温度变送器)
+            if (taskInfo.UUT.UUTTypeID == UUTType.温度变送器)
             {
                 CalibrationProfileBase calPro = CalibrationProfileBase.GetUUTCalibrationProfile(taskInfo.UUT.CalProfileData);
                 Pro_TemperatureSwitchCalibrationProfile profile = calPro as Pro_TemperatureSwitchCalibrationProfile;
@@ -593,7 +593,7 @@ namespace Cal2.Device.P15EX
                 newTask.TempInstrument.actionType = (uint)(taskInfo.UUT.SwitchTripType == PressureSwitchTripType.High ? 0 : 1);
             }
             //温度校准仪
-            else if (taskInfo.UUT.UUTTypeID == (int)UUTType.温度校准仪)
+            else if (taskInfo.UUT.UUTTypeID == UUTType.温度校准仪)
             {
                 
             } 
@@ -602,7 +602,7 @@ namespace Cal2.Device.P15EX
             #region 电阻&热电偶
             // Temperature switches and temperature calibrators have no sensor or cold-junction
             // setup; they get a fixed sensor code and two wires below.
-            if (taskInfo.UUT.UUTTypeID != UUTTypeConstant.T_SWITCHES && taskInfo.UUT.UUTTypeID != (int)UUTType.温度校准仪)
+            if (taskInfo.UUT.UUTTypeID != UUTTypeConstant.T_SWITCHES && taskInfo.UUT.UUTTypeID != UUTType.温度校准仪)
             {
                 newTask.TempInstrument.Sensor = taskInfo.UUT.SelectedTemperatureSensorType.Name;
                 // The profile must be a ProcessCalibrationProfile with a selected CJC mode; any
@@ -739,41 +739,41 @@ namespace Cal2.Device.P15EX
                 case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                 case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     return InstrumentCategory.DialGauge;
-                case (int)UUTType.恒压源:
+                case UUTType.恒压源:
                     return InstrumentCategory.Target;
-                case (int)UUTType.压力:
+                case UUTType.压力:
                     return InstrumentCategory.Process_I2P;
                 case UUTTypeConstant.P_SWITCHES:
                     return InstrumentCategory.Switch;
-                case (int)UUTType.过程仪表_电气转换器:
+                case UUTType.过程仪表_电气转换器:
                     return InstrumentCategory.Convertor;
-                case (int)UUTType.过程仪表_压力变送器:
+                case UUTType.过程仪表_压力变送器:
                     return InstrumentCategory.Process_P2I;
                 case UUTTypeConstant.T_SWITCHES:
                     return InstrumentCategory.Temperature_Switch;
-                case (int)UUTType.温度校准仪:
+                case UUTType.温度校准仪:
                     return InstrumentCategory.Simulated_Display;
-                case (int)UUTType.温度表:
+                case UUTType.温度表:
                     return InstrumentCategory.Meter;
-                case (int)UUTType.温度转换器:
+                case UUTType.温度转换器:
                     return InstrumentCategory.Temperature_Convertor;
-                case (int)UUTType.温度变送器:
+                case UUTType.温度变送器:
                     return InstrumentCategory.Pro_Temperature_Switch;
-                case (int)UUTType.回路控制器:
+                case UUTType.回路控制器:
                     return InstrumentCategory.Process;
-                case (int)UUTType.回路电流表:
+                case UUTType.回路电流表:
                     return InstrumentCategory.Leds;
-                case (int)UUTType.配电器:
+                case UUTType.配电器:
                     return InstrumentCategory.Indicator;
-                case (int)UUTType.回路继电器:
+                case UUTType.回路继电器:
                     return InstrumentCategory.Loop_Switch;
-                case (int)UUTType.流量计_电学量:
+                case UUTType.流量计_电学量:
                     return InstrumentCategory.E_Simulate;
-                case (int)UUTType.流量计_流量显示:
+                case UUTType.流量计_流量显示:
                     return InstrumentCategory.Display;
-                case (int)UUTType.流量计_脉冲:
+                case UUTType.流量计_脉冲:
                     return InstrumentCategory.Pulse;
-                case (int)UUTType.流量计_流量开关:
+                case UUTType.流量计_流量开关:
                     return InstrumentCategory.FlowSwitch;
                 default:
                     return InstrumentCategory.None;

@@ -68,7 +68,7 @@ namespace Cal2.DataAccess.DataClass
                         returnList.Add(null);
                     }
                     var query = from t in ctx.SerialNumberCategories
-                                where t.IsEnable == true && t.SerialTypeID == (int)SerialType.UUT
+                                where t.IsEnable == true && t.SerialTypeID == SerialType.UUT
                                 select t;
                     var serialNumberList = query.ToList();
 
@@ -192,7 +192,7 @@ namespace Cal2.DataAccess.DataClass
                 returnList.Add(null);
             }
             var query = from t in ctx.SerialNumberCategories
-                        where t.IsEnable == true && t.SerialTypeID == (int)SerialType.UUT
+                        where t.IsEnable == true && t.SerialTypeID == SerialType.UUT
                         select t;
             var serialNumberList = query.ToList();
 
@@ -273,7 +273,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTRecordNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.RecordNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { SerialField.RecordNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
 
@@ -291,7 +291,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.CertNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { SerialField.CertNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -338,7 +338,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTVerificationCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.VerificationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { SerialField.VerificationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTCalibrationCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.CalibrationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { SerialField.CalibrationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTTestCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.TestNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { SerialField.TestNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>();
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.LABDEVICE
+                            where t.IsEnable == true && t.SerialTypeID == SerialType.LABDEVICE
                             select t;
                 // Reference rules ignore class, type and name. The first enabled rule per field is
                 // taken in database order, and the counter is not advanced here.
@@ -394,7 +394,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetReferenceSampleNo()
         {
-            return GetReferenceSerialNumber(new ObservableCollection<int>() { (int)SerialField.SampleNo }).FirstOrDefault();
+            return GetReferenceSerialNumber(new ObservableCollection<int>() { SerialField.SampleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -407,7 +407,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>();
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.SCHEDULE
+                            where t.IsEnable == true && t.SerialTypeID == SerialType.SCHEDULE
                             select t;
                 // Schedule rules are matched by field only, and the first enabled rule is returned
                 // without advancing the counter.
@@ -426,7 +426,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTScheduleNo()
         {
-            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)SerialField.UUTScheduleNo }).FirstOrDefault();
+            return GetScheduleSerialNumber(new ObservableCollection<int>() { SerialField.UUTScheduleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetReferenceScheduleNo()
         {
-            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)SerialField.ReferenceScheduleNo }).FirstOrDefault();
+            return GetScheduleSerialNumber(new ObservableCollection<int>() { SerialField.ReferenceScheduleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 // Takes global rules (no class) together with rules whose type equals uutTypeID.
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.CAL_TASK && (t.ClassID == null || (t.TypeID.HasValue && t.TypeID.Value == uutTypeID))
+                            where t.IsEnable == true && t.SerialTypeID == SerialType.CAL_TASK && (t.ClassID == null || (t.TypeID.HasValue && t.TypeID.Value == uutTypeID))
                             select t;
 
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>(query);

@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     // exception is not caught inside this branch.
                     var testPanelViewModel = item as PressureTransmitterTestPanelViewModelBase;
                     var uutInfo = item.UUTInfo as PressureTransmitterInfo;
-                    if (uutInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL || uutInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
+                    if (uutInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL || uutInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                     {
                         testPanelViewModel.IsValidMultimeter = true;
                     }
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 // skips gear setup, connection, power and the keyboard lock.
                                 if (SystemTestDevice.IsTestMode)
                                     continue;
-                                if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
+                                if (transmitterInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                                 {
                                     if (testPanelViewModel.TransmitterCommType != PressureTransmitterCommType.A11)
                                     {
@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 }
                                 else
                                 {
-                                    if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
+                                    if (transmitterInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                                     {
                                         var profibusModule = testPanelViewModel.WorkingMultimeter.CommInstance as IProfibusTransmitter;
                                         // A meter without the Profibus interface is not rejected
@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                         }
 
                                     }
-                                    else if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_FF)
+                                    else if (transmitterInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_FF)
                                     {
                                         var ffModule = testPanelViewModel.WorkingMultimeter.CommInstance as IFFTransmitter;
                                         if (ffModule != null)
@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     foreach (var item in this.UUTTestPanels)
                     {
                         var transmitterInfo = item.UUTInfo as PressureTransmitterInfo;
-                        if (transmitterInfo.TransmitterType.UUTTypeID != (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL || string.IsNullOrEmpty(item.ChannelName))
+                        if (transmitterInfo.TransmitterType.UUTTypeID != SubUUTTypeConstant.P_TRANSMITTER_GENERAL || string.IsNullOrEmpty(item.ChannelName))
                         {
                             continue;
                         }

@@ -118,7 +118,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                         // uses F3.
                                         int digits = DecimalDigitsRound.GetDataDigits(UUTInfo.Resolution);
 
-                                        if (UUTInfo.TransmitterType.UUTTypeID == (int) SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
+                                        if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                                         {
                                             try
                                             {
@@ -185,7 +185,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                                             #region Hart
 
-                                        else if (UUTInfo.TransmitterType.UUTTypeID == (int) SubUUTTypeConstant.P_TRANSMITTER_HART)
+                                        else if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                                         {
                                             // Only the loop-current process item is read from the
                                             // collector here. Other HART items are not updated in
@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                             #region Local
 
                                         else if (UUTInfo.TransmitterType.UUTTypeID ==
-                                                 (int) SubUUTTypeConstant.P_TRANSMITTER_LOCALREAD_4_20MA)
+                                                 SubUUTTypeConstant.P_TRANSMITTER_LOCALREAD_4_20MA)
                                         {
                                             // Locally read transmitters are not fed by the
                                             // collector, and this panel is skipped.
@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                             #region Raising Pressure Standard
 
                                         else if (UUTInfo.TransmitterType.UUTTypeID ==
-                                                 (int) SubUUTTypeConstant.P_TRANSMITTER_RAISING_PRESSURE_STANDARD)
+                                                 SubUUTTypeConstant.P_TRANSMITTER_RAISING_PRESSURE_STANDARD)
                                         {
                                         }
 
@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 PressureTransmitterInfo UUTInfo = panel.UUTInfo as PressureTransmitterInfo;
                 int digits = DecimalDigitsRound.GetDataDigits(UUTInfo.Resolution);
 
-                if (UUTInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
+                if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                 {
                     IMultimeter testDevice = panel.WorkingMultimeter.CommInstance as IMultimeter;
                     if (testDevice != null && testDevice.Online == true)
@@ -476,7 +476,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                     #region  Hart
 
-                else if (UUTInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
+                else if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                 {
                     // In test mode this transmitter type gets no simulated reading; nothing is
                     // collected.
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                 #region Local
 
-                else if (UUTInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_LOCALREAD_4_20MA)
+                else if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_LOCALREAD_4_20MA)
                 {
                     if (SystemTestDevice.IsTestMode == true)
                     {
@@ -519,7 +519,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                 #region Raising Pressure Standard
 
-                else if (UUTInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_RAISING_PRESSURE_STANDARD)
+                else if (UUTInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_RAISING_PRESSURE_STANDARD)
                 {
                     if (SystemTestDevice.IsTestMode == true)
                     {

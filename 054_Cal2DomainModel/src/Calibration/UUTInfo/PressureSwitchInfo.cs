@@ -179,11 +179,11 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             {
                 switch (this.SubUUTType.UUTTypeID)
                 {
-                    case (int)PressureSwitchSubtype.Electric:
+                    case PressureSwitchSubtype.Electric:
                         return SwitSubtype.Electric;
-                    case (int)PressureSwitchSubtype.Electronic:
+                    case PressureSwitchSubtype.Electronic:
                         return SwitSubtype.Electronic;
-                    case (int)PressureSwitchSubtype.Process:
+                    case PressureSwitchSubtype.Process:
                         return SwitSubtype.Process;
                     default:
                         return SwitSubtype.Electric;

@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             testPanel.IsCollectingData = true;
             switch (uutInfo.TransmitterType.UUTTypeID)
             {
-                case (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL:
+                case SubUUTTypeConstant.P_TRANSMITTER_GENERAL:
                     {
                         if (testPanel.WorkingMultimeter.CommInstance is IMultimeter)
                         {
@@ -115,7 +115,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)SubUUTTypeConstant.P_TRANSMITTER_HART:
+                case SubUUTTypeConstant.P_TRANSMITTER_HART:
                     {
                         // The direct HART instance is used only when no multiplex switch is
                         // sharing the bus. Otherwise the remote-comm or serial stator path in the
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS:
+                case SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS:
                     // With the fieldbus remote comm enabled, the value is read through the
                     // transmission interface by type ID and CommAddress. The direct Profibus
                     // instance is used only when a single UUT is connected.
@@ -495,7 +495,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)SubUUTTypeConstant.P_TRANSMITTER_FF:
+                case SubUUTTypeConstant.P_TRANSMITTER_FF:
                     // Raw PA values are read as the primary value; the comparison is made in
                     // pressure units.
                     if (this.EnabledPressureMultiplexSwitch_FieldbusRemoteComm)
@@ -700,7 +700,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 }
                 else
                 {
-                    if (ptransmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
+                    if (ptransmitterInfo.TransmitterType.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                     {
                         // A 4-20 mA panel without electric signal data is left without a meter.
                         if (!(this.UUTTestPanels[i] as ISO17025_PressureTransmitterTestPanelViewModel).IsElectricSignalData)

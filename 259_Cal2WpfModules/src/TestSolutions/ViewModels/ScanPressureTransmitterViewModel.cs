@@ -849,11 +849,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 // The subtype is set only for HART, PROFIBUS and FF. For A11 and TDAP, the UUT
                 // keeps whatever subtype it already has.
                 if (this.SelectedInstrumentType == PressureTransmitterCommType.HART)
-                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType((int)SubUUTTypeConstant.P_TRANSMITTER_HART);
+                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType(SubUUTTypeConstant.P_TRANSMITTER_HART);
                 else if (this.SelectedInstrumentType == PressureTransmitterCommType.PROFIBUS)
-                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType((int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS);
+                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType(SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS);
                 else if (this.SelectedInstrumentType == PressureTransmitterCommType.FF)
-                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType((int)SubUUTTypeConstant.P_TRANSMITTER_FF);
+                    uut.UUTSubType = UUTTypeHelper.GetUUTSubType(SubUUTTypeConstant.P_TRANSMITTER_FF);
                 EditUUTViewModel vm = new EditUUTViewModel(uut) { Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT") };
                 bool? result = this._uiVisualizer.ShowDialog("EditUUTView", vm);
                 // Only an OK result (true) replaces the device info. Cancel or closing the editor
@@ -1503,23 +1503,23 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         isd.InitializeDevice(new DeviceInitializationArgument());
                         // HART is the default. PROFIBUS and FF replace it according to the
                         // selected type.
-                        int transmitterTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_HART;
+                        int transmitterTypeID = SubUUTTypeConstant.P_TRANSMITTER_HART;
                         if (this.SelectedInstrumentType == PressureTransmitterCommType.PROFIBUS)
-                            transmitterTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS;
+                            transmitterTypeID = SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS;
                         if (this.SelectedInstrumentType == PressureTransmitterCommType.FF)
-                            transmitterTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_FF;
+                            transmitterTypeID = SubUUTTypeConstant.P_TRANSMITTER_FF;
 
                         // The fieldbus multiplex path needs three things: switching enabled, a
                         // module that supplies transmission, and support for the selected
                         // protocol. HART modules with remote mode take the HART multiplex path.
                         // Any other fieldbus module is scanned directly.
                         if (param.EnabledPressureMultiplexSwitch && isd is IFieldbusTransmitterWithTransmission && (isd as IFieldbusTransmitterWithTransmission).SupplyTransmission &&
-                            ((transmitterTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART && (isd as IFieldbusTransmitterWithTransmission).IsSupplyHart) || (transmitterTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS && (isd as IFieldbusTransmitterWithTransmission).IsSupplyPA) ||
-                             (transmitterTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_FF && (isd as IFieldbusTransmitterWithTransmission).IsSupplyFF)))
+                            ((transmitterTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART && (isd as IFieldbusTransmitterWithTransmission).IsSupplyHart) || (transmitterTypeID == SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS && (isd as IFieldbusTransmitterWithTransmission).IsSupplyPA) ||
+                             (transmitterTypeID == SubUUTTypeConstant.P_TRANSMITTER_FF && (isd as IFieldbusTransmitterWithTransmission).IsSupplyFF)))
                         {
                             EnabledPressureMultiplexSwitchScanFieldbusTransmitter(param, transmitterTypeID);
                         }
-                        else if (param.EnabledPressureMultiplexSwitch && isd is IHartTransmitterRemoteComm && (isd as IHartTransmitterRemoteComm).SupplyRemoteMode && transmitterTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
+                        else if (param.EnabledPressureMultiplexSwitch && isd is IHartTransmitterRemoteComm && (isd as IHartTransmitterRemoteComm).SupplyRemoteMode && transmitterTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                         {
                             EnabledPressureMultiplexSwitchScanHartTransmitter(param, transmitterTypeID);
                         }

@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         isNew = true;
                         uut = new UUT()
                         {
-                            UUTClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
+                            UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                             CurrentUUTType = GetACalUUTType(dIInstrument.Category),
                             IsCycleCal = true,
                             UUTID = atcDeviceIDStr,
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 {
                                     uut.CurrentUUTType = new UUTType()
                                     {
-                                        ClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
+                                        ClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                                         Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"),
                                         UUTTypeID = 100110,
                                     };
@@ -691,7 +691,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         uut.CalIntervalObject = calPeriodDefinition.Value;
                     }
 
-                    var uuttypes = new ObservableCollection<int>() { (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS };
+                    var uuttypes = new ObservableCollection<int>() { UUTClassificationConstant.PRESSURE_INSTRUMENTS };
                     // The serial number query uses the current type, which may be the re-typed
                     // precise gauge.
                     var serialnumbers = SerialNumberDAO.GetUUTSerialNumber(uuttypes, (uut.CurrentUUTClassification.ClassID), uut.CurrentUUTType.UUTTypeID, uut.Name, false);

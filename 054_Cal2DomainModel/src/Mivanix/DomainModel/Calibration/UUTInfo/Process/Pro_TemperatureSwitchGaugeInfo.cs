@@ -243,7 +243,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalURV = 100;
             InputSignalUnit = TemperatureUnit.C;
             IndicatorGaugeType = UUTTypeHelper.GetUUTSubType((int)UUTStypes.温度信号调理仪);
-            UUTType = UUTTypeHelper.GetUUTType((int)UUTTypes.信号调理仪表);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypes.信号调理仪表);
             // FirstOrDefault leaves SubUUTType null when the category has no matching subtype.
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == (int)UUTStypes.温度信号调理仪);
         }

@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (gauge == null) continue;
                     HARTProcessItem hart = new HARTProcessItem();
                     hart.DUTName = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_UUT") + (i + 1);
-                    hart.IsHART = gauge.TransMittersType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART;
+                    hart.IsHART = gauge.TransMittersType.UUTTypeID == SubUUTTypeConstant.PROCESS_TRANSMITTER_HART;
                     hart.SelectedItem = (TestConfiguration.UUTObjects[i] as Pro_TemperatureTransmitterGaugeInfo).HARTProcessItem;
                     DUTHARTList.Add(hart);
                     if (hart.IsHART)

@@ -146,8 +146,8 @@ namespace Cal2.Wpf.Modules.UUT.Views
           //输出信号类型
           isPressureOutputSignalTypes = isPressureOutputSignalTypes && uut.PressureTransimitterOutputSignalTypeObject == SignalType.Pressure;
           //电源类型
-          isTwoWithPowerSuppluy = isTwoWithPowerSuppluy || uut.UUTSubType.UUTTypeID == (int)UUTTypeHelper.DigitalPressureTransimitter;
-          isThreeWithPowerSuppluy = isThreeWithPowerSuppluy || uut.UUTSubType.UUTTypeID == (int)UUTTypeHelper.DigitalPressureTransimitter;
+          isTwoWithPowerSuppluy = isTwoWithPowerSuppluy || uut.UUTSubType.UUTTypeID == UUTTypeHelper.DigitalPressureTransimitter;
+          isThreeWithPowerSuppluy = isThreeWithPowerSuppluy || uut.UUTSubType.UUTTypeID == UUTTypeHelper.DigitalPressureTransimitter;
         }
 
         //输出信号类型
@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Modules.UUT.Views
           outputsignal.Visibility = Visibility.Hidden;
 
         // Any transmitter that is not digital gets a two-wire supply of 24 V by default.
-        if (vm.UUTList[vm.UUTSelectedIndex].UUTSubType.UUTTypeID != (int)UUTTypeHelper.DigitalPressureTransimitter)
+        if (vm.UUTList[vm.UUTSelectedIndex].UUTSubType.UUTTypeID != UUTTypeHelper.DigitalPressureTransimitter)
         {
           vm.UUTList[vm.UUTSelectedIndex].PressureTransimitterPowerSupplyType = PressureTransmitterSupplyType.TwoWithPowerSuppluy;
           vm.UUTList[vm.UUTSelectedIndex].PowerSupplyValue = 24;
@@ -205,9 +205,9 @@ namespace Cal2.Wpf.Modules.UUT.Views
             AddUUTViewModel vm = this.DataContext as AddUUTViewModel;
       var isRrure = vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ||
                         vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE ||
-                        vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.VacuumGuage ||
-                        vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.VacuumAbsolute ||
-                        vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.AverageAtmosphericBarometer ||
+                        vm.SelectedUUTType.UUTTypeID == UUTTypeHelper.VacuumGuage ||
+                        vm.SelectedUUTType.UUTTypeID == UUTTypeHelper.VacuumAbsolute ||
+                        vm.SelectedUUTType.UUTTypeID == UUTTypeHelper.AverageAtmosphericBarometer ||
                         vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE;
       var isRrureRange = vm.UUTList[vm.UUTSelectedIndex].InputSignalLRV != null && vm.UUTList[vm.UUTSelectedIndex].InputSignalURV != null;
       var isHasAccuracy = !Double.IsNaN(vm.UUTList[vm.UUTSelectedIndex].ToleranceLevelSelectedItem);
@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Modules.UUT.Views
 
       // Absolute vacuum gauges and barometers carry a second range with its own accuracy class,
       // which gets its own resolution in UUTResolution2.
-      if (vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.VacuumAbsolute || vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.AverageAtmosphericBarometer)
+      if (vm.SelectedUUTType.UUTTypeID == UUTTypeHelper.VacuumAbsolute || vm.SelectedUUTType.UUTTypeID == UUTTypeHelper.AverageAtmosphericBarometer)
       {
         var isRrure2Range = vm.UUTList[vm.UUTSelectedIndex].InputSignalLRV2 != null && vm.UUTList[vm.UUTSelectedIndex].InputSignalURV2 != null;
         var isHasAccuracy2 = !Double.IsNaN(vm.UUTList[vm.UUTSelectedIndex].ToleranceLevelSelectedItem2);

@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // A HART transmitter must answer through the multimeter's fieldbus link before any
             // point is driven. If the multimeter cannot talk fieldbus, or the transmitter does not
             // connect, the run ends here and nothing is started.
-            if (this.UUTInfo.SubUUTType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)
+            if (this.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)
             {
                 if (this.PROTestProgramViewModel.WorkingMultimeter != null)
                 {
@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     }
 
                     var status = fieldbusTransmitter.ConnectTransmitter(
-                        (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART, false, null);
+                        SubUUTTypeConstant.PROCESS_TRANSMITTER_HART, false, null);
                     if (!status)
                     {
                         this.DispatcherInvoke(() =>

@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // For the smart transmitter subtype, the transmitter is told over HART to show AO on
             // its process display. This needs WorkingMultimeter's CommInstance to implement
             // IHARTTransmitter.
-            if (info.SubUUTType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)//温度变送器2025
+            if (info.SubUUTType.UUTTypeID == SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)//温度变送器2025
             {
                 if (WorkingMultimeter == null)
                     return false;
@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 // TemperatureTransmitter2025TestPanelViewModel, because neither cast is
                 // null-checked.
                 Pro_TemperatureTransmitterGaugeInfo info = UUTTestPanels[i].UUTInfo as Pro_TemperatureTransmitterGaugeInfo;
-                if (info.TransMittersType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART && !(UUTTestPanels[i] as TemperatureTransmitter2025TestPanelViewModel).IsElectricSignalData)
+                if (info.TransMittersType.UUTTypeID == SubUUTTypeConstant.PROCESS_TRANSMITTER_HART && !(UUTTestPanels[i] as TemperatureTransmitter2025TestPanelViewModel).IsElectricSignalData)
                 {
                 }
             }
@@ -295,7 +295,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         public override void ScanUUT()
         {
             Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew.Pro_ScanTemperatureTransmitterViewModel vm;
-            vm = new Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew.Pro_ScanTemperatureTransmitterViewModel((int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART);
+            vm = new Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew.Pro_ScanTemperatureTransmitterViewModel(SubUUTTypeConstant.PROCESS_TRANSMITTER_HART);
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_Scan_Pro_TemperatureTransmitterView", vm);
             if (result == true)
             {
@@ -332,7 +332,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // The output unit is always set to mA, whatever the scanned unit reports.
                     editUUTViewModel.UUT.Pro_OutputSignalUnit = ElectricSignalUnit.mA;
                     editUUTViewModel.UUT.Resolution = scanUut.Resolution;
-                    editUUTViewModel.UUT.UUTSubTypeID = (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART;
+                    editUUTViewModel.UUT.UUTSubTypeID = SubUUTTypeConstant.PROCESS_TRANSMITTER_HART;
                     // This overwrites the input signal type set from the scan a few lines above.
                     editUUTViewModel.UUT.Pro_InputSignalTypeObject=Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureSubUUTType((int)UUTTypeEnum.Temperature_IndicatorOrSwitch);
                     // Add is called before the panel is created, so the panel gets the edited UUT.

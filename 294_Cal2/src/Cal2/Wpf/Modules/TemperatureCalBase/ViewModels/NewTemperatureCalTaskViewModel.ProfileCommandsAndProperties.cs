@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 else if (sourceCalParameterListByChild.Count > 1)
                 {
                     // 玻璃温度计按等级过滤计量参数
-                    if (((TemperatureUUTInfo)Task.UUTList[0]).UUTType.UUTTypeID == (int)UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
+                    if (((TemperatureUUTInfo)Task.UUTList[0]).UUTType.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                     {
                         // The category check alone does not guarantee this type, so the cast is
                         // guarded. A different runtime type skips grade filtering.
@@ -443,11 +443,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (Task != null && Task.UUTType != null && Task.CalProfile != null)
                     {
                         //for 包扎换热器
-                        if (Task.UUTType.UUTTypeID == (int)UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER
-                            || Task.UUTType.UUTTypeID == (int)UUTTypeConstant.T_SURFACE_THERMOMETER
-                            || Task.UUTType.UUTTypeID == (int)UUTCategory.SurfaceSensor
-                            || Task.UUTType.UUTTypeID == (int)UUTCategory.WorkPieceThermocouple
-                            || Task.UUTType.UUTTypeID == (int)UUTCategory.ThermocoupleBatch)
+                        if (Task.UUTType.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER
+                            || Task.UUTType.UUTTypeID == UUTTypeConstant.T_SURFACE_THERMOMETER
+                            || Task.UUTType.UUTTypeID == UUTCategory.SurfaceSensor
+                            || Task.UUTType.UUTTypeID == UUTCategory.WorkPieceThermocouple
+                            || Task.UUTType.UUTTypeID == UUTCategory.ThermocoupleBatch)
                         {
                             // For these categories the set-point unit is also the output signal
                             // unit, so both are kept in step.

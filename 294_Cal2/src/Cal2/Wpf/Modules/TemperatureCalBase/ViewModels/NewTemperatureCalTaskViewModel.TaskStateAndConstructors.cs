@@ -69,7 +69,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // check further down tests it for null. The type must be set before any
                     // configuration is assigned, which the constructor does before assigning
                     // SelectedUUTConfiguration.
-                    if (SelectedUUTType.UUTTypeID == (int)UUTTypeEnum.巡回检测仪)
+                    if (SelectedUUTType.UUTTypeID == UUTTypeEnum.巡回检测仪)
                     {
                         InitializeLabDeviceTestSolutions();
                         InitializeMultiplexItemsByConfiguration();
@@ -83,7 +83,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // repeatability configuration it appears only when the instrument type is
                         // 标准温度计.
                         if (UUTConfigurationIDManager.IsUncertaintyConfiguration(value.ID) ||
-                            (SelectedUUTType != null && SelectedUUTType.UUTTypeID == (int)UUTTypeEnum.标准温度计 &&
+                            (SelectedUUTType != null && SelectedUUTType.UUTTypeID == UUTTypeEnum.标准温度计 &&
                             UUTConfigurationIDManager.IsRepeatabilityConfiguration(value.ID)))
                         {
                             IsShowCertificateData = true;
@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             IsShowWorkAreaDepth = IsShowWorkMedium = EnableControlTemperatureRate = true;
                         }
 
-                        if (value.UUTTypeID == (int)UUTTypeEnum.温度开关校验仪器 && TestItemOfSwitch != null)//温度开关校验装置
+                        if (value.UUTTypeID == UUTTypeEnum.温度开关校验仪器 && TestItemOfSwitch != null)//温度开关校验装置
                         {
                             TestItemOfSwitch.IsVisible = true;
                             // For these two configurations the switch item is hidden again right
@@ -371,7 +371,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // For a 巡回检测仪 type, the first enabled, non-uniformity item decides the result
                     // from SelectedTestSolution alone. Items after it and all point checks are
                     // never reached.
-                    if (SelectedUUTType.UUTTypeID == (int)UUTTypeEnum.巡回检测仪)
+                    if (SelectedUUTType.UUTTypeID == UUTTypeEnum.巡回检测仪)
                     {
                         if (SelectedTestSolution == null) return false;
                         return true;
@@ -417,8 +417,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             }
                         }
 
-                        if (SelectedUUTType.UUTTypeID == (int)UUTTypeEnum.标准温度计普通 ||
-                            SelectedUUTType.UUTTypeID == (int)UUTTypeEnum.指针温度计)
+                        if (SelectedUUTType.UUTTypeID == UUTTypeEnum.标准温度计普通 ||
+                            SelectedUUTType.UUTTypeID == UUTTypeEnum.指针温度计)
                         {
                             if (SelectedTestSolution == null)
                                 return false;
