@@ -294,11 +294,11 @@ namespace Cal2.Device.KeithleyMultimeter
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
             }
             else if (config.CommunicationMode == CommunicationMode.GPIB)
             {
@@ -306,7 +306,7 @@ namespace Cal2.Device.KeithleyMultimeter
                 // use an older configuration.
                 if (!string.IsNullOrEmpty(config.GPIBAddress))
                 {
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new GPIBCommSettings(config.GPIBAddress);
+                    ISolutionDeviceInterface.CommSettings = new GPIBCommSettings(config.GPIBAddress);
                 }
             }
 
@@ -395,7 +395,7 @@ namespace Cal2.Device.KeithleyMultimeter
         bool IDevice.Open()
         {
             // Communication settings must be set through InitializeCommunication before opening.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -405,7 +405,7 @@ namespace Cal2.Device.KeithleyMultimeter
                 // A connected earlier instance is closed first so the new one can take the port,
                 // since the field is replaced below.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Keithley2001(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Keithley2001(ISolutionDeviceInterface.CommSettings);
                 _DeviceCommInstance.RetryCount = 2;
 
                 return _DeviceCommInstance.Open();
@@ -459,7 +459,7 @@ namespace Cal2.Device.KeithleyMultimeter
         void IDisposable.Dispose()
         {
             if (_DeviceCommInstance != null)
-                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion

@@ -430,7 +430,7 @@ namespace Cal2.Device.KeithleyMultimeter
         void IDisposable.Dispose()
         {
             if (_DeviceCommInstance != null)
-                (_DeviceCommInstance.CommInstance as IDisposable).Dispose();          
+                _DeviceCommInstance.CommInstance.Dispose();          
         }
 
         List<MeasuringGearBase> _SupportMeasureingGearList;
