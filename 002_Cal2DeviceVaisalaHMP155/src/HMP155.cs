@@ -424,7 +424,7 @@ namespace Cal2.Device.VaisalaHMP155
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)(ISolutionDeviceInterface.DeviceCommInstance.CommInstance)).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -458,7 +458,7 @@ namespace Cal2.Device.VaisalaHMP155
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)(ISolutionDeviceInterface.DeviceCommInstance.CommInstance)).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
 
