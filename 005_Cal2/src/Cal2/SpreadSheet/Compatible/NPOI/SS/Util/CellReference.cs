@@ -65,7 +65,7 @@ namespace Cal2.SpreadSheet.Compatible.NPOI.SS.Util
         }
 
         public CellReference(int pRow, short pCol)
-            : this(null, pRow, (int)pCol, false, false)
+            : this(null, pRow, pCol, false, false)
         {
         }
 
