@@ -688,7 +688,7 @@ namespace Cal2.Device.MensorCPC8000
                                 // but are not passed on.
                                 if (_OnInstrumentComm != null)
                                 {
-                                    _OnInstrumentComm((ISolutionDevice)this, values);
+                                    _OnInstrumentComm(this, values);
                                 }
                             }
                         });
@@ -753,11 +753,11 @@ namespace Cal2.Device.MensorCPC8000
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
             }
         }
 
@@ -851,7 +851,7 @@ namespace Cal2.Device.MensorCPC8000
         {
             // Communication settings must be set through InitializeCommunication before opening,
             // or the call throws.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new Exceptions.MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -861,7 +861,7 @@ namespace Cal2.Device.MensorCPC8000
                 // replaces it and the old one would otherwise stay open.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Selbera.Comm.Devices.MensorCPC8000(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.MensorCPC8000(ISolutionDeviceInterface.CommSettings);
                 // Each command gets two retries before it is reported as failed.
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
@@ -915,18 +915,18 @@ namespace Cal2.Device.MensorCPC8000
             // The flag is set before the handler is attached, so a message that arrives at once is
             // not dropped by the flag check.
             _IsASyncReceived = true;
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         void CommInstance_DataReceived()
         {
             // Incoming data is ignored while the device is disabled, when asynchronous receiving
             // is off, or while an earlier message is still being handled.
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
 
             try
@@ -946,7 +946,7 @@ namespace Cal2.Device.MensorCPC8000
         }
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             // The handler is detached before the flag is cleared, so no message is handled after
             // unregistering.
             _IsASyncReceived = false;
@@ -965,7 +965,7 @@ namespace Cal2.Device.MensorCPC8000
                 SyncDataUploadThread = null;
             }
 
-            (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
