@@ -458,7 +458,7 @@ namespace Cal2.Device.BRILALIO.Pressures
             // The flag is set before subscribing and cleared after unsubscribing, so the handler
             // never sees the flag off while it is still attached.
             _IsASyncReceived = true;
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
 
         bool _IsHandlingAsyncMessage = false;
@@ -486,7 +486,7 @@ namespace Cal2.Device.BRILALIO.Pressures
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             _IsASyncReceived = false;
         }
 
