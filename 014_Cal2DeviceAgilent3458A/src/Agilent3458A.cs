@@ -86,7 +86,7 @@ namespace Cal2.Device.Agilent3458A
             ISolutionDeviceInterface = this;
             _SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("Agilent3458A");
             _SupportMeasureingGearList = new List<MeasuringGearBase> { 
-                VoltageMeasuringGear.AutoRange as MeasuringGearBase,
+                VoltageMeasuringGear.AutoRange,
                 VoltageMeasuringGear.U100mV,
                 VoltageMeasuringGear.U1V,
                 VoltageMeasuringGear.U10V,
@@ -592,7 +592,7 @@ namespace Cal2.Device.Agilent3458A
             // The flag is set before the handler is attached. This makes StartPostbackData and
             // StopDataRecieve ignore calls from this point on.
             _IsASyncReceived = true;
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived
                 += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
@@ -622,7 +622,7 @@ namespace Cal2.Device.Agilent3458A
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived
                 -= new DataReceivedEventHandler(CommInstance_DataReceived);
             // The flag is cleared only after the handler is detached, so polling can be started
             // again afterwards.
@@ -638,7 +638,7 @@ namespace Cal2.Device.Agilent3458A
         void IDisposable.Dispose()
         {
             (this as ISolutionDevice).StopDataRecieve();
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
@@ -785,11 +785,11 @@ namespace Cal2.Device.Agilent3458A
                 // A response that is not empty is rebuilt with the unit name reported by the
                 // device, so the returned unit follows the instrument rather than the selected
                 // gear. An empty response gives PhysicalQuantity.Empty.
-                IPhysicalQuantity response = (IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_mV();
+                IPhysicalQuantity response = _DeviceCommInstance.GetMeasureValue_mV();
                 if (!response.IsEmpty())
                 {
                     double value = response.Value;
-                    Selbera.Domain.Unit unit = (Selbera.Domain.Unit)response.Unit;
+                    Selbera.Domain.Unit unit = response.Unit;
                     return PhysicalQuantity.CreateRightInstance(value, unit.ToString());
                 }
                 return PhysicalQuantity.Empty;
@@ -868,11 +868,11 @@ namespace Cal2.Device.Agilent3458A
         {
             lock (_lock)
             {
-                IPhysicalQuantity response = (IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_OHM();
+                IPhysicalQuantity response = _DeviceCommInstance.GetMeasureValue_OHM();
                 if (!response.IsEmpty())
                 {
                     double value = response.Value;
-                    Selbera.Domain.Unit unit = (Selbera.Domain.Unit)response.Unit;
+                    Selbera.Domain.Unit unit = response.Unit;
                     return PhysicalQuantity.CreateRightInstance(value, unit.ToString());
                 }
                 return PhysicalQuantity.Empty;
@@ -927,11 +927,11 @@ namespace Cal2.Device.Agilent3458A
         {
             lock (_lock)
             {
-                IPhysicalQuantity response = (IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_mA();
+                IPhysicalQuantity response = _DeviceCommInstance.GetMeasureValue_mA();
                 if (!response.IsEmpty())
                 {
                     double value = response.Value;
-                    Selbera.Domain.Unit unit = (Selbera.Domain.Unit)response.Unit;
+                    Selbera.Domain.Unit unit = response.Unit;
                     return PhysicalQuantity.CreateRightInstance(value, unit.ToString());
                 }
                 return PhysicalQuantity.Empty;
@@ -973,11 +973,11 @@ namespace Cal2.Device.Agilent3458A
         {
             lock (_lock)
             {
-                IPhysicalQuantity response = (IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_Hz();
+                IPhysicalQuantity response = _DeviceCommInstance.GetMeasureValue_Hz();
                 if (!response.IsEmpty())
                 {
                     double value = response.Value;
-                    Selbera.Domain.Unit unit = (Selbera.Domain.Unit)response.Unit;
+                    Selbera.Domain.Unit unit = response.Unit;
                     return PhysicalQuantity.CreateRightInstance(value, unit.ToString());
                 }
                 return PhysicalQuantity.Empty;
