@@ -90,7 +90,7 @@ namespace Selbera.Comm.Data.QYP100WX
                 }
                 // Checksum is 0xFF minus the low byte of the sum, e.g. sum 0x1234 gives 0x34, so
                 // 0xCB. Adding it to the covered bytes yields 0xFF.
-                tempbytes[tempbytes.Length - 1] = (byte)(255 - (byte)sum);
+                tempbytes[tempbytes.Length - 1] = (byte)(255 - sum);
                 return tempbytes;
             }
         }
