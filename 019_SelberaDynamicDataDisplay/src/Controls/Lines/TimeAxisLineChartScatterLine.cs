@@ -151,7 +151,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
             // Cast throws lazily, when the new source enumerates the points, if any point is not a
             // TResult; the result gets a new data source, so markers and mappings are not carried
             // over.
-            var result = (DataSource.Collection as IEnumerable).Cast<TResult>();
+            var result = DataSource.Collection.Cast<TResult>();
             return new TimeAxisLineChartScatterLine<TResult>(this.Name, result);
         }
 
