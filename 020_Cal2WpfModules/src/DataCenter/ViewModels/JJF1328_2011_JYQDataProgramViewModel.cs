@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     psi.ServiceCondition = ServiceConditionList.Where(t => t.ID == GlobalParam.Instance.DefaultServiceCondition.ID).FirstOrDefault();                
                 if (AccuracyList != null && AccuracyList.Count > 0)
                 {
-                    ((PressureGaugeInfo)psi).Accuracy = AccuracyList[0];
+                    psi.Accuracy = AccuracyList[0];
                     psi.Accuracy2 = AccuracyList[0];
                 }
                 if (WorkMediumList != null && WorkMediumList.Count>0)
@@ -296,24 +296,24 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 }
                 if (PressureSensorTypeList!=null && PressureSensorTypeList.Count>0)
                 {
-                    ((PressureGaugeInfo)psi).SensorType = PressureSensorTypeList[0];
+                    psi.SensorType = PressureSensorTypeList[0];
                 }
-                ((PressureGaugeInfo)psi).Range.Down.P = 0;
-                ((PressureGaugeInfo)psi).Range.Down.Unit = PressureUnit.MPa;
-                ((PressureGaugeInfo)psi).Range.Up.P = 2.5;
-                ((PressureGaugeInfo)psi).Range.Up.Unit = PressureUnit.MPa;
-                ((PressureGaugeInfo)psi).Range.Unit = ((PressureGaugeInfo)psi).Range.Down.Unit;
+                psi.Range.Down.P = 0;
+                psi.Range.Down.Unit = PressureUnit.MPa;
+                psi.Range.Up.P = 2.5;
+                psi.Range.Up.Unit = PressureUnit.MPa;
+                psi.Range.Unit = psi.Range.Down.Unit;
 
                 psi.Range2.Down.P = 0;
                 psi.Range2.Down.Unit = PressureUnit.MPa;
                 psi.Range2.Up.P = 25;
                 psi.Range2.Up.Unit = PressureUnit.MPa;
                 // Range2 takes its unit from the high-pressure range's lower limit.
-                psi.Range2.Unit = ((PressureGaugeInfo)psi).Range.Down.Unit;
+                psi.Range2.Unit = psi.Range.Down.Unit;
 
-                ((PressureGaugeInfo)psi).GetResolution();
+                psi.GetResolution();
 
-                ((PressureGaugeInfo)psi).EstimatedAccuracy = GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy;
+                psi.EstimatedAccuracy = GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy;
                 psi.EstimatedAccuracy2 = GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy;
 
             }

@@ -639,7 +639,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // A first AsFound data set is made now so InitializeData near the end has a non-null
             // object to rebuild.
             base.CalRecord.AsFoundData = new JJG52_2013_TestIemData(base.CalRecord.UUTInfo, base.CalRecord.TestConfiguration.Profile,
-                    (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                    GlobalParam.Instance.DialPressureGauge.Accuracy);
             base.CalRecord.AsFoundData.DataType = TestDataType.AsFound;
 
             if (!GetLastTimeCalibrationData(base.CalRecord.UUTConfiguration.UUTTypeID, base.CalRecord.UUTConfiguration.ID))
@@ -1209,7 +1209,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (initialAllInfo)
                 {
                     data = new JJG52_2013_TestIemData(base.CalRecord.UUTInfo, base.CalRecord.TestConfiguration.Profile,
-                        (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                        GlobalParam.Instance.DialPressureGauge.Accuracy);
                 }
 
                 data.DataType = dataType;
@@ -1218,7 +1218,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // 0.05. Reference values show one digit more.
                 data.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution * GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy, 7));
                 data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;
-                data.AccuracyGrades = (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy;
+                data.AccuracyGrades = GlobalParam.Instance.DialPressureGauge.Accuracy;
                 data.TestResult = CalibrationRecordTestItemStatus.InCalibration;
 
                 if (initialAllInfo)
@@ -1245,7 +1245,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             TestDataBase data;
             data = new JJG52_2013_TestIemData(base.CalRecord.UUTInfo, base.CalRecord.TestConfiguration.Profile,
-                    (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                    GlobalParam.Instance.DialPressureGauge.Accuracy);
 
             data.DataType = dataType;
             data.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution * GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy, 7));

@@ -1080,7 +1080,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // The filtered items are binary serialized and then deserialized to give the
                 // record its own copies. Later edits to the record's item states then never touch
                 // the shared CalibrationItemList of the UUT configuration.
-                CalRecord.CalibrationInfo.CalibrationItemConfig = ((object)Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(itemconfig))) as ObservableCollection<CalibrationItem>;
+                CalRecord.CalibrationInfo.CalibrationItemConfig = Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(itemconfig)) as ObservableCollection<CalibrationItem>;
             }
             else itemconfig = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
 

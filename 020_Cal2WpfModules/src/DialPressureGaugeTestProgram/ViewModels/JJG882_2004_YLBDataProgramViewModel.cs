@@ -1053,7 +1053,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 for (int count = 0; count < data.Profile.Points.Count; count++)
                 {
                     RoundTripPressureTransmitterSetPointData temPointData = new RoundTripPressureTransmitterSetPointData();
-                    temPointData.TestData = data as Cal2.DomainModel.Calibration.TestData.TestDataBase;
+                    temPointData.TestData = data;
                     temPointData.CalibrationPoint = new DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(transmitterData.Profile.Points[count].SetPoint);
                     // Ascending and descending reference values both start at the nominal set
                     // point.
@@ -1071,7 +1071,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             // Grouping and set-point rounding need PressureData, so this call must come after the
             // loop.
-            InitialBindingPressureData(transmitterData as TestDataBase);
+            InitialBindingPressureData(transmitterData);
             // Each test data object gets a new static pressure object that carries over only the
             // change type last chosen.
             transmitterData.StaticPressureValue = new StaticPressureSetPointData() { StaticPressureValueChangeType = TempStaticPressureData.StaticPressureValueChangeType };
@@ -1536,7 +1536,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 data.GroupedTestDataList.GroupDescriptions.Clear();
                 data.GroupedTestDataList.GroupDescriptions.Add(new PropertyGroupDescription("CycleNumber"));
             }
-            (data as TestDataBase).Profile.RoundSetPoint(data.PressureData.Select(t => t.CalibrationPoint));
+            data.Profile.RoundSetPoint(data.PressureData.Select(t => t.CalibrationPoint));
         }
         #endregion
     }

@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                             base.BackUpAsFoundTestData = new JJG49_2013_TestData(
                                 base.AsFoundTestData.UUTInfo,
                                 base.AsFoundTestData.Profile,
-                                (AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
+                                GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
                         else
                             base.BackUpAsFoundTestData = new JJG49_2013_TestData(
                                 base.AsFoundTestData.UUTInfo,
@@ -417,7 +417,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                             base.BackUpAsLeftTestData = new JJG49_2013_TestData(
                                 base.AsLeftTestData.UUTInfo,
                                 base.AsLeftTestData.Profile,
-                                (AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
+                                GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
                         else
                             base.BackUpAsLeftTestData = new JJG49_2013_TestData(
                                 base.AsLeftTestData.UUTInfo,
@@ -919,7 +919,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                 base.AsFoundTestData = new JJG49_2013_TestData(
                     base.AsLeftTestData.UUTInfo,
                     base.AsLeftTestData.Profile,
-                    (AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
+                    GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
             else
                 base.AsFoundTestData = new JJG49_2013_TestData(
                     base.AsLeftTestData.UUTInfo,
@@ -1046,7 +1046,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                 base.AsLeftTestData = new JJG49_2013_TestData(
                     base.AsFoundTestData.UUTInfo,
                     base.AsFoundTestData.Profile,
-                    (AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
+                    GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
             else
                 base.AsLeftTestData = new JJG49_2013_TestData(
                     base.AsFoundTestData.UUTInfo,

@@ -314,7 +314,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge
             else if (CurrentStep == DataMergeStep.SelectAsFoundTask || CurrentStep == DataMergeStep.SelectAsLeftTask)
             {
                 CalibrationTasks = CalibrationTaskDataViewDAO
-                    .GetAllViewData(200, (UUTType)null, Cal2.DomainModel.Calibration.TemperatureCalTaskStatus.All, (string)null, (string)null, (string)null, true, SearchCalDateBegin, SearchCalDateEnd);
+                    .GetAllViewData(200, null, Cal2.DomainModel.Calibration.TemperatureCalTaskStatus.All, null, null, null, true, SearchCalDateBegin, SearchCalDateEnd);
                 SequencingService.SetCollectionSequence<CalibrationTaskDataView>(CalibrationTasks);
             }
         }
