@@ -421,7 +421,7 @@ namespace Cal2.Device.EvraRio
         {
             // Outside test mode, Dispose needs an instance created by Open.
             if (SystemTestDevice.IsTestMode) return;
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
 
 
