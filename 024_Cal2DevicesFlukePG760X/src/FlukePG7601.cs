@@ -514,7 +514,7 @@ namespace Cal2.Device.FlukePG760X
         {
             if (this._DeviceCommInstance != null)
             {
-                (this._DeviceCommInstance.CommInstance as IDisposable).Dispose();
+                _DeviceCommInstance.CommInstance.Dispose();
             }
         }
 
