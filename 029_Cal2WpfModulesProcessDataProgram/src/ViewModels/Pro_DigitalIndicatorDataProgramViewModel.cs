@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 			// accuracy.
 			CalRecord.AsFoundData = new Pro_DigitalIndicator_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, new AccuracyGradesSetting());
 			CalRecord.AsFoundData = InitializeData(CalRecord.AsFoundData, true);
-			((Pro_TestDataBase)(CalRecord.AsFoundData as Pro_DigitalIndicator_TestData)).IsAllValueCalculatedValid = false;
+			(CalRecord.AsFoundData as Pro_DigitalIndicator_TestData).IsAllValueCalculatedValid = false;
 			Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRO_NEWDIGITALINDICATORCALRECORD");
 
 			var asFoundData = CalRecord.AsFoundData as Pro_DigitalIndicator_TestData;

@@ -715,7 +715,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                     // The filtered items are round-tripped through binary serialization so the
                     // record keeps its own copy, and later edits to it do not reach the shared
                     // configuration list.
-                    this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize((Type)null, SerializerFactory.BinarySerialize(collection));
+                    this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(collection));
                 }
             }
             else

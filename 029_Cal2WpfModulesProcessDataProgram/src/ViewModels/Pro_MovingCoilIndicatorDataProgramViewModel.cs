@@ -337,7 +337,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 // The previous record for the same device type and configuration is used as a
                 // template. If the lookup fails, the exception is reported without rethrowing, and
                 // a blank record is built instead.
-                calRecord = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID((long)uUTConfiguration.UUTTypeID, uUTConfiguration.ID);
+                calRecord = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(uUTConfiguration.UUTTypeID, uUTConfiguration.ID);
 
             }
             catch (Exception ex)
@@ -935,7 +935,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                                 t => t.ServiceCondition == dialInfo.ServiceCondition));
                     CalRecord.CalibrationInfo.CalibrationItemConfig =
                     (ObservableCollection<CalibrationItem>)
-                    SerializerFactory.BinaryDeserialize((Type)null, (Stream)SerializerFactory.BinarySerialize(calibrationitems));
+                    SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(calibrationitems));
                 }
             }
             else

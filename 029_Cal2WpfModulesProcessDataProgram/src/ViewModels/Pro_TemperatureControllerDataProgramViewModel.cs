@@ -714,7 +714,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // InitializeProfile reuses the record's current temperature-controller profile when
             // there is one. It writes the range and unit from the UUT info into that profile
             // before returning it.
-            this.CalRecord.TestConfiguration.Profile = (Pro_TemperatureControllerCalibrationProfile)InitializeProfile(pti);
+            this.CalRecord.TestConfiguration.Profile = InitializeProfile(pti);
 
             if (data != null)
             {
@@ -749,7 +749,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
         {
             Pro_TemperatureControllerInfo pInfo = this.CalRecord.UUTInfo as Pro_TemperatureControllerInfo;
 
-            this.CalRecord.TestConfiguration.Profile = (Pro_TemperatureControllerCalibrationProfile)InitializeProfile(pInfo);
+            this.CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
 
             TestDataBase data = new Pro_TemperatureController_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PressureSensor.Accuracy);
             data.DataType = dataType;

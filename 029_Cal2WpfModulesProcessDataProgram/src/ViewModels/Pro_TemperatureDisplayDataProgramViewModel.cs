@@ -795,7 +795,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // The profile is run through its profile view model, and the profile returned from
             // there is what gets used.
             Pro_Display_ProfileViewModel viewModel = new Pro_Display_ProfileViewModel(profile);
-            profile = ((CalibrationProfileBaseViewModel)viewModel).GetCalibrationProfile() as Pro_Display_CalibrationProfile;
+            profile = viewModel.GetCalibrationProfile() as Pro_Display_CalibrationProfile;
 
             return profile;
         }
