@@ -150,8 +150,8 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 string value = task.TestProperties["TransferFunction"];
                 // Only the exact strings "2" and "3" change the result; any other value, including
                 // "1", stays Linear.
-                if (value.Equals(((int)2).ToString()))  func = TransferFunction.Square;
-                if (value.Equals(((int)3).ToString()))  func = TransferFunction.SquareRoot;               
+                if (value.Equals(2.ToString()))  func = TransferFunction.Square;
+                if (value.Equals(3.ToString()))  func = TransferFunction.SquareRoot;               
             }
             return func;
         }
@@ -389,9 +389,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             // keeps the electric signal type.
             if (!String.IsNullOrEmpty(outputSignaltype))
             {
-                if (outputSignaltype.Equals(((int)1).ToString()))
+                if (outputSignaltype.Equals(1.ToString()))
                     singal.Type = SignalType.Pressure;
-                else if (outputSignaltype.Equals(((int)2).ToString()))
+                else if (outputSignaltype.Equals(2.ToString()))
                     singal.Type = SignalType.Temperature;
                 return singal;
             }
@@ -422,11 +422,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)2).ToString()))
+                if (value.Equals(2.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10030020);
-                else if (value.Equals(((int)3).ToString()))     //differential pressure       
+                else if (value.Equals(3.ToString()))     //differential pressure       
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10030030);                
-                else if (value.Equals(((int)4).ToString()))     //different pressure flow   
+                else if (value.Equals(4.ToString()))     //different pressure flow   
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10030040);                    
             } 
             return subType;
@@ -478,11 +478,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("ElectricContactPressureGaugeType"))
             {
                 string value = task.TestProperties["ElectricContactPressureGaugeType"];
-                if (value.Equals(((int)1).ToString()))
+                if (value.Equals(1.ToString()))
                 {
                     result = ElectricContactPressureGaugeType.DirectOperated;
                 }
-                else if (value.Equals(((int)2).ToString()))
+                else if (value.Equals(2.ToString()))
                 {
                     result = ElectricContactPressureGaugeType.OptimizedMagnetism;
                 }
@@ -496,11 +496,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("ElectricContactPressureGaugeAdjustType"))
             {
                 string value = task.TestProperties["ElectricContactPressureGaugeAdjustType"];
-                if (value.Equals(((int)1).ToString()))
+                if (value.Equals(1.ToString()))
                 {
                     adjustType = ElectricContactPressureGaugeAdjustType.TwoAdjustment;
                 }
-                else if (value.Equals(((int)2).ToString()))
+                else if (value.Equals(2.ToString()))
                 {
                     adjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
                 }
@@ -519,9 +519,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)1).ToString()))
+                if (value.Equals(1.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(10011001);
-                else if (value.Equals(((int)2).ToString()))     //liquid       
+                else if (value.Equals(2.ToString()))     //liquid       
                     subType = UUTTypeHelper.GetUUTSubType(10011002);
             }                     
             return subType;
@@ -533,9 +533,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)1).ToString()))
+                if (value.Equals(1.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100100010);
-                else if (value.Equals(((int)2).ToString()))     //threedimension       
+                else if (value.Equals(2.ToString()))     //threedimension       
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100100020);
             }
             return subType;       
@@ -547,11 +547,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10040010);
-                else if (value.Equals(((int)1).ToString()))     //vacuum
+                else if (value.Equals(1.ToString()))     //vacuum
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10040020);
-                else if (value.Equals(((int)2).ToString()))     //differential  
+                else if (value.Equals(2.ToString()))     //differential  
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10040030);
             }                     
             return subType;
@@ -563,9 +563,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey(testPropertyCode))
             {
                 string value = task.TestProperties[testPropertyCode];
-                if (value.Equals(((int)1).ToString()))
+                if (value.Equals(1.ToString()))
                     regulateType = RegulateType.Regulate;
-                else if (value.Equals(((int)2).ToString()))     //UnRegulate
+                else if (value.Equals(2.ToString()))     //UnRegulate
                     regulateType = RegulateType.UnRegulate;
             }                      
             return regulateType;
@@ -578,9 +578,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10060010);
-                else if (value.Equals(((int)1).ToString()))     //piezoresistive
+                else if (value.Equals(1.ToString()))     //piezoresistive
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10060020);
             }
             return subType;
@@ -592,11 +592,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = SensorLinearType.Linear;
-                else if (value.Equals(((int)1).ToString()))     //non-linear
+                else if (value.Equals(1.ToString()))     //non-linear
                     type = SensorLinearType.FixedPointNonlinear;
-                else if (value.Equals(((int)2).ToString()))     //digital transform
+                else if (value.Equals(2.ToString()))     //digital transform
                     type = SensorLinearType.NonFixedPointNonlinear;
             }
             return type;
@@ -608,9 +608,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = SensorWorkLine.EndpointTranslationLine;
-                else if (value.Equals(((int)1).ToString()))
+                else if (value.Equals(1.ToString()))
                     type = SensorWorkLine.LeastSquareLine;
             }
             return type;
@@ -622,9 +622,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10080001);
-                else if (value.Equals(((int)1).ToString()))     //flapping
+                else if (value.Equals(1.ToString()))     //flapping
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_10080002);
             }
             return subType;        
@@ -667,15 +667,15 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100120000);
-                else if (value.Equals(((int)1).ToString()))     //GYQSY
+                else if (value.Equals(1.ToString()))     //GYQSY
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100120005);
-                else if (value.Equals(((int)2).ToString()))     //JZYQ
+                else if (value.Equals(2.ToString()))     //JZYQ
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100120010);   
-                else if (value.Equals(((int)3).ToString()))     //DZSTY
+                else if (value.Equals(3.ToString()))     //DZSTY
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100120015); 
-                else if (value.Equals(((int)4).ToString()))     //JBQY
+                else if (value.Equals(4.ToString()))     //JBQY
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_100120020);
             }
             return subType;        
@@ -695,11 +695,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20000001);
-                else if (value.Equals(((int)1).ToString()))     //O type
+                else if (value.Equals(1.ToString()))     //O type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20000002);
-                else if (value.Equals(((int)2).ToString()))     //B type
+                else if (value.Equals(2.ToString()))     //B type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20000003);
             }
             return subType;    
@@ -712,11 +712,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21001010);
-                else if (value.Equals(((int)1).ToString()))     //Gas
+                else if (value.Equals(1.ToString()))     //Gas
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21001020);
-                else if (value.Equals(((int)2).ToString()))     //Steam
+                else if (value.Equals(2.ToString()))     //Steam
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21001030);
             }
             return subType;     
@@ -799,27 +799,27 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 // above still applies.
                 if (value.Equals(0))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20010001);
-                else if (value.Equals(((int)1).ToString()))     //J type
+                else if (value.Equals(1.ToString()))     //J type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20010002);
-                else if (value.Equals(((int)2).ToString()))     //K type
+                else if (value.Equals(2.ToString()))     //K type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20010003);
-                else if (value.Equals(((int)3).ToString()))     //T type
+                else if (value.Equals(3.ToString()))     //T type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20010004);
-                else if (value.Equals(((int)4).ToString()))     //E type
+                else if (value.Equals(4.ToString()))     //E type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20010005);
-                else if (value.Equals(((int)5).ToString()))     //P-P type
+                else if (value.Equals(5.ToString()))     //P-P type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011001);
-                else if (value.Equals(((int)6).ToString()))     //P-R type
+                else if (value.Equals(6.ToString()))     //P-R type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011002);
-                else if (value.Equals(((int)7).ToString()))     //P-N type
+                else if (value.Equals(7.ToString()))     //P-N type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011003);
-                else if (value.Equals(((int)8).ToString()))     //N-N type
+                else if (value.Equals(8.ToString()))     //N-N type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011004);
-                else if (value.Equals(((int)9).ToString()))     //R-S type
+                else if (value.Equals(9.ToString()))     //R-S type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011005);
-                else if (value.Equals(((int)10).ToString()))    //W-Re3-W-Re25 type
+                else if (value.Equals(10.ToString()))    //W-Re3-W-Re25 type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011006);
-                else if (value.Equals(((int)11).ToString()))    //W-Re26-W-Re26 type
+                else if (value.Equals(11.ToString()))    //W-Re26-W-Re26 type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20011007);
             }
             return subType;    
@@ -832,11 +832,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21005010);
-                else if (value.Equals(((int)1).ToString()))     //JYB
+                else if (value.Equals(1.ToString()))     //JYB
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21005020);
-                else if (value.Equals(((int)2).ToString()))     //ZQB
+                else if (value.Equals(2.ToString()))     //ZQB
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21005030);
             }
             return subType;    
@@ -849,11 +849,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21000010);
-                else if (value.Equals(((int)1).ToString()))     //JYB
+                else if (value.Equals(1.ToString()))     //JYB
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21000020);
-                else if (value.Equals(((int)2).ToString()))     //ZQB
+                else if (value.Equals(2.ToString()))     //ZQB
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_21000030);
             }
             return subType;    
@@ -865,9 +865,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("GlassLiquidThermometerCalibrationLevel"))
             {
                 string value = task.TestProperties["GlassLiquidThermometerCalibrationLevel"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     level = GlassLiquidThermometerCalibrationLevel.General;
-                else if (value.Equals(((int)1).ToString()))     //Precision
+                else if (value.Equals(1.ToString()))     //Precision
                     level = GlassLiquidThermometerCalibrationLevel.Precision;
             }
             return level;
@@ -879,11 +879,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("ThermometerImmersion"))
             {
                 string value = task.TestProperties["ThermometerImmersion"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     model = ThermometerImmersionMode.FullThermometer;
-                else if (value.Equals(((int)1).ToString()))     
+                else if (value.Equals(1.ToString()))     
                     model = ThermometerImmersionMode.PartialThermometer;
-                else if (value.Equals(((int)2).ToString()))
+                else if (value.Equals(2.ToString()))
                     model = ThermometerImmersionMode.FullThermometerAndPartialCal;
             }
             return model;
@@ -897,13 +897,13 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("WireType"))
             {
                 string value = task.TestProperties["WireType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = RTDWireType.Wire2;
-                else if (value.Equals(((int)2).ToString()))
+                else if (value.Equals(2.ToString()))
                     type = RTDWireType.Wire3;
-                else if (value.Equals(((int)3).ToString()))
+                else if (value.Equals(3.ToString()))
                     type = RTDWireType.Wire4;
-                else if (value.Equals(((int)1).ToString()))
+                else if (value.Equals(1.ToString()))
                     type = RTDWireType.Wire2To4;
             }
             return type;
@@ -918,9 +918,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("GlassLiquidThermometerCalibrationLevel"))
             {
                 string value = task.TestProperties["GlassLiquidThermometerCalibrationLevel"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = RTDComponentType.WireWound;
-                else if (value.Equals(((int)1).ToString()))     //thin film
+                else if (value.Equals(1.ToString()))     //thin film
                     type = RTDComponentType.Membrane;
             }
             return type;
@@ -932,9 +932,9 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SPRT_LR_Type"))
             {
                 string value = task.TestProperties["SPRT_LR_Type"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = SPRT_LR_Type.A4B4;
-                else if (value.Equals(((int)1).ToString()))     
+                else if (value.Equals(1.ToString()))     
                     type = SPRT_LR_Type.A5B5;
             }
             return type;
@@ -946,17 +946,17 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SPRT_HR_Type"))
             {
                 string value = task.TestProperties["SPRT_HR_Type"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     type = SPRT_HR_Type.A11;
-                else if (value.Equals(((int)1).ToString()))     
+                else if (value.Equals(1.ToString()))     
                     type = SPRT_HR_Type.A10;
-                else if (value.Equals(((int)2).ToString()))
+                else if (value.Equals(2.ToString()))
                     type = SPRT_HR_Type.A9B9;
-                else if (value.Equals(((int)3).ToString()))
+                else if (value.Equals(3.ToString()))
                     type = SPRT_HR_Type.A8B8;
-                else if (value.Equals(((int)4).ToString()))
+                else if (value.Equals(4.ToString()))
                     type = SPRT_HR_Type.A7B7C7;
-                else if (value.Equals(((int)5).ToString()))
+                else if (value.Equals(5.ToString()))
                     type = SPRT_HR_Type.A6B6C6D6W660_323;
             }
             return type;
@@ -969,13 +969,13 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)0).ToString()))
+                if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000010);
-                else if (value.Equals(((int)1).ToString()))     //bimetallic
+                else if (value.Equals(1.ToString()))     //bimetallic
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000020);
-                else if (value.Equals(((int)2).ToString()))     //expansion
+                else if (value.Equals(2.ToString()))     //expansion
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000030);
-                else if (value.Equals(((int)3).ToString()))     //manometric
+                else if (value.Equals(3.ToString()))     //manometric
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000040);
             }
             return subType;    
@@ -991,15 +991,15 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 // ends up with the default set above.
                 if (value.Equals(0))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000001);
-                else if (value.Equals(((int)1).ToString()))     //t
+                else if (value.Equals(1.ToString()))     //t
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000003);
-                else if (value.Equals(((int)2).ToString()))     //pt100
+                else if (value.Equals(2.ToString()))     //pt100
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000005);
-                else if (value.Equals(((int)3).ToString()))     //Cu50
+                else if (value.Equals(3.ToString()))     //Cu50
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000007);
-                else if (value.Equals(((int)4).ToString()))     //Cu100
+                else if (value.Equals(4.ToString()))     //Cu100
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000009);
-                else if (value.Equals(((int)5).ToString()))     //Pt500
+                else if (value.Equals(5.ToString()))     //Pt500
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22000011);               
             }
             return subType;    
@@ -1011,11 +1011,11 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (task.TestProperties.ContainsKey("SubType"))
             {
                 string value = task.TestProperties["SubType"];
-                if (value.Equals(((int)2).ToString()))
+                if (value.Equals(2.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22001020);
-                else if (value.Equals(((int)3).ToString()))     //heatRedistance       
+                else if (value.Equals(3.ToString()))     //heatRedistance       
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22001030);
-                else if (value.Equals(((int)4).ToString()))     //thermocouple   
+                else if (value.Equals(4.ToString()))     //thermocouple   
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_22001040);
             }
             return subType;
@@ -1030,7 +1030,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 string value = task.TestProperties["SubType"];
                 if (value.Equals(0.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20040010);
-                else if (value.Equals(((int)1).ToString()))     //O type
+                else if (value.Equals(1.ToString()))     //O type
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_20040020);
             }
             return subType;    
@@ -1053,7 +1053,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 // other.
                 if (value.Equals(1.ToString()))
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_60004001);
-                else if (value.Equals(((int)2).ToString()))     //capacitance type humidity sensor       
+                else if (value.Equals(2.ToString()))     //capacitance type humidity sensor       
                     subType = UUTTypeHelper.GetUUTSubType(ACalPressureUUTTypes.UUTType_60004002);
             }
             return subType;
