@@ -407,7 +407,7 @@ namespace Cal2.Device.Fluke5500
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived +=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived +=
                        new DataReceivedEventHandler(CommInstance_DataReceived);
 
         }
@@ -441,7 +441,7 @@ namespace Cal2.Device.Fluke5500
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -=
                        new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
