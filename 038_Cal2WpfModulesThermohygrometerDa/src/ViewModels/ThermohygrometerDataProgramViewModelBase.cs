@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
             this.CalRecord.CalibrationInfo.ReceivedDate = this.CalRecord.UUTInfo.ReceivedDate;
             Cal2.DataAccess.GlobalDAO.GetEnvironmentInfo(this.CalRecord.CalibrationInfo);
 
-            this.CalRecord.CalibrationInfo.WordsOfCertificate = ((Cal2.DomainModel.Calibration.CalibrationSetting)(Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.PressureTransmitter)).WordsOfCertificate;
+            this.CalRecord.CalibrationInfo.WordsOfCertificate = GlobalParam.Instance.PressureTransmitter.WordsOfCertificate;
             this.CalRecord.CalibrationInfo.Verifier = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.LoginUser.FullName;
             this.CalRecord.CalibrationInfo.Auditor = null;
             this.CalRecord.CalibrationInfo.AuditStatus = null;
