@@ -91,7 +91,7 @@ namespace Selbera.Comm.Devices.Fluke6270A
             CmdPostfixs = new char[] { (char)0x0D };
             Policy = new iPolicy(3000, 50, 1, CmdPostfixs);
 
-            ((IClient)this.CommInstance).Settings.Encoding = Encoding.UTF8;
+            CommInstance.Settings.Encoding = Encoding.UTF8;
 			// Automatic retries are turned off, so each call makes exactly one attempt. Vent and
 			// JustOnlyVent do their own looping.
 			this.RetryCount = 0;
