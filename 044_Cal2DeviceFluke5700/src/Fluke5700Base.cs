@@ -57,7 +57,7 @@ namespace Cal2.Device.Fluke5700
 
         public Fluke5700Base()
         {
-            ISolutionDeviceInterface = (ISolutionDevice)this;
+            ISolutionDeviceInterface = this;
             SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("Fluke5700");
         }
         protected ISolutionDevice ISolutionDeviceInterface;
@@ -315,13 +315,13 @@ namespace Cal2.Device.Fluke5700
                 {
                     SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort,
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                     SerialPortConfig.Baudrate, SerialPortConfig.DataBits, SerialPortConfig.StopBits, SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
                 //网络模式
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 3000)
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 3000)
                 {
                     MaxConnectRetryCount = 3,
                 };
@@ -331,7 +331,7 @@ namespace Cal2.Device.Fluke5700
                 //GPIB
                 if (!string.IsNullOrEmpty(config.GPIBAddress))
                 {
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new GPIBCommSettings(config.GPIBAddress);
+                    ISolutionDeviceInterface.CommSettings = new GPIBCommSettings(config.GPIBAddress);
                 }
             }
         }
@@ -448,7 +448,7 @@ namespace Cal2.Device.Fluke5700
         bool IDevice.Open()
         {
             //检查CommSettings是否为空
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new Cal2.Exceptions.MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -456,7 +456,7 @@ namespace Cal2.Device.Fluke5700
             try
             {
                 //检查CommSettings是否为空
-                if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     throw new Cal2.Exceptions.MissingCommSettingException("please set communication parameter before connecting");
                 }
@@ -468,7 +468,7 @@ namespace Cal2.Device.Fluke5700
                     if ((_DeviceCommInstance != null) && _DeviceCommInstance.Connected)
                         _DeviceCommInstance.Close();
                     _DeviceCommInstance = new Selbera.Comm.Devices.Fluke57XXA_ACal(
-                        ((IDevice)ISolutionDeviceInterface).CommSettings);
+                        ISolutionDeviceInterface.CommSettings);
                     // RetryCount 2 is applied to each new comm instance, because a reopen replaces
                     // the object.
                     _DeviceCommInstance.RetryCount = 2;
@@ -529,7 +529,7 @@ namespace Cal2.Device.Fluke5700
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += CommInstance_DataReceived;
+            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += CommInstance_DataReceived;
         }
 
         /// <summary>
@@ -538,11 +538,11 @@ namespace Cal2.Device.Fluke5700
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
 
 
@@ -565,7 +565,7 @@ namespace Cal2.Device.Fluke5700
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
+            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
