@@ -376,7 +376,7 @@ namespace Cal2.Device.CC30
             {
                 // Reset relies on the comm object also being a CPPIV3BaseDevice; the cast throws
                 // InvalidCastException otherwise.
-                iResponse result = ((Selbera.Comm.Common.Device.BaseDevicePlus.CPPIV3BaseDevice)this._DeviceCommInstance).RST();
+                iResponse result = _DeviceCommInstance.RST();
                 if (result.IsCorrect)
                 {
                     return true;
