@@ -498,7 +498,7 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
                     string result = dataStr.Substring(5, 2);
                     if (result.Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (charR == (int)'R')
+                        if (charR == 'R')
                         {
                             int dataBegin = dataStr.IndexOf(',') + 1;
 
@@ -517,7 +517,7 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
                                 }
                             }
                         }
-                        else if (charR == (int)'W')
+                        else if (charR == 'W')
                         {
                             valueBuf = new byte[2];
                             // An accepted write returns two zero bytes, since a write reply has no
