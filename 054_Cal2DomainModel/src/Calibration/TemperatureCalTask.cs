@@ -421,7 +421,7 @@ namespace Cal2.DomainModel.Calibration
                                         // If the default profile is not a
                                         // TemperatureSolutionChannelProfile, the cast gives null
                                         // here.
-                                        profile = pt.SubscribedTestSolution.DefaultChannelProfile as TemperatureSolutionChannelProfile;
+                                        profile = pt.SubscribedTestSolution.DefaultChannelProfile;
                                     }
                                 }
                             }

@@ -231,7 +231,7 @@ namespace Cal2.DomainModel.TestConfiguration
             {
                 // Assigning null keeps the current status by writing back TestResultStatus, which
                 // is Unknown when TestResult is null.
-                TestResult = (int)((CalibrationRecordTestItemStatus?)value ?? TestResultStatus).StatusID;
+                TestResult = ((CalibrationRecordTestItemStatus?)value ?? TestResultStatus).StatusID;
             }
         }
 

@@ -234,7 +234,7 @@ namespace Cal2.DomainModel.TestConfiguration
             {
                 // Assigning null keeps the current status; CreateFromCalibrationData relies on
                 // this when it copies TestResultStatus.
-                TestResult = (int)((CalibrationRecordTestItemStatus?)value ?? TestResultStatus).StatusID;
+                TestResult = ((CalibrationRecordTestItemStatus?)value ?? TestResultStatus).StatusID;
             }
         }
 

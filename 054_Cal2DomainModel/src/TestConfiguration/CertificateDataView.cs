@@ -235,7 +235,7 @@ namespace Cal2.DomainModel.TestConfiguration
             set
             {
                 // Setting a status writes its StatusID back into the persisted TestResult column.
-                TestResult = (int)value.StatusID;
+                TestResult = value.StatusID;
             }
         }
 

@@ -166,7 +166,7 @@ namespace Cal2.DomainModel.TestConfiguration
 			set
 			{
 				if (value != null)
-					TestResult = (int)(value.StatusID);
+					TestResult = value.StatusID;
 			}
 		}
 

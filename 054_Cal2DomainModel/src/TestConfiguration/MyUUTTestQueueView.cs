@@ -130,7 +130,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 // A missing condition gives an empty string rather than a lookup on null.
                 if (ServiceConditionID != null)
                 {
-                    var serviceConditionType = ServiceConditionType.GetServiceConditionType((int)ServiceConditionID.Value);
+                    var serviceConditionType = ServiceConditionType.GetServiceConditionType(ServiceConditionID.Value);
                     return serviceConditionType.ToString();
                 }
                 else return string.Empty;

@@ -268,7 +268,7 @@ namespace Cal2.DomainModel.TestConfiguration
             {
                 if (!TypeID.HasValue || TypeID.Value == 0)
                 {
-                    TypeID = (int)IndustryStandardType.JJG.TypeID;
+                    TypeID = IndustryStandardType.JJG.TypeID;
                     return IndustryStandardType.JJG;
                 }
                 else

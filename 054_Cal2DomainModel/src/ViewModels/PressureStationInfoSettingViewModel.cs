@@ -522,7 +522,7 @@ namespace Cal2.DomainModel.ViewModels
             }
 
             // Clicks on a TextBox are also ignored, so typing a custom name does not start a drag.
-            var textBoxItem = TryFindFromPoint<TextBox>(rowItem, e.GetPosition((IInputElement)rowItem));
+            var textBoxItem = TryFindFromPoint<TextBox>(rowItem, e.GetPosition(rowItem));
             if (textBoxItem != null)
             {
                 return;

@@ -182,7 +182,7 @@ namespace Cal2.DomainModel.Calibration.Profiles
         /// </summary>
         public static CalibrationProfileBase CreateProfile(CalibrationProfileBase profile, TestProgramConfiguration testConfiguration)
         {
-            var result = profile as CalibrationProfileBase;
+            var result = profile;
             if (testConfiguration?.Configuration?.ID == "9D6C2F834ECD44E1819269782368E521")
             {
                 var digitalProfile = result as DigitalPressureGaugeCalibrationProfile ?? new DigitalPressureGaugeCalibrationProfile(result);

@@ -345,7 +345,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             if (testData.TestItemOfHysteresisError == CalibrationRecordTestItemStatus.NotCalibration)
             {
-                Passed = (bool?)IsReadingErrorPass;
+                Passed = IsReadingErrorPass;
             }
             else
             {
@@ -357,7 +357,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 MaxHysteresisError = Math.Abs(avgAscReadingErrorPlusAltitudeCorrection - avgDescReadingErrorPlusAltitudeCorrection);
                 MaxHysteresisErrorString = DecimalDigitsRound.Round(MaxHysteresisError, TestData.UUTDecimalDigits);
                 IsHysteresisErrorPass = Math.Abs(MaxHysteresisError) <= testData.ToleranceOfHysteresisError;
-                Passed = (bool?)(IsReadingErrorPass && IsHysteresisErrorPass);
+                Passed = IsReadingErrorPass && IsHysteresisErrorPass;
             }
 
             if (testData.TestItemOfStability != CalibrationRecordTestItemStatus.NotCalibration)
@@ -378,7 +378,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // hysteresis result pass.
                 if (!IsStabilityErrorPass)
                 {
-                    Passed = (bool?)false;
+                    Passed = false;
                 }
             }
             return true;

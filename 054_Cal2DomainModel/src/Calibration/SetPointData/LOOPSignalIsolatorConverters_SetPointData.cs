@@ -120,7 +120,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 item.DescRefValue = item.AscRefValue = double.NaN;
                 // One assignment sets both flags: Passed becomes false and the same value, cast to
                 // bool?, goes to IsValidData.
-                item.IsValidData = (bool?)(item.Passed = false);
+                item.IsValidData = item.Passed = false;
             }
             
 

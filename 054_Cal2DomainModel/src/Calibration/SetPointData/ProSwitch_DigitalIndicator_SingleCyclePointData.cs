@@ -44,8 +44,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                     // Each cold-junction temperature becomes an EMF of the same thermocouple type,
                     // so it can be added straight to the measured EMF. Example: a reading of 3.5
                     // plus 1.0 from the junction gives 4.5.
-                    ascCJC = ((TSensorConverterBase)(TSensorConverterHelper.GetTCConversion(uut.InputSignalType.UUTTypeID))).TtoE(AscCJCValue);
-                    descCJC = ((TSensorConverterBase)(TSensorConverterHelper.GetTCConversion(uut.InputSignalType.UUTTypeID))).TtoE(DescCJCValue);
+                    ascCJC = TSensorConverterHelper.GetTCConversion(uut.InputSignalType.UUTTypeID).TtoE(AscCJCValue);
+                    descCJC = TSensorConverterHelper.GetTCConversion(uut.InputSignalType.UUTTypeID).TtoE(DescCJCValue);
                 }
             }
             //计算设定点误差

@@ -102,7 +102,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 item.AscUUTValue = item.DescUUTValue = double.NaN;
                 item.AscUUTDisplayValue = item.DescUUTDisplayValue = double.NaN;
-                item.IsValidData = (bool?)(item.Passed = (false));
+                item.IsValidData = item.Passed = (false);
             }
         }
 

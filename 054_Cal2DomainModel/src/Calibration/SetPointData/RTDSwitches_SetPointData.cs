@@ -125,7 +125,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 item.SetValue = item.ResetValue = double.NaN;
                 // Passed is set to false and the same value is copied to IsValidData.
-                item.IsValidData = (bool?)(item.Passed = (false));
+                item.IsValidData = item.Passed = (false);
             }
         }
 
@@ -136,7 +136,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// </summary>
         public override bool Calculate()
         {
-            Passed = (bool?)(IsValidData = null);
+            Passed = IsValidData = null;
             if (!ValidData()) return false;
             return true;
         }
@@ -242,16 +242,16 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             }
             else if (ThisSetPointMaxValueEoor > baseError)
             {
-                Passed = (bool?)(false);
+                Passed = false;
             }
 			else if (Math.Abs(ThisSetPointMinDeadValue) < (DataCycle1.CalibrationPoint as Cal2.DomainModel.Calibration.CalibrationPoint.Pro_SwitchCalibrationPointInfo).DeadBandMax 
 				&& Math.Abs(ThisSetPointMinDeadValue) > (DataCycle1.CalibrationPoint as Cal2.DomainModel.Calibration.CalibrationPoint.Pro_SwitchCalibrationPointInfo).DeadBandMin)
             {
-                Passed = (bool?)(true);
+                Passed = true;
             }
             else
             {
-                Passed = (bool?)(false);
+                Passed = false;
             }
 
         }

@@ -118,7 +118,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 item.AscUUTValue = item.DescUUTValue = double.NaN;
                 item.DescRefValue = item.AscRefValue = double.NaN;
-                item.IsValidData = (bool?)(item.Passed = (false));
+                item.IsValidData = item.Passed = (false);
             }
 
         }
@@ -128,7 +128,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// </summary>
         public override bool Calculate()
         {
-            Passed = (bool?)(IsValidData = (bool?)(null));
+            Passed = IsValidData = null;
             if (!ValidData()) return false;
 
 
@@ -202,7 +202,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             }
             else
             {
-                Passed = (bool?)(true);
+                Passed = true;
             }
 
         }

@@ -170,7 +170,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     // Digits come from the barometer resolution, not from the UUT.
                     int digitsTmp = DecimalDigitsRound.GetDataDigits(AtmInfo.Resolution);
-                    AtmReadingErrorString = DecimalDigitsRound.GetBindingValue(value, digitsTmp, ((Unit)AtmInfo.PressureRange.Unit).ToString());
+                    AtmReadingErrorString = DecimalDigitsRound.GetBindingValue(value, digitsTmp, AtmInfo.PressureRange.Unit.ToString());
                     // Percent of the barometer's own range, not of the gauge range.
                     AtmReadingErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(AtmInfo.PressureRange.Up.P - AtmInfo.PressureRange.Down.P) * 100, 2, "%");
                 }
@@ -575,7 +575,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 ReadingErrorResultMessage = LanguageHelper.Instance.GetString("LANG_UUT_TOLERANCE") + ":" + ToleranceOfReadingStr + "  " + LanguageHelper.Instance.GetString("LANG_UUT_MAXERROR") + ":" + MaxReadingErrorStr;
                 // The log line is collected into NoPassContent by Calculate and shown as the
                 // reason for failure.
-                sbLog.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATEDATAMAXERRORPOINT"), ToleranceOfReading, MaxReadingError, ((Unit)uutInfo.Range.Unit).ToString()));
+                sbLog.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATEDATAMAXERRORPOINT"), ToleranceOfReading, MaxReadingError, uutInfo.Range.Unit.ToString()));
             }
             #endregion
 
@@ -594,7 +594,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
                     HysteresisErrorResultMessage = LanguageHelper.Instance.GetString("LANG_UUT_TOLERANCE") + ":" + ToleranceOfHysteresisErrorStr + "  " + LanguageHelper.Instance.GetString("LANG_UUT_MAXERROR") + ":" + MaxHysteresisErrorStr;
-                    sbLog.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_HYSTERESISMAXERRORPOINT"), ToleranceOfHysteresisError, MaxHysteresisError, ((Unit)uutInfo.Range.Unit).ToString()));
+                    sbLog.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_HYSTERESISMAXERRORPOINT"), ToleranceOfHysteresisError, MaxHysteresisError, uutInfo.Range.Unit.ToString()));
                 }
             }
             #endregion
@@ -889,7 +889,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// Setting NaN shows "/". Otherwise the text uses the UUT unit and the percent of span. The
         /// string properties are refreshed before the value is stored.
         /// </summary>
-        public double MaxReadingError { get { return _MaxReadingError; } set { if (double.IsNaN(value)) { MaxReadingErrorStr = "/"; MaxReadingErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; MaxReadingErrorStr = GetBindingValueWithPlusSign(value, ErrorDecimalDigits, ((Unit)uutInfo.Range.Unit).ToString()); MaxReadingErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _MaxReadingError, value, "MaxReadingError"); } }
+        public double MaxReadingError { get { return _MaxReadingError; } set { if (double.IsNaN(value)) { MaxReadingErrorStr = "/"; MaxReadingErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; MaxReadingErrorStr = GetBindingValueWithPlusSign(value, ErrorDecimalDigits, uutInfo.Range.Unit.ToString()); MaxReadingErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _MaxReadingError, value, "MaxReadingError"); } }
         private double _MaxReadingError = double.NaN;
         public string MaxReadingErrorStr
         {
@@ -911,7 +911,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         private string _MaxReadingErrorPercentStr;
 
 
-        public double MaxHysteresisError { get { return _MaxHysteresisError; } set { if (double.IsNaN(value)) { MaxHysteresisErrorStr = "/"; MaxHysteresisErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; MaxHysteresisErrorStr = DecimalDigitsRound.GetBindingValue(value, ErrorDecimalDigits, ((Unit)uutInfo.Range.Unit).ToString()); MaxHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _MaxHysteresisError, value, "MaxHysteresisError"); } }
+        public double MaxHysteresisError { get { return _MaxHysteresisError; } set { if (double.IsNaN(value)) { MaxHysteresisErrorStr = "/"; MaxHysteresisErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; MaxHysteresisErrorStr = DecimalDigitsRound.GetBindingValue(value, ErrorDecimalDigits, uutInfo.Range.Unit.ToString()); MaxHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _MaxHysteresisError, value, "MaxHysteresisError"); } }
         private double _MaxHysteresisError = double.NaN;
         public string MaxHysteresisErrorStr
         {
@@ -936,7 +936,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// The "±" tolerance text uses a decimal conversion so that double noise does not show up
         /// in the display.
         /// </summary>
-        public double ToleranceOfReading { get { return _ToleranceOfReading; } set { if (double.IsNaN(value)) { ToleranceOfReadingStr = "/"; ToleranceOfReadingPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; ToleranceOfReadingStr = string.Format("±{0}{1}", ((decimal)value).ToString(), ((Unit)uutInfo.Range.Unit).ToString()); ToleranceOfReadingPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _ToleranceOfReading, value, "ToleranceOfReading"); } }
+        public double ToleranceOfReading { get { return _ToleranceOfReading; } set { if (double.IsNaN(value)) { ToleranceOfReadingStr = "/"; ToleranceOfReadingPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; ToleranceOfReadingStr = string.Format("±{0}{1}", ((decimal)value).ToString(), uutInfo.Range.Unit.ToString()); ToleranceOfReadingPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _ToleranceOfReading, value, "ToleranceOfReading"); } }
         private double _ToleranceOfReading;
         public string ToleranceOfReadingStr
         {
@@ -957,7 +957,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         private string _ToleranceOfReadingPercentStr;
 
-        public double ToleranceOfHysteresisError { get { return _ToleranceOfHysteresisError; } set { if (double.IsNaN(value)) { ToleranceOfHysteresisErrorStr = "/"; ToleranceOfHysteresisErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; ToleranceOfHysteresisErrorStr = string.Format("{0}{1}", ((decimal)value).ToString(), ((Unit)uutInfo.Range.Unit).ToString()); ToleranceOfHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError"); } }
+        public double ToleranceOfHysteresisError { get { return _ToleranceOfHysteresisError; } set { if (double.IsNaN(value)) { ToleranceOfHysteresisErrorStr = "/"; ToleranceOfHysteresisErrorPercentStr = "/"; } else { PressureGaugeInfo uutInfo = this.UUTInfo as PressureGaugeInfo; ToleranceOfHysteresisErrorStr = string.Format("{0}{1}", ((decimal)value).ToString(), uutInfo.Range.Unit.ToString()); ToleranceOfHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(uutInfo.Range.Up.P - uutInfo.Range.Down.P) * 100, 2, "%"); } SetPropertyValue(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError"); } }
 
         private double _ToleranceOfHysteresisError;
         public string ToleranceOfHysteresisErrorStr
@@ -1398,7 +1398,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             Unit setpoint_Unit = Unit.GetUnit(uncertaintyUnit);
 
             PressureGaugeInfo uut = UUTInfo as PressureGaugeInfo;
-            string unit = ((Unit)uut.Range.Unit).ToString();
+            string unit = uut.Range.Unit.ToString();
 
             //对称模式下，次数为循环次数的两倍
             int numberOfTestCycle = Profile.Cycles;

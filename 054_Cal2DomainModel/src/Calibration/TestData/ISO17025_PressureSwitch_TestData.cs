@@ -515,7 +515,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             bool result = true;
             // Set points are rounded before the per-point calculation, so deviations use the
             // rounded nominal values.
-            Profile.RoundSetPoint(from t in (IEnumerable<ISO17025_PressureSwitchSetPointData>)this.SourcePressureData select (CalibrationPointInfo)t.CalibrationPoint, (TestDataBase)this);
+            Profile.RoundSetPoint(from t in (IEnumerable<ISO17025_PressureSwitchSetPointData>)this.SourcePressureData select t.CalibrationPoint, this);
             foreach (ISO17025_PressureSwitchSetPointData setpointData in SourcePressureData)
             {
                 // The loop continues past a failing point so that every point gets its results.
@@ -1017,14 +1017,14 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var temp = SourcePressureData;
                 if(temp == null)
                 {
-                    return (List<SetPointDataBase>)null;
+                    return null;
                 }
                 else
                 {
                     var v = temp.Select(t => t as SetPointDataBase);
                     if(v == null)
                     {
-                        return (List<SetPointDataBase>)null;
+                        return null;
                     }
                     else
                     {
@@ -1037,14 +1037,14 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var temp = SourcePressureData;
                 if (temp == null)
                 {
-                    return (List<SetPointDataBase>)null;
+                    return null;
                 }
                 else
                 {
                     var v = temp.Select(t => t as SetPointDataBase);
                     if (v == null)
                     {
-                        return (List<SetPointDataBase>)null;
+                        return null;
                     }
                     else
                     {

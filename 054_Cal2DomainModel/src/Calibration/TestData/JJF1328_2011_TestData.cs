@@ -797,7 +797,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             // Only the measured maximum error is known. The second value is NaN, and a
             // non-matching point gives NaN as well.
             if (point != null)
-                return new ErrorResult(point.MaxReadingError, (double?)double.NaN, null);
+                return new ErrorResult(point.MaxReadingError, double.NaN, null);
             return double.NaN;
         }
 
@@ -805,7 +805,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             var point = dataBase as SetPointData.PressureRegulatorSetPointFinalResult;
             if (point != null)
-                return new ErrorResult(point.MaxHysteresisError, (double?)double.NaN, null);
+                return new ErrorResult(point.MaxHysteresisError, double.NaN, null);
             return double.NaN;
         }
 

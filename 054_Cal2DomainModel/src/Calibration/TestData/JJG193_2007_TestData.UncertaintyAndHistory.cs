@@ -171,7 +171,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         public override Dictionary<TestItemType, List<HistoricalData>> GetHistoricalErrorData(CalibrationRecord record)
         {
-            return GetHistoricalErrorDataInternal( record, (IEnumerable<SetPointData.SetPointDataBase>)this.SetPointResult);
+            return GetHistoricalErrorDataInternal( record, SetPointResult);
         }
         protected override List<TestItemType> GetTestItemType()
         {

@@ -1036,7 +1036,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             var calibrationNumber = this.Profile.Cycles; //校准次数
             SingleGroupRepeatabiletyData sData = new SingleGroupRepeatabiletyData(setpoint, setpointUnit, uncertaintyUnit, calibrationNumber, this.UUTDecimalDigits);
             sData.Datas = new ObservableCollection<SetPointDataValue>();
-            var dataSource = TypeAComponentDataSource.Parse((int?)dataSourceTypeID);
+            var dataSource = TypeAComponentDataSource.Parse(dataSourceTypeID);
             foreach (var d in datas)
             {
                 // The data source decides whether gauge readings or reference readings feed the

@@ -41,7 +41,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 CheckRule = (sp, td) =>
                         {
                             var rto = sp as RoundTripAneroidBarometerSetPointData;
-                            var ctd = td as JJG272_2007_TestData;
+                            var ctd = td;
                             var sv = rto.SetPoint;
                             var p = rto.AverageBarometricError;
                             // The value is recorded before the skip test so reports show the error
@@ -98,7 +98,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         },
                     CheckRule = (sp, td) =>
                         {
-                            var otd = td as JJG272_2007_TestData;
+                            var otd = td;
                             var p = otd.TemperatureCoefficient;
                             GeneralAneroidBarometer.TemperatureCoefficient.CheckingValue = p;
                             // The temperature coefficient comes from the test data as a whole
@@ -141,7 +141,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     GetSetPointTolerance = (sp, td) =>
                     {
                         var rto = sp as RoundTripAneroidBarometerSetPointData;
-                        var ctd = td as JJG272_2007_TestData;
+                        var ctd = td;
                         // Points equal to either end of the instrument range get 1.4; all others
                         // get 1.2. For example, with a range of 800 to 1060, points 800 and 1060
                         // allow 1.4 and point 900 allows 1.2.
@@ -151,7 +151,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     CheckRule = (sp, td) =>
                     {
                         var rto = sp as RoundTripAneroidBarometerSetPointData;
-                        var ctd = td as JJG272_2007_TestData;
+                        var ctd = td;
                         var sv = rto.SetPoint;
                         var p = rto.AverageBarometricError;
                         PreciseAneroidBarometer.AverageBarometricError10hPa.CheckingValue = p;
@@ -197,7 +197,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     },
                     CheckRule = (sp, td) =>
                     {
-                        var otd = td as JJG272_2007_TestData;
+                        var otd = td;
                         var p = otd.TemperatureCoefficient;
                         PreciseAneroidBarometer.TemperatureCoefficient.CheckingValue = p;
                         var mpe = PreciseAneroidBarometer.TemperatureCoefficient.GetSetPointTolerance(sp, td);
@@ -239,7 +239,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     CheckRule = (sp, td) =>
                     {
                         var rto = sp as RoundTripAneroidBarometerSetPointData;
-                        var ctd = td as JJG272_2007_TestData;
+                        var ctd = td;
                         var sv = rto.SetPoint;
                         var p = rto.AverageBarometricError;
                         HighlandAneroidBarometer.AverageBarometricError10hPa.CheckingValue = p;
@@ -285,7 +285,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     },
                     CheckRule = (sp, td) =>
                     {
-                        var otd = td as JJG272_2007_TestData;
+                        var otd = td;
                         var p = otd.TemperatureCoefficient;
                         HighlandAneroidBarometer.TemperatureCoefficient.CheckingValue = p;
                         var mpe = HighlandAneroidBarometer.TemperatureCoefficient.GetSetPointTolerance(sp, td);
@@ -327,7 +327,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     CheckRule = (sp, td) =>
                     {
                         var rto = sp as RoundTripAneroidBarometerSetPointData;
-                        var ctd = td as JJG272_2007_TestData;
+                        var ctd = td;
                         var sv = rto.SetPoint;
                         // The barograph is judged on MiddleZeroBasedError, not on
                         // AverageBarometricError as the barometer classes are. The item keeps the
@@ -373,7 +373,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     },
                     CheckRule = (sp, td) =>
                     {
-                        var otd = td as JJG272_2007_TestData;
+                        var otd = td;
                         var p = otd.TemperatureCoefficient;
                         AneroidBarograph.TemperatureCoefficient.CheckingValue = p;
                         var mpe = AneroidBarograph.TemperatureCoefficient.GetSetPointTolerance(sp, td);

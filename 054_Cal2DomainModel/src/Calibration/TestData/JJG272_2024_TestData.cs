@@ -662,7 +662,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     // list: with 5 points the index is 5 / 2 = 2 (the third point), and with 4
                     // points it is also 2. The list cannot be empty here, because the loop only
                     // runs when it has at least one item.
-                    int middleIdx = (int)(this.SetPointResult.Count / 2);
+                    int middleIdx = this.SetPointResult.Count / 2;
                     RoundTripAneroidBarometerSetPointData middleZeroPoint = this.SetPointResult[middleIdx].CycleData1;
 
                     // The error is shifted so the middle point reads zero. For example, an average

@@ -2503,7 +2503,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                 // Set points are rounded after all results exist, so that every result shares the
                 // rounded CalibrationPoint object.
-                this.Profile.RoundSetPoint((from t in this.SetPointResult select t.CalibrationPoint).ToList(), this as TestDataBase);
+                this.Profile.RoundSetPoint((from t in this.SetPointResult select t.CalibrationPoint).ToList(), this);
 
                 SequencingService.SetCollectionSequence(SetPointResult);
             }

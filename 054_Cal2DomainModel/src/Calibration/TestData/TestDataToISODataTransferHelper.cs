@@ -97,7 +97,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (testdata.GetType() == typeof(DialPressureGauge_TestData))
             {
                 var sourcedata = testdata as DialPressureGauge_TestData;
-                TestDataBase tmpdata = new ISO17025_DialPressureGauge_TestData(testdata.UUTInfo, testdata.Profile, (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                TestDataBase tmpdata = new ISO17025_DialPressureGauge_TestData(testdata.UUTInfo, testdata.Profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                 tmpdata.ID = sourcedata.ID;
                 var jjgdata = tmpdata as ISO17025_DialPressureGauge_TestData;
 
@@ -153,7 +153,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (testdata.GetType() == typeof(ElectricContactPressureGauge_TestData))
             {
                 var sourcedata = testdata as ElectricContactPressureGauge_TestData;
-                TestDataBase tmpdata = new ISO17025_DialPressureGauge_TestData(testdata.UUTInfo, testdata.Profile, (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                TestDataBase tmpdata = new ISO17025_DialPressureGauge_TestData(testdata.UUTInfo, testdata.Profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                 var jjgdata = tmpdata as ISO17025_DialPressureGauge_TestData;
                 jjgdata.ID = sourcedata.ID;
                 if (uutInfo.EstimatedAccuracy == 0d)
@@ -245,7 +245,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (testdata.GetType() == typeof(PressureTransmitter_TestData))
             {
                 var sourcedata = testdata as PressureTransmitter_TestData;
-                TestDataBase tmpdata = new ISO17025_PressureTransmitter_TestData(testdata.UUTInfo, testdata.Profile, (AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy);
+                TestDataBase tmpdata = new ISO17025_PressureTransmitter_TestData(testdata.UUTInfo, testdata.Profile, GlobalParam.Instance.PressureTransmitter.Accuracy);
                 var jjgdata = tmpdata as ISO17025_PressureTransmitter_TestData;
                 jjgdata.ID = sourcedata.ID;
                 jjgdata.UUTDecimalDigits = Util.DecimalDigitsRound.GetDataDigits(uutInfo.Resolution);
@@ -320,7 +320,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (testdata.GetType() == typeof(JJG23_1989_TestData))
             {
                 var sourcedata = testdata as JJG23_1989_TestData;
-                TestDataBase tmpdata = new ISO17025_IPConverter_TestData(testdata.UUTInfo, testdata.Profile, (AccuracyGradesSetting)GlobalParam.Instance.IPConverters.Accuracy);
+                TestDataBase tmpdata = new ISO17025_IPConverter_TestData(testdata.UUTInfo, testdata.Profile, GlobalParam.Instance.IPConverters.Accuracy);
                 var jjgdata = tmpdata as ISO17025_IPConverter_TestData;
                 jjgdata.ID = sourcedata.ID;
                 jjgdata.UUTDecimalDigits = Util.DecimalDigitsRound.GetDataDigits(uutInfo.Resolution);
@@ -359,7 +359,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var sourcedata = testdata as PressureSensor_TestData;
                 // Uses the dial gauge accuracy setting and the dial gauge default estimated
                 // accuracy.
-                TestDataBase tmpdata = new ISO17025_PressureSensor_TestData(testdata.UUTInfo, testdata.Profile, (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                TestDataBase tmpdata = new ISO17025_PressureSensor_TestData(testdata.UUTInfo, testdata.Profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                 tmpdata.ID = sourcedata.ID;
                 var jjgdata = tmpdata as ISO17025_PressureSensor_TestData;
                 if (uutInfo.EstimatedAccuracy == 0d)

@@ -173,7 +173,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             // With no OutputSignal, the record keeps whatever output fields it already held.
             if (OutputSignal is not null)
             {
-                UUT.OutputSignalTypeID = ((AbstractSignalType)OutputSignal.Type).ID;
+                UUT.OutputSignalTypeID = OutputSignal.Type.ID;
                 UUT.OutputSignalLRV = OutputSignal.LRV;
                 UUT.OutputSignalURV = OutputSignal.URV;
                 UUT.OutputSignalUnit = OutputSignal.Unit;

@@ -251,7 +251,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
             this.UUT.Shotpin = this.StopPin;
             // Always written as electronic, whatever the gauge is.
-            this.UUT.InputSignalTypeID = (long)SignalType.ElectricSignal.ID;
+            this.UUT.InputSignalTypeID = SignalType.ElectricSignal.ID;
 
             if (this.Range != null && !this.Range.IsEmpty())
             {
@@ -264,7 +264,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
             if (this.Accuracy != null)
             {
-                this.UUT.ToleranceType = (byte)this.Accuracy.Type.TypeID;
+                this.UUT.ToleranceType = Accuracy.Type.TypeID;
                 // Verification level and full span both store the percent in ToleranceSpan, and
                 // only full span marks the unit "%FS".
                 if (this.Accuracy.Type == AccuracyType.VerificationLevel || this.Accuracy.Type == AccuracyType.FullSpan)
@@ -276,7 +276,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 else if (this.Accuracy.Type == AccuracyType.Grade)
                 {
                     // The grade is stored by its type ID in the reading field, not as a percent.
-                    this.UUT.ToleranceReading = (double)this.Accuracy.Grade.TypeID;
+                    this.UUT.ToleranceReading = Accuracy.Grade.TypeID;
                 }
                 else if (this.Accuracy.Type == AccuracyType.FixedValue)
                 {

@@ -379,7 +379,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             }
             else if (Accuracy2.Type == AccuracyType.Grade)
             {
-                this.UUT.ToleranceReading2 = (double)Accuracy2.Grade.TypeID;
+                this.UUT.ToleranceReading2 = Accuracy2.Grade.TypeID;
             }
             else
             {

@@ -271,13 +271,13 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             if (this.Range2 != null)
             {
                 this.UUT.Shotpin2 = this.StopPin2;
-                this.UUT.InputSignalTypeID2 = (long)SignalType.ElectricSignal.ID;
+                this.UUT.InputSignalTypeID2 = SignalType.ElectricSignal.ID;
                 this.UUT.InputSignalLRV2 = this.Range2.Down.P;
                 this.UUT.InputSignalURV2 = this.Range2.Up.P;
                 this.UUT.InputSignalUnit2 = this.Range2.Down.SUnit;
                 this.UUT.InputSignalString2 = this.Range2.ToString();
                 this.UUT.InnerModule2SN = this.InnerModule2SN;
-                this.UUT.ToleranceType2 = (byte)this.Accuracy2.Type.TypeID;
+                this.UUT.ToleranceType2 = Accuracy2.Type.TypeID;
                 if (this.Accuracy2.Type == AccuracyType.VerificationLevel || this.Accuracy2.Type == AccuracyType.FullSpan)
                 {
                     this.UUT.ToleranceSpan2 = this.Accuracy2.FSPercent;
@@ -286,7 +286,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 }
                 else if (this.Accuracy2.Type == AccuracyType.Grade)
                 {
-                    this.UUT.ToleranceReading2 = (double)this.Accuracy2.Grade.TypeID;
+                    this.UUT.ToleranceReading2 = Accuracy2.Grade.TypeID;
                 }
                 else
                 {

@@ -226,8 +226,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             // The base call fills this.UUT, which the following lines then extend.
             base.ConvertToUUT();
             // NaN marks an unset limit and is stored as null.
-            this.UUT.OutputSignalURV = double.IsNaN(this.OutputSignalURV) ? null : (double?)this.OutputSignalURV;
-            this.UUT.OutputSignalLRV = double.IsNaN(this.OutputSignalLRV) ? null : (double?)this.OutputSignalLRV;
+            this.UUT.OutputSignalURV = double.IsNaN(this.OutputSignalURV) ? null : OutputSignalURV;
+            this.UUT.OutputSignalLRV = double.IsNaN(this.OutputSignalLRV) ? null : OutputSignalLRV;
             this.UUT.TransferFunctionObject = TransferFunction;
             this.UUT.OutputSignalUnit = this.OutputSignalUnit;
             // The output signal string holds only the unit.

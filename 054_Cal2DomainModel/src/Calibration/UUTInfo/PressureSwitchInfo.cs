@@ -288,7 +288,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             // DataLengthRound.GetDigits with 6 as its argument.
             int digits = Cal2.Util.DataLengthRound.GetDigits(System.Math.Abs(Range.Down.P) < System.Math.Abs(Range.Up.P) ? System.Math.Abs(Range.Up.P) : System.Math.Abs(Range.Down.P), 6);
             // 10^-digits, e.g. 3 digits gives 0.001.
-            return Resolution = (double)(1.0 / Math.Pow(10.0, (double)digits));
+            return Resolution = (double)(1.0 / Math.Pow(10.0, digits));
         }
     }
 

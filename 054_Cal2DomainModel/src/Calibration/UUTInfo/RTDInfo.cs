@@ -286,7 +286,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
             //載入自訂係數
             if (this.RTDTechnicalIndicator != null)
-                converter = (TSensorConverterBase)this.RTDTechnicalIndicator.GetConverter();
+                converter = this.RTDTechnicalIndicator.GetConverter();
 
 
             // May still be null if the sub-type has no built-in conversion, so callers must check.

@@ -169,7 +169,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             _uut.SelectedTemperatureAccuracyType = AccuracyType;
             // NaN becomes null so an unset fixed tolerance is saved as no value rather than as
             // NaN.
-            _uut.ToleranceFullSpan = double.IsNaN(FixedToleranceValue) ? (double?)null : FixedToleranceValue;
+            _uut.ToleranceFullSpan = double.IsNaN(FixedToleranceValue) ? null : FixedToleranceValue;
 
             // Range, humidity bounds and tolerances are written only when a temperature range
             // exists; with an empty range those record fields keep whatever base.ConvertToUUT left
@@ -183,8 +183,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 _uut.TemperatureUnitObject = TemperatureMeasureRange.Unit;
                 _uut.InputSignalString = TemperatureMeasureRange.ToString();
 
-                _uut.InputSignalLRV2 = double.IsNaN(HumidityRangeLower) ? (double?)null : HumidityRangeLower;
-                _uut.InputSignalURV2 = double.IsNaN(HumidityRangeUpper) ? (double?)null : HumidityRangeUpper;
+                _uut.InputSignalLRV2 = double.IsNaN(HumidityRangeLower) ? null : HumidityRangeLower;
+                _uut.InputSignalURV2 = double.IsNaN(HumidityRangeUpper) ? null : HumidityRangeUpper;
 
                 _uut.TemperatureTolerances = TemperatureTolerances;
                 _uut.HumidityTolerances = HumidityTolerances;

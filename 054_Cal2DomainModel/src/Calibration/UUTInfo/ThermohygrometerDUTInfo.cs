@@ -304,8 +304,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             uut.UUTResolution2 = this.HumidityDataDigits;
             // A NaN tolerance is stored as null, so the field is treated as absent when the record
             // is read back.
-            uut.ToleranceFullSpan = double.IsNaN(this.FixedTemperatureToleranceValue) ? (double?)null : this.FixedTemperatureToleranceValue;
-            uut.ToleranceFullSpan2 = double.IsNaN(this.FixedHumidityToleranceValue) ? (double?)null : this.FixedHumidityToleranceValue;
+            uut.ToleranceFullSpan = double.IsNaN(this.FixedTemperatureToleranceValue) ? null : this.FixedTemperatureToleranceValue;
+            uut.ToleranceFullSpan2 = double.IsNaN(this.FixedHumidityToleranceValue) ? null : this.FixedHumidityToleranceValue;
             uut.SelectedHumidityToleranceType = this.SelectedHumidityToleranceType;
             uut.SegmentTolerance = this.SegmentTolerance;
             return uut;

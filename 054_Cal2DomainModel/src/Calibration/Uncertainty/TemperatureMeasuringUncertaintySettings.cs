@@ -249,8 +249,8 @@ namespace Cal2.DomainModel.Calibration.Uncertainty
             {
                 // Converted to the unit of the calibration temperature so the values can be
                 // compared directly.
-                var pointTemp = p.SetPoint.ToUnit(calTemperature.Unit) as Temperature;
-                if (pointTemp == (PhysicalQuantity)setPointData.TemperatureSetPoint)
+                var pointTemp = p.SetPoint.ToUnit(calTemperature.Unit);
+                if (pointTemp == setPointData.TemperatureSetPoint)
                     return p;
                 temperatureError = Math.Abs(pointTemp.Value - calTemperature.Value);
                 if (temperatureError <= max)

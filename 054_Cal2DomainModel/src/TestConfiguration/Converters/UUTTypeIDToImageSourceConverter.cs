@@ -45,7 +45,7 @@ namespace Cal2.DomainModel.TestConfiguration.Converters
 			if ((null != values) && (values.Length >= 2))
 			{
 				defaultImage = values[1] as ImageSource;
-				if (null != (object)defaultImage)
+				if (null != defaultImage)
 				{
 					return defaultImage;
 				}

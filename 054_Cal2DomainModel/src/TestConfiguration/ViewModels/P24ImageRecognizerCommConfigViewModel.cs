@@ -309,7 +309,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             // For this one device ID, the scan controls are hidden and the port field is shown, so
             // addresses must be entered by hand.
             if (device != null && device.CommInstance != null && device.CommInstance is ISolutionDevice &&
-                  (device.CommInstance as ISolutionDevice).DeviceID.Equals("CUS02A"))
+                  device.CommInstance.DeviceID.Equals("CUS02A"))
             {
                 IsScanVisibility = false;
                 IsPortVisibility = true;
@@ -997,7 +997,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             if (row == null || row.IsEditing) { return; }
 
             //如果是TextBox就跳掉
-            var CL_Bar_Gag_IDTextBox = TryFindFromPoint<TextBox>(row, e.GetPosition((IInputElement)row));
+            var CL_Bar_Gag_IDTextBox = TryFindFromPoint<TextBox>(row, e.GetPosition(row));
             // A press inside a text box is left to the text box, so cell text can still be edited.
             if (CL_Bar_Gag_IDTextBox != null)
             {

@@ -253,7 +253,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             {
                 try
                 {
-                    this._Instance = Activator.CreateInstance(_TypeObj, (object[])null);
+                    this._Instance = Activator.CreateInstance(_TypeObj, null);
                 }
                 catch { }
             }                          

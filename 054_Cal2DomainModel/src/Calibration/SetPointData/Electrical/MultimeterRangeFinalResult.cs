@@ -139,7 +139,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Electrical
                     // DataDigits 3 and DigitCount 2 give 0.05 + 0.002 = 0.052.
                     if (setPointData.Accuracy.AccuracyType == MultimeterAccuracyType.RDDigit)
                     {
-                        toleranceValue = Math.Abs(setPointData.SetPoint * setPointData.Accuracy.RDPercent / 100) + Math.Pow(10, (double)(setPointData.DataDigits * -1)) * setPointData.Accuracy.DigitCount;
+                        toleranceValue = Math.Abs(setPointData.SetPoint * setPointData.Accuracy.RDPercent / 100) + Math.Pow(10, setPointData.DataDigits * -1) * setPointData.Accuracy.DigitCount;
                     }
                     else
                     {
@@ -179,7 +179,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Electrical
                 //重新校正精確度計算
                 //i.校正器不確定度 
                 //ii.分辨力
-                double setpointDataDigitResolutionPower = Math.Pow(10, (double)(aSetPointData.DataDigits * -1));//fb
+                double setpointDataDigitResolutionPower = Math.Pow(10, aSetPointData.DataDigits * -1);//fb
                 //總合不確定度計算
                 double fTotal = Math.Pow((Math.Pow(fSource, 2) + Math.Pow(setpointDataDigitResolutionPower/2, 2)) / 3,0.5);
 

@@ -54,7 +54,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
         {
 
             GBT9452_2012_TestData testDataGBT9452 = TestData as GBT9452_2012_TestData;
-            TestItemOfUniformity.Tolerance = (testDataGBT9452.TestItemOfUniformity as TestResultItemWithError).Tolerance;
+            TestItemOfUniformity.Tolerance = testDataGBT9452.TestItemOfUniformity.Tolerance;
 
             // The error is measured against the set point rather than against the average.
             var values = Datas.Select(t => t.Value);            

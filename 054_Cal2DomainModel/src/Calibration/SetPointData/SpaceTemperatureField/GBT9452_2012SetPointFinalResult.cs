@@ -124,7 +124,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
             
             // The tolerance is copied from the test data on every run, so changes to the
             // configured tolerance apply on the next calculation.
-            TestItemOfUniformity.Tolerance = (testDataGBT9452.TestItemOfUniformity as TestResultItemWithError).Tolerance;
+            TestItemOfUniformity.Tolerance = testDataGBT9452.TestItemOfUniformity.Tolerance;
             
             
             // Each position runs its own Caculate before validation and CaculateResult after it,

@@ -288,7 +288,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         {
             // The reference instruments come from the furnace set point whose SetPoint equals this
             // point's. TestData must be a JJF1184_2024_TestData that contains that set point.
-            var setpointData = (this.TestData as JJF1184_2024_TestData).TestItemOfCalibrationFurnace.SetPointDatas.FirstOrDefault(t => t.SetPoint == this.CalibrationPoint.SetPoint) as JJF1184_2024_CalibrationFurnaceSetPointData;
+            var setpointData = (this.TestData as JJF1184_2024_TestData).TestItemOfCalibrationFurnace.SetPointDatas.FirstOrDefault(t => t.SetPoint == this.CalibrationPoint.SetPoint);
             // Both reference instruments must be assigned. Without them, no voltage can be
             // converted.
             if (setpointData.Reference == null || setpointData.Reference2 == null) return false;

@@ -440,8 +440,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 MBASE.Temperatures.TSensorTechnicalIndicator trd = reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
                 if (trd != null)
                 {
-                    decimalDigits = ((TINDICATOR.TTechnicalIndicatorBase)trd).DecimalDigits;
-                    decimalDigits_T = ((TINDICATOR.TTechnicalIndicatorBase)trd).TDecimalDigits;
+                    decimalDigits = trd.DecimalDigits;
+                    decimalDigits_T = trd.TDecimalDigits;
                 }
             }
         }

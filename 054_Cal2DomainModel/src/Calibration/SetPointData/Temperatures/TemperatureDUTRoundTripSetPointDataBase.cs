@@ -296,7 +296,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             ToleranceOfMaxReadingError.ClearValue();
             ToleranceOfHysteresisError.ClearValue();
 
-            IsHysteresisErrorPassed = IsReadingErrorPassed = (Nullable<bool>)null;
+            IsHysteresisErrorPassed = IsReadingErrorPassed = null;
         }
         #endregion
         #region ValidData
@@ -366,7 +366,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             ToleranceOfMaxReadingError.ClearValue();
             ToleranceOfHysteresisError.ClearValue();
 
-            IsHysteresisErrorPassed = IsReadingErrorPassed = (Nullable<bool>)null;
+            IsHysteresisErrorPassed = IsReadingErrorPassed = null;
         }
         #endregion
         #region Calculate

@@ -66,7 +66,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             double halfToleranceOfMaxReadingError = ToleranceOfMaxReadingError.IsEmpty() ? Double.NaN : ToleranceOfMaxReadingError.GetABSMaxValue() * 0.5;
             // 取 ThermistorThermometer 第一笔去圆整化后的电阻标称值,
             // 热敏电阻温度计：最大差异计算时，电阻参考值在偏导灵敏度不为1时没有先正规化
-            double eNom_DUT = (this as TemperatureDUTSetPointDataFinalResultBase).RoundTripSetPointData.FirstOrDefault().Select<ThermistorThermometerSetPointData, double>(spData => spData.NominalUUTDC).FirstOrDefault();//取得去圆整化后标称值(e)
+            double eNom_DUT = this.RoundTripSetPointData.FirstOrDefault().Select<ThermistorThermometerSetPointData, double>(spData => spData.NominalUUTDC).FirstOrDefault();//取得去圆整化后标称值(e)
             return Math.Abs(halfToleranceOfMaxReadingError * eNom_DUT);
         }
 

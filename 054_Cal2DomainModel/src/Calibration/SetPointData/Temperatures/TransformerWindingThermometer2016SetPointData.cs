@@ -590,7 +590,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                                 }
                                 else if (t.SignalType == TeletransmissionSignalType.Transmitter)
                                 {
-                                    double uSpan = (testItem.MeasureRange as PhysicalQuantityRange).GetSpan();
+                                    double uSpan = testItem.MeasureRange.GetSpan();
                                     double uRange = Math.Abs(testItem.SignalInfo.OutputURV - testItem.SignalInfo.OutputLRV);
 
                                     for (int i = 0; i < signalSetPointData.TeletransmissionSignalRawData.Count; i++)
@@ -599,7 +599,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                                         // range: (raw − LRV) × span / |URV − LRV| + lower limit.
                                         // For example, with a 4–20 output and a range of 0–150 °C,
                                         // a reading of 12 gives 8 × 150 / 16 + 0 = 75 °C.
-                                        signalSetPointData.TeletransmissionSignalData[i].Value = (signalSetPointData.TeletransmissionSignalRawData[i].Value - testItem.SignalInfo.OutputLRV) * uSpan / uRange + (testItem.MeasureRange as PhysicalQuantityRange).Lower.Value;
+                                        signalSetPointData.TeletransmissionSignalData[i].Value = (signalSetPointData.TeletransmissionSignalRawData[i].Value - testItem.SignalInfo.OutputLRV) * uSpan / uRange + testItem.MeasureRange.Lower.Value;
                                     }
                                 }
 
@@ -648,7 +648,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                         }
                         else if (testItem.SignalInfo.SignalType == TeletransmissionSignalType.Transmitter)
                         {
-                            double uSpan = (testItem.MeasureRange as PhysicalQuantityRange).GetSpan();
+                            double uSpan = testItem.MeasureRange.GetSpan();
                             double uRange = Math.Abs(testItem.SignalInfo.OutputURV - testItem.SignalInfo.OutputLRV);
 
                             for (int i = 0; i < this.TeletransmissionSignalRawData.Count; i++)
@@ -657,7 +657,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                                 // A raw value equal to the output LRV maps to the lower limit of
                                 // the measuring range, and one equal to the URV maps to the upper
                                 // limit.
-                                this.TeletransmissionSignalData[i].Value = (this.TeletransmissionSignalRawData[i].Value - testItem.SignalInfo.OutputLRV) * uSpan / uRange + (testItem.MeasureRange as PhysicalQuantityRange).Lower.Value;
+                                this.TeletransmissionSignalData[i].Value = (this.TeletransmissionSignalRawData[i].Value - testItem.SignalInfo.OutputLRV) * uSpan / uRange + testItem.MeasureRange.Lower.Value;
                             }
                         }
 

@@ -72,7 +72,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer
                     pt.HumidityValueConverted = pt.HumidityValueConverted ?? new Temperatures.SetPointDataValue();
                     // The cast assumes UUTInfo is a HumiditySensorInfo. Any other type gives null
                     // and a NullReferenceException.
-                    pt.HumidityValueConverted.Value = ((MetrologyBase.PhysicalQuantity)((this.TestData.UUTInfo as UUTInfo.HumiditySensorInfo).ESVToHumidity(pt.HumidityValue.Value))).Value;
+                    pt.HumidityValueConverted.Value = (this.TestData.UUTInfo as UUTInfo.HumiditySensorInfo).ESVToHumidity(pt.HumidityValue.Value).Value;
                 }
 
                 // The reference average uses RefHumidityDataDigits, not the device digits.

@@ -99,7 +99,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer
             #region UUTReadingValues & Conversion
             UUTAverageReadingValue.TemperatureValue.Value = CalculatorWithDigitsRound.AverageWithDigitsRound(UUTReadingValues.Select(t => t.TemperatureValue.Value),DataDigits);//take the average value
             // The device average is rounded first and then converted to temperature.
-            UUTAverageReadingValueConverted.TemperatureValue.Value = ((PhysicalQuantity)(this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToTemperature(UUTAverageReadingValue.TemperatureValue.Value)).Value;
+            UUTAverageReadingValueConverted.TemperatureValue.Value = (this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToTemperature(UUTAverageReadingValue.TemperatureValue.Value).Value;
 
             foreach (ThermohygrometerSetointValue pt in UUTReadingValues)
             {
@@ -107,7 +107,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer
                 {
                     DecimalDigits = DataDigits
                 };
-                pt.TemperatureValueConverted.Value = ((PhysicalQuantity)(this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToTemperature(pt.TemperatureValue.Value)).Value;
+                pt.TemperatureValueConverted.Value = (this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToTemperature(pt.TemperatureValue.Value).Value;
             }
 
             // Humidity averages and conversions are done only for humidity points.
@@ -123,14 +123,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer
                 StandardAverageReadingValue.HumidityValueConverted.Value = (this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).HumidityToESV(StandardAverageReadingValue.HumidityValue.Value);
 
                 UUTAverageReadingValue.HumidityValue.Value = CalculatorWithDigitsRound.AverageWithDigitsRound(UUTReadingValues.Select(t => t.HumidityValue.Value), HumidityDataDigits);//take the average value
-                UUTAverageReadingValueConverted.HumidityValue.Value = ((PhysicalQuantity)(this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToHumidity(UUTAverageReadingValue.HumidityValue.Value)).Value;
+                UUTAverageReadingValueConverted.HumidityValue.Value = (this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToHumidity(UUTAverageReadingValue.HumidityValue.Value).Value;
                 foreach (ThermohygrometerSetointValue pt in UUTReadingValues)
                 {
                     pt.HumidityValueConverted = new Temperatures.SetPointDataValue
                     {
                         DecimalDigits = HumidityDataDigits
                     };
-                    pt.HumidityValueConverted.Value = ((PhysicalQuantity)(this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToHumidity(pt.HumidityValue.Value)).Value;
+                    pt.HumidityValueConverted.Value = (this.TestData.UUTInfo as TemperatureHumidityTransmitterInfo).ESVToHumidity(pt.HumidityValue.Value).Value;
                 }
             }
             #endregion

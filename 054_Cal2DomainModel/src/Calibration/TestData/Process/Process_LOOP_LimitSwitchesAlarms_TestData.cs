@@ -546,7 +546,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 return;
             foreach (var pd in SourceProcessData)
             {
-                LOOPLimitSwitchesAlarms_SetPointData pData = pd as LOOPLimitSwitchesAlarms_SetPointData;
+                LOOPLimitSwitchesAlarms_SetPointData pData = pd;
                 if (pData.DataCycle1 != null)
                 {
                     LOOPLimitSwitchesAlarms_SingleCyclePointData data1 = pData.DataCycle1;

@@ -677,7 +677,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             {
 
                 #region data fill cycle 1
-                LOOPSignalIsolatorConverters_SetPointData loopSetPoint1 = setPointData as LOOPSignalIsolatorConverters_SetPointData;
+                LOOPSignalIsolatorConverters_SetPointData loopSetPoint1 = setPointData;
                 if (loopSetPoint1.DataCycle1 != null)
                 {
                     var cycleData1 = loopSetPoint1.DataCycle1;
@@ -725,7 +725,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
                 #region data fill cycle2
 
-                LOOPSignalIsolatorConverters_SetPointData loopSetPoint2 = setPointData as LOOPSignalIsolatorConverters_SetPointData;
+                LOOPSignalIsolatorConverters_SetPointData loopSetPoint2 = setPointData;
                 if (loopSetPoint2.DataCycle2 != null)
                 {
                     // Cycles 2 and 3 are copied from cycle 1 after it has been filled, so a
@@ -757,7 +757,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
                 #region data fill Cycle3
 
-                LOOPSignalIsolatorConverters_SetPointData loopSetPoint3 = setPointData as LOOPSignalIsolatorConverters_SetPointData;
+                LOOPSignalIsolatorConverters_SetPointData loopSetPoint3 = setPointData;
                 if (loopSetPoint3.DataCycle3 != null)
                 {
                     LOOPSignalIsolatorConverters_SingleCyclePointData cyclePoint1Data = loopSetPoint1.DataCycle1;

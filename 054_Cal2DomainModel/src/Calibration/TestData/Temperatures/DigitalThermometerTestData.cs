@@ -568,7 +568,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 {
                     // The cast throws if a switch set point is not a
                     // TemperatureDUTSetPointDataBase.
-                    UpdateSetPointDataReferenceToTestData((TemperatureDUTSetPointDataBase)_temperatureSetPointData);
+                    UpdateSetPointDataReferenceToTestData(_temperatureSetPointData);
                 }
             }
         }
@@ -599,7 +599,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue()
                         {
                             DecimalDigits = t.DecimalDigits,
-                            Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
+                            Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value
                         });
                     }
                     catch
@@ -627,7 +627,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue()
                         {
                             DecimalDigits = t.DecimalDigits,
-                            Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
+                            Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value
                         });
                     }
                     catch

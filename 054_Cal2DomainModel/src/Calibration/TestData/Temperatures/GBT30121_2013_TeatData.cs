@@ -529,12 +529,12 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 
                 // Without a usable range the strictest-range value of 0.2 MΩ is used, the same as
                 // for ranges above 650.
-                if (temperatureUUTInfo == null || (PhysicalQuantityRange)temperatureUUTInfo.MeasureRange == null)
+                if (temperatureUUTInfo == null || temperatureUUTInfo.MeasureRange == null)
                     return 0.2;
 
                 // The limit steps down as the upper range rises: an upper limit of 300 gives 2 MΩ,
                 // 600 gives 0.5 MΩ, anything above 650 gives 0.2 MΩ.
-                double upper = ((PhysicalQuantityRange)temperatureUUTInfo.MeasureRange).Upper.Value;
+                double upper = temperatureUUTInfo.MeasureRange.Upper.Value;
 
                 if (upper <= 250)
                     return 20;

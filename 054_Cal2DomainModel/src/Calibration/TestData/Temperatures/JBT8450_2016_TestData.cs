@@ -736,7 +736,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue()
                         {
                             DecimalDigits = t.DecimalDigits,
-                            Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit)).Value
+                            Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit)).Value
                         });
                     }
                     catch
@@ -762,7 +762,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue()
                         {
                             DecimalDigits = t.DecimalDigits,
-                            Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit)).Value
+                            Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit)).Value
                         });
                     }
                     catch

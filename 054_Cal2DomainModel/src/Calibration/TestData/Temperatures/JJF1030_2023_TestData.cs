@@ -322,7 +322,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                             // Each electrical reading, in the reference's ElectricUnit, is
                             // converted with the sensor indicator into the unit of the set point's
                             // temperature.
-                            c1.Value = ((PhysicalQuantity)TSensorConverterHelper.GetReferenceSensorTemperature(tSensorTechnicalIndicator, new PhysicalQuantity(refData.Value, ttSetPoint.Reference.ElectricUnit), ((PhysicalQuantity)ttSetPoint.TemperatureSetPoint).Unit)).Value;
+                            c1.Value = TSensorConverterHelper.GetReferenceSensorTemperature(tSensorTechnicalIndicator, new PhysicalQuantity(refData.Value, ttSetPoint.Reference.ElectricUnit), ttSetPoint.TemperatureSetPoint.Unit).Value;
                             // Converted values take the uniformity temperature digits of the set
                             // point.
                             c1.DecimalDigits = ttSetPoint.UniformityDecimalDigits_T;
@@ -341,7 +341,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         foreach (var refData in ttSetPosition.Ref2.RefData)
                         {
                             c1 = new SetPointDataValue();
-                            c1.Value = ((PhysicalQuantity)TSensorConverterHelper.GetReferenceSensorTemperature(tSensorTechnicalIndicator, new PhysicalQuantity(refData.Value, ttSetPoint.Reference2.ElectricUnit), ((PhysicalQuantity)ttSetPoint.TemperatureSetPoint).Unit)).Value;
+                            c1.Value = TSensorConverterHelper.GetReferenceSensorTemperature(tSensorTechnicalIndicator, new PhysicalQuantity(refData.Value, ttSetPoint.Reference2.ElectricUnit), ttSetPoint.TemperatureSetPoint.Unit).Value;
                             c1.DecimalDigits = ttSetPoint.UniformityDecimalDigits_T;
                             ttSetPosition.Ref2.RefData_T.Add(c1);
                         }

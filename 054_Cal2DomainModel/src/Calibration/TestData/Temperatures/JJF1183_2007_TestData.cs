@@ -408,7 +408,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue
                                                 {
                                                     DecimalDigits = t.DecimalDigits,
-                                                    Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit)).Value
+                                                    Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit)).Value
                                                 });
                     }
                     catch
@@ -432,7 +432,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         Datas.Add(new SetPointDataValue
                                                 {
                                                     DecimalDigits = t.DecimalDigits,
-                                                    Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit)).Value
+                                                    Value = (Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit)).Value
                                                 });
                     }
                     catch

@@ -410,7 +410,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures {
                         // targetUnit. If parsing or conversion throws, the catch below keeps the
                         // raw value unconverted, so Datas still gets exactly one entry per
                         // reading.
-                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value });
+                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value });
                     }
                     catch {
                         Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = t.Value });
@@ -425,7 +425,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures {
                 var tempData = (setPointData as MedicalElectronicThermometerSetPointData).RefTemperatureData;
                 tempData.All(t => {
                     try {
-                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((Cal2.MetrologyBase.PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value });
+                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value });
                     }
                     catch {
                         Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = t.Value });

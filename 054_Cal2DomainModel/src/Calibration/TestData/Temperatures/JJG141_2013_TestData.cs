@@ -356,7 +356,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 {
                     try
                     {
-                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value });
+                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value });
                     }
                     catch
                     {
@@ -375,7 +375,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 {
                     try
                     {
-                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value });
+                        Datas.Add(new SetPointDataValue() { DecimalDigits = t.DecimalDigits, Value = Selbera.Domain.PhysicalQuantity.Parse(t.Value, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value });
                     }
                     catch
                     {

@@ -657,7 +657,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 
             // The set point is compared as a PhysicalQuantity. When nothing matches, the first
             // record is used instead.
-            var record = item.SetPointDatas.FirstOrDefault(t => (PhysicalQuantity)t.TemperatureSetPoint == (PhysicalQuantity)setpoint);
+            var record = item.SetPointDatas.FirstOrDefault(t => t.TemperatureSetPoint == setpoint);
             if (record == null) record = item.SetPointDatas.FirstOrDefault();
 
             var TemperatureReferences = new List<LabDevice>();
@@ -788,7 +788,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 data.Datas.Add(new SetPointDataValue()
                 {
                     DecimalDigits = UUTDecimalDigits,
-                    Value = Selbera.Domain.PhysicalQuantity.Parse(dt, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value,
+                    Value = Selbera.Domain.PhysicalQuantity.Parse(dt, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value,
                 });
 
             }
@@ -842,8 +842,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 data.Datas.Add(new SetPointDataValue()
                 {
                     DecimalDigits = UUTDecimalDigits,
-                    Value = Selbera.Domain.PhysicalQuantity.Parse(dt, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
-                            - Selbera.Domain.PhysicalQuantity.Parse(0.0, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
+                    Value = Selbera.Domain.PhysicalQuantity.Parse(dt, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value
+                            - Selbera.Domain.PhysicalQuantity.Parse(0.0, setPointData.TemperatureSetPoint.Unit).ToUnit(targetUnit).Value
                 });
             }
             repeatabiletyDatas.Add(data);

@@ -143,12 +143,12 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                 {
                     converter = TSensorConverterHelper.GetTCConversion(InputSignalType.UUTTypeID);
                     // Thermocouple results round to 1 decimal, RTD results to 2.
-                    result = DecimalDigitsRound.RoundDouble(((PhysicalQuantity)converter.EtoT(emf, InputSignalUnit)).Value, 1);
+                    result = DecimalDigitsRound.RoundDouble(converter.EtoT(emf, InputSignalUnit).Value, 1);
                 }
                 else
                 {
                     converter = TSensorConverterHelper.GetRTDConversion(InputSignalType.UUTTypeID);
-                    result = DecimalDigitsRound.RoundDouble(((PhysicalQuantity)converter.EtoT(emf, InputSignalUnit)).Value, 2);
+                    result = DecimalDigitsRound.RoundDouble(converter.EtoT(emf, InputSignalUnit).Value, 2);
                 }
             }
             return result;

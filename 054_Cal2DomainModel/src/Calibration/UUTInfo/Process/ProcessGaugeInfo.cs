@@ -68,7 +68,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         public override UUT ConvertToUUT()
         {
             base.ConvertToUUT();
-            this.UUT.ToleranceType = (byte?)AccuracyType.FullSpan.TypeID;
+            this.UUT.ToleranceType = AccuracyType.FullSpan.TypeID;
             return this.UUT;
 
 

@@ -258,8 +258,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             exampleProcessSPRT.HRType = uutInfo.HRType;
             exampleProcessSPRT.LRType = uutInfo.LRType;
             //当前使用的
-            var converter = (TechnicalIndicator as TSensorTechnicalIndicator).GetConverter();
-            var lastconverter = (exampleProcessSPRT as TSensorTechnicalIndicator).GetConverter();
+            var converter = TechnicalIndicator.GetConverter();
+            var lastconverter = exampleProcessSPRT.GetConverter();
             //固定点
             List<double> trippointlist = uutInfo.GetFixedPointValue();
             TemperatureRange tr = new TemperatureRange();

@@ -223,7 +223,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 
             // The difference is in mK. For example, 0.0105 and 0.0100 give 0.5. Contains_Span
             // returns a nullable; .Value throws when it is null.
-            bool b1 = range2.Contains_Span(new Temperature(RError.Value, ((PhysicalQuantityRange)UUTInfo.MeasureRange).Unit)).Value;
+            bool b1 = range2.Contains_Span(new Temperature(RError.Value, UUTInfo.MeasureRange.Unit)).Value;
 
             //三相点的中间电阻值
             double rtp = RtpAfter4h.Value / ((RtpAfter4h.Value + RtpAfter100h.Value) / 2);
@@ -239,7 +239,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 
             // The tolerance check follows the same pattern as the reference-temperature check
             // above, using range1.
-            bool b2 = range1.Contains_Span(new Temperature(RtpError.Value, ((PhysicalQuantityRange)UUTInfo.MeasureRange).Unit)).Value;
+            bool b2 = range1.Contains_Span(new Temperature(RtpError.Value, UUTInfo.MeasureRange.Unit)).Value;
 
             // Both the triple-point and the reference-temperature drift must be within tolerance
             // to pass.

@@ -126,9 +126,9 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer
 
             if (isPassed == false)
                 noPassContentStringBuilder.AppendLine("露点示值误差检定不合格，允许误差为" + this.TemperatureTestResult.Tolerance.BindingString
-                    + String.Format("{0}，最大误差为", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit)
+                    + String.Format("{0}，最大误差为", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit)
                     + DecimalDigitsRound.Round(maxError, (TestData as ThermohygrometerTestData).TemperatureDigits)
-                    + String.Format("{0}", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit));
+                    + String.Format("{0}", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit));
 
             // The stored maximum keeps its sign, and ErrorStr is rounded to the temperature
             // digits.
@@ -188,9 +188,9 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer
                 TestItemOfRepeatabilityTestResult.IsPass = isTestItemOfRepeatabilityTestResultPassed;
                 if (isTestItemOfRepeatabilityTestResultPassed == false)
                     noPassContentStringBuilder.AppendLine("露点重复性误差检定不合格，允许误差为" + this.TestItemOfRepeatabilityTestResult.Tolerance.BindingString
-                    + String.Format("{0}，最大误差为", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit)
+                    + String.Format("{0}，最大误差为", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit)
                     + DecimalDigitsRound.Round(maxError, (TestData as ThermohygrometerTestData).TemperatureDigits)
-                    + String.Format("{0}", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit));
+                    + String.Format("{0}", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit));
             }
             #endregion
 

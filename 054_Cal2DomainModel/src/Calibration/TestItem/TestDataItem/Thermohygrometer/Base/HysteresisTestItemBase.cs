@@ -243,9 +243,9 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Ba
             {
                 isPassed = false;
                 noPassContentStringBuilder.AppendLine("温度回程误差检定不合格，允许误差为" + this.TemperatureTestResult.Tolerance.BindingString
-                    + String.Format("{0}，最大误差为", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit)
+                    + String.Format("{0}，最大误差为", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit)
                   + DecimalDigitsRound.Round(maxError, (TestData as ThermohygrometerTestData).TemperatureDigits)
-                    + String.Format("{0}", ((PhysicalQuantityRange)((this.TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange).Unit));
+                    + String.Format("{0}", ((TestData as ThermohygrometerTestData).UUTInfo as ThermohygrometerDUTInfo).TemperatureMeasureRange.Unit));
             }
             this.TemperatureTestResult.Error = maxError;
             this.TemperatureTestResult.ErrorStr = DecimalDigitsRound.Round(maxError, (TestData as ThermohygrometerTestData).TemperatureDigits);
