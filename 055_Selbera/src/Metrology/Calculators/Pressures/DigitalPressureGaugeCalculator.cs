@@ -118,7 +118,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                                                            dpgTestData.MaxReadingError);
                                                        if (spData == null)
                                                        {
-                                                           return (double?) 0d;
+                                                           return 0d;
                                                        }
                                                        return spData.ToleranceOfReading;
                                                    });
@@ -132,7 +132,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         dpgTestData.MaxHysteresisError);
                     if (spData == null )
                     {
-                        return (double?) 0d;
+                        return 0d;
                     }
                     return spData.ToleranceOfHysteresisError;
                 });

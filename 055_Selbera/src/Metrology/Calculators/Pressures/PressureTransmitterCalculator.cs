@@ -126,13 +126,13 @@ namespace Selbera.Metrology.Calculators.Pressures
                 // error matches it. A set point with no match contributes 0, so the largest
                 // matching tolerance wins.
                 var found = spResult.ProcessData.FirstOrDefault(spData => spData.ReadingError == transmitterTestData.MaxReadingError);
-                return found != null ? found.ToleranceOfReading : (double?)0;
+                return found != null ? found.ToleranceOfReading : 0;
             });
             // Same lookup for hysteresis. If no point matches exactly, every set point yields 0.
             transmitterTestData.ToleranceOfHysteresisError = transmitterTestData.PressureDataResult.Max(spResult =>
             {
                 var found = spResult.ProcessData.FirstOrDefault(spData => spData.HysteresisError == transmitterTestData.MaxHysteresisError);
-                return found != null ? found.ToleranceOfHysteresisError : (double?)0;
+                return found != null ? found.ToleranceOfHysteresisError : 0;
             });
 
             // A test item passes only if every set point passed. An empty result list counts as
