@@ -998,7 +998,7 @@ namespace Cal2.Device.ConST976
         bool IParallelCollector.SetMeasureItem(ParallelCollectorMeasureItem item)
         {
             var json = JSONHelper.GetJSON<List<ParallelCollectorMeasureItem>>(new List<ParallelCollectorMeasureItem>() { item });
-            var resp = _DeviceCommInstance.SetMeasureItem((int)item.Position, string.Format("\"{0}\"", json));
+            var resp = _DeviceCommInstance.SetMeasureItem(item.Position, string.Format("\"{0}\"", json));
             return resp.IsCorrect;
         }
 
