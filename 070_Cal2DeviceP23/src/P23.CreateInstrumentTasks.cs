@@ -71,8 +71,8 @@ namespace Cal2.Device.P23
                     Repeats = (ushort)calProfile.Cycles,
                     ProcessMode = calProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.TYPE_SINGLE : DIStroke.TYPE_DOUBLE,
                     ReadingTimes = 1,
-                    DwellTimeSeconds = (ushort)5,
-                    ReadingIntervalSeconds = (ushort)2,
+                    DwellTimeSeconds = 5,
+                    ReadingIntervalSeconds = 2,
                     TestPointList = testPoint
                 }
             };
@@ -122,8 +122,8 @@ namespace Cal2.Device.P23
                     Repeats = (ushort)calProfile.Cycles,
                     ProcessMode = calProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.TYPE_SINGLE : DIStroke.TYPE_DOUBLE,
                     ReadingTimes = 1,
-                    DwellTimeSeconds = (ushort)5,
-                    ReadingIntervalSeconds = (ushort)2,
+                    DwellTimeSeconds = 5,
+                    ReadingIntervalSeconds = 2,
                     TestPointList = testPoint
                 }
             };
@@ -219,8 +219,8 @@ namespace Cal2.Device.P23
                     Repeats = (ushort)calProfile.Cycles,
                     ProcessMode = calProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.TYPE_SINGLE : DIStroke.TYPE_DOUBLE,
                     ReadingTimes = 1,
-                    DwellTimeSeconds = (ushort)5,
-                    ReadingIntervalSeconds = (ushort)2,
+                    DwellTimeSeconds = 5,
+                    ReadingIntervalSeconds = 2,
                     TestPointList = testPoint
                 }
             };
@@ -363,8 +363,8 @@ namespace Cal2.Device.P23
                     Repeats = (ushort)calProfile.Cycles,
                     ProcessMode = calProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.TYPE_SINGLE : DIStroke.TYPE_DOUBLE,
                     ReadingTimes = 1,
-                    DwellTimeSeconds = (ushort)5,
-                    ReadingIntervalSeconds = (ushort)2,
+                    DwellTimeSeconds = 5,
+                    ReadingIntervalSeconds = 2,
                     TestPointList = testPoint
                 }
             };

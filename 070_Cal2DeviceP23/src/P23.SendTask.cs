@@ -206,7 +206,7 @@ namespace Cal2.Device.P23
             #region 量程
 
             // 输入量程
-            instrument.InputRange = (Selbera.Comm.Devices.DPC2.DITRange)GetInputDITRange(calTask.UUT.InputSignalLRV, calTask.UUT.InputSignalURV, calTask.UUT.PressureSensorType, calTask.UUT.InputSignalUnit);
+            instrument.InputRange = GetInputDITRange(calTask.UUT.InputSignalLRV, calTask.UUT.InputSignalURV, calTask.UUT.PressureSensorType, calTask.UUT.InputSignalUnit);
             #endregion
             // Empty strings replace nulls so the search key built below gets the same values. Name
             // is not replaced and may stay null.
@@ -298,21 +298,21 @@ namespace Cal2.Device.P23
         {
             Selbera.Comm.Devices.DPC2.DIXferFunction dixferfunction = new Selbera.Comm.Devices.DPC2.DIStandardXferFunction() { FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear };
             var fieldIndex = acalTransferFunction.ID;
-            if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Unknow.ID))
+            if (fieldIndex.Equals(DomainModel.TransferFunction.Unknow.ID))
             {
                 dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear;
             }
             else
             {
                 fieldIndex = acalTransferFunction.ID;
-                if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Linear.ID))
+                if (fieldIndex.Equals(DomainModel.TransferFunction.Linear.ID))
                 {
                     dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear;
                 }
                 else
                 {
                     fieldIndex = acalTransferFunction.ID;
-                    if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Square.ID))
+                    if (fieldIndex.Equals(DomainModel.TransferFunction.Square.ID))
                     {
                         dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Square;
                     }

@@ -563,11 +563,11 @@ namespace Cal2.Device.P23
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.SerialPortCommSettings(config.SerialPort
+                ISolutionDeviceInterface.CommSettings = new Selbera.Comm.Core.SerialPortCommSettings(config.SerialPort
                     , _SerialPortConfig.Baudrate
-                    , (int)_SerialPortConfig.DataBits
-                    , (System.IO.Ports.StopBits)_SerialPortConfig.StopBits
-                    , (System.IO.Ports.Parity)_SerialPortConfig.Parity);
+                    , _SerialPortConfig.DataBits
+                    , _SerialPortConfig.StopBits
+                    , _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
@@ -575,7 +575,7 @@ namespace Cal2.Device.P23
                 // malformed address or port throws before any connection is made.
                 var s = new Selbera.Comm.Core.SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port),true,2500);
                 s.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = s;
+                ISolutionDeviceInterface.CommSettings = s;
             }
             else if (config.CommunicationMode == CommunicationMode.USB)
             {
@@ -588,7 +588,7 @@ namespace Cal2.Device.P23
                     _SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.UsbCommSettings(string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
+                ISolutionDeviceInterface.CommSettings = new Selbera.Comm.Core.UsbCommSettings(string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16), string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16), config.Location);
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
             {
@@ -610,14 +610,14 @@ namespace Cal2.Device.P23
                     // removed.
                     var ble = new Selbera.Comm.Core.BLECommSettings(ulong.Parse(config.BLEMacAddress.Replace(":", ""),System.Globalization.NumberStyles.HexNumber), serviceUuid, readUuid, writeUuid, config.AdvVersion);
                     ble.WorkMode = Selbera.Comm.Core.CommMode.BLE;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = ble;
+                    ISolutionDeviceInterface.CommSettings = ble;
                 }
                 else
                 {
                     var ble = new Selbera.Comm.Core.BLEDCommSettings(config.BLEDSerialPort, ulong.Parse(config.BLEMacAddress.Replace(":", ""),System.Globalization.NumberStyles.HexNumber), 
                         serviceUuid, readUuid, writeUuid, config.AdvVersion);
                     ble.WorkMode = Selbera.Comm.Core.CommMode.BLED;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = ble;
+                    ISolutionDeviceInterface.CommSettings = ble;
                 }
             }
         }
