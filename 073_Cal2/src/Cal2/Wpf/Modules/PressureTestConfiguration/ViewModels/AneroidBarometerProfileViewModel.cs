@@ -695,7 +695,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         /// </summary>
         public override PressureRange GetProfileRange()
         {
-            return ((PressureCalibrationProfile)profile).Range;
+            return profile.Range;
         }
 
         /// <summary>

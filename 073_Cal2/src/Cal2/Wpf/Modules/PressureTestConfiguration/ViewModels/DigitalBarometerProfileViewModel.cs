@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // The cycle count follows the device accuracy: 0.1 %FS or coarser gives one
                     // cycle, anything finer gives two. For example 0.05 gives 2 and 0.1 gives 1.
                     // The cast assumes DigitalBarometerInfo derives from PressureGaugeInfo.
-                    if (((PressureGaugeInfo)uut).Accuracy.FSPercent >= 0.1)
+                    if (uut.Accuracy.FSPercent >= 0.1)
                         baroProfie.Cycles = 1;
                     else
                         baroProfie.Cycles = 2;
@@ -821,9 +821,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
                     // The range is copied from the device last, after all file settings, so the
                     // profile always ends up with the device range in this branch.
-                    if (baroProfie.Range == null || baroProfie.Range != ((PressureGaugeInfo)uut).Range)
+                    if (baroProfie.Range == null || baroProfie.Range != uut.Range)
                     {
-                        baroProfie.Range = ((PressureGaugeInfo)uut).Range;
+                        baroProfie.Range = uut.Range;
                     }
                 }
             }

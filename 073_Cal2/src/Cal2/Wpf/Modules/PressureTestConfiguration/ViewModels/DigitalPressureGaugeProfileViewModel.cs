@@ -345,7 +345,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     else
                     {
-                        profiterationInfo.AllowDeviationParameter = (double)1;
+                        profiterationInfo.AllowDeviationParameter = 1;
                     }
 
                     businessValue = INIFile.ReadINIValue(
@@ -785,7 +785,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     else
                     {
-                        profiterationInfo.AllowDeviationParameter = (double)1;
+                        profiterationInfo.AllowDeviationParameter = 1;
                     }
 
                     businessValue = INIFile.ReadINIValue(

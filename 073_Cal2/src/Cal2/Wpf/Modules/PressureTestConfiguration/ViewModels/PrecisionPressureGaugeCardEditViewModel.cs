@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 }
                 else//编辑客户
                 {
-                    Customer newc = CustomerDAO.GetDataByCustomerID((CustomerSelectedItem as Customer).NewCustomerID);
+                    Customer newc = CustomerDAO.GetDataByCustomerID(CustomerSelectedItem.NewCustomerID);
                     NewCustomerViewModel viewmodel = new NewCustomerViewModel(newc);
                     viewmodel.Title = LanguageHelper.Instance.GetString("LANG_MODULE_CUSTOMER_EDITCUSTOMER");
                     dialogResult = _uiVisualizer.ShowDialog("Cal2UI_BaseData_NewCustomerView", viewmodel);

@@ -521,7 +521,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 }
                 // Rounding runs for every path that gets this far, including the one that took the
                 // profile from existing records.
-                Profile.RoundSetPoint(from q in profile.Points select q as CalibrationPointInfo);
+                Profile.RoundSetPoint(from q in profile.Points select q);
             }
         }
 
@@ -588,7 +588,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             {
                 // Only the first object under test counts. The cast throws if it is not a pressure
                 // switch.
-                PressureSwitchInfo uut = (PressureSwitchInfo)TestConfiguration.UUTObjects.FirstOrDefault() as PressureSwitchInfo;
+                PressureSwitchInfo uut = (PressureSwitchInfo)TestConfiguration.UUTObjects.FirstOrDefault();
                 PressureRange range = uut.Range;
                 Pressure pMax = new Pressure(0, range.Unit.Name);
                 Pressure pMin = new Pressure(UnitConverter.TransferUnit(-85d, PressureUnit.kPa, range.Unit), range.Unit.Name);
@@ -607,7 +607,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         spProfile.Points[i] = point;
                     }
                     // Rounding is applied once, after all points are reinitialised.
-                    spProfile.RoundSetPoint(from q in spProfile.Points select q as CalibrationPointInfo);
+                    spProfile.RoundSetPoint(from q in spProfile.Points select q);
                 }
             }
         }

@@ -616,7 +616,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 else
                 {//使用config中的配置
                     //1.点个数
-                    if ((uutObject as PressureGaugeInfo).Accuracy.FSPercent >= 0.2)
+                    if (uutObject.Accuracy.FSPercent >= 0.2)
                     {
                         profileData.SetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointTwoAccuracySetPointNumber;
                     }
@@ -943,8 +943,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // Range is taken from the first device last, after all ini reads. Only the
                     // first device's range, accuracy and profile data are used; mixed device types
                     // in one test are not considered.
-                    if (profileData.Range == null || profileData.Range != (uutObject as PressureGaugeInfo).Range)
-                        profileData.Range = (uutObject as PressureGaugeInfo).Range;
+                    if (profileData.Range == null || profileData.Range != uutObject.Range)
+                        profileData.Range = uutObject.Range;
                 }
 
                 // Rounding runs on whichever profile branch was taken, after the range is in

@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             base.UpdateProfilePoints();
             SwitchPointProfileVM.UpdatePoints();
 
-            ((Profile as Pro_Digital_IndicatorCalibrationProfile) as Pro_SwitchCalibrationProfile).SwitchPoints
+            (Profile as Pro_Digital_IndicatorCalibrationProfile).SwitchPoints
                     = SwitchPointProfileVM.PointProfile.Points;
         }
         /// <summary>
@@ -221,7 +221,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         pPro.SwitchPoints.ForEach(t => t.Unit = pGauge.InputSignalUnit.Display);
                     }
                 }
-                (pPro as Pro_Digital_IndicatorCalibrationProfile).InputSignalType = pGauge.InputSignalType;
+                pPro.InputSignalType = pGauge.InputSignalType;
 
                 // Same fixed-mode check as OnCJCModeChanged, so the view starts in step with the
                 // saved mode.

@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             base.UpdateProfilePoints();
             SwitchPointProfileVM.UpdatePoints();
 
-            ((Profile as Pro_TemperatureSwitchCalibrationProfile) as Pro_SwitchCalibrationProfile).SwitchPoints
+            (Profile as Pro_TemperatureSwitchCalibrationProfile).SwitchPoints
                     = SwitchPointProfileVM.PointProfile.Points;
         }
 
@@ -211,7 +211,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // profile's input range.
                     pPro.Points = Profile.AutoDivideSetPoints(TestConfiguration.Configuration);
                 }
-                (pPro as Pro_TemperatureSwitchCalibrationProfile).InputSignalType = pGauge.InputSignalType;
+                pPro.InputSignalType = pGauge.InputSignalType;
                 // Matches OnCJCModeChanged so the view starts in step with the saved mode.
                 if (pPro.CJCModeSelected.Equals(CJCMode.CJCMode_Fixed))
                 {

@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 return;
 
             // By this point the count is above zero, so the dialog always closes with true.
-            RaiseCloseRequest(SelectedUUTInstrumentList.Count > 0 ? true : (bool?)null);
+            RaiseCloseRequest(SelectedUUTInstrumentList.Count > 0 ? true : null);
         }
         #endregion
 
