@@ -134,7 +134,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
         {
             for (byte i = 0; i < GetVersionCommands.Count; i++)
             {
-                if (GetVersionCommands[(int)i]().IsCorrect)
+                if (GetVersionCommands[i]().IsCorrect)
                 {
                     return i;
                 }
