@@ -682,18 +682,18 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     // Fewer than two points leaves nowhere to move to.
                     if (this.CalibrationProfile == null || this.CalibrationProfile.Points == null || this.CalibrationProfile.Points.Count < 2) return false;
 
-                    if (((CalibrationProfileBase)this.CalibrationProfile).DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
+                    if (CalibrationProfile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                     {
                         // With symmetric division every point is visited twice (up and down), so
                         // the index range doubles. For example, 5 points give indices 0..9, and
                         // "next" is allowed while the index is below 9.
-                        return this.PointIndex < (((CalibrationProfileBase)this.CalibrationProfile).Points.Count) * 2 - 1;
+                        return this.PointIndex < (CalibrationProfile.Points.Count) * 2 - 1;
                     }
                     else
                     {
                         // Without symmetric division each point is one row. For example, 5 points
                         // allow "next" while the index is below 4.
-                        return this.PointIndex < (((CalibrationProfileBase)this.CalibrationProfile).Points.Count) - 1;
+                        return this.PointIndex < (CalibrationProfile.Points.Count) - 1;
                     }
                 }
 
@@ -3749,7 +3749,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
         private void RestartUpdateReadWaitingTime(DateTime startReadingTime)
         {
             _StartReadingTime = startReadingTime;
-            if (_UpdateReadWaittingTimeTimer != null) _UpdateReadWaittingTimeTimer.Change(0, (int)(100));
+            if (_UpdateReadWaittingTimeTimer != null) _UpdateReadWaittingTimeTimer.Change(0, 100);
         }
 
         /// <summary>

@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         }
                     }
                     // The converted UUT is cloned so changes here do not reach the scanned record.
-                    Cal2.DomainModel.UUT uut = ((UUTBaseInfo)digitalBarometerInfo).ConvertToUUT().Clone();
+                    Cal2.DomainModel.UUT uut = digitalBarometerInfo.ConvertToUUT().Clone();
                     //更新被校设备标签模板
                     ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings(), false);
                     //更新被校设备特征

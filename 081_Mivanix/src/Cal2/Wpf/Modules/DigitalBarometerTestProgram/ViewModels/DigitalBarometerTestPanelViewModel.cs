@@ -614,7 +614,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                 GetLastTimePressureDataViewModel vm = new GetLastTimePressureDataViewModel(this.UUTInfo, this.UUTTestData.Profile, ScannerDataSubType.FactoryNo);
                 // The length of one calibration interval, measured from now. For example, a
                 // 12-month interval gives about 365 days.
-                TimeSpan calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, (int)this.UUTInfo.CalInterval.Value, this.UUTInfo.CalIntervalDateType) - DateTime.Now;
+                TimeSpan calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, UUTInfo.CalInterval.Value, this.UUTInfo.CalIntervalDateType) - DateTime.Now;
                 // Picks the newest passing record whose calibration date is no older than one
                 // interval plus 3 months. For a 12-month interval, that means records from the
                 // last 15 months.

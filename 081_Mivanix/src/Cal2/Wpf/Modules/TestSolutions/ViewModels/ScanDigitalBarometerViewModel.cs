@@ -713,7 +713,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         return;
                     }
 
-                    _AvailableList.Add((ScanedDevice)item);
+                    _AvailableList.Add(item);
                 }
                 if (_AvailableList.Count == 0)
                 {

@@ -16,7 +16,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Domain
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 
