@@ -117,11 +117,11 @@ namespace Telveria.FW.Controller
             AddParameter(parameters, "@Remarks", DbType.String, uutInstrumentData.Remarks);
             // When the related object is missing, the parameter value is null rather than an Id.
             // The same applies to location and customer below.
-            AddParameter(parameters, "@ManufacturerID", DbType.Int32, uutInstrumentData.Manufacturer == null ? null : (object)uutInstrumentData.Manufacturer.Id);
-            AddParameter(parameters, "@LocationID", DbType.Int32, uutInstrumentData.Location == null ? null : (object)uutInstrumentData.Location.Id);
+            AddParameter(parameters, "@ManufacturerID", DbType.Int32, uutInstrumentData.Manufacturer == null ? null : uutInstrumentData.Manufacturer.Id);
+            AddParameter(parameters, "@LocationID", DbType.Int32, uutInstrumentData.Location == null ? null : uutInstrumentData.Location.Id);
             // CustomerID is bound as a string, unlike the Int32 manufacturer and location IDs.
             // ReadInstrumentData reads it back with GetDataRowFieldValueToInt32.
-            AddParameter(parameters, "@CustomerID", DbType.String, uutInstrumentData.Customer == null ? null : (object)uutInstrumentData.Customer.Id);
+            AddParameter(parameters, "@CustomerID", DbType.String, uutInstrumentData.Customer == null ? null : uutInstrumentData.Customer.Id);
             AddParameter(parameters, "@CalibrationFrequencyID", DbType.Int32, (int)uutInstrumentData.CalibrationFrequency);
             // The "s" pattern writes dates as yyyy-MM-ddTHH:mm:ss text. Fractional seconds and any
             // time zone are dropped, and string order matches date order.
@@ -176,9 +176,9 @@ namespace Telveria.FW.Controller
             AddParameter(parameters, "@Model", DbType.String, uutInstrumentData.Model);
             AddParameter(parameters, "@SerialNumber", DbType.String, uutInstrumentData.SerialNumber);
             AddParameter(parameters, "@Remarks", DbType.String, uutInstrumentData.Remarks);
-            AddParameter(parameters, "@ManufacturerID", DbType.Int32, uutInstrumentData.Manufacturer == null ? null : (object)uutInstrumentData.Manufacturer.Id);
-            AddParameter(parameters, "@LocationID", DbType.Int32, uutInstrumentData.Location == null ? null : (object)uutInstrumentData.Location.Id);
-            AddParameter(parameters, "@CustomerID", DbType.String, uutInstrumentData.Customer == null ? null : (object)uutInstrumentData.Customer.Id);
+            AddParameter(parameters, "@ManufacturerID", DbType.Int32, uutInstrumentData.Manufacturer == null ? null : uutInstrumentData.Manufacturer.Id);
+            AddParameter(parameters, "@LocationID", DbType.Int32, uutInstrumentData.Location == null ? null : uutInstrumentData.Location.Id);
+            AddParameter(parameters, "@CustomerID", DbType.String, uutInstrumentData.Customer == null ? null : uutInstrumentData.Customer.Id);
             AddParameter(parameters, "@CalibrationFrequencyID", DbType.Int32, (int)uutInstrumentData.CalibrationFrequency);
             AddParameter(parameters, "@FirstCalDate", DbType.String, uutInstrumentData.FirstCalDate.ToString("s"));
             AddParameter(parameters, "@LastCalDate", DbType.String, uutInstrumentData.LastCalDate.ToString("s"));
