@@ -318,7 +318,7 @@ namespace Cal2.Device.ACU10FD
 
         bool IDevice.Open()
         {
-            if ((ISolutionDeviceInterface as IDevice).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 // A missing setting throws instead of returning false, unlike the failures caught
                 // below. Callers must set CommSettings, for example through
@@ -334,7 +334,7 @@ namespace Cal2.Device.ACU10FD
 
                 // Built from the settings in force at this call. Later changes to CommSettings
                 // only take effect on the next Open.
-                _DeviceCommInstance = new Selbera.Comm.Devices.Accu.ACU10FD((ISolutionDeviceInterface as IDevice).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.Accu.ACU10FD(ISolutionDeviceInterface.CommSettings);
                 // Gives each request two retries before the response counts as failed.
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
