@@ -1115,18 +1115,18 @@ namespace Cal2.Device.P02820
                                 // SyncReceiveInterval takes effect on the next cycle.
                                 System.Threading.Thread.Sleep(this._SyncReceiveInterval);
                                 // Pressure.Empty is sent when the read fails.
-                                Pressure p = ((IPressureGauge)this).GetPressure() as Pressure;
+                                Pressure p = ((IPressureGauge)this).GetPressure();
                                 // This class does not declare IMultimeter, so the second list
                                 // entry is null unless the instance also implements it.
                                 IMultimeter multimeterDevice = this as IMultimeter;
-                                PhysicalQuantity multimeter = multimeterDevice != null ? multimeterDevice.GetMeasurementValue() as PhysicalQuantity : null;
+                                PhysicalQuantity multimeter = multimeterDevice != null ? multimeterDevice.GetMeasurementValue() : null;
 
                                 if (this._OnInstrumentComm != null)
                                 {
                                     this._OnInstrumentComm(this, new MeasureValueBase[]
                                     {
-                                        p as MeasureValueBase,
-                                        multimeter as MeasureValueBase
+                                        p,
+                                        multimeter
                                     }.ToList());
                                 }
                             }
