@@ -238,7 +238,7 @@ namespace Selbera.Comm.Devices.TCF.Data
                             byte[] datas = GetDatagramWithoutCRC();
                             // The checksum covers only the payload bytes that follow it, never the
                             // checksum itself or the version.
-                            uint crcCode = (uint)CheckCrc(datas);
+                            uint crcCode = CheckCrc(datas);
                             CrcCode = crcCode;
                             datagram.AddRange(DataConverter.GetBytes(crcCode, false));
                             datagram.AddRange(datas);
@@ -325,7 +325,7 @@ namespace Selbera.Comm.Devices.TCF.Data
         public static SmartReferenceSensorInfo Parse(byte[] data, int index)
         {
             SmartReferenceSensorInfo result;
-            if (TryParse(data, index, (ushort)1, out result))
+            if (TryParse(data, index, 1, out result))
                 return result;
             return null;
         }
@@ -384,7 +384,7 @@ namespace Selbera.Comm.Devices.TCF.Data
                             sensorInfo.SN = System.Text.Encoding.UTF8.GetString(data, index + 21, 16).Trim(new char[] { '\r', '\n', '\0' });
                             // Throws on an impossible date, such as an all-zero field, and the
                             // catch turns that into false.
-                            sensorInfo.Date = new DateTime(DataConverter.ToUInt16(data, index + 37, false), (int)data[index + 39], (int)data[index + 40]);
+                            sensorInfo.Date = new DateTime(DataConverter.ToUInt16(data, index + 37, false), data[index + 39], data[index + 40]);
                             sensorInfo.IndateDays = DataConverter.ToUInt16(data, index + 41, false);
                             sensorInfo.Note = System.Text.Encoding.UTF8.GetString(data, index + 43, 16).Trim(new char[] { '\r', '\n', '\0' });
                             sensorInfo.TMin = Domain.DataProcessing.DataConverter.ToSingle(data, index + 59, false);
