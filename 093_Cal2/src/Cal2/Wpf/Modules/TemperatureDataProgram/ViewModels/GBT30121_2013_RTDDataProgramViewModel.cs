@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             if (setpoint_higher == null || setpoint_lower == null) return;
             var uut = record.UUTInfo as RTDInfo;
             SetTemperatureHorizontalByRange(setpoint_higher.TemperatureSetPoint.Value, setpoint_lower.TemperatureSetPoint.Value);
-            SetTemperatureVerticalRangeByAccuracy(uut as TemperatureUUTInfo, testdata as TestDataBase);
+            SetTemperatureVerticalRangeByAccuracy(uut, testdata);
             GetTemperatureErrorChartParameter(record);
         }
 

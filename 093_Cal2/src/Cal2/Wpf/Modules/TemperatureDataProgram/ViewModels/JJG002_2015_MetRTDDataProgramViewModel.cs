@@ -320,16 +320,16 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
             // The set points with the highest and lowest temperature set the horizontal chart
             // range.
-            TemperatureDUTSetPointDataFinalResultBase maxTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => ((PhysicalQuantity)((TemperatureSetPointDataBase)t).TemperatureSetPoint).Value).FirstOrDefault();
+            TemperatureDUTSetPointDataFinalResultBase maxTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
 
-            TemperatureDUTSetPointDataFinalResultBase minTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderBy(t => ((PhysicalQuantity)((TemperatureSetPointDataBase)t).TemperatureSetPoint).Value).FirstOrDefault();
+            TemperatureDUTSetPointDataFinalResultBase minTemperature = rtd.TestItemOfIndicator.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
             if (maxTemperature == null || minTemperature == null)
                 return;
 
             RTDInfo info = record.UUTInfo as RTDInfo;
 
-            SetTemperatureHorizontalByRange(((PhysicalQuantity)(maxTemperature.TemperatureSetPoint)).Value,
-                ((PhysicalQuantity)(minTemperature.TemperatureSetPoint)).Value);
+            SetTemperatureHorizontalByRange(maxTemperature.TemperatureSetPoint.Value,
+                minTemperature.TemperatureSetPoint.Value);
 
             SetTemperatureVerticalRangeByAccuracy(info, rtd);
 

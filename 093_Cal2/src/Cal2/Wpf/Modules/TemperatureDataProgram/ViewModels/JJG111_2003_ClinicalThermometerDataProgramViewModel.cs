@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     if (record.AsFoundData is JJG111_2003_TestData know)
                     {
                         //同步通用内容,先检定点
-                        IEnumerable<SetPointDataBase> setpoint = ((TemperatureTestDataViewModel)this.AsFoundTestDataViewModel).SetPointDatas.Select(t => t.SetPointSummaryInfo);
+                        IEnumerable<SetPointDataBase> setpoint = AsFoundTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                         // Select never returns null, so this check always passes; an empty
                         // set-point list still imports an empty collection.
                         if (setpoint != null)
@@ -133,7 +133,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     if (record.AsLeftData is JJG111_2003_TestData anything)
                     {
                         //同步通用内容,先检定点
-                        IEnumerable<SetPointDataBase> setpoint = ((TemperatureTestDataViewModel)this.AsLeftTestDataViewModel).SetPointDatas.Select(t => t.SetPointSummaryInfo);
+                        IEnumerable<SetPointDataBase> setpoint = AsLeftTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                         if (setpoint != null)
                         {
                             ObservableCollection<SetPointDataBase> setPointDatas = new ObservableCollection<SetPointDataBase>(setpoint);

@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     if (record.AsFoundData is JJG1162_2019_TestData know)
                     {
                         //同步通用内容,先检定点
-                        IEnumerable<SetPointDataBase> setpoint = ((TemperatureTestDataViewModel)this.AsFoundTestDataViewModel).SetPointDatas.Select(t => t.SetPointSummaryInfo);
+                        IEnumerable<SetPointDataBase> setpoint = AsFoundTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                         // Select never returns null, so this check always passes; an empty
                         // set-point list imports an empty collection.
                         if (setpoint != null)
@@ -131,7 +131,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     if (record.AsLeftData is JJG1162_2019_TestData anything)
                     {
                         //同步通用内容,先检定点
-                        IEnumerable<SetPointDataBase> setpoint = ((TemperatureTestDataViewModel)this.AsLeftTestDataViewModel).SetPointDatas.Select(t => t.SetPointSummaryInfo);
+                        IEnumerable<SetPointDataBase> setpoint = AsLeftTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                         if (setpoint != null)
                         {
                             ObservableCollection<SetPointDataBase> setPointDatas = new ObservableCollection<SetPointDataBase>(setpoint);

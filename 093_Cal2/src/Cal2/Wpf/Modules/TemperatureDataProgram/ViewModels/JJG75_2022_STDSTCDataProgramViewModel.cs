@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         {
                             ObservableCollection<SetPointDataBase> newCertificateValues =
                                 new ObservableCollection<SetPointDataBase>(certificateValues);
-                            ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)asFoundTestData.TestItemOfIndicator)
+                            asFoundTestData.TestItemOfIndicator
                                 .ImportCommonData(newCertificateValues);
                         }
 
@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         {
                             ObservableCollection<SetPointDataBase> newCertificateValues =
                                 new ObservableCollection<SetPointDataBase>(certificateValues);
-                            ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)asLeftTestData.TestItemOfIndicator)
+                            asLeftTestData.TestItemOfIndicator
                                 .ImportCommonData(newCertificateValues);
                         }
 
@@ -179,7 +179,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                             if (certificateValues != null)
                             {
                                 ObservableCollection<SetPointDataBase> newCertificateValues = new ObservableCollection<SetPointDataBase>(certificateValues);
-                                ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(CalibrationRecords[index].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).ImportCommonData(newCertificateValues);
+                                (CalibrationRecords[index].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.ImportCommonData(newCertificateValues);
                             }
                         }
                     }
@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                             if (certificateValues != null)
                             {
                                 ObservableCollection<SetPointDataBase> newCertificateValues = new ObservableCollection<SetPointDataBase>(certificateValues);
-                                ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(CalibrationRecords[index].AsLeftData as JJG75_2022_TestData).TestItemOfIndicator).ImportCommonData(newCertificateValues);
+                                (CalibrationRecords[index].AsLeftData as JJG75_2022_TestData).TestItemOfIndicator.ImportCommonData(newCertificateValues);
                             }
                         }
                     }
@@ -292,13 +292,13 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 // missing descending reading, falls back to the ascending reading. Either way the
                 // reading is placed in the ascending slot of the first point of the new record, so
                 // the export always shows one single-direction calculation.
-                if (asIndex == 1 && ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].DescSetPointData != null)
+                if (asIndex == 1 && (CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].DescSetPointData != null)
                 {
-                    ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(NewCalibrationRecord.AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).SetPointDatas[0].RoundTripSetPointData[0].AscSetPointData = ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].DescSetPointData;
+                    (NewCalibrationRecord.AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.SetPointDatas[0].RoundTripSetPointData[0].AscSetPointData = (CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].DescSetPointData;
                 }
                 else
                 {
-                    ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(NewCalibrationRecord.AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).SetPointDatas[0].RoundTripSetPointData[0].AscSetPointData = ((TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase>)(CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator).SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].AscSetPointData;
+                    (NewCalibrationRecord.AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.SetPointDatas[0].RoundTripSetPointData[0].AscSetPointData = (CalibrationRecords[trialIndex].AsFoundData as JJG75_2022_TestData).TestItemOfIndicator.SetPointDatas[pointIndex].RoundTripSetPointData[pointOfTempDirIndex].AscSetPointData;
                 }
                 CalibrationRecordHelper.ExportRecord(NewCalibrationRecord, null);
             }

@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
 
                 // The editor works on a clone, so cancelling the dialog or declining the
                 // confirmation leaves the current DUT untouched.
-                LabDevice device = dutInfo.DUTInfo.Clone() as LabDevice;
+                LabDevice device = dutInfo.DUTInfo.Clone();
 
                 NewLabDeviceViewModelV2 viewModel = new NewLabDeviceViewModelV2(device);
                 viewModel.Title = LanguageHelper.Instance.GetString("LANG_MODULE_RDEVICE_NEWCALIBRATORDEVICE");

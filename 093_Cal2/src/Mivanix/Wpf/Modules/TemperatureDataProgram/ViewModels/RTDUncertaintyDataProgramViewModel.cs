@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         // filled with the shared set points.
                         if (CalibrationRecords[i].AsFoundData == null)
                         {
-                            CalibrationRecords[i].AsFoundData = GetNewTestData(CalibrationRecords[i].UUTInfo as UUTBaseInfo);
+                            CalibrationRecords[i].AsFoundData = GetNewTestData(CalibrationRecords[i].UUTInfo);
                             var setpointUncertainty = AsFoundTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                             if (setpointUncertainty != null)
                             {
@@ -191,7 +191,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     {
                         if (CalibrationRecords[i].AsLeftData == null)
                         {
-                            CalibrationRecords[i].AsLeftData = GetNewTestData(CalibrationRecords[i].UUTInfo as UUTBaseInfo);
+                            CalibrationRecords[i].AsLeftData = GetNewTestData(CalibrationRecords[i].UUTInfo);
                             var setpointUncertainty = AsLeftTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                             if (setpointUncertainty != null)
                             {

@@ -164,7 +164,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         {
                             // New as-found data is created only when none exists, then seeded with
                             // the current set point summaries.
-                            CalibrationRecords[i].AsFoundData = GetNewTestData(CalibrationRecords[i].UUTInfo as UUTBaseInfo);
+                            CalibrationRecords[i].AsFoundData = GetNewTestData(CalibrationRecords[i].UUTInfo);
                             var setpointUncertainty = AsFoundTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                             if (setpointUncertainty != null)
                             {
@@ -184,7 +184,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     {
                         if (CalibrationRecords[i].AsLeftData == null)
                         {
-                            CalibrationRecords[i].AsLeftData = GetNewTestData(CalibrationRecords[i].UUTInfo as UUTBaseInfo);
+                            CalibrationRecords[i].AsLeftData = GetNewTestData(CalibrationRecords[i].UUTInfo);
                             var setpointUncertainty = AsLeftTestDataViewModel.SetPointDatas.Select(t => t.SetPointSummaryInfo);
                             if (setpointUncertainty != null)
                             {

@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Controls.OtherTestItem
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             if (IsShow)
-                ((Popup) popupGeneralTestItemNote).IsOpen = true;
+                popupGeneralTestItemNote.IsOpen = true;
         }
 
         /// <summary>
