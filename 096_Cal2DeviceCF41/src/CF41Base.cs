@@ -298,11 +298,11 @@ namespace Cal2.Device.CF41
                     // constructor; without it the "CF41" defaults loaded there are kept for baud
                     // rate, data bits, stop bits and parity.
                     if (config.SerialPortConfig != null) { _SerialPortConfig = config.SerialPortConfig; }
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 }
                 else if (config.CommunicationMode == CommunicationMode.Network)
                 {
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                    ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
                 }
             }
             catch (Exception e)
@@ -405,13 +405,13 @@ namespace Cal2.Device.CF41
             // CommSettings must be set, normally by InitializeCommunication, before Open; this
             // throw is outside the try, so it reaches the caller instead of being logged and
             // turned into false.
-            if (((IDevice)this.ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
             try
             {
-                if (((IDevice)this.ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     throw new MissingCommSettingException("please set communication parameter before connecting");
                 }
@@ -424,7 +424,7 @@ namespace Cal2.Device.CF41
                     // are current, so settings changed after an earlier Open only take effect
                     // here. A connected previous instance is closed first so the port or socket is
                     // released.
-                    this._DeviceCommInstance = new Selbera.Comm.Devices.CF41(((IDevice)this.ISolutionDeviceInterface).CommSettings);
+                    this._DeviceCommInstance = new Selbera.Comm.Devices.CF41(ISolutionDeviceInterface.CommSettings);
                     // Each failed command is retried twice by the comm layer.
                     _DeviceCommInstance.RetryCount = 2;
                     return _DeviceCommInstance.Open();
@@ -477,7 +477,7 @@ namespace Cal2.Device.CF41
         void IDevice.RegisterAsyncReceivedHandler()
         {
             this._IsASyncReceived = true;
-            ((ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance as IClient).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         private void CommInstance_DataReceived()
@@ -485,9 +485,9 @@ namespace Cal2.Device.CF41
             // The event is ignored while disabled, after unregistering, or while a previous
             // message is still being handled, so a message arriving during handling is dropped,
             // not queued.
-            if (!((IDevice)this.ISolutionDeviceInterface).Enabled) return;
-            if (!((IDevice)this.ISolutionDeviceInterface).IsASyncReceived) return;
-            if (((IDevice)this.ISolutionDeviceInterface).IsHandlingAsyncMessage) return;
+            if (!ISolutionDeviceInterface.Enabled) return;
+            if (!ISolutionDeviceInterface.IsASyncReceived) return;
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage) return;
             try
             {
                 this._IsHandlingAsyncMessage = true;
@@ -503,7 +503,7 @@ namespace Cal2.Device.CF41
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance as IClient).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             this._IsASyncReceived = false;
         }
         #endregion
