@@ -99,7 +99,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             long l = fileInfo.Length;
             // Rounds up to whole KB: 1 byte gives "1KB", 1025 gives "2KB", and an empty file gives
             // "0KB".
-            fileSize = Math.Ceiling((decimal)l / (new decimal(1024))) + "KB";
+            fileSize = Math.Ceiling(l / (new decimal(1024))) + "KB";
             return fileSize;
         }
 

@@ -20,7 +20,7 @@ namespace Cal2.Windows.Mvvm
         }
 
         public DelegateCommand(Action command, Func<bool> test)
-            : base(parameter => command(), test == null ? (Func<object, bool>)null : parameter => test())
+            : base(parameter => command(), test == null ? null : parameter => test())
         {
         }
     }

@@ -131,7 +131,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Converters
           return value;
         // Each converter's output feeds the next with the same target type and parameter, so
         // intermediate steps get the final target type.
-        return System.Linq.Enumerable.Aggregate<IValueConverter, object>((IEnumerable<IValueConverter>) this.Converters, value, (Func<object, IValueConverter, object>) ((current, converter) => converter.Convert(current, targetType, parameter, culture)));        
+        return System.Linq.Enumerable.Aggregate<IValueConverter, object>(Converters, value, (current, converter) => converter.Convert(current, targetType, parameter, culture));        
       }
 
       /// <summary>

@@ -82,7 +82,7 @@ namespace Cal2.Windows.Mvvm
           var eventHandler = this._internalCanExecuteChanged;
           if (eventHandler == null)
             return;
-          eventHandler((object) this, EventArgs.Empty);
+          eventHandler(this, EventArgs.Empty);
         }
         
         #region ICommand Members

@@ -322,7 +322,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
             }
             // Columns are WPF objects owned by the UI thread; the timer callback runs elsewhere,
             // so the save is marshalled back with Dispatcher.Invoke.
-            Dispatcher.Invoke((Action)delegate
+            Dispatcher.Invoke(delegate
             {
                 RecordSequenceAndWidth();
             });
