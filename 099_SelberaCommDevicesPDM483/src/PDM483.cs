@@ -83,7 +83,7 @@ namespace Selbera.Comm.Devices.PDM483
                     // Modbus sends each register high byte first, so the bytes are swapped before
                     // conversion. The signed 16-bit value is in hundredths. For example, 0x09 0xC4
                     // gives 2500, which is 25.00, and 0xFF 0x38 gives -200, which is -2.00.
-                    tmpValue = ((Int16)BitConverter.ToInt16(returnValue, 0)) * 0.01;
+                    tmpValue = BitConverter.ToInt16(returnValue, 0) * 0.01;
                     flag = true;
                 }
 
