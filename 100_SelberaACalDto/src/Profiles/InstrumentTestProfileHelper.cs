@@ -18,35 +18,35 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Pressure_Instrument = (Int32)InstrumentType.Pressure_DialPressureGauge - 1,
+        Pressure_Instrument = InstrumentType.Pressure_DialPressureGauge - 1,
 
-        Pressure_DialPressureGauge = (Int32)InstrumentType.Pressure_DialPressureGauge,
+        Pressure_DialPressureGauge = InstrumentType.Pressure_DialPressureGauge,
 
-        Pressure_ElectricContactDialPressureGauge = (Int32)InstrumentType.Pressure_ElectricContactDialPressureGauge,
+        Pressure_ElectricContactDialPressureGauge = InstrumentType.Pressure_ElectricContactDialPressureGauge,
 
-        Pressure_PreciseDialPressureGauge = (Int32)InstrumentType.Pressure_PreciseDialPressureGauge,
+        Pressure_PreciseDialPressureGauge = InstrumentType.Pressure_PreciseDialPressureGauge,
 
-        Pressure_DigitalPressureGauge = (Int32)InstrumentType.Pressure_DigitalPressureGauge,
+        Pressure_DigitalPressureGauge = InstrumentType.Pressure_DigitalPressureGauge,
 
-        Pressure_Transmitter = (Int32)InstrumentType.Pressure_PressureTransmitter,
+        Pressure_Transmitter = InstrumentType.Pressure_PressureTransmitter,
 
-        Pressure_Switch = (Int32)InstrumentType.Pressure_PressureSwitch,
+        Pressure_Switch = InstrumentType.Pressure_PressureSwitch,
 
-        Pressure_Sensor = (Int32)InstrumentType.Pressure_PressureSensor,
+        Pressure_Sensor = InstrumentType.Pressure_PressureSensor,
 
-        Pressure_Controller = (Int32)InstrumentType.Pressure_PressureController,
+        Pressure_Controller = InstrumentType.Pressure_PressureController,
 
-        Pressure_Sphygmomanometer = (Int32)InstrumentType.Pressure_Sphygmomanometer,
+        Pressure_Sphygmomanometer = InstrumentType.Pressure_Sphygmomanometer,
 
-        Pressure_LocomotiveDialPressureGauge = (Int32)InstrumentType.Pressure_LocomotiveDialPressureGauge,
+        Pressure_LocomotiveDialPressureGauge = InstrumentType.Pressure_LocomotiveDialPressureGauge,
 
-        Pressure_Regulator = (Int32)InstrumentType.Pressure_PressureRegulator,
+        Pressure_Regulator = InstrumentType.Pressure_PressureRegulator,
 
-        Pressure_AneroidBarometer = (Int32)InstrumentType.Pressure_AneroidBarometer,
+        Pressure_AneroidBarometer = InstrumentType.Pressure_AneroidBarometer,
 
-        Pressure_DigitalBarometer = (Int32)InstrumentType.Pressure_DigitalBarometer,
+        Pressure_DigitalBarometer = InstrumentType.Pressure_DigitalBarometer,
 
-        Pressure_IPConverter = (Int32)InstrumentType.Pressure_IPConverter,
+        Pressure_IPConverter = InstrumentType.Pressure_IPConverter,
         #endregion
 
         #region 温度类
@@ -54,53 +54,53 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Temperature_Instrument = (Int32)InstrumentType.Temperature_NobleMetalTC - 1,
+        Temperature_Instrument = InstrumentType.Temperature_NobleMetalTC - 1,
 
-        Temperature_NobleMetalTC = (Int32)InstrumentType.Temperature_NobleMetalTC,
+        Temperature_NobleMetalTC = InstrumentType.Temperature_NobleMetalTC,
 
-        Temperature_CheapMetalTC = (Int32)InstrumentType.Temperature_CheapMetalTC,
+        Temperature_CheapMetalTC = InstrumentType.Temperature_CheapMetalTC,
 
-        Temperature_TC = (Int32)InstrumentType.Temperature_TC,
+        Temperature_TC = InstrumentType.Temperature_TC,
 
-        Temperature_RTD = (Int32)InstrumentType.Temperature_RTD,
+        Temperature_RTD = InstrumentType.Temperature_RTD,
 
-        Temperature_NobleMetalSTDS = (Int32)InstrumentType.Temperature_NobleMetalSTDS,
+        Temperature_NobleMetalSTDS = InstrumentType.Temperature_NobleMetalSTDS,
 
-        Temperarure_Thermistor = (Int32)InstrumentType.Temperarure_Thermistor,
+        Temperarure_Thermistor = InstrumentType.Temperarure_Thermistor,
 
-        Temperarure_SPRT = (Int32)InstrumentType.Temperarure_SPRT,
+        Temperarure_SPRT = InstrumentType.Temperarure_SPRT,
 
-        Temperarure_GlassLiquidThermometer = (Int32)InstrumentType.Temperarure_GlassLiquidThermometer,
+        Temperarure_GlassLiquidThermometer = InstrumentType.Temperarure_GlassLiquidThermometer,
 
-        Temperarure_PressureFilledThermometer = (Int32)InstrumentType.Temperarure_PressureFilledThermometer,
+        Temperarure_PressureFilledThermometer = InstrumentType.Temperarure_PressureFilledThermometer,
 
-        Temperarure_BimetalThermometer = (Int32)InstrumentType.Temperarure_BimetalThermometer,
+        Temperarure_BimetalThermometer = InstrumentType.Temperarure_BimetalThermometer,
 
-        Temperarure_SurfaceThermometer = (Int32)InstrumentType.Temperarure_SurfaceThermometer,
+        Temperarure_SurfaceThermometer = InstrumentType.Temperarure_SurfaceThermometer,
 
-        Temperarure_DigitalThermometer = (Int32)InstrumentType.Temperarure_DigitalThermometer,
+        Temperarure_DigitalThermometer = InstrumentType.Temperarure_DigitalThermometer,
 
-        Temperarure_GlassBodyThermometer = (Int32)InstrumentType.Temperarure_GlassBodyThermometer,
+        Temperarure_GlassBodyThermometer = InstrumentType.Temperarure_GlassBodyThermometer,
 
-        Temperarure_TransformerWindingThermometer = (Int32)InstrumentType.Temperarure_TransformerWindingThermometer,
+        Temperarure_TransformerWindingThermometer = InstrumentType.Temperarure_TransformerWindingThermometer,
 
-        Temperarure_InfraredThermometer = (Int32)InstrumentType.Temperarure_InfraredThermometer,
+        Temperarure_InfraredThermometer = InstrumentType.Temperarure_InfraredThermometer,
 
-        Temperarure_MedicalElectronicThermometer = (Int32)InstrumentType.Temperarure_MedicalElectronicThermometer,
-
-
-        Temperarure_Indicator = (Int32)InstrumentType.Temperarure_Indicator,
-
-        Temperarure_Transmitter = (Int32)InstrumentType.Temperarure_Transmitter,
-
-        Temperarure_Switches = (Int32)InstrumentType.Temperarure_Switches,
+        Temperarure_MedicalElectronicThermometer = InstrumentType.Temperarure_MedicalElectronicThermometer,
 
 
-        Temperarure_ThermostaticBath = (Int32)InstrumentType.Temperarure_ThermostaticBath,
+        Temperarure_Indicator = InstrumentType.Temperarure_Indicator,
 
-        Temperarure_CalibrationFurnace = (Int32)InstrumentType.Temperarure_CalibrationFurnace,
+        Temperarure_Transmitter = InstrumentType.Temperarure_Transmitter,
 
-        Temperarure_MultiplexChannelSwitch = (Int32)InstrumentType.Temperarure_MultiplexChannelSwitch,
+        Temperarure_Switches = InstrumentType.Temperarure_Switches,
+
+
+        Temperarure_ThermostaticBath = InstrumentType.Temperarure_ThermostaticBath,
+
+        Temperarure_CalibrationFurnace = InstrumentType.Temperarure_CalibrationFurnace,
+
+        Temperarure_MultiplexChannelSwitch = InstrumentType.Temperarure_MultiplexChannelSwitch,
 
         #endregion
 
@@ -109,11 +109,11 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        TemperatureFiled_Instrument = (Int32)InstrumentType.TemperatureFiled_EnvironmentalTestEquipment - 1,
+        TemperatureFiled_Instrument = InstrumentType.TemperatureFiled_EnvironmentalTestEquipment - 1,
 
-        TemperatureFiled_EnvironmentalTestEquipment = (Int32)InstrumentType.TemperatureFiled_EnvironmentalTestEquipment,
+        TemperatureFiled_EnvironmentalTestEquipment = InstrumentType.TemperatureFiled_EnvironmentalTestEquipment,
 
-        TemperatureFiled_HeatingTreatmentFurnace = (Int32)InstrumentType.TemperatureFiled_HeatingTreatmentFurnace,
+        TemperatureFiled_HeatingTreatmentFurnace = InstrumentType.TemperatureFiled_HeatingTreatmentFurnace,
 
         #endregion
 
@@ -122,15 +122,15 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Thermohygrometer_Instrument = (Int32)InstrumentType.Thermohygrometer_Digital - 1,
+        Thermohygrometer_Instrument = InstrumentType.Thermohygrometer_Digital - 1,
 
         /// <summary>
         /// Thermohygrometer_Transmitter (603) has no profile, so casting that InstrumentType gives
         /// an undefined member.
         /// </summary>
-        Thermohygrometer_Digital = (Int32)InstrumentType.Thermohygrometer_Digital,
+        Thermohygrometer_Digital = InstrumentType.Thermohygrometer_Digital,
 
-        Thermohygrometer_Mechanical = (Int32)InstrumentType.Thermohygrometer_Mechanical,
+        Thermohygrometer_Mechanical = InstrumentType.Thermohygrometer_Mechanical,
 
         #endregion
 
@@ -139,46 +139,46 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Process_TemperatureInstrument = (Int32)InstrumentType.Process_TemperatureIndicator - 1,
+        Process_TemperatureInstrument = InstrumentType.Process_TemperatureIndicator - 1,
 
         /// <summary>
         /// 工艺仪表温度-数显仪表
         /// </summary>
-        Process_TemperatureIndicator = (Int32)InstrumentType.Process_TemperatureIndicator,
+        Process_TemperatureIndicator = InstrumentType.Process_TemperatureIndicator,
 
         /// <summary>
         /// 工艺仪表温度-变送器
         /// </summary>
-        Process_TemperatureTransmitter = (Int32)InstrumentType.Process_TemperatureTransmitter,
+        Process_TemperatureTransmitter = InstrumentType.Process_TemperatureTransmitter,
 
         /// <summary>
         /// 工艺仪表温度-温度开关
         /// </summary>
-        Process_TemperatureSwitch = (Int32)InstrumentType.Process_TemperatureSwitch,
+        Process_TemperatureSwitch = InstrumentType.Process_TemperatureSwitch,
 
 
         /// <summary>
         /// 工艺仪表温度-带声光报警记录仪
         /// </summary>
-        Process_CircuitDetector = (Int32)InstrumentType.Process_CircuitDetector,
+        Process_CircuitDetector = InstrumentType.Process_CircuitDetector,
         /// <summary>
         /// 工艺仪表温度-记录仪
         /// </summary>
-        Process_MeasurementRecorder = (Int32)InstrumentType.Process_MeasurementRecorder,
+        Process_MeasurementRecorder = InstrumentType.Process_MeasurementRecorder,
         /// <summary>
         /// 工艺仪表温度-温度显示仪
         /// </summary>
-        Process_TemperatureDisplay = (Int32)InstrumentType.Process_TemperatureDisplay,
+        Process_TemperatureDisplay = InstrumentType.Process_TemperatureDisplay,
 
 
         /// <summary>
         /// 工艺仪表温度-动圈直接指示/静态记录仪
         /// </summary>
-        Process_MovingCoilIndicator = (Int32)InstrumentType.Process_MovingCoilIndicator,
+        Process_MovingCoilIndicator = InstrumentType.Process_MovingCoilIndicator,
         /// <summary>
         /// 工艺仪表温度-模拟显示仪表
         /// </summary>
-        Process_AnalogIndicator = (Int32)InstrumentType.Process_AnalogIndicator,
+        Process_AnalogIndicator = InstrumentType.Process_AnalogIndicator,
         #endregion
 
         #region 工艺仪表流量
@@ -186,24 +186,24 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Process_FlowInstrument = (Int32)InstrumentType.Process_DeltaPressureFlowmeter - 1,
+        Process_FlowInstrument = InstrumentType.Process_DeltaPressureFlowmeter - 1,
 
         /// <summary>
         /// 工艺仪表流量-差压式流量计
         /// </summary>
-        Process_DeltaPressureFlowmeter = (Int32)InstrumentType.Process_DeltaPressureFlowmeter,
+        Process_DeltaPressureFlowmeter = InstrumentType.Process_DeltaPressureFlowmeter,
         /// <summary>
         /// 工艺仪表流量-瞬时流量计
         /// </summary>
-        Process_InstantaneousFlowmeter = (Int32)InstrumentType.Process_InstantaneousFlowmeter,
+        Process_InstantaneousFlowmeter = InstrumentType.Process_InstantaneousFlowmeter,
         /// <summary>
         /// 工艺仪表流量-流量累积仪
         /// </summary>
-        Process_FlowVolumeTotalizer = (Int32)InstrumentType.Process_FlowVolumeTotalizer,
+        Process_FlowVolumeTotalizer = InstrumentType.Process_FlowVolumeTotalizer,
         /// <summary>
         /// 工艺仪表流量-转子/涡街流量计
         /// </summary>
-        Process_TachometersVortexMeter = (Int32)InstrumentType.Process_TachometersVortexMeter,
+        Process_TachometersVortexMeter = InstrumentType.Process_TachometersVortexMeter,
 
         #endregion
 
@@ -212,24 +212,24 @@ namespace Selbera.ACal.Dto.Profiles
         /// <summary>
         /// 仪表抽象类,不具体显示
         /// </summary>
-        Process_LoopInstrument = (Int32)InstrumentType.Process_LoopIndicator - 1,
+        Process_LoopInstrument = InstrumentType.Process_LoopIndicator - 1,
 
         /// <summary>
         /// 工艺仪表回路-数显仪
         /// </summary>
-        Process_LoopIndicator = (Int32)InstrumentType.Process_LoopIndicator,
+        Process_LoopIndicator = InstrumentType.Process_LoopIndicator,
         /// <summary>
         /// 工艺仪表回路-信号隔离/转换器
         /// </summary>
-        Process_SignalIsolatorConverter = (Int32)InstrumentType.Process_SignalIsolatorConverter,
+        Process_SignalIsolatorConverter = InstrumentType.Process_SignalIsolatorConverter,
         /// <summary>
         /// 工艺仪表回路-传感器/变送器
         /// </summary>
-        Process_SensorsTransmitter = (Int32)InstrumentType.Process_SensorsTransmitter,
+        Process_SensorsTransmitter = InstrumentType.Process_SensorsTransmitter,
         /// <summary>
         /// 工艺仪表回路-限位开关/报警器
         /// </summary>
-        Process_LimitSwitchesAlarm = (Int32)InstrumentType.Process_LimitSwitchesAlarm,
+        Process_LimitSwitchesAlarm = InstrumentType.Process_LimitSwitchesAlarm,
 
 
         #endregion
