@@ -219,7 +219,7 @@ namespace Cal2.Device.HuGeRCY
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort,
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                     _SerialPortConfig.Baudrate,
                     _SerialPortConfig.DataBits,
                     _SerialPortConfig.StopBits,
@@ -232,7 +232,7 @@ namespace Cal2.Device.HuGeRCY
                 // catches that, so the exception reaches the caller.
                 SocketCommSettings networkSetting = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                 networkSetting.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = networkSetting;
+                ISolutionDeviceInterface.CommSettings = networkSetting;
             }
         }
         bool ISolutionDevice.IsMeetTestRequirements(DeviceInitializationArgument args)
@@ -319,7 +319,7 @@ namespace Cal2.Device.HuGeRCY
         {
             // This check sits outside the try, so a missing setting is thrown to the caller and
             // not logged as a false return.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -329,7 +329,7 @@ namespace Cal2.Device.HuGeRCY
                 // released before the new object opens it again.
                 if (_DeviceCommInstance!=null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new HugeRcy.RCY1A(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new HugeRcy.RCY1A(ISolutionDeviceInterface.CommSettings);
                 // This retry count is set on the device object. It is separate from the socket's
                 // connect retries set in InitializeCommunication.
                 _DeviceCommInstance.RetryCount = 3;

@@ -221,7 +221,7 @@ namespace Cal2.Device.HuGeRCY
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort,
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                     _SerialPortConfig.Baudrate,
                     _SerialPortConfig.DataBits,
                     _SerialPortConfig.StopBits,
@@ -233,7 +233,7 @@ namespace Cal2.Device.HuGeRCY
                 // A malformed IP address or port throws from Parse straight to the caller.
                 SocketCommSettings networkSetting = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                 networkSetting.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = networkSetting;
+                ISolutionDeviceInterface.CommSettings = networkSetting;
             }
         }
         bool ISolutionDevice.IsMeetTestRequirements(DeviceInitializationArgument args)
@@ -322,7 +322,7 @@ namespace Cal2.Device.HuGeRCY
             {
                 // Thrown inside the lock but outside the try, so it propagates unlogged and the
                 // lock is released on the way out.
-                if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     throw new MissingCommSettingException("please set communication parameter before connecting");
                 }
@@ -332,7 +332,7 @@ namespace Cal2.Device.HuGeRCY
                     // freed before it is reopened.
                     if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                         _DeviceCommInstance.Close();
-                    _DeviceCommInstance = new HugeRcy.RCY1G(((IDevice)ISolutionDeviceInterface).CommSettings);
+                    _DeviceCommInstance = new HugeRcy.RCY1G(ISolutionDeviceInterface.CommSettings);
                     _DeviceCommInstance.RetryCount = 3;
                    
                     return _DeviceCommInstance.Open();
