@@ -473,12 +473,12 @@ namespace Cal2.Device.CF31
             // The flag is set before subscribing, so data arriving straight away already passes
             // the IsASyncReceived check in the handler.
             _IsASyncReceived = true;
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
 
