@@ -257,7 +257,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                 // here.
                 if (CalDataSelectedItems[0].UUTClassID == 100)
                 {
-                    CalibrationData calData = CalibrationDataDAO.GetCalibrationDataByDataID((string)CalDataSelectedItems[0].DataID);
+                    CalibrationData calData = CalibrationDataDAO.GetCalibrationDataByDataID(CalDataSelectedItems[0].DataID);
                     CalibrationRecord curRecord = CalibrationDataDAO.CreateCalibrationRecord(calData);
 
                     if(EditRecordAction != null)

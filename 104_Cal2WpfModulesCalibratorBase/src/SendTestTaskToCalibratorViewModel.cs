@@ -824,7 +824,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             }
             finally
             {
-                ((IDevice)CalibratorDevice.CommInstance).Close();
+                CalibratorDevice.CommInstance.Close();
                 IsDownloading = false;
 
                 List<CalibratorCalTaskInfo> successList = new List<CalibratorCalTaskInfo>();
