@@ -50,7 +50,7 @@ namespace Cal2.Device.Michell
         public Michell401()
         {
             _SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("Michell401");
-            ISolutionDeviceInterface = this as ISolutionDevice;
+            ISolutionDeviceInterface = this;
             // The random generator exists only in test mode; outside it, ran stays null and only
             // the meter is read.
             if (SystemTestDevice.IsTestMode)
@@ -244,7 +244,7 @@ namespace Cal2.Device.Michell
                         _SerialPortConfig = config.SerialPortConfig;
                     }
                     ((IDevice)this).SetDeviceAddress(config.DeviceAddress);
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 }
             }
             catch (Exception ex)
@@ -341,7 +341,7 @@ namespace Cal2.Device.Michell
         bool IDevice.Open()
         {
             if (SystemTestDevice.IsTestMode) return true;
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -350,7 +350,7 @@ namespace Cal2.Device.Michell
                 // A previously connected instance is closed before being replaced so the port is
                 // released before a new instance is created on it.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                string sPortName = ((((IDevice)ISolutionDeviceInterface).CommSettings) as SerialPortCommSettings).PortName;
+                string sPortName = ((ISolutionDeviceInterface.CommSettings) as SerialPortCommSettings).PortName;
                 _DeviceCommInstance = new Selbera.Comm.Devices.Michell.Michell401(sPortName);
                 _DeviceCommInstance.Station = (byte)_DeviceAddress;
                 // Each request is retried twice by the comm layer before it is reported as failed.
@@ -394,7 +394,7 @@ namespace Cal2.Device.Michell
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance) as IClient).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
         bool _IsHandlingAsyncMessage = false;
         object _lock = new object();
@@ -404,13 +404,13 @@ namespace Cal2.Device.Michell
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
 
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
 
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
 
             try
@@ -428,7 +428,7 @@ namespace Cal2.Device.Michell
         }
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance as IClient).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
 
@@ -439,7 +439,7 @@ namespace Cal2.Device.Michell
         {
             
             if (SystemTestDevice.IsTestMode) return;
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
 
         protected Selbera.Comm.Devices.Michell.Michell401 _DeviceCommInstance = null;
