@@ -576,7 +576,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         public override void OpenDataCenter()
         {
             Cal2.Wpf.Modules.DataCenter.ViewModels.SpecifyUUTDataCenterViewModel specifyUUTTypeViewModel = new Cal2.Wpf.Modules.DataCenter.ViewModels.SpecifyUUTDataCenterViewModel(TestConfiguration.UUTType);
-            Wpf.ModuleBase.ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", specifyUUTTypeViewModel, ((TestProgramViewModelBase)this).View, MyWindow);
+            Wpf.ModuleBase.ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", specifyUUTTypeViewModel, this.View, MyWindow);
         }
 
         public override bool OtherUUTDataValid()

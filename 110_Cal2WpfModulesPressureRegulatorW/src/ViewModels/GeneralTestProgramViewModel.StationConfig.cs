@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             var refUUTPanel = this.DialControlFocusUUTPanel as PressureRegulatorWithFlowmeterTestPanelViewModel;
             // In tapping mode the dial starts on the blank option rather than the test point.
             base.CurrentNumericUpDownIndex = this.CalibrationProfile.IsTapping ? 0 : 2;
-            ((UIElement)this.DialControlInstance).Focus();
+            DialControlInstance.Focus();
             this.DialControlInstance.StartDialControl();
         }
 
@@ -317,10 +317,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         /// </summary>
         private async void ControlLoop(bool normalFinished)
         {
-            await Task.Run((Action)(() =>
+            await Task.Run(() =>
             {
                 base.StopCalibration(normalFinished);
-            }));
+            });
         }
 
         private void RefreshWorkingPressureControllerInfo()

@@ -45,7 +45,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 return false;
             // The current profile is put into the test configuration before the window opens. A
             // profile that is not a CalibrationProfileBase becomes null here.
-            TestConfiguration.Profile = CalibrationProfile as CalibrationProfileBase;
+            TestConfiguration.Profile = CalibrationProfile;
             PressureRegulatorWithFlowmeterCalibrationProfile backupCalibrationProfile = null;
             if (CalibrationProfile != null)
             {
@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 PressureCalibrationProfile newProfile = profileWindowViewModel.SavedProfile as PressureCalibrationProfile;
                 UpdateUUTCalProfileData(newProfile);
                 TestConfiguration.Profile = newProfile;
-                this.CalibrationProfile = newProfile as PressureCalibrationProfile;
+                this.CalibrationProfile = newProfile;
                 //根据曲线参数类型，判断现有的测试数据List中的测试数据记录，是否需要清除之
                 //如果需要，则清除测试数据后重新初始化UUT的测试数据记录列表
                 //如果不需要，则仅重新初始化UUT的测试数据记录列表
@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 // On cancel, the profile cloned before any edits is restored. This also undoes the
                 // range and point changes made above.
                 TestConfiguration.Profile = backupCalibrationProfile;
-                this.CalibrationProfile = backupCalibrationProfile as PressureCalibrationProfile;
+                this.CalibrationProfile = backupCalibrationProfile;
                 return false;
             }
         }

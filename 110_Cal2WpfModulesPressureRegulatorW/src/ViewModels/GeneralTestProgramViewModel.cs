@@ -599,7 +599,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         protected override void On_SelectedDUTTestPanelPropertyChanged(object sender, RoutedPropertyChangedEventArgs<UUTTestPanelViewModelBase> e)
         {
             base.On_SelectedDUTTestPanelPropertyChanged(sender, e);
-            UUTTestPanelViewModelBase vm = e.NewValue as UUTTestPanelViewModelBase;
+            UUTTestPanelViewModelBase vm = e.NewValue;
             if (vm != null)
             {
                 PressureRegulatorWithFlowmeterInfo uutinfo = vm.UUTInfo as PressureRegulatorWithFlowmeterInfo;

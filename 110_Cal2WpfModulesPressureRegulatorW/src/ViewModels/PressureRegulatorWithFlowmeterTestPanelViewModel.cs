@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     curTestData = (UUTTestData as JJF1328_2011_WithFlowmeter_TestData).LowTestData;
                 else
                     return;
-                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1] as RoundTripPressureRegulatorWithFlowmeterSetPointData;
+                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1];
                 //存在测试器值，自动填充UUT值，并触发其他UUT依赖存在的情况（如果是施敲，RealNotTappedUUTValue).
                 var refReferencePressureBySPG = TestProgramViewModel.RealReferencePressure.P - curSetPoint.SetPoint;
                 // Typed text takes priority over the derived value. Text that fails to parse is
@@ -634,7 +634,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     curTestData = (UUTTestData as JJF1328_2011_WithFlowmeter_TestData).LowTestData;
                 else
                     return;
-                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1] as RoundTripPressureRegulatorWithFlowmeterSetPointData;
+                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1];
                 //存在测试器值，自动填充UUT值，并触发其他UUT依赖存在的情况（如果是施敲，RealNotTappedUUTValue）
                 var refReferencePressureBySPG = TestProgramViewModel.RealReferencePressure.P - curSetPoint.SetPoint;
                 bool doRaising = false;
@@ -698,7 +698,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     curTestData = (UUTTestData as JJF1328_2011_WithFlowmeter_TestData).Flowmeter2TestData;
                 // Only the flowmeter pages apply. For a pressure page this method does nothing.
                 if (curTestData == null) return;
-                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1] as RoundTripPressureRegulatorWithFlowmeterSetPointData;
+                var curSetPoint = curTestData.SetPointResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1];
                 var refReferencePressureBySPG = gpvm.RealReferenceFlow.Value - curSetPoint.SetPoint;
                 var gptpvm = TestProgramViewModel as GeneralTestProgramViewModel;
                 // The same one-way reverse rule as for pressure readings applies here. Otherwise
