@@ -817,7 +817,7 @@ namespace Cal2.UserPlugin
                         // message values override it.
                         if (uut.CalInterval == null || uut.CalIntervalDateType == null)
                         {
-                            uut.CalInterval = (byte)12;
+                            uut.CalInterval = 12;
                             uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Months.ID;
                         }
 
