@@ -268,7 +268,7 @@ namespace Cal2.Device.SELVENO40011
                     _SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
         }
 
@@ -377,7 +377,7 @@ namespace Cal2.Device.SELVENO40011
 
             // CommSettings is set only by InitializeCommunication, and only for serial mode, so
             // Network mode still reaches this exception.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -390,7 +390,7 @@ namespace Cal2.Device.SELVENO40011
                 // A new comm instance is built on every Open, so a later change to CommSettings
                 // takes effect only after reopening. Any existing connection is closed first so
                 // the port is released before it is reopened.
-                this._DeviceCommInstance = new TAU_Box3(((IDevice)ISolutionDeviceInterface).CommSettings);
+                this._DeviceCommInstance = new TAU_Box3(ISolutionDeviceInterface.CommSettings);
                 // With RetryCount set to 2, a failed command is tried again before it is reported
                 // as incorrect.
                 this._DeviceCommInstance.RetryCount = 2;
