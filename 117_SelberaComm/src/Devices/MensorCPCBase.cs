@@ -234,9 +234,9 @@ namespace Selbera.Comm.Devices
 
             // Open unlocks the keys and any other state locks them.
             if (state == OpenCloseState.Open)
-                result = (iResult)this.ExetuteNonQuery("SYSTem:KLOCk OFF");
+                result = this.ExetuteNonQuery("SYSTem:KLOCk OFF");
             else
-                result = (iResult)this.ExetuteNonQuery("SYSTem:KLOCk ON");
+                result = this.ExetuteNonQuery("SYSTem:KLOCk ON");
 
             iResults.Add(result);
             // 检测设备是否正确调用该命令
@@ -320,7 +320,7 @@ namespace Selbera.Comm.Devices
 
             // The mode is set as a separate command and then confirmed by reading it back. A
             // failed set is not checked directly, because the readback decides the outcome.
-            iResult result1 = (iResult)this.ExetuteNonQuery("OUTPut:MODE VENT");
+            iResult result1 = this.ExetuteNonQuery("OUTPut:MODE VENT");
             iResults.Add(result1);
             // This pause lets the mode switch take effect before OUTPut:MODE? is read. Without it
             // the readback may still show the old mode.
