@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     return;
                 // A multi-channel record is edited together with every record sharing its
                 // CalTaskID and TestBatchNo, in reversed order.
-                if (calibrationData.UUTClassID == (long)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)//多通道
+                if (calibrationData.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)//多通道
                 {
                     var multiViewModel = viewModel as DataProgramViewModelBase;
                     ObservableCollection<CalibrationDataView> calibrationDataViewList = null;
