@@ -593,7 +593,7 @@ namespace Cal2.Wpf.Modules.Schedules.ViewModels
                 // Header values go to fixed cells on the template's "UUTScheduleData" sheet. Their
                 // positions must match the template layout.
                 valueList.Add(new NPOIValue(0, 1, UUTScheduleSelectedItem.Name));
-                valueList.Add(new NPOIValue(1, 1, ScheduleStatus_Excel + "：" + ((ScheduleHelper)UUTScheduleSelectedItem.ScheduleStatus).Name));
+                valueList.Add(new NPOIValue(1, 1, ScheduleStatus_Excel + "：" + UUTScheduleSelectedItem.ScheduleStatus.Name));
                 valueList.Add(new NPOIValue(1, 4, ScheduleNo_Excel + "：" + UUTScheduleSelectedItem.ScheduleNo));
                 // A missing date leaves only the caption and the full-width colon.
                 valueList.Add(new NPOIValue(1, 7, ScheduleBeginDate_Excel + "：" + (UUTScheduleSelectedItem.ScheduleBeginDate.HasValue ? UUTScheduleSelectedItem.ScheduleBeginDate.Value.ToShortDateString()  : null)));
