@@ -356,7 +356,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram
             if (obj is PushValveSubStep)
             {
                 PushValveSubStep val = (PushValveSubStep)obj;
-                return ((object)val) == ((object)this);
+                return val == this;
             }
 
             return false;

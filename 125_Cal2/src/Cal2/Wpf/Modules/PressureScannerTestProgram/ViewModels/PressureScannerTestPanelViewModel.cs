@@ -142,8 +142,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             if (TestProgramViewModel.CalibrationProfile != null)
             {
                 PressureScannerInfo pGaugeInfo = UUTInfo as PressureScannerInfo;
-                UUTTestData = new JJF329_2022_TestData(UUTInfo as PressureScannerInfo, TestProgramViewModel.CalibrationProfile as PressureCalibrationProfile, GlobalParam.Instance.PressureScanner.Accuracy);
-                UUTTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>((TestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList).Where(t => t.ServiceCondition == (pGaugeInfo as UUTBaseInfo).ServiceCondition)));
+                UUTTestData = new JJF329_2022_TestData(UUTInfo as PressureScannerInfo, TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.PressureScanner.Accuracy);
+                UUTTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>((TestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList).Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
             }
         }
 
@@ -154,7 +154,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             // otherwise the stored data is reused.
             if (CalRecord == null ||(CalRecord.AsLeftData == null &&CalRecord.AsFoundData == null) )
             {
-                OtherItemTestData = new JJF329_2022_TestData(pGaugeInfo, TestProgramViewModel.CalibrationProfile as PressureCalibrationProfile, GlobalParam.Instance.PressureScanner.Accuracy);
+                OtherItemTestData = new JJF329_2022_TestData(pGaugeInfo, TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.PressureScanner.Accuracy);
             }
             else
             {
@@ -168,7 +168,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             // scanner info.
             OtherItemTestData.UUTInfo = pGaugeInfo;
             // Only calibration items whose service condition matches the scanner's are loaded.
-            OtherItemTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>((TestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList).Where(t => t.ServiceCondition == (pGaugeInfo as UUTBaseInfo).ServiceCondition)));
+            OtherItemTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>((TestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList).Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
         }
 
         public override void SetUUTDataFormat()

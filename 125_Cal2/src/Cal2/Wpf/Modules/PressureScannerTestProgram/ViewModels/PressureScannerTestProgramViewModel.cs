@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             // example, an upper limit of 1000 with 3 decimals gives 4 + 3 = 7. The
                             // new range then turns that count back into decimals for itself, and a
                             // negative result is clamped to 0.
-                            int oldDigit = PressureReferenceDigitDecimals + GetIntegerPartDigitCount(((PressureCalibrationProfile)(profile.SubRangeProfiles[subProfileIndex - 1])).Range.Up.P);
+                            int oldDigit = PressureReferenceDigitDecimals + GetIntegerPartDigitCount(profile.SubRangeProfiles[subProfileIndex - 1].Range.Up.P);
 
                             int newDigit = CurrentProfile.Range.GetRoundDigits(oldDigit);
                             PressureReferenceDigitDecimals = newDigit >= 0 ? newDigit : 0;
@@ -1830,7 +1830,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                 InterfaceTypes = new List<Type> { typeof(IPressureScanner) },
                                 WorkMode = GlobalParam.Instance.WorkMode
                             };
-                            ISolutionDevice solutionDevice = dPanelBase.WorkingPressureScanner.CommInstance as ISolutionDevice;
+                            ISolutionDevice solutionDevice = dPanelBase.WorkingPressureScanner.CommInstance;
                             solutionDevice.InitializeDevice(deviceInitializationArgument);
                         }
                     }

@@ -1577,7 +1577,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             // A zero or negative channel count from the device is stored as null, which disables
             // channel management and makes IsValidUUT reject the UUT until the user enters a
             // count.
-            tmpUUT.ChannelCount = channelCount <= 0 ? (int?)null : channelCount;
+            tmpUUT.ChannelCount = channelCount <= 0 ? null : channelCount;
             if (tmpUUT.PressureScannerExtendInfo == null) tmpUUT.PressureScannerExtendInfo = new PressureScannerExtendInfo();
             PressureScannerExtendInfo info = tmpUUT.PressureScannerExtendInfo;
             info.Channels = GenerateChannel(tmpUUT.ChannelCount) ?? new ObservableCollection<PressureScannerChannelInfo>();
