@@ -210,7 +210,7 @@ namespace Cal2.Device.SHIMADEN
                 {
                     ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                         _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits,
-                        (StopBits)_SerialPortConfig.StopBits, (Parity)_SerialPortConfig.Parity,
+                        _SerialPortConfig.StopBits, _SerialPortConfig.Parity,
                         _SerialPortConfig.DtrEnable,
                         _SerialPortConfig.RtsEnable,
                         Handshake.None);
@@ -219,8 +219,8 @@ namespace Cal2.Device.SHIMADEN
                 {
                     ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                         _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits,
-                        (StopBits)_SerialPortConfig.StopBits,
-                        (Parity)_SerialPortConfig.Parity);
+                        _SerialPortConfig.StopBits,
+                        _SerialPortConfig.Parity);
                 }
                 _DeviceAddress = config.DeviceAddress;
             }
@@ -374,7 +374,7 @@ namespace Cal2.Device.SHIMADEN
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance as IClient).DataReceived +=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived +=
                 CommInstance_DataReceived;
         }
 
@@ -407,7 +407,7 @@ namespace Cal2.Device.SHIMADEN
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (ISolutionDeviceInterface.DeviceCommInstance.CommInstance as IClient).DataReceived -=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -=
                 CommInstance_DataReceived;
             _IsASyncReceived = false;
         }
