@@ -318,7 +318,7 @@ namespace Cal2.Device.FlukeTemperatureController
         /// </summary>
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             try
             {
