@@ -702,7 +702,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                 }
                 else
                 {
-                    dutExcel.InsertEmptyColumns(firstCell.SheetName, (int)firstCell.Col, 1);
+                    dutExcel.InsertEmptyColumns(firstCell.SheetName, firstCell.Col, 1);
                     List<NPOIValue> resultNpoiValues = new List<NPOIValue>();
                     foreach (InstanceValidateResult item in items)
                     {
@@ -941,16 +941,16 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                         // A row or column left at -1 in the reference falls back to FIRSTADDRESS,
                         // so a mapping can name only a column and take its row from the first
                         // record.
-                        if (valueRow == (int)DEFAULT_INDEX) valueRow = firstCellAddress.Row;
+                        if (valueRow == DEFAULT_INDEX) valueRow = firstCellAddress.Row;
                         // Relative coordinates move by the offset for each record; with ROWOFFSET
                         // 1 and COLUMNOFFSET 0, record 2 of a field at row 5 reads row 7. Absolute
                         // ($) parts stay fixed for every record, for values shared by all of them.
                         if (!isValueRowAbsolute) valueRow += (rowOffset * index);
-                        if (colValue == (int)DEFAULT_INDEX) colValue = firstCellAddress.Column;
+                        if (colValue == DEFAULT_INDEX) colValue = firstCellAddress.Column;
                         if (!isValueColAbsolute) colValue += (columnOffset * index);
                         featureFieldCellReference = new NpoiCellReference(valueSheetName, valueRow, colValue, isValueRowAbsolute, isValueColAbsolute);
                         string valueStr = dutExcel.GetCellStrValue(featureFieldCellReference.SheetName,
-                                featureFieldCellReference.Row, (int)featureFieldCellReference.Col);
+                                featureFieldCellReference.Row, featureFieldCellReference.Col);
                         DutFieldConfig c = DutFieldConfig.Clone(m);
                         c.Value = valueStr;
                         c.CellReference = featureFieldCellReference;

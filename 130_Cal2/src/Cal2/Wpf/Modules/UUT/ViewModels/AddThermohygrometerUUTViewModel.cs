@@ -555,7 +555,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // Builds a two-level node, classification then type, so the tool starts with this type
             // already chosen. Setting it before the view loads keeps the tool from prompting for a
             // type.
-            UUTClassificationsTreeviewNode firstNode = new UUTClassificationsTreeviewNode(classification, (TreeViewNode)null);
+            UUTClassificationsTreeviewNode firstNode = new UUTClassificationsTreeviewNode(classification, null);
             UUTTypeTreeviewNode selectedTypeNode = new UUTTypeTreeviewNode(dutType, firstNode);
             ucDutModelManagementToolViewModel.SelectedUUTTypeNode = selectedTypeNode;//保证界面加载前判断不会再弹出提示框
             ucDutModelManagementToolViewModel.SelectedDutType = dutType;

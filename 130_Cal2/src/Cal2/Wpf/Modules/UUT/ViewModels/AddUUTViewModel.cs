@@ -1050,7 +1050,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			// type defaults below.
 			UUT lastUpdateUUT = UUTDAO.GetLastUpdateUUT(SelectedUUTType);
 			if (lastUpdateUUT != null) {
-				uut = lastUpdateUUT as UUT;
+				uut = lastUpdateUUT;
 				uut.SetAddStatus();
 
 				Customer customer=null;
@@ -1113,11 +1113,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				uut.TransferFunctionObject = DomainModel.TransferFunction.Linear;
 				uut.PressureTransimitterOutputSignalTypeObject = SignalType.ElectricSignal;
 				// Defaults describe a 4–20 mA two-wire transmitter powered at 24 V.
-				uut.OutputSignalLRV = (double)4;
-				uut.OutputSignalURV = (double)20;
+				uut.OutputSignalLRV = 4;
+				uut.OutputSignalURV = 20;
 				uut.OutputSignalUnit = "mA";
 				uut.PowerSupplyUnit = "V";
-				uut.PowerSupplyValue = (double)24;
+				uut.PowerSupplyValue = 24;
 				uut.PressureTransimitterPowerSupplyType = PressureTransmitterSupplyType.TwoWithPowerSuppluy;
 				// These types share a 0.001 resolution default; other branches set type-specific
 				// resolutions, sensor types and ranges.
@@ -1290,7 +1290,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			// is out of range.
 			UUT selectedUUT = UUTList[UUTSelectedIndex];
 			for (int i = 0; i < CopyCount; i++) {
-				UUT newUUT = selectedUUT.Clone() as UUT;
+				UUT newUUT = selectedUUT.Clone();
 				// Shotpin is set again after Clone so the copy keeps the source value.
 				newUUT.Shotpin = selectedUUT.Shotpin;
 
@@ -1671,7 +1671,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			EnableScaleMultiplier = false;
 			if (SelectedUUTType.UUTTypeID == 100100) {
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
-				AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+				AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 				EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
 			}
@@ -1679,7 +1679,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
 				IsShowElectricContactAdjustType = true;
 				IsShowElectricContactType = true;
-				AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+				AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 			}
 			else if (SelectedUUTType.UUTTypeID == 100110) {
@@ -1698,7 +1698,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowOutputSignal = true;
 				IsShowTransFunction = true;
 				IsShowPowerSupply = true;
-				AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy).AccuracyList;
+				AccuracyGradeCN = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList;
 			}
 			else if (SelectedUUTType.UUTTypeID == 100400) {
 				IsShowResolution = true;
@@ -1735,7 +1735,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowAccuracy = false;
 				IsShowSubUUTType = true;
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
-				AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.LocomotivePressureGauge.Accuracy).AccuracyList;
+				AccuracyGradeCN = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 			}
 			else if (SelectedUUTType.UUTTypeID == 1001210) {
@@ -1830,7 +1830,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowPressureOutputSignal = true;
 				IsShowTransFunction = true;
 				IsShowDialPressureGaugeResolution = true;
-				AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.IPConverters.Accuracy).AccuracyList;
+				AccuracyGradeCN = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList;
 			}
 			else {
 				IsShowElectricRange = false;
@@ -2400,7 +2400,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 		        //数据库没有，则新建客户
 		        if (customer == null) {
 		            if (dutToUpdate.Customer != null) {
-		                customer = dutToUpdate.Customer.Clone() as Customer;
+		                customer = dutToUpdate.Customer.Clone();
 		            }
 		            else {
 		                customer = new Customer { Name = dutToUpdate.CustomerText };

@@ -75,10 +75,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             for (int i = plotter.Children.Count - 1; i >= 0; i--)
             {
                 var child = plotter.Children[i];
-                if (child is LineGraph lg && ((FrameworkElement)lg).Tag?.ToString() != null)
+                if (child is LineGraph lg && lg.Tag?.ToString() != null)
                     lineSeries.Add(lg);
                 if (child is MarkerPointsGraph mg)
-                    markerSeries.Add(mg as MarkerPointsGraph);
+                    markerSeries.Add(mg);
             }
 
             // Ordinary series take these colours in turn, wrapping after ten, so the eleventh
@@ -260,8 +260,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             }
 
             // Graphs whose Name is no longer in the source are queued for removal.
-            var removedLS = lineSeries.Where(c => !dataNames.Contains(((FrameworkElement)c).Tag.ToString())).ToList();
-            var removedMS = markerSeries.Where(c => !dataNames.Contains(((FrameworkElement)c).Tag.ToString())).ToList();
+            var removedLS = lineSeries.Where(c => !dataNames.Contains(c.Tag.ToString())).ToList();
+            var removedMS = markerSeries.Where(c => !dataNames.Contains(c.Tag.ToString())).ToList();
 
             // Removal and rescaling run at Loaded priority, after layout. The source is checked
             // again at that point, so any series that came back in the meantime is kept.

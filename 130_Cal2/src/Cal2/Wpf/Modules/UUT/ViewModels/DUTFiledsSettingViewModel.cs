@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			{
 				// A null entry shows a save-failed message but does not stop the loop. The
 				// remaining settings are still written and Save is still called.
-				if ((object)n != null)
+				if (n != null)
 				{
 					systemSetDao.SetValue("", "CalSettings", n.DBName + "IsUsing", "Global", n.IsUsing ? "1" : "0");
 					systemSetDao.SetValue("", "CalSettings", n.DBName + "IsNecessary", "Global", n.IsNecessary ? "1" : "0");

@@ -68,7 +68,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // The parent classification node is built with no parent of its own, giving a minimal
             // two-level path for the selected type. The same node serves as both the selected node
             // and the first node.
-            UUTClassificationsTreeviewNode parentNode = new UUTClassificationsTreeviewNode(dutClassification, (TreeViewNode)null);
+            UUTClassificationsTreeviewNode parentNode = new UUTClassificationsTreeviewNode(dutClassification, null);
             UUTTypeTreeviewNode selectedUUTTypeNode = new UUTTypeTreeviewNode(dutType, parentNode);
             ucDutModelManagementToolViewModel.SelectedUUTTypeNode = selectedUUTTypeNode;
             ucDutModelManagementToolViewModel.SelectedDutType = dutType;

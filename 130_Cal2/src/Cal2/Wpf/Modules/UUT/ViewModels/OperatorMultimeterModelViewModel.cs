@@ -513,7 +513,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                                     // Selector positions are only resolved for models without a
                                     // communication interface.
                                     if (!IsShowCommunicableModels) r.InitMultimeterPosition(GearPositionInfo, g.GearID, r.Range, SelectedCategory);
-                                    r.InitMultimeterDigits(ResolutionList, (int)r.DecimailDigits);
+                                    r.InitMultimeterDigits(ResolutionList, r.DecimailDigits);
                                     r.InitBindingPoints();
                                     r.RefreshUI();
                                 });
@@ -584,7 +584,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                             r.GearCapability = g.Gear.Capabilities.Where(t => t.Name == r.GearCapability.Name).FirstOrDefault();
                             r.InitMultimeterPorts(Ports, g.GearID);
                             if (!IsShowCommunicableModels) r.InitMultimeterPosition(GearPositionInfo, g.GearID, r.Range, SelectedCategory);
-                            r.InitMultimeterDigits(ResolutionList, (int)r.DecimailDigits);
+                            r.InitMultimeterDigits(ResolutionList, r.DecimailDigits);
                             r.InitBindingPoints();
                             r.RefreshUI();
                         });
@@ -717,7 +717,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     MultimeterGearRange r2 = ObjectCloner.Clone<MultimeterGearRange>(r1);
                     r2.GearCapability = r1.GearCapability;
                     r2.InitMultimeterPorts(Ports, gearProfile.GearID);
-                    r2.InitMultimeterDigits(ResolutionList, (int)r1.DecimailDigits);
+                    r2.InitMultimeterDigits(ResolutionList, r1.DecimailDigits);
                     r2.InitBindingPoints();
                     r2.InitMultimeterPosition(GearPositionInfo, gearProfile.GearID, r2.Range, SelectedCategory);
                     gearProfile.Ranges.Add(r2);
@@ -780,7 +780,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 var r2 = ObjectCloner.Clone<MultimeterGearRange>(r1);
                 r2.GearCapability = r1.GearCapability;
                 r2.InitMultimeterPorts(Ports, SelectedGearProfile.GearID);
-                r2.InitMultimeterDigits(ResolutionList, (int)r1.DecimailDigits);
+                r2.InitMultimeterDigits(ResolutionList, r1.DecimailDigits);
                 r2.InitBindingPoints();
                 r2.InitMultimeterPosition(GearPositionInfo, SelectedGearProfile.GearID, r2.Range, SelectedCategory);
 

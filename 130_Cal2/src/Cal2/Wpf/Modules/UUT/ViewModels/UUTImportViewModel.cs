@@ -212,7 +212,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 base.DispatcherBeginInvoke(() =>
                 {
                     //现在导入的进度比上“现在总共需要导入的数字”的百分比
-                    ProgressBarValue = (double)(currentNumber + CellIndex) / (double)totalCellNumber * 100;
+                    ProgressBarValue = (currentNumber + CellIndex) / (double)totalCellNumber * 100;
                     ImportState = string.Format("{0}{1}", ProgressBarValue.ToString("0.00"), "%") + LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_READINGEXCELFILE");//正在读取excel文件
                 });
             }

@@ -571,7 +571,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
             uut.ReceiveDate = DateTime.Now;
             uut.IsCycleCal = true;
             uut.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
-            uut.CalInterval = (byte)6;
+            uut.CalInterval = 6;
             uut.ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
 
             uut.InputSignalUnit = @"℃";

@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                     UUT.BloodPressureSimulatorExtendInfo = new BloodPressureSimulatorExtendInfo();
                 //Static Pressure
                 if (UUT.BloodPressureSimulatorExtendInfo.RepetitiveTolerance == null)
-                    UUT.BloodPressureSimulatorExtendInfo.RepetitiveTolerance = (double?)10;
+                    UUT.BloodPressureSimulatorExtendInfo.RepetitiveTolerance = 10;
                 //Pulse Rate Accuracy
                 if (UUT.BloodPressureSimulatorExtendInfo.PulseRateErrorRD == null)
                     UUT.BloodPressureSimulatorExtendInfo.PulseRateErrorRD = 1;

@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
         {
             // AccuracyGradeCN must be set here, before Initialize runs, or the base class skips
             // defaulting the accuracy level.
-            AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+            AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
 
 
             ElectricContactPressureGaugeTypeList = ElectricContactPressureGaugeType.GetElectricContactPressureGaugeTypeItems();

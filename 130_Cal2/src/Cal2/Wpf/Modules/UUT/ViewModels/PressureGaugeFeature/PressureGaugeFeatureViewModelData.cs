@@ -368,7 +368,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 // Digits are taken from whichever range end has the larger magnitude, capped at 5;
                 // the resolution is 10 to the minus that count, e.g. 3 digits gives 0.001.
                 int precision = DataLengthRound.GetDigits(Math.Abs(UUT.InputSignalLRV.Value) < Math.Abs(UUT.InputSignalURV.Value) ? Math.Abs(UUT.InputSignalURV.Value) : Math.Abs(UUT.InputSignalLRV.Value), 5);
-                UUT.UUTResolution = (double)(1 / (Math.Pow(10, (double)precision)));
+                UUT.UUTResolution = (double)(1 / (Math.Pow(10, precision)));
                 if (!UUT.UUTResolution.HasValue || double.IsNaN(UUT.UUTResolution.Value))
                     UUT.UUTResolution = ResolutionList.FirstOrDefault();
             }

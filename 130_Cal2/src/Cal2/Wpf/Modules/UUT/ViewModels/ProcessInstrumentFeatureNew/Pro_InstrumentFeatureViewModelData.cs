@@ -151,7 +151,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                 {
                     if (value != null)
                     {
-                        UUT.TemperatureSensorTypeID = (int?)value.UUTTypeID;
+                        UUT.TemperatureSensorTypeID = value.UUTTypeID;
                     }
                 }
             }

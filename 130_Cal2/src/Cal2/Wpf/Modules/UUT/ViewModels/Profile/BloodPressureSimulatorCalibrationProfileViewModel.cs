@@ -197,7 +197,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 profile = new BloodPressureSimulatorCalibrationProfile();
                 profile.UUTConfiguration = defaultUUTProfile;
-                var divisionMethod = ((CalibrationProfileBase)profile).DivisionMethod;
+                var divisionMethod = profile.DivisionMethod;
                 // A division method with ID 0 counts as unset and falls back to symmetric.
                 if (profile.DivisionMethod.ID == 0)
                 {

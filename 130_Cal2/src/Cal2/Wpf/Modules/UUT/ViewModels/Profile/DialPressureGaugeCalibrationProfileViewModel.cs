@@ -221,7 +221,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 }
                 IsShowDivisionMethodList = true;
             }
-            Profile = profile as CalibrationProfileBase;
+            Profile = profile;
             // With no points, they are generated now; otherwise, with a single point, the confirm
             // button had no effect.
             if (Profile.Points == null || !(Profile.Points.Count > 0)) OnSetPointModeChanged(); //此分支用于解决：当校准点数为1时，点确定按钮无效的bug
@@ -234,7 +234,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         public DialPressureGaugeCalibrationProfileViewModel(PressureCalibrationProfile profile)
         {
             if (profile == null) return;
-            Profile = profile as CalibrationProfileBase;
+            Profile = profile;
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     {
                         // An entry that fails to deserialize is skipped so one bad record does not
                         // block the whole list.
-                        var calPointProfile = (CalibrationPointProfileBase)(SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase), item.PointData) as CalibrationPointProfileBase);
+                        var calPointProfile = SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase), item.PointData) as CalibrationPointProfileBase;
                         if (calPointProfile != null)
                         {
                             calPointProfile.ID = item.ID;

@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 IsShowDivisionMethodList = true;
             }
-            Profile = profile as CalibrationProfileBase;
+            Profile = profile;
             // With no points, they are generated now; otherwise, with a single point, the confirm
             // button had no effect.
             if (Profile.Points == null || !(Profile.Points.Count > 0)) OnSetPointModeChanged(); //此分支用于解决：当校准点数为1时，点确定按钮无效的bug

@@ -126,7 +126,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 // Cloning keeps edits off the caller's profile until Save closes the dialog with
                 // true; Cancel leaves the original untouched.
-                profile = (profile as CalibrationProfileBase).Clone() as CalibrationProfileBase;
+                profile = profile.Clone() as CalibrationProfileBase;
             }
 
             // The tolerance type picks the standard: VerificationLevel uses the JJG configuration

@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             else
             {
                 // Edits go to a clone so Cancel leaves the caller's profile unchanged.
-                profile = (profile as CalibrationProfileBase).Clone() as CalibrationProfileBase;
+                profile = profile.Clone() as CalibrationProfileBase;
             }
 
             // VerificationLevel selects the JJG configuration, any other tolerance type ISO17025;

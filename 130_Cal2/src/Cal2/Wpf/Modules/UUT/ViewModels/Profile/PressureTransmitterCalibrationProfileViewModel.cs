@@ -167,7 +167,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // reopening.
             if (Profile.Points == null || Profile.Points.Count <= 0)
                 this.OnSetPointModeChanged();
-            IsNegRangeAndPosRangeExist = ((PressureCalibrationProfile)profile).Range.RangeType == PressureRangeType.Compound;
+            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Compound;
 
             HARTList = HART.GetHARTProcessTypeItems();
             (Profile as PressureTransmitterCalibrationProfile).PressureTransmitterType = uut.UUTSubType;
@@ -218,12 +218,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             double result = double.NaN;
             if (!double.TryParse(point.BindingSetPoint, out result) || double.IsNaN(result))
             {
-              ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), (object) point.BindingSetPoint));
+              ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), point.BindingSetPoint));
               return;
             }
             point.SetPoint = result;
             // Range checking is skipped when the profile has no range or an empty one.
-            if ( ((PressureCalibrationProfile) this.Profile).Range != (PressureRange) null && !((PressureCalibrationProfile) this.Profile).Range.IsEmpty())
+            if ( ((PressureCalibrationProfile) this.Profile).Range != null && !((PressureCalibrationProfile) this.Profile).Range.IsEmpty())
             {
               string unit = ((PressureCalibrationProfile) this.Profile).Range.Unit.ToString();
               if (!((PressureCalibrationProfile) this.Profile).Range.Contains(new Pressure(point.SetPoint, unit)))

@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             this.Configuration = config;
             Profile = profile;
-            IsNegRangeAndPosRangeExist = ((Pro_Analogue_IndicatorCalibrationProfile)profile).RangeType == Pro_RangeType.Compound;
+            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.Compound;
 
         }
 

@@ -92,8 +92,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             this.IsBRARANIXMode = ACalProductInfo.Company == CompanyName.TelteNor;
             // Profile must be assigned here before the following lines cast base.Profile. Those
             // casts would fail on a null Profile.
-            InitNewCalibrationProfileViewModel(pro_CircuitDetectorProfile as Pro_CircuitDetectorCalibrationProfile, pro_CircuitDetectorProfile.UUTConfiguration);
-            (((base.Profile as Pro_CircuitDetectorCalibrationProfile) as ProcessCalibrationProfile)).InputSignalType = UUT.Pro_InputSignalTypeObject;
+            InitNewCalibrationProfileViewModel(pro_CircuitDetectorProfile, pro_CircuitDetectorProfile.UUTConfiguration);
+            (base.Profile as Pro_CircuitDetectorCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
             // On open, the field also stays hidden when the fixed CJC value is NaN.
             // OnCJCModeChanged checks only the mode, so switching to fixed later shows the field
             // even when the value is NaN.

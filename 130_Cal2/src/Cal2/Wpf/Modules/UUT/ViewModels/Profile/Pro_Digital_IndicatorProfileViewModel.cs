@@ -87,14 +87,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             IsBRARANIXMode = (int)ACalProductInfo.Company == 200;
 
-            (thisP as ProcessCalibrationProfile).InputSignalURV = UUT.InputSignalURV.GetValueOrDefault(double.NaN);
-            (thisP as ProcessCalibrationProfile).InputSignalLRV = UUT.InputSignalLRV.GetValueOrDefault(double.NaN);
-            (thisP as ProcessCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
-            (thisP as ProcessCalibrationProfile).InputSignalUnit = UUT.TemperatureUnitObject.Display;
+            thisP.InputSignalURV = UUT.InputSignalURV.GetValueOrDefault(double.NaN);
+            thisP.InputSignalLRV = UUT.InputSignalLRV.GetValueOrDefault(double.NaN);
+            thisP.InputSignalType = UUT.Pro_InputSignalTypeObject;
+            thisP.InputSignalUnit = UUT.TemperatureUnitObject.Display;
             // Profile must be assigned here, because the CJC block below reads it through the
             // Profile property.
             InitNewCalibrationProfileViewModel(thisP, thisP.UUTConfiguration);
-            (thisP as Pro_Digital_IndicatorCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
+            thisP.InputSignalType = UUT.Pro_InputSignalTypeObject;
 
             #region CJC
             // Visibility is set through the field so no change notification fires during

@@ -41,9 +41,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             thisP.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
             IsBRARANIXMode = (int)ACalProductInfo.Company == 200;
 
-            (thisP as Pro_Display_CalibrationProfile).InputSignalLRV = (double)UUT.InputSignalLRV;
-            (thisP as Pro_Display_CalibrationProfile).InputSignalURV = (double)UUT.InputSignalURV;
-            (thisP as Pro_Display_CalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
+            thisP.InputSignalLRV = (double)UUT.InputSignalLRV;
+            thisP.InputSignalURV = (double)UUT.InputSignalURV;
+            thisP.InputSignalType = UUT.Pro_InputSignalTypeObject;
             InitNewCalibrationProfileViewModel(thisP, thisP.UUTConfiguration);
         }
 

@@ -179,7 +179,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             this.Configuration = config;
             Profile = profile;
-            IsNegRangeAndPosRangeExist = ((Pro_MeasurementRecorderCalibrationProfile)profile).RangeType == Pro_RangeType.Compound;
+            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.Compound;
         }
 
         /// <summary>

@@ -115,8 +115,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             }
             pro_MovingCoil_IndicatorCalibrationProfile.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
             this.IsBRARANIXMode = ACalProductInfo.Company == CompanyName.TelteNor;
-            InitNewCalibrationProfileViewModel(pro_MovingCoil_IndicatorCalibrationProfile as Pro_MovingCoil_IndicatorCalibrationProfile, pro_MovingCoil_IndicatorCalibrationProfile.UUTConfiguration);
-            (((base.Profile as Pro_MovingCoil_IndicatorCalibrationProfile) as ProcessCalibrationProfile)).InputSignalType = UUT.Pro_InputSignalTypeObject;
+            InitNewCalibrationProfileViewModel(pro_MovingCoil_IndicatorCalibrationProfile, pro_MovingCoil_IndicatorCalibrationProfile.UUTConfiguration);
+            (base.Profile as Pro_MovingCoil_IndicatorCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
             // On open, the CJC field stays hidden when the fixed value is NaN. A later mode change
             // checks only the mode.
             if (((base.Profile as ITC_Compensate).CJCModeSelected.Equals(CJCMode.CJCMode_Fixed)) && !double.IsNaN((base.Profile as ITC_Compensate).CJCValue))
@@ -146,7 +146,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         {
             base.UpdateProfilePoints();
             SwitchPointProfileVM.UpdatePoints();
-            (base.Profile as Pro_MovingCoil_IndicatorCalibrationProfile as Pro_SwitchCalibrationProfile).SwitchPoints = SwitchPointProfileVM.PointProfile.Points;
+            (base.Profile as Pro_MovingCoil_IndicatorCalibrationProfile).SwitchPoints = SwitchPointProfileVM.PointProfile.Points;
         }
 
         public override void InitPointProfileVM()

@@ -144,17 +144,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             (_profile as IPro_Range).ProRangeDown = (double)UUT.InputSignalLRV.Value;
             (_profile as IPro_Range).ProRangeUnit = UUT.TemperatureUnitObject.Display;
 
-            (_profile as ProcessCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
-            (_profile as ProcessCalibrationProfile).InputSignalURV = (double)UUT.InputSignalURV.Value;
-            (_profile as ProcessCalibrationProfile).InputSignalLRV = (double)UUT.InputSignalLRV.Value;
-            (_profile as ProcessCalibrationProfile).InputSignalUnit = UUT.TemperatureUnitObject.Display;
+            _profile.InputSignalType = UUT.Pro_InputSignalTypeObject;
+            _profile.InputSignalURV = (double)UUT.InputSignalURV.Value;
+            _profile.InputSignalLRV = (double)UUT.InputSignalLRV.Value;
+            _profile.InputSignalUnit = UUT.TemperatureUnitObject.Display;
 
 
             if (_profile.SwitchPoints != null)
             {
                 // The switch points take the input signal unit so that they match the range set
                 // just above.
-                _profile.SwitchPoints.ToList().ForEach(t => t.Unit = (_profile as ProcessCalibrationProfile).InputSignalUnit);
+                _profile.SwitchPoints.ToList().ForEach(t => t.Unit = _profile.InputSignalUnit);
             }
             // Must run after the range and signal fields are set, because point division uses
             // them.
@@ -227,10 +227,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // the profile's method.
             if (Configuration == null || Configuration.StandardType == IndustryStandardType.JJG)
             {
-                ((CalibrationProfileBase)profile).DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
             }
 
-            Profile = ((CalibrationProfileBase)profile);
+            Profile = profile;
 
             // Counts below one are raised to one, and an empty point list is regenerated with a
             // single point.

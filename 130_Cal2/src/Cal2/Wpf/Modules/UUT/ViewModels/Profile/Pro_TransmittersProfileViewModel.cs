@@ -119,10 +119,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             IsBRARANIXMode = (int)ACalProductInfo.Company == 200;
 
-            (thisP as ProcessCalibrationProfile).InputSignalURV = (double)UUT.InputSignalURV;
-            (thisP as ProcessCalibrationProfile).InputSignalLRV = (double)UUT.InputSignalLRV;
-            (thisP as ProcessCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
-            (thisP as ProcessCalibrationProfile).InputSignalUnit = UUT.TemperatureUnitObject.Display;
+            thisP.InputSignalURV = (double)UUT.InputSignalURV;
+            thisP.InputSignalLRV = (double)UUT.InputSignalLRV;
+            thisP.InputSignalType = UUT.Pro_InputSignalTypeObject;
+            thisP.InputSignalUnit = UUT.TemperatureUnitObject.Display;
             // This may regenerate points and forces symmetric division for JJG or a missing
             // configuration, so it runs after the range is copied from the UUT.
             InitNewCalibrationProfileViewModel(thisP, thisP.UUTConfiguration);
@@ -141,13 +141,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             #endregion
 
 
-            (thisP as ProcessCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;
+            thisP.InputSignalType = UUT.Pro_InputSignalTypeObject;
             // A two-range profile stores the full count. The shown count becomes total minus
             // negative points plus one, so the shared zero point is counted once. Example: 9 total
             // with 4 negative gives 6.
-            if ((thisP as Pro_TransmittersCalibrationProfile).RangeType == Pro_RangeType.Compound)
+            if (thisP.RangeType == Pro_RangeType.Compound)
             {//2019-10-8 量程点数-负量程点数+1
-                thisP.SetPointNumber = thisP.SetPointNumber - (thisP as Pro_TransmittersCalibrationProfile).NegativeSetPointNumber + 1;
+                thisP.SetPointNumber = thisP.SetPointNumber - thisP.NegativeSetPointNumber + 1;
             }
 
             //2019-11-7 如果是特定规程的校验，隐藏循环次数控件

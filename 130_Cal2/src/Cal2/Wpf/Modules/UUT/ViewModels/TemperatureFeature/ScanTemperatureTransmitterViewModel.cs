@@ -715,7 +715,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                     }
                     uut.SelectedToleranceType = lastUUT == null ? MetrologyBase.AccuracyType.Unknow : lastUUT.SelectedToleranceType;
                     // Null when no earlier UUT exists. Otherwise a missing span becomes 0.
-                    uut.ToleranceSpan = lastUUT == null ? (double?)null : lastUUT.ToleranceSpan ?? 0;
+                    uut.ToleranceSpan = lastUUT == null ? null : lastUUT.ToleranceSpan ?? 0;
                     uut.CompareUUTTypeID = 220010;
                     uut.TransferFunctionObject = (SelectedScanedDevice.UUTInfo as TemperatureTransmitterInfo).TransferFunction;
                 }

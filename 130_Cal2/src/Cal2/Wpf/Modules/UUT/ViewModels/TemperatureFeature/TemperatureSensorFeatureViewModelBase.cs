@@ -149,9 +149,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                 // The names are crossed on purpose and match the order used elsewhere. A null
                 // digit count clears the resolution.
                 UUT.UUTResolution2 = UUT.TemperatureCalibrationLevel.DecimalDigits == null ?
-                                        null : (double?)UUT.TemperatureCalibrationLevel.DecimalDigits;
+                                        null : UUT.TemperatureCalibrationLevel.DecimalDigits;
                 UUT.UUTResolution = UUT.TemperatureCalibrationLevel.DecimalDigits2 == null ?
-                                        null : (double?)UUT.TemperatureCalibrationLevel.DecimalDigits2;
+                                        null : UUT.TemperatureCalibrationLevel.DecimalDigits2;
             }
         }
     }

@@ -405,12 +405,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                     // The input range and temperature unit are overwritten only when the scanned
                     // range is not empty; name, serial number, maker and transfer function are
                     // always replaced.
-                    if (!((PhysicalQuantityRange)tempInfo.MeasureRange).IsEmpty())
+                    if (!tempInfo.MeasureRange.IsEmpty())
                     {
-                        UUT.InputSignalLRV = ((PhysicalQuantityRange)tempInfo.MeasureRange).Lower.Value;
-                        UUT.InputSignalURV = ((PhysicalQuantityRange)tempInfo.MeasureRange).Upper.Value;
+                        UUT.InputSignalLRV = tempInfo.MeasureRange.Lower.Value;
+                        UUT.InputSignalURV = tempInfo.MeasureRange.Upper.Value;
 
-                        UUT.TemperatureUnitObject = ((PhysicalQuantityRange)tempInfo.MeasureRange).Unit;
+                        UUT.TemperatureUnitObject = tempInfo.MeasureRange.Unit;
                     }
                     UUT.TransferFunctionObject = tempInfo.TransferFunction;
                 }

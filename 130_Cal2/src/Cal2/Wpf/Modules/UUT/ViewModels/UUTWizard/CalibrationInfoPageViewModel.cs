@@ -79,7 +79,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                 bool? result = false;
                 if (CustomerSelectedItem == null)
                 {
-                    NewCustomerViewModel vm = new NewCustomerViewModel((Customer)null)
+                    NewCustomerViewModel vm = new NewCustomerViewModel(null)
                     {
                         Title = LanguageHelper.Instance.GetString("LANG_MODULE_CUSTOMER_NEWCUSTOMER"),
                     };

@@ -323,11 +323,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             // Init AccuracyGradeCN & IsPrecisionPressureGauge
             if (this.UUT.UUTTypeID == 100100)
             {
-                AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+                AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
             }
             else if (this.UUT.UUTTypeID == 100105)
             {
-                AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+                AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
                 IsElectricContactPressureGauge = true;
             }
             else if (this.UUT.UUTTypeID == 100110)
@@ -503,7 +503,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             }
             else if (this.UUT.UUTSubTypeID == 10011002)
             {
-                AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).AccuracyList;
+                AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList;
             }
             if (AccuracyGradeCN != null && AccuracyGradeCN.Count > 0)
             {

@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
                 AccuracyTypeList = GlobalDAO.GetAccuracyTypeListByUUTConfiguration(UUT);
             }
             AccuracyGradeList = ASMEGradeType.GetAllGradeTypes();
-            AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy).AccuracyList;
+            AccuracyGradeCN = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList;
             TransferFunctionList = TransferFunction.GetTransferFunctiontItems();
 
             // The stored span is copied into the field for its accuracy type first, because
