@@ -79,14 +79,14 @@ namespace Cal2.Device.T03
         {
             // Checked before the try so this exception reaches the caller instead of being logged
             // and turned into false.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
 
             try
             {
-                if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     throw new MissingCommSettingException("please set communication parameter before connecting");
                 }
@@ -98,7 +98,7 @@ namespace Cal2.Device.T03
                         _DeviceCommInstance.Close();
                     // A new comm instance is built each time, so a handler registered on the old
                     // one is not carried over.
-                    _DeviceCommInstance = new TCBBase_P(((IDevice)ISolutionDeviceInterface).CommSettings);
+                    _DeviceCommInstance = new TCBBase_P(ISolutionDeviceInterface.CommSettings);
                     _DeviceCommInstance.RetryCount = 2;
                     // Any exception while connecting is logged and reported as false.
                     return _DeviceCommInstance.Open();
@@ -151,7 +151,7 @@ namespace Cal2.Device.T03
             _IsASyncReceived = true;
 
             //register event
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
         /// <summary>
         /// Exits early when disabled, when async receive is off, or while a message is being
@@ -160,12 +160,12 @@ namespace Cal2.Device.T03
         void CommInstance_DataReceived()
         {
             //should not be process
-            if (!((IDevice)ISolutionDeviceInterface).Enabled) return; //not enable, not process
+            if (!ISolutionDeviceInterface.Enabled) return; //not enable, not process
 
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
 
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
 
             try
@@ -189,7 +189,7 @@ namespace Cal2.Device.T03
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             // Detach before clearing the flag so no event arrives that sees receive still enabled.
             _IsASyncReceived = false;
         }

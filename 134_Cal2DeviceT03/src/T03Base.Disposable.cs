@@ -11,7 +11,7 @@ namespace Cal2.Device.T03
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
     }
 }

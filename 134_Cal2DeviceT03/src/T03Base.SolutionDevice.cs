@@ -264,7 +264,7 @@ namespace Cal2.Device.T03
                 // Vid and Pid are hexadecimal text, e.g. "0483" becomes 0x0483 = 1155.
                 if(config.CommunicationMode == Cal2.Device.Communications.CommunicationMode.USB)
                 {
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = new UsbCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
+                    ISolutionDeviceInterface.CommSettings = new UsbCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16), config.Location);
                 }
                 else if (config.CommunicationMode == Cal2.Device.Communications.CommunicationMode.Network)
                 {
@@ -272,7 +272,7 @@ namespace Cal2.Device.T03
                     // trailing true is the library's own flag.
                     SocketCommSettings socketSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), Int32.Parse(config.Port), true, 2500);
                     socketSettings.MaxConnectRetryCount = 4;
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = (CommSettings)(socketSettings);
+                    ISolutionDeviceInterface.CommSettings = socketSettings;
                 }
             }
             catch (Exception ex)
