@@ -846,7 +846,7 @@ namespace Cal2.Device.PGC2
         void Cal2.Device.Interfaces.Base.IDevice.RegisterAsyncReceivedHandler()
         {
             IsASyncReceived = true;
-            ((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance
+            ISolutionDeviceInterface.DeviceCommInstance
                 .CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
@@ -856,13 +856,13 @@ namespace Cal2.Device.PGC2
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
             // IsHandlingAsyncMessage is set and read without a lock, so this check only stops
             // re-entry on the same path; it does not order two threads that reach it together.
-            if (((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
             try
             {
@@ -871,13 +871,13 @@ namespace Cal2.Device.PGC2
                 string response = this.MemoryStr;
                 // When nothing is available, response starts from MemoryStr and falls into the
                 // else branch below, which keeps the partial frame held there.
-                if (((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
+                if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                 {
                     byte[] buf = null;
-                    int transCount = ((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Read(out buf);
+                    int transCount = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Read(out buf);
                     if (transCount > 0)
                     {
-                        response = ((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buf);
+                        response = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buf);
                         response = this.MemoryStr + response;
                         //清空memory判断标志
                         this.MemoryStr = string.Empty;
@@ -933,7 +933,7 @@ namespace Cal2.Device.PGC2
 
         void Cal2.Device.Interfaces.Base.IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((Cal2.Device.Interfaces.Base.IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             IsASyncReceived = false;
         }
 

@@ -41,7 +41,7 @@ namespace Cal2.Device.PGC2
     {
         public PGC2Device()
         {
-            this.ISolutionDeviceInterface = this as ISolutionDevice;
+            this.ISolutionDeviceInterface = this;
             base.SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("P22_PGC");
 
             this.SupportMeasureingGearList = new List<MeasuringGearBase>()
@@ -244,7 +244,7 @@ namespace Cal2.Device.PGC2
 
         void IDisposable.Dispose()
         {
-            (DeviceCommInstance.CommInstance as IDisposable).Dispose();
+            DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion

@@ -32,7 +32,7 @@ namespace Cal2.Device.PGC2
         {
             // Casting itself to ISolutionDevice lets the base class reach the solution-level
             // interface without a separate adapter.
-            this.ISolutionDeviceInterface = this as ISolutionDevice;
+            this.ISolutionDeviceInterface = this;
             this.SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("P22_PGCS");
         }
 
