@@ -46,7 +46,7 @@ namespace Cal2.Device.DAUR1
         {
             // 0xFF is fixed because the device does not support addressing (see
             // SupportDeviceAddress).
-            get { return (int)0xFF; }
+            get { return 0xFF; }
         }
 
         /// <summary>
@@ -265,8 +265,8 @@ namespace Cal2.Device.DAUR1
                                 // temperature-only probe.
                                 if (channelMeasureData?.MeasureValues?.Length >= 2)
                                 {
-                                    t = Temperature.Parse((double)channelMeasureData.MeasureValues[0], Unit.Parse(tUnit.Unit));
-                                    h = new Humidity((double)channelMeasureData.MeasureValues[1], Unit.Parse(hUnit.Unit));
+                                    t = Temperature.Parse(channelMeasureData.MeasureValues[0], Unit.Parse(tUnit.Unit));
+                                    h = new Humidity(channelMeasureData.MeasureValues[1], Unit.Parse(hUnit.Unit));
                                     return true;
                                 }
                             }
@@ -281,7 +281,7 @@ namespace Cal2.Device.DAUR1
                                     ChannelMeasureData channelMeasureData = resp.Result.CurrentMeasureData.ChannelMeasureDatas.FirstOrDefault(d => d.ChannelIndex == onlineProbe.ChannelIndex);
                                     if (channelMeasureData?.MeasureValues?.Length >= 1)
                                     {
-                                        t = Temperature.Parse((double)channelMeasureData.MeasureValues[0], Unit.Parse(tUnit.Unit));
+                                        t = Temperature.Parse(channelMeasureData.MeasureValues[0], Unit.Parse(tUnit.Unit));
 
                                         return true;
                                     }
