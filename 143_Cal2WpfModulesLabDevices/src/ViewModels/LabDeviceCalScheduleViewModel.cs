@@ -585,7 +585,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 // status, number, dates, summary and remark on row 1 at every second column from 1
                 // to 11.
                 nplist.Add(new NPOIValue(0, 1, LabDeviceScheduleSelectedItem.Name));
-                nplist.Add(new NPOIValue(1, 1, ScheduleStatus_Excel + "：" + ((ScheduleHelper)LabDeviceScheduleSelectedItem.ScheduleStatus).Name));
+                nplist.Add(new NPOIValue(1, 1, ScheduleStatus_Excel + "：" + LabDeviceScheduleSelectedItem.ScheduleStatus.Name));
                 nplist.Add(new NPOIValue(1, 3, ScheduleNo_Excel + "：" + LabDeviceScheduleSelectedItem.ScheduleNo));
                 nplist.Add(new NPOIValue(1, 5, ScheduleBeginDate_Excel + "：" + (LabDeviceScheduleSelectedItem.ScheduleBeginDate.HasValue ? LabDeviceScheduleSelectedItem.ScheduleBeginDate.Value.ToShortDateString() : null)));
                 nplist.Add(new NPOIValue(1, 7, ScheduleEndDate_Excel + "：" + (LabDeviceScheduleSelectedItem.ScheduleEndDate.HasValue ? LabDeviceScheduleSelectedItem.ScheduleEndDate.Value.ToShortDateString() : null)));

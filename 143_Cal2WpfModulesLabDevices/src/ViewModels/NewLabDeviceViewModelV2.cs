@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         pressureGaugeItfTables.SetPressureRange(ranges);
                     }
                 }
-                else if (!((PhysicalQuantityRange)viewmodel.SelectedScanedDevice.TemperatureController_Range).IsEmpty())
+                else if (!viewmodel.SelectedScanedDevice.TemperatureController_Range.IsEmpty())
                 {
                     var temperatureRange = viewmodel.SelectedScanedDevice.TemperatureController_Range;
                     var temperatureControllerItf = ImplementInterfaces.FirstOrDefault(t => t.InterfaceID.Equals("ITemperatureController"));

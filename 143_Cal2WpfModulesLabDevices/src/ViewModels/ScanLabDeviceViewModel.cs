@@ -810,7 +810,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         private void DisposeClient()
         {
             if (_Instance != null && _Instance is ICommClient client)
-                ((IDisposable)client).Dispose();
+                client.Dispose();
             _Instance = null;
             GC.Collect();
         }

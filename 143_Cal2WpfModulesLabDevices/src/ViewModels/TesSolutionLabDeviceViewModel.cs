@@ -475,7 +475,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                 {
                     // Scans are ignored unless this view is the active one.
                     if (ModuleManager.Instance.CurrentModuleActivatedViewKey != "Cal2UI_SystemConfiguration_TesSolutionLabDeviceView") return;
-                    BarCodeData barCodeData = (barCodeMsg as BarCodeMessage).Message as BarCodeData;
+                    BarCodeData barCodeData = barCodeMsg.Message as BarCodeData;
 
                     if (barCodeData.ScannerDataType != ScannerDataType.LaBDevice) return;
                     ObservableCollection< LabDevice> labDevice = LabDeviceDAO.GetLabDeviceByBarCodeData(barCodeData);
