@@ -251,14 +251,14 @@ namespace Cal2.Device.CF55
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
                 // Parse throws on a malformed address or port string, and nothing here catches it.
                 SocketCommSettings settings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), Int32.Parse(config.Port), true, 2500);
                 settings.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = settings;
+                ISolutionDeviceInterface.CommSettings = settings;
             }
         }
         bool ISolutionDevice.InitializeDevice(DeviceInitializationArgument argument)
@@ -295,12 +295,12 @@ namespace Cal2.Device.CF55
         /// </summary>
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
                 throw new MissingCommSettingException("please set communication parameter before connecting");
 
             try
             {
-                SerialPortCommSettings settings = ((IDevice)ISolutionDeviceInterface).CommSettings as SerialPortCommSettings;
+                SerialPortCommSettings settings = ISolutionDeviceInterface.CommSettings as SerialPortCommSettings;
                 if (settings == null)
                     throw new MissingCommSettingException("please set communication parameter before connecting");
 
@@ -336,7 +336,7 @@ namespace Cal2.Device.CF55
         public void RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
 
@@ -346,11 +346,11 @@ namespace Cal2.Device.CF55
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
             try
             {
@@ -399,7 +399,7 @@ namespace Cal2.Device.CF55
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
