@@ -539,13 +539,13 @@ namespace Cal2.Device.Paroscientific745
                     this._SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.SerialPortCommSettings(
+                ISolutionDeviceInterface.CommSettings = new Selbera.Comm.Core.SerialPortCommSettings(
                     config.SerialPort, this._SerialPortConfig.Baudrate, this._SerialPortConfig.DataBits, 
                     this._SerialPortConfig.StopBits, this._SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.SocketCommSettings(
+                ISolutionDeviceInterface.CommSettings = new Selbera.Comm.Core.SocketCommSettings(
                     System.Net.IPAddress.Parse(config.IPAddress),
                     int.Parse(config.Port),
                     true,
@@ -719,7 +719,7 @@ namespace Cal2.Device.Paroscientific745
             {
                 if (enable)
                 {
-                    SerialPortCommSettings config = ((IDevice)this.ISolutionDeviceInterface).CommSettings as SerialPortCommSettings;
+                    SerialPortCommSettings config = ISolutionDeviceInterface.CommSettings as SerialPortCommSettings;
                     // Fast mode is only switched on over a serial link. On network settings
                     // nothing is sent and the method still returns true.
                     if (config != null)
@@ -754,7 +754,7 @@ namespace Cal2.Device.Paroscientific745
                 }
                 else
                 {
-                    SerialPortCommSettings config = ((IDevice)this.ISolutionDeviceInterface).CommSettings as SerialPortCommSettings;
+                    SerialPortCommSettings config = ISolutionDeviceInterface.CommSettings as SerialPortCommSettings;
                     ((ISolutionDevice)this).StopDataRecieve();
                     ((IDevice)this).UnRegisiterAsyncReceivedHandler();
                     cachePressures.Clear();
