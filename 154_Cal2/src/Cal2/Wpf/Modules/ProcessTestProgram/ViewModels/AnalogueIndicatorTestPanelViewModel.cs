@@ -398,7 +398,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             UUTTestData.Calculate();
 
             //判断开关值检定
-            Pro_SwitchCalibrationProfile _profile = profile as Pro_SwitchCalibrationProfile;
+            Pro_SwitchCalibrationProfile _profile = profile;
             // Switch points are tested only when the profile asks for them and the switch gear on
             // the meter could be set.
             if (_profile.IsCheckSwitchValue && PROTestProgramViewModel.SetSwitchGear())

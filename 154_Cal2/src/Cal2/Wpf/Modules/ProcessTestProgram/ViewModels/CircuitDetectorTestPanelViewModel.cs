@@ -269,7 +269,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 editUUT = Pro_CircuitDetectorInfo.CreateInstance(uut) as Pro_CircuitDetectorInfo;
                 if (editUUT != null)
                 {
-                    this.UUTInfo = editUUT as UUTBaseInfo;
+                    this.UUTInfo = editUUT;
                     // Re-applies the input electric unit after the edited info replaces the old
                     // one.
                     SetUUTInputElectricUnit(UUTInfo);
@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 var pgData = UUTTestData as Pro_JJF1171_2007_TestData;
                 if (pgData != null)
                 {
-                    (pgData as Pro_TestDataBase).PaddingTestData();
+                    pgData.PaddingTestData();
                 }
             }
         }

@@ -88,7 +88,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             base.OnStoppingCalibration();
             foreach (var panel in UUTTestPanels)
             {
-                ((panel as ProcessUUTTestPanelViewModelBase) as UUTTestPanelViewModelBase).OnStoppingCalibration();
+                (panel as ProcessUUTTestPanelViewModelBase).OnStoppingCalibration();
             }
         }
 
@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 						{
 							if (WorkingCheckSource.CommInstance is IMultiSource)
 							{
-								if ((WorkingCheckSource.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Online)
+								if (WorkingCheckSource.CommInstance.Online)
 								{
 									pressureSource = (WorkingCheckSource.CommInstance as IMultiSource).GetSourceValue();
 								}
@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false
             };
-            var ret = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vmodel, ((Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramViewModelBase)this).View, MyWindow);
+            var ret = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vmodel, this.View, MyWindow);
             if (ret.HasValue && ret.Value)
             {
                 // A missing resolution only raises a warning; the unit is still added.

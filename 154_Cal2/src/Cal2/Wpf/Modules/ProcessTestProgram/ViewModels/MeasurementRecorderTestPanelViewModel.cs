@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
         /// </summary>
         public void AutoSwitchCollectData() {
             try {
-                ProSwitch_SingleCyclePointData_Base spdata = ((UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex] as ProSwitch_SetPointData_Base).GetSetPointData(CycleIndex - 1) as ProSwitch_SingleCyclePointData_Base;
+                ProSwitch_SingleCyclePointData_Base spdata = (UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
                 Pro_MeasurementRecorderInfo uutInfo = UUTInfo as Pro_MeasurementRecorderInfo;
                 bool isAsc = CurrentTestStroke == TestStroke.Asc;
 
@@ -351,7 +351,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
 
                 Pro_MeasurementRecorderCalibrationProfile profile = PROTestProgramViewModel.CalibrationProfile as Pro_MeasurementRecorderCalibrationProfile;
 
-                ProNew_SwitchCalibrationPointInfo switchInfo = (profile as Pro_SwitchCalibrationProfile).SwitchPoints[PointIndex] as ProNew_SwitchCalibrationPointInfo;
+                ProNew_SwitchCalibrationPointInfo switchInfo = profile.SwitchPoints[PointIndex] as ProNew_SwitchCalibrationPointInfo;
 
                 double switchIntervalLower = switchInfo.SwitchIntervalLower;
                 double switchIntervalUpper = switchInfo.SwitchIntervalUpper;
@@ -491,7 +491,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                     return;
                 }
 
-                ProSwitch_SingleCyclePointData_Base spdata = ((UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex] as ProSwitch_SetPointData_Base).GetSetPointData(CycleIndex - 1) as ProSwitch_SingleCyclePointData_Base;
+                ProSwitch_SingleCyclePointData_Base spdata = (UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
 
                 double data;
                 if (CurrentTestStroke == TestStroke.Asc) {
@@ -592,7 +592,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
 
                 // Only calibration items whose service condition matches the device under test are
                 // loaded.
-                UUTTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>(((TestProgramViewModelBase)this.PROTestProgramViewModel).TestConfiguration.Configuration.CalibrationItemList.Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
+                UUTTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>(PROTestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList.Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
 
                 // The record-error test item flag from the test data decides whether recorded
                 // values are collected.
@@ -621,7 +621,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
             // The current device info is always assigned, also to reloaded saved data.
             OtherItemTestData.UUTInfo = pGaugeInfo;
 
-            OtherItemTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>(((TestProgramViewModelBase)this.PROTestProgramViewModel).TestConfiguration.Configuration.CalibrationItemList.Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
+            OtherItemTestData.InitialCalibrationItems(new ObservableCollection<CalibrationItem>(PROTestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList.Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
         }
 
         /// <summary>

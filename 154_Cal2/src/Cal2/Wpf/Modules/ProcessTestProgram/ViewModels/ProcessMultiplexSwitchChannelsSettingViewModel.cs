@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // A TCInfo or a thermocouple-type process gauge gets the thermocouple auto range. Any
             // other info gets the RTD auto range.
             bool isTC = uutInfo is TCInfo || (uutInfo is Pro_TemperatureGaugeInfoBase && (uutInfo as Pro_TemperatureGaugeInfoBase).IsTCType);
-            return isTC ? (MeasuringGearBase)TCMeasuringGear.AutoRange : (MeasuringGearBase)RTDMeasuringGear.AutoRange;
+            return isTC ? TCMeasuringGear.AutoRange : RTDMeasuringGear.AutoRange;
         }
 
         private void ClearUUTTestPanelChannelConfig()

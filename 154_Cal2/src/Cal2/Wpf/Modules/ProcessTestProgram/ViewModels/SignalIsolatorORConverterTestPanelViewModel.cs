@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // Waits 2500 ms after driving the source before the reading is taken.
             Thread.Sleep(2500);
             WaitForManualDataCollection();
-            DispatcherInvoke((Action)(() =>
+            DispatcherInvoke(() =>
             {
                 if (this.CurrentTestStroke == TestStroke.Asc)
                 {
@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         spdata.DescUUTValueStr = DecimalDigitsRound.Round(spdata.DescUUTValue, this.UUTTestData.UUTDecimalDigits);
                     }
                 }
-            }));
+            });
             // Raised after the dispatcher call returns, so the view sees the new values.
             this.RaisePropertyChanged("UUTTestData");
             spdata.IsAscCollecting = spdata.IsDescCollecting = false;
@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // The dialog edits a UUT built from a rebuilt copy of the info. this.UUTInfo is
             // replaced only when the dialog returns true.
             LOOPSignalIsolatorConvertersGaugeInfo uutInfo = UUTBaseInfo.LoadUUTInfo(this.UUTInfo.BuildInfo()) as LOOPSignalIsolatorConvertersGaugeInfo;
-            _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo((uutInfo as UUTBaseInfo).BuildInfo());
+            _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo(uutInfo.BuildInfo());
             Cal2.DomainModel.UUT uut_Rec = (_tempUUTBaseInfo as LOOPSignalIsolatorConvertersGaugeInfo).ConvertToUUT();
             // Carries over the calibration profile data, which is not part of what ConvertToUUT
             // builds.
@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 } while (!this.IsClickSaveValueCommand);
                 // Reset at once so the next point waits for its own confirmation.
                 this.IsClickSaveValueCommand = false;
-                DispatcherInvoke((Action)(() =>
+                DispatcherInvoke(() =>
                 {
                     // The stored reading changes only when RealOutputSource has a value. Otherwise
                     // the slot keeps whatever it already held.
@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         else
                             spdata.DescUUTValue = this.PROTestProgramViewModel.RealOutputSource.Value;
                     }
-                }));
+                });
 
                 this.PROTestProgramViewModel.IsOpenDataInputPanel = false;
                 this.RaisePropertyChanged("UUTTestData");
@@ -474,9 +474,9 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 PhysicalQuantity realInputSource = ReadDutElectricy();
 
-                DispatcherInvoke((Action)(() =>
+                DispatcherInvoke(() =>
                 {
-                }));
+                });
             }
             catch (Exception exc)
             {

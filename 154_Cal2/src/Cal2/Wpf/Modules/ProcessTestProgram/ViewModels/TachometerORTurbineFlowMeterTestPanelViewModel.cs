@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         // SourceProcessData is indexed by the same pointIndex as profile.Points,
                         // so the test data must hold one entry per profile point in the same
                         // order.
-                        SelectedSourceProcessData = (UUTTestData as Process_FLOW_TachometersVortexMeters_TestData).SourceProcessData[pointIndex] as FLOWTachometersVortexMeters_SetPointData;
+                        SelectedSourceProcessData = (UUTTestData as Process_FLOW_TachometersVortexMeters_TestData).SourceProcessData[pointIndex];
 
                         PointIndex = pointIndex;
 

@@ -197,7 +197,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     {
                         if (WorkingMultimeter != null && !WorkingMultimeter.CommInstance.IsVirtualed)
                         {
-                            if ((WorkingMultimeter.CommInstance as IDevice).Online)
+                            if (WorkingMultimeter.CommInstance.Online)
                                 value = (WorkingMultimeter.CommInstance as IMultimeter).GetMeasurementValue();
 
                             if (value == null || PhysicalQuantity.IsEmpty(value))

@@ -458,13 +458,13 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // from the edited values. Stepping then restarts from the new lower and upper.
                     if (result.HasValue && result.Value)
                     {
-                        lower = (currentPoint as ProNew_SwitchCalibrationPointInfo).SwitchIntervalLower = vm.SwitchIntervalLower;
+                        lower = currentPoint.SwitchIntervalLower = vm.SwitchIntervalLower;
 
-                        upper = (currentPoint as ProNew_SwitchCalibrationPointInfo).SwitchIntervalUpper  = vm.SwitchIntervalUpper;
+                        upper = currentPoint.SwitchIntervalUpper  = vm.SwitchIntervalUpper;
 
-                        resolution = (currentPoint as ProNew_SwitchCalibrationPointInfo).Resolution = vm.Resolution;
+                        resolution = currentPoint.Resolution = vm.Resolution;
 
-                        interval = (currentPoint as ProNew_SwitchCalibrationPointInfo).IntervalTime = vm.IntervalTime;
+                        interval = currentPoint.IntervalTime = vm.IntervalTime;
                     }
                     else//如果没有输入值，就直接跳过了
                     {

@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
             if (destChannelContainer != null 
                 && destChannelContainer.DataContext is DataAcquisitionChannelInfoBinding)
             {
-                UcMultiFunctionChannelContainer destUcMultiFunction = (destChannelContainer as UcMultiFunctionChannelContainer);
+                UcMultiFunctionChannelContainer destUcMultiFunction = destChannelContainer;
                 // A container may hold only one device control. If one is already present, nothing
                 // is placed and the end info stays in UUTList.
                 UcDeviceChannelInfo newChannel =
@@ -840,7 +840,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
                             (destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding).SubChannelInfoA.AssociatedEndInfo = newUcUUTChannel.DataContext as EndInfoBase;
                             // The dragged device leaves UUTList. If it came from the list, this is
                             // the only removal needed.
-                            operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                            operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
 
                             if (sourceChannelContainer != null)
                             {
@@ -875,7 +875,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
                             destChannelContainer.gridTwoWireRight.Visibility = Visibility.Visible;
                             destChannelContainer.gridTwoWireRight.Children.Add(newUcUUTChannel);
                             (destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding).SubChannelInfoB.AssociatedEndInfo = newUcUUTChannel.DataContext as EndInfoBase;
-                            operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                            operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
 
                             if (sourceChannelContainer != null)
                             {
@@ -913,7 +913,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
                         destChannelContainer.gridThreeWire.Visibility = Visibility.Visible;
                         destChannelContainer.gridThreeWire.Children.Add(newUcUUTChannel);
                         (destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding).AssociatedEndInfo = newUcUUTChannel.DataContext as EndInfoBase;
-                        operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                        operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
 
                         if (sourceChannelContainer != null)
                         {
@@ -938,7 +938,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
                         destChannelContainer.gridFourWire.Children.Add(newUcUUTChannel);
                         (destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding).AssociatedEndInfo = newUcUUTChannel.DataContext as EndInfoBase;
 
-                        operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                        operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
 
                         if (sourceChannelContainer != null)
                         {
@@ -965,19 +965,19 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
                     {
                         destChannelContainer.gridTwoWireCenter.Visibility = Visibility.Visible;
                         destChannelContainer.gridTwoWireCenter.Children.Add(newUcUUTChannel);
-                        operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                        operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
                     }
                     else if (wireType == RTDWireType.Wire3)
                     {
                         destChannelContainer.gridThreeWire.Visibility = Visibility.Visible;
                         destChannelContainer.gridThreeWire.Children.Add(newUcUUTChannel);
-                        operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                        operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
                     }
                     else if (wireType == RTDWireType.Wire4 || wireType == RTDWireType.Wire2To4)
                     {
                         destChannelContainer.gridFourWire.Visibility = Visibility.Visible;
                         destChannelContainer.gridFourWire.Children.Add(newUcUUTChannel);
-                        operateList.Remove((sourceUcChannelInfo as FrameworkElement).DataContext as EndInfoBase);
+                        operateList.Remove(sourceUcChannelInfo.DataContext as EndInfoBase);
                     }
                     (destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding).AssociatedEndInfo = newUcUUTChannel.DataContext as EndInfoBase;
 
