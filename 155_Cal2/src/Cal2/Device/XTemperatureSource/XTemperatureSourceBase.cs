@@ -50,7 +50,7 @@ namespace Cal2.Device.XTemperatureSource
         {
             // This cached interface view lets the explicit interface members below, such as
             // CommSettings, be reached from inside the class.
-            ISolutionDeviceInterface = (ISolutionDevice)this;
+            ISolutionDeviceInterface = this;
             //加载串口配置
             _SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("XDevice");
         }
@@ -213,7 +213,7 @@ namespace Cal2.Device.XTemperatureSource
         {
             // Unlike the other script calls, this one runs without _lock, so it can overlap with
             // async receive handling.
-            scriptContract.initDevice(this._DeviceCommInstance, (DeviceInitializationArgument)argument);
+            scriptContract.initDevice(this._DeviceCommInstance, argument);
 
             return true;
         }
@@ -508,24 +508,24 @@ namespace Cal2.Device.XTemperatureSource
         {
             lock (_lock)
             {
-                if (((IDevice)ISolutionDeviceInterface).Enabled == false) return;
-                if (((IDevice)ISolutionDeviceInterface).IsASyncReceived == false) return;
+                if (ISolutionDeviceInterface.Enabled == false) return;
+                if (ISolutionDeviceInterface.IsASyncReceived == false) return;
                 // This flag, together with the lock, drops re-entrant notifications instead of
                 // queueing them, so data left unread waits for the next event.
-                if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage) return;
+                if (ISolutionDeviceInterface.IsHandlingAsyncMessage) return;
 
                 try
                 {
                     _IsHandlingAsyncMessage = true;
                     String message = MemoryStr;
 
-                    if (((ISolutionDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
+                    if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buffer = null;
-                        int len = ((ISolutionDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Read(out buffer);
+                        int len = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Read(out buffer);
                         if (len > 0)
                         {
-                            message = ((ISolutionDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buffer);
+                            message = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buffer);
                             message = MemoryStr + message;
                             MemoryStr = string.Empty;
                         }
