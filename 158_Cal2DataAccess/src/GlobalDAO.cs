@@ -260,13 +260,13 @@ namespace Cal2.DataAccess
                                 // The converted value is rounded to the hygrothermograph's
                                 // configured temperature digits. Example: 77.0 with 1 digit is
                                 // stored as "77.0".
-                                profile.Temperature = DecimalDigitsRound.Round(temperatureStr, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
+                                profile.Temperature = DecimalDigitsRound.Round(temperatureStr, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
                                 profile.TemperatureUnit = textPressureUnit;
                             }
                         }
                         else
                         {
-                            profile.Temperature = DataConverter.DoubleToICString(temperature.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
+                            profile.Temperature = DataConverter.DoubleToICString(temperature.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
                             profile.TemperatureUnit = temperature.Unit.Display;
                         }
                         // With ranges enabled, a single live reading becomes a zero-width range,
@@ -278,7 +278,7 @@ namespace Cal2.DataAccess
                     }
                     if (!humidity.IsEmpty())
                     {
-                        profile.Humidity = DataConverter.DoubleToICString(humidity.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
+                        profile.Humidity = DataConverter.DoubleToICString(humidity.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
                         if (profile.IsEnvironmentRange)
                             profile.EnvitonmentHumidityRange = new EnvironmentRange() { Up = double.Parse(profile.Humidity), Down = double.Parse(profile.Humidity) };
                     }
@@ -289,7 +289,7 @@ namespace Cal2.DataAccess
                 // ini or default atmosphere.
                 if (!local_pressure.IsEmpty() && local_pressure.Value > 0)
                 {
-                    profile.AtmosphereValue = DataConverter.DoubleToICString(local_pressure.Value, (int)MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
+                    profile.AtmosphereValue = DataConverter.DoubleToICString(local_pressure.Value, MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
                     profile.AtmosphereUnit = local_pressure.Unit.Display;
                     if (profile.IsEnvironmentRange)
                         profile.EnvitonmentAtmosphereRange = new EnvironmentRange() { Up = double.Parse(profile.AtmosphereValue), Down = double.Parse(profile.AtmosphereValue) };
@@ -353,19 +353,19 @@ namespace Cal2.DataAccess
                                 string textPressureUnit = temperature.Unit.Display;
                                 if (CalibrationInfo.TryParseAmbientTemperatureToUnit(globalAmbientTemperatureUnit, ref temperatureTemp, ref textPressureUnit))
                                 {
-                                    temperatureStr = DecimalDigitsRound.Round(temperatureTemp, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
+                                    temperatureStr = DecimalDigitsRound.Round(temperatureTemp, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
                                 }
                             }
                             else
                             {
-                                temperatureStr = DataConverter.DoubleToICString(temperature.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
+                                temperatureStr = DataConverter.DoubleToICString(temperature.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
                             }
                             if (isRangeUp && profile.EnvitonmentTemperatureRange != null) profile.EnvitonmentTemperatureRange.Up = double.Parse(temperatureStr);
                             if (!isRangeUp && profile.EnvitonmentTemperatureRange != null) profile.EnvitonmentTemperatureRange.Down = double.Parse(temperatureStr);
                         }
                         if (!humidity.IsEmpty())
                         {
-                            string humidityStr = DataConverter.DoubleToICString(humidity.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
+                            string humidityStr = DataConverter.DoubleToICString(humidity.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
                             if (isRangeUp && profile.EnvitonmentHumidityRange != null) profile.EnvitonmentHumidityRange.Up = double.Parse(humidityStr);
                             if (!isRangeUp && profile.EnvitonmentHumidityRange != null) profile.EnvitonmentHumidityRange.Down = double.Parse(humidityStr);
                         }
@@ -374,7 +374,7 @@ namespace Cal2.DataAccess
                     Pressure local_pressure = MyEnvironmentMonitorService.Instance.GetBarometricPressureLiveData();
                     if (!local_pressure.IsEmpty() && local_pressure.Value > 0)
                     {
-                        string atmosphereValueStr = DataConverter.DoubleToICString(local_pressure.Value, (int)MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
+                        string atmosphereValueStr = DataConverter.DoubleToICString(local_pressure.Value, MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
                         if (isRangeUp && profile.EnvitonmentAtmosphereRange != null) profile.EnvitonmentAtmosphereRange.Up = double.Parse(atmosphereValueStr);
                         if (!isRangeUp && profile.EnvitonmentAtmosphereRange != null) profile.EnvitonmentAtmosphereRange.Down = double.Parse(atmosphereValueStr);
                     }
@@ -404,14 +404,14 @@ namespace Cal2.DataAccess
                 {
                     if (!temperature.IsEmpty())
                     {
-                        calInfo.Temperature = DataConverter.DoubleToICString(temperature.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
+                        calInfo.Temperature = DataConverter.DoubleToICString(temperature.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits);
                         calInfo.TemperatureUnit = temperature.Unit.Display;
                         if (calInfo.IsEnvironmentRange)
                             calInfo.EnvitonmentTemperatureRange = new EnvironmentRange() { Up = double.Parse(calInfo.Temperature), Down = double.Parse(calInfo.Temperature) };
                     }
                     if (!humidity.IsEmpty())
                     {
-                        calInfo.Humidity = DataConverter.DoubleToICString(humidity.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
+                        calInfo.Humidity = DataConverter.DoubleToICString(humidity.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits);
                         if (calInfo.IsEnvironmentRange)
                             calInfo.EnvitonmentHumidityRange = new EnvironmentRange() { Up = double.Parse(calInfo.Humidity), Down = double.Parse(calInfo.Humidity) };
                     }
@@ -419,7 +419,7 @@ namespace Cal2.DataAccess
                 Pressure local_pressure = MyEnvironmentMonitorService.Instance.GetBarometricPressureLiveData();
                 if (!local_pressure.IsEmpty() && local_pressure.Value > 0)
                 {
-                    calInfo.Atmosphere = DataConverter.DoubleToICString(local_pressure.Value, (int)MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
+                    calInfo.Atmosphere = DataConverter.DoubleToICString(local_pressure.Value, MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits);
                     calInfo.AtmosphereUnit = local_pressure.Unit.Display;
                     if (calInfo.IsEnvironmentRange)
                         calInfo.EnvitonmentAtmosphereRange = new EnvironmentRange() { Up = double.Parse(calInfo.Atmosphere), Down = double.Parse(calInfo.Atmosphere) };
@@ -589,7 +589,7 @@ namespace Cal2.DataAccess
                                 string textPressureUnit = temperature.Unit.Display;
                                 if (CalibrationInfo.TryParseAmbientTemperatureToUnit(globalAmbientTemperatureUnit, ref  temperatureStr, ref textPressureUnit))
                                 {
-                                    double env_Temperature = double.Parse(DecimalDigitsRound.Round(temperatureStr, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits));
+                                    double env_Temperature = double.Parse(DecimalDigitsRound.Round(temperatureStr, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits));
 
                                     // Example: with a range of 20..22 and a reading of 23.5, Up
                                     // becomes 23.5 and Down stays 20.
@@ -603,7 +603,7 @@ namespace Cal2.DataAccess
                             }
                             else
                             {
-                                double env_Temperature = double.Parse(DataConverter.DoubleToICString(temperature.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits));
+                                double env_Temperature = double.Parse(DataConverter.DoubleToICString(temperature.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.TemperatureDecimalDigits));
 
                                 if (CalProfile.EnvitonmentTemperatureRange.Down > env_Temperature)
                                     CalProfile.EnvitonmentTemperatureRange.Down = env_Temperature;
@@ -616,7 +616,7 @@ namespace Cal2.DataAccess
                         }
                         if (!humidity.IsEmpty())
                         {
-                            double env_Humidity = double.Parse(DataConverter.DoubleToICString(humidity.Value, (int)MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits));
+                            double env_Humidity = double.Parse(DataConverter.DoubleToICString(humidity.Value, MyEnvironmentMonitorService.Instance.MyHygrothermograph.HumidityDecimalDigits));
                             if (CalProfile.EnvitonmentHumidityRange.Down > env_Humidity)
                                 CalProfile.EnvitonmentHumidityRange.Down = env_Humidity;
                             if (CalProfile.EnvitonmentHumidityRange.Up < env_Humidity)
@@ -627,7 +627,7 @@ namespace Cal2.DataAccess
                     Pressure local_pressure = MyEnvironmentMonitorService.Instance.GetBarometricPressureLiveData();
                     if (!local_pressure.IsEmpty() && local_pressure.Value > 0)
                     {
-                        double env_atmosphereValue = double.Parse(DataConverter.DoubleToICString(local_pressure.Value, (int)MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits));
+                        double env_atmosphereValue = double.Parse(DataConverter.DoubleToICString(local_pressure.Value, MyEnvironmentMonitorService.Instance.MyBarometricPressureGauge.BarometricDecimalDigits));
                         if (CalProfile.EnvitonmentAtmosphereRange.Down > env_atmosphereValue)
                             CalProfile.EnvitonmentAtmosphereRange.Down = env_atmosphereValue;
                         if (CalProfile.EnvitonmentAtmosphereRange.Up < env_atmosphereValue)

@@ -142,7 +142,7 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.CertificateBackupFormatIndex = v;
             }
             //轻易不要调整字符串TypeID 查询数据库写到配置表中的记录
-            GlobalParam.Instance.CertificateBackupServerType = (int)DocumentBackupServerType.ACalServer.TypeID;
+            GlobalParam.Instance.CertificateBackupServerType = DocumentBackupServerType.ACalServer.TypeID;
             systemSet = systemSetDAO.GetValue(string.Empty, SYS_TYPE_CERT_UPDATE_SETTINGS, "Certificate", "ServerType");
             if (systemSet != null)
             {
@@ -319,7 +319,7 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.RecordBackupFormatIndex = v;
             }
             //轻易不要调整字符串TypeID 查询数据库写到配置表中的记录
-            GlobalParam.Instance.RecordBackupServerType = (int)DocumentBackupServerType.ACalServer.TypeID;
+            GlobalParam.Instance.RecordBackupServerType = DocumentBackupServerType.ACalServer.TypeID;
             // The record server type, SMB address, user and password are read under the
             // certificate settings type with tag "Record". SaveRecordUpdateSettings writes them
             // under the same type, so changing either side alone orphans the stored rows.

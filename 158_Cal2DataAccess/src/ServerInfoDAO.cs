@@ -79,7 +79,7 @@ namespace Cal2.DataAccess
         private static int? ParseDbVersion(string value)
         {
             int version;
-            return int.TryParse(value, out version) ? version : (int?)null;
+            return int.TryParse(value, out version) ? version : null;
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Cal2.DataAccess
 
                             if (encoder != null)
                             {
-                                encoder.Frames.Add(BitmapFrame.Create((BitmapSource)user.ESignaturePicture));
+                                encoder.Frames.Add(BitmapFrame.Create(user.ESignaturePicture));
                                 using (FileStream fs = new FileStream(iconFileName, FileMode.Create, FileAccess.ReadWrite))
                                 {
                                     encoder.Save(fs);

@@ -37,7 +37,7 @@ namespace Cal2.DataAccess.Config
                 // 21. Without paging, null is passed as the start number.
                 var principals = ctx.LabDeviceCalibrationRecord.Where(t => t.IsDelete == false&& t.LabDeviceID == labDeviceID)
                                          .OrderByDescending(t => t.CreateDate).TurnToPage(pagingConfig).ToList()
-                                         .SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+                                         .SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
                 var allData = ctx.LabDeviceCalibrationRecord.Local;
 

@@ -798,7 +798,7 @@ namespace Cal2.DataAccess.Config
                 // Numbering starts from SkipCount + 1, so rows on a later page continue the count.
                 // For example, with SkipCount 40 the first row shown is numbered 41. A null paging
                 // config passes null through to SetSequence.
-                data.SetSequence(pagingConfig == null ? null : (int?)(pagingConfig.SkipCount + 1));
+                data.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
                 // What is returned is the context's Local collection, meaning every LabDevice that
                 // this context has materialized. When nothing matched, the result is null, not an

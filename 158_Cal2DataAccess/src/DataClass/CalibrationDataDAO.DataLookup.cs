@@ -130,7 +130,7 @@ namespace Cal2.DataAccess.DataClass
                 // Unknown means any result; other statuses match on their StatusID.
                 if (ResultStatus != CalibrationRecordTestItemStatus.Unknown)
                 {
-                    queryable = queryable.Where(t => t.TestResult == (int)ResultStatus.StatusID);
+                    queryable = queryable.Where(t => t.TestResult == ResultStatus.StatusID);
                 }
                 if (!string.IsNullOrEmpty(uutName))
                 {
@@ -223,7 +223,7 @@ namespace Cal2.DataAccess.DataClass
                 List<CalibrationData> listData = queryable.TurnToPage(pagingConfig, t => t.CreateDate, false).ToList();
                 // Numbers the page rows from SkipCount + 1, so the first row of a page that skips
                 // 20 gets sequence 21; with no paging config a null start is passed.
-                listData.SetSequence(pagingConfig == null ? null : (int?)(pagingConfig.SkipCount + 1), 1, 0, int.MaxValue);
+                listData.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1, 1, 0, int.MaxValue);
 
                 //转换查询结果
                 List<CalibrationRecord> returnObject = new List<CalibrationRecord>();
@@ -248,7 +248,7 @@ namespace Cal2.DataAccess.DataClass
 
                 queryable = queryable.OrderByDescending(t => t.CreateDate).ThenByDescending(t => t.DataNumber);
                 List<CalibrationData> listData = queryable.TurnToPage(pagingConfig).ToList();
-                listData.SetSequence(pagingConfig == null ? null : (int?)(pagingConfig.SkipCount + 1), 1, 0, int.MaxValue);
+                listData.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1, 1, 0, int.MaxValue);
 
                 // Returns the context's Local view after the context is disposed; callers get the
                 // entities already loaded and nothing further is read through this context.
@@ -270,7 +270,7 @@ namespace Cal2.DataAccess.DataClass
         {
             var queryable = ctx.CalibrationDatas.Where(t => t.IsDelete == false && t.IsCertificateData == false);
             // Only finished results count as unsynchronised: those that passed or failed.
-            queryable = queryable.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == (int)CalibrationRecordTestItemStatus.UnPass.StatusID);
+            queryable = queryable.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == CalibrationRecordTestItemStatus.UnPass.StatusID);
       
             // Restricts results to the known UUT type IDs; the stored type is cast to int for the
             // comparison.

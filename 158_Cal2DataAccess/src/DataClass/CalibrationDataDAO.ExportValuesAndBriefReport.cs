@@ -86,7 +86,7 @@ namespace Cal2.DataAccess.DataClass
 
                 ObservableCollection<CalibrationData> calibrationDatas =
                         CalibrationDataQueryHelper.Instance.
-                        GetCalibrationDatasByCondition((PagingConfig)null, (IEnumerable<long>)null, string.Empty,
+                        GetCalibrationDatasByCondition(null, null, string.Empty,
                         string.Empty, consignationNo, string.Empty, string.Empty, factoryNo, sampleNo,
                         reserveNo1, reserveNo2, string.Empty, string.Empty, string.Empty, utId, startDate, endDate, null, null, null, null, null, dutNo);
 
@@ -108,7 +108,7 @@ namespace Cal2.DataAccess.DataClass
 
                 ObservableCollection<CalibrationData> calibrationDatas =
                         CalibrationDataQueryHelper.Instance.
-                        GetCalibrationDatasByCondition((PagingConfig)null, (IEnumerable<long>)null, string.Empty,
+                        GetCalibrationDatasByCondition(null, null, string.Empty,
                         string.Empty, string.Empty, uutID, string.Empty, string.Empty, string.Empty,
                         string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, utId, startDate, endDate, null, null, null, null, null, "");
 

@@ -316,7 +316,7 @@ namespace Cal2.DataAccess.DataClass
                     result = TestDataToISODataTransferHelper.GetTransformTestData(record.AsFoundData, record.UUTConfiguration, out trans);
 
                 data.AsFoundData = result.BuildData();
-                data.AsFoundResult = (int)result.TestResult.StatusID;
+                data.AsFoundResult = result.TestResult.StatusID;
                 // Transformation messages from both sets are joined into one text, with the
                 // as-found part first. That text becomes NoPassContent.
                 if (!string.IsNullOrEmpty(trans)) info += LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ASFOUNDDATA") + ":\r\n" + trans;
@@ -365,7 +365,7 @@ namespace Cal2.DataAccess.DataClass
                 // The serialised and evaluated result is stored, not the raw in-memory as-left
                 // data.
                 data.AsLeftData = result.BuildData();
-                data.AsLeftResult = (int)result.TestResult.StatusID;
+                data.AsLeftResult = result.TestResult.StatusID;
                 if (!string.IsNullOrEmpty(trans)) info += LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ASLEFTDATA") + ":\r\n" + trans;
                 if (!result.IsValidData()) isValid = false;
 
@@ -383,7 +383,7 @@ namespace Cal2.DataAccess.DataClass
             // was. Example: as-found failed and as-left passed, so the overall result is pass.
             if (isCalibrationPass == true) //如果最终算出来是校准通过
             {
-                data.TestResult = (int)CalibrationRecordTestItemStatus.Pass.StatusID;
+                data.TestResult = CalibrationRecordTestItemStatus.Pass.StatusID;
             }
             else
             {

@@ -342,7 +342,7 @@ namespace Cal2.DataAccess.DataClass
                     // IN (...) does not keep the subquery's order, so the page is re-sorted in
                     // memory by the same keys. SetSequence numbers rows from SkipCount+1, so with
                     // SkipCount 40 the first row is numbered 41.
-                    var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? (int?)null : ((PagingConfig)pagingConfig).SkipCount + 1);
+                    var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
                     return new ObservableCollection<CalibrationDataView>(list);
 
                 }
@@ -683,7 +683,7 @@ namespace Cal2.DataAccess.DataClass
                     var sqlResult = temp.Database.SqlQuery<CertificateDataView>(sbSelect.ToString());
                     // Re-sorted after the IN lookup, with sequence numbers continuing from the
                     // page offset.
-                    var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? (int?)null : ((PagingConfig)pagingConfig).SkipCount + 1);
+                    var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
                     return new ObservableCollection<CertificateDataView>(list);
 
@@ -838,7 +838,7 @@ namespace Cal2.DataAccess.DataClass
                 sbSelect.Append(string.Format(" select * from CalibrationDataView WHERE  DataID IN ({0}) ", sbSelectIds));
                 var sqlResult = temp.Database.SqlQuery<CalibrationDataView>(sbSelect.ToString());
                 // Same id-page-then-fetch pattern as the view search, re-sorted in memory.
-                var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? (int?)null : ((PagingConfig)pagingConfig).SkipCount + 1);
+                var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
                 return new ObservableCollection<CalibrationDataView>(list);
             }
         }
@@ -989,7 +989,7 @@ namespace Cal2.DataAccess.DataClass
 
                 sbSelect.Append(string.Format(" select * from CalibrationData WHERE  DataID IN ({0}) ", sbSelectIds));
                 var sqlResult = temp.Database.SqlQuery<CalibrationData>(sbSelect.ToString());
-                var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? (int?)null : ((PagingConfig)pagingConfig).SkipCount + 1);
+                var list = sqlResult.OrderByDescending(x => x.CreateDate).ThenByDescending(x => x.DataNumber).ToList().SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
                 return new ObservableCollection<CalibrationData>(list);
             }
         }

@@ -893,7 +893,7 @@ namespace Cal2.DataAccess.DataClass
                 // With a null pagingConfig, SetSequence receives null rather than a start number.
                 var cal = toReturn.TurnToPage(pagingConfig).ToList();
                 //设置序号
-                cal.SetSequence(pagingConfig == null ? (int?)null : (pagingConfig.SkipCount + 1));
+                cal.SetSequence(pagingConfig == null ? null : (pagingConfig.SkipCount + 1));
                 // The ToList above loads only the requested page into the context, so Local holds
                 // just that page, in load order. Its sequence numbers start at SkipCount + 1, e.g.
                 // a SkipCount of 20 numbers the rows from 21.
@@ -977,7 +977,7 @@ namespace Cal2.DataAccess.DataClass
                  select t)
                  .TurnToPage(pagingConfig)
                  .ToList()
-                 .SetSequence(pagingConfig == null ? (int?)null : (pagingConfig.SkipCount + 1));
+                 .SetSequence(pagingConfig == null ? null : (pagingConfig.SkipCount + 1));
                 SetResources(context.CalibrationDataViews.Local);
                 return context.CalibrationDataViews.Local;
             }
@@ -1050,7 +1050,7 @@ namespace Cal2.DataAccess.DataClass
                  select t)
                  .TurnToPage(pagingConfig)
                  .ToList()
-                 .SetSequence(pagingConfig == null ? (int?)null : (pagingConfig.SkipCount + 1));
+                 .SetSequence(pagingConfig == null ? null : (pagingConfig.SkipCount + 1));
                 SetResources(context.CalibrationDataViews.Local);
                 return context.CalibrationDataViews.Local;
             }

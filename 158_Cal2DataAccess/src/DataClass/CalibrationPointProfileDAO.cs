@@ -383,7 +383,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = range.Unit.Name;
                     point.PointCount = profile.Points.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     // Only the point collection is serialized here, unlike NewSave, which
                     // serializes the point profile object. Readers must know which shape a row
@@ -461,7 +461,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = profile.Range2.Unit.Name;
                     point.PointCount = profile.Points2.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     using (MemoryStream stream = SerializerFactory.BinarySerialize(profile.Points2))
                     {
@@ -531,7 +531,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = profile.Range2.Unit.Name;
                     point.PointCount = profile.Points2.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     using (MemoryStream stream = SerializerFactory.BinarySerialize(profile.Points2))
                     {
@@ -599,7 +599,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = profile.FlowRange1.Unit.Display;
                     point.PointCount = profile.FlowPoints1.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     using (MemoryStream stream = SerializerFactory.BinarySerialize(profile.FlowPoints1))
                     {
@@ -658,7 +658,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = profile.FlowRange2.Unit.Display;
                     point.PointCount = profile.FlowPoints2.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     using (MemoryStream stream = SerializerFactory.BinarySerialize(profile.FlowPoints2))
                     {
@@ -715,7 +715,7 @@ namespace Cal2.DataAccess.DataClass
                     // than in PointList.
                     point.PointCount = 0;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     // The whole controller profile is serialized, not a point collection.
                     using (MemoryStream stream = SerializerFactory.BinarySerialize(profile))
@@ -804,7 +804,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = range.Unit.Name;
                     point.PointCount = profile.Points.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     // The point profile object is serialized as passed in, and may be null. The
                     // positive and negative counts below still come from profile.Points.
@@ -862,7 +862,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = range.Unit;
                     point.PointCount = profile.Points.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     var stream = SerializerFactory.BinarySerialize(pointProBase);
                     if (stream != null && stream.Length > 0)
@@ -923,7 +923,7 @@ namespace Cal2.DataAccess.DataClass
                     point.RangeUnit = unit;
                     point.PointCount = profile.Points.Count;
                     point.DivisionMethodID = profile.DivisionMethod.ID;
-                    point.IndustryStandardTypeID = (int)uutConfiguration.StandardType.TypeID;
+                    point.IndustryStandardTypeID = uutConfiguration.StandardType.TypeID;
                     point.UUTTypeID = uutConfiguration.UUTTypeID;
                     var stream = SerializerFactory.BinarySerialize(pointProBase);
                     if (stream != null && stream.Length > 0)

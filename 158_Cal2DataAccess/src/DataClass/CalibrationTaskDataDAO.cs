@@ -123,8 +123,8 @@ namespace Cal2.DataAccess.DataClass
                 td = ctx.CalTaskDatas.FirstOrDefault(t => t.TaskID == task.TaskID);
             }
             td.TaskName = task.TaskName;
-            td.UUTClassID = (long)task.UUTType.ClassID;
-            td.UUTTypeID = (long)task.UUTType.UUTTypeID;
+            td.UUTClassID = task.UUTType.ClassID;
+            td.UUTTypeID = task.UUTType.UUTTypeID;
             td.UUTConfigurationID = task.CalConfigurationID;
             td.CalDate = task.CalDate;
             td.Verifier = task.Verifier;
@@ -308,8 +308,8 @@ namespace Cal2.DataAccess.DataClass
                 td = ctx.CalTaskDatas.FirstOrDefault(t => t.TaskID == task.TaskID);
             }
             td.TaskName = task.TaskName;
-            td.UUTClassID = (long)task.UUTType.ClassID;
-            td.UUTTypeID = (long)task.UUTType.UUTTypeID;
+            td.UUTClassID = task.UUTType.ClassID;
+            td.UUTTypeID = task.UUTType.UUTTypeID;
             td.UUTConfigurationID = task.CalConfigurationID;
             td.CalDate = task.CalDate;
             td.Verifier = task.Verifier;
@@ -322,7 +322,7 @@ namespace Cal2.DataAccess.DataClass
                 #region 设定点被改变从 TestItems,Point中读取。(2017/8/11)
 
                 var list = new List<string>();
-                foreach (var testItem in (tProfile as ThermohygrometerCalibrationProfile).TestItems)
+                foreach (var testItem in tProfile.TestItems)
                 {
 
                     foreach (var pt in testItem.Points)
@@ -658,8 +658,8 @@ namespace Cal2.DataAccess.DataClass
                 td = ctx.CalTaskDatas.FirstOrDefault(t => t.TaskID == task.TaskID);
             }
             td.TaskName = task.TaskName;
-            td.UUTClassID = (long)task.UUTType.ClassID;
-            td.UUTTypeID = (long)task.UUTType.UUTTypeID;
+            td.UUTClassID = task.UUTType.ClassID;
+            td.UUTTypeID = task.UUTType.UUTTypeID;
             td.UUTConfigurationID = task.CalConfigurationID;
             td.CalDate = task.CalDate;
             td.Verifier = task.Verifier;

@@ -116,7 +116,7 @@ namespace Cal2.DataAccess.DataClass
                 List<CalibrationTaskDataView> lst = mid.TurnToPage<CalibrationTaskDataView>(pagingConfig).ToList<CalibrationTaskDataView>();
                 // Sequence numbers continue across pages: with SkipCount 20 the first row on the
                 // page is numbered 21; without paging the start is left to SetSequence.
-                lst.SetSequence<CalibrationTaskDataView>(pagingConfig == null ? null : (int?)(pagingConfig.SkipCount + 1));
+                lst.SetSequence<CalibrationTaskDataView>(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
                 SetResources(context.CalTaskDataViews.Local);
 

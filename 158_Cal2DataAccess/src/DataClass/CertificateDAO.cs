@@ -224,7 +224,7 @@ namespace Cal2.DataAccess.DataClass
                     }
                     certData.CertRemark = cert.CertRemark;
                     // The result is stored as its StatusID integer.
-                    certData.CertResult = (int)cert.CertResult.StatusID;
+                    certData.CertResult = cert.CertResult.StatusID;
                     certData.BuildOperator = cert.BuildOperator;
                     certData.BuildDate = cert.BuildDate;
                     certData.UpdateDate = cert.UpdateDate;

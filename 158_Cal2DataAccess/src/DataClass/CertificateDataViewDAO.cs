@@ -417,7 +417,7 @@ namespace Cal2.DataAccess.DataClass
                 // sort must come before paging for pages to be stable. ToList materializes the
                 // rows into Local, and SetSequence numbers them starting from SkipCount+1. With
                 // SkipCount 40, the first row is numbered 41; with no paging, null is passed.
-                var data = a.OrderByDescending(t => t.CreateDate).ThenByDescending(t => t.CertNo).TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? (int?)(pagingConfig.SkipCount + 1) : null);
+                var data = a.OrderByDescending(t => t.CreateDate).ThenByDescending(t => t.CertNo).TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? pagingConfig.SkipCount + 1 : null);
                 SetResources(dbContext.CertificateDataViews.Local);
                 // The result is the Local view filled by the ToList above, not the data variable.
                 return dbContext.CertificateDataViews.Local;
@@ -551,7 +551,7 @@ namespace Cal2.DataAccess.DataClass
 
                 // Other scan types reach this point with no filter at all. Paging is keyed on
                 // CreateDate here.
-                var certificateDataViewList = a.TurnToPage( pagingConfig, t => t.CreateDate, false).ToList().SetSequence(pagingConfig != null ? (int?)(pagingConfig.SkipCount + 1) : null);
+                var certificateDataViewList = a.TurnToPage( pagingConfig, t => t.CreateDate, false).ToList().SetSequence(pagingConfig != null ? pagingConfig.SkipCount + 1 : null);
                 SetResources(dbContext.CertificateDataViews.Local);
                 return dbContext.CertificateDataViews.Local;
             }
@@ -641,7 +641,7 @@ namespace Cal2.DataAccess.DataClass
             using (var dbContext = Cal2Context.CreateInstance())
             {
                 // The sort runs before paging so that page boundaries are stable.
-                var result = dbContext.CertificateDataViews.Where(t => t.UUTID == uutID).OrderByDescending(t => t.CreateDate).ThenByDescending(t => t.CertNo).TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? (int?)(pagingConfig.SkipCount + 1) : null);
+                var result = dbContext.CertificateDataViews.Where(t => t.UUTID == uutID).OrderByDescending(t => t.CreateDate).ThenByDescending(t => t.CertNo).TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? pagingConfig.SkipCount + 1 : null);
                 SetResources(dbContext.CertificateDataViews.Local);
                 return dbContext.CertificateDataViews.Local;
             }
@@ -963,7 +963,7 @@ namespace Cal2.DataAccess.DataClass
             using (var dbContext =Cal2Context.CreateInstance())
             {
                 var records = dbContext.CertificateDataViews.Where(t => t.IsDelete == false && t.IsCertificateData == true);
-                records = records.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == (int)CalibrationRecordTestItemStatus.UnPass.StatusID);
+                records = records.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == CalibrationRecordTestItemStatus.UnPass.StatusID);
                 if (UUTTypeID > 0) 
                     records = records.Where(t => t.UUTTypeID == UUTTypeID);
                 if (AuditStatus.HasValue) 
@@ -1008,7 +1008,7 @@ namespace Cal2.DataAccess.DataClass
             using (var dbContext =Cal2Context.CreateInstance())
             {
                 var records = dbContext.CertificateDataViews.Where(t => t.IsDelete == false && t.IsCertificateData == true);
-                records = records.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == (int)CalibrationRecordTestItemStatus.UnPass.StatusID);
+                records = records.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == CalibrationRecordTestItemStatus.UnPass.StatusID);
                 if (UUTTypeID > 0) 
                     records = records.Where(t => t.UUTTypeID == UUTTypeID);
                 if (AuditStatus.HasValue) 
@@ -1180,11 +1180,11 @@ namespace Cal2.DataAccess.DataClass
                 // Passing true includes failed results. Null or false counts passed results only.
                 if (containtNotPassData.HasValue && containtNotPassData.Value)
                 {
-                    a = a.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == (int)CalibrationRecordTestItemStatus.UnPass.StatusID);
+                    a = a.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == CalibrationRecordTestItemStatus.UnPass.StatusID);
                 }
                 else
                 {
-                    a = a.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID);
+                    a = a.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID);
                 }
 
                 return a.Count();
@@ -1305,11 +1305,11 @@ namespace Cal2.DataAccess.DataClass
                 
                 if (containtNotPassData.HasValue && containtNotPassData.Value)
                 {
-                   a=a.Where(t =>t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == (int)CalibrationRecordTestItemStatus.UnPass.StatusID);
+                   a=a.Where(t =>t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID || t.TestResult == CalibrationRecordTestItemStatus.UnPass.StatusID);
                 }
                 else
                 {
-                  a=a.Where(t => t.TestResult == (int)CalibrationRecordTestItemStatus.Pass.StatusID);
+                  a=a.Where(t => t.TestResult == CalibrationRecordTestItemStatus.Pass.StatusID);
                 }
 
                 // This final sort decides page contents: newest CreateDate first, with CertNo
@@ -1317,7 +1317,7 @@ namespace Cal2.DataAccess.DataClass
                 a = a.OrderByDescending (t => t.CreateDate).ThenByDescending (t =>t.CertNo);
                 // SetSequence numbers the rows, but the returned certificates are rebuilt from
                 // their IDs, so each is loaded again below.
-                List<CertificateDataView> cdvList = a.TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? (int?)(pagingConfig.SkipCount + 1) : null);
+                List<CertificateDataView> cdvList = a.TurnToPage(pagingConfig).ToList().SetSequence(pagingConfig != null ? pagingConfig.SkipCount + 1 : null);
                 IEnumerable<string> CertIDList = cdvList.Select(t => t.CertID);
                 List<Certificate> certlist = new List<Certificate>();
                 // Certificates whose data or record cannot be built are skipped, so the result may

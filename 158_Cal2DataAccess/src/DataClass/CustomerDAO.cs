@@ -152,7 +152,7 @@ namespace Cal2.DataAccess.DataClass
                 // ToList runs the paged query so its rows land in Local. Row numbers start at
                 // SkipCount + 1, e.g. skipping 20 numbers the page from 21, and with no paging
                 // config no start is passed.
-                customerList.TurnToPage(pagingConfig, t => t.UpdateDate, false).ToList().SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+                customerList.TurnToPage(pagingConfig, t => t.UpdateDate, false).ToList().SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
                 // Local holds only the rows this query loaded, since the context is new.
                 return context.Customers.Local;

@@ -218,7 +218,7 @@ namespace Cal2.DataAccess.DataClass
 
                 if (lab == null)
                 {
-                    lab = context.CalibrationLabInfoes.Local.FirstOrDefault(t => (bool)(t.IsDelete ?? false) == false && (bool)(t.IsDefault ?? false) == true);
+                    lab = context.CalibrationLabInfoes.Local.FirstOrDefault(t => (t.IsDelete ?? false) == false && (t.IsDefault ?? false) == true);
                     if (lab == null && context.CalibrationLabInfoes.Local != null && context.CalibrationLabInfoes.Local.Count > 0)
                         lab = context.CalibrationLabInfoes.Local[0];
                 }

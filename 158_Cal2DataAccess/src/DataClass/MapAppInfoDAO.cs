@@ -37,7 +37,7 @@ namespace Cal2.DataAccess.DataClass
                                        .ToList();
                 // Sequence numbers start at SkipCount + 1, so the third page of 20 numbers its
                 // rows from 41. With no paging config a null start is passed.
-                returnValue.SetSequence(pagingConfig == null ? (int?)null : (pagingConfig.SkipCount + 1), 1, 0, int.MaxValue);
+                returnValue.SetSequence(pagingConfig == null ? null : (pagingConfig.SkipCount + 1), 1, 0, int.MaxValue);
                 
                 // Local holds the same entities loaded by the query above, so the sequence numbers
                 // set on them are visible in the returned collection.

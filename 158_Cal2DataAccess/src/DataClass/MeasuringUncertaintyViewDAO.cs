@@ -66,7 +66,7 @@ namespace Cal2.DataAccess.DataClass
 				List<int> allUUTTypeIDList = UUTTypeHelper.GetAllUUTTypeIDList();//有权限查看的uuttypeidlist
 
 				var result = from l in Cal2DB.MeasuringUncertaintyViews
-							 where allUUTTypeIDList.Contains((int)l.UUTTypeID)
+							 where allUUTTypeIDList.Contains(l.UUTTypeID)
 							 select l;
 
 				// A null node or an unrecognized node type applies only the permission filter.
@@ -98,7 +98,7 @@ namespace Cal2.DataAccess.DataClass
 
 				// Numbering continues across pages: with SkipCount 20 the first row gets sequence
 				// 21; without paging no start is passed.
-				list.SetSequence(pagingConfig == null ? (int?)null : (int)pagingConfig.SkipCount + 1);
+				list.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
 
 				// Built from Local, which ToList filled with exactly this page's rows.
 				return new ObservableCollection<MeasuringUncertaintyView>(Cal2DB.MeasuringUncertaintyViews.Local);

@@ -100,7 +100,7 @@ namespace Cal2.DataAccess.DataClass
 						List<long> uutTypeIDList = new List<long>();
 						UUTTypeGroupTreeviewNode.GetUUTTypeIDList(uutTypeNode as UUTTypeGroupTreeviewNode, uutTypeIDList);
 						
-						result = result.Where(t => uutTypeIDList.Contains((long)t.UUTTypeID));
+						result = result.Where(t => uutTypeIDList.Contains(t.UUTTypeID));
 					}
 				}
 
@@ -162,7 +162,7 @@ namespace Cal2.DataAccess.DataClass
 						List<long> uutTypeIDList = new List<long>();
 						UUTTypeGroupTreeviewNode.GetUUTTypeIDList(uutTypeNode as UUTTypeGroupTreeviewNode, uutTypeIDList);
 
-						result = result.Where(t => uutTypeIDList.Contains((long)t.UUTTypeID));
+						result = result.Where(t => uutTypeIDList.Contains(t.UUTTypeID));
 					}
 				}
 

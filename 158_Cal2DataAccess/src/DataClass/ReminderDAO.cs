@@ -385,7 +385,7 @@ namespace Cal2.DataAccess.DataClass
                                             uutTypeIDlist.Add(ts);
                                         }
                                     }
-                                    q = q.Where(t => uutTypeIDlist.Contains((int)t.DeviceTypeID));
+                                    q = q.Where(t => uutTypeIDlist.Contains(t.DeviceTypeID));
                                 }
                             }
                             if (AdvCondition.IsCategoriesOpen == true)

@@ -161,7 +161,7 @@ namespace Cal2.DataAccess.DataClass
 
                 // Numbering starts after the skipped rows, so page 2 with 20 per page starts at
                 // 21; without paging no start is passed.
-                results.SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+                results.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
                 // The local view holds only the page just loaded, since this context loaded
                 // nothing else.
                 return ctx.SystemLogs.Local;

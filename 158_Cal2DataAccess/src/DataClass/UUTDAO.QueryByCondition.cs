@@ -307,7 +307,7 @@ namespace Cal2.DataAccess.DataClass
                 // nType. Materializing it fills context.UUTs.Local, which is what gets returned.
                 // SetSequence numbers rows from SkipCount + 1 when paging is given, so page 2 with
                 // 20 per page starts at 21.
-                query.TurnToPage(pagingConfig, p => p.CreateDate).ToList().SetSequence(pagingConfig != null ? (int?)(pagingConfig.SkipCount + 1) : null);
+                query.TurnToPage(pagingConfig, p => p.CreateDate).ToList().SetSequence(pagingConfig != null ? pagingConfig.SkipCount + 1 : null);
                 if (context.UUTs.Local != null && context.UUTs.Local.Count > 0)
                 {
                     if (nType == 4)

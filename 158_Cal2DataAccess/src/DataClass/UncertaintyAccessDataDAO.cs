@@ -554,9 +554,9 @@ namespace Cal2.DataAccess.DataClass
 
             dataAccess.DataBytes = record.EvaluationData.BuildInfo();
 
-            dataAccess.UUTClassID = (long)record.CurrentUUTType.ClassID;
+            dataAccess.UUTClassID = record.CurrentUUTType.ClassID;
 
-            dataAccess.UUTTypeID = (long)record.CurrentUUTType.UUTTypeID;
+            dataAccess.UUTTypeID = record.CurrentUUTType.UUTTypeID;
 
             dataAccess.ModelID = record.ModelID;
 
@@ -574,7 +574,7 @@ namespace Cal2.DataAccess.DataClass
 
                 var uutInfo = record.CalRecord.UUTInfo;
 
-                dataAccess.UUTClassID = (long)uutInfo.UUTType.ClassID;
+                dataAccess.UUTClassID = uutInfo.UUTType.ClassID;
 
                 dataAccess.UUTConsignationNo = uutInfo.ConsignationNo;
 
@@ -584,7 +584,7 @@ namespace Cal2.DataAccess.DataClass
 
                 dataAccess.UUTSampleNo = uutInfo.SampleNo;
 
-                dataAccess.UUTTypeID = (long)uutInfo.UUTType.UUTTypeID;
+                dataAccess.UUTTypeID = uutInfo.UUTType.UUTTypeID;
                 #endregion
             }
 

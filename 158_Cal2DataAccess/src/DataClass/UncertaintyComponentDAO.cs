@@ -82,7 +82,7 @@ namespace Cal2.DataAccess.DataClass
                 }
             }
             var list = result.AsQueryable().TurnToPage(pagingConfig).ToList();
-            list.SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+            list.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
             return new ObservableCollection<UncertaintyComponent>(list);
         }
 

@@ -69,7 +69,7 @@ namespace Cal2.DataAccess.DataClass
                 }
 
                 var list = result.OrderByDescending(t => t.CreateDate).TurnToPage(pagingConfig).ToList();
-                list.SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+                list.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
                 return new ObservableCollection<UncertaintyConfiguration>(list);
             }
         }

@@ -97,7 +97,7 @@ namespace Cal2.DataAccess.DataClass
                 }
                 list = list.Select(LoadComponents).ToList();
             }
-            list.SetSequence(pagingConfig == null ? (int?)null : pagingConfig.SkipCount + 1);
+            list.SetSequence(pagingConfig == null ? null : pagingConfig.SkipCount + 1);
             return new ObservableCollection<UncertaintyModel>(list);
         }
 
