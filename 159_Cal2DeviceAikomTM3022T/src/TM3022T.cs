@@ -291,7 +291,7 @@ namespace Cal2.Device.AikomTM3022T
                     Thread.Sleep(new Random(Guid.NewGuid().GetHashCode()).Next(1000, 3000));
                     return true;
                 }
-                if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     // Open needs InitializeCommunication to have run first; without settings it
                     // throws instead of returning false.
@@ -311,10 +311,10 @@ namespace Cal2.Device.AikomTM3022T
                         // bits and parity from the settings object are not given to this
                         // constructor; other settings, such as the socket settings, are passed
                         // whole.
-                        if (((IDevice)ISolutionDeviceInterface).CommSettings is SerialPortCommSettings)
-                            _DeviceCommInstance = new Selbera.Comm.Devices.AikomTM3002T.TM3022T((((IDevice)ISolutionDeviceInterface).CommSettings as SerialPortCommSettings).PortName);
+                        if (ISolutionDeviceInterface.CommSettings is SerialPortCommSettings)
+                            _DeviceCommInstance = new Selbera.Comm.Devices.AikomTM3002T.TM3022T((ISolutionDeviceInterface.CommSettings as SerialPortCommSettings).PortName);
                         else
-                            _DeviceCommInstance = new Selbera.Comm.Devices.AikomTM3002T.TM3022T(((IDevice)ISolutionDeviceInterface).CommSettings);
+                            _DeviceCommInstance = new Selbera.Comm.Devices.AikomTM3002T.TM3022T(ISolutionDeviceInterface.CommSettings);
                         // Each command may be retried up to three times before the communication
                         // layer gives up.
                         _DeviceCommInstance.RetryCount = 3;
