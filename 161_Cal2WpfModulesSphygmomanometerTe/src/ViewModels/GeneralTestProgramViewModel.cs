@@ -181,7 +181,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                         return true;
                     });
                 }
-                PressureCalibrationProfile cp = CalibrationProfile as PressureCalibrationProfile;
+                PressureCalibrationProfile cp = CalibrationProfile;
                 //Uut是否稳定由校准点数据对象内部完成判断
                 CycleCount = cp.Cycles; //校准次数
                 PointCount = cp.Points.Count; //校准点数
