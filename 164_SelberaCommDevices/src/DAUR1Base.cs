@@ -373,7 +373,7 @@ namespace Selbera.Comm.Devices
                     blockAddress += sendLen;
                     offset += sendLen;
                     isLast = blockLen <= ElectricBoard_Communication_Length;
-                    sendLen = (uint)(isLast ? blockLen : ElectricBoard_Communication_Length);
+                    sendLen = isLast ? blockLen : ElectricBoard_Communication_Length;
                     byte[] contents = new byte[sendLen + 8];
                     // Request layout: refresh flag, channel, 4-byte big-endian device address,
                     // 2-byte big-endian chunk length, then the payload.
@@ -465,7 +465,7 @@ namespace Selbera.Comm.Devices
                     blockAddress += sendLen;
                     offset += sendLen;
                     isLast = blockLen <= ElectricBoard_Communication_Length;
-                    sendLen = (uint)(isLast ? blockLen : ElectricBoard_Communication_Length);
+                    sendLen = isLast ? blockLen : ElectricBoard_Communication_Length;
 
                     // Read request layout: channel, 4-byte big-endian device address, 2-byte
                     // big-endian chunk length.

@@ -212,7 +212,7 @@ namespace Selbera.Comm.Devices
 
             object arrayTemp = prop.GetValue(blockInstance, null);
             // A null array is encoded as empty, so the whole field is padding.
-            Array arrayValue = arrayTemp == null ? Array.CreateInstance((elementType as Type), 0) : arrayTemp as Array;
+            Array arrayValue = arrayTemp == null ? Array.CreateInstance(elementType, 0) : arrayTemp as Array;
 
             int element_len = 0;
             int count = 1;

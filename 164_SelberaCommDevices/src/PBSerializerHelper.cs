@@ -18,7 +18,7 @@ namespace Selbera.Comm.Devices
                 return default(T);
             using (MemoryStream ms = new MemoryStream(data))
             {
-                return (T)Serializer.Deserialize<T>(ms);
+                return Serializer.Deserialize<T>(ms);
             }
         }
         /// <summary>
