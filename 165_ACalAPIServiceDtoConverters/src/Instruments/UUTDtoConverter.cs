@@ -408,7 +408,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                     unit = Selbera.ACal.Dto.Data.DateUnit.Years;
                 }
 
-                ins.CalCycle = new dtoData.TestCycle((float)sourceUUT.CalInterval.Value, unit, sourceUUT.IsCycleCal);
+                ins.CalCycle = new dtoData.TestCycle(sourceUUT.CalInterval.Value, unit, sourceUUT.IsCycleCal);
             }
 
             ins.LatestCalDate = sourceUUT.CalDate;

@@ -68,7 +68,7 @@ namespace ACalAPIService.DtoConverters.References
 
                     // The integer interval is widened to float for the DTO, so 12 months becomes
                     // 12.0 with unit 月.
-                    dtoReference.CalCycle = new Selbera.ACal.Dto.Data.TestCycle((float)acalReference.CalIntervalValue.Value, enumVal, acalReference.IsCycleCal);
+                    dtoReference.CalCycle = new Selbera.ACal.Dto.Data.TestCycle(acalReference.CalIntervalValue.Value, enumVal, acalReference.IsCycleCal);
                 }
 
                 dtoReference.Properties = new List<Selbera.ACal.Dto.References.Properties.StandardInstrumentProperty>();

@@ -201,11 +201,11 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureIndicatorSetPo
                 glassspd.RevealedColumnTemperature = acalGlassspd.RevealedColumnTemperature;
             }
 
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType = (TSetPointReferenceType)((byte)((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType);
+            dtospd.ReferenceID = acalspd.ReferenceID;
+            dtospd.EReferenceID = acalspd.EReferenceID;
+            dtospd.TemperatureControllerID = acalspd.TemperatureControllerID;
+            dtospd.TemperatureFieldID = acalspd.TemperatureFieldID;
+            dtospd.ReferenceType = (TSetPointReferenceType)((byte)acalspd.ReferenceType);
         }
 
         /// <summary>
@@ -272,11 +272,11 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureIndicatorSetPo
                 acalGlassspd.RevealedColumnTemperature = glassspd.RevealedColumnTemperature.ToDoubleOrNaN();
             }
 
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType);
+            acalspd.ReferenceID = dtospd.ReferenceID;
+            acalspd.EReferenceID = dtospd.EReferenceID;
+            acalspd.TemperatureControllerID = dtospd.TemperatureControllerID;
+            acalspd.TemperatureFieldID = dtospd.TemperatureFieldID;
+            acalspd.ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)dtospd.ReferenceType);
         }
 
 
@@ -299,11 +299,11 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureSwitchSetPoint
                 dtospd.LowSwitchingValues.Add(acalspd.LowSwitchingValue[i].Value);
             }
 
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID = ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID;
-            ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType = (TSetPointReferenceType)((byte)((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType);
+            dtospd.ReferenceID = acalspd.ReferenceID;
+            dtospd.EReferenceID = acalspd.EReferenceID;
+            dtospd.TemperatureControllerID = acalspd.TemperatureControllerID;
+            dtospd.TemperatureFieldID = acalspd.TemperatureFieldID;
+            dtospd.ReferenceType = (TSetPointReferenceType)((byte)acalspd.ReferenceType);
         }
 
 
@@ -329,11 +329,11 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureSwitchSetPoint
                 acalspd.HighSwitchingValue.Add(new SetPointDataValue(dtospd.HighSwitchingValues[i].ToDoubleOrNaN()));
             }
 
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType);
+            acalspd.ReferenceID = dtospd.ReferenceID;
+            acalspd.EReferenceID = dtospd.EReferenceID;
+            acalspd.TemperatureControllerID = dtospd.TemperatureControllerID;
+            acalspd.TemperatureFieldID = dtospd.TemperatureFieldID;
+            acalspd.ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)dtospd.ReferenceType);
         }
 
         #endregion

@@ -47,7 +47,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
             var instrument = dtoIns as Process_LimitSwitchesAlarm;
             LOOPLimitSwitchesAlarmsGaugeInfo instrumentInfo = new LOOPLimitSwitchesAlarmsGaugeInfo();
 
-            this.Convert((Instrument)instrument, instrumentInfo);
+            this.Convert(instrument, instrumentInfo);
 
             // The classification is always the general LOOP group, while the UUT type below names
             // the specific limit-switch/alarm kind.

@@ -148,8 +148,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             var acalProfile = new Pro_Analogue_IndicatorCalibrationProfile();
             ConvertProfile(dtoProfile, acalProfile);
 
-            (acalProfile as Cal2.DomainModel.Calibration.Profiles.Process.ProcessCalibrationProfile).CJCModeSelected = DataConvertorHelper.Instance.ConvertCJCModeType(dtoProfile.CJCModeType);
-            (acalProfile as Cal2.DomainModel.Calibration.Profiles.Process.ProcessCalibrationProfile).TemperatureDigit = dtoProfile.TemperatureDigit;
+            acalProfile.CJCModeSelected = DataConvertorHelper.Instance.ConvertCJCModeType(dtoProfile.CJCModeType);
+            acalProfile.TemperatureDigit = dtoProfile.TemperatureDigit;
 
             // The switch data is read only when the flag is set, so a DTO with the flag off leaves
             // the domain switch fields at their defaults.

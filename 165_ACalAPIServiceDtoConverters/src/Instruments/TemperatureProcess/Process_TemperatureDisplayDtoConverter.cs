@@ -137,10 +137,10 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // TemperatureDigit and the cold-junction fields are set through the
             // ProcessCalibrationProfile base type, which is where these members are reached.
             acalProfile.ChannelsCount = dtoProfile.ChannelsCount;
-            (acalProfile as Cal2.DomainModel.Calibration.Profiles.Process.ProcessCalibrationProfile).TemperatureDigit = dtoProfile.TemperatureDigit;
+            acalProfile.TemperatureDigit = dtoProfile.TemperatureDigit;
 
-            (acalProfile as Cal2.DomainModel.Calibration.Profiles.Process.ProcessCalibrationProfile).CJCModeSelected = DataConvertorHelper.Instance.ConvertCJCModeType(dtoProfile.CJCModeType);
-            (acalProfile as Cal2.DomainModel.Calibration.Profiles.Process.ProcessCalibrationProfile).CJCValue = dtoProfile.CJCValue;
+            acalProfile.CJCModeSelected = DataConvertorHelper.Instance.ConvertCJCModeType(dtoProfile.CJCModeType);
+            acalProfile.CJCValue = dtoProfile.CJCValue;
 
             return acalProfile;
         }

@@ -147,7 +147,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
                     {
                         SequenceNumber = index++,//序号
                         SetPoint = t,//设定点
-                    } as CalibrationPointInfo;
+                    };
                     acalProfile.SwitchPoints.Add(pointInfo);
                     return true;
                 });

@@ -133,7 +133,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
                     Type = DataConvertorHelper.Instance.ConvertControlType(t.ControlType),
                     DeadBandMin = t.DeadBandMin,
                     DeadBandMax = t.DeadBandMax
-                } as CalibrationPointInfo;
+                };
                 acalProfile.SwitchPoints.Add(pointInfo);
                 return true;
             });

@@ -60,7 +60,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             base.Convert(dtoInfo, info);
 
             var dtoInfoInBase = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.TCInfo;
-            var uutInfoInConvert = info as Cal2.DomainModel.Calibration.UUTInfo.CheapMetalTCInfo;
+            var uutInfoInConvert = info;
             // This is the reverse of the ID mapping. Values outside the three known members fall
             // back to BaseMetal, the same as above.
             switch (dtoInfoInBase.CheapMetalType)

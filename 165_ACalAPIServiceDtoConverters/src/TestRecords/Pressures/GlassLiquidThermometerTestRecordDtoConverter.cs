@@ -39,7 +39,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 data.ID = tdb.ID;
                 data.UUTDecimals = tdb.UUTDecimalDigits;
-                data.UUTDecimals_T = ((TemperatureTestData)tdb).UUTDecimalDigits_T;
+                data.UUTDecimals_T = tdb.UUTDecimalDigits_T;
 
                 try
                 {

@@ -66,7 +66,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     report.DUTInfo.TestProfile = convertedData.Profile;
 
                 convertedData.TestItemOfAppearanceCheck = TestItemStateConvert(data.TestItemOfAppearanceCheck);
-                convertedData.TestItemOfReadingError = TestRecordDtoConverter.TestItemStateConvert(((Pro_TestDataBase)data).TestItemOfReadingError);
+                convertedData.TestItemOfReadingError = TestRecordDtoConverter.TestItemStateConvert(data.TestItemOfReadingError);
                 convertedData.TestItemOfInsulationResistance = TestItemStateConvert(data.TestItemOfInsulationResistance);
                 convertedData.TestItemOfInsulationStrength = TestItemStateConvert(data.TestItemOfInsulationStrength);
 
@@ -76,9 +76,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 // Pro_TransmittersCalibrationProfile, prof is null and this line throws.
                 int cycles = prof.Cycles;
                 convertedData.SourceDataResult = new List<TempTransmitterSetPointResult>();
-                for (int i = 0; i < ((Pro_TestDataBase)data).SourceProcessData.Count; i++ )
+                for (int i = 0; i < data.SourceProcessData.Count; i++ )
                 {
-                    var setPointData = ((Pro_TestDataBase)data).SourceProcessData[i] as Pro_Transmitters_SetPointData;
+                    var setPointData = data.SourceProcessData[i] as Pro_Transmitters_SetPointData;
                     var setPointResult = new TempTransmitterSetPointResult();
                     setPointResult.ProcessData = new List<TempTransmitterSingleCycleSetPointData>();
                     // Report indices are 1-based. For example, the third set point gets Index 3.

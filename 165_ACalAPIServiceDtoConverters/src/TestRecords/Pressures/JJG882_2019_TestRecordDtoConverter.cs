@@ -163,7 +163,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 var profile = conv.ConvertProfile(pdto.Profile);
                 // The accuracy grade comes from the global pressure transmitter settings, not from
                 // the report.
-                JJG882_2019_TestData pdata = new JJG882_2019_TestData(uutinfo, profile, (AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy);
+                JJG882_2019_TestData pdata = new JJG882_2019_TestData(uutinfo, profile, GlobalParam.Instance.PressureTransmitter.Accuracy);
 
                 // DataType is set after assignment to the record; nothing between the two steps
                 // reads it.

@@ -170,7 +170,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                             reportSetPointData.HighSwitchingValues = new List<double?>();
                             reportSetPointData.LowSwitchingValues = new List<double?>();
                             reportSetPointData.ToleranceOfDifferentialGap = new ToleranceValue();
-                            PressureFilledThermometerSwitchSetPointData reportTemperatureSwitchSetPointData = reportSetPointData as PressureFilledThermometerSwitchSetPointData;
+                            PressureFilledThermometerSwitchSetPointData reportTemperatureSwitchSetPointData = reportSetPointData;
                             ConvertToACalTemperatureSwitchSetPointDataBase(reportTemperatureSwitchSetPointData, acalSetPointDataBase);
                             reportTestData.TestItemOfSwitch.SetPointDatas.Add(reportTemperatureSwitchSetPointData);
                         }

@@ -33,7 +33,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // As-found comes before as-left, so the as-found profile is the one offered first to
             // the report's test profile.
             var testdatas = new System.Collections.Generic.List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var gaugeconverter = UUTDtoConverter.CreateConverter((object)Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
+            var gaugeconverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
             foreach (var item in testdatas)
             {
                 if (item == null)
@@ -95,7 +95,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
         public override void ConvertTestDatas(Selbera.ACal.Dto.Reports.TestReport report, Cal2.DomainModel.Calibration.CalibrationRecord acalRecord)
         {
-            var gaugeconverter = UUTDtoConverter.CreateConverter((object)Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
+            var gaugeconverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
             var uutinfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
             foreach (var item in report.TestDataList)
             {

@@ -182,7 +182,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // A new test data object is created per report entry, with the accuracy grade
                 // taken from the global dial pressure gauge setting.
-                ISO17025_PressureTransmitter_TestData td = new ISO17025_PressureTransmitter_TestData(uutinfo, p, (AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                ISO17025_PressureTransmitter_TestData td = new ISO17025_PressureTransmitter_TestData(uutinfo, p, GlobalParam.Instance.DialPressureGauge.Accuracy);
                 if (item.IsAsLeftData == false)
                 {
                     acalRecord.AsFoundData = td;

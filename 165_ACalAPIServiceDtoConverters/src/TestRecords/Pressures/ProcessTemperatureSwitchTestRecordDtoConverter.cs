@@ -175,8 +175,8 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 testData.ID = item.ID;
 
-                testData.ReferenceDecimalDigits = (int)item.RefDecimals;
-                testData.UUTDecimalDigits = (int)item.UUTDecimals;
+                testData.ReferenceDecimalDigits = item.RefDecimals;
+                testData.UUTDecimalDigits = item.UUTDecimals;
 
                 testData.TestItemOfAppearanceCheck = TestItemStateConvert(item.TestItemOfAppearanceCheck);
                 testData.TestItemOfSetPoint = TestItemStateConvert(item.TestItemOfSetPoint);

@@ -213,7 +213,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
             {
                 var thermohygrometerCalibrationProfile = uutConverter.ConvertProfile(data.Profile);
 
-                var h5testdata = new Cal2.DomainModel.Calibration.TestData.Thermohygrometer.JJF1076_2020_TestData(uut, thermohygrometerCalibrationProfile, (ObservableCollection<CalibrationItem>)null);
+                var h5testdata = new Cal2.DomainModel.Calibration.TestData.Thermohygrometer.JJF1076_2020_TestData(uut, thermohygrometerCalibrationProfile, null);
 
 
 

@@ -55,7 +55,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Pressures
             if (mDtProp.Accuracy?.Items != null)
             {
                 //若为SegmentFullSpanAndReadingAccuracy
-                temps = mDtProp.Accuracy.Items as List<FullSpanAndReadingTolerance>;
+                temps = mDtProp.Accuracy.Items;
             }
 
             //如果失败，则尝试转换成JArray
@@ -65,15 +65,15 @@ namespace ACalAPIService.DtoConverters.References.Properties.Pressures
                 // leaves temps null, and the accuracy list then stays empty.
                 try
                 {
-                    var tempJson = ((Selbera.ACal.Dto.Data.Accuracy)mDtProp.Accuracy).Value as JArray;
+                    var tempJson = mDtProp.Accuracy.Value as JArray;
                     if (tempJson != null)
                     {
-                        temps = (tempJson as Newtonsoft.Json.Linq.JToken).ToObject<List<FullSpanAndReadingTolerance>>();
+                        temps = tempJson.ToObject<List<FullSpanAndReadingTolerance>>();
                     }
                     else
                     {
                         //否则转换为String
-                        var tempJsonString = ((object)((Selbera.ACal.Dto.Data.Accuracy)mDtProp.Accuracy).Value).ToString();
+                        var tempJsonString = mDtProp.Accuracy.Value.ToString();
                         // Line breaks are removed from the text before it is parsed.
                         tempJsonString = tempJsonString.Replace("\r", "").Replace("\n", "");
                         temps = Newtonsoft.Json.JsonConvert.DeserializeObject<List<FullSpanAndReadingTolerance>>(tempJsonString);
