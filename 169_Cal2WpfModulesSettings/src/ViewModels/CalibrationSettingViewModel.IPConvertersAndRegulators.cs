@@ -24,7 +24,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
             // Built-in grades come from SystemAccuracyList of the global setting and must never be
             // removed; this check runs before either list is changed, so a refused removal leaves
             // both lists intact.
-            if (((AccuracyGradesSetting)GlobalParam.Instance.LocomotivePressureGauge.Accuracy).SystemAccuracyList.Contains(LocomotivePressureGaugeSelectedAccuracy)) {
+            if (GlobalParam.Instance.LocomotivePressureGauge.Accuracy.SystemAccuracyList.Contains(LocomotivePressureGaugeSelectedAccuracy)) {
                 ACalMessageBox.ShowWarning(
                     LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                     LanguageHelper.Instance.GetString("LANG_MESSAGE_CANNOT_DELETE_SYSTEM_ACCURACY"));
@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
         /// 准确度等级的删除命令执行的方法
         /// </summary>
         public void IPConvertersRemoveAccuracy() {
-            AccuracyGradesSetting accSetting = GlobalParam.Instance.IPConverters.Accuracy as AccuracyGradesSetting;
+            AccuracyGradesSetting accSetting = GlobalParam.Instance.IPConverters.Accuracy;
             // The cast to AccuracyGradesSetting uses "as", so this line needs the global
             // IPConverters accuracy setting to be of that type; the built-in grades found there
             // are never removed.
@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
         /// 准确度等级的删除命令执行的方法
         /// </summary>
         public void RegulatorRemoveAccuracy() {
-            AccuracyGradesSetting accSetting = GlobalParam.Instance.PressureRegulator.Accuracy as AccuracyGradesSetting;
+            AccuracyGradesSetting accSetting = GlobalParam.Instance.PressureRegulator.Accuracy;
             // Built-in grades for the pressure regulator are read from the global setting; the
             // warning returns before any list is touched.
             if (accSetting.SystemAccuracyList.Contains((double)RegulatorSelectedAccuracy)) {
@@ -694,7 +694,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels {
         /// 准确度等级的删除命令执行的方法
         /// </summary>
         public void RegulatorWithFlowmeterRemoveAccuracy() {
-            AccuracyGradesSetting accSetting = GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy as AccuracyGradesSetting;
+            AccuracyGradesSetting accSetting = GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy;
             // The lookup uses the regulator-with-flowmeter global setting, whose built-in grades
             // may differ from those of the plain regulator.
             if (accSetting.SystemAccuracyList.Contains((double)RegulatorWithFlowmeterSelectedAccuracy)) {

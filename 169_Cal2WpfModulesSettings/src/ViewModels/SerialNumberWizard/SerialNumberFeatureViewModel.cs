@@ -493,9 +493,9 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels.SerialNumberWizard
                 SetBusinessTypeBeforeSave();
 
                 int serialTypeID = SerialNumber.CurrentSerialType.SerialTypeID;
-                int? serialFieldID = SerialNumber.CurrentSerialField != null ? SerialNumber.CurrentSerialField.SerialFieldID : (int?)null;
-                int? uutClassID = SerialNumber.CurrentUUTClassification != null ? SerialNumber.CurrentUUTClassification.ClassID : (int?)null;
-                int? uutTypeID = SerialNumber.CurrentUUTType != null ? SerialNumber.CurrentUUTType.UUTTypeID : (int?)null;
+                int? serialFieldID = SerialNumber.CurrentSerialField != null ? SerialNumber.CurrentSerialField.SerialFieldID : null;
+                int? uutClassID = SerialNumber.CurrentUUTClassification != null ? SerialNumber.CurrentUUTClassification.ClassID : null;
+                int? uutTypeID = SerialNumber.CurrentUUTType != null ? SerialNumber.CurrentUUTType.UUTTypeID : null;
 
                 // The lookup key is type, field, classification, UUT type and subtype. Any of the
                 // last four may be null, which stands for an unset part of the key.
