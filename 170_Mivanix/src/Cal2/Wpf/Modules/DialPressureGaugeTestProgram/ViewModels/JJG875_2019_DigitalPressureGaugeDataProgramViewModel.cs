@@ -879,7 +879,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 data.DataType = dataType;
                 // The gauge digits come from the resolution. The reference keeps one more digit,
                 // so a gauge read to 2 decimals gets a reference with 3.
-                data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits((pti as DigitalPressureGaugeInfo).Resolution);
+                data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(pti.Resolution);
                 data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;
                 data.AccuracyGrades = GlobalParam.Instance.DigitalPressureGauge.Accuracy;
                 // Any re-initialisation puts the result back to in-calibration.
@@ -910,7 +910,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             TestDataBase data = new JJG875_2019_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
             data.DataType = dataType;
-            data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits((pti as DigitalPressureGaugeInfo).Resolution);
+            data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(pti.Resolution);
             data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;
             data.TestResult = CalibrationRecordTestItemStatus.InCalibration;
             // The new data is bound to the freshly built profile before the points are initialised

@@ -457,9 +457,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             base.CalRecord.AsFoundData = InitializeData(base.CalRecord.AsFoundData, true);
 
             //初始化命令
-            ManageUUTInfoCommand = new ManageUUTInfoCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View,null);
-            ManageStandardCommand = new ManageStandardCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View);
-            ManageLabInfoCommand = new ManageLabInfoCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View);
+            ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, base.CalRecord, this.View,null);
+            ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, base.CalRecord, this.View);
+            ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, base.CalRecord, this.View);
             ManageTestDataCommand = new ManageTestDataCommandTM(this);
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ISO_NEWDIGITALGAUGECALRECORD");
 
@@ -564,9 +564,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             }
 
             //命令集合
-            ManageUUTInfoCommand = new ManageUUTInfoCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View,null);
-            ManageLabInfoCommand = new ManageLabInfoCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View);
-            ManageStandardCommand = new ManageStandardCommandTM((IUIVisualizer)_uiVisualizer, base.CalRecord, this.View);
+            ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, base.CalRecord, this.View,null);
+            ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, base.CalRecord, this.View);
+            ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, base.CalRecord, this.View);
             ManageTestDataCommand = new ManageTestDataCommandTM(this);
 
             /* 验证数据中是否具有读数照片 */

@@ -927,14 +927,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == ServiceConditionType.FirstCalibration));
                 // The binary serialize and deserialize round trip stores a separate copy. Later
                 // edits to CalibrationItemList therefore do not change the record's configuration.
-                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)(SerializerFactory.BinaryDeserialize((Type)null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer()));
+                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)(SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer()));
             }
             else
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == ServiceConditionType.FirstCalibration));
             if (CalibrationItemList == null || CalibrationItemList.Count <= 0)
             {
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == ServiceConditionType.FirstCalibration));
-                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)(SerializerFactory.BinaryDeserialize((Type)null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer()));
+                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)(SerializerFactory.BinaryDeserialize(null, SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer()));
             }
             var data = testdata as JJG001_2015_TestData;
             if (data != null)

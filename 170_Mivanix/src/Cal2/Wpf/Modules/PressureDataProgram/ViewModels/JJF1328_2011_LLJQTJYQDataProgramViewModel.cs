@@ -293,7 +293,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         public override void InitializeCalibrationRecord(CalibrationRecord record)
         {
             base.InitializeCalibrationRecord(record);           
-            CalRecord.UUTInfo = (UUTBaseInfo)(new PressureRegulatorWithFlowmeterInfo());
+            CalRecord.UUTInfo = new PressureRegulatorWithFlowmeterInfo();
             PressureRegulatorWithFlowmeterInfo UUT;
 
             if (!base.GetLastTimeCalibrationData(base.CalRecord.UUTConfiguration.UUTTypeID, base.CalRecord.UUTConfiguration.ID))
@@ -1527,7 +1527,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// </summary>
         private PressureRegulatorWithFlowmeterCalibrationProfile InitializeProfile(PressureRegulatorWithFlowmeterInfo pInfo)
         {
-            PressureRegulatorWithFlowmeterInfo pri = pInfo as PressureRegulatorWithFlowmeterInfo;
+            PressureRegulatorWithFlowmeterInfo pri = pInfo;
 
             PressureRegulatorWithFlowmeterCalibrationProfile tProfile = new PressureRegulatorWithFlowmeterCalibrationProfile { IsTapping = true };
 

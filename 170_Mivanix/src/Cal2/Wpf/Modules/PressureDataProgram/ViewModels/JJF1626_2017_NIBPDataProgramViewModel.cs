@@ -1229,7 +1229,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             base.InitializeCalibrationRecord(record);
             // The record always starts with a new simulator info object.
             // GetLastTimeCalibrationData may fill it from an earlier record of the same UUT.
-            CalRecord.UUTInfo = new BloodPressureSimulatorInfo() as UUTBaseInfo;
+            CalRecord.UUTInfo = new BloodPressureSimulatorInfo();
             // Defaults are applied only when no earlier calibration of this UUT was found: range 0
             // to 400 mmHg, resolution 0.01, fixed-value accuracy 0.75 and gauge sensor type.
             if (!GetLastTimeCalibrationData(CalRecord.UUTConfiguration.UUTTypeID, CalRecord.UUTConfiguration.ID))
@@ -1244,11 +1244,11 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 // default ID is not in the list.
                 if (ServiceConditionList != null && ServiceConditionList.Count > 0)
                 {
-                    (p as UUTBaseInfo).ServiceCondition = ServiceConditionList.Where(t => t.ID == GlobalParam.Instance.DefaultServiceCondition.ID).FirstOrDefault();
+                    p.ServiceCondition = ServiceConditionList.Where(t => t.ID == GlobalParam.Instance.DefaultServiceCondition.ID).FirstOrDefault();
                 }
                 if (WorkMediumList != null && WorkMediumList.Count > 0)
                 {
-                    (p as UUTBaseInfo).WorkMeidum = WorkMediumList[0];
+                    p.WorkMeidum = WorkMediumList[0];
                 }
 
                 p.SensorType = PressureSensorType.G;

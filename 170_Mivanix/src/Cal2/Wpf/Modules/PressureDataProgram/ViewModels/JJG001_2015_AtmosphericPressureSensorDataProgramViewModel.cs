@@ -1188,7 +1188,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			// This line runs even when the cast fails or PressureData is null, so it needs a
 			// JJG001_2015_TestData with pressure data; the null checks above guard only the
 			// regrouping step.
-			jjgData.Profile.RoundSetPoint(jjgData.PressureData.Select(t => t.CalibrationPoint), jjgData as TestDataBase);
+			jjgData.Profile.RoundSetPoint(jjgData.PressureData.Select(t => t.CalibrationPoint), jjgData);
 		}
 
 

@@ -472,7 +472,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             }
             if (CalRecord.AsFoundData != null)
             {
-                (CalRecord.AsFoundData as TestDataBase).AccuracyGrades = GlobalParam.Instance.LocomotivePressureGauge.Accuracy;
+                CalRecord.AsFoundData.AccuracyGrades = GlobalParam.Instance.LocomotivePressureGauge.Accuracy;
                 IsAsFoundDataHasValue = true;
             }
             else
@@ -481,7 +481,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             }
             if (CalRecord.AsLeftData != null)
             {
-                (CalRecord.AsLeftData as TestDataBase).AccuracyGrades = GlobalParam.Instance.LocomotivePressureGauge.Accuracy;
+                CalRecord.AsLeftData.AccuracyGrades = GlobalParam.Instance.LocomotivePressureGauge.Accuracy;
                 IsAsLeftDataHasValue = true;
             }
             else

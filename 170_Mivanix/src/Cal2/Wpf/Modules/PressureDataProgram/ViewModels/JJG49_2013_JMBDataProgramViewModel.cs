@@ -257,7 +257,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             // verification otherwise.
             this.CalRecord.CalibrationInfo.BusinessType = CalRecord.JJGCalibrationMode ? BusinessType.Calibration : BusinessType.Verification;
             CalRecord.CalibrationInfo.CalFee = CalRecord.UUTInfo.CalFee;
-            this.CalRecord.AsFoundData = new JJG49_2013_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy) as TestDataBase;
+            this.CalRecord.AsFoundData = new JJG49_2013_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy);
             this.CalRecord.AsFoundData.DataType = TestDataType.AsFound;
             this.CalRecord.AsFoundData = this.InitializeData(this.CalRecord.AsFoundData, true);
             ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, CalRecord, View);
@@ -651,9 +651,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                     // A 300-division box gauge uses the Accuracy_300 grade set; every other gauge
                     // type uses the standard grade set.
                     if (pInfo.PrecisionGaugeType == PrecisionPressureGaugeType.PrecisionGauge300Box)
-                        data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300) as TestDataBase;
+                        data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
                     else
-                        data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy) as TestDataBase;
+                        data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy);
                 }
                 data.DataType = dataType;
                 // The number of UUT decimal digits comes from the resolution times the default
@@ -684,11 +684,11 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             TestDataBase data;
             if (pInfo.PrecisionGaugeType == PrecisionPressureGaugeType.PrecisionGauge300Box)
             {
-                data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300) as TestDataBase;
+                data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300);
             }
             else
             {
-                data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy) as TestDataBase;
+                data = new JJG49_2013_TestData(this.CalRecord.UUTInfo, this.CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PrecisionPressureGauge.Accuracy);
             }
             data.DataType = dataType;
             data.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution * GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy, 7));

@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             e2.Source = sender;
             var parent = sender as UIElement;
             // A sender that is not a UIElement leaves parent null, and this line then throws.
-            parent.RaiseEvent(e2 as RoutedEventArgs);
+            parent.RaiseEvent(e2);
         }
         private void com_MouseEnter(object sender, MouseEventArgs e)
         {

@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             var parent = sender as UIElement;
             e.Handled = true;
             // This throws when the sender is not a UIElement.
-            parent.RaiseEvent(e2 as RoutedEventArgs);
+            parent.RaiseEvent(e2);
         }
         /// <summary>
         /// Passes the panel's new enabled state down to its children.

@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             e2.Source = sender;
             var parent = sender as UIElement;
             e.Handled = true;
-            parent.RaiseEvent(e2 as RoutedEventArgs);
+            parent.RaiseEvent(e2);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views
             var parent = sender as UIElement;
             e.Handled = true;
             // This throws when the sender is not a UIElement.
-            parent.RaiseEvent(e2 as RoutedEventArgs);
+            parent.RaiseEvent(e2);
         }
         /// <summary>
         /// When the panel is enabled or disabled, the same state is applied to its children.

@@ -53,8 +53,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 
             // This is the settings object's own collection, not a copy, so removals made here
             // change the global list even if the dialog is later cancelled.
-            IPConverterAccuracyList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).AccuracyList;
-            var storedCustomList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).CustomAccuracyList;
+            IPConverterAccuracyList = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList;
             if (storedCustomList != null)
                 IPConverterCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "nothing selected" when the list is null or empty. NaN never equals any
@@ -133,7 +133,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         {
             // Built-in grades are refused here. Any grade outside the system list is treated as
             // custom and may be removed.
-            if (((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).SystemAccuracyList.Contains(IPConverterSelectedAccuracy))
+            if (GlobalParam.Instance.IPConverters.Accuracy.SystemAccuracyList.Contains(IPConverterSelectedAccuracy))
             {
                 ACalMessageBox.ShowWarning(
                     LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
@@ -198,7 +198,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         /// </summary>
         public virtual void Save()
         {
-            ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).CustomAccuracyList = IPConverterCustomAccuracyList;
+            GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList = IPConverterCustomAccuracyList;
             this.RaiseCloseRequest(true);
         }
 

@@ -53,8 +53,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 
 			// This is the settings object's own collection, so removals made here change the
 			// global list even if the dialog is later cancelled.
-			TransmitterAccuracyList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).AccuracyList; ;
-            var storedCustomList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).CustomAccuracyList;
+			TransmitterAccuracyList = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList; ;
+            var storedCustomList = GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList;
             if (storedCustomList != null)
                 TransmitterCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "nothing selected" when the list is null or empty. NaN never equals any
@@ -133,7 +133,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         {
             // Built-in grades are refused. Any grade outside the system list is treated as custom
             // and may be removed.
-            if (((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).SystemAccuracyList.Contains(TransmitterSelectedAccuracy))
+            if (GlobalParam.Instance.PressureTransmitter.Accuracy.SystemAccuracyList.Contains(TransmitterSelectedAccuracy))
             {
                 ACalMessageBox.ShowWarning(
                     LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         /// </summary>
         public virtual void Save()
         {
-            ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).CustomAccuracyList = TransmitterCustomAccuracyList;
+            GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList = TransmitterCustomAccuracyList;
             this.RaiseCloseRequest(true);
         }
 

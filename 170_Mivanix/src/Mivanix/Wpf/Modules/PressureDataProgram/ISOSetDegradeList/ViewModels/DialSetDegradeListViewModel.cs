@@ -32,8 +32,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
             this.IsNewDialAccuracyVisible = System.Windows.Visibility.Collapsed;
             // The gauge accuracy setting is cast to AccuracyGradesSetting to reach its lists. The
             // cast throws if the setting is of another type.
-            this.DialAccuracyList = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
-            var storedCustomList = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList;
+            this.DialAccuracyList = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList;
             if (storedCustomList != null)
                 this.DialCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // The first grade is preselected. An empty or missing list yields NaN.
@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         /// </summary>
         public void DialRemoveAccuracy()
         {
-            if (((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).SystemAccuracyList.Contains(this.DialSelectedAccuracy))
+            if (GlobalParam.Instance.DialPressureGauge.Accuracy.SystemAccuracyList.Contains(this.DialSelectedAccuracy))
             {
                 ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MESSAGE_CANNOT_DELETE_SYSTEM_ACCURACY"));
                 return;
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         /// </summary>
         public virtual void Save()
         {
-            ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList = this.DialCustomAccuracyList;
+            GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList = this.DialCustomAccuracyList;
             this.RaiseCloseRequest(true);
         }
 
