@@ -1246,7 +1246,7 @@ namespace Cal2.Device.DAQ970A
                     int channelIndex = channel.ChannelNumber;
                     // Times readings are requested in a single call, and the command and response
                     // text is captured for the analysis even when the call fails.
-                    iResponse<DIReading> iresult = _DeviceCommInstance.GetMeasureValue((int)channel.Times);
+                    iResponse<DIReading> iresult = _DeviceCommInstance.GetMeasureValue(channel.Times);
                     if (iresult != null && iresult.Content.Count > 0)
                     {
                         analysis.SendContents = iresult.Content.Select(t => t.GetCommandString()).ToList();
@@ -1352,7 +1352,7 @@ namespace Cal2.Device.DAQ970A
             }
             else
             {
-                DataFilter filter = new DataFilter((int)channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
+                DataFilter filter = new DataFilter(channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
                 filter.AddRange(values.ToArray());
                 return filter.GetValue();
             }
