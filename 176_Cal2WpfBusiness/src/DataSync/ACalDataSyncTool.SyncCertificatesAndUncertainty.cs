@@ -336,7 +336,7 @@ namespace Cal2.Wpf.Business.DataSync
                    }
                    if (!this.isMigrationAllUUTTypes && this.migrationUUTTypeIDs != null && this.migrationUUTTypeIDs.Count > 0)
                    {
-                       queryable = queryable.Where(t => this.migrationUUTTypeIDs.Contains((int)t.UUTTypeID));
+                       queryable = queryable.Where(t => this.migrationUUTTypeIDs.Contains(t.UUTTypeID));
                    }
                    return queryable;
                },
@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Business.DataSync
                            uutClasses.Add(100);
                        if (this.migrationUUTTypeIDs.Any(t => t >= 200000 && t < 300000))
                            uutClasses.Add(200);
-                       queryable = queryable.Where(t => uutClasses.Contains((int)t.UUTClassificationID));
+                       queryable = queryable.Where(t => uutClasses.Contains(t.UUTClassificationID));
                    }
                    return queryable;
                },
@@ -416,7 +416,7 @@ namespace Cal2.Wpf.Business.DataSync
                    }
                    if (!this.isMigrationAllUUTTypes && this.migrationUUTTypeIDs != null && this.migrationUUTTypeIDs.Count > 0)
                    {
-                       queryable = queryable.Where(t => this.migrationUUTTypeIDs.Contains((int)t.UUTTypeID));
+                       queryable = queryable.Where(t => this.migrationUUTTypeIDs.Contains(t.UUTTypeID));
                    }
                    return queryable;
                },

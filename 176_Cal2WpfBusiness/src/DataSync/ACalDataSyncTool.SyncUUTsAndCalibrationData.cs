@@ -208,7 +208,7 @@ namespace Cal2.Wpf.Business.DataSync
                         // Closed schedules are excluded at query time. Rows whose Status is null
                         // are still included.
                         sourceUUTSchedules = srcDbContext.GetPagingData<UUTSchedule, DateTime?>(t => t.ScheduleID != null
-                                 && (t.Status == null || t.Status != (int)ScheduleStatus.Close.ID),
+                                 && (t.Status == null || t.Status != ScheduleStatus.Close.ID),
                             t => t.CreateDate, pageIndex, pagedsize, out total);
                         pageCount = GetPageCount(total, pagedsize);
 

@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Business.ExportData
         public virtual List<NPOIValue> GetInfo_UUTInfo_UUTBaseInfo()
         {
 			List<NPOIValue> npoiInfo = new List<NPOIValue>();
-            UUTBaseInfo uutBaseInfo = CalRecord.UUTInfo as UUTBaseInfo;
+            UUTBaseInfo uutBaseInfo = CalRecord.UUTInfo;
             if (uutBaseInfo != null)
             {
                 npoiInfo.Add(new NPOIValue(InfoSheetName, 3, 1, uutBaseInfo.UUTType));// B.仪器类型

@@ -49,9 +49,9 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(this.InfoSheetName, 5, 3, info.TemperatureMeasureRange.ToString()));
                 // The range is cast for its upper limit, lower limit and unit, so it has to be a
                 // PhysicalQuantityRange.
-                data.Add(new NPOIValue(this.InfoSheetName, 7, 3, ((PhysicalQuantityRange)info.TemperatureMeasureRange).Upper.Value));
-                data.Add(new NPOIValue(this.InfoSheetName, 9, 3, ((PhysicalQuantityRange)info.TemperatureMeasureRange).Lower.Value));
-                data.Add(new NPOIValue(this.InfoSheetName, 11, 3, ((PhysicalQuantityRange)info.TemperatureMeasureRange).Unit.Display));
+                data.Add(new NPOIValue(this.InfoSheetName, 7, 3, info.TemperatureMeasureRange.Upper.Value));
+                data.Add(new NPOIValue(this.InfoSheetName, 9, 3, info.TemperatureMeasureRange.Lower.Value));
+                data.Add(new NPOIValue(this.InfoSheetName, 11, 3, info.TemperatureMeasureRange.Unit.Display));
 
                 //内腔栅格尺寸(长＊宽＊高)
                 data.Add(new NPOIValue(this.InfoSheetName, 13, 3, info.EffectiveSize));
@@ -82,7 +82,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 //温度单位
                 data.Add(new NPOIValue(this.InfoSheetName, 3, 15,
-                   ((testData.UUTInfo as SpaceTemperatureFieldUUTInfo).TemperatureMeasureRange as PhysicalQuantityRange).Unit.Display));
+                   (testData.UUTInfo as SpaceTemperatureFieldUUTInfo).TemperatureMeasureRange.Unit.Display));
 
                 //循环次数
                 data.Add(new NPOIValue(this.InfoSheetName, 5, 15, profile.Cycles));

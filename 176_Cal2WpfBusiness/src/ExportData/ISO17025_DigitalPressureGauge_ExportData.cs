@@ -118,7 +118,7 @@ namespace Cal2.Wpf.Business.ExportData
                     // 设置点插入
                     for (int j = 0; j < iSO17025_DigitalPressureGauge_pressure_TestData.PressureData.Count; j++)
                     {
-                        RoundTripDigitalPressureGaugeSetPointData pressureData = iSO17025_DigitalPressureGauge_pressure_TestData.PressureData[j] as RoundTripDigitalPressureGaugeSetPointData;
+                        RoundTripDigitalPressureGaugeSetPointData pressureData = iSO17025_DigitalPressureGauge_pressure_TestData.PressureData[j];
                         // Entries of another set point type are skipped, but the row is still
                         // derived from j, so their slots stay blank rather than being filled by
                         // later points.

@@ -160,7 +160,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // profiles cell (9,2) keeps its template content.
                 if (transmitterTestData.Profile is Pro_TransmittersCalibrationProfile)                                      //  修正电阻
                 {
-                    values.Add(new NPOIValue(sheetName, 9, 2, (((Pro_TransmittersCalibrationProfile)transmitterTestData.Profile as Pro_TransmittersCalibrationProfile) as ProcessCalibrationProfile).CompenstationWire));
+                    values.Add(new NPOIValue(sheetName, 9, 2, ((Pro_TransmittersCalibrationProfile)transmitterTestData.Profile).CompenstationWire));
                 }
                 // Insulation resistance rows 10-13 are filled only when the overall check is on
                 // and that stage is selected. Stages not selected leave their rows untouched.

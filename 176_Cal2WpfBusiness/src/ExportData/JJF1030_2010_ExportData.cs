@@ -236,8 +236,8 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, row + 19, clo,    sprt.IsSmartSensor));
                 // Value converted at the set point, rounded to the sensor's own decimal digits.
                 // With DecimalDigits 4, for example, 100.123456 becomes 100.1235.
-                data.Add(new NPOIValue(sheetName, row + 20, clo,    Math.Round(sprt.GetConverter().DC(level_TestSetPointData.SetPoint), (int)sprt.DecimalDigits)));
-                data.Add(new NPOIValue(sheetName, row + 21, clo,    Math.Round(sprt.GetConverter().TtoE(level_TestSetPointData.SetPoint), (int)sprt.DecimalDigits)));
+                data.Add(new NPOIValue(sheetName, row + 20, clo,    Math.Round(sprt.GetConverter().DC(level_TestSetPointData.SetPoint), sprt.DecimalDigits)));
+                data.Add(new NPOIValue(sheetName, row + 21, clo,    Math.Round(sprt.GetConverter().TtoE(level_TestSetPointData.SetPoint), sprt.DecimalDigits)));
             }
             else
             {
@@ -255,8 +255,8 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, row + 14, clo, rtd.b));
                     data.Add(new NPOIValue(sheetName, row + 15, clo, rtd.c));
                     data.Add(new NPOIValue(sheetName, row + 19, clo, rtd.IsSmartSensor));
-                    data.Add(new NPOIValue(sheetName, row + 20, clo, Math.Round(rtd.GetConverter().DC(level_TestSetPointData.SetPoint), (int)rtd.DecimalDigits)));
-                    data.Add(new NPOIValue(sheetName, row + 21, clo, Math.Round(rtd.GetConverter().TtoE(level_TestSetPointData.SetPoint), (int)rtd.DecimalDigits)));
+                    data.Add(new NPOIValue(sheetName, row + 20, clo, Math.Round(rtd.GetConverter().DC(level_TestSetPointData.SetPoint), rtd.DecimalDigits)));
+                    data.Add(new NPOIValue(sheetName, row + 21, clo, Math.Round(rtd.GetConverter().TtoE(level_TestSetPointData.SetPoint), rtd.DecimalDigits)));
                 }
             }
 
@@ -278,8 +278,8 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, row + 17, clo+3,  sprt2.c));
                 data.Add(new NPOIValue(sheetName, row + 18, clo+3,  sprt2.d));
                 data.Add(new NPOIValue(sheetName, row + 19, clo+3,  sprt2.IsSmartSensor));
-                data.Add(new NPOIValue(sheetName, row + 20, clo+3,  Math.Round(sprt2.GetConverter().DC(level_TestSetPointData.SetPoint), (int)sprt2.DecimalDigits)));
-                data.Add(new NPOIValue(sheetName, row + 21, clo+3,  Math.Round(sprt2.GetConverter().TtoE(level_TestSetPointData.SetPoint), (int)sprt2.DecimalDigits)));
+                data.Add(new NPOIValue(sheetName, row + 20, clo+3,  Math.Round(sprt2.GetConverter().DC(level_TestSetPointData.SetPoint), sprt2.DecimalDigits)));
+                data.Add(new NPOIValue(sheetName, row + 21, clo+3,  Math.Round(sprt2.GetConverter().TtoE(level_TestSetPointData.SetPoint), sprt2.DecimalDigits)));
             }
             else
             {
@@ -295,8 +295,8 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, row + 14, clo+3, rtd.b));
                     data.Add(new NPOIValue(sheetName, row + 15, clo+3, rtd.c));
                     data.Add(new NPOIValue(sheetName, row + 19, clo+3, rtd.IsSmartSensor));
-                    data.Add(new NPOIValue(sheetName, row + 20, clo+3, Math.Round(rtd.GetConverter().DC(level_TestSetPointData.SetPoint), (int)rtd.DecimalDigits)));
-                    data.Add(new NPOIValue(sheetName, row + 21, clo+3, Math.Round(rtd.GetConverter().TtoE(level_TestSetPointData.SetPoint), (int)rtd.DecimalDigits)));
+                    data.Add(new NPOIValue(sheetName, row + 20, clo+3, Math.Round(rtd.GetConverter().DC(level_TestSetPointData.SetPoint), rtd.DecimalDigits)));
+                    data.Add(new NPOIValue(sheetName, row + 21, clo+3, Math.Round(rtd.GetConverter().TtoE(level_TestSetPointData.SetPoint), rtd.DecimalDigits)));
                 }
             }
             return data;

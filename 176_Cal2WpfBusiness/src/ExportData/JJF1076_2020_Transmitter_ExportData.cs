@@ -91,13 +91,13 @@ namespace Cal2.Wpf.Business.ExportData
                 result.Add(new NPOIValue(sheetName, baseRow - 1, baseCol + 2, uutInfo?.TemperatureOutputSignal.Unit));
                 result.Add(new NPOIValue(sheetName, baseRow - 1, baseCol + 3, uutInfo?.HumidityOutputSignal.Unit));
 
-                count = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection.Count;
+                count = testData.TestItemOfIndication.TemperatureBindingCollection.Count;
                 for (int i = 0; i < count; i++)
                 {
                     // Column 0 holds a 1-based sequence number for each set point row.
                     result.Add(new NPOIValue(sheetName, baseRow + i, baseCol - 1, i + 1));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, ((SetPointDataBase)((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i]).SetPoint));//值
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].HumiditySetPoint));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, testData.TestItemOfIndication.TemperatureBindingCollection[i].SetPoint));//值
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, testData.TestItemOfIndication.TemperatureBindingCollection[i].HumiditySetPoint));
 
                     //标准器 六列 
                     for (int j = 0; j < readingTimes; j++)
@@ -108,7 +108,7 @@ namespace Cal2.Wpf.Business.ExportData
                         // the next group, and fewer leaves trailing cells blank. Each per-reading
                         // list (standard, UUT, collection times) must hold at least readingTimes
                         // entries, or the index throws.
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardReadingValues[j].TemperatureValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardReadingValues[j].TemperatureValue.BindingString));
                     }
                     // Fixed offsets from baseCol + 4 are used throughout: 6 for the standard
                     // average, 7 onward for converted standard readings, and 13 onward for UUT
@@ -116,40 +116,40 @@ namespace Cal2.Wpf.Business.ExportData
                     // average, 21 for the correction, 22 onward for converted UUT readings and 28
                     // onward for collection times. Offsets 34 and 35 hold the converted standard
                     // average and correction, and 39 to 43 hold the uncertainty figures.
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardAverageReadingValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardAverageReadingValue.TemperatureValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
                         // The converted values may be null, which leaves the cell empty instead of
                         // throwing.
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardReadingValues[j].TemperatureValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardReadingValues[j].TemperatureValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].UUTReadingValues[j].TemperatureValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, testData.TestItemOfIndication.TemperatureBindingCollection[i].UUTReadingValues[j].TemperatureValue.BindingString));
                     }
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].UUTAverageReadingValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, testData.TestItemOfIndication.TemperatureBindingCollection[i].UUTAverageReadingValue.TemperatureValue.BindingString));
 
                     // This field exists only on TemperatureHumidityTransmitterSetPointData, so
                     // every set point in the collection is expected to be of that type. The cast
                     // is dereferenced directly.
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.TemperatureValue.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardCorrectionValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (testData.TestItemOfIndication.TemperatureBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardCorrectionValue.TemperatureValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].UUTReadingValues[j].TemperatureValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, testData.TestItemOfIndication.TemperatureBindingCollection[i].UUTReadingValues[j].TemperatureValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
                         // Only the time of day is written, so readings taken on different dates
                         // show no date in the sheet.
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, testData.TestItemOfIndication.TemperatureBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                     }
 
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardAverageReadingValue.TemperatureValueConverted?.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].StandardCorrectionValue.TemperatureValueConverted?.BindingString));
-                    if (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].Uncertainty?.Uncertainty != null)
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardAverageReadingValue.TemperatureValueConverted?.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, testData.TestItemOfIndication.TemperatureBindingCollection[i].StandardCorrectionValue.TemperatureValueConverted?.BindingString));
+                    if (testData.TestItemOfIndication.TemperatureBindingCollection[i].Uncertainty?.Uncertainty != null)
                     {
-                        SetPointUncertainty su = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).TemperatureBindingCollection[i].Uncertainty;
+                        SetPointUncertainty su = testData.TestItemOfIndication.TemperatureBindingCollection[i].Uncertainty;
                         // The expanded uncertainty divided by the coverage factor k gives the
                         // standard uncertainty; for example U = 0.30 with k = 2 writes 0.15. When
                         // the uncertainty is null this whole group of five cells is left empty.
@@ -173,49 +173,49 @@ namespace Cal2.Wpf.Business.ExportData
                 // 28-row spacing applies between rows 66 and 94.
                 baseRow = 66;
                 baseCol = 1;//输出值列
-                count = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection.Count;
+                count = testData.TestItemOfIndication.HumidityBindingCollection.Count;
                 for (int i = 0; i < count; i++)
                 {
                     result.Add(new NPOIValue(sheetName, baseRow + i, baseCol - 1, i + 1));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, ((SetPointDataBase)((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i]).SetPoint));//值
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, testData.TestItemOfIndication.HumidityBindingCollection[i].SetPoint));//值
                     // The humidity set point is written next to the main set point in column 2,
                     // matching the unit captions placed above the temperature table.
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].HumiditySetPoint));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, testData.TestItemOfIndication.HumidityBindingCollection[i].HumiditySetPoint));
 
                     //标准器 六列 
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardReadingValues[j].HumidityValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardReadingValues[j].HumidityValue.BindingString));
                     }
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardAverageReadingValue.HumidityValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardAverageReadingValue.HumidityValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardReadingValues[j].HumidityValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardReadingValues[j].HumidityValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTReadingValues[j].HumidityValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTReadingValues[j].HumidityValue.BindingString));
                     }
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTAverageReadingValue.HumidityValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTAverageReadingValue.HumidityValue.BindingString));
 
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.HumidityValue.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardCorrectionValue.HumidityValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (testData.TestItemOfIndication.HumidityBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.HumidityValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardCorrectionValue.HumidityValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTReadingValues[j].HumidityValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTReadingValues[j].HumidityValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                     }
 
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardAverageReadingValue.HumidityValueConverted?.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardCorrectionValue.HumidityValueConverted?.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardAverageReadingValue.HumidityValueConverted?.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardCorrectionValue.HumidityValueConverted?.BindingString));
                     // The humidity table reports HumidityUncertainty. Its figures go in the same
                     // five columns used by the temperature table.
-                    if (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].HumidityUncertainty?.Uncertainty != null)
+                    if (testData.TestItemOfIndication.HumidityBindingCollection[i].HumidityUncertainty?.Uncertainty != null)
                     {
-                        SetPointUncertainty su = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].HumidityUncertainty;
+                        SetPointUncertainty su = testData.TestItemOfIndication.HumidityBindingCollection[i].HumidityUncertainty;
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 39, su.Uncertainty.Value / su.K));
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 40, su.K));
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 41, su.Uncertainty.Value));
@@ -229,49 +229,49 @@ namespace Cal2.Wpf.Business.ExportData
                 // uses the same column layout as the two tables above.
                 baseRow = 94;
                 baseCol = 1;//输出值列
-                count = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection.Count;
+                count = testData.TestItemOfIndication.HumidityBindingCollection.Count;
                 for (int i = 0; i < count; i++)
                 {
                     result.Add(new NPOIValue(sheetName, baseRow + i, baseCol - 1, i + 1));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, ((SetPointDataBase)((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i]).SetPoint));//值
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].HumiditySetPoint));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol, testData.TestItemOfIndication.HumidityBindingCollection[i].SetPoint));//值
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 1, testData.TestItemOfIndication.HumidityBindingCollection[i].HumiditySetPoint));
 
                     //标准器 六列 
                     for (int j = 0; j < readingTimes; j++)
                     {
                         // The standard's temperature values are taken at each humidity set point,
                         // unlike the humidity columns written in the table at row 66.
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardReadingValues[j].TemperatureValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardReadingValues[j].TemperatureValue.BindingString));
                     }
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardAverageReadingValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 6, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardAverageReadingValue.TemperatureValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardReadingValues[j].TemperatureValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 7 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardReadingValues[j].TemperatureValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTReadingValues[j].TemperatureValue.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 13 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTReadingValues[j].TemperatureValue.BindingString));
                     }
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTAverageReadingValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 19, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTAverageReadingValue.TemperatureValue.BindingString));
 
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.TemperatureValue.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardCorrectionValue.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 20, (testData.TestItemOfIndication.HumidityBindingCollection[i] as TemperatureHumidityTransmitterSetPointData).UUTAverageReadingValueConverted.TemperatureValue.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 21, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardCorrectionValue.TemperatureValue.BindingString));
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].UUTReadingValues[j].TemperatureValueConverted?.BindingString));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 22 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].UUTReadingValues[j].TemperatureValueConverted?.BindingString));
                     }
                     for (int j = 0; j < readingTimes; j++)
                     {
-                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
+                        result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 28 + j, testData.TestItemOfIndication.HumidityBindingCollection[i].DataCollectionTimes[j].ToString("HH:mm:ss")));
                     }
 
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardAverageReadingValue.TemperatureValueConverted?.BindingString));
-                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].StandardCorrectionValue.TemperatureValueConverted?.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 34, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardAverageReadingValue.TemperatureValueConverted?.BindingString));
+                    result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 35, testData.TestItemOfIndication.HumidityBindingCollection[i].StandardCorrectionValue.TemperatureValueConverted?.BindingString));
                     // This checks Uncertainty, the temperature uncertainty, where the row-66 table
                     // uses HumidityUncertainty.
-                    if (((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].Uncertainty?.Uncertainty != null)
+                    if (testData.TestItemOfIndication.HumidityBindingCollection[i].Uncertainty?.Uncertainty != null)
                     {
-                        SetPointUncertainty su = ((ThermohygroDataTestItemBase)testData.TestItemOfIndication).HumidityBindingCollection[i].Uncertainty;
+                        SetPointUncertainty su = testData.TestItemOfIndication.HumidityBindingCollection[i].Uncertainty;
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 39, su.Uncertainty.Value / su.K));
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 40, su.K));
                         result.Add(new NPOIValue(sheetName, baseRow + i, baseCol + 4 + 41, su.Uncertainty.Value));

@@ -316,10 +316,10 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, p_spaceRow, p_spaceCol + 6, p_data.EUUTCorrectionValue));
             // The UUT output unit comes from the set point's owning test data. This needs p_data
             // to be a SetPointDataBase whose TestData is a TemperatureTestData.
-            data.Add(new NPOIValue(sheetName, p_spaceRow, p_spaceCol + 8, ((p_data as SetPointDataBase).TestData as TemperatureTestData).DUTOutputSingalUnitString));
+            data.Add(new NPOIValue(sheetName, p_spaceRow, p_spaceCol + 8, (p_data.TestData as TemperatureTestData).DUTOutputSingalUnitString));
             
             data.Add(new NPOIValue(sheetName, p_spaceRow + 1, p_spaceCol + 6, p_data.NominalUUTEValueString));
-            data.Add(new NPOIValue(sheetName, p_spaceRow + 1, p_spaceCol + 8, ((p_data as SetPointDataBase).TestData as TemperatureTestData).DUTOutputSingalUnitString));
+            data.Add(new NPOIValue(sheetName, p_spaceRow + 1, p_spaceCol + 8, (p_data.TestData as TemperatureTestData).DUTOutputSingalUnitString));
 
             data.Add(new NPOIValue(sheetName, p_spaceRow + 2, p_spaceCol + 6, p_data.NominalUUTDCString));
             data.Add(new NPOIValue(sheetName, p_spaceRow + 2, p_spaceCol + 8, "mV/" + p_data.TemperatureSetPoint.Unit.ToString()));

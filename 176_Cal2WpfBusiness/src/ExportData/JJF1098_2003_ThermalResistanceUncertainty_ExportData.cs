@@ -43,11 +43,11 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 // Accuracy and tolerance come from the TemperatureUUTInfo base type. Tolerances[0]
                 // requires the custom tolerance list to contain at least one entry.
-                datas.Add(new NPOIValue(InfoSheetName, 13, 3, (info as DomainModel.Calibration.UUTInfo.TemperatureUUTInfo).Accuracy.BindingAccuracy));
-                datas.Add(new NPOIValue(InfoSheetName, 15, 3, (info as DomainModel.Calibration.UUTInfo.TemperatureUUTInfo).Graduation));
+                datas.Add(new NPOIValue(InfoSheetName, 13, 3, info.Accuracy.BindingAccuracy));
+                datas.Add(new NPOIValue(InfoSheetName, 15, 3, info.Graduation));
                 datas.Add(new NPOIValue(InfoSheetName, 17, 3, info.WireType));
                 datas.Add(new NPOIValue(InfoSheetName, 19, 3, info.ComponentType.TypeName));
-                datas.Add(new NPOIValue(InfoSheetName, 21, 3, (info as DomainModel.Calibration.UUTInfo.TemperatureUUTInfo).Accuracy2.CustomTolerance.Tolerances[0]));
+                datas.Add(new NPOIValue(InfoSheetName, 21, 3, info.Accuracy2.CustomTolerance.Tolerances[0]));
             }
             return datas;
 

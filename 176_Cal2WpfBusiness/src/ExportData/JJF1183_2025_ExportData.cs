@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 // Column 21 of row 13 takes the note of the reading-error test item. The base
                 // result rows are already in the list before this one is appended.
-                nPOIValues.Add(new NPOIValue(InfoSheetName, 13, 21, (object)((Pro_TestDataBase)pro_GaugePressureSwitchTestData).TestItemOfReadingErrorWithCode.Note));
+                nPOIValues.Add(new NPOIValue(InfoSheetName, 13, 21, pro_GaugePressureSwitchTestData.TestItemOfReadingErrorWithCode.Note));
             }
 
             return nPOIValues;
@@ -170,22 +170,22 @@ namespace Cal2.Wpf.Business.ExportData
             if (pro_Transmitter_TestData != null)
             {
                
-                nPOIValues.Add(new NPOIValue(sheetName, 2, 2, (object)pro_Transmitter_TestData.ToleranceOfReadingStr));
-                nPOIValues.Add(new NPOIValue(sheetName, 4, 2, (object)pro_Transmitter_TestData.MaxReadingErrorStr));
-                nPOIValues.Add(new NPOIValue(sheetName, 6, 2, (object)pro_Transmitter_TestData.MaxReadingTErrorString));
-                nPOIValues.Add(new NPOIValue(sheetName, 8, 2, (object)pro_Transmitter_TestData.ToleranceOfDisplayReadingStr));
-                nPOIValues.Add(new NPOIValue(sheetName, 10, 2, (object)pro_Transmitter_TestData.MaxDisplayReadingErrorStr));
+                nPOIValues.Add(new NPOIValue(sheetName, 2, 2, pro_Transmitter_TestData.ToleranceOfReadingStr));
+                nPOIValues.Add(new NPOIValue(sheetName, 4, 2, pro_Transmitter_TestData.MaxReadingErrorStr));
+                nPOIValues.Add(new NPOIValue(sheetName, 6, 2, pro_Transmitter_TestData.MaxReadingTErrorString));
+                nPOIValues.Add(new NPOIValue(sheetName, 8, 2, pro_Transmitter_TestData.ToleranceOfDisplayReadingStr));
+                nPOIValues.Add(new NPOIValue(sheetName, 10, 2, pro_Transmitter_TestData.MaxDisplayReadingErrorStr));
                 // The compensation wire goes to row 12 only for process profiles. Otherwise that
                 // cell keeps its template content.
                 if (testDataBase.Profile != null && testDataBase.Profile as ProcessCalibrationProfile != null)
                 {
-                    nPOIValues.Add(new NPOIValue(sheetName, 12, 2, (object)(testDataBase.Profile as ProcessCalibrationProfile).CompenstationWire));
+                    nPOIValues.Add(new NPOIValue(sheetName, 12, 2, (testDataBase.Profile as ProcessCalibrationProfile).CompenstationWire));
 
                 }
                 // Column 5 holds the setting text for the overall result and column 6 holds the
                 // failure content. Both are written regardless of pass or fail.
-                nPOIValues.Add(new NPOIValue(sheetName, 2, 5, (object)base.GetCalItemSettingTxt((TestResultItemBase)(object)pro_Transmitter_TestData.TestResultWithCode)));
-                nPOIValues.Add(new NPOIValue(sheetName, 2, 6, (object)pro_Transmitter_TestData.NoPassContent));
+                nPOIValues.Add(new NPOIValue(sheetName, 2, 5, base.GetCalItemSettingTxt((TestResultItemBase)(object)pro_Transmitter_TestData.TestResultWithCode)));
+                nPOIValues.Add(new NPOIValue(sheetName, 2, 6, pro_Transmitter_TestData.NoPassContent));
             }
             return nPOIValues;
         }

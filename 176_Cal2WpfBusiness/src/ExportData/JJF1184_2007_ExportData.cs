@@ -249,8 +249,8 @@ namespace Cal2.Wpf.Business.ExportData
                         // Ref1 and Ref2 are cast with "as" and dereferenced at once, so both must
                         // be TemperatureFieldTestSetPointRefData whenever AscSetPointData is
                         // present.
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 1 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, (JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 2 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, (JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 1 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref1.RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 2 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref2.RefData[i].BindingString));
                     }
                     // Each point's six-column block holds the ascending triple (difference, Ref1,
                     // Ref2) in offsets 0..2 and the descending triple in offsets 3..5; a missing
@@ -258,22 +258,22 @@ namespace Cal2.Wpf.Business.ExportData
                     if (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData != null)
                     {
                         data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 3 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.RefDifference[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 4 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 5 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 4 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref1.RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 5 + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref2.RefData[i].BindingString));
                     }
                 }
 
                 if (JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData != null)
                 {
                     data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6, JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.RefDifferenceAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 1, (JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 2, (JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 1, JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref1.RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 2, JJF1187SetPointData.AxialSetPointDatas[j].AscSetPointData.Ref2.RefDataAverageString));
                 }
                 if (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData != null)
                 {
                     data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 3, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.RefDifferenceAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 4, (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 5, (JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 4, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref1.RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + (JJF1187SetPointData.AxialSetPointDatas[j].AxialTestPoint + 5) * 6 + 5, JJF1187SetPointData.AxialSetPointDatas[j].DescSetPointData.Ref2.RefDataAverageString));
                 }
 
                 // Rows 11, 12 and 13 below rowStart are written for every point even when both
@@ -311,28 +311,28 @@ namespace Cal2.Wpf.Business.ExportData
                         // block j starts at column 3 + j * 6 and the list order fixes the column
                         // order.
                         data.Add(new NPOIValue(sheetName, rowStart + i, colStart + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.RefDifference[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 1 + j * 6, (JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 2 + j * 6, (JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 1 + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref1.RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 2 + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref2.RefData[i].BindingString));
                     }
                     if (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData != null)
                     {
                         data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 3 + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.RefDifference[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 4 + j * 6, (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
-                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 5 + j * 6, (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 4 + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref1.RefData[i].BindingString));
+                        data.Add(new NPOIValue(sheetName, rowStart + i, colStart + 5 + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref2.RefData[i].BindingString));
                     }
                 }
 
                 if (JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData != null)
                 {
                     data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.RefDifferenceAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 1, (JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 2, (JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 1, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref1.RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 2, JJF1187SetPointData.RadialSetPointDatas[j].AscSetPointData.Ref2.RefDataAverageString));
                 }
                 if (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData != null)
                 {
                     data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 3, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.RefDifferenceAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 4, (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref1 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
-                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 5, (JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref2 as TemperatureFieldTestSetPointRefData).RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 4, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref1.RefDataAverageString));
+                    data.Add(new NPOIValue(sheetName, rowStart + 10, colStart + j * 6 + 5, JJF1187SetPointData.RadialSetPointDatas[j].DescSetPointData.Ref2.RefDataAverageString));
                 }
 
                 data.Add(new NPOIValue(sheetName, rowStart + 11, colStart + j * 6, JJF1187SetPointData.RadialSetPointDatas[j].RefDifferenceValueString));

@@ -101,24 +101,24 @@ namespace Cal2.Wpf.Business.ExportData
                 // 21, giving rows 25, 27, 39, 41, 43 and 45.
                 int row = 21;
                 int column = 39;
-                result.Add(new NPOIValue(InfoSheetName, row + 4, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError.ErrorStr));
-                result.Add(new NPOIValue(InfoSheetName, row + 6, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError.Tolerance.BindingString));
-                result.Add(new NPOIValue(InfoSheetName, row + 18, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError.ErrorStr));
-                result.Add(new NPOIValue(InfoSheetName, row + 20, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError.Tolerance.BindingString));
-                result.Add(new NPOIValue(InfoSheetName, row + 22, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference.ErrorStr));
-                result.Add(new NPOIValue(InfoSheetName, row + 24, column, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference.Tolerance.BindingString));
+                result.Add(new NPOIValue(InfoSheetName, row + 4, column, testData.TestItemOfIndicator.TestItemOfReadingError.ErrorStr));
+                result.Add(new NPOIValue(InfoSheetName, row + 6, column, testData.TestItemOfIndicator.TestItemOfReadingError.Tolerance.BindingString));
+                result.Add(new NPOIValue(InfoSheetName, row + 18, column, testData.TestItemOfIndicator.TestItemOfHysteresisError.ErrorStr));
+                result.Add(new NPOIValue(InfoSheetName, row + 20, column, testData.TestItemOfIndicator.TestItemOfHysteresisError.Tolerance.BindingString));
+                result.Add(new NPOIValue(InfoSheetName, row + 22, column, testData.TestItemOfIndicator.TestItemOfDataDifference.ErrorStr));
+                result.Add(new NPOIValue(InfoSheetName, row + 24, column, testData.TestItemOfIndicator.TestItemOfDataDifference.Tolerance.BindingString));
                 // Settings and notes use rows 7, 9, 11 and 13; notes go one column to the right of
                 // each setting.
                 row = 7;
                 result.Add(new NPOIValue(InfoSheetName, row, column, GetCalItemSettingTxt(testData.TestItemOfAppearanceCheck)));
-                result.Add(new NPOIValue(InfoSheetName, row + 2, column, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError)));
-                result.Add(new NPOIValue(InfoSheetName, row + 4, column, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError)));
-                result.Add(new NPOIValue(InfoSheetName, row + 6, column, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference)));
+                result.Add(new NPOIValue(InfoSheetName, row + 2, column, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfReadingError)));
+                result.Add(new NPOIValue(InfoSheetName, row + 4, column, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfHysteresisError)));
+                result.Add(new NPOIValue(InfoSheetName, row + 6, column, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfDataDifference)));
 
                 result.Add(new NPOIValue(InfoSheetName, row, column + 1, testData.TestItemOfAppearanceCheck.Note));//备注信息
-                result.Add(new NPOIValue(InfoSheetName, row + 2, column + 1, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError.Note));
-                result.Add(new NPOIValue(InfoSheetName, row + 4, column + 1, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError.Note));
-                result.Add(new NPOIValue(InfoSheetName, row + 6, column + 1, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference.Note));
+                result.Add(new NPOIValue(InfoSheetName, row + 2, column + 1, testData.TestItemOfIndicator.TestItemOfReadingError.Note));
+                result.Add(new NPOIValue(InfoSheetName, row + 4, column + 1, testData.TestItemOfIndicator.TestItemOfHysteresisError.Note));
+                result.Add(new NPOIValue(InfoSheetName, row + 6, column + 1, testData.TestItemOfIndicator.TestItemOfDataDifference.Note));
             }
             return result;
         }
@@ -163,18 +163,18 @@ namespace Cal2.Wpf.Business.ExportData
                 // to column 6 at rows 2 to 5.
                 int sheetRow = 2;
                 int sheetColumn = 2;
-                data.Add(new NPOIValue(sheetName, sheetRow + 2, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError.ErrorStr));
-                data.Add(new NPOIValue(sheetName, sheetRow + 3, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError.Tolerance.BindingString));
-                data.Add(new NPOIValue(sheetName, sheetRow + 9, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError.ErrorStr));
-                data.Add(new NPOIValue(sheetName, sheetRow + 10, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError.Tolerance.BindingString));
-                data.Add(new NPOIValue(sheetName, sheetRow + 11, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference.ErrorStr));
-                data.Add(new NPOIValue(sheetName, sheetRow + 12, sheetColumn, (testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference.Tolerance.BindingString));
+                data.Add(new NPOIValue(sheetName, sheetRow + 2, sheetColumn, testData.TestItemOfIndicator.TestItemOfReadingError.ErrorStr));
+                data.Add(new NPOIValue(sheetName, sheetRow + 3, sheetColumn, testData.TestItemOfIndicator.TestItemOfReadingError.Tolerance.BindingString));
+                data.Add(new NPOIValue(sheetName, sheetRow + 9, sheetColumn, testData.TestItemOfIndicator.TestItemOfHysteresisError.ErrorStr));
+                data.Add(new NPOIValue(sheetName, sheetRow + 10, sheetColumn, testData.TestItemOfIndicator.TestItemOfHysteresisError.Tolerance.BindingString));
+                data.Add(new NPOIValue(sheetName, sheetRow + 11, sheetColumn, testData.TestItemOfIndicator.TestItemOfDataDifference.ErrorStr));
+                data.Add(new NPOIValue(sheetName, sheetRow + 12, sheetColumn, testData.TestItemOfIndicator.TestItemOfDataDifference.Tolerance.BindingString));
 
                 sheetColumn = 6;//第六列
                 data.Add(new NPOIValue(sheetName, sheetRow, sheetColumn, GetCalItemSettingTxt(testData.TestItemOfAppearanceCheck)));//外观项配置信息
-                data.Add(new NPOIValue(sheetName, sheetRow + 1, sheetColumn, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfReadingError)));//读数误差
-                data.Add(new NPOIValue(sheetName, sheetRow + 2, sheetColumn, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfHysteresisError)));//回程误差
-                data.Add(new NPOIValue(sheetName, sheetRow + 3, sheetColumn, GetCalItemSettingTxt((testData.TestItemOfIndicator as TemperatureIndicatorTestDataItemBase).TestItemOfDataDifference)));//最大允许示值差
+                data.Add(new NPOIValue(sheetName, sheetRow + 1, sheetColumn, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfReadingError)));//读数误差
+                data.Add(new NPOIValue(sheetName, sheetRow + 2, sheetColumn, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfHysteresisError)));//回程误差
+                data.Add(new NPOIValue(sheetName, sheetRow + 3, sheetColumn, GetCalItemSettingTxt(testData.TestItemOfIndicator.TestItemOfDataDifference)));//最大允许示值差
             }
             return data;
         }
@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, spData.eTDeviationString));//电偏差
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, (TestData as TemperatureTestData).DUTOutputSingalUnitString));
             //参考修正值
-            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, spData.ReferenceType == TSetPointReferenceType.TC ? (spData as TemperatureIndicatorSetPointDataBase).RefCorrectionValue.ToString() : (spData as TemperatureIndicatorSetPointDataBase).ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, spData.ReferenceType == TSetPointReferenceType.TC ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 2, spData.RefDataUnitString));
             //被检表
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.EUUTCorrectionValueString));

@@ -291,7 +291,7 @@ namespace Cal2.Wpf.Business.ExportData
                         // Uncertainty columns 24 to 27 are only filled for
                         // PressureControllerSetPointFinalResult entries that have an uncertainty
                         // value.
-                        var modifiedSetPoint = setPoint as PressureControllerSetPointFinalResult;
+                        var modifiedSetPoint = setPoint;
                         if (modifiedSetPoint != null)
                         {
                             // The "?." makes a missing Uncertainty object behave like a missing

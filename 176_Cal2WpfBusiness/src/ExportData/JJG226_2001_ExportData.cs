@@ -325,7 +325,7 @@ namespace Cal2.Wpf.Business.ExportData
                 values.Add(new NPOIValue(sheetName, row + 2, col, finalResult.Reference?.TempGrade));
                 values.Add(new NPOIValue(sheetName, row + 3, col, finalResult.Reference?.DeviceNo));
                 values.Add(new NPOIValue(sheetName, row + 4, col, finalResult.Reference?.CertNo));
-                values.Add(new NPOIValue(sheetName, row + 5, col, finalResult.Reference?.DueDate == null ? (DateTime?)null : finalResult.Reference.DueDate));
+                values.Add(new NPOIValue(sheetName, row + 5, col, finalResult.Reference?.DueDate == null ? null : finalResult.Reference.DueDate));
 
                 values.Add(new NPOIValue(sheetName, row + 6, col, finalResult.ToleranceOfSetPointError.BindingString));
                 values.Add(new NPOIValue(sheetName, row + 6, col + 2, finalResult.TemperatureSetPoint.Unit));
@@ -354,8 +354,8 @@ namespace Cal2.Wpf.Business.ExportData
                 values.Add(new NPOIValue(sheetName, row + 16, col, (finalResult.CalibrationPoint as TemperatureSwitchCalPointInfo)?.UpperSetPoint));
                 values.Add(new NPOIValue(sheetName, row + 16, col + 2, (finalResult.CalibrationPoint as TemperatureSwitchCalPointInfo)?.LowerSetPoint));
 
-                values.Add(new NPOIValue(sheetName, row + 17, col, finalResult.StartTestDate == null ? (string)null : finalResult.StartTestDate.ToString()));
-                values.Add(new NPOIValue(sheetName, row + 17, col + 1, finalResult.FinishTestDate == null ? (string)null : finalResult.FinishTestDate.ToString()));
+                values.Add(new NPOIValue(sheetName, row + 17, col, finalResult.StartTestDate == null ? null : finalResult.StartTestDate.ToString()));
+                values.Add(new NPOIValue(sheetName, row + 17, col + 1, finalResult.FinishTestDate == null ? null : finalResult.FinishTestDate.ToString()));
                 values.Add(new NPOIValue(sheetName, row + 17, col + 2, finalResult.TestElapsedTime?.ToString()));
             }
 
@@ -396,7 +396,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             data.Add(new NPOIValue(sheetName, startRow + 5, startColumn, sp.Reference?.DeviceNo));
             data.Add(new NPOIValue(sheetName, startRow + 6, startColumn, sp.Reference?.CertNo));
-            data.Add(new NPOIValue(sheetName, startRow + 7, startColumn, sp.Reference?.DueDate == null ? (DateTime?) null : sp.Reference.DueDate));
+            data.Add(new NPOIValue(sheetName, startRow + 7, startColumn, sp.Reference?.DueDate == null ? null : sp.Reference.DueDate));
 
             data.Add(new NPOIValue(sheetName, startRow + 8, startColumn, sp.RealTemperatureString));
             data.Add(new NPOIValue(sheetName, startRow + 8, startColumn + 2, sp.TemperatureSetPoint.Unit));
@@ -416,8 +416,8 @@ namespace Cal2.Wpf.Business.ExportData
                 sp.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sp.RefDataUnitString));
 
-            data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sp.StartTestDate == null ? (string) null : sp.StartTestDate.ToString()));
-            data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sp.FinishTestDate == null ? (string) null : sp.FinishTestDate.ToString()));
+            data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sp.StartTestDate == null ? null : sp.StartTestDate.ToString()));
+            data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sp.FinishTestDate == null ? null : sp.FinishTestDate.ToString()));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, sp.TestElapsedTime?.ToString()));
 
             return data;

@@ -62,7 +62,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(InfoSheetName, 7, 15, td.TestItemOfIndicator.CalibrationItemProfile.Cycles));
             // The profile must be a TemperatureCalibrationProfile; any other type makes this line
             // throw.
-            data.Add(new NPOIValue(InfoSheetName, 9, 15,(((TestDataBase)td).Profile as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationProfile).PointDivisionMethod.ToString()));
+            data.Add(new NPOIValue(InfoSheetName, 9, 15,(td.Profile as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationProfile).PointDivisionMethod.ToString()));
             data.Add(new NPOIValue(InfoSheetName, 11, 15, td.TestItemOfIndicator.CalibrationItemProfile.Groups));
             data.Add(new NPOIValue(InfoSheetName, 13, 15, td.TestItemOfIndicator.CalibrationItemProfile.DownTripGroups));
             // The number of configured set points, including any that are not written out below.

@@ -347,7 +347,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // The base list is cast and then extended in place. If the base property returns
                 // the same list on each call, reading this property more than once adds these
                 // names again as duplicates.
-                List<string> allSheetName = base.AllSheetNames as List<String>;
+                List<string> allSheetName = base.AllSheetNames;
 
                 allSheetName.AddRange(new List<String> { SHEETNAME_SELVENO_CERTIFICATE_300BOX, SHEETNAME_SELVENO_NOTICE_300BOX, SHEETNAME_SELVENO_CERTIFICATE_300BOX_BLANK, SHEETNAME_SELVENO_NOTICE_300BOX_BLANK, SHEETNAME_SELVENO_RECORD_300BOX ,SHEETNAME_SELVENO_RECORD_300BOX_ONE,  SHEETNAME_SELVENO_RECORD_300BOX_TWO,  SHEETNAME_SELVENO_RECORD_300BOX_THREE,  SHEETNAME_SELVENO_RECORD_AFAL_300BOX, SHEETNAME_SELVENO_RECORD_AFAL_300BOX_ONE,  SHEETNAME_SELVENO_RECORD_AFAL_300BOX_TWO,  SHEETNAME_SELVENO_RECORD_AFAL_300BOX_THREE, SHEETNAME_SELVENO_RECORD_300BOX_X});
 

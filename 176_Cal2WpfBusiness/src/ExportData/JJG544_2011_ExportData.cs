@@ -175,12 +175,12 @@ namespace Cal2.Wpf.Business.ExportData
                         // Any reading whose CycleNumber is above 3 is pushed down one more 35-row
                         // block. The layout therefore always leaves a block between the third and
                         // fourth cycle, and the template rows must match that.
-                        if ((data as SetPointDataBase).CycleNumber > 3)
+                        if (data.CycleNumber > 3)
                         {
                             num2 += 0x23;
                         }
-                        setValues.Add(new NPOIValue(sheetName, num2, 1, (data as SetPointDataBase).CalibrationPoint.SequenceNumber));
-                        setValues.Add(new NPOIValue(sheetName, num2, 2, (data as SetPointDataBase).CalibrationPoint.BindingSetPoint));
+                        setValues.Add(new NPOIValue(sheetName, num2, 1, data.CalibrationPoint.SequenceNumber));
+                        setValues.Add(new NPOIValue(sheetName, num2, 2, data.CalibrationPoint.BindingSetPoint));
                         setValues.Add(new NPOIValue(sheetName, num2, 3, data.HighSwitchingValueOfMinDifferentialGapStr));
                         setValues.Add(new NPOIValue(sheetName, num2, 4, data.HighSwitchingValueOfMaxDifferentialGapStr));
                         setValues.Add(new NPOIValue(sheetName, num2, 5, data.LowSwitchingValueOfMinDifferentialGapStr));
@@ -204,11 +204,11 @@ namespace Cal2.Wpf.Business.ExportData
                         // Columns 0x19 and 0x1A take the control type's ID and the type itself.
                         // The bound high and low set points are added only for HighAndLow points.
                         // Other points leave columns 0x1B and 0x1C empty.
-                        if ((data as SetPointDataBase).CalibrationPoint is SwitchCalibrationPointInfo)
+                        if (data.CalibrationPoint is SwitchCalibrationPointInfo)
                         {
-                            setValues.Add(new NPOIValue(sheetName, num2, 0x19, ((data as SetPointDataBase).CalibrationPoint as SwitchCalibrationPointInfo).Type.ID));
-                            setValues.Add(new NPOIValue(sheetName, num2, 0x1a, ((data as SetPointDataBase).CalibrationPoint as SwitchCalibrationPointInfo).Type));
-                            PressureSwitchHighLowCalibrationPointInfo highLow = (data as SetPointDataBase).CalibrationPoint as PressureSwitchHighLowCalibrationPointInfo;
+                            setValues.Add(new NPOIValue(sheetName, num2, 0x19, (data.CalibrationPoint as SwitchCalibrationPointInfo).Type.ID));
+                            setValues.Add(new NPOIValue(sheetName, num2, 0x1a, (data.CalibrationPoint as SwitchCalibrationPointInfo).Type));
+                            PressureSwitchHighLowCalibrationPointInfo highLow = data.CalibrationPoint as PressureSwitchHighLowCalibrationPointInfo;
                             if ((highLow != null) && (highLow.Type == Cal2.DomainModel.PressureSwitchSetPointControlType.HighAndLow))
                             {
                                 setValues.Add(new NPOIValue(sheetName, num2, 0x1b, highLow.BindingHighSetPoint));

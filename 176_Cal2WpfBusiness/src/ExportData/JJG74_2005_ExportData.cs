@@ -249,7 +249,7 @@ namespace Cal2.Wpf.Business.ExportData
                         for (int i = 0; i < testData_Pro_JJG74_2005.SwitchProcessData.Count; i++)
                         {
                             var row = 39 + i;
-                            var setpointData = testData_Pro_JJG74_2005.SwitchProcessData[i] as ProSwitch_MeasurementRecorder_SetPointData;
+                            var setpointData = testData_Pro_JJG74_2005.SwitchProcessData[i];
                             excelValues.Add(new NPOIValue(sheetName, row, 0, setpointData.CalibrationPoint.SequenceNumber));
                             excelValues.Add(new NPOIValue(sheetName, row, 1, setpointData.BindingSetPoint));
                             excelValues.Add(new NPOIValue(sheetName, row, 2, setpointData.UUTRefElectricValueStr));
@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Business.ExportData
                                     // 21..29. Three cycles end exactly before the fixed summary
                                     // columns 30..32, and a fourth cycle would write over them.
                                     var col = 3 + j * 9;
-                                    var cycleData = setpointData.SetPointDataList[j] as ProSwitch_SingleCyclePointData_Base;
+                                    var cycleData = setpointData.SetPointDataList[j];
                                     excelValues.Add(new NPOIValue(sheetName, row, col, cycleData.AscUUTActualValueStr));
                                     // The cold-junction values are doubles, so they are rounded to
                                     // the reference digits here. The neighbouring values are

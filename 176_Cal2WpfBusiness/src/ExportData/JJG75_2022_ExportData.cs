@@ -418,11 +418,11 @@ namespace Cal2.Wpf.Business.ExportData
                     // 15 to 17, between the rows it writes at +14 and +18.
                     row = row + 47;
                     returnData.Add(new NPOIValue(sheetName, 15 + row, col, childResult.ToleranceOfMaxReadingError.BindingString));//最大允差（读数误差）
-                    returnData.Add(new NPOIValue(sheetName, 15 + row, col + 2, (jJG75_2022_TestData as DomainModel.Calibration.TestData.Temperatures.TemperatureTestData).DUTOutputSingalUnitString));//单位
+                    returnData.Add(new NPOIValue(sheetName, 15 + row, col + 2, jJG75_2022_TestData.DUTOutputSingalUnitString));//单位
                     returnData.Add(new NPOIValue(sheetName, 16 + row, col, childResult.ToleranceOfHysteresisError.BindingString));//最大回程误差
-                    returnData.Add(new NPOIValue(sheetName, 16 + row, col + 2, (jJG75_2022_TestData as DomainModel.Calibration.TestData.Temperatures.TemperatureTestData).DUTOutputSingalUnitString));//单位
+                    returnData.Add(new NPOIValue(sheetName, 16 + row, col + 2, jJG75_2022_TestData.DUTOutputSingalUnitString));//单位
                     returnData.Add(new NPOIValue(sheetName, 17 + row, col, childResult.HysteresisErrorStr));//实测回程误差
-                    returnData.Add(new NPOIValue(sheetName, 17 + row, col + 2, (jJG75_2022_TestData as DomainModel.Calibration.TestData.Temperatures.TemperatureTestData).DUTOutputSingalUnitString));//单位
+                    returnData.Add(new NPOIValue(sheetName, 17 + row, col + 2, jJG75_2022_TestData.DUTOutputSingalUnitString));//单位
                 }
 
             }

@@ -160,7 +160,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // throws when UUTInfo is not a PressureGaugeInfo, and a null from the "as" leads
                 // to a null dereference, so these checks rely on the record holding a
                 // PressureTransmitterInfo that is also a PressureGaugeInfo.
-                if (rData.StaticPressureValue != null && ((PressureGaugeInfo)(rData.UUTInfo as PressureTransmitterInfo)).SensorType == Cal2.MetrologyBase.PressureSensorType.D && 
+                if (rData.StaticPressureValue != null && (rData.UUTInfo as PressureTransmitterInfo).SensorType == Cal2.MetrologyBase.PressureSensorType.D && 
                     rData.TestItemOfStaticPressure != Cal2.MetrologyBase.CalibrationRecordTestItemStatus.NotCalibration)
                 {
                     values.Add(new NPOIValue(sheetName, 12, 1, rData.StaticPressureStr));

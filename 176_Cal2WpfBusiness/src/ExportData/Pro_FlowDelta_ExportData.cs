@@ -72,21 +72,21 @@ namespace Cal2.Wpf.Business.ExportData
                 // The summary sits in column B at rows 38, 40, 42 and 44, counted as 37 plus 1, 3,
                 // 5 and 7. The offsets must match the template's fixed rows. Moving one breaks the
                 // cell it points to.
-                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + ((int)37 + 1).ToString(), data.ToleranceOfBaseStr));
-                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + ((int)37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
-                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + ((int)37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + (37 + 1).ToString(), data.ToleranceOfBaseStr));
+                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + (37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + (37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
                 // The tolerance is written from the numeric ToleranceOfBase with an explicit ± and
                 // the unit. The cell two rows up instead uses the preformatted ToleranceOfBaseStr
                 // with no unit.
-                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + ((int)37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
+                npoiValues.Add(new NPOIValue(Data1SheetName, "B," + (37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
 
                 // The as-found summary is also written into the Data2 sheet. When as-left data
                 // exists, GetData2 writes the same four cells from its own data. Which values
                 // remain depends on the order the collected values are applied.
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 1).ToString(), data.ToleranceOfBaseStr));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 1).ToString(), data.ToleranceOfBaseStr));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
 
                 if (sourceData != null && sourceData.Count > 0)
                 {
@@ -155,10 +155,10 @@ namespace Cal2.Wpf.Business.ExportData
             if (data != null)
             {
                 var sourceData = data.SourceProcessData;
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 1).ToString(), data.ToleranceOfBaseStr));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
-                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + ((int)37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 1).ToString(), data.ToleranceOfBaseStr));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 3).ToString(), data.MaxHysterisisErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 5).ToString(), data.MaxReadingErrorStr + DataUnit));
+                npoiValues.Add(new NPOIValue(Data2SheetName, "B," + (37 + 7).ToString(), "±" + data.ToleranceOfBase.ToString() + DataUnit));
                 if (sourceData != null && sourceData.Count > 0)
                 {
                     for (int i = 0; i < sourceData.Count; i++)

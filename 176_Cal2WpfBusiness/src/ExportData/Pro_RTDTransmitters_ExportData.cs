@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 // If SourceProcessData is not this collection type, the cast yields null and only
                 // the summary cells below are written.
-                var observableRTDSinglePoint = rtdTransmiiterTestData.SourceProcessData as System.Collections.ObjectModel.ObservableCollection<RTDTransmitters_SetPointData>;//RTD 测试点数据
+                var observableRTDSinglePoint = rtdTransmiiterTestData.SourceProcessData;//RTD 测试点数据
 
                 //基础信息
                 lstValue.Add(new NPOIValue(Data1SheetName, "B," + 38.ToString(), rtdTransmiiterTestData.ToleranceOfBaseStr));
@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 // If SourceProcessData is not this collection type, only the summary cells are
                 // written.
-                var observableRTDSinglePoint = rtdTransmiiterTestData.SourceProcessData as System.Collections.ObjectModel.ObservableCollection<RTDTransmitters_SetPointData>;//RTD 测试点数据
+                var observableRTDSinglePoint = rtdTransmiiterTestData.SourceProcessData;//RTD 测试点数据
                                
                 // These overwrite the values GetData1 placed in the same Data2 cells.
                 lstValue.Add(new NPOIValue(Data2SheetName, "B," + 38.ToString(), rtdTransmiiterTestData.ToleranceOfBaseStr));

@@ -68,20 +68,20 @@ namespace Cal2.Wpf.Business.ExportData
             Result.Add(new NPOIValue(InfoSheetName, "D,40", tcTrans.TransMitterDownValue));
             // The transmitter unit is read through the TransmitterGaugeParaBase view, and its Name
             // is written rather than the unit object itself.
-            Result.Add(new NPOIValue(InfoSheetName, "D,42", ((TransmitterGaugeParaBase)tcTrans).TransMitterUnit.Name));
+            Result.Add(new NPOIValue(InfoSheetName, "D,42", tcTrans.TransMitterUnit.Name));
             // The output range uses the same "(low~high)unit" layout as the instrument range
             // above.
-            Result.Add(new NPOIValue(InfoSheetName, "D,44", "(" + ((TransmitterGaugeParaBase)tcTrans).TransMitterDownValue.ToString() + "~" + ((TransmitterGaugeParaBase)tcTrans).TransMitterUpValue.ToString() + ")" + ((TransmitterGaugeParaBase)tcTrans).TransMitterUnit.Name));
+            Result.Add(new NPOIValue(InfoSheetName, "D,44", "(" + tcTrans.TransMitterDownValue.ToString() + "~" + tcTrans.TransMitterUpValue.ToString() + ")" + tcTrans.TransMitterUnit.Name));
 
             // The profile is read from a clone, so nothing done here touches the record's own
             // profile.
             TCTransmittersCalibrationProfile profile = CalRecord.TestData.Profile.Clone() as TCTransmittersCalibrationProfile;
 
             //过程专用参数
-            Result.Add(new NPOIValue(InfoSheetName, "D,59", ((ProcessCalibrationProfile)profile).CJCModeSelected.CJCModeStr));
+            Result.Add(new NPOIValue(InfoSheetName, "D,59", profile.CJCModeSelected.CJCModeStr));
             // The cold-junction mode and value come from the ProcessCalibrationProfile part of the
             // profile.
-            Result.Add(new NPOIValue(InfoSheetName, "D,61", ((ProcessCalibrationProfile)profile).CJCValue.ToString()));
+            Result.Add(new NPOIValue(InfoSheetName, "D,61", profile.CJCValue.ToString()));
 
             return Result;
         }

@@ -137,10 +137,10 @@ namespace Cal2.Wpf.Business.ExportData
                 list.Add(new NPOIValue(InfoSheetName, 1, 1, seqStr));//索引
                 list.Add(new NPOIValue(InfoSheetName, 3, 1, uut.UUTType));//被测件类型
                 // A UUT without a category gets the localized default category name.
-                list.Add(new NPOIValue(InfoSheetName, 4, 1, (uut as UUTBaseInfo).Catagory == null
+                list.Add(new NPOIValue(InfoSheetName, 4, 1, uut.Catagory == null
                     ? LanguageHelper.Instance.GetString("LANG_UUTCATEGORIES_DEFAULT") : uut.Catagory.Name));//器具类别
-                list.Add(new NPOIValue(InfoSheetName, 5, 1, (uut as UUTBaseInfo).UUTName));//被测件名称
-                list.Add(new NPOIValue(InfoSheetName, 7, 1, (uut as UUTBaseInfo).Model));//型号/规格
+                list.Add(new NPOIValue(InfoSheetName, 5, 1, uut.UUTName));//被测件名称
+                list.Add(new NPOIValue(InfoSheetName, 7, 1, uut.Model));//型号/规格
                 list.Add(new NPOIValue(InfoSheetName, 9, 1, uut.FactoryNo));//出厂序列号
                 list.Add(new NPOIValue(InfoSheetName, 11, 1, uut.SampleNo));//工作序列号
                 list.Add(new NPOIValue(InfoSheetName, 13, 1, uut.ConsignationNo));//委托单编号

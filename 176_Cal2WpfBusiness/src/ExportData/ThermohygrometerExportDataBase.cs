@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Business.ExportData
             var calibrationInfo = CalRecord.CalibrationInfo;
             // The lab cells are filled only when LabInfo is a CalibrationLabInfo. Any other type,
             // or null, leaves the whole block empty.
-            var labInfo = calibrationInfo.LabInfo as CalibrationLabInfo;
+            var labInfo = calibrationInfo.LabInfo;
             if (labInfo != null)
             {
                 data.Add(new NPOIValue(InfoSheetName, 3, 17, labInfo.Name));

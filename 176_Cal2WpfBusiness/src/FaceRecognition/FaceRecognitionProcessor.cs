@@ -47,7 +47,7 @@ namespace Cal2.Wpf.Business.FaceRecognition
                 if (faceCount > 0)
                 {
                     // Only the first detection is used for the face box.
-                    var detected = ToRect((Cal2.Device.Base.FaceRecognition.FaceDetection)dets[0]);
+                    var detected = ToRect(dets[0]);
 
                     // ===== 向四周扩张 50% =====
                     int padX = (int)(detected.Width * 0.5);

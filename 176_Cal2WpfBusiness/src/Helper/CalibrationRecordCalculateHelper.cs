@@ -209,8 +209,8 @@ namespace Cal2.Wpf.Business.Helper
                     uut.Accuracy.Level = level;
                     // Resolutions are only raised to the level's decimal digits and never lowered,
                     // so a finer resolution already set on the device is kept.
-                    if (uut.Accuracy.Level.DecimalDigits.Value > uut.ElectricalResolution) uut.ElectricalResolution = (double)uut.Accuracy.Level.DecimalDigits.Value;
-                    if (uut.Accuracy.Level.DecimalDigits2.Value > uut.Resolution) uut.Resolution = (double)uut.Accuracy.Level.DecimalDigits2.Value;
+                    if (uut.Accuracy.Level.DecimalDigits.Value > uut.ElectricalResolution) uut.ElectricalResolution = uut.Accuracy.Level.DecimalDigits.Value;
+                    if (uut.Accuracy.Level.DecimalDigits2.Value > uut.Resolution) uut.Resolution = uut.Accuracy.Level.DecimalDigits2.Value;
                     if (record.AsFoundData != null)
                     {
                         // The same UUT info object is shared by the record and both data sets, so

@@ -612,7 +612,7 @@ namespace Cal2.Wpf.Business.Helper
                 List<string> rowDataList = strList;
 
                 rowDataList.Insert(0, cdv.CurrentUUTType.Name);
-                rowDataList.Insert(0, ((int)EnumHelper<Selbera.ACal.Dto.Instruments.InstrumentType>.GetValue(((int)cdv.CurrentUUTType.UUTTypeID).ToString())).ToString());
+                rowDataList.Insert(0, ((int)EnumHelper<Selbera.ACal.Dto.Instruments.InstrumentType>.GetValue(cdv.CurrentUUTType.UUTTypeID.ToString())).ToString());
                 rowDataList.Insert(0, (++rowNumber).ToString());
 
                 string briefReport = cdv.BriefReport;

@@ -230,7 +230,7 @@ namespace Cal2.Wpf.Business.Helper
                 {
                     if (!device.CreateCommInstance()) continue;
 
-                    var comm = device.CommInstance as ISolutionDevice;
+                    var comm = device.CommInstance;
 
                     if (comm.SupportCommModes.Contains(mode))
                         filteredDevices.Add(device);

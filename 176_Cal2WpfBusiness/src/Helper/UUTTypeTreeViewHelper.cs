@@ -665,7 +665,7 @@ namespace Cal2.Wpf.Business.Helper
             {
                 if (n.IsChecked == true && n is UUTTypeTreeviewNode)
                 {
-                    idList.Add((long)(n.DataContext as UUTType).UUTTypeID);
+                    idList.Add((n.DataContext as UUTType).UUTTypeID);
                 }
                 if (n.Nodes != null)
                     GetIsCheckedUUTTypeIDList(n.Nodes, idList);

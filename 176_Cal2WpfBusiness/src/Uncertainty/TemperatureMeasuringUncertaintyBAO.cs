@@ -139,7 +139,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                     if (!new PressureRange((double)item.RangeLRV, (double)item.RangeURV, Cal2.MetrologyBase.Unit.GetUnit(item.RangeUnit)).IsOverrideRange(range)) continue;
                 }
                 var settings = item.UncertaintySettings as DUTMeasuringUncertaintySettings;
-                if (settings != null && settings.Accuracy.HasValue && dutInfo != null && dutInfo.Accuracy != (Cal2.MetrologyBase.PressureAccuracy) null)
+                if (settings != null && settings.Accuracy.HasValue && dutInfo != null && dutInfo.Accuracy != null)
                 {
                     if (dutInfo.Accuracy.Type == AccuracyType.FullSpan || dutInfo.Accuracy.Type == AccuracyType.VerificationLevel)
                     {
@@ -169,7 +169,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                     // reference, multimeter and solution together (31).
                     point |= 32;
                 }
-                if (dutInfo != null && dutInfo.Accuracy != (Cal2.MetrologyBase.PressureAccuracy)null && (dutInfo.Accuracy.Type == AccuracyType.FullSpan || dutInfo.Accuracy.Type == AccuracyType.VerificationLevel))
+                if (dutInfo != null && dutInfo.Accuracy != null && (dutInfo.Accuracy.Type == AccuracyType.FullSpan || dutInfo.Accuracy.Type == AccuracyType.VerificationLevel))
                 {
                     if (settings != null && settings.Accuracy.HasValue)
                     {
@@ -674,7 +674,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 foreach (var item in indicationPoints ?? new List<SetPointDataBase>())
                 {
                     var uncertainty = uncertaintyBAO.GetPressureSetPointUncertainty(record, item, UncertaintyCalibrationItemType.IndicationError);
-                    if (uncertainty != null && uncertainty.Uncertainty != (Cal2.MetrologyBase.PhysicalQuantity) null) indicationUncertainties.Add(item, uncertainty);
+                    if (uncertainty != null && uncertainty.Uncertainty != null) indicationUncertainties.Add(item, uncertainty);
                 }
                 data.SetUncertainty(indicationUncertainties, UncertaintyCalibrationItemType.IndicationError);
             }
@@ -685,7 +685,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 foreach (var item in indicationPoints ?? new List<SetPointDataBase>())
                 {
                     var uncertainty = uncertaintyBAO.GetPressureSetPointUncertainty(record, item, UncertaintyCalibrationItemType.IndicationErrorOfLow);
-                    if (uncertainty != null && uncertainty.Uncertainty != (Cal2.MetrologyBase.PhysicalQuantity)null) indicationUncertainties.Add(item, uncertainty);
+                    if (uncertainty != null && uncertainty.Uncertainty != null) indicationUncertainties.Add(item, uncertainty);
                 }
                 data.SetUncertainty(indicationUncertainties, UncertaintyCalibrationItemType.IndicationErrorOfLow);
             }
@@ -697,9 +697,9 @@ namespace Cal2.Wpf.Business.Uncertainty
                 foreach (var item in diffPoints ?? new List<SetPointDataBase>())
                 {
                     var uncertainty = uncertaintyBAO.GetPressureSetPointUncertainty(record, item, UncertaintyCalibrationItemType.DifferentialGap);
-                    if (uncertainty != null && uncertainty.Uncertainty != (Cal2.MetrologyBase.PhysicalQuantity)null) diffUncertainties.Add(item, uncertainty);
+                    if (uncertainty != null && uncertainty.Uncertainty != null) diffUncertainties.Add(item, uncertainty);
                     var evrUncertainty = uncertaintyBAO.GetPressureSetPointUncertainty(record, item, UncertaintyCalibrationItemType.SetPointDeviation);
-                    if (evrUncertainty != null && evrUncertainty.Uncertainty != (Cal2.MetrologyBase.PhysicalQuantity)null) evrUncertainties.Add(item, evrUncertainty);
+                    if (evrUncertainty != null && evrUncertainty.Uncertainty != null) evrUncertainties.Add(item, evrUncertainty);
                 }
                 data.SetUncertainty(diffUncertainties, UncertaintyCalibrationItemType.DifferentialGap);
                 data.SetUncertainty(evrUncertainties, UncertaintyCalibrationItemType.SetPointDeviation);

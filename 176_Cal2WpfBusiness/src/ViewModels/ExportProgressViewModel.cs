@@ -473,7 +473,7 @@ namespace Cal2.Wpf.Business.ViewModels
 
                     }
                     //删除生成的表格文件
-                    if ((int)operationType == 0 || operationType == ExcelOperationType.Print)
+                    if (operationType == 0 || operationType == ExcelOperationType.Print)
                     {
                         try
                         {
@@ -665,7 +665,7 @@ namespace Cal2.Wpf.Business.ViewModels
 
                     }
                     //删除生成的表格文件
-                    if ((int)operationType == 0 || operationType == ExcelOperationType.Print)
+                    if (operationType == 0 || operationType == ExcelOperationType.Print)
                     {
                         try
                         {
@@ -906,7 +906,7 @@ namespace Cal2.Wpf.Business.ViewModels
                         }
 
                         //删除生成的表格文件
-                        if ((int)operationType == 0 || operationType == ExcelOperationType.Print)
+                        if (operationType == 0 || operationType == ExcelOperationType.Print)
                         {
                             try
                             {
@@ -1073,7 +1073,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     }
 
                     //删除生成的表格文件
-                    if ((int)operationType == 0 || operationType == ExcelOperationType.Print)
+                    if (operationType == 0 || operationType == ExcelOperationType.Print)
                     {
                         try
                         {
@@ -1278,7 +1278,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     }
 
                     //删除生成的表格文件
-                    if ((int)operationType == 0 || operationType == ExcelOperationType.Print)
+                    if (operationType == 0 || operationType == ExcelOperationType.Print)
                     {
                         try
                         {

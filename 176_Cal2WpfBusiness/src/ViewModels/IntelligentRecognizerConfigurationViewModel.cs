@@ -176,10 +176,10 @@ namespace Cal2.Wpf.Business.ViewModels
 
             // The precision list is read without a cast while the others cast to
             // AccuracyGradesSetting; the casts throw if the stored setting is of another type.
-            DialPressureGaugeAccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+            DialPressureGaugeAccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
             PrecisionPressureGaugeAccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList;
-            PrecisionPressureGaugeAccuracy300GradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).AccuracyList;
-            LocomotivePressureGaugeAccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.LocomotivePressureGauge.Accuracy).AccuracyList;
+            PrecisionPressureGaugeAccuracy300GradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList;
+            LocomotivePressureGaugeAccuracyGradeCN = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.AccuracyList;
             // Seeds each default with the first listed grade; an empty list gives 0. The stored
             // defaults loaded further down replace these.
             DialPressureGaugeDefaultAccuracy = DialPressureGaugeAccuracyGradeCN.FirstOrDefault();
@@ -201,19 +201,19 @@ namespace Cal2.Wpf.Business.ViewModels
             // This overwrites the first-grade value set above, so the earlier FirstOrDefault
             // assignment only survives if this read throws. The cast fails with an exception if
             // Accuracy is not an AccuracyGradesSetting.
-            DialPressureGaugeDefaultAccuracy = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).DefaultAccuracy;
+            DialPressureGaugeDefaultAccuracy = GlobalParam.Instance.DialPressureGauge.Accuracy.DefaultAccuracy;
             
             // The precision gauge uses a factor of 10 rather than 5, mirrored by the division in
             // Save. Example: a stored 0.05 shows as 0.5.
             PrecisionRecognizerEstimatedAccuracy = GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy * 10;
             IsPrecisionRecognizerEstimatedAccuracyEnabled = GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.IsEnabled;
             PrecisionPressureGaugeDefaultAccuracy = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.DefaultAccuracy;
-            Accuracy300PrecisionPressureGaugeDefaultAccuracy = ((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).DefaultAccuracy;
+            Accuracy300PrecisionPressureGaugeDefaultAccuracy = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.DefaultAccuracy;
 
             // The locomotive gauge shares the dial factor of 5, matched by the division in Save.
             LocomotiveRecognizerEstimatedAccuracy = GlobalParam.Instance.LocomotivePressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy * 5;
             IsLocomotiveRecognizerEstimatedAccuracyEnabled = GlobalParam.Instance.LocomotivePressureGauge.RecognizerEstimatedAccuracy.IsEnabled;
-            LocomotivePressureGaugeDefaultAccuracy = ((AccuracyGradesSetting)GlobalParam.Instance.LocomotivePressureGauge.Accuracy).DefaultAccuracy;
+            LocomotivePressureGaugeDefaultAccuracy = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.DefaultAccuracy;
 
             IsAutoRecognizeDutInfoEnabled = GlobalParam.Instance.IsAutoRecognizeDutInfoEnabled;
             IsPromptAfterAutoRecognize = GlobalParam.Instance.IsPromptAfterAutoRecognize;
@@ -281,15 +281,15 @@ namespace Cal2.Wpf.Business.ViewModels
             GlobalParam.Instance.IsShowRecognizeImage = IsShowRecognizeImage;
             GlobalParam.Instance.DialPressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = DialRecognizerEstimatedAccuracy / 5;
             GlobalParam.Instance.DialPressureGauge.RecognizerEstimatedAccuracy.IsEnabled = IsDialRecognizerEstimatedAccuracyEnabled;
-            ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).DefaultAccuracy = DialPressureGaugeDefaultAccuracy;
+            GlobalParam.Instance.DialPressureGauge.Accuracy.DefaultAccuracy = DialPressureGaugeDefaultAccuracy;
             GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = PrecisionRecognizerEstimatedAccuracy / 10;
             GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.IsEnabled = IsPrecisionRecognizerEstimatedAccuracyEnabled;
             GlobalParam.Instance.PrecisionPressureGauge.Accuracy.DefaultAccuracy = PrecisionPressureGaugeDefaultAccuracy;
-            ((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).DefaultAccuracy = Accuracy300PrecisionPressureGaugeDefaultAccuracy;
+            GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.DefaultAccuracy = Accuracy300PrecisionPressureGaugeDefaultAccuracy;
 
             GlobalParam.Instance.LocomotivePressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = LocomotiveRecognizerEstimatedAccuracy / 5;
             GlobalParam.Instance.LocomotivePressureGauge.RecognizerEstimatedAccuracy.IsEnabled = IsLocomotiveRecognizerEstimatedAccuracyEnabled;
-            ((AccuracyGradesSetting)GlobalParam.Instance.LocomotivePressureGauge.Accuracy).DefaultAccuracy = LocomotivePressureGaugeDefaultAccuracy;
+            GlobalParam.Instance.LocomotivePressureGauge.Accuracy.DefaultAccuracy = LocomotivePressureGaugeDefaultAccuracy;
 
             GlobalParam.Instance.IsAutoRecognizeDutInfoEnabled = IsAutoRecognizeDutInfoEnabled;
             GlobalParam.Instance.IsPromptAfterAutoRecognize = IsPromptAfterAutoRecognize;

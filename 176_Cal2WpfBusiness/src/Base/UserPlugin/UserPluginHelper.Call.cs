@@ -270,7 +270,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                     var response = ACalProcessCommunication.SendMessageSync(sessionId, request, waitingTime, linkedCancellationToken);
 
-                    responseContent = ((response as ProcessResponseMessage)?.Data as UserPluginMessagePackageData)?.FileContentText;
+                    responseContent = (response?.Data as UserPluginMessagePackageData)?.FileContentText;
                     // Stored on the function info so GetResponseContent can read it in resident
                     // mode.
                     functionInfo.ResponseFileContentText = responseContent;

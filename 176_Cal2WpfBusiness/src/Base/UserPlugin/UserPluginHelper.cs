@@ -1525,7 +1525,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                         var value = DutExtendFieldHost.GetExtendFieldValue(key);
                         dict.Add(key, value);
                     }
-                    ((Dictionary<UUT, Dictionary<DutExtendFieldInfo, object>>)res.DutExtendFieldValues).Add(dut, dict);
+                    res.DutExtendFieldValues.Add(dut, dict);
                 }
                 res.IsSuccess = true;
                 return res;

@@ -211,7 +211,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels {
                         // The deviation is applied to the set point as a temperature sum, so the
                         // voltage error follows the slope of the curve at that point rather than a
                         // fixed factor. The result is cast back to Temperature and passed on.
-                        var tempDeviation = (PhysicalQuantity)inputTemperature + new Temperature(certPoint.DeviationValue, DeviationUnit);
+                        var tempDeviation = inputTemperature + new Temperature(certPoint.DeviationValue, DeviationUnit);
                         var deviationDoubleValue = coversion.TtoE(tempDeviation as Temperature);
                         // TtoE yields the thermocouple EMF for a temperature; the difference of
                         // the two is scaled by 1000 so the entry lands in the same unit as the

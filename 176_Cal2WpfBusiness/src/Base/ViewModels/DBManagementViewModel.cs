@@ -795,7 +795,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         // are the ones entered.
                         if (string.IsNullOrEmpty(customrName) || string.IsNullOrEmpty(licenseNumber))
                         {
-                            this.MyViewWindow.Dispatcher.Invoke((Action)(() =>
+                            this.MyViewWindow.Dispatcher.Invoke(() =>
                              {
 
                                  var sassVm = new SassTenantSettingViewModel();
@@ -813,7 +813,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                                  {
                                      this.IsShowWaitingIcon = false;
                                  }
-                             }));
+                             });
                         }
                         var resp = helper.GetTenant();
                         strFactoryProfile = resp?.Tenants?.FirstOrDefault(t => t.Config.LicenseNumber?.Trim() == licenseNumber?.Trim()
@@ -854,11 +854,11 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                     {
                         IsSass = resSaaS?.Config?.Enable == true
                     };
-                    this.MyViewWindow.Dispatcher.Invoke((Action)(() =>
+                    this.MyViewWindow.Dispatcher.Invoke(() =>
                      {
                          this.IsShowWaitingIcon = false;
                          this._uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_SessionListView", vm, MyViewWindow);
-                     }));
+                     });
                   }
                   catch (Exception ex)
                   {

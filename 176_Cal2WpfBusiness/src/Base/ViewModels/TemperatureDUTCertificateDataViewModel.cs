@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             {
                 // The new point starts as a copy of the last one, so the user only needs to change
                 // what differs. The sequence numbers are renumbered after the add.
-                newData = lastData.Clone() as TemperatureCertificateSetPointData;
+                newData = lastData.Clone();
             }
             CertData.Points.Add(newData);
             SequencingService.SetCollectionSequence(CertData.Points);
@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             // The copy goes in at the selected position, which pushes the selected point down one.
             // The selection then moves to the new copy at that same index.
             int index = CertData.Points.IndexOf(this.SelectedSetPointData);
-            TemperatureCertificateSetPointData newData = SelectedSetPointData.Clone() as TemperatureCertificateSetPointData;
+            TemperatureCertificateSetPointData newData = SelectedSetPointData.Clone();
             CertData.Points.Insert(index, newData);
             SequencingService.SetCollectionSequence(CertData.Points);
             SelectedSetPointData = CertData.Points[index];

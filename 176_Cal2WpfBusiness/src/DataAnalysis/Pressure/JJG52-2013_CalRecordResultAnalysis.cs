@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Business.DataAnalysis.Pressure
                     continue;
 
                 var caseSearch = CalRecordAnalysisResults.FirstOrDefault(t => t.UUTAccuracy == data.UUTAccuracy);
-                CalRecordAnalysisResultBase result = caseSearch as CalRecordAnalysisResultBase;
+                CalRecordAnalysisResultBase result = caseSearch;
                 if (result == null)
                 {
                     // A JJG52 row is created here so that AnalysisData and GetNPOIData can later

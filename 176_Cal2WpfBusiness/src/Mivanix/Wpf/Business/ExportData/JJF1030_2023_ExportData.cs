@@ -236,9 +236,9 @@ namespace Cal2.Wpf.Business.ExportData
                 // rounded to that sensor's DecimalDigits, so the two references can show different
                 // precision.
                 data.Add(new NPOIValue(sheetName, iRow + 20, iCol, Math.Round(sprtTech1.GetConverter().DC(dataBase.SetPoint),
-                    (int)sprtTech1.DecimalDigits)));
+                    sprtTech1.DecimalDigits)));
                 data.Add(new NPOIValue(sheetName, iRow + 21, iCol, Math.Round(sprtTech1.GetConverter().TtoE(dataBase.SetPoint),
-                    (int)sprtTech1.DecimalDigits)));
+                    sprtTech1.DecimalDigits)));
             }
             else
             {
@@ -260,9 +260,9 @@ namespace Cal2.Wpf.Business.ExportData
 
                     data.Add(new NPOIValue(sheetName, iRow + 19, iCol, rtdTech.IsSmartSensor));
                     data.Add(new NPOIValue(sheetName, iRow + 20, iCol, Math.Round(rtdTech.GetConverter().DC(dataBase.SetPoint),
-                        (int)rtdTech.DecimalDigits)));
+                        rtdTech.DecimalDigits)));
                     data.Add(new NPOIValue(sheetName, iRow + 21, iCol, Math.Round(rtdTech.GetConverter().TtoE(dataBase.SetPoint),
-                        (int)rtdTech.DecimalDigits)));
+                        rtdTech.DecimalDigits)));
                 }
             }
 
@@ -285,9 +285,9 @@ namespace Cal2.Wpf.Business.ExportData
 
                 data.Add(new NPOIValue(sheetName, iRow + 19, iCol + 3, sprtTech2.IsSmartSensor));
                 data.Add(new NPOIValue(sheetName, iRow + 20, iCol + 3, Math.Round(sprtTech2.GetConverter().DC(dataBase.SetPoint),
-                    (int)sprtTech2.DecimalDigits)));
+                    sprtTech2.DecimalDigits)));
                 data.Add(new NPOIValue(sheetName, iRow + 21, iCol + 3, Math.Round(sprtTech2.GetConverter().TtoE(dataBase.SetPoint),
-                    (int)sprtTech2.DecimalDigits)));
+                    sprtTech2.DecimalDigits)));
             }
             else
             {
@@ -307,9 +307,9 @@ namespace Cal2.Wpf.Business.ExportData
 
                     data.Add(new NPOIValue(sheetName, iRow + 19, iCol + 3, rtdTech.IsSmartSensor));
                     data.Add(new NPOIValue(sheetName, iRow + 20, iCol + 3, Math.Round(rtdTech.GetConverter().DC(dataBase.SetPoint),
-                        (int)rtdTech.DecimalDigits)));
+                        rtdTech.DecimalDigits)));
                     data.Add(new NPOIValue(sheetName, iRow + 21, iCol + 3, Math.Round(rtdTech.GetConverter().TtoE(dataBase.SetPoint),
-                        (int)rtdTech.DecimalDigits)));
+                        rtdTech.DecimalDigits)));
                 }
             }
 
