@@ -797,7 +797,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         /// </summary>
         private ObservableCollection<SystemLogBase> GetAllNameList(Cal2Context ctx, ObservableCollection<SystemLogBase> baseList, string nameList, string sqlQuery)
         {
-            var Query = ((DbContext)ctx).Database.SqlQuery<string>(sqlQuery);
+            var Query = ctx.Database.SqlQuery<string>(sqlQuery);
             foreach (var user in Query)
             {
                 SystemLogBase userNameTemp = new SystemLogBase();
@@ -825,7 +825,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         {
             using (var ctx = Cal2Context.CreateInstance(false))
             {
-                var Query = ((DbContext)ctx).Database.SqlQuery<string>("select distinct [LogType] from SystemLogs");
+                var Query = ctx.Database.SqlQuery<string>("select distinct [LogType] from SystemLogs");
                 foreach (var user in Query)
                 {
                     string s = user;
