@@ -196,7 +196,7 @@ namespace Cal2.Device.TORRANIA5300
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
@@ -205,7 +205,7 @@ namespace Cal2.Device.TORRANIA5300
                 // 2500 as its timing value.
                 SocketCommSettings settings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                 settings.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = settings;
+                ISolutionDeviceInterface.CommSettings = settings;
             }
         }
 
@@ -272,7 +272,7 @@ namespace Cal2.Device.TORRANIA5300
         bool IDevice.Open()
         {
             if (SystemTestDevice.IsTestMode) return true;
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -283,7 +283,7 @@ namespace Cal2.Device.TORRANIA5300
                 // An open link is closed before a new comm object replaces it, so repeated Open
                 // calls do not leave the old port or socket held.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                _DeviceCommInstance = new CommTORRANIA5300(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new CommTORRANIA5300(ISolutionDeviceInterface.CommSettings);
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
             }
@@ -337,7 +337,7 @@ namespace Cal2.Device.TORRANIA5300
             if (SystemTestDevice.IsTestMode) return;
             if (_DeviceCommInstance != null)
             {
-                IDisposable comm = _DeviceCommInstance.CommInstance as IDisposable;
+                IDisposable comm = _DeviceCommInstance.CommInstance;
                 if (comm != null) comm.Dispose();
             }
         }
