@@ -733,7 +733,7 @@ namespace Cal2.Device.QYP100WX
         {
             // *P +12.0599 OK
             _IsASyncReceived = true;
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -746,24 +746,24 @@ namespace Cal2.Device.QYP100WX
             {
                 // Each check returns early without reading, so any bytes waiting stay in the port
                 // until the next event that passes them.
-                if (!((IDevice)ISolutionDeviceInterface).Enabled) return;
-                if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived) return;
+                if (!ISolutionDeviceInterface.Enabled) return;
+                if (!ISolutionDeviceInterface.IsASyncReceived) return;
                 // Only one pass runs at a time. The flag is set inside the lock and cleared in
                 // finally, so an exception cannot leave it stuck and block later events.
-                if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage) return;
+                if (ISolutionDeviceInterface.IsHandlingAsyncMessage) return;
                 try
                 {
                     _IsHandlingAsyncMessage = true;
                     string answer = MemoryStr;
                     // When nothing is available, answer starts from MemoryStr, so the code below
                     // keeps the stored remainder.
-                    if (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
+                    if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buf = null;
-                        int rcvLen = ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Read(out buf);
+                        int rcvLen = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Read(out buf);
                         if (rcvLen > 0)
                         {
-                            answer = ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buf);
+                            answer = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Settings.Encoding.GetString(buf);
                             // Text left over from the previous event goes first, so a reading
                             // split across two reads is joined back together in order.
                             answer = MemoryStr + answer;
@@ -832,7 +832,7 @@ namespace Cal2.Device.QYP100WX
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             // The handler is detached before the flag is cleared. An event already running still
             // finishes its current pass under the lock.
             _IsASyncReceived = false;
