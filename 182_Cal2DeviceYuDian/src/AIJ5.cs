@@ -217,12 +217,12 @@ namespace Cal2.Device.YuDian
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 _DeviceAddress = config.DeviceAddress;
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500) { MaxConnectRetryCount = 4 };
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500) { MaxConnectRetryCount = 4 };
             }
         }
 
@@ -316,7 +316,7 @@ namespace Cal2.Device.YuDian
         {
             // CommSettings is filled by InitializeCommunication; opening without it is refused
             // with an exception rather than a false return.
-            if ((ISolutionDeviceInterface as IDevice).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -330,7 +330,7 @@ namespace Cal2.Device.YuDian
                 // retry count must be set again here before opening. Settings made through
                 // SetDeviceAddress on an earlier instance are carried over only through
                 // _DeviceAddress.
-                _DeviceCommInstance = new AIJController5((ISolutionDeviceInterface as IDevice).CommSettings);
+                _DeviceCommInstance = new AIJController5(ISolutionDeviceInterface.CommSettings);
                 // The address is cast to a byte, so values above 255 wrap around.
                 _DeviceCommInstance.Station = (byte)(this as IDevice).DeviceAddress;//设置地址
                 _DeviceCommInstance.RetryCount = 2;
@@ -370,15 +370,15 @@ namespace Cal2.Device.YuDian
             // The flag is set before subscribing so that data arriving immediately is not dropped
             // by the IsASyncReceived check.
             _IsASyncReceived = true;
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
         private void CommInstance_DataReceived()
         {
-            if (!(ISolutionDeviceInterface as IDevice).Enabled) return;
-            if (!(ISolutionDeviceInterface as IDevice).IsASyncReceived) return;
+            if (!ISolutionDeviceInterface.Enabled) return;
+            if (!ISolutionDeviceInterface.IsASyncReceived) return;
             // Guards against re-entry while a message is being handled; the flag is set and
             // cleared inside the try so it is reset even if handling throws.
-            if ((ISolutionDeviceInterface as IDevice).IsHandlingAsyncMessage) return;
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage) return;
             try
             {
                 _IsHandlingAsyncMessage = true;
@@ -395,7 +395,7 @@ namespace Cal2.Device.YuDian
 
         void Cal2.Device.Interfaces.Base.IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             // Unsubscribing first means no handler run can start after the flag is cleared.
             _IsASyncReceived = false;
         }
