@@ -488,7 +488,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             SubSpec.Instance.CertificateFolderModeTwo = GetFolderModeSelectedIndex(FolderModeTwo);
             SubSpec.Instance.CertificateBackupFormatIndex = BackupFormatSelectedIndex;
 
-            SubSpec.Instance.CertificateBackupServerType = (int)SelectedServerType.TypeID;
+            SubSpec.Instance.CertificateBackupServerType = SelectedServerType.TypeID;
             SubSpec.Instance.CertificateBackupSMBAddress = SMBAddress;
             SubSpec.Instance.CertificateBackupSMBUserID = SMBUserID;
             SubSpec.Instance.CertificateBackupSMBPassword = SMBPassword;

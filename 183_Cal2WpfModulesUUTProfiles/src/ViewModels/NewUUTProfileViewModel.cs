@@ -266,7 +266,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
                 this.TestProgramDefinitionList = TestProgramDefiniationDAO.GetAllTestPrograms();
                 // The selected standard type and business type are rebuilt from the stored type
                 // IDs and not taken straight from the profile.
-                this.SelectedStandardType = IndustryStandardType.Parse((int)Profile.StandardType.TypeID);
+                this.SelectedStandardType = IndustryStandardType.Parse(Profile.StandardType.TypeID);
                 this.SelectedBusinessType = BusinessType.Parse(profile.BusinessType.TypeID);
                 this.ProfileName = Profile.Name;
                 this.IsEnable = Profile.IsEnable;
@@ -335,7 +335,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
                     Profile.UUTClassID = SelectedUUTClassification.ClassID;
                     Profile.UUTTypeID = SelectedUUTType.UUTTypeID;
                 }
-                Profile.TypeID = (int)SelectedStandardType.TypeID;
+                Profile.TypeID = SelectedStandardType.TypeID;
                 Profile.BusinessTypeID = SelectedBusinessType.TypeID;
                 Profile.Description = Description;
                 Profile.Name = ProfileName;

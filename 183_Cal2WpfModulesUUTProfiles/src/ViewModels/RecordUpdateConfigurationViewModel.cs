@@ -357,7 +357,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             GlobalParam.Instance.RecordFolderModeOne = GetFolderModeSelectedIndex(this.FolderModeOne);
             GlobalParam.Instance.RecordFolderModeTwo = GetFolderModeSelectedIndex(this.FolderModeTwo);
             GlobalParam.Instance.RecordBackupFormatIndex = this.BackupFormatSelectedIndex;
-            GlobalParam.Instance.RecordBackupServerType = (int)this.SelectedServerType.TypeID;
+            GlobalParam.Instance.RecordBackupServerType = SelectedServerType.TypeID;
             GlobalParam.Instance.RecordBackupSMBAddress = this.SMBAddress;
             GlobalParam.Instance.RecordBackupSMBUserID = this.SMBUserID;
             GlobalParam.Instance.RecordBackupSMBPassword = this.SMBPassword;
