@@ -21,7 +21,7 @@ namespace Selbera.Comm.Devices.DMM.Data
         {
             get
             {
-                return (byte)1;
+                return 1;
             }
         }
 

@@ -91,9 +91,9 @@ namespace Selbera.Comm.Devices.DMM.Base
             this.RetryCount = 0;   //重试次数
             this.RetryTimeSpan = 300;  //重试间隔时间          
 
-            ((IClient)this.CommInstance).Settings.Encoding = Encoding.UTF8;
-            ((IClient)this.CommInstance).Settings.WriteBufferSize = 409600;
-            ((IClient)this.CommInstance).SetCommSettings(((IClient)this.CommInstance).Settings);            
+            CommInstance.Settings.Encoding = Encoding.UTF8;
+            CommInstance.Settings.WriteBufferSize = 409600;
+            CommInstance.SetCommSettings(CommInstance.Settings);            
         }
 
 
