@@ -216,7 +216,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 
 					// The due date is derived from the gauge's interval setting and sent along
 					// with the calibration date in the save call.
-					DateTime dueDatetime = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationDate, (int)pressureUUtInfo.CalInterval.Value, pressureUUtInfo.CalIntervalDateType);
+					DateTime dueDatetime = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationDate, pressureUUtInfo.CalInterval.Value, pressureUUtInfo.CalIntervalDateType);
 
 					// Short-circuit keeps the save from running when any point was rejected.
 					if (isSuccess && pressureModule.SaveAndCancelCalibraion(calibrationDate, dueDatetime))

@@ -754,7 +754,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 {
                     var argument = new Device.Base.DeviceInitializationArgument()
                     {
-                        UUTType = ((this as DigitalPressureGaugeTestPanelViewModelBase).TestConfiguration as TestProgramConfiguration).UUTType,
+                        UUTType = TestConfiguration.UUTType,
                         InterfaceTypes = new List<Type> { typeof(Cal2.Device.Interfaces.Pressure.IPressureGauge) },
                         WorkMode = GlobalParam.Instance.WorkMode
                     };

@@ -1331,7 +1331,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                         } while (!isJumpBecauseExistRecgZero);
 
                         // 获取环境值
-                        GlobalDAO.GetEnvironmentRealInfo(((CalibrationProfileBase)CalibrationProfile));
+                        GlobalDAO.GetEnvironmentRealInfo(CalibrationProfile);
 
                         if (ProgramStatus == TestProgramStatus.Pausing
                             || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
@@ -1761,7 +1761,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 {
                                     if (!string.IsNullOrEmpty(scanDevice.ZigbeeMacAddress))
                                     {
-                                        var key = ((scanDevice.DeviceInfo.CommInstance as IDevice).DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == scanDevice.ZigbeeMacAddress);
+                                        var key = (scanDevice.DeviceInfo.CommInstance.DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == scanDevice.ZigbeeMacAddress);
                                         if (!string.IsNullOrEmpty(key))
                                         {
                                             gen2ReaderMAC = key;
@@ -1841,13 +1841,13 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                         dgTestPanel.WorkingDigitalPressureGauge.CurrentCommunicationConfig = sd.CommConfig;
                         dgTestPanel.IsUserCalibrationSupported = sd.IsSupportUserCalibration;
                         dgTestPanel.IsSupportsDirectWriteDataCalibration = sd.IsSupportDirectWriteCalibrationData;
-                        dgTestPanel.address = (sd.DeviceInfo.CommInstance as IDevice).DeviceAddress;
+                        dgTestPanel.address = sd.DeviceInfo.CommInstance.DeviceAddress;
 
                         if (sd.CommConfig.CommunicationMode == CommunicationMode.ZIGBEE)
                         {
                             if (!string.IsNullOrEmpty(sd.ZigbeeMacAddress))
                             {
-                                var key = ((sd.DeviceInfo.CommInstance as IDevice).DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == sd.ZigbeeMacAddress);
+                                var key = (sd.DeviceInfo.CommInstance.DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == sd.ZigbeeMacAddress);
                                 if (!string.IsNullOrEmpty(key))
                                 {
                                     dgTestPanel.MAC = key;
@@ -2061,9 +2061,9 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                         if (uutVm.CanAutoCommunication)
                         {
                             // 如果初始化失败,则让用户手动读写
-                            if ((uutVm.WorkingDigitalPressureGauge.CommInstance as IDevice).Open())
+                            if (uutVm.WorkingDigitalPressureGauge.CommInstance.Open())
                             {
-                                (uutVm.WorkingDigitalPressureGauge.CommInstance as IDevice).SetDeviceAddress(uutVm.address);
+                                uutVm.WorkingDigitalPressureGauge.CommInstance.SetDeviceAddress(uutVm.address);
 
                                 okCount++;
 
@@ -3223,7 +3223,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 
                                         Pressure originalValue = puc.GetOriginalValue();
 
-                                        int Dots = DecimalDigitsRound.GetDataDigits(((PressureGaugeInfo)(panel.UUTInfo as DigitalPressureGaugeInfo)).Resolution);
+                                        int Dots = DecimalDigitsRound.GetDataDigits((panel.UUTInfo as DigitalPressureGaugeInfo).Resolution);
 
                                         panel.RefValue = DecimalDigitsRound.RoundDouble(RealReferencePressure.P, Dots + 1);
                                         if (!Double.IsNaN(panel.RefValue))
@@ -3321,7 +3321,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                     {
                         if (panel.WorkingDigitalPressureGauge.CurrentCommunicationConfig.CommunicationMode == CommunicationMode.ZIGBEE)
                         {
-                            ((panel.WorkingDigitalPressureGauge.CommInstance as IDevice).DeviceCommInstance as DPGW_Wireless).MAC = panel.MAC;
+                            (panel.WorkingDigitalPressureGauge.CommInstance.DeviceCommInstance as DPGW_Wireless).MAC = panel.MAC;
                         }
 
                         Pressure dtPr = instance.GetOriginalValue();

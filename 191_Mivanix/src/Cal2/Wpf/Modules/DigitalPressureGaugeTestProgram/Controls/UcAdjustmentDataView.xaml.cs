@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
             e.Handled = true;
-            (sender as UIElement).RaiseEvent(e2 as RoutedEventArgs);
+            (sender as UIElement).RaiseEvent(e2);
         }
     }
 }

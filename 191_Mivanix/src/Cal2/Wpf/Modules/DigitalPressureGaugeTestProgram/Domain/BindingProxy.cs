@@ -23,7 +23,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

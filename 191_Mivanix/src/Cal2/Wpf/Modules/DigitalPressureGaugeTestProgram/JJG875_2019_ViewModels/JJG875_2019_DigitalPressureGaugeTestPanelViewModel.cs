@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModel
                 // calibration interval from now. Example: a 12-month interval makes
                 // calIntervalDate about 365 days, so records dated within roughly the last 15
                 // months qualify.
-                var calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, (int)UUTInfo.CalInterval.Value, UUTInfo.CalIntervalDateType) - DateTime.Now;
+                var calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, UUTInfo.CalInterval.Value, UUTInfo.CalIntervalDateType) - DateTime.Now;
 
                 // Candidates are newest first, so the most recent passing record inside the window
                 // wins; older passes and any non-pass status are ignored. If none qualifies,

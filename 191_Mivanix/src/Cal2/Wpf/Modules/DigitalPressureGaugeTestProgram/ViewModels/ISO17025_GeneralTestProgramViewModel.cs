@@ -769,7 +769,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             // Selects the stored slot of this point and cycle in each panel so the
                             // panel shows the entry being filled. The start time is stamped only
                             // on ascent, because descent fills the same slot that ascent opened.
-                            this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData = (SetPointDataBase)(td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1]);
+                            this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
                             if (currStroke == TestStroke.Asc)
                             {
                                 this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
@@ -1754,7 +1754,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                         // For a wireless device, the MAC address is kept only when
                                         // the gateway's address list holds exactly that address.
                                         // Otherwise an empty address is passed.
-                                        string mactemp = (((scanDevice.DeviceInfo.CommInstance as Cal2.Device.Interfaces.Base.IDevice).DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == (scanDevice.ZigbeeMacAddress)));
+                                        string mactemp = ((scanDevice.DeviceInfo.CommInstance.DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(k => k == (scanDevice.ZigbeeMacAddress)));
                                         if (!string.IsNullOrEmpty(mactemp))
                                         {
                                             macAddress = mactemp;
@@ -1863,14 +1863,14 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                         // The device address is kept on the panel because
                         // InitializeUUTReadingDevice writes it back to the device when opening it.
-                        newUUTTestPanel.address = (sd.DeviceInfo.CommInstance as Cal2.Device.Interfaces.Base.IDevice).DeviceAddress;
+                        newUUTTestPanel.address = sd.DeviceInfo.CommInstance.DeviceAddress;
 
                         #region 获取Zigbee Mac地址
                         if (sd.CommConfig.CommunicationMode == CommunicationMode.ZIGBEE)
                         {
                             if (!string.IsNullOrEmpty(sd.ZigbeeMacAddress))
                             {
-                                string mactemp = (((sd.DeviceInfo.CommInstance as Cal2.Device.Interfaces.Base.IDevice).DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(t => t == sd.ZigbeeMacAddress));
+                                string mactemp = ((sd.DeviceInfo.CommInstance.DeviceCommInstance as DPGW_Wireless).DeviceAddressList.Keys.FirstOrDefault(t => t == sd.ZigbeeMacAddress));
                                 if (!string.IsNullOrEmpty(mactemp))
                                 {
                                     newUUTTestPanel.MAC = mactemp;
@@ -1961,8 +1961,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             ISO17025_DigitalPressureGauge_TestData td = uutPanel.CalRecord.AsFoundData as ISO17025_DigitalPressureGauge_TestData;
                             if (td != null && td.IsHysteresisErrorPass && td.IsReadingErrorPass && uutPanel.WorkingDigitalPressureGauge.CommInstance is IPressureModuleUserCalibration)
                             {
-                                if (!(uutPanel.WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Online)
-                                    (uutPanel.WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Open();
+                                if (!uutPanel.WorkingDigitalPressureGauge.CommInstance.Online)
+                                    uutPanel.WorkingDigitalPressureGauge.CommInstance.Open();
 
                                 PressureGaugeInfo uutInfo = uutPanel.UUTInfo as PressureGaugeInfo;
                                 DateTime calDate = DateTime.Now;
@@ -2002,7 +2002,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         ISO17025_DigitalPressureGaugeTestPanelViewModel uutPanel = this.UUTTestPanels[i] as ISO17025_DigitalPressureGaugeTestPanelViewModel;
                         if (uutPanel.WorkingDigitalPressureGauge != null && uutPanel.WorkingDigitalPressureGauge.CommInstance != null && !(uutPanel.WorkingDigitalPressureGauge.CommInstance.IsVirtualed))
                             if(!this.IsInAdjustmentMode)
-                            (uutPanel.WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Close();
+                            uutPanel.WorkingDigitalPressureGauge.CommInstance.Close();
                     }
                 }
             }
@@ -2780,8 +2780,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                 {
                                     PressureGaugeInfo uutInfo = panelVM.UUTInfo as PressureGaugeInfo;
                                     var userCalInstrument = panelVM.WorkingDigitalPressureGauge.CommInstance as IPressureModuleUserCalibration;
-                                        if (!(panelVM.WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Online)
-                                            (panelVM.WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Base.IDevice).Open();
+                                        if (!panelVM.WorkingDigitalPressureGauge.CommInstance.Online)
+                                            panelVM.WorkingDigitalPressureGauge.CommInstance.Open();
 
                                         PressureCalibrationData data = userCalInstrument.GetCalibraionData();
                                         if (data != null && data.Datas != null && data.Datas.Count > 0)

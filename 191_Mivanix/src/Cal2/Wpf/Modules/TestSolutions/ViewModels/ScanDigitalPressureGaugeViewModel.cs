@@ -890,7 +890,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                 BLEDSerialPort = SelectedBLEDSerialPort,
                                 Vid = station.Vid,
                                 Pid = station.Pid,
-                                Mid = station.AdvVersion.Equals(2) ? station.Advertisement[(byte)255][4].ToString() : string.Empty,
+                                Mid = station.AdvVersion.Equals(2) ? station.Advertisement[255][4].ToString() : string.Empty,
                                 AdvVersion = station.AdvVersion
                             }
                         });
@@ -1995,7 +1995,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                 }
                                 // The channel read back is stored on each entry so FindCompleted
                                 // can compare it with ChannelNumber.
-                                DPGWScanedDeviceList[j].CommConfig.ChannelNumber = (int)commInstance.GetChannel().Result;
+                                DPGWScanedDeviceList[j].CommConfig.ChannelNumber = commInstance.GetChannel().Result;
                             }
                             deviceNoList.Clear();
                             return ChannelNumber;
@@ -2066,20 +2066,20 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             // the configured serial port.
                             if (!config.IsBLEDevice)
                             {
-                                Selbera.Comm.Core.BLECommSettings newblesetting = blesetting as Selbera.Comm.Core.BLECommSettings;
+                                Selbera.Comm.Core.BLECommSettings newblesetting = blesetting;
                                 newblesetting.WorkMode = Selbera.Comm.Core.CommMode.TDAP;
-                                isd.CommSettings = newblesetting as CommSettings;
+                                isd.CommSettings = newblesetting;
                             }
                             else
                             {
                                 Selbera.Comm.Core.BLEDCommSettings bledsetting = new Selbera.Comm.Core.BLEDCommSettings(config.BLEDSerialPort,
                                     blesetting.MacAddress, blesetting.ServiceUuid, blesetting.CharacteristicUuid, blesetting.WriteCharacteristicUuid, blesetting.AdvVersion);
                                 bledsetting.WorkMode = Selbera.Comm.Core.CommMode.TDAPD;
-                                isd.CommSettings = bledsetting as CommSettings;
+                                isd.CommSettings = bledsetting;
                             }
                         }
                         isd.Open();
-                        ((IDevice)isd).SetDeviceAddress(address);
+                        isd.SetDeviceAddress(address);
                         string factoryNo = isd.GetDeviceCode();
                         // With no module id this is the host itself, so its code becomes the host
                         // factory number if none is set.
