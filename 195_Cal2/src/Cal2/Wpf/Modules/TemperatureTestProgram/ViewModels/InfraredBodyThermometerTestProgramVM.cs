@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             {
                 for (int i = 0; i < dutPanel.CollectDataList.DataCount; i++)
                 {
-                    CollectionDataBase collData = dutPanel.CollectDataList[i] as CollectionDataBase;
+                    CollectionDataBase collData = dutPanel.CollectDataList[i];
                     if (collData != null)
                     {
                         if (collData.TemperatureValue != null)

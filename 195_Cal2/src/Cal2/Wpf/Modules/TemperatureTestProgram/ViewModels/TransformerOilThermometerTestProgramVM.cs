@@ -93,7 +93,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 
         public override void InitCollectData(GeneralTemperatureTaskCalPointInfo point)
         {
-            DispatcherInvoke((Action)(() =>
+            DispatcherInvoke(() =>
             {
                 // Every reference panel gets a fresh collection sized to the cycle count before
                 // the device panels are set up.
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     });
                 }
 
-            }));
+            });
         }
 
         public override bool IsNeedVerifyChannelSettings(GeneralTemperatureTaskCalPointInfo currentPoint)
@@ -562,10 +562,10 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     if (refChannelData != null)
                     {
                         refChannelData.CollectionIndex = currentCycle;
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             StandardTestDataPanel.CollectDataList.Add(refChannelData);
-                        }));
+                        });
                     }
                     else
                     {
@@ -622,11 +622,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                     // bound to the view. The closure captures the loop variable i.
                                     // DispatcherInvoke is expected to run before the loop moves
                                     // on, or the lambda would see a later index.
-                                    DispatcherInvoke((Action)(() =>
+                                    DispatcherInvoke(() =>
                                     {
                                         DUTTestPanelList[i].CollectDataList.AddElectricalValue(collectionData);
                                         dutData.IsCollecting = false;
-                                    }));
+                                    });
                                 }
                                 else
                                 {
@@ -649,11 +649,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                             if (collectionData != null)
                             {
                                 collectionData.CollectionIndex = currentCycle;
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     DUTTestPanelList[i].CollectDataList.AddElectricalValue(collectionData);
                                     dutData.IsCollecting = false;
-                                }));
+                                });
                             }
                             else
                             {
@@ -714,11 +714,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 
                                 if (collectionData != null)
                                 {
-                                    DispatcherInvoke((Action)(() =>
+                                    DispatcherInvoke(() =>
                                     {
                                         DUTTestPanelList[i].CollectDataList.AddElectricalValue(collectionData);
                                         dutData.IsCollecting = false;
-                                    }));
+                                    });
                                 }
                                 else
                                 {
@@ -741,11 +741,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                             if (collectionData != null)
                             {
                                 collectionData.CollectionIndex = currentCycle;
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     DUTTestPanelList[i].CollectDataList.AddElectricalValue(collectionData);
                                     dutData.IsCollecting = false;
-                                }));
+                                });
                             }
                             else
                             {
@@ -776,10 +776,10 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     if (refChannelData != null)
                     {
                         refChannelData.CollectionIndex = currentCycle;
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             StandardTestDataPanel.CollectDataList.Add(refChannelData);
-                        }));
+                        });
                     }
                     else
                     {

@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         t.CollectDataList.Clear();
                         for (int i = 0; i < CurrentCalibrationItem.Cycles; i++)
                         {
-                            t.CollectDataList.Add(new CollectionDataSwitch(t, i + 1) as CollectionDataBase);
+                            t.CollectDataList.Add(new CollectionDataSwitch(t, i + 1));
                         }
                         t.SwitchValue = new CollectionDataBase(t, 1);
                         t.CollectDataList.DataCount = CurrentCalibrationItem.Cycles;

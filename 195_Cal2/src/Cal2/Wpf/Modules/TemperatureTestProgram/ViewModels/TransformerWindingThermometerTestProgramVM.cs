@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
         {
             // The 9-minute reading is shown only when the first DUT panel's time-constant test
             // item is set to anything other than NotCalibration.
-            IsShowSetPointData9Min = (((this.DUTTestPanelList[0].TestData as JBT8450_2005_TestData).TestItemOfThermalSimulation as TemperatureThermalSimulationTestDataItemBase).TestItemOfTimeConstant.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration);
+            IsShowSetPointData9Min = ((DUTTestPanelList[0].TestData as JBT8450_2005_TestData).TestItemOfThermalSimulation.TestItemOfTimeConstant.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration);
 
         
            

@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                 {
                                     // Waits for the channel reading delay from the set point's
                                     // data-collection profile before querying the transmitter.
-                                    Thread.Sleep((int)this.CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                                     var telectricalValue = hart.GetHARTProcessValue(dut.HARTProcessItem.ID);
                                     // An empty process value leaves result null, so the caller
                                     // gets no sample rather than a zero.
@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                 IFFTransmitter ff = fd as IFFTransmitter;
                                 if (ff != null)
                                 {
-                                    Thread.Sleep((int)this.CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                                     // FF transmitters always read the primary value, whatever
                                     // HARTProcessItem is set to.
                                     var telectricalValue = ff.GetFFProcessValue(FoundationFieldbus.PRIMARY_VALUE.ID);
@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                 IProfibusTransmitter pf = fd as IProfibusTransmitter;
                                 if (pf != null)
                                 {
-                                    Thread.Sleep((int)this.CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                                     // PA transmitters always read the TRANS1 primary value.
                                     var telectricalValue = pf.GetProfibusProcessValue(Profibus.TRANS1_PRIMARY_VALUE.ID);
                                     if (!telectricalValue.IsEmpty())
@@ -450,11 +450,11 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     // Span of the output signal. Abs lets ranges with LRV above URV give a
                     // positive span.
                     var ss = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
-                    var ss_t = (_point.MeasureRange as PhysicalQuantityRange).GetSpan();//传感器温度量程
+                    var ss_t = _point.MeasureRange.GetSpan();//传感器温度量程
                     // Linear map from the set point to the expected output signal. For example,
                     // with an output of 4 to 20 mA (ss = 16) over a range of 0 to 100 (ss_t =
                     // 100), a set point of 25 gives 16 / 100 * 25 + 4 = 8 mA.
-                    var srealov = ss / ss_t * (point.SetPoint - (_point.MeasureRange as PhysicalQuantityRange).Lower.Value) + _point.OutputSignal.LRV;
+                    var srealov = ss / ss_t * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
                     // Simulated reading: adds a random offset in [0, 1) to the ideal signal, so
                     // repeated cycles do not give identical values.
                     var srealv = PhysicalQuantity.CreateRightInstance(new Random().NextDouble() + srealov, _point.OutputSignal.Unit);
@@ -486,8 +486,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     DispatcherSleeper.Sleep(3);
                     var _point = this.DUTTestPanelList[index].UUTInfo as TemperatureTransmitterInfo;
                     var ss = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
-                    var ss_t = (_point.MeasureRange as PhysicalQuantityRange).GetSpan();//传感器温度量程
-                    var srealov = ss / ss_t * (point.SetPoint - (_point.MeasureRange as PhysicalQuantityRange).Lower.Value) + _point.OutputSignal.LRV;
+                    var ss_t = _point.MeasureRange.GetSpan();//传感器温度量程
+                    var srealov = ss / ss_t * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
                     var srealv = PhysicalQuantity.CreateRightInstance(new Random().NextDouble() + srealov, _point.OutputSignal.Unit);
                     CollectionDataBase collectData = new CollectionDataBase(this.DUTTestPanelList[index], currentCycle, srealv);
                     collectData.TemperatureValue = PhysicalQuantity.CreateRightInstance(srealv.Value * ss / ss_t, _point.MeasureRange.Unit);

@@ -471,7 +471,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
                 if (dut.UUTInfo != null)
                 {
                     RTDInfo uut = dut.UUTInfo as RTDInfo;
-                    (uut as UUTBaseInfo).IsChecked = checkbox.IsChecked.Value;
+                    uut.IsChecked = checkbox.IsChecked.Value;
                 }
             }
         }
@@ -666,7 +666,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
                                 SetMultimeterMeasuringGear(ResistanceMeasuringGear.R100ohm);
                                 MultiplexChangeChannel(dut.ChannelInfo);
                                 if (hardwareCurrentCommutation)
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
                                 // Software commutation is used when the meter cannot reverse the
                                 // current itself but the switch can. Otherwise a single reading is
                                 // taken.
@@ -694,7 +694,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
                                 SetMultimeterMeasuringGear(ResistanceMeasuringGear.R100ohm);
                                 MultiplexChangeChannel(dut.ChannelInfo);
                                 if (hardwareCurrentCommutation)
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
                                 var resistance = isSoftHandOverRemeasure ? MeasureRTDWithCommutate(multiplexSwitch) : GetMultimeterMeasuringValue();
                                 resistance = resistance.ToOtherUnit(RUnit);
                                 (dut.UUTInfo as RTDInfo).RValue = resistance.Value;

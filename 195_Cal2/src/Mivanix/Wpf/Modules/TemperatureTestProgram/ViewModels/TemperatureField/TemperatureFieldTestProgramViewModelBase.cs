@@ -593,7 +593,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         // Counts consecutive empty controller readings. From the third one on,
                         // every further empty reading drops the earliest 3 s from the stability
                         // collector. A valid reading resets the count.
-                        if (tempControllerProcessValue == null || (PhysicalQuantity)tempControllerProcessValue.MeasureTemperature == null || tempControllerProcessValue.MeasureTemperature.IsEmpty())
+                        if (tempControllerProcessValue == null || tempControllerProcessValue.MeasureTemperature == null || tempControllerProcessValue.MeasureTemperature.IsEmpty())
                         {
                             noTemperatureCount++;
                             ControllerMeasureTemperature = CurrentTemperature = Temperature.Empty;

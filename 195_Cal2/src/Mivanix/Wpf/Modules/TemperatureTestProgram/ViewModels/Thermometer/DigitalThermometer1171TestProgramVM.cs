@@ -220,7 +220,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                 // is accepted. This keeps a reading left from the last cycle from being used.
                 dutPanel.IsNewData = false;
                 //根据通道延时时间延时后再读取标准器数据
-                Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                 var startSingleTime = DateTime.Now;
                 do
                 {
