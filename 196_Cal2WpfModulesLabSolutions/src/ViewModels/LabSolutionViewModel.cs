@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Modules.LabSolutions.ViewModels
                 // The solution is reloaded by ID before editing, rather than passing the row
                 // object from the list to the dialog.
                 NewTestSolution solution =
-                    NewTestSolutionDAO.GetTestSolutionByID(SelectedLabSolution.ID) as NewTestSolution;
+                    NewTestSolutionDAO.GetTestSolutionByID(SelectedLabSolution.ID);
                 NewTestSolutionDefinitionView defview = new NewTestSolutionDefinitionView(solution,true);
                 var showDialogResult = _uiVisualizer.ShowDialog("Cal2UI_SystemProfiles_NewTestSolutionDefinitionView", defview);
                 if (showDialogResult == true && showDialogResult.Value)
@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.LabSolutions.ViewModels
             {
                 // The copy is produced from the selected solution's ID and opened in the same
                 // definition dialog. Saving it is logged as a new record.
-                NewTestSolution solutionCopy = NewTestSolutionDAO.CopyTestSolutionByID(SelectedLabSolution.ID) as NewTestSolution;
+                NewTestSolution solutionCopy = NewTestSolutionDAO.CopyTestSolutionByID(SelectedLabSolution.ID);
                 NewTestSolutionDefinitionView defview = new NewTestSolutionDefinitionView(solutionCopy,true);
                 var showDialogResult = _uiVisualizer.ShowDialog("Cal2UI_SystemProfiles_NewTestSolutionDefinitionView", defview);
                 if (showDialogResult == true && showDialogResult.Value) //刷新列表视图
