@@ -38,10 +38,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 tpvm.CloseRequest += vm_CloseRequest;
                 tpvm.MyWindow = window;
                 tpvm.DialControlInstance = dialTool;
-                this.Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke(() =>
                 {
                     tpvm.OnActivatedWindow();
-                }));
+                });
             }
         }
         private void vm_CloseRequest(object sender, Cal2.Windows.Mvvm.CloseRequestEventArgs e)

@@ -117,7 +117,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
         /// </summary>
         public object CurrentModule
         {
-            get { return (object)GetValue(CurrentModuleProperty); }
+            get { return GetValue(CurrentModuleProperty); }
             set { SetValue(CurrentModuleProperty, value); }
         }
 

@@ -3106,7 +3106,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // giving a black and white edge mask.
                 Grayscale grayscaleFilter = new Grayscale(0.299, 0.587, 0.114);
                 Bitmap newImage = grayscaleFilter.Apply(b);
-                CannyEdgeDetector filter = new CannyEdgeDetector((byte)0, (byte)5);
+                CannyEdgeDetector filter = new CannyEdgeDetector(0, 5);
 
                 Bitmap clone = filter.Apply(newImage);
                 Dilatation3x3 filter2 = new Dilatation3x3();

@@ -594,7 +594,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             autoReaderVM.CheckDutInfoComplete();
                             if (jp == null && autoReaderVM.IsDutInfoComplete)
                             {
-                                jp = pressureUUTInfo as PressureGaugeInfo;
+                                jp = pressureUUTInfo;
                             }
 
                             Dictionary<string, double> defaultResolutionDic;

@@ -371,7 +371,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         new List<ParallelCollectorBoardParameterInfo>();
                  BoardList.ToList().ForEach(t =>
                      (ParallelComInstance as IParallelCollector).
-                         WorkingBoardParameterInfoList.Add(t as ParallelCollectorBoardParameterInfo));
+                         WorkingBoardParameterInfoList.Add(t));
 
                  foreach (var item in EnabledBoardList)
                  {
@@ -530,7 +530,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         new List<ParallelCollectorBoardParameterInfo>();
                     BoardList.ToList().ForEach(t =>
                         (ParallelComInstance as IParallelCollector).
-                            WorkingBoardParameterInfoList.Add(t as ParallelCollectorBoardParameterInfo));
+                            WorkingBoardParameterInfoList.Add(t));
 
                     RaiseCloseRequest(true);
                 }

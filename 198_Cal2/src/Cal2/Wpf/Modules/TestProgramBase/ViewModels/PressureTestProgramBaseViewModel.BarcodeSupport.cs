@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                     // Only UUT scans go on past this point; other scanner data types return
                     // without any prompt.
-                    BarCodeData value = ((MessageBase)barCodeMsg).Message as BarCodeData;
+                    BarCodeData value = barCodeMsg.Message as BarCodeData;
                     if (value.ScannerDataType != ScannerDataType.UUT) return;
 
                     // Station selection comes first, so a station barcode, or a device scan made

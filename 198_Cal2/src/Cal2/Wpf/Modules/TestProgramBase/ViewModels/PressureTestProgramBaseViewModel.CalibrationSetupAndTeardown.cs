@@ -645,7 +645,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             {
                                 tmpReferenceRange = PressureRange.Empty;
                             }
-                            if (tmpReferenceRange != PressureRange.Empty && WorkingPressureController != null && WorkingPressureController.CommInstance != null && ((IDevice)WorkingPressureController.CommInstance).Online)
+                            if (tmpReferenceRange != PressureRange.Empty && WorkingPressureController != null && WorkingPressureController.CommInstance != null && WorkingPressureController.CommInstance.Online)
                             {
                                 IPressureController tmpWorkingPressureController = (IPressureController)WorkingPressureController.CommInstance;
                                 PressureSensorType tmpControllerType = tmpWorkingPressureController.GetPressureType();

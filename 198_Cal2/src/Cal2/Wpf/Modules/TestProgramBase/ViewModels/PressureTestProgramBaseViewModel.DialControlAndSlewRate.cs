@@ -650,12 +650,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (showAdvancedSetting)
             {
                 PressureControllerSettingViewModel viewModel = new PressureControllerSettingViewModel(false, TestConfiguration.UUTType, showAdvancedSetting, WorkingPressureController.CommInstance as IStepPressureController);
-                ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_PressureControllerSettingView", viewModel, View, (object)MyWindow);
+                ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_PressureControllerSettingView", viewModel, View, MyWindow);
             }
             else
             {
                 PressureControllerSettingViewModel viewModel = new PressureControllerSettingViewModel(false, TestConfiguration.UUTType);
-                ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_PressureControllerSettingView", viewModel, View, (object)MyWindow);
+                ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_PressureControllerSettingView", viewModel, View, MyWindow);
             }
         }
 

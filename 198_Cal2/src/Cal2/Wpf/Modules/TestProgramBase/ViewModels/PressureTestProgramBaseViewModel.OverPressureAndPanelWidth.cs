@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 // The relative error against the reference, not the controller.
                                 // Within 2% counts as reached, e.g. 10.9 to 11.1 for a target of
                                 // 11.
-                                double diffPercent = (((Pressure)overPressure - RealReferencePressure).P / ((Pressure)overPressure).P);
+                                double diffPercent = ((overPressure - RealReferencePressure).P / overPressure.P);
                                 if (Math.Abs(diffPercent) < 0.02)
                                 {
                                     // The reach time is reset here, so the timeout above stops

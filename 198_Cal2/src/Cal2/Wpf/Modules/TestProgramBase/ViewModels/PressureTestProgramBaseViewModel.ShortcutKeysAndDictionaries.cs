@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // and a port shared by two devices is listed once.
             if (WorkingMultimeter != null && WorkingMultimeter.CommInstance != null)
             {
-                var multimeter = ((IDevice)WorkingMultimeter.CommInstance).CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
+                var multimeter = WorkingMultimeter.CommInstance.CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
                 if (multimeter != null)
                 {
                     if (!ports.Contains(multimeter.PortName))
@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (WorkingParallelCollector != null && WorkingParallelCollector.CommInstance != null)
             {
-                var parallelCollector = ((IDevice)WorkingParallelCollector.CommInstance).CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
+                var parallelCollector = WorkingParallelCollector.CommInstance.CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
                 if (parallelCollector != null)
                 {
                     if (!ports.Contains(parallelCollector.PortName))
@@ -373,7 +373,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (WorkingPressureController != null && WorkingPressureController.CommInstance != null)
             {
-                var pressureController = ((IDevice)WorkingPressureController.CommInstance).CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
+                var pressureController = WorkingPressureController.CommInstance.CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
                 if (pressureController != null)
                 {
                     if (!ports.Contains(pressureController.PortName))
@@ -382,7 +382,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (WorkingPressureMultiplexSwitch != null && WorkingPressureMultiplexSwitch.CommInstance != null)
             {
-                var pressureMultiplex = ((IDevice)WorkingPressureMultiplexSwitch.CommInstance).CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
+                var pressureMultiplex = WorkingPressureMultiplexSwitch.CommInstance.CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
                 if (pressureMultiplex != null)
                 {
                     if (!ports.Contains(pressureMultiplex.PortName))
@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (WorkingReference != null && WorkingReference.CommInstance != null)
             {
-                var reference = ((IDevice)WorkingReference.CommInstance).CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
+                var reference = WorkingReference.CommInstance.CommSettings as Selbera.Comm.Core.SerialPortCommSettings;
                 if (reference != null)
                 {
                     if (!ports.Contains(reference.PortName))

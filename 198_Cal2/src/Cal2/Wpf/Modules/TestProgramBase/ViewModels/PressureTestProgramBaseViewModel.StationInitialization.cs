@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // Venting is sent only while the device reports online. The cast assumes
                         // the comm instance is also an IPressureController, and a failed cast or a
                         // comm error goes to the catch below.
-                        if (((IDevice)WorkingPressureController.CommInstance).Online) (WorkingPressureController.CommInstance as IPressureController).Vent();
+                        if (WorkingPressureController.CommInstance.Online) (WorkingPressureController.CommInstance as IPressureController).Vent();
                     }
                 }
             }

@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			// When the reference and the controller are the same device, its last pushed reading
 			// is reused instead of querying it again. An empty reading falls back to a direct
 			// query.
-			if ((object)workingReferencePressureGauge == (object)workingPressureController)
+			if (workingReferencePressureGauge == workingPressureController)
 			{
 				var currentPressure = realControllerValue?.CurrentPressure;
 				if (currentPressure != null && !currentPressure.IsEmpty())

@@ -877,7 +877,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             OnStationUUTGotFocusCommand = new DelegateCommand<string>(OnStationUUTGotFocus);
             OnStationUUTLostFocusCommand = new DelegateCommand<string>(OnStationUUTLostFocus);
             NewRecordCommand = new DelegateCommand(NewRecord, () => CanOperateRecord);
-            SetIsRetestCommand = new DelegateCommand((Action)this.SetIsRetest, () => this.CanOperateRecord);
+            SetIsRetestCommand = new DelegateCommand(SetIsRetest, () => this.CanOperateRecord);
             SetIsScannerWorkingAtCurrentStationCommand = new DelegateCommand(SetIsScannerWorkingAtCurrentStation, () => CanEditScannerStatus);
             ManageDictionaryCommand = new DelegateCommand<DictionaryCategory>(ManageDictionary);
             UUTFeatureInfoChangedCommand = new DelegateCommand(OnUUTFeatureInfoChanged);

@@ -144,7 +144,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         public AutoReaderViewModel QueryAutoReaderByXmasCommInstance(object xmasCommInstance)
         {
-            return AutoReaderVmList.FirstOrDefault(t => t.Reader != null && ((IDevice)t.Reader).DeviceCommInstance == xmasCommInstance);
+            return AutoReaderVmList.FirstOrDefault(t => t.Reader != null && t.Reader.DeviceCommInstance == xmasCommInstance);
         }
 
         public AutoReaderViewModel QueryAutoReaderByUUTPanel(UUTTestPanelViewModelBase uutPanel)

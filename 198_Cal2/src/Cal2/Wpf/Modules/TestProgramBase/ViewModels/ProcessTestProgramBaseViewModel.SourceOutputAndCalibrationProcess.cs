@@ -218,7 +218,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     // After the retry, the source's reported output is read back
                                     // and must equal the set point exactly; a null reply also
                                     // counts as failure.
-                                    if (_cmderror == null || (PhysicalQuantity)_cmderror.Temperature != (PhysicalQuantity)SetPoint)
+                                    if (_cmderror == null || _cmderror.Temperature != SetPoint)
                                     {
                                         success = false;
                                     }
@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     if (success)
                                     {
                                         TemperatureSourceOutputInfo _cmderror = multiSourceTemperature.GetTemperatureSourceOutputInfo();
-                                        if (_cmderror == null || (PhysicalQuantity)_cmderror.Temperature != (PhysicalQuantity)SetPoint)
+                                        if (_cmderror == null || _cmderror.Temperature != SetPoint)
                                         {
                                             success = false;
                                         }

@@ -843,7 +843,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			UUT = record.UUTInfo.ConvertToUUT().Clone();
 			UUT.UUTID = Cal2Guid.NewGuid();
 			UUTPanel = TestProgramViewModel.CreateUUTTestPanel(record);
-			UUTPanel.MyViewWindow = ((ViewModel)TestProgramViewModel).MyViewWindow;
+			UUTPanel.MyViewWindow = TestProgramViewModel.MyViewWindow;
 			(UUTPanel as ProcessUUTTestPanelViewModelBase).Station = this;
 			if (AutoReader != null)
 			{
@@ -1002,7 +1002,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			try
 			{
 				CustomerManageViewModel viewModel = new CustomerManageViewModel();
-				_uiVisualizer.ShowDialog("CAL2UI_BASEDATA_CUSTOMER_MANAGE_VIEW", viewModel, ((ViewModel)TestProgramViewModel).MyViewWindow);
+				_uiVisualizer.ShowDialog("CAL2UI_BASEDATA_CUSTOMER_MANAGE_VIEW", viewModel, TestProgramViewModel.MyViewWindow);
 				TestProgramViewModel.ManageCustomer();
 			}
 			catch (Exception exception)
@@ -1141,7 +1141,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			if (UUTPanel == null)
 			{
 				UUTPanel = TestProgramViewModel.CreateUUTTestPanel(UUTBaseInfo.CreateInstance(UUT));
-				UUTPanel.MyViewWindow = ((ViewModel)TestProgramViewModel).MyViewWindow;
+				UUTPanel.MyViewWindow = TestProgramViewModel.MyViewWindow;
 				(UUTPanel as ProcessUUTTestPanelViewModelBase).AutoReader = AutoReader;
 				(UUTPanel as ProcessUUTTestPanelViewModelBase).Station = this;
 			}

@@ -29,7 +29,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 this.ChangeRateRangeDecimalDigits = DecimalDigitsRound.GetDataDigits(this.ChangeRateRangeTickFrequency);
                 // Works on a clone so the widened limits never touch the PointInfo passed in until
                 // the caller takes ResultPointInfo.
-                this.ResultPointInfo = DefaultExpandChangeRateRange((value as CalibrationPointInfo).Clone() as SwitchCalibrationPointInfo);
+                this.ResultPointInfo = DefaultExpandChangeRateRange(value.Clone() as SwitchCalibrationPointInfo);
             }
         }
 
@@ -69,12 +69,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private SwitchCalibrationPointInfo DefaultExpandChangeRateRange(SwitchCalibrationPointInfo pointInfo)
         {
             var expandCoefficient = 1.5;
-            var currHighUra = ((CalibrationPointInfo)pointInfo).SetPoint - pointInfo.ChangeRateHigh;
-            var currLowUra = ((CalibrationPointInfo)pointInfo).SetPoint - pointInfo.ChangeRateLow;
+            var currHighUra = pointInfo.SetPoint - pointInfo.ChangeRateHigh;
+            var currLowUra = pointInfo.SetPoint - pointInfo.ChangeRateLow;
             // Example: set point 100, high 104 gives an offset of -4, so the default high is 100 -
             // (-6) = 106, then capped at the allowed up limit.
-            var defaultHigh = ((CalibrationPointInfo)pointInfo).SetPoint - currHighUra * expandCoefficient;
-            var defaultLow = ((CalibrationPointInfo)pointInfo).SetPoint - currLowUra * expandCoefficient;
+            var defaultHigh = pointInfo.SetPoint - currHighUra * expandCoefficient;
+            var defaultLow = pointInfo.SetPoint - currLowUra * expandCoefficient;
             pointInfo.ChangeRateHigh = Math.Min(defaultHigh, pointInfo.MaxValidChangeRateRange.Up.P);
             pointInfo.ChangeRateLow = Math.Max(defaultLow, pointInfo.MaxValidChangeRateRange.Down.P);
             return pointInfo;

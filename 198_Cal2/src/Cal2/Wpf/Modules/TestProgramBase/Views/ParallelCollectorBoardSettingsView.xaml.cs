@@ -393,7 +393,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
         {
             if (stackPanel == null && ((((sender as GroupBox).Content as Grid).Children[1] as Grid).Children[0] as ContentControl).Content.GetType() == typeof(StackPanel))
             {
-                stackPanel = (StackPanel)(((((sender as GroupBox).Content as Grid).Children[1] as Grid).Children[0] as ContentControl).Content as StackPanel);
+                stackPanel = ((((sender as GroupBox).Content as Grid).Children[1] as Grid).Children[0] as ContentControl).Content as StackPanel;
             }
             // Dropping a tile onto the channel that already holds it changes nothing.
             if ((((((sender as GroupBox).Content as Grid).Children[1] as Grid).Children[0] as ContentControl).Content as UUTChannelInfo) == e.Data.GetData(typeof(UUTChannelInfo))) return;

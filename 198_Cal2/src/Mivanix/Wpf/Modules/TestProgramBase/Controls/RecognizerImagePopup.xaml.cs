@@ -24,7 +24,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             "TargetElement",
             typeof(UIElement),
             typeof(RecognizerImagePopup),
-            new PropertyMetadata((PropertyChangedCallback)null, new PropertyChangedCallback(OnTargetElementChanged)));
+            new PropertyMetadata(null, new PropertyChangedCallback(OnTargetElementChanged)));
 
         public static readonly DependencyProperty IsPopupEnabledProperty = DependencyProperty.Register(
             "IsPopupEnabled",
@@ -36,7 +36,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             "ButtonCommand",
             typeof(ICommand),
             typeof(RecognizerImagePopup),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
 
         public static readonly DependencyProperty ButtonVisibilityProperty = DependencyProperty.Register(
             "ButtonVisibility",
@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             "ImagePath",
             typeof(object),
             typeof(RecognizerImagePopup),
-            new PropertyMetadata((PropertyChangedCallback)null, new PropertyChangedCallback(OnImagePathChanged)));
+            new PropertyMetadata(null, new PropertyChangedCallback(OnImagePathChanged)));
 
         public static readonly DependencyProperty PopupWidthProperty = DependencyProperty.Register(
             "PopupWidth",
@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             "PopupImageSource",
             typeof(ImageSource),
             typeof(RecognizerImagePopup),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
 
         public static readonly DependencyProperty PopupImageSourceProperty = PopupImageSourcePropertyKey.DependencyProperty;
         /// <summary>

@@ -84,7 +84,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 
         public object CommandParameter
         {
-            get { return (object)GetValue(CommandParameterProperty); }
+            get { return GetValue(CommandParameterProperty); }
             set { SetValue(CommandParameterProperty, value); }
         }
 

@@ -1372,7 +1372,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             // The removal is marshalled to the dispatcher because UUTTestPanels is bound to the
             // view. Removing the last panel resets the program to a new calibration.
-            DispatcherInvoke((Action)(() =>
+            DispatcherInvoke(() =>
             {
                 if (_TestProgramViewModel != null)
                 {
@@ -1390,7 +1390,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         _PROTestProgramViewModel.InitializeNewCalibrationStatus();
                     }
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -3011,7 +3011,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             // Runs on the dispatcher because the dial is a UI control. NaN values and a missing
             // dial are skipped.
-            DispatcherInvoke((Action)(() =>
+            DispatcherInvoke(() =>
             {
                 if (this.TestProgramViewModel != null
                     && this.TestProgramViewModel.DialControlInstance != null
@@ -3019,7 +3019,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     TestProgramViewModel.DialControlInstance.SetCurrentValue(value);
                 }
-            }));
+            });
         }
 
         /// <summary>
