@@ -471,7 +471,7 @@ namespace Cal2.Device.PCB
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ namespace Cal2.Device.PCB
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
@@ -1232,8 +1232,8 @@ namespace Cal2.Device.PCB
                     else
                         ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.FunType = XferFunType.Linear;
 
-                    ((DIStandardXferFunction)((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction).InputInfo = ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo;
-                    ((DIStandardXferFunction)((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction).OutputInfo = ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo;
+                    ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.InputInfo = ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo;
+                    ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.OutputInfo = ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo;
 
                     break;
                 case 210050:
@@ -1399,7 +1399,7 @@ namespace Cal2.Device.PCB
                 Unit = diunit
             };
             if (uut.UUTTypeID == 210040)
-                ((DIStandardXferFunction)((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction).InputInfo = dIInstrument.InputInfo;
+                ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.InputInfo = dIInstrument.InputInfo;
 
             if (uut.UUTTypeID != 220010)
             {
@@ -1615,7 +1615,7 @@ namespace Cal2.Device.PCB
             dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.Preset;//可修改
             dITErrorDataInfo.Removable = true;
             dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
-            dITErrorDataInfo.SegmentPoints = new double[] { (double)uut.OutputSignalLRV.Value, (double)uut.OutputSignalURV.Value };
+            dITErrorDataInfo.SegmentPoints = new double[] { uut.OutputSignalLRV.Value, uut.OutputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
             dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.ATC.Task.Types.ErrorType.Absolute;
 
@@ -1641,7 +1641,7 @@ namespace Cal2.Device.PCB
             dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.Preset; //可修改
             dITErrorDataInfo.Removable = true;
             dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
-            dITErrorDataInfo.SegmentPoints = new double[] { (double)uut.InputSignalLRV.Value, (double)uut.InputSignalURV.Value };
+            dITErrorDataInfo.SegmentPoints = new double[] { uut.InputSignalLRV.Value, uut.InputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
             if (uut.SelectedTemperatureAccuracyType == TemperatureAccuracyType.Custom)
             {
@@ -1652,8 +1652,8 @@ namespace Cal2.Device.PCB
                 dITErrorDataInfo.SegmentMethod = uut.CustomTemperatureTolerance.Tolerances.Count > 1 ? Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Linear : Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
                 dITErrorDataInfo.SegmentPoints = new double[uut.CustomTemperatureTolerance.Tolerances.Count + 1];
                 dITErrorDataInfo.SegmentErrorStrs = new string[uut.CustomTemperatureTolerance.Tolerances.Count];
-                dITErrorDataInfo.SegmentPoints[0] = (double)uut.InputSignalLRV.Value;
-                dITErrorDataInfo.SegmentPoints[uut.CustomTemperatureTolerance.Tolerances.Count] = (double)uut.InputSignalURV.Value;
+                dITErrorDataInfo.SegmentPoints[0] = uut.InputSignalLRV.Value;
+                dITErrorDataInfo.SegmentPoints[uut.CustomTemperatureTolerance.Tolerances.Count] = uut.InputSignalURV.Value;
                 for (int i = 0; i < uut.CustomTemperatureTolerance.Tolerances.Count; i++)
                 {
                     if (uut.CustomTemperatureTolerance.Tolerances[i].FormulaType == TemperatureToleranceFormulaType.Default)
@@ -2116,7 +2116,7 @@ namespace Cal2.Device.PCB
                     {
                         dITask.TestInfo.ContactTestSettingList.Add(new DIContactTestSettings()
                         {
-                            SlewRate = (float)1,
+                            SlewRate = 1,
                             SetpointUpper = (float)switchPoint.ActionRecognizationURV.Value,
                             SetpointLower = (float)switchPoint.ActionRecognizationLRV.Value
                         });
@@ -2238,7 +2238,7 @@ namespace Cal2.Device.PCB
                     {
                         dITask.TestInfo.ContactTestSettingList.Add(new DIContactTestSettings()
                         {
-                            SlewRate = (float)1,
+                            SlewRate = 1,
                             SetpointUpper = (float)switchPoint.ActionRecognizationURV.Value,
                             SetpointLower = (float)switchPoint.ActionRecognizationLRV.Value
                         });
@@ -2281,7 +2281,7 @@ namespace Cal2.Device.PCB
 
                 try
                 {
-                    List<KeyValuePair<double, double>> sensorParams = ((TCStandardSensor)xmasSensorRaw).SensorParameter.ToList();
+                    List<KeyValuePair<double, double>> sensorParams = xmasSensorRaw.SensorParameter.ToList();
                     stci.Zinc = sensorParams[0].Value;
                     // Coefficients are read in stored order: zinc, then aluminium or antimony
                     // depending on the range type, then copper. Fewer than three entries make the
@@ -2309,7 +2309,7 @@ namespace Cal2.Device.PCB
                 BTCTechnicalIndicator stci = new BTCTechnicalIndicator();
                 try
                 {
-                    List<KeyValuePair<double, double>> sensorParams = ((TCStandardSensor)xmasSensorRaw).SensorParameter.ToList();
+                    List<KeyValuePair<double, double>> sensorParams = xmasSensorRaw.SensorParameter.ToList();
                     // Five coefficients are expected, in order for 1100 to 1500; fewer make the
                     // method return null.
                     stci.C1100 = sensorParams[0].Value;
@@ -2346,8 +2346,8 @@ namespace Cal2.Device.PCB
 
                     // The line-resistance range enums are carried over by their byte values, so
                     // both sides must keep the same numbering.
-                    stci.LRType = (SPRT_LR_Type)(byte)xmasSensorRaw.LRType;
-                    stci.HRType = (SPRT_HR_Type)(byte)xmasSensorRaw.HRType;
+                    stci.LRType = (SPRT_LR_Type)xmasSensorRaw.LRType;
+                    stci.HRType = (SPRT_HR_Type)xmasSensorRaw.HRType;
                 }
                 catch
                 {
@@ -2414,7 +2414,7 @@ namespace Cal2.Device.PCB
 
                 try
                 {
-                    List<KeyValuePair<double, double>> sensorParams = ((TCStandardSensor)xmasSensorRaw).SensorParameter.ToList();
+                    List<KeyValuePair<double, double>> sensorParams = xmasSensorRaw.SensorParameter.ToList();
                     stci.Zinc = sensorParams[0].Value;
                     stci.Aluminum = xmasSensorRaw.ParamType == StandardTCType.TheRange505_1064 ? sensorParams[1].Value : 0;
                     stci.Antimony = xmasSensorRaw.ParamType == StandardTCType.TheRange505_1064 ? 0 : sensorParams[1].Value;
@@ -2437,7 +2437,7 @@ namespace Cal2.Device.PCB
                 BTCTechnicalIndicator stci = new BTCTechnicalIndicator();
                 try
                 {
-                    List<KeyValuePair<double, double>> sensorParams = ((TCStandardSensor)xmasSensorRaw).SensorParameter.ToList();
+                    List<KeyValuePair<double, double>> sensorParams = xmasSensorRaw.SensorParameter.ToList();
                     stci.C1100 = sensorParams[0].Value;
                     stci.C1200 = sensorParams[1].Value;
                     stci.C1300 = sensorParams[2].Value;
