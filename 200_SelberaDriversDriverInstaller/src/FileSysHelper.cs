@@ -104,7 +104,7 @@ namespace Selbera.Drivers.DriverInstaller
 
             // Rounds up to whole KB, for example 1 byte gives "1KB", 1025 bytes give "2KB" and 0
             // bytes give "0KB".
-            fileSizeString = Math.Ceiling((decimal)fileSize / (decimal)1024)
+            fileSizeString = Math.Ceiling(fileSize / (decimal)1024)
                     .ToString() + "KB";
 
             return fileSizeString;
