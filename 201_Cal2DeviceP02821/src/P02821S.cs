@@ -567,7 +567,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance as IClient).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
         /// <summary>
         /// 处理异步接收数据
@@ -601,7 +601,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance as IClient).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
@@ -614,7 +614,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                 SyncDataUploadThread = null;
             }
 
-            (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #region IPressureController
