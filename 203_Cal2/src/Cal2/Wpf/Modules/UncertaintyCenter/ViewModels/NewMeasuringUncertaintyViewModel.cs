@@ -584,7 +584,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (!_CacheTestSolutions.ContainsKey(SelectedUUTType.ClassID))
             {
                 _CacheTestSolutions.Add(SelectedUUTType.ClassID,
-                    NewTestSolutionDAO.GetEnableTestSolutions(SelectedUUTType.ClassID, (CalibrationSolutionCondition)null));
+                    NewTestSolutionDAO.GetEnableTestSolutions(SelectedUUTType.ClassID, null));
             }
 
             if (CacheReferences == null)

@@ -450,7 +450,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (EvaluationRecord != null && EvaluationRecord.CalRecord != null)
             {
                 // There is no owning UUT editor view model here, so null is passed.
-                UUTFeatureData = FeatureDataViewModelBase.Create((EditUUTViewModel)null, EvaluationRecord.CalRecord.UUTInfo.ConvertToUUT(), EvaluationRecord.CalRecord.UUTConfiguration);
+                UUTFeatureData = FeatureDataViewModelBase.Create(null, EvaluationRecord.CalRecord.UUTInfo.ConvertToUUT(), EvaluationRecord.CalRecord.UUTConfiguration);
             }
         }
 
