@@ -145,7 +145,7 @@ namespace Selbera.Comm.Devices.PCB
             // bytes: 1 + 4 + 4.
             list.AddRange(DataConverter.GetBytes((Single)temperature));//温度
             list.AddRange(DataConverter.GetBytes((Single)rate));//速率
-            return this.OnExecute((UInt16)0x0258, list.ToArray());
+            return this.OnExecute(0x0258, list.ToArray());
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace Selbera.Comm.Devices.PCB
             list.AddRange(DataConverter.GetBytes((Single)dt1));//dt1
             list.AddRange(DataConverter.GetBytes((Single)dt2));//dt2
             list.AddRange(DataConverter.GetBytes((Single)rate));//速率
-            return this.OnExecute((UInt16)0x0258, list.ToArray());
+            return this.OnExecute(0x0258, list.ToArray());
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace Selbera.Comm.Devices.PCB
             list.AddRange(DataConverter.GetBytes((Single)Tf_H_L));//Tf_H_L
             list.AddRange(DataConverter.GetBytes((Single)Tq_M_L));//Tq_M_L
             list.AddRange(DataConverter.GetBytes((Single)Tf_M_L));//Tf_M_L
-            return this.OnExecute((UInt16)0x0208, list.ToArray());
+            return this.OnExecute(0x0208, list.ToArray());
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace Selbera.Comm.Devices.PCB
             list.AddRange(DataConverter.GetBytes((Single)middleTem));//M 段目标温度
             list.AddRange(DataConverter.GetBytes((Single)fanOutputValue));//风扇输出值
             list.AddRange(DataConverter.GetBytes((Single)fanOpenValue));//风扇开启值
-            return this.OnExecute((UInt16)0x0258, list.ToArray());
+            return this.OnExecute(0x0258, list.ToArray());
         }
 
         #endregion
@@ -290,7 +290,7 @@ namespace Selbera.Comm.Devices.PCB
         public iResponse EntryStandbyMode()
         {
             // Five zero bytes are sent as the payload, the same length as the run-data request.
-            return this.OnExecute((UInt16)0x01F4, new Byte[5]);
+            return this.OnExecute(0x01F4, new Byte[5]);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace Selbera.Comm.Devices.PCB
         public iResponse SetSystemConfig(Byte index)
         {
             // One byte holds the configuration index, sent unchanged.
-            return this.OnExecute((UInt16)0x0206, new Byte[1] { (Byte)index });
+            return this.OnExecute(0x0206, new Byte[1] { index });
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Selbera.Comm.Devices.PCB
             // Here the float bytes are written in reverse order of GetBytes, while the other
             // setters add GetBytes output unchanged. The 4-byte rate field is a fixed constant and
             // is not derived from any parameter.
-            return this.OnExecute((UInt16)0x0258, new Byte[9] { 0x01, //控制类型
+            return this.OnExecute(0x0258, new Byte[9] { 0x01, //控制类型
                     tem[3], 
                     tem[2], 
                     tem[1], 
@@ -373,7 +373,7 @@ namespace Selbera.Comm.Devices.PCB
             list.Add((Byte)data.CalDate.Month);
             list.Add((Byte)data.CalDate.Day);
 
-            return this.OnExecute((UInt16)0x0283, list.ToArray());
+            return this.OnExecute(0x0283, list.ToArray());
         }
 
         /// <summary>
@@ -407,7 +407,7 @@ namespace Selbera.Comm.Devices.PCB
             list.Add((Byte)data.CalDate.Month);
             list.Add((Byte)data.CalDate.Day);
 
-            return this.OnExecute((UInt16)0x021C, list.ToArray());
+            return this.OnExecute(0x021C, list.ToArray());
         }
 
         #endregion

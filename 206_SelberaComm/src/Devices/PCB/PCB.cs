@@ -288,7 +288,7 @@ namespace Selbera.Comm.Devices.PCB
         public iResponse SetEndItemDiagnosed()
         {
             // Code 255 ends diagnosis mode; SetGetIntoItemDiagnosed sends a channel code instead.
-            string cmdString = "DIAGnostic:ELECtricity:IDIagnosis " + ((int)255);
+            string cmdString = "DIAGnostic:ELECtricity:IDIagnosis " + 255;
             return OnExecuteCheckError(cmdString);
         }
         #endregion
