@@ -264,9 +264,9 @@ namespace MES.WPF.Binding
         {
             // Non-serializable handlers are always invoked before serializable ones.
             if (this._nonSerializableHandlers != null)
-                this._nonSerializableHandlers ((object) this, new PropertyChangedEventArgs (propertyName));
+                this._nonSerializableHandlers (this, new PropertyChangedEventArgs (propertyName));
             if (this._serializableHandlers != null)
-                this._serializableHandlers ((object) this, new PropertyChangedEventArgs (propertyName));
+                this._serializableHandlers (this, new PropertyChangedEventArgs (propertyName));
         }
         
         public bool HasChild

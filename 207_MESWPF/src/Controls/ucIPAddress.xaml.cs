@@ -389,7 +389,7 @@ namespace MES.WPF.Controls
                     // The first valid address creates the endpoint from the current Port.
                     if (IPandPort == null)
                     {
-                        IPandPort = new System.Net.IPEndPoint(ip, (int)Port);
+                        IPandPort = new System.Net.IPEndPoint(ip, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -464,7 +464,7 @@ namespace MES.WPF.Controls
                     ip = new IPAddress(new byte[4] { IP1, IP2, IP3, IP4 });
                     if (IPandPort == null)
                     {
-                        IPandPort = new System.Net.IPEndPoint(ip, (int)Port);
+                        IPandPort = new System.Net.IPEndPoint(ip, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -503,7 +503,7 @@ namespace MES.WPF.Controls
                 {
                     if (IPandPort == null)
                     {
-                        IPandPort = new System.Net.IPEndPoint(ip, (int)Port);
+                        IPandPort = new System.Net.IPEndPoint(ip, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -534,15 +534,15 @@ namespace MES.WPF.Controls
                     if (IPandPort == null)
                     {
                         if (IP == null)
-                            IPandPort = new System.Net.IPEndPoint(new System.Net.IPAddress(new byte[4] { IP1, IP2, IP3, IP4 }), (int)Port);
+                            IPandPort = new System.Net.IPEndPoint(new System.Net.IPAddress(new byte[4] { IP1, IP2, IP3, IP4 }), Port);
                         else
-                            IPandPort = new System.Net.IPEndPoint(IP, (int)Port);
+                            IPandPort = new System.Net.IPEndPoint(IP, Port);
                     }
                     else
                     {
                         // The endpoint is changed in place here, so OnIPandPortChanged does not
                         // run.
-                        IPandPort.Port = (int)Port;
+                        IPandPort.Port = Port;
                     }
                     // The flag is raised last so that OnIsPortCorrect sees the updated endpoint
                     // state.
