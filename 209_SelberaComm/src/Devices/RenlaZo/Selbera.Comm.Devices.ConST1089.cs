@@ -107,8 +107,8 @@ namespace Selbera.Comm.Devices.RenlaZo
             // the device reports.
             this.Name = "ConST1089";
             this.IsOneCharAddress = true;
-            ((IClient)CommInstance).Settings.Encoding = Encoding.GetEncoding("iso-8859-1");
-            ((IClient)CommInstance).SetCommSettings(((IClient)CommInstance).Settings);
+            CommInstance.Settings.Encoding = Encoding.GetEncoding("iso-8859-1");
+            CommInstance.SetCommSettings(CommInstance.Settings);
         }
         #endregion
 
