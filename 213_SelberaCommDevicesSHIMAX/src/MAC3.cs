@@ -234,7 +234,7 @@ namespace Selbera.Comm.Devices.SHIMAX
             temp.Add(tempByte);
             temp.Add((byte)(cmdCode >> 8));
             temp.Add((byte)cmdCode);
-            temp.AddRange(GetDataBytes(isRead, (byte)1, 0));
+            temp.AddRange(GetDataBytes(isRead, 1, 0));
             var com = SoftCRC16.CRC16(temp.ToArray());
             return com.ToArray();
         }
@@ -484,7 +484,7 @@ namespace Selbera.Comm.Devices.SHIMAX
             }
 
             //将传入的温度架构的温度值保留配置的小数点位数并转换为控制器单位的温度值数值型
-            Unit targetUnit = _unit.IsEmpty() ? (Unit)TemperatureUnit.C : _unit;
+            Unit targetUnit = _unit.IsEmpty() ? TemperatureUnit.C : _unit;
             var value = Math.Round(targetT.ToUnit(targetUnit).Value, this.decimals);
             byte[] cmd = this.GetCommandStr(false, 0x0300, this.GetDataBytes(false, 1, Convert.ToInt16(value)));
             return this.OnExecuteCheckError(cmd);

@@ -341,7 +341,7 @@ namespace Selbera.Comm.Devices.SHIMAX
             //将传入的温度架构的温度值保留配置的小数点位数并转换为控制器单位的温度值数值型
             // An unknown controller unit falls back to Celsius, since converting to it gives no number.
             Unit unit = this.CurrentUnit;
-            var value = (targetT.ToUnit(unit.IsEmpty() ? (Unit)TemperatureUnit.C : unit).Value) * Math.Pow(10, this.Decimals);
+            var value = (targetT.ToUnit(unit.IsEmpty() ? TemperatureUnit.C : unit).Value) * Math.Pow(10, this.Decimals);
             cmd = this.GetCommandStr(false, 0x0300, this.GetDataBytes(false, 1, Convert.ToInt16(value)));
             return this.OnExecuteCheckError(cmd);
         }
