@@ -59,7 +59,7 @@ namespace Cal2.Device.ScanivalveScanner
         {
             // Kept so explicit interface members can be reached through the interface type from
             // inside the class.
-            this.ISolutionDeviceInterface = (ISolutionDevice)this;
+            this.ISolutionDeviceInterface = this;
             // Serial defaults are loaded under the "DSA3217" key so InitializeCommunication has
             // baud rate, data bits, stop bits and parity even when the caller supplies none.
             _SerialPortConfig = SerialPortConfig.LoadSerialPortConfig("DSA3217");
@@ -381,7 +381,7 @@ namespace Cal2.Device.ScanivalveScanner
                         _SerialPortConfig = config.SerialPortConfig;
                     }
 
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(
                                                      config.SerialPort
                                                    , _SerialPortConfig.Baudrate
                                                    , _SerialPortConfig.DataBits
@@ -390,7 +390,7 @@ namespace Cal2.Device.ScanivalveScanner
                     break;
 
                 case var mode when mode == CommunicationMode.Network:
-                    ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
+                    ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
 
                     break;
             }
