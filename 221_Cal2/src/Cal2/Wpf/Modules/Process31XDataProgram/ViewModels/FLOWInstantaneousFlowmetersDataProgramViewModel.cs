@@ -397,7 +397,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 tempUutBaseInfo = lastRecord.UUTInfo;
 
                 tempUutBaseInfo.UUTType = UUTTypeHelper.GetUUTType(lastRecord.UUTInfo.UUTType.UUTTypeID);
-                tempProfile = lastRecord.TestData.Profile as CalibrationProfileBase;
+                tempProfile = lastRecord.TestData.Profile;
                 // The copied profile gets the current user and date, so it does not keep those of
                 // the earlier record.
                 tempProfile.Verifier = GlobalParam.Instance.LoginUser.FullName;
@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             tempTestProgram = InitializeTestProgramConfiguration(tempTestProgram, record, uutTConfiguration, tempUutBaseInfo, tempProfile);
 
             #region 检定设备/载体/标准/实验室初始化
-            tempCalInfo = InitializeCalibrationInfo(tempCalInfo, uutTConfiguration, tempUutBaseInfo as UUTBaseInfo);
+            tempCalInfo = InitializeCalibrationInfo(tempCalInfo, uutTConfiguration, tempUutBaseInfo);
             #endregion
             //数据初始化
             this.CalRecord = record;//需要先赋值，某些属性有用到
@@ -453,7 +453,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             CalRecord.AsLeftData = null;
             // When a previous record was loaded, its test data profile is replaced by the profile
             // set up for this record.
-            if (IsExistLast && CalRecord.TestData != null) CalRecord.TestData.Profile = (CalibrationProfileBase)CalRecord.TestConfiguration.Profile;
+            if (IsExistLast && CalRecord.TestData != null) CalRecord.TestData.Profile = CalRecord.TestConfiguration.Profile;
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRO_NEWFLOWINSTANTANEOUSFLOWMETERSCALRECORD");
         }
 
@@ -828,7 +828,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             UUTCalProfileHelper uutCalProfileHelper = new UUTCalProfileHelper(uut, profile, true, IsUseLastProfile, MyViewWindow, "");
             // Nothing changes if the user leaves the profile dialog without confirming.
             if (!uutCalProfileHelper.IsOK) return;
-            profile = (CalibrationProfileBase)uutCalProfileHelper.Profile;
+            profile = uutCalProfileHelper.Profile;
             // After a new profile is imported, the record counts as not calculated until the next
             // calculation.
             CalRecord.CalibrationInfo.IsCalculation = false;

@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels {
             calibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
             // The due date is counted from today's calibration date using the interval set just
             // above.
-            calibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationInfo.CalibrationDate, calibrationInfo.CalIntervalValue.Value, (CalibrationIntervalDateType)calibrationInfo.CalIntervalDateTypeObject);
+            calibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationInfo.CalibrationDate, calibrationInfo.CalIntervalValue.Value, calibrationInfo.CalIntervalDateTypeObject);
             calibrationInfo.VerificationDate = null;
             calibrationInfo.ReceivedDate = uutBaseInfo.ReceivedDate;
             // Fills the environment fields of calibrationInfo in place.
@@ -518,7 +518,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels {
             FLOWVolumeTotalizersGaugeInfo uutInfo = CalRecord.UUTInfo as FLOWVolumeTotalizersGaugeInfo;
             // Every call rebuilds the configuration profile from the gauge info, so any earlier
             // profile on TestConfiguration is replaced by the three-point default.
-            CalRecord.TestConfiguration.Profile = this.InitializeProfile(uutInfo) as FLOWVolumeTotalizersCalibrationProfile;
+            CalRecord.TestConfiguration.Profile = this.InitializeProfile(uutInfo);
             if (data != null) {
                 TestDataType testDataType = data.DataType;
                 if (initialAllInfo) {
@@ -543,7 +543,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels {
 
         public override TestDataBase NewTestData(TestDataType dataType) {
             FLOWVolumeTotalizersGaugeInfo uutInfo = CalRecord.UUTInfo as FLOWVolumeTotalizersGaugeInfo;
-            CalRecord.TestConfiguration.Profile = this.InitializeProfile(uutInfo) as FLOWVolumeTotalizersCalibrationProfile;
+            CalRecord.TestConfiguration.Profile = this.InitializeProfile(uutInfo);
             TestDataBase data = new Process_FLOW_VolumeTotalizers_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PressureSensor.Accuracy);
             data.DataType = dataType;
             data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;

@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 uutBaseInfo = new LOOPLimitSwitchesAlarmsGaugeInfo();
                 var gaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
                 uutBaseInfo.UUTType = uutConfiguration.CurrentUUTType;
-                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((int)10060010);
+                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10060010);
                 uutBaseInfo.UUTName = string.Empty;
                 uutBaseInfo.FactoryNo = string.Empty;
                 var pressureGaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;

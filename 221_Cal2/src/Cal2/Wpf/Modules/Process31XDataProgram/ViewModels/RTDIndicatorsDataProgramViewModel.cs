@@ -305,7 +305,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 // A lookup failure is reported without being rethrown, so a new record simply
                 // starts from defaults instead of the previous record.
-                lastRecord = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID((long)uutTConfiguration.UUTTypeID, uutTConfiguration.ID);
+                lastRecord = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(uutTConfiguration.UUTTypeID, uutTConfiguration.ID);
 
             }
             catch (Exception ex)
@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, CalRecord, View);
-            ManageTestDataCommand = new ManageTestDataCommandTM(this as DataProgramViewModelBase);
+            ManageTestDataCommand = new ManageTestDataCommandTM(this);
 
             // Each data object is created here and then replaced by InitializeData with
             // initialAllInfo true. That call rebuilds it with the global accuracy grades, and the
@@ -599,7 +599,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, CalRecord, View);
-            ManageTestDataCommand = new ManageTestDataCommandTM(this as DataProgramViewModelBase);
+            ManageTestDataCommand = new ManageTestDataCommandTM(this);
 
         }
 

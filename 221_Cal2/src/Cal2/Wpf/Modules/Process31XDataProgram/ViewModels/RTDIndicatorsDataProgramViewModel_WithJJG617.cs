@@ -1241,8 +1241,8 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 data.TestResult = CalibrationRecordTestItemStatus.InCalibration;
                 if (initialAllInfo)
                 {
-                    InitilizeProfile(data as TestDataBase);
-                    InitialTestItem(data as TestDataBase);
+                    InitilizeProfile(data);
+                    InitialTestItem(data);
                 }
             }
 
@@ -1266,8 +1266,8 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 
             data.TestResult = CalibrationRecordTestItemStatus.InCalibration;
             data.Profile = CalRecord.TestConfiguration.Profile;
-            InitilizeProfile(data as TestDataBase);
-            InitialTestItem(data as TestDataBase);
+            InitilizeProfile(data);
+            InitialTestItem(data);
             return data;
         }
 

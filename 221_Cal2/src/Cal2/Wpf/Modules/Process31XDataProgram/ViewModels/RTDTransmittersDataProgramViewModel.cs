@@ -360,7 +360,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             calInfo.VerificationDate = null;
             calInfo.ReceivedDate = uutBaseInfo.ReceivedDate;
             GlobalDAO.GetEnvironmentInfo(calInfo);
-            calInfo.WordsOfCertificate = (GlobalParam.Instance.PressureSensor as CalibrationSetting).WordsOfCertificate;
+            calInfo.WordsOfCertificate = GlobalParam.Instance.PressureSensor.WordsOfCertificate;
 
 
             calInfo.Verifier = GlobalParam.Instance.LoginUser.FullName;
