@@ -99,7 +99,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
         /// Without a profile, no points are built. This form is used for the appearance-check item.
         /// </summary>
         public DigitalMultimeterTestItem(JJF1587_2016TestData testDataBase)
-            : this(testDataBase, false, (MultimeterGearProfile)null)
+            : this(testDataBase, false, null)
         {
         }
 
@@ -108,10 +108,10 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
           bool isIndicatorTestItem,
           MultimeterGearProfile indicatorTestItem)
         {
-            this.CalibrationDataLostFocusCommand = (IDelegateCommand)new DelegateCommand<object>(new Action<object>(this.CalibrationDataLostFocus));
-            this.CalibrationDataDoubleClickCommand = (IDelegateCommand)new DelegateCommand<object>(new Action<object>(this.CalibrationDataDoubleClick));
-            this.CalibrationDataLostKeyBoardFocusCommand = (IDelegateCommand)new DelegateCommand<object>(new Action<object>(this.CalibrationDataLostKeyBoardFocus));
-            this.CalibrationDataMouseLeaveCommand = (IDelegateCommand)new DelegateCommand<object>(new Action<object>(this.CalibrationDataMouseLeave));
+            this.CalibrationDataLostFocusCommand = new DelegateCommand<object>(new Action<object>(this.CalibrationDataLostFocus));
+            this.CalibrationDataDoubleClickCommand = new DelegateCommand<object>(new Action<object>(this.CalibrationDataDoubleClick));
+            this.CalibrationDataLostKeyBoardFocusCommand = new DelegateCommand<object>(new Action<object>(this.CalibrationDataLostKeyBoardFocus));
+            this.CalibrationDataMouseLeaveCommand = new DelegateCommand<object>(new Action<object>(this.CalibrationDataMouseLeave));
             this.IsIndicatorTestItem = isIndicatorTestItem;
             this.IndicatorTestItem = indicatorTestItem;
             // Set through the field before InitializeGroupedTestDataList, because each point
@@ -138,7 +138,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             TextBox textBox = obj as TextBox;
             // View mode uses a fully transparent background, centred text, read-only and not
             // focusable, so the cell looks like plain text until it is double-clicked.
-            textBox.Background = (Brush)new SolidColorBrush(Color.FromArgb((byte)0, byte.MaxValue, byte.MaxValue, byte.MaxValue));
+            textBox.Background = new SolidColorBrush(Color.FromArgb(0, byte.MaxValue, byte.MaxValue, byte.MaxValue));
             textBox.TextAlignment = TextAlignment.Center;
             textBox.IsReadOnly = true;
             textBox.Focusable = false;
@@ -151,7 +151,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             TextBox textBox = obj as TextBox;
             // Edit mode uses an opaque white background, left-aligned text and all text selected,
             // so typing replaces the old value.
-            textBox.Background = (Brush)new SolidColorBrush(System.Windows.Media.Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
+            textBox.Background = new SolidColorBrush(System.Windows.Media.Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
             textBox.TextAlignment = TextAlignment.Left;
             textBox.IsReadOnly = false;
             textBox.Focusable = true;
@@ -167,14 +167,14 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             // re-derives the flags from every point. Passed counts only when true, so a null
             // result fails the item, while completion needs every point to have a non-null Passed.
             // The finish time is stamped after the flags.
-            this.DispatcherInvoke((Action)(() =>
+            this.DispatcherInvoke(() =>
             {
-                this.TestData.AssignmentData((SetPointDataBase)(sender as MultimeterSetPointData));
+                this.TestData.AssignmentData(sender as MultimeterSetPointData);
                 (sender as MultimeterSetPointData).Calculate();
-                this.IsPassed = this.TestDataPoints.All<MultimeterSetPointData>((Func<MultimeterSetPointData, bool>)(t => t.Passed.GetValueOrDefault()));
-                this.IsCompleted = this.TestDataPoints.All<MultimeterSetPointData>((Func<MultimeterSetPointData, bool>)(t => t.Passed.HasValue));
+                this.IsPassed = this.TestDataPoints.All<MultimeterSetPointData>(t => t.Passed.GetValueOrDefault());
+                this.IsCompleted = this.TestDataPoints.All<MultimeterSetPointData>(t => t.Passed.HasValue);
                 (sender as MultimeterSetPointData).FinishTestDate = new DateTime?(DateTime.Now);
-            }));
+            });
         }
 
         /// <summary>
@@ -192,13 +192,13 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
                 {
                     MultimeterSetPointData multimeterSetPointData = new MultimeterSetPointData()
                     {
-                        TestData = (TestDataBase)this.TestData,
+                        TestData = TestData,
                         CalibrationPoint = new CalibrationPointInfo(point, range.Range.Unit.Display),
                         SetPoint = point,
                         RangeString = this.GetRangeString(range),
                         Range = range,
                         Accuracy = range.Accuracy,
-                        DataDigits = (int)range.DecimailDigits,
+                        DataDigits = range.DecimailDigits,
                         TestItemType = range.TestItem
                     };
                     MultimeterSetPointData setPointData = multimeterSetPointData;
@@ -217,7 +217,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
                 return;
             // Rows are grouped by RangeString, so AC ranges at different frequencies show as
             // separate groups.
-            this.GroupedTestDataList = TestDataBase.CreateGroupedTestDataList((IList)this.TestDataPoints, "RangeString");
+            this.GroupedTestDataList = TestDataBase.CreateGroupedTestDataList(TestDataPoints, "RangeString");
         }
 
         public MultimeterSetPointData GetCalibrationPointInfo(
@@ -227,9 +227,9 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             // Returns null for a missing range or a NaN set point. Otherwise the first row with
             // the same range text and an exactly equal set point is returned.
             if (multimeterGearRange == null || double.IsNaN(setPoint))
-                return (MultimeterSetPointData)null;
+                return null;
             string rangeString = this.GetRangeString(multimeterGearRange);
-            return this.TestDataPoints.FirstOrDefault<MultimeterSetPointData>((Func<MultimeterSetPointData, bool>)(t => t.RangeString == rangeString && t.SetPoint == setPoint));
+            return this.TestDataPoints.FirstOrDefault<MultimeterSetPointData>(t => t.RangeString == rangeString && t.SetPoint == setPoint);
         }
 
         private string GetRangeString(MultimeterGearRange range)
@@ -248,13 +248,13 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
                     // A point is matched back to its range through the same display text that
                     // grouped it, so GetRangeString must give each range a distinct string. If two
                     // ranges produce the same text, the first one wins.
-                    MultimeterGearRange range = this.IndicatorTestItem.Ranges.FirstOrDefault<MultimeterGearRange>((Func<MultimeterGearRange, bool>)(t => this.GetRangeString(t) == testDataPoint.RangeString));
+                    MultimeterGearRange range = this.IndicatorTestItem.Ranges.FirstOrDefault<MultimeterGearRange>(t => this.GetRangeString(t) == testDataPoint.RangeString);
                     MultimeterRangeFinalResult multimeterRangeFinalResult = this.GetMultimeterRangeFinalResult(testDataPoint.TestItemType, range);
                     if (multimeterRangeFinalResult != null)
                     {
                         // Within a range result, the set point is matched by exact double
                         // equality. Only points copied unchanged from the profile will match.
-                        MultimeterSetPointData setPointData = multimeterRangeFinalResult.SetPointDatas.FirstOrDefault<MultimeterSetPointData>((Func<MultimeterSetPointData, bool>)(t => t.SetPoint == testDataPoint.SetPoint));
+                        MultimeterSetPointData setPointData = multimeterRangeFinalResult.SetPointDatas.FirstOrDefault<MultimeterSetPointData>(t => t.SetPoint == testDataPoint.SetPoint);
                         if (setPointData != null)
                         {
                             setPointData.UUTValue = testDataPoint.UUTValue;
@@ -293,11 +293,11 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
             this.IsCompleted = true;
             foreach (MultimeterSetPointData testDataPoint in (Collection<MultimeterSetPointData>)this.TestDataPoints)
             {
-                MultimeterGearRange range = this.IndicatorTestItem.Ranges.FirstOrDefault<MultimeterGearRange>((Func<MultimeterGearRange, bool>)(t => this.GetRangeString(t) == testDataPoint.RangeString));
+                MultimeterGearRange range = this.IndicatorTestItem.Ranges.FirstOrDefault<MultimeterGearRange>(t => this.GetRangeString(t) == testDataPoint.RangeString);
                 MultimeterRangeFinalResult finalResult = this.GetMultimeterRangeFinalResult(testDataPoint.TestItemType, range);
                 if (finalResult != null)
                 {
-                    MultimeterSetPointData setPointData = finalResult.SetPointDatas.FirstOrDefault<MultimeterSetPointData>((Func<MultimeterSetPointData, bool>)(t => t.SetPoint == testDataPoint.SetPoint));
+                    MultimeterSetPointData setPointData = finalResult.SetPointDatas.FirstOrDefault<MultimeterSetPointData>(t => t.SetPoint == testDataPoint.SetPoint);
                     if (setPointData != null)
                     {
                         testDataPoint.UUTValue = setPointData.UUTValue;
@@ -325,25 +325,25 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
           MultimeterGearRange range)
         {
             if (multimeterTestItem.ID == MultimeterTestItem.ACVOLT.ID)
-                return this.TestData.IndicatorItemOfACVolt.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>((Func<MultimeterRangeFinalResult, bool>)(t =>
+                return this.TestData.IndicatorItemOfACVolt.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>(t =>
                 {
                     if (t.Range == range.Range)
                         return t.Frequence == range.Frequence;
                     return false;
-                }));
+                });
             if (multimeterTestItem.ID == MultimeterTestItem.DCVOLT.ID)
-                return this.TestData.IndicatorItemOfDCVolt.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>((Func<MultimeterRangeFinalResult, bool>)(t => t.Range == range.Range));
+                return this.TestData.IndicatorItemOfDCVolt.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>(t => t.Range == range.Range);
             if (multimeterTestItem.ID == MultimeterTestItem.ACAMP.ID)
-                return this.TestData.IndicatorItemOfACAmp.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>((Func<MultimeterRangeFinalResult, bool>)(t =>
+                return this.TestData.IndicatorItemOfACAmp.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>(t =>
                 {
                     if (t.Range == range.Range)
                         return t.Frequence == range.Frequence;
                     return false;
-                }));
+                });
             if (multimeterTestItem.ID == MultimeterTestItem.DCAMP.ID)
-                return this.TestData.IndicatorItemOfDCAmp.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>((Func<MultimeterRangeFinalResult, bool>)(t => t.Range == range.Range));
+                return this.TestData.IndicatorItemOfDCAmp.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>(t => t.Range == range.Range);
             // Ohm is matched only through DCOHM. Any other resistance ID falls through to null.
-            return multimeterTestItem.ID == MultimeterTestItem.DCOHM.ID ? this.TestData.IndicatorItemOfOhm.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>((Func<MultimeterRangeFinalResult, bool>)(t => t.Range == range.Range)) : (MultimeterRangeFinalResult)null;
+            return multimeterTestItem.ID == MultimeterTestItem.DCOHM.ID ? this.TestData.IndicatorItemOfOhm.RangeDatas.FirstOrDefault<MultimeterRangeFinalResult>(t => t.Range == range.Range) : null;
         }
     }
 }
