@@ -354,7 +354,7 @@ namespace Cal2.Device.CyrivikTemperatureController.Base
         void IDisposable.Dispose()
         {
             if (_DeviceCommInstance != null)
-                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
