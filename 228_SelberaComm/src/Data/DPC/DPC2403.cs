@@ -633,7 +633,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_UUT_InputDataBits;
+				return _UUT_InputDataBits;
 			}
 			set
 			{
@@ -649,7 +649,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_UUT_InputDecimals;
+				return _UUT_InputDecimals;
 			}
 			set
 			{
@@ -731,7 +731,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_UUT_OutputDataBits;
+				return _UUT_OutputDataBits;
 			}
 			set
 			{
@@ -747,7 +747,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_UUT_OutputDecimals;
+				return _UUT_OutputDecimals;
 			}
 			set
 			{
@@ -828,7 +828,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_ErrorDecimals;
+				return _ErrorDecimals;
 			}
 			set
 			{
@@ -873,7 +873,7 @@ namespace Selbera.Comm.Data.DPC
 		{
 			get
 			{
-				return (int)_CalPoints;
+				return _CalPoints;
 			}
 			set
 			{
