@@ -162,13 +162,13 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 {
                     JJF1328_2011_TestData data = UUTTestData as JJF1328_2011_TestData;
 
-                    data.AssignmentData((SetPointDataBase)(sender as RoundTripPressureRegulatorSetPointData));
+                    data.AssignmentData(sender as RoundTripPressureRegulatorSetPointData);
                     GeneralTestProgramViewModel l = TestProgramViewModel as GeneralTestProgramViewModel;
                     var testData = (UUTTestData as JJF1328_2011_TestData).HighTestData;
                     testData.Calculate();
                     var lowtestdata = (UUTTestData as JJF1328_2011_TestData).LowTestData;
                     lowtestdata.Calculate();
-                    ((RoundTripPressureRegulatorSetPointData)(sender as RoundTripPressureRegulatorSetPointData)).FinishTestDate = DateTime.Now;
+                    (sender as RoundTripPressureRegulatorSetPointData).FinishTestDate = DateTime.Now;
                     (TestProgramViewModel as GeneralTestProgramViewModel).IsCalibratUUtFinshed();
                 });
             }
@@ -372,23 +372,23 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
             // The index order must match SetNumericUpDownValue and SetNumericUpDownBackground: 0
             // is before tapping, 1 is after tapping, 2 is the plain reading, and 9 covers any
             // other field.
-            if (((FrameworkElement)nud).Name.Equals("nudNotTappedUUTValue"))
+            if (nud.Name.Equals("nudNotTappedUUTValue"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 0;
-            else if (((FrameworkElement)nud).Name.Equals("nudTappedUUTValue"))
+            else if (nud.Name.Equals("nudTappedUUTValue"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 1;
-            else if (((FrameworkElement)nud).Name.Equals("nudUUTValue"))
+            else if (nud.Name.Equals("nudUUTValue"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 2;
-            else if (((FrameworkElement)nud).Name.Equals("nudNotTappedUUTValueRed"))
+            else if (nud.Name.Equals("nudNotTappedUUTValueRed"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 3;
-            else if (((FrameworkElement)nud).Name.Equals("nudNotTappedUUTValueBlack"))
+            else if (nud.Name.Equals("nudNotTappedUUTValueBlack"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 4;
-            else if (((FrameworkElement)nud).Name.Equals("nudTappedUUTValueRed"))
+            else if (nud.Name.Equals("nudTappedUUTValueRed"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 5;
-            else if (((FrameworkElement)nud).Name.Equals("nudTappedUUTValueBlack"))
+            else if (nud.Name.Equals("nudTappedUUTValueBlack"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 6;
-            else if (((FrameworkElement)nud).Name.Equals("nudUUTValueRed"))
+            else if (nud.Name.Equals("nudUUTValueRed"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 7;
-            else if (((FrameworkElement)nud).Name.Equals("nudUUTValueBlack"))
+            else if (nud.Name.Equals("nudUUTValueBlack"))
                 TestProgramViewModel.CurrentNumericUpDownIndex = 8;
             else
                 TestProgramViewModel.CurrentNumericUpDownIndex = 9;
