@@ -885,7 +885,7 @@ namespace Cal2.Device.Fluke6270A
                             MetrologyBase.Pressure p = (this as IPressureGauge).GetPressure();
                             if (_OnInstrumentComm != null)
                             {
-                                _OnInstrumentComm.Invoke(this as ISolutionDevice, new List<MeasureValueBase> { p });
+                                _OnInstrumentComm.Invoke(this, new List<MeasureValueBase> { p });
                             }
                         }
                     });
@@ -937,7 +937,7 @@ namespace Cal2.Device.Fluke6270A
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(config.SerialPort,
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort,
                 _SerialPortConfig.Baudrate,
                 _SerialPortConfig.DataBits,
                 _SerialPortConfig.StopBits,
@@ -945,7 +945,7 @@ namespace Cal2.Device.Fluke6270A
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
             }
         }
 
@@ -1019,7 +1019,7 @@ namespace Cal2.Device.Fluke6270A
         {
             // Communication settings must be applied through InitializeCommunication before
             // opening. Otherwise an exception is thrown instead of returning false.
-            if ((ISolutionDeviceInterface as IDevice).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new Exceptions.MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -1029,7 +1029,7 @@ namespace Cal2.Device.Fluke6270A
                 // Any existing connection is closed and the comm instance is replaced. Settings
                 // changed since the last open therefore take effect.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Selbera.Comm.Devices.Fluke6270A.Fluke6270A((ISolutionDeviceInterface as IDevice).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.Fluke6270A.Fluke6270A(ISolutionDeviceInterface.CommSettings);
                 // Each command is retried up to the set count on the new instance.
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
