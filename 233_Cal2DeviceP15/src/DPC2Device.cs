@@ -2489,7 +2489,7 @@ namespace Cal2.Device.P15
                 TransmitterDeviceInfo info = null;
                 // The online check uses the unaddressed IFieldbusTransmitter query. The address is
                 // only used for the info read below.
-                if (((IFieldbusTransmitter)(ISolutionDeviceInterface as IHARTTransmitter)).IsTransmitterOnline(transmitterTypeID))    // 对象在线
+                if ((ISolutionDeviceInterface as IHARTTransmitter).IsTransmitterOnline(transmitterTypeID))    // 对象在线
                 {
                     switch (transmitterTypeID)
                     {
@@ -3244,7 +3244,7 @@ namespace Cal2.Device.P15
             }
             else
             {
-                var dataFilter = new DataFilter((int)channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
+                var dataFilter = new DataFilter(channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
                 dataFilter.AddRange(values.ToArray());
                 return dataFilter.GetValue();
             }

@@ -373,7 +373,7 @@ namespace Cal2.Device.P15
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
                 // Each point is read once after a 5 s dwell, with 2 s between readings. All
                 // builders in this class use these same fixed timings.
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -425,7 +425,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -498,7 +498,7 @@ namespace Cal2.Device.P15
                 psetting.RunningSupplyValue = 0;
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -638,7 +638,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITTransmitterProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -728,7 +728,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds =  5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -775,7 +775,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5; ;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -941,7 +941,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1021,7 +1021,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITTransmitterProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1102,7 +1102,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITTransmitterProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1156,7 +1156,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1225,7 +1225,7 @@ namespace Cal2.Device.P15
                 psetting.RunningSupplyValue = 0;
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1298,7 +1298,7 @@ namespace Cal2.Device.P15
                             // This always runs as two-stroke. The repeat count comes from the
                             // switch item's own Cycles rather than from the profile.
                             psetting.ProcessMode = DIStroke.TwoStroke;
-                            psetting.ReadingTimes = (ushort)1;
+                            psetting.ReadingTimes = 1;
                             psetting.DwellTimeSeconds = 5;
                             psetting.ReadingIntervalSeconds = 2;
                             psetting.TestPointList = pList;
@@ -1458,7 +1458,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1491,7 +1491,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITTransmitterProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1524,7 +1524,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1580,7 +1580,7 @@ namespace Cal2.Device.P15
                 psetting.RunningSupplyValue = 0;
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1704,7 +1704,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1737,7 +1737,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1770,7 +1770,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;
@@ -1814,7 +1814,7 @@ namespace Cal2.Device.P15
                 var psetting = new DITProcessTestSettings();
                 psetting.Repeats = (ushort)currentProfile.Cycles;
                 psetting.ProcessMode = currentProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay ? DIStroke.OneStroke : DIStroke.TwoStroke;
-                psetting.ReadingTimes = (ushort)1;
+                psetting.ReadingTimes = 1;
                 psetting.DwellTimeSeconds = 5;
                 psetting.ReadingIntervalSeconds = 2;
                 psetting.TestPointList = pList;

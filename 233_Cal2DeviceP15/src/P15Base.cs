@@ -530,11 +530,11 @@ namespace Cal2.Device.P15
         void IDevice.RegisterAsyncReceivedHandler()
         {
             IsASyncReceived = true;
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             IsASyncReceived = false;
         }
 
@@ -760,14 +760,14 @@ namespace Cal2.Device.P15
         private void CommInstance_DataReceived()
         {
             //设备无效时，无法使用。
-            if (!(ISolutionDeviceInterface as IDevice).Enabled) return;
+            if (!ISolutionDeviceInterface.Enabled) return;
             //不是事件上传方式获取数据，抛弃。
-            if (!(ISolutionDeviceInterface as IDevice).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
             {
                 return;
             }
             //处于正在处理事件上传的的过程，抛弃。
-            if ((ISolutionDeviceInterface as IDevice).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
             {
                 return;
             }
