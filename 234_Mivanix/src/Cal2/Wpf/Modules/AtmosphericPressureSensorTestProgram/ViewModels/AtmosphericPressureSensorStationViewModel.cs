@@ -85,8 +85,8 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 // Input defaults of 500–1100 hPa and a resolution of 0.001 fill only unset values,
                 // so existing settings are kept.
                 if (UUT.InputSignalUnitObject == null) UUT.InputSignalUnitObject = MetrologyBase.PressureUnit.HPa;
-                if (!UUT.InputSignalLRV.HasValue) UUT.InputSignalLRV = (double)(500);
-                if (!UUT.InputSignalURV.HasValue) UUT.InputSignalURV = (double)(1100);
+                if (!UUT.InputSignalLRV.HasValue) UUT.InputSignalLRV = 500;
+                if (!UUT.InputSignalURV.HasValue) UUT.InputSignalURV = 1100;
                 if (!UUT.UUTResolution.HasValue) UUT.UUTResolution = 0.001;
 
                 // An accuracy grade is forced to 0.03 only for verification-level tolerance, and
@@ -116,8 +116,8 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 // replaced as a whole.
                 if (!uut.OutputSignalLRV.HasValue || !uut.OutputSignalURV.HasValue || uut.OutputSignalTypeID == SignalType.ElectricSignal.ID && OutputSignalUnitList.FindAll(t => t.Name == uut.OutputSignalUnit).Count == 0)
                 {
-                    uut.OutputSignalLRV = (double)1;
-                    uut.OutputSignalURV = (double)5;
+                    uut.OutputSignalLRV = 1;
+                    uut.OutputSignalURV = 5;
                     uut.OutputSignalUnit = ElectricSignalUnit.Volts.Name;
                 }
                 if (string.IsNullOrEmpty(uut.OutputSignalUnit))

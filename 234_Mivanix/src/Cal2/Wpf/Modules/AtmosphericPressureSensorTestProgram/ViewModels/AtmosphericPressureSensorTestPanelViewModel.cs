@@ -379,8 +379,8 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             // The current info is rebuilt twice through BuildInfo and LoadUUTInfo. This gives one
             // working copy plus a snapshot in _tempUUTBaseInfo, which IsIndictorInfoChange later
             // compares against.
-            var tempUUTInfo = UUTBaseInfo.LoadUUTInfo((UUTInfo as UUTBaseInfo).BuildInfo()) as AtmosphericPressureSensorInfo;
-            this._tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo((tempUUTInfo as UUTBaseInfo).BuildInfo());
+            var tempUUTInfo = UUTBaseInfo.LoadUUTInfo(UUTInfo.BuildInfo()) as AtmosphericPressureSensorInfo;
+            this._tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo(tempUUTInfo.BuildInfo());
 
             var objUUT = (this._tempUUTBaseInfo as AtmosphericPressureSensorInfo).ConvertToUUT();
 
@@ -445,7 +445,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 // The interval is turned into a TimeSpan by taking the due date counted from now
                 // and subtracting now. This lets the date cutoff below follow whatever unit
                 // CalIntervalDateType uses.
-                TimeSpan calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, (int)this.UUTInfo.CalInterval.Value, this.UUTInfo.CalIntervalDateType) - DateTime.Now;
+                TimeSpan calIntervalDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(DateTime.Now, UUTInfo.CalInterval.Value, this.UUTInfo.CalIntervalDateType) - DateTime.Now;
                 // Pick the newest passing record whose date falls on or after today minus 3 months
                 // minus one calibration interval. With a 12-month interval, records as far back as
                 // about 15 months qualify. If the view model or its list is null, the result is
@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         public override bool IsIndictorInfoChange()
         {
             var temp = this._tempUUTBaseInfo as AtmosphericPressureSensorInfo;
-            var cur = UUTBaseInfo.LoadUUTInfo((UUTInfo as UUTBaseInfo).BuildInfo()) as AtmosphericPressureSensorInfo;
+            var cur = UUTBaseInfo.LoadUUTInfo(UUTInfo.BuildInfo()) as AtmosphericPressureSensorInfo;
 
             bool isChange = false;
 

@@ -1509,7 +1509,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         protected RoundTripAtmosphericPressureSensorSetPointData GetRoundTripSetPointData(TestDataBase td, int setPointIndex)
         {
             // Readings are stored per point and per cycle; CycleIndex is one-based.
-            RoundTripAtmosphericPressureSensorSetPointData setPointData = (td as JJG001_2015_TestData).SetPointResult[setPointIndex][CycleIndex - 1] as RoundTripAtmosphericPressureSensorSetPointData;
+            RoundTripAtmosphericPressureSensorSetPointData setPointData = (td as JJG001_2015_TestData).SetPointResult[setPointIndex][CycleIndex - 1];
             return setPointData;
         }
 
@@ -1838,10 +1838,10 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 //算术平均软滤波
                 if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                 {
-                    DataFilter df = new DataFilter((int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes, TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
+                    DataFilter df = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes, TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
                     if (testPanel.WorkingMultimeter.CommInstance is IMultiDataFilter)
                     {
-                        df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues((int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
+                        df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
                     }
                     else
                     {
