@@ -43,7 +43,7 @@ namespace Cal2.Device.CF21
 
         public CF21Base()
         {
-            ISolutionDeviceInterface = (ISolutionDevice)this;
+            ISolutionDeviceInterface = this;
             // Calls the abstract _DeviceID from the base constructor, so a subclass getter must
             // not depend on its own constructor having run. The two shipped subclasses return
             // constants.
