@@ -506,7 +506,7 @@ namespace Cal2.Device.T01
             // A channel number other than 1 or 2, no usable samples or an empty unit yields null
             // instead of a reading.
             if (data == null || data.Count() == 0 || unit.IsEmpty()) return null;
-            DataFilter dataFilter = new DataFilter((int)chInfo.Times, chInfo.DataFilterMethod, chInfo.LeaveOutExtremums);
+            DataFilter dataFilter = new DataFilter(chInfo.Times, chInfo.DataFilterMethod, chInfo.LeaveOutExtremums);
             dataFilter.AddRange(data.ToArray());
             return PhysicalQuantity.CreateRightInstance(dataFilter.GetValue(), unit);
         }
@@ -569,7 +569,7 @@ namespace Cal2.Device.T01
                 data = from t in eDataList where t.CH2.Extra1 != null select t.CH2.Extra1.Value;
             }
             if (data == null || data.Count() == 0) return null;
-            DataFilter dataFilter = new DataFilter((int)chInfo.Times, chInfo.DataFilterMethod, chInfo.LeaveOutExtremums);
+            DataFilter dataFilter = new DataFilter(chInfo.Times, chInfo.DataFilterMethod, chInfo.LeaveOutExtremums);
             dataFilter.AddRange(data.ToArray());
             return new Temperature(dataFilter.GetValue(), TemperatureUnit.C);
         }

@@ -197,7 +197,7 @@ namespace Cal2.Device.T01
                        (double)uut.OutputSignalLRV.Value,
                        (double)uut.OutputSignalURV.Value,
                        DecimalDigitsRound.GetDataDigits(((double)uut.Resolution2.Value)),
-                       (ushort)6,
+                       6,
                        (double)uut.Resolution2.Value, new DIUnit(exchange.Value, exchange.Display, exchange.Display, exchange.Display, type));
                     (dIInstrument as DIInstrumentDigitGauge).AnalogErrorDataInfo = GenerateAnalogErrorDataInfo(uut);
                     (dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction = new DIStandardXferFunction();
@@ -208,7 +208,7 @@ namespace Cal2.Device.T01
                     else
                         (dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction.FunType = XferFunType.Linear;
 
-                    ((dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction as DIStandardXferFunction).OutputInfo = (dIInstrument as DIInstrumentDigitGauge).AnalogOutputInfo;
+                    (dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction.OutputInfo = (dIInstrument as DIInstrumentDigitGauge).AnalogOutputInfo;
                     break;
                 case (210050):
                     dIInstrument = new DIInstrumentGauge();
@@ -290,7 +290,7 @@ namespace Cal2.Device.T01
 
                 DIUnit unit = new DIUnit(exchange.Value, exchange.Display, exchange.Display, exchange.Display, type);
 
-                dIInstrument.InputInfo = new DIRange(inType, LRV, URV, DecimalDigitsRound.GetDataDigits(resolution), (ushort)4, resolution, unit);
+                dIInstrument.InputInfo = new DIRange(inType, LRV, URV, DecimalDigitsRound.GetDataDigits(resolution), 4, resolution, unit);
 
                 IOType outType = IOType.Current;
                 float LRV1 = (float)uut.OutputSignalLRV.Value;
@@ -303,7 +303,7 @@ namespace Cal2.Device.T01
 
                 DIUnit unit1 = new DIUnit(exchange1.Value, exchange1.Display, exchange1.Display, exchange1.Display, type1);
 
-                dIInstrument.OutputInfo = new DIRange(outType, LRV1, URV1, DecimalDigitsRound.GetDataDigits(resolution1), (ushort)4, resolution1, unit1);
+                dIInstrument.OutputInfo = new DIRange(outType, LRV1, URV1, DecimalDigitsRound.GetDataDigits(resolution1), 4, resolution1, unit1);
 
                 dIInstrument.XferFunction = new DIStandardXferFunction();
                 var value = uut.TransferFunctionObject;
@@ -394,7 +394,7 @@ namespace Cal2.Device.T01
 
             if (uut.UUTTypeID.GetValueOrDefault() == 210040)
             {
-                ((((dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction as DIStandardXferFunction)).InputInfo) = (dIInstrument.InputInfo);
+                ((dIInstrument as DIInstrumentDigitGauge).AnalogXferFunction.InputInfo) = (dIInstrument.InputInfo);
             }
             // Except for transmitters, output equals input, which makes the instrument a direct
             // temperature indicator.
@@ -645,7 +645,7 @@ namespace Cal2.Device.T01
             dITErrorDataInfo.ErrorMode = ErrorMode.AbsoluteError;
             dITErrorDataInfo.Removable = true;
             dITErrorDataInfo.SegmentMethod = ErrorSegmentMethod.SinglePoint;
-            dITErrorDataInfo.SegmentPoints = new double[2] { (double)uut.OutputSignalLRV.Value, (double)uut.OutputSignalURV.Value };
+            dITErrorDataInfo.SegmentPoints = new double[2] { uut.OutputSignalLRV.Value, uut.OutputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
             dITErrorDataInfo.ResultErrorType = ErrorType.InstrumentError;
 
@@ -668,7 +668,7 @@ namespace Cal2.Device.T01
             dITErrorDataInfo.ErrorMode = ErrorMode.AbsoluteError;
             dITErrorDataInfo.Removable = true;
             dITErrorDataInfo.SegmentMethod = ErrorSegmentMethod.SinglePoint;
-            dITErrorDataInfo.SegmentPoints = new double[2] { (double)uut.InputSignalLRV.Value, (double)uut.InputSignalURV.Value };
+            dITErrorDataInfo.SegmentPoints = new double[2] { uut.InputSignalLRV.Value, uut.InputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
             if (uut.SelectedTemperatureAccuracyType == TemperatureAccuracyType.Custom)
             {
@@ -679,8 +679,8 @@ namespace Cal2.Device.T01
                 dITErrorDataInfo.SegmentMethod = uut.CustomTemperatureTolerance.Tolerances.Count() > 1 ? ErrorSegmentMethod.MultiplePoint : ErrorSegmentMethod.SinglePoint;
                 dITErrorDataInfo.SegmentPoints = new double[uut.CustomTemperatureTolerance.Tolerances.Count() + 1];
                 dITErrorDataInfo.SegmentErrorStrs = new string[uut.CustomTemperatureTolerance.Tolerances.Count()];
-                dITErrorDataInfo.SegmentPoints[0] = (double)uut.InputSignalLRV.Value;
-                dITErrorDataInfo.SegmentPoints[uut.CustomTemperatureTolerance.Tolerances.Count()] = (double)uut.InputSignalURV.Value;
+                dITErrorDataInfo.SegmentPoints[0] = uut.InputSignalLRV.Value;
+                dITErrorDataInfo.SegmentPoints[uut.CustomTemperatureTolerance.Tolerances.Count()] = uut.InputSignalURV.Value;
                 for (int x = 0; x < uut.CustomTemperatureTolerance.Tolerances.Count(); x++)
                 {
                     if (uut.CustomTemperatureTolerance.Tolerances[x].FormulaType == default(TemperatureToleranceFormulaType))
@@ -735,7 +735,7 @@ namespace Cal2.Device.T01
             dITErrorTolerances.MaxIndicationTolerance = maxTol;
             dITErrorTolerances.RepeatabilityTolerance = maxTol;
             dITErrorTolerances.SetpointTolerance = maxTol;
-            dITErrorTolerances.ToleranceDecimals = (ushort)2;
+            dITErrorTolerances.ToleranceDecimals = 2;
             return dITErrorTolerances;
         }
         #endregion
@@ -1176,7 +1176,7 @@ namespace Cal2.Device.T01
                         task.TestInfo.ContactTestSettingList.Add
                             (new DIContactTestSettings
                         {
-                            SlewRate = (float)(1),
+                            SlewRate = 1,
                             SetpointUpper = (float)calpoint.ActionRecognizationURV.Value,
                             SetpointLower = (float)calpoint.ActionRecognizationLRV.Value
                         });

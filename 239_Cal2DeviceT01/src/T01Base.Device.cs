@@ -540,7 +540,7 @@ namespace Cal2.Device.T01
         {
             _IsASyncReceived = true;
 
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
 
         /// <summary>
@@ -548,13 +548,13 @@ namespace Cal2.Device.T01
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!(((IDevice)ISolutionDeviceInterface).Enabled))
+            if (!(ISolutionDeviceInterface.Enabled))
                 return;
 
-            if (!(((IDevice)ISolutionDeviceInterface).IsASyncReceived))
+            if (!(ISolutionDeviceInterface.IsASyncReceived))
                 return;
 
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
 
             try
@@ -574,7 +574,7 @@ namespace Cal2.Device.T01
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             _IsASyncReceived = false;
         }
 
@@ -589,7 +589,7 @@ namespace Cal2.Device.T01
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
