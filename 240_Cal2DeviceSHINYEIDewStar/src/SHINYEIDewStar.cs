@@ -309,7 +309,7 @@ namespace Cal2.Device.SHINYEIDewStar
 
                     ((IDevice)this).SetDeviceAddress(config.DeviceAddress);
 
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort
                         , _SerialPortConfig.Baudrate
                         , _SerialPortConfig.DataBits
                         , _SerialPortConfig.StopBits
@@ -324,7 +324,7 @@ namespace Cal2.Device.SHINYEIDewStar
                     // Network connects are retried up to 4 times. The true and 2500 arguments
                     // above go to the SocketCommSettings constructor as given.
                     settings.MaxConnectRetryCount = 4;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = settings;
+                    ISolutionDeviceInterface.CommSettings = settings;
                 }
             }
             catch (Exception ex)
@@ -451,7 +451,7 @@ namespace Cal2.Device.SHINYEIDewStar
         {
             // This check sits outside the try block, so a missing-settings exception reaches the
             // caller instead of being logged and turned into false.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -465,7 +465,7 @@ namespace Cal2.Device.SHINYEIDewStar
                 // through InitializeCommunication only take effect on the next Open. A connected
                 // earlier instance is closed first so two connections never hold the same port or
                 // socket.
-                _DeviceCommInstance = new S1(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new S1(ISolutionDeviceInterface.CommSettings);
                 // Each S1 built here gets a retry count of 2. Any setting made on an earlier
                 // instance is lost when Open replaces it.
                 _DeviceCommInstance.RetryCount = 2;
@@ -539,7 +539,7 @@ namespace Cal2.Device.SHINYEIDewStar
             // event arrives. UnRegisiterAsyncReceivedHandler unsubscribes first and then clears
             // it.
             _IsASyncReceived = true;
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
 
         /// <summary>
@@ -573,7 +573,7 @@ namespace Cal2.Device.SHINYEIDewStar
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             _IsASyncReceived = false;
         }
 
