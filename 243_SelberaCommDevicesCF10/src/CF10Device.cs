@@ -299,7 +299,7 @@ namespace Selbera.Comm.Devices.CF10
                 char[] b = commandstr.ToCharArray();
                 foreach (char c in b)
                 {
-                    intsum += (int)c;
+                    intsum += c;
                 }
             }
 
@@ -392,7 +392,7 @@ namespace Selbera.Comm.Devices.CF10
             // returned.
             if (result.Data.Length != 0)
             {
-                if (result.Data[0].Equals((byte)0x41))
+                if (result.Data[0].Equals(0x41))
                 {
                     return new iErrorCode();
                 }
