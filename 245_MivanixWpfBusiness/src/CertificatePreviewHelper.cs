@@ -32,7 +32,7 @@ namespace Cal2.Wpf.Business
             Certificate cert = CertificateDAO.GetCertificate(cdv.CertID);
             if (cert == null)
                 return;
-            CertificatePreviewHelper.PreviewCert(cert, isPreview, isTempCert, (Action<object, EventArgs>)null);
+            CertificatePreviewHelper.PreviewCert(cert, isPreview, isTempCert, null);
         }
 
         public static void PreviewCert(Certificate cert, bool isPreview, bool isTempCert, Action<object, EventArgs> onPreviewWindowClosed = null)

@@ -24,7 +24,7 @@ namespace Cal2.Wpf.Business
     {
         public static void PreviewRecord(CalibrationRecord record)
         {
-            RecordPreviewHelper.PreviewRecord(record, false, (Action<object, EventArgs>)null);
+            RecordPreviewHelper.PreviewRecord(record, false, null);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Business
                     if (pdfWindow != null)
                     {
                         // Window access is marshalled to the window's dispatcher thread.
-                        pdfWindow.Dispatcher.Invoke((Action)(() =>
+                        pdfWindow.Dispatcher.Invoke(() =>
                         {
                             if (onPreviewWindowClosed != null)
                             {
@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Business
                             }
                             pdfWindow.Show();
                             pdfWindow.Focus();
-                        }));
+                        });
                         // The loop moves on from a file whose window is already open. Files
                         // later in the dictionary are still previewed.
                         continue;
@@ -168,7 +168,7 @@ namespace Cal2.Wpf.Business
                             File.Delete(destPdfFile);
                         // New windows are created on the application dispatcher. Invoke is
                         // synchronous, so kv is still current inside the lambda.
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             MainWindow mw = new MainWindow(kv.Key, kv.Value);
                             mw.Tag = winTag;
@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Business
                                 mw.Closed += new EventHandler(onPreviewWindowClosed.Invoke);
                             }
                             mw.Show();
-                        }));
+                        });
                     }
 
                 }
