@@ -103,7 +103,7 @@ namespace MimeZo.Services
                 // Only the item count is carried over; page number and page size stay null. Sum
                 // skips null counts, e.g. 10, null and 5 give 15, and a successful source with no
                 // PagingInfo object counts as a null count.
-                result.PagingInfo.ItemsCount = okList.Sum(r=>r.PagingInfo == null ? (long?)null : r.PagingInfo.ItemsCount);
+                result.PagingInfo.ItemsCount = okList.Sum(r=>r.PagingInfo == null ? null : r.PagingInfo.ItemsCount);
             }
             return result;
         }

@@ -107,7 +107,7 @@ namespace MimeZo.Copilot.Adapters
 		{
 			// Returns without change for a null target; Indicator must be non-null, which callers
 			// check.
-			StandardInstrument stdinst = target as StandardInstrument;
+			StandardInstrument stdinst = target;
 			if (stdinst == null)
 			{
 				return;

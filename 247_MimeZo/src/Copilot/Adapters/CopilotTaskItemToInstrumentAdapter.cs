@@ -111,7 +111,7 @@ namespace MimeZo.Copilot.Adapters
 		{
 			// Indicator is dereferenced directly, so callers must ensure it is non-null, as the
 			// DUT adapter does.
-			Instrument inst = target as Instrument;
+			Instrument inst = target;
 			if (inst == null)
 			{
 				return;

@@ -123,7 +123,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (mappingItem != null)
             {
-                cheapMetal.ElectricalResolution = (double)mappingItem.ElectricalDecimal;
+                cheapMetal.ElectricalResolution = mappingItem.ElectricalDecimal;
             }
 
             if (TryGetIndicatorStringToDouble(source, "ext_decimal_places_temperature",
@@ -133,7 +133,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (mappingItem != null)
             {
-                cheapMetal.Resolution = (double)mappingItem.TemperatureDecimal;
+                cheapMetal.Resolution = mappingItem.TemperatureDecimal;
             }
 
 

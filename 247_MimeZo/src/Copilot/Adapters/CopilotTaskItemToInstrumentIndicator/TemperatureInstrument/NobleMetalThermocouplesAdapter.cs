@@ -102,7 +102,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (mappingItem != null)
             {
-                nobleMetalTC.ElectricalResolution = (double)mappingItem.ElectricalDecimal;
+                nobleMetalTC.ElectricalResolution = mappingItem.ElectricalDecimal;
             }
 
             if (TryGetIndicatorStringToDouble(source, "ext_decimal_places_temperature",
@@ -112,7 +112,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (mappingItem != null)
             {
-                nobleMetalTC.Resolution = (double)mappingItem.TemperatureDecimal;
+                nobleMetalTC.Resolution = mappingItem.TemperatureDecimal;
             }
 
 

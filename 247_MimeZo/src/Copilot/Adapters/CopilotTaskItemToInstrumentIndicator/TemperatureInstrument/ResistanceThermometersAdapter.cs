@@ -181,7 +181,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (levelAccuracy != null)
             {
-                info.ElectricalResolution = (double)levelAccuracy.ElectricalDecimal;
+                info.ElectricalResolution = levelAccuracy.ElectricalDecimal;
             }
 
             if (this.TryGetIndicatorStringToDouble(source, "ext_decimal_places_temperature", out res))
@@ -190,7 +190,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             }
             else if (levelAccuracy != null)
             {
-                info.Resolution = (double)levelAccuracy.TemperatureDecimal;
+                info.Resolution = levelAccuracy.TemperatureDecimal;
             }
 
             // Element type defaults to wire-wound when missing or unrecognised.
