@@ -347,7 +347,7 @@ namespace Cal2.Device.ZoglabDM2000
         bool IDevice.Online
         {
             // Before the first Open there is no comm instance, so Online reports false.
-            get { return this._DeviceCommInstance != null && ((BaseDevice)this._DeviceCommInstance).Connected; }
+            get { return this._DeviceCommInstance != null && _DeviceCommInstance.Connected; }
         }
 
         bool IDevice.Enabled
@@ -375,18 +375,18 @@ namespace Cal2.Device.ZoglabDM2000
                 // Closing the old connection before replacing it keeps the serial port or socket
                 // from staying held by an instance that is no longer referenced.
                 if (this._DeviceCommInstance != null &&
-                    ((BaseDevice)this._DeviceCommInstance).Connected)
-                    ((BaseDevice)this._DeviceCommInstance).Close();
+                    _DeviceCommInstance.Connected)
+                    _DeviceCommInstance.Close();
 
                 // A fresh LorranoDM2000 is built on every Open from the current CommSettings, so
                 // settings changed through InitializeCommunication take effect on the next Open;
                 // any previous instance is closed first only if it still reports Connected.
                 this._DeviceCommInstance = new LorranoDM2000(ISolutionDeviceInterface.CommSettings);
-                ((BaseDevice)this._DeviceCommInstance).RetryCount = 3;
+                _DeviceCommInstance.RetryCount = 3;
 
                 // Exceptions from construction or opening are logged and reported as false instead
                 // of thrown, so the caller treats a failed connect the same as a refused one.
-                return ((BaseDevice)this._DeviceCommInstance).Open();
+                return _DeviceCommInstance.Open();
             }
             catch (Exception ex)
             {
@@ -435,7 +435,7 @@ namespace Cal2.Device.ZoglabDM2000
             {
                 if (this._DeviceCommInstance.CommInstance != null)
                 {
-                    ((IDisposable)this._DeviceCommInstance.CommInstance).Dispose();
+                    _DeviceCommInstance.CommInstance.Dispose();
                 }
             }
 
