@@ -256,7 +256,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     });
                 }
 
-                PressureCalibrationProfile profile = this.CalibrationProfile as PressureCalibrationProfile;
+                PressureCalibrationProfile profile = CalibrationProfile;
                 CycleCount = profile.Cycles;
                 PointCount = profile.Points.Count;
 
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 return;
             }
 
-            PressureCalibrationProfile profile = this.CalibrationProfile as PressureCalibrationProfile;
+            PressureCalibrationProfile profile = CalibrationProfile;
             ObservableCollection<CalibrationPointInfo> currentPoints = profile.GetPoints(startPointIndex, endpointIndex);
             if (currentPoints == null)
                 return;
@@ -1911,7 +1911,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 
                 foreach (PressureSensorTestPanelViewModel uutTestPanel in this.UUTTestPanels)
                 {
-                    PressureSensorTestPanelViewModel panelVM = uutTestPanel as PressureSensorTestPanelViewModel;
+                    PressureSensorTestPanelViewModel panelVM = uutTestPanel;
                     uutTestPanel.NoSupportMultimeterPrompt = "";
 
                     if (uutTestPanel.IsTDAPDevice)

@@ -422,7 +422,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                             // Every panel's SetPointResult must hold an entry at PointIndex with a
                             // cycle slot at CycleIndex - 1. A missing entry throws and ends the
                             // whole run through the outer catch.
-                            RoundTripPressureSensorSetPointData spgData = (panel.UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex].GetSetPointData((int)CycleIndex - 1);//下行数据
+                            RoundTripPressureSensorSetPointData spgData = (panel.UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex].GetSetPointData(CycleIndex - 1);//下行数据
                             
                             //将上行检定信息复制一份到下行，切确保下行不需要进行压力点分配
                             //参考数据
@@ -526,7 +526,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                             // Selects the current point and cycle slot for each panel. The start
                             // time is stamped only on the rising stroke, so a descending visit
                             // keeps the time from the ascending one.
-                            this.UUTTestPanels[i].SelectedPressureSetPointData = td.SetPointResult[PointIndex][(int)CycleIndex - 1];
+                            this.UUTTestPanels[i].SelectedPressureSetPointData = td.SetPointResult[PointIndex][CycleIndex - 1];
                             if (currStroke == TestStroke.Asc)//每个压力点开始点记录时间
                             {
                                 this.UUTTestPanels[i].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
@@ -843,7 +843,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                             for (int panelIndex = 0; panelIndex < this.UUTTestPanels.Count; panelIndex++)
                             {
                                 ISO17025_PressureSensorTestPanelViewModel panel = this.UUTTestPanels[panelIndex] as ISO17025_PressureSensorTestPanelViewModel;
-                                RoundTripPressureSensorSetPointData spgData = (this.UUTTestPanels[panelIndex].UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex][(int)CycleIndex - 1];
+                                RoundTripPressureSensorSetPointData spgData = (this.UUTTestPanels[panelIndex].UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex][CycleIndex - 1];
                                 // TDAP panels get their values from the live-data event and the
                                 // validity timer, not from this read loop.
                                 if (this.UUTTestPanels[panelIndex].IsTDAPDevice)
@@ -1022,7 +1022,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                 for (int panelIndex = 0; panelIndex < this.UUTTestPanels.Count; panelIndex++)
                                 {
 
-                                    RoundTripPressureSensorSetPointData spgData = (this.UUTTestPanels[panelIndex].UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex][(int)CycleIndex - 1];
+                                    RoundTripPressureSensorSetPointData spgData = (this.UUTTestPanels[panelIndex].UUTTestData as ISO17025_PressureSensor_TestData).SetPointResult[PointIndex][CycleIndex - 1];
 
                                     if (currStroke == TestStroke.Asc)
                                     {
