@@ -25,7 +25,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         public DialPressureGaugeStationViewModel(PressureTestProgramBaseViewModel pressureTestProgram, AutoReaderViewModel autoReader)
             : base(pressureTestProgram, autoReader)
         {
-            this.AccuracyGradeCN = ((Cal2.DomainModel.Calibration.AccuracyGradesSetting)Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+            this.AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
             // This handler re-hooks the UUT each time the UUT property is replaced. The direct
             // call below covers the UUT present at construction.
             this.PropertyChanged += DialPressureGaugeStationViewModel_PropertyChanged;

@@ -641,7 +641,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                recognizer = ScanedCamera.CameraInstance as IInstrumentRecognizer;
+                recognizer = ScanedCamera.CameraInstance;
             }
 
             if (TestProgramViewModel.IsGen2Recognizer)

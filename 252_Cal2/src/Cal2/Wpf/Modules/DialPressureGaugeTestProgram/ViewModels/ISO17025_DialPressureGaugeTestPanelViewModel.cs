@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                ir = ScanedCamera.CameraInstance as IInstrumentRecognizer;
+                ir = ScanedCamera.CameraInstance;
             }
             if (TestProgramViewModel.IsGen2Recognizer)
             {

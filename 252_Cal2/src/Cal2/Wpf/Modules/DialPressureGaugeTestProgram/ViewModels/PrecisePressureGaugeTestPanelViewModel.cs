@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // This runs on the UI dispatcher because it updates bound test data and the
                 // completion state. The steps are ordered: data is assigned before Calculate, and
                 // the finish time is set before the completion and zero-point checks read it.
-                DispatcherInvoke((Action)(() =>
+                DispatcherInvoke(() =>
                 {
                     (UUTTestData as JJG49_2013_TestData).AssignmentData(sender as RoundTripDialPressureGaugeSetPointData);
                     (sender as RoundTripDialPressureGaugeSetPointData).Calculate();
@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     (sender as RoundTripDialPressureGaugeSetPointData).FinishTestDate = DateTime.Now;
                     (TestProgramViewModel as PrecisePressureGaugeTestProgramViewModel).IsCalibratUUtFinshed();
                     (TestProgramViewModel as PrecisePressureGaugeTestProgramViewModel).ZeroCalibrationAutomaticAnnotation(this, sender as RoundTripDialPressureGaugeSetPointData);
-                }));
+                });
             }
         }
 

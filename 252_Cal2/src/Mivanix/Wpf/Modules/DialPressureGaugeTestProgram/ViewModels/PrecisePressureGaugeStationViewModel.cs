@@ -202,9 +202,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 //精密压力真空表
                 case 10011002:
                     if (AccuracyGradeCN == null ||
-                    !AccuracyGradeCN.SequenceEqual(((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).AccuracyList))
+                    !AccuracyGradeCN.SequenceEqual(GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList))
                     {
-                        AccuracyGradeCN = ((AccuracyGradesSetting)GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300).AccuracyList;
+                        AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList;
                         return true;
                     }
                     break;
