@@ -241,7 +241,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
                     {
                         _SerialPortConfig = config.SerialPortConfig;
                     }
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                     _DeviceAddress = config.DeviceAddress;
                 }
                 else if (config.CommunicationMode == CommunicationMode.Network)
@@ -252,7 +252,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
                     // Up to four reconnect attempts for network links, in addition to the 2500
                     // used when constructing the settings.
                     setting.MaxConnectRetryCount = 4;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = setting;
+                ISolutionDeviceInterface.CommSettings = setting;
                 }
 
         }
@@ -355,7 +355,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
 
             // Open requires InitializeCommunication (or a direct CommSettings assignment) first;
             // without settings it throws instead of returning false.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -365,7 +365,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
                 // socket is released before the new instance opens it.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Selbera.Comm.Devices.BelnoRio.BelnoRio(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.BelnoRio.BelnoRio(ISolutionDeviceInterface.CommSettings);
                 // Each instance is created fresh on every Open, so RetryCount must be set again
                 // here each time.
                 _DeviceCommInstance.RetryCount = 2;
@@ -411,18 +411,18 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         void CommInstance_DataReceived()
         {
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
             // Re-entrant notifications are dropped while one is still being handled, rather than
             // queued.
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
             try
             {
@@ -443,7 +443,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
         }
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
@@ -455,7 +455,7 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
             // Only the underlying comm object is disposed; the instance field is kept, so later
             // calls still reach the disposed object.
             if (_DeviceCommInstance != null)
-                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion 
