@@ -265,7 +265,7 @@ namespace Cal2.Device.CF10
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
@@ -274,7 +274,7 @@ namespace Cal2.Device.CF10
                 SocketCommSettings set= new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port),true,2500);
                 // Connecting is retried up to 4 times.
                 set.MaxConnectRetryCount = 4;
-                ((IDevice)ISolutionDeviceInterface).CommSettings = set;
+                ISolutionDeviceInterface.CommSettings = set;
             }
         }
 
@@ -348,14 +348,14 @@ namespace Cal2.Device.CF10
         {
             // A missing configuration throws an exception instead of returning false. Only
             // failures after this check are logged and turned into false.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null) throw new MissingCommSettingException("please set communication parameter before connecting");
+            if (ISolutionDeviceInterface.CommSettings == null) throw new MissingCommSettingException("please set communication parameter before connecting");
             try
             {
                 // An open connection is closed before a new CF10Device replaces it. Otherwise the
                 // old port or socket would stay held by the discarded instance.
                 if (this._DeviceCommInstance != null && this._DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new CF10Device(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new CF10Device(ISolutionDeviceInterface.CommSettings);
                 // The retry count is set on each new instance, because every Open creates a fresh
                 // one.
                 _DeviceCommInstance.RetryCount = 2;
