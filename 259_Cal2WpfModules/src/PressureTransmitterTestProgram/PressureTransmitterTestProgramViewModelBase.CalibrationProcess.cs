@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                             // The message box is shown through the dispatcher because this method
                             // can run off the UI thread.
                             if (!a11CycleAnnounced)
-                                DispatcherInvoke((Action)delegate
+                                DispatcherInvoke(delegate
                                 {
                                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SCHEDULE_POPUPCONTENT"));
                                 });

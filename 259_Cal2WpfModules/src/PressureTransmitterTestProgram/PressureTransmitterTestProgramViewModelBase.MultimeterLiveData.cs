@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                             // Reference strings are shown with one more digit than the UUT
                             // resolution. For example, a resolution giving 3 digits shows UUT
                             // values as F3 and reference values as F4.
-                            int dataDigits = DecimalDigitsRound.GetDataDigits((tinfo as PressureGaugeInfo).Resolution);
+                            int dataDigits = DecimalDigitsRound.GetDataDigits(tinfo.Resolution);
                             // TDAP panels only get the reference value here; their UUT value is
                             // not read in this loop.
                             if (testPanel.IsTDAPDevice)
@@ -405,7 +405,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                     if (!double.IsNaN(testPanel.RefValue))
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
 
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(Pressure.ConvertTo(readPressureValue, (tinfo as PressureGaugeInfo).Range.Unit).P, dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(Pressure.ConvertTo(readPressureValue, tinfo.Range.Unit).P, dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
                                             }
@@ -499,7 +499,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
                                                     // The PV comes back in the device's own unit; it is
                                                     // converted to the range unit before rounding.
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), (tinfo as PressureGaugeInfo).Range.Unit), dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), tinfo.Range.Unit), dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
                                                 else
@@ -529,7 +529,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                     testPanel.RefValue = this.RealReferencePressure.P;
                                                     if (!double.IsNaN(testPanel.RefValue))
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), (tinfo as PressureGaugeInfo).Range.Unit), dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), tinfo.Range.Unit), dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
 
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                     if (!double.IsNaN(testPanel.RefValue))
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
 
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), (tinfo as PressureGaugeInfo).Range.Unit), dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), tinfo.Range.Unit), dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
 
@@ -575,7 +575,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                     testPanel.RefValue = this.RealReferencePressure.P;
                                                     if (!double.IsNaN(testPanel.RefValue))
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), (tinfo as PressureGaugeInfo).Range.Unit), dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), tinfo.Range.Unit), dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
 
@@ -598,7 +598,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                     testPanel.RefValue = this.RealReferencePressure.P;
                                                     if (!double.IsNaN(testPanel.RefValue))
                                                         testPanel.RefValueString = testPanel.RefValue.ToString(string.Format("F{0}", dataDigits + 1));
-                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), (tinfo as PressureGaugeInfo).Range.Unit), dataDigits);
+                                                    testPanel.UUTValue = DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(readValue.Value, PressureUnit.Parse(readValue.Unit.Display), tinfo.Range.Unit), dataDigits);
                                                     testPanel.UUTValueString = testPanel.UUTValue.ToString(string.Format("F{0}", dataDigits));
                                                 }
 

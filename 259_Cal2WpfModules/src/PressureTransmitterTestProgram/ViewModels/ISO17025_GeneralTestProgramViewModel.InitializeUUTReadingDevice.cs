@@ -217,7 +217,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             if (!base.IsStartAdjustment && base.CalibrationProfile != null)
                                 argument.UUTPressureRange = base.CalibrationProfile.Range;
                             else
-                                argument.UUTPressureRange = ((PressureGaugeInfo)tranUUTInfo).Range;
+                                argument.UUTPressureRange = tranUUTInfo.Range;
                             argument.UUTType = base.TestConfiguration.UUTType;
                             argument.SubUUTType = tranUUTInfo.TransmitterType;
                             argument.PressureTransmitterOutputSignal = tranUUTInfo.OutputSignal;

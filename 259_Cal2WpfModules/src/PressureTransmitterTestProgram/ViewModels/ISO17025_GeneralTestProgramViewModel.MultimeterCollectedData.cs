@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                             if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                             {
-                                DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                     this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                                 // Only non-empty readings advance the counter, so the filter
@@ -126,7 +126,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                             if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                             {
-                                DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                     this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                                 // Unlike the 4-20 mA path, every HART reading is counted and added
@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                 if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                                 {
-                                    DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                    DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                                     int times = 0;
@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                     if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                                     {
-                                        DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                        DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                             this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                                         int times = 0;
@@ -348,7 +348,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         // Only the fieldbus branches guard against a null collect profile.
                         if (this.TestConfiguration.MultimeterDataCollectProfile != null && this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
-                            DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                            DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int times = 0;
@@ -406,7 +406,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                         if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
-                            DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                            DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int times = 0;
@@ -446,7 +446,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                         if (this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
-                            DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                            DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int times = 0;
@@ -504,7 +504,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                         if (this.TestConfiguration.MultimeterDataCollectProfile != null && this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
-                            DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                            DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int times = 0;
@@ -545,7 +545,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                         if (this.TestConfiguration.MultimeterDataCollectProfile != null && this.TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
-                            DataFilter filter = new DataFilter((int)this.TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                            DataFilter filter = new DataFilter(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                         this.TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int times = 0;

@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                         // sets the display precision. The reference gets one extra
                                         // digit, so with digitsint = 3 it is shown as F4 and the
                                         // UUT as F3.
-                                        int digitsint = DecimalDigitsRound.GetDataDigits(((PressureGaugeInfo)info).Resolution);
+                                        int digitsint = DecimalDigitsRound.GetDataDigits(info.Resolution);
                                         if (info.TransmitterType.UUTTypeID == 10030010)
                                         {
                                             #region Electric_模拟
@@ -235,7 +235,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             if (panel.WorkingMultimeter != null && panel.WorkingMultimeter.CommInstance != null && !panel.WorkingMultimeter.CommInstance.IsVirtualed)
             {
                 PressureTransmitterInfo info = panel.UUTInfo as PressureTransmitterInfo;
-                int digitsint = DecimalDigitsRound.GetDataDigits(((PressureGaugeInfo)info).Resolution);
+                int digitsint = DecimalDigitsRound.GetDataDigits(info.Resolution);
                 if (info.TransmitterType.UUTTypeID == 10030010)
                 {
                     IMultimeter multimeter = panel.WorkingMultimeter.CommInstance as IMultimeter;

@@ -251,10 +251,10 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     {
                         try
                         {
-                            if (((IDevice)scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance).Online)
+                            if (scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance.Online)
                             {
-                                ((IDevice)scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance).Close();
-                                ((IDevice)scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance).Dispose();
+                                scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance.Close();
+                                scanPressureTransmitterViewModel.AvailableList[0].DeviceInfo.CommInstance.Dispose();
                             }
                         }
                         catch
@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         //移除以前連線通道設為單一模式
                         int boardPosition = removedPanel.SelectedParallelCollectorBoardParameterInfo.Positioin;
                         int channelPosition = removedPanel.SelectedParallelCollectorChannelParameterInfo.Positioin;
-                        ((ParallelCollectorChannelParameterViewModel)((ParallelCollectorBoardParameterInfo)ParallelCollectorBoardParameters.Where(t => t.Positioin == boardPosition).First()).ChannelInfoList.Where(t => t.Positioin == channelPosition).First()).ChannelControl = null;
+                        ((ParallelCollectorChannelParameterViewModel)ParallelCollectorBoardParameters.Where(t => t.Positioin == boardPosition).First().ChannelInfoList.Where(t => t.Positioin == channelPosition).First()).ChannelControl = null;
                     }
                 }
             }

@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 {
                     // The converted UUT is cloned before it is applied, so the scanned info object
                     // is not shared with the station.
-                    Cal2.DomainModel.UUT uut = ((UUTBaseInfo)pressureTransmitterInfo).ConvertToUUT().Clone();
+                    Cal2.DomainModel.UUT uut = pressureTransmitterInfo.ConvertToUUT().Clone();
                     ApplyQueryDutInfo(uut, this.TestProgramViewModel.GetQueryFieldSettings(),false);
                     UUTFeatureInfoChanged(true);
                     this.UpdateTDAPInfo(pressureTransmitterInfo);

@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
         protected override TestDataBase CreateTestData(UUTBaseInfo uutInfo, DomainModel.Calibration.Profiles.CalibrationProfileBase profile, DomainModel.Calibration.AccuracyGradesSetting accuracy)
         {
            
-           return new JJG882_2004_TestData((UUTBaseInfo)uutInfo as PressureTransmitterInfo, profile, accuracy);
+           return new JJG882_2004_TestData(uutInfo as PressureTransmitterInfo, profile, accuracy);
         }
         #endregion
 

@@ -67,14 +67,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         // Meters that can return a batch of values fill the filter in one call and
                         // are not polled one reading at a time.
                         if (testPanel.WorkingMultimeter.CommInstance is IMultiDataFilter)
                         {
-                            df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues((int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
+                            df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
                         }
                         else
                         {
@@ -135,12 +135,12 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         if (testPanel.WorkingMultimeter.CommInstance is IMultiDataFilter)
                         {
-                            df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues((int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
+                            df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
                         }
                         else
                         {
@@ -199,12 +199,12 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                         if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
                             DataFilter df = new DataFilter(
-                                    (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                    TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                     TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             if (testPanel.WorkingMultimeter.CommInstance is IMultiDataFilter)
                             {
-                                df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues((int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
+                                df.AddRange((testPanel.WorkingMultimeter.CommInstance as IMultiDataFilter).GetValues(TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes).ToArray());
                             }
                             else
                             {
@@ -247,7 +247,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                         if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                         {
                             DataFilter df = new DataFilter(
-                                    (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                    TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                     TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                             int i = 0;
@@ -312,7 +312,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         int i = 0;
@@ -356,7 +356,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         int i = 0;
@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         int i = 0;
@@ -442,7 +442,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         int i = 0;
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     if (TestConfiguration.MultimeterDataCollectProfile != null && TestConfiguration.MultimeterDataCollectProfile.EnableSoftFilter)
                     {
                         DataFilter df = new DataFilter(
-                                (int)TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
+                                TestConfiguration.MultimeterDataCollectProfile.DataCollectTimes,
                                 TestConfiguration.MultimeterDataCollectProfile.FilteringMethod);
 
                         int i = 0;
@@ -661,7 +661,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                         int boardPosition = remove.SelectedParallelCollectorBoardParameterInfo.Positioin;
                         int channelPosition = remove.SelectedParallelCollectorChannelParameterInfo.Positioin;
 
-                        (((ParallelCollectorBoardParameterInfo)ParallelCollectorBoardParameters.Where(t => t.Positioin == boardPosition).First()).ChannelInfoList.
+                        (ParallelCollectorBoardParameters.Where(t => t.Positioin == boardPosition).First().ChannelInfoList.
                             Where(t => t.Positioin == channelPosition).First() as
                             ParallelCollectorChannelParameterViewModel).ChannelControl = null;
                     }
