@@ -13,7 +13,7 @@ namespace Selbera.Comm.Devices.Cyrivik
         {
             // The data byte is XORed into the high byte of the running sum before the 8 shift
             // steps.
-            int CheckSum = crcSum ^ (((int)datachar) << 8);
+            int CheckSum = crcSum ^ (datachar << 8);
 
             for (int i = 0; i <= 7; i++)
             {

@@ -97,9 +97,9 @@ namespace Selbera.Comm.Devices.Cyrivik.ASM
             // No automatic retries, so a failed command surfaces at once to the caller.
             base.RetryCount = 0;
             this.RetryTimeSpan = 300;
-            ((IClient)this.CommInstance).Settings.Encoding = Encoding.UTF8;
-            ((IClient)this.CommInstance).Settings.WriteBufferSize = 400 * 1024;
-            ((IClient)this.CommInstance).SetCommSettings(((IClient)this.CommInstance).Settings);
+            CommInstance.Settings.Encoding = Encoding.UTF8;
+            CommInstance.Settings.WriteBufferSize = 400 * 1024;
+            CommInstance.SetCommSettings(CommInstance.Settings);
         }
         #endregion
 

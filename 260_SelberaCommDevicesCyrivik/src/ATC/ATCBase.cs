@@ -303,15 +303,15 @@ namespace Selbera.Comm.Devices.Cyrivik.ATC
             byte unitByte = 0x00;
             if (unit.Value == TemperatureUnit.F.Value)
             {
-                unitByte = (byte)0x01;
+                unitByte = 0x01;
             }
             else if (unit.Value == TemperatureUnit.K.Value)
             {
-                unitByte = (byte)0x02;
+                unitByte = 0x02;
             }
             else
             {
-                unitByte = (byte)0x00;//0x00 = C, 0x01 = F, 0x02 = K
+                unitByte = 0x00;//0x00 = C, 0x01 = F, 0x02 = K
             }
             byte[] sentBuffer = BinaryHelper.GetCommandBuffer(0x0e, new byte[] { unitByte });
             iResponse response = OnExecuteCheckError(sentBuffer);
