@@ -63,8 +63,8 @@ namespace Selbera.Comm.Devices.AIKOM.Base {
             base.Policy.RequestTimeOut = 2000;
             RetryCount = 3;
 
-            ((IClient)CommInstance).Settings.Encoding = Encoding.ASCII;
-            ((IClient)CommInstance).SetCommSettings(((IClient)CommInstance).Settings);
+            CommInstance.Settings.Encoding = Encoding.ASCII;
+            CommInstance.SetCommSettings(CommInstance.Settings);
             // Repeats the timeout set above on base.Policy, but for this class's own Policy, which
             // StartControl, Standby and SetTargetTemperature use.
             Policy.RequestTimeOut = 2000;
