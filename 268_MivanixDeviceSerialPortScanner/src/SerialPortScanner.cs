@@ -93,7 +93,7 @@ namespace Cal2.Device.SerialPortScanner
         {
             // CommSettings must be set before opening, even though the port itself is built from
             // the settings file.
-            if (((IDevice)Scanner).CommSettings == null)
+            if (Scanner.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -171,13 +171,13 @@ namespace Cal2.Device.SerialPortScanner
         /// </summary>
         void CommInstance_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            if (!((IDevice)Scanner).Enabled)
+            if (!Scanner.Enabled)
                 return;
 
-            if (!((IDevice)Scanner).IsASyncReceived)
+            if (!Scanner.IsASyncReceived)
                 return;
 
-            if (((IDevice)Scanner).IsHandlingAsyncMessage)
+            if (Scanner.IsHandlingAsyncMessage)
                 return;
 
             try
