@@ -129,8 +129,8 @@ namespace Selbera.Comm.Devices.CF610
             // RetryCount is raised.
             RetryCount = 0;
             RetryTimeSpan = 300;
-            ((IClient)CommInstance).Settings.Encoding = System.Text.Encoding.UTF8;
-            ((IClient)CommInstance).SetCommSettings(((IClient)CommInstance).Settings);
+            CommInstance.Settings.Encoding = System.Text.Encoding.UTF8;
+            CommInstance.SetCommSettings(CommInstance.Settings);
         }
 
         #endregion
