@@ -160,7 +160,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static bool operator ==(PressureTransmitterSupplyType s1, PressureTransmitterSupplyType s2)
         {
-            if ((object)s1 == (object)s2) { return true; }
+            if (s1 == (object)s2) { return true; }
             if ((object)s1 == null || (object)s2 == null) { return false; }
             return s1.ID == s2.ID;
         }

@@ -177,7 +177,7 @@ namespace Cal2.DomainModel
                 if (DueDateType.HasValue == false)
                     return CalibrationIntervalDateType.None;
                 else
-                    return  CalibrationIntervalDateType.Parse((int)DueDateType.Value);
+                    return  CalibrationIntervalDateType.Parse(DueDateType.Value);
             }
             set
             {
@@ -204,7 +204,7 @@ namespace Cal2.DomainModel
                 }
                 else if (DueDateTypeObject == CalibrationIntervalDateType.Months)
                 {
-                    return DateTime.Now.AddMonths((int)DueDateSpan.Value);
+                    return DateTime.Now.AddMonths(DueDateSpan.Value);
                 }
                 else
                     return DateTime.Now;

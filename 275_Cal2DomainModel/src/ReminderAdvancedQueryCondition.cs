@@ -41,7 +41,7 @@ namespace Cal2.DomainModel
         {
             if (qc == null)
                 return null;
-            using (MemoryStream ms = SerializerFactory.BinarySerialize((object)qc))
+            using (MemoryStream ms = SerializerFactory.BinarySerialize(qc))
             {
                 if (ms == null || ms.Length == 0)
                     return "";

@@ -90,7 +90,7 @@ namespace Cal2.DomainModel
             {
                 // Setting this overwrites Resolution with the enum's byte value, so it must not be
                 // used alongside a real resolution.
-                Resolution = (double)((byte)value);
+                Resolution = (byte)value;
                 RaisePropertyChanged<DisplayBitsType>(() => this.DisplayBitsType);
             }
         }
@@ -987,7 +987,7 @@ namespace Cal2.DomainModel
                 // An empty string is returned unless cyclic calibration is on and both the
                 // interval and a unit are set. Example output: "12 " followed by the unit text.
                 if (this.IsCycleCal == false || this.CalIntervalDateType == null || this.CalInterval == null) return "";
-                var obj = CalibrationIntervalDateType.Parse((int)(this.CalIntervalDateType.Value));
+                var obj = CalibrationIntervalDateType.Parse(CalIntervalDateType.Value);
                 if (obj == null || obj == CalibrationIntervalDateType.None) return "";
                 return this.CalInterval.Value.ToString() + " " + obj.ToString();
             }
@@ -1025,7 +1025,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.CalIntervalDateType == null) return CalibrationIntervalDateType.None;
-                return CalibrationIntervalDateType.Parse((int)this.CalIntervalDateType.Value);
+                return CalibrationIntervalDateType.Parse(CalIntervalDateType.Value);
             }
             set
             {
@@ -2497,7 +2497,7 @@ namespace Cal2.DomainModel
                 // The first positive value is cached. Later writes to ToleranceSpan from other
                 // paths are not seen until this is set or the cache becomes invalid.
                 if (this._ToleranceFullSpan == null || double.IsNaN(this._ToleranceFullSpan.Value) || this._ToleranceFullSpan <= 0)
-                    this._ToleranceFullSpan = this.ToleranceSpan == null || double.IsNaN(this.ToleranceSpan.Value) ? (double?)null : this.ToleranceSpan.Value;
+                    this._ToleranceFullSpan = this.ToleranceSpan == null || double.IsNaN(this.ToleranceSpan.Value) ? null : this.ToleranceSpan.Value;
                 return this._ToleranceFullSpan;
             }
             set
@@ -3339,7 +3339,7 @@ namespace Cal2.DomainModel
             {
                 // A missing or unknown HART code reads as LOOP.
                 if (this.TemperatureSensorTypeID == null || TemperatureSensorTypeID == null) return HART.LOOP;
-                var temp = HART.Parse((int)(TemperatureSensorTypeID.Value));
+                var temp = HART.Parse(TemperatureSensorTypeID.Value);
                 if (temp == HART.UnKnown)
                 {
                     temp = HART.LOOP;
@@ -3348,7 +3348,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                this.TemperatureSensorTypeID = (int)value.ID;
+                this.TemperatureSensorTypeID = value.ID;
                 RaisePropertyChanged("HARTProcessItem");
             }
         }
@@ -3796,7 +3796,7 @@ namespace Cal2.DomainModel
             {
                 if (value != null)
                 {
-                    this.InputSignalTypeID = (long)value.ID;
+                    this.InputSignalTypeID = value.ID;
                     RaisePropertyChanged("FlowVT_InputItem");
                 }
             }
@@ -3823,7 +3823,7 @@ namespace Cal2.DomainModel
             {
                 // value.Name is read even when value is null, so null throws.
                 if (value != null)
-                    this.InputSignalTypeID = (long)value.UnitID;
+                    this.InputSignalTypeID = value.UnitID;
                 this.InputSignalUnitString = value.Name;
                 RaisePropertyChanged("Pro_InputEleSignalObject");
             }
@@ -3850,7 +3850,7 @@ namespace Cal2.DomainModel
             {
                 if (value != null)
                 {
-                    this.OutputSignalTypeID = (long)value.UnitID;
+                    this.OutputSignalTypeID = value.UnitID;
                 }
                 this.OutputSignalUnitString = value.Name;
                 RaisePropertyChanged("Pro_OutputEleSignalObject");
@@ -3971,7 +3971,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                RTDWireTypeID = (byte)value.ID;
+                RTDWireTypeID = value.ID;
                 RaisePropertyChanged<RTDWireType>(() => this.Pro_TransmitterWireType);
             }
         }
@@ -4173,7 +4173,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.ImmersionModeID == null) return ElectricSignalProcessingType.Linear;
-                return ElectricSignalProcessingType.Parse((int)this.ImmersionModeID.Value);
+                return ElectricSignalProcessingType.Parse(ImmersionModeID.Value);
             }
             set
             {
@@ -4769,7 +4769,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                this.RTDComponentTypeID = (byte)(value.ID);
+                this.RTDComponentTypeID = value.ID;
                 RaisePropertyChanged<CheapMetalTCType>(() => this.CheapMetalTCType);
             }
         }
@@ -4787,7 +4787,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                this.ImmersionModeID = (byte)(value.ID);
+                this.ImmersionModeID = value.ID;
                 RaisePropertyChanged("ImmersionModeObject");
             }
         }
@@ -4885,7 +4885,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                RTDWireTypeID = (byte)(value.ID);
+                RTDWireTypeID = value.ID;
                 RaisePropertyChanged("RTDWireType");
             }
         }
@@ -4903,7 +4903,7 @@ namespace Cal2.DomainModel
             }
             set
             {
-                RTDComponentTypeID = (byte)(value.ID);
+                RTDComponentTypeID = value.ID;
                 RaisePropertyChanged("RTDComponentType");
             }
         }
@@ -5436,7 +5436,7 @@ namespace Cal2.DomainModel
                 this._ThermalTreatmentFuranceCalibrationLevel = value;
                 // The level ID goes into ElectricContactTypeID, the same column as SafeValve and
                 // ElectricContactType.
-                this.ElectricContactTypeID = value == null ? (int?)null : value.LevelID;
+                this.ElectricContactTypeID = value == null ? null : value.LevelID;
                 RaisePropertyChanged<ThermalTreatmentFurnaceCalibrationLevel>(() => this.ThermalTreatmentFuranceCalibrationLevel);
             }
         }

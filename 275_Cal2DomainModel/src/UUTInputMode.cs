@@ -111,7 +111,7 @@ namespace Cal2.DomainModel {
                 UUTInputMode other = (UUTInputMode)obj;
                 // Identity comparison: only the same instance is equal, so a copy with the same ID
                 // and key is not.
-                return (object)other == (object)this;
+                return other == this;
             } else {
                 return false;
             }

@@ -286,7 +286,7 @@ namespace Cal2.DomainModel
                 // empty string; a null IsCycleCal goes on to parse the interval.
                 if (this.IsCycleCal == false || !this.CalIntervalDateType.HasValue || !this.CalInterval.HasValue)
                     return "";
-                var dateType =  CalibrationIntervalDateType.Parse((int)this.CalIntervalDateType.Value);
+                var dateType =  CalibrationIntervalDateType.Parse(CalIntervalDateType.Value);
                 // A date type that does not parse, or is None, shows no interval, e.g. CalInterval
                 // 12 with an unknown date type gives "".
                 if (dateType == null || dateType == CalibrationIntervalDateType.None)

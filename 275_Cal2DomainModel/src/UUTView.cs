@@ -421,7 +421,7 @@ namespace Cal2.DomainModel
 				}
 				// The getter returns null whenever the ID is absent, so bindings must tolerate
 				// null.
-				return (UUTClassification)UUTTypeHelper.GetUUTClassification(UUTClassID.Value);
+				return UUTTypeHelper.GetUUTClassification(UUTClassID.Value);
 			}
 		}
 
@@ -437,7 +437,7 @@ namespace Cal2.DomainModel
 				{
 					return null;
 				}
-				return (UUTType)UUTTypeHelper.GetUUTType(UUTTypeID.Value);
+				return UUTTypeHelper.GetUUTType(UUTTypeID.Value);
 			}
 		}
 
@@ -453,7 +453,7 @@ namespace Cal2.DomainModel
 				{
 					return null;
 				}
-				return (UUTType)UUTTypeHelper.GetUUTSubType(UUTSubTypeID.Value);
+				return UUTTypeHelper.GetUUTSubType(UUTSubTypeID.Value);
 			}
 		}
 
@@ -492,7 +492,7 @@ namespace Cal2.DomainModel
 				{
 					return string.Empty;
 				}
-				CalibrationIntervalDateType calIntervalDateType = CalibrationIntervalDateType.Parse((int)CalIntervalDateType.Value);
+				CalibrationIntervalDateType calIntervalDateType = CalibrationIntervalDateType.Parse(CalIntervalDateType.Value);
 				if (calIntervalDateType == null || calIntervalDateType == CalibrationIntervalDateType.None)
 				{
 					return string.Empty;
@@ -860,7 +860,7 @@ namespace Cal2.DomainModel
 				// This writes the enum's byte value back into Resolution, so the DisplayBitsType
 				// getter reads it back unchanged. The multimeter display digits and the numeric
 				// resolution share this one stored field.
-				Resolution = (double)(byte)value;
+				Resolution = (byte)value;
 				RaisePropertyChanged(() => DisplayBitsType);
 			}
 		}

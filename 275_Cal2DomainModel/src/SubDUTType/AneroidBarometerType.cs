@@ -41,23 +41,23 @@ namespace Cal2.DomainModel.SubDUTType
         static AneroidBarometerType()
         {
             AneroidBarometerType.GeneralAneroidBarometer = new AneroidBarometerType(
-                (int)100120000,
+                100120000,
                 "GeneralAneroidBarometer",
                 LanguageHelper.Instance.GetString("LANG_DOMAIN_ANEROID_BAROMETER_GENERAL"));
             AneroidBarometerType.PreciseAneroidBarometer = new AneroidBarometerType(
-              (int)100120005,
+              100120005,
               "PreciseAneroidBarometer",
               LanguageHelper.Instance.GetString("LANG_DOMAIN_ANEROID_BAROMETER_PRECISE"));
             AneroidBarometerType.HighlandAneroidBarometer = new AneroidBarometerType(
-              (int)100120010,
+              100120010,
               "HighlandAneroidBarometer",
               LanguageHelper.Instance.GetString("LANG_DOMAIN_ANEROID_BAROMETER_HIGHLAND"));
             AneroidBarometerType.DiaryAneroidBarograph = new AneroidBarometerType(
-                (int)100120015,
+                100120015,
                 "DiaryAneroidBarograph",
                 LanguageHelper.Instance.GetString("LANG_DOMAIN_ANEROID_BAROGRAPH_DIARY"));
             AneroidBarometerType.WeeklyAneroidBarograph = new AneroidBarometerType(
-               (int)100120020,
+               100120020,
                "WeeklyAneroidBarograph",
                LanguageHelper.Instance.GetString("LANG_DOMAIN_ANEROID_BAROGRAPH_WEEKLY"));
         }

@@ -39,7 +39,7 @@ namespace Cal2.DomainModel.SubDUTType
         {
             //无参构造器中对静态字段初始化
             SubDUTTypeBase._Unknow = new SubDUTTypeBase(
-                   (int)0,
+                   0,
                    "Unknow",
                    LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN"));
 

@@ -35,23 +35,23 @@ namespace Cal2.DomainModel.Temperatures
         static TemperatureToleranceType()
         {
             _Unknow = new TemperatureToleranceType(
-                (int)0,
+                0,
                 LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN"));
 
             _Temperature = new TemperatureToleranceType(
-               (int)10,
+               10,
                LanguageHelper.Instance.GetString("LANG_DOMAIN_SIGNALTYPE_TEMPERATURE"));
 
             _Voltage = new TemperatureToleranceType(
-               (int)20,
+               20,
                LanguageHelper.Instance.GetString("LANG_PARALLELDUTSUPPLYTYPE_VOLTAGE"));
 
             _Current = new TemperatureToleranceType(
-              (int)30,
+              30,
               LanguageHelper.Instance.GetString("LANG_PARALLELDUTSUPPLYTYPE_CURRENT"));
 
             _Resistance = new TemperatureToleranceType(
-              (int)40,
+              40,
               LanguageHelper.Instance.GetString("LANG_PARALLELDUTSUPPLYTYPE_RESISTANCE"));
         }
         //禁用无参构造

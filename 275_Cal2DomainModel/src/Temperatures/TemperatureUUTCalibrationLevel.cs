@@ -191,7 +191,7 @@ namespace Cal2.DomainModel.Temperatures
             get { return UUTTypeHelper.GetUUTClassification(UUTClassID); }
             set
             {
-                if ((object)value == null)
+                if (value == null)
                     return;
 
                 if (this.UUTClassID == value.ClassID)
@@ -207,7 +207,7 @@ namespace Cal2.DomainModel.Temperatures
             get { return UUTTypeHelper.GetTemperatureUUTType(UUTTypeID); }
             set
             {
-                if ((object)value == null)
+                if (value == null)
                     return;
 
                 if (this.UUTTypeID == value.UUTTypeID)
@@ -259,7 +259,7 @@ namespace Cal2.DomainModel.Temperatures
 
             var subEnum = Tolerances.Where(x => x.Type == TemperatureToleranceType.Temperature).ToList();
             var tolerance = subEnum.FirstOrDefault(x => x.Range.Contains(setPoint));
-            if ((object)tolerance == null && subEnum.Count > 0)
+            if (tolerance == null && subEnum.Count > 0)
             {
                 var lowRange = new TemperatureRange(double.MinValue, subEnum[0].Range.Lower.Value, subEnum[0].ToleranceUnit);
                 if (lowRange.Contains(setPoint))

@@ -33,11 +33,11 @@ namespace Cal2.DomainModel.Temperatures
         #endregion
         static TemperatureUUTGrade()
         {
-            _Unknow = new TemperatureUUTGrade((int)0, "");
-            _Standard = new TemperatureUUTGrade((int)10, "标准");
-            _Industry = new TemperatureUUTGrade((int)20, "工业");
-            _General = new TemperatureUUTGrade((int)30, "普通");
-            _Precision = new TemperatureUUTGrade((int)40, "精密");
+            _Unknow = new TemperatureUUTGrade(0, "");
+            _Standard = new TemperatureUUTGrade(10, "标准");
+            _Industry = new TemperatureUUTGrade(20, "工业");
+            _General = new TemperatureUUTGrade(30, "普通");
+            _Precision = new TemperatureUUTGrade(40, "精密");
         }
         //禁用无参构造
         private TemperatureUUTGrade(int id, string typeName)
