@@ -519,7 +519,7 @@ namespace Cal2.Device.DordeRia
 
             // Open throws here instead of returning false, so callers must call
             // InitializeCommunication before Open; in test mode this check is skipped entirely.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -532,7 +532,7 @@ namespace Cal2.Device.DordeRia
                 // A fresh comm object is built on every Open, so settings changed through
                 // InitializeCommunication take effect on the next Open; any connected instance is
                 // closed first so the old port or socket is not left held.
-                _DeviceCommInstance = new Selbera.Comm.Devices.DordeRia.YAWS(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.DordeRia.YAWS(ISolutionDeviceInterface.CommSettings);
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
             }
@@ -584,7 +584,7 @@ namespace Cal2.Device.DordeRia
             // The flag is set before the handler is attached, so a DataReceived event raised at
             // once already sees asynchronous mode on.
             _IsASyncReceived = true;
-            ((Selbera.Comm.Core.IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -622,7 +622,7 @@ namespace Cal2.Device.DordeRia
         /// </summary>
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((Selbera.Comm.Core.IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             // The flag is cleared after detaching, so the three checks in the handler still reject
             // any event that is already in flight.
             _IsASyncReceived = false;
