@@ -56,7 +56,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
                 if (this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices).Count < this.migrationDataResult.calibrationRecord.AsFoundData.Profile.SetPointNumber)
                     refrenceDevice = this.migrationDataResult.labDevices.Where(t=>t.DeviceNo == defaultData[99 + 44 * pointCounts]).FirstOrDefault() ?? this.migrationDataResult.labDevices[2];
                 else
-                    refrenceDevice = this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[pointCounts] as LabDevice;
+                    refrenceDevice = this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[pointCounts];
 
                 // The same device can serve several points, so it is added to the profile's
                 // reference sensors only once.

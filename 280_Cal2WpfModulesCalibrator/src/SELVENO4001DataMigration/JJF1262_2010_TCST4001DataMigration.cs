@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
                 if (this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices).Count < this.migrationDataResult.calibrationRecord.AsFoundData.Profile.SetPointNumber)
                     refrenceDevice = this.migrationDataResult.labDevices.Where(t=>t.DeviceNo == defaultData[106 + 40 * pointCounts]).FirstOrDefault() ?? this.migrationDataResult.labDevices[2];
                 else
-                    refrenceDevice = this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[pointCounts] as LabDevice;
+                    refrenceDevice = this.LabDevicePoint(defaultData[78], this.migrationDataResult.labDevices)[pointCounts];
 
                 // A device is added to the reference sensors only once, even when several points
                 // share it.

@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
             base.SetMigrationOtherDatas(defaultData);
             // The set-point list is cleared before the loop, so it ends up holding only the
             // SetPointNumber entries rebuilt below.
-            migrationDataResult.calibrationRecord.AsFoundData = (TestDataBase)migrationDataResult.AsFoundData;
+            migrationDataResult.calibrationRecord.AsFoundData = migrationDataResult.AsFoundData;
             //设置检定数据的LabDevice
             (migrationDataResult.calibrationRecord.AsFoundData as JJF1637_2017_TestData).TestItemOfIndicator.SetPointDatas.Clear();
 

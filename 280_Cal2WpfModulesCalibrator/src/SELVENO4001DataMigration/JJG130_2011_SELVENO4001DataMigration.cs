@@ -59,10 +59,10 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 
             // The UUT info must be linked to the as-found data before the point loop, because the
             // point constructors take AsFoundData and may read it.
-            this.migrationDataResult.AsFoundData.UUTInfo = (UUTBaseInfo)this.migrationDataResult.UUTInfo;
+            this.migrationDataResult.AsFoundData.UUTInfo = migrationDataResult.UUTInfo;
             // The profile's indicator set-point list is emptied before the loop, so this list only
             // ever holds the migrated points.
-            this.migrationDataResult.calibrationRecord.AsFoundData = (TestDataBase)this.migrationDataResult.AsFoundData;
+            this.migrationDataResult.calibrationRecord.AsFoundData = migrationDataResult.AsFoundData;
             (this.migrationDataResult.calibrationRecord.AsFoundData as JJG130_2011_TestData).TestItemOfIndicator.SetPointDatas.Clear();
             JJG130_2011_TestData jJG130_2011_TestData = this.migrationDataResult.calibrationRecord.AsFoundData as JJG130_2011_TestData;
             int IIndicator = 0;
@@ -178,9 +178,9 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 
             //服务状态
             if (defaultData[30] != "")
-                (this.migrationDataResult.UUTInfo as UUTBaseInfo).ServiceCondition = ServiceConditionType.GetServiceConditionType().FirstOrDefault();
+                migrationDataResult.UUTInfo.ServiceCondition = ServiceConditionType.GetServiceConditionType().FirstOrDefault();
             //被测类型
-            (this.migrationDataResult.UUTInfo as UUTBaseInfo).SubUUTType = (this.migrationDataResult.UUTInfo as UUTBaseInfo).UUTType.SubUUTTypeList.Where(t => defaultData[33].Contains(t.DefaultName)).FirstOrDefault();
+            migrationDataResult.UUTInfo.SubUUTType = migrationDataResult.UUTInfo.UUTType.SubUUTTypeList.Where(t => defaultData[33].Contains(t.DefaultName)).FirstOrDefault();
             //准确度等级
             (this.migrationDataResult.UUTInfo as GlassLiquidThermometerInfo).Grade = GlassLiquidThermometerCalibrationLevel.GetAllTypes().Where(t => t.TypeName == defaultData[6]).FirstOrDefault();
             // An unknown or empty grade in field 6 falls back to General, so the accuracy defaults

@@ -97,9 +97,9 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 
                 // The reference is added to the profile's sensor list only once, even when several
                 // points share it.
-                if (!((TemperatureCalibrationProfile)((TemperatureTestData)((JJG141_2013_TestData)this.migrationDataResult.calibrationRecord.AsFoundData)).Profile).ReferenceSensors.Contains(tempLabDevice))
+                if (!((TemperatureCalibrationProfile)((JJG141_2013_TestData)this.migrationDataResult.calibrationRecord.AsFoundData).Profile).ReferenceSensors.Contains(tempLabDevice))
                 {
-                    ((TemperatureCalibrationProfile)((TemperatureTestData)((JJG141_2013_TestData)this.migrationDataResult.calibrationRecord.AsFoundData)).Profile).ReferenceSensors.Add(tempLabDevice);
+                    ((TemperatureCalibrationProfile)((JJG141_2013_TestData)this.migrationDataResult.calibrationRecord.AsFoundData).Profile).ReferenceSensors.Add(tempLabDevice);
                 }
 
                 // Only the ascending trip is built. temp is linked as its AscSetPointData further

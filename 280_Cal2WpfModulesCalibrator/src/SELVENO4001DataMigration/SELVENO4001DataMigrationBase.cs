@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
             // digit, and only within the current UUT type. If neither matches, the fallback takes
             // the first level of that type, so Level can still be null when the type has no levels
             // at all.
-            this.migrationDataResult.UUTInfo.Level = ((IEnumerable<TemperatureUUTCalibrationLevel>) TemperatureUUTCalibrationLevelDAO.GetData()).Where<TemperatureUUTCalibrationLevel>((Func<TemperatureUUTCalibrationLevel, bool>) (t => t.UUTTypeID == this.migrationDataResult.UUTInfo.UUTType.UUTTypeID && (t.LevelName == defaultData[6] || t.LevelName == levelname))).FirstOrDefault<TemperatureUUTCalibrationLevel>() ?? ((IEnumerable<TemperatureUUTCalibrationLevel>) TemperatureUUTCalibrationLevelDAO.GetData()).Where<TemperatureUUTCalibrationLevel>((Func<TemperatureUUTCalibrationLevel, bool>) (t => t.UUTTypeID == this.migrationDataResult.UUTInfo.UUTType.UUTTypeID)).FirstOrDefault<TemperatureUUTCalibrationLevel>();
+            this.migrationDataResult.UUTInfo.Level = TemperatureUUTCalibrationLevelDAO.GetData().Where<TemperatureUUTCalibrationLevel>(t => t.UUTTypeID == this.migrationDataResult.UUTInfo.UUTType.UUTTypeID && (t.LevelName == defaultData[6] || t.LevelName == levelname)).FirstOrDefault<TemperatureUUTCalibrationLevel>() ?? TemperatureUUTCalibrationLevelDAO.GetData().Where<TemperatureUUTCalibrationLevel>(t => t.UUTTypeID == this.migrationDataResult.UUTInfo.UUTType.UUTTypeID).FirstOrDefault<TemperatureUUTCalibrationLevel>();
             this.migrationDataResult.UUTInfo.Accuracy = new TemperatureAccuracy()
             {
                 Type = TemperatureAccuracyType.ACalLevel,
@@ -144,11 +144,11 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
             // for the UUT type. A name lookup that finds nothing leaves UUTConfiguration null, and
             // later steps read it.
             if (this.migrationDataResult.UUTInfo is CheapMetalTCInfo && (this is SELVENO4001DataMigration.JJF1262_2010_SELVENO4001DataMigration || this is SELVENO4001DataMigration.JJF1262_2010_TCST4001DataMigration))
-                this.migrationDataResult.UUTConfiguration = ((IEnumerable<UUTConfiguration>) UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true)).Where<UUTConfiguration>((Func<UUTConfiguration, bool>) (t => t.Name == "JJF 1262-2010铠装热电偶校准规范")).FirstOrDefault<UUTConfiguration>();
+                this.migrationDataResult.UUTConfiguration = UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true).Where<UUTConfiguration>(t => t.Name == "JJF 1262-2010铠装热电偶校准规范").FirstOrDefault<UUTConfiguration>();
             else if (this.migrationDataResult.UUTInfo is CheapMetalTCInfo && this is SELVENO4001DataMigration.JJG368_2000_SELVENO4001DataMigration)
-                this.migrationDataResult.UUTConfiguration = ((IEnumerable<UUTConfiguration>) UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true)).Where<UUTConfiguration>((Func<UUTConfiguration, bool>) (t => t.Name == "JJG 368-2000工作用铜-铜镍热电偶检定规程")).FirstOrDefault<UUTConfiguration>();
+                this.migrationDataResult.UUTConfiguration = UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true).Where<UUTConfiguration>(t => t.Name == "JJG 368-2000工作用铜-铜镍热电偶检定规程").FirstOrDefault<UUTConfiguration>();
             else if (this.migrationDataResult.UUTInfo is CheapMetalTCInfo && this is SELVENO4001DataMigration.JJG351_1996_SELVENO4001DataMigration)
-                this.migrationDataResult.UUTConfiguration = ((IEnumerable<UUTConfiguration>) UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true)).Where<UUTConfiguration>((Func<UUTConfiguration, bool>) (t => t.Name == "JJG 351-1996工作用廉金属热电偶检定规程")).FirstOrDefault<UUTConfiguration>();
+                this.migrationDataResult.UUTConfiguration = UUTProfileDAO.GetDifferentialUUTProfile(this.migrationDataResult.UUTInfo.UUTType, true).Where<UUTConfiguration>(t => t.Name == "JJG 351-1996工作用廉金属热电偶检定规程").FirstOrDefault<UUTConfiguration>();
             else
                 this.migrationDataResult.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(this.migrationDataResult.UUTInfo.UUTType);
             
@@ -164,7 +164,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
             //确定profile
             migrationDataResult.UUTInfo.DUTProfile = migrationDataResult.profile;
             //确定AsFoundData
-            migrationDataResult.AsFoundData = Activator.CreateInstance(this.GetTypeTestData(), migrationDataResult.UUTInfo, (object)migrationDataResult.profile, (object)migrationDataResult.UUTConfiguration.CalibrationItemList) as TemperatureTestData;
+            migrationDataResult.AsFoundData = Activator.CreateInstance(this.GetTypeTestData(), migrationDataResult.UUTInfo, migrationDataResult.profile, migrationDataResult.UUTConfiguration.CalibrationItemList) as TemperatureTestData;
             //给AsFoundData的每个校准项目的后续属性赋值
             migrationDataResult.AsFoundData.TestResult = CalibrationRecordTestItemStatus.GetCalibrationRecordStatus().Where(t => t.Description == defaultData[3]).FirstOrDefault();
             // Fixed display precision: two decimals for temperatures and four for UUT readings.

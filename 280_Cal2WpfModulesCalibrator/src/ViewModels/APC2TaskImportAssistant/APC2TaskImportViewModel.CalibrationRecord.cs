@@ -441,8 +441,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             // the interval stays unset.
             if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
             {
-                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? (int?)null : (int)uut.CalInterval;
-                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? (int?)null : (int)uut.CalIntervalDateType;
+                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? null : (int)uut.CalInterval;
+                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? null : (int)uut.CalIntervalDateType;
             }
             else
             {

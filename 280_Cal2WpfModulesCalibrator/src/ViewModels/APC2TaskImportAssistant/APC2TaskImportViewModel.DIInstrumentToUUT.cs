@@ -445,11 +445,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     int decimals = range != null ? range.Decimals : 7;
 
                     IList<DITPoint> testPoints = null;
-                    if ((dIInstrument as DIInstrument).TestInfo != null)
+                    if (dIInstrument.TestInfo != null)
                     {
                         // If TestInfo is present, ProcessSetting must be non-null; otherwise this
                         // throws.
-                        testPoints = (dIInstrument as DIInstrument).TestInfo.ProcessSetting.TestPointList;
+                        testPoints = dIInstrument.TestInfo.ProcessSetting.TestPointList;
                     }
 
                     // Each profile below is binary-serialized into CalProfileData. Categories
@@ -491,7 +491,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 }
                                 dialGenericProfile.SetPointNumber = setPointNumber;
                                 dialGenericProfile.NegativeSetPointNumber = negativeSetPointNumber;
-                                dialGenericProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                dialGenericProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 // The TSPD stroke becomes the symmetric division method. Every
                                 // other stroke becomes one-way.
                                 dialGenericProfile.DivisionMethod = dIInstrument.TestInfo.ProcessSetting.ProcessMode == DIStroke.TSPD ? CalibrationPointDivisionMethod.Symmetric : CalibrationPointDivisionMethod.OneWay;
@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                             if (testPoints != null)
                             {
                                 transmitterProfile.SetPointNumber = testPoints.Count;
-                                transmitterProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                transmitterProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 transmitterProfile.DivisionMethod = dIInstrument.TestInfo.ProcessSetting.ProcessMode == DIStroke.TSPD ? CalibrationPointDivisionMethod.Symmetric : CalibrationPointDivisionMethod.OneWay;
                                 transmitterProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                                 for (var i = 0; i < testPoints.Count; i++)
@@ -570,7 +570,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 // a set point, and each one takes the instrument's deadband limits
                                 // with High control.
                                 pressureSwitchProfile.NegativeSetPointNumber = 0;
-                                pressureSwitchProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                pressureSwitchProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 pressureSwitchProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                                 for (var i = 0; i < testPoints.Count; i++)
                                 {
@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                             if (testPoints != null)
                             {
                                 ipcvProfile.SetPointNumber = testPoints.Count;
-                                ipcvProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                ipcvProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 ipcvProfile.DivisionMethod = dIInstrument.TestInfo.ProcessSetting.ProcessMode == DIStroke.TSPD ? CalibrationPointDivisionMethod.Symmetric : CalibrationPointDivisionMethod.OneWay;
                                 ipcvProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                                 for (var i = 0; i < testPoints.Count; i++)
@@ -617,7 +617,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                             if (testPoints != null)
                             {
                                 pressureSensorProfile.SetPointNumber = testPoints.Count;
-                                pressureSensorProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                pressureSensorProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 pressureSensorProfile.DivisionMethod = dIInstrument.TestInfo.ProcessSetting.ProcessMode == DIStroke.TSPD ? CalibrationPointDivisionMethod.Symmetric : CalibrationPointDivisionMethod.OneWay;
                                 pressureSensorProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                                 for (var i = 0; i < testPoints.Count; i++)
@@ -657,7 +657,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 }
                                 electricContactProfile.SetPointNumber = setPointNumber;
                                 electricContactProfile.NegativeSetPointNumber = negativeSetPointNumber;
-                                electricContactProfile.Cycles = (int)dIInstrument.TestInfo.ProcessSetting.Repeats;
+                                electricContactProfile.Cycles = dIInstrument.TestInfo.ProcessSetting.Repeats;
                                 electricContactProfile.DivisionMethod = dIInstrument.TestInfo.ProcessSetting.ProcessMode == DIStroke.TSPD ? CalibrationPointDivisionMethod.Symmetric : CalibrationPointDivisionMethod.OneWay;
                             }
                             // Contact points are filled independently of the test points and are

@@ -65,7 +65,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     Unit = instrumentInfo.InputRange.Unit.Name,
                     SequenceNumber = i + 1
                 };
-                (profile.Points as ObservableCollection<CalibrationPointInfo>).Add(point);
+                profile.Points.Add(point);
             }
             // Contact set points are numbered from 1 in the order the gauge lists its contacts,
             // independent of the pressure points.
@@ -80,7 +80,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             }
             // Repeats is truncated to int for the profile. The loop below compares against the
             // value uncast.
-            profile.Cycles = (int)instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            profile.Cycles = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             ElectricContactPressureGauge_TestData electricContactPressureGaugeTestData = new ElectricContactPressureGauge_TestData(this.calibrationRecord.UUTInfo as ElectricContactPressureGaugeInfo, profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
             // A disabled test item is marked NotCalibration so it is excluded, although its rows

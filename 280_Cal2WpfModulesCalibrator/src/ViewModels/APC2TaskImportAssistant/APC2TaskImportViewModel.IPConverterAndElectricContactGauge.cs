@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
             }
             // Repeats is cast to int for Cycles, and the same value bounds the cycle loop below.
-            calProfile.Cycles = (int)instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            calProfile.Cycles = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             JJG23_1989_TestData testData = new JJG23_1989_TestData(calibrationRecord.UUTInfo as IPConvertersInfo, calProfile, GlobalParam.Instance.IPConverters.Accuracy);
             #region 测试数据初始化
@@ -178,13 +178,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 bool tapEnable = true;
                 // The tap setting is taken from the as-found settings first, then from the as-left
                 // settings. It stays true when neither result has process settings.
-                if (asFound != null && (asFound as DITResultInfo).TestInfo.ProcessSetting != null)
+                if (asFound != null && asFound.TestInfo.ProcessSetting != null)
                 {
-                    tapEnable = ((asFound as DITResultInfo).TestInfo.ProcessSetting as DITDialGaugeProcessTestSettings).TapEnable;
+                    tapEnable = (asFound.TestInfo.ProcessSetting as DITDialGaugeProcessTestSettings).TapEnable;
                 }
-                else if (asLeft != null && (asLeft as DITResultInfo).TestInfo.ProcessSetting != null)
+                else if (asLeft != null && asLeft.TestInfo.ProcessSetting != null)
                 {
-                    tapEnable = ((asLeft as DITResultInfo).TestInfo.ProcessSetting as DITDialGaugeProcessTestSettings).TapEnable;
+                    tapEnable = (asLeft.TestInfo.ProcessSetting as DITDialGaugeProcessTestSettings).TapEnable;
                 }
                 calibrationRecord.UUTInfo = new ElectricContactPressureGaugeInfo()
                 {

@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
             // The profile's cycle count and the loop below both come from Repeats. If Repeats is
             // zero, the test data has no readings at all.
-            profile.Cycles = (int)instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            profile.Cycles = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             DialPressureGauge_TestData testData =
                 new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo,

@@ -185,7 +185,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 calibraitonPoint.SequenceNumber = i + 1;
                 profile.Points.Add(calibraitonPoint);
             }
-            profile.Cycles = (int)instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            profile.Cycles = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             var testData = new PressureSensor_TestData(calibrationRecord.UUTInfo as PressureSensorInfo, profile, GlobalParam.Instance.PressureSensor.Accuracy);
 

@@ -252,7 +252,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 profile.Points.Add(p);
             }
             // Repeats is cast to int here and used again below as the cycle count.
-            profile.Cycles = (int)instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            profile.Cycles = instrumentResultData.TestInfo.ProcessSetting.Repeats;
 
             #endregion
 

@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     ExpandedIcon = iconOpenUrl,
                     NotExpandedIcon = iconClosedUrl,
                     IsExpanded = false,
-                    Level = (int)group.Level,
+                    Level = group.Level,
                     ID = group.ID.ToString("N").ToUpper()
                 };
             root.Nodes.Add(node);
@@ -421,7 +421,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         ExpandedIcon = iconOpenUrl,
                         NotExpandedIcon = iconClosedUrl,
                         IsExpanded = false,
-                        Level = (int)dg.Level
+                        Level = dg.Level
                     };
                     node.Nodes[i].Nodes.Add(nd);
                     // Stops scanning siblings once the child is added; deeper levels of earlier

@@ -134,7 +134,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         HPC hpcDevice = null;
                         try
                         {
-                            hpcDevice = new HPC((ushort)deviceProperty.VID, (ushort)deviceProperty.PID, deviceProperty.DeviceLocation);
+                            hpcDevice = new HPC(deviceProperty.VID, deviceProperty.PID, deviceProperty.DeviceLocation);
                             // Blocks on the results; a failing device throws and is skipped by the
                             // empty catch.
                             string HPCVersion = hpcDevice.GetVersion().Result;

@@ -712,7 +712,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             for (int i = 0; i < groupnumber; i++)
             {
                 // The offset and page size are cast to the unsigned types the device call takes.
-                list.AddRange(USBDeviceInstance.GetTaskInstrumentResultHeader(instrumentId, (uint)(i * 10), (ushort)10).Result);
+                list.AddRange(USBDeviceInstance.GetTaskInstrumentResultHeader(instrumentId, (uint)(i * 10), 10).Result);
             }
             if (reminder > 0)
             {

@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant {
                     AccuracyType.FullSpan;
             ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.FSPercent =
                 DecimalDigitsRound.RoundDouble45((double)taskCommonInfo.AccuracyFS, 7);
-            ((UUTBaseInfo)calibrationRecord.UUTInfo as PressureTransmitterInfo).AccuracyStr =
+            (calibrationRecord.UUTInfo as PressureTransmitterInfo).AccuracyStr =
                 ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.ToString();
 
            

@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             CalibrationRecord record = InliCommonRecord(lab);
                             if (obj3.IsSelected)
                             {
-                                fountInfoResult = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result as DITestResultInfo;
+                                fountInfoResult = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result;
                                 // Only the first cycle is inspected. If either input array is
                                 // null, or the two lengths differ, the whole result is treated as
                                 // one-way. An empty ProcessDatas throws here and lands in the
@@ -579,7 +579,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             if (obj3.IsSelected)
                             {
                                 fountTakeMan = true;
-                                fountInfo = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result as DITestResultInfo;
+                                fountInfo = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result;
                                 break;
                             }
                         }
@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             if (obj3.IsSelected)
                             {
                                 lefttaskMan = true;
-                                leftInfo = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result as DITestResultInfo;
+                                leftInfo = HPCdeviceInstance.GetTaskAResult(obj3.TaskResultInstance.Id).Result;
                                 break;
                             }
                         }

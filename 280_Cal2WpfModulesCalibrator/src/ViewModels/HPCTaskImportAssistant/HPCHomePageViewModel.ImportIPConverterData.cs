@@ -49,7 +49,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
       try
       {
         DIInstrumentPressure ip = null;
-        ip = HPCdeviceInstance.GetTaskInstrument((taskSelect.TaskInstrument as DIInstrument).Id).Result as DIInstrumentPressure;
+        ip = HPCdeviceInstance.GetTaskInstrument(taskSelect.TaskInstrument.Id).Result as DIInstrumentPressure;
         // IPC is null if the instrument is pressure-only. It is first dereferenced through
         // IPC.InputInfo while the points are built, so that case surfaces as a data error.
         DIInstrumentIPConverter IPC = ip as DIInstrumentIPConverter;
@@ -657,7 +657,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         // One generic message for every failure, prefixed with the device name. The details go
         // only to the log.
         string messageBoxCaption = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
-        string message = string.Format("{0} {1}", ((DIInstrument)taskSelect.TaskInstrument).DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
+        string message = string.Format("{0} {1}", taskSelect.TaskInstrument.DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
         // Import can run off the UI thread, so the message box is marshalled through the
         // dispatcher.
         this.DispatcherInvoke(() =>

@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 // The instrument is fetched fresh from the calibrator by id. The "as" casts yield
                 // null for an instrument that is not a pressure switch, and the first member
                 // access on di then throws into the catch below.
-                taskInstrumentInfo = HPCdeviceInstance.GetTaskInstrument((taskSelect.TaskInstrument as DIInstrument).Id).Result as DIInstrumentPressure;
+                taskInstrumentInfo = HPCdeviceInstance.GetTaskInstrument(taskSelect.TaskInstrument.Id).Result as DIInstrumentPressure;
                 DIInstrumentPressureSwitch di = taskInstrumentInfo as DIInstrumentPressureSwitch;
                 DITestResultInfo foundTestResultInfo = new DITestResultInfo();
                 DITestResultInfo leftTestResultInfo = new DITestResultInfo();
@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 // change to its Type or SetPoint is therefore seen by all of those
                                 // entries.
                                 SwitchCalibrationPointInfo ci = new SwitchCalibrationPointInfo();
-                                ci.Unit = (di as DIInstrument).InputInfo.Unit.Name;
+                                ci.Unit = di.InputInfo.Unit.Name;
                                 var setPoint = floatToDouble(di.SetPoint);
                                 ci.SetPoint = setPoint;
                                 // Deadband limits are only carried for ISO 17025. JJG points keep
@@ -191,14 +191,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 if (!isSwitchH)
                                                 {
                                                     ci.Type = PressureSwitchSetPointControlType.High;
-                                                    foundSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    foundSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    foundSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    foundSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 else
                                                 {
                                                     ci.Type = PressureSwitchSetPointControlType.Low;
-                                                    foundSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    foundSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    foundSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    foundSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 (record.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(foundSetPointData);
 
@@ -230,14 +230,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 if (!isSwitchH)
                                                 {
                                                     ci.Type = PressureSwitchSetPointControlType.High;
-                                                    leftSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    leftSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    leftSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    leftSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 else
                                                 {
                                                     ci.Type = PressureSwitchSetPointControlType.Low;
-                                                    leftSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    leftSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    leftSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    leftSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 (record.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(leftSetPointData);
 
@@ -269,8 +269,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 else
                                                     ci.SetPoint = double.NaN;
                                                 foundSetPointData.CalibrationPoint = ci;
-                                                foundSetPointData.SetValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                foundSetPointData.ResetValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                foundSetPointData.SetValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                foundSetPointData.ResetValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 (record.AsFoundData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(foundSetPointData);
 
                                                 ISO17025_PressureSwitchSetPointData leftSetPointData = new ISO17025_PressureSwitchSetPointData(record.AsLeftData, ci);
@@ -295,8 +295,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 else
                                                     ci.SetPoint = double.NaN;
                                                 leftSetPointData.CalibrationPoint = ci;
-                                                leftSetPointData.SetValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                leftSetPointData.ResetValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                leftSetPointData.SetValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                leftSetPointData.ResetValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 (record.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(leftSetPointData);
 
                                                 ISO17025_PressureSwitchSetPointData foundSetPointData = new ISO17025_PressureSwitchSetPointData(record.AsFoundData, ci);
@@ -331,14 +331,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         if (!isSwitchH)
                                         {
                                             ci.Type = PressureSwitchSetPointControlType.High;
-                                            foundSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                            foundSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                            foundSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                            foundSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                         }
                                         else
                                         {
                                             ci.Type = PressureSwitchSetPointControlType.Low;
-                                            foundSetPointData.LowSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                            foundSetPointData.HighSwitchingValue = (double)ptResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                            foundSetPointData.LowSwitchingValue = ptResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                            foundSetPointData.HighSwitchingValue = ptResultInfo.ProcessDatas[i].InputDownDatas[0];
                                         }
                                         (record.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(foundSetPointData);
 
@@ -517,7 +517,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
                         recordReslut = CommonSwitchRecord(recordReslut, di, foundTestResultInfo);
                         SwitchCalibrationPointInfo ci = new SwitchCalibrationPointInfo();
-                        ci.Unit = (di as DIInstrument).InputInfo.Unit.Name;
+                        ci.Unit = di.InputInfo.Unit.Name;
                         var setPoint = floatToDouble(di.SetPoint);
                         ci.SetPoint = setPoint;
                         if (recordReslut.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
@@ -562,14 +562,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 if (!isSwitchH)
                                 {
                                     ci.Type = PressureSwitchSetPointControlType.High;
-                                    switchDataFr.HighSwitchingValue = (double)foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    switchDataFr.LowSwitchingValue = (double)foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    switchDataFr.HighSwitchingValue = foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    switchDataFr.LowSwitchingValue = foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 else
                                 {
                                     ci.Type = PressureSwitchSetPointControlType.Low;
-                                    switchDataFr.LowSwitchingValue = (double)foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    switchDataFr.HighSwitchingValue = (double)foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    switchDataFr.LowSwitchingValue = foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    switchDataFr.HighSwitchingValue = foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (recordReslut.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(switchDataFr);
 
@@ -589,14 +589,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     if (!isSwitchH)
                                     {
                                         ci.Type = PressureSwitchSetPointControlType.High;
-                                        switchDataLe.HighSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                        switchDataLe.LowSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                        switchDataLe.HighSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                        switchDataLe.LowSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                     }
                                     else
                                     {
                                         ci.Type = PressureSwitchSetPointControlType.Low;
-                                        switchDataLe.LowSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                        switchDataLe.HighSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                        switchDataLe.LowSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                        switchDataLe.HighSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                     }
                                 }
                                 (recordReslut.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(switchDataLe);
@@ -614,8 +614,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 else
                                     ci.SetPoint = double.NaN;
                                 switchDataFr.CalibrationPoint = ci;
-                                switchDataFr.SetValue = (double)foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                switchDataFr.ResetValue = (double)foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                switchDataFr.SetValue = foundTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                switchDataFr.ResetValue = foundTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 (recordReslut.AsFoundData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(switchDataFr);
 
                                 ISO17025_PressureSwitchSetPointData switchDataLe = new ISO17025_PressureSwitchSetPointData(recordReslut.AsLeftData, ci);
@@ -629,8 +629,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 switchDataLe.CalibrationPoint = ci;
                                 if (isLeftHaveResult)
                                 {
-                                    switchDataLe.SetValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    switchDataLe.ResetValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    switchDataLe.SetValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    switchDataLe.ResetValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (recordReslut.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(switchDataLe);
 
@@ -659,7 +659,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // without readings.
                         recordReslut = CommonSwitchRecord(recordReslut, di, leftTestResultInfo);
                         SwitchCalibrationPointInfo ci = new SwitchCalibrationPointInfo();
-                        ci.Unit = (di as DIInstrument).InputInfo.Unit.Name;
+                        ci.Unit = di.InputInfo.Unit.Name;
                         var setPoint = floatToDouble(di.SetPoint);
                         ci.SetPoint = setPoint;
                         if (recordReslut.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
@@ -703,14 +703,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 if (!isSwitchH)
                                 {
                                     ci.Type = PressureSwitchSetPointControlType.High;
-                                    switchDataLe.HighSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    switchDataLe.LowSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    switchDataLe.HighSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    switchDataLe.LowSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 else
                                 {
                                     ci.Type = PressureSwitchSetPointControlType.Low;
-                                    switchDataLe.LowSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    switchDataLe.HighSwitchingValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    switchDataLe.LowSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    switchDataLe.HighSwitchingValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (recordReslut.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(switchDataLe);
                                 PressureSwitchSetPointData switchDataFr = new PressureSwitchSetPointData(recordReslut.AsFoundData, ci);
@@ -737,8 +737,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 else
                                     ci.SetPoint = double.NaN;
                                 switchDataLe.CalibrationPoint = ci;
-                                switchDataLe.SetValue = (double)leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                switchDataLe.ResetValue = (double)leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                switchDataLe.SetValue = leftTestResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                switchDataLe.ResetValue = leftTestResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 (recordReslut.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(switchDataLe);
                                 ISO17025_PressureSwitchSetPointData switchDataFr = new ISO17025_PressureSwitchSetPointData(recordReslut.AsFoundData, ci);
                                 switchDataFr.CycleIndex = i + 1;
@@ -777,7 +777,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     // Any exception during the import ends up here. Records saved before the
                     // exception stay saved, and their numbers stay in recordNos.
                     string info = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
-                    string message = string.Format("{0} {1}", (taskSelect.TaskInstrument as DIInstrument).DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
+                    string message = string.Format("{0} {1}", taskSelect.TaskInstrument.DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
                     // The message box is shown through the dispatcher, so the notice appears on
                     // the UI thread even when the import runs elsewhere.
                     DispatcherInvoke(() =>

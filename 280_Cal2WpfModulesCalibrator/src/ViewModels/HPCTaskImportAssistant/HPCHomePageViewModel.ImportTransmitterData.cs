@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 // Result blocks until the device query finishes. If the task instrument is not a
                 // pressure instrument, the "as" cast gives null, and the first member access below
                 // throws into the catch block.
-                PIDataTask = HPCdeviceInstance.GetTaskInstrument(((DIInstrument)taskSelect.TaskInstrument).Id).Result as DIInstrumentPressure;
+                PIDataTask = HPCdeviceInstance.GetTaskInstrument(taskSelect.TaskInstrument.Id).Result as DIInstrumentPressure;
                 // TIDataTask is null when the instrument is not a transmitter. Its InputInfo.Unit
                 // is read for every calibration point, so a non-transmitter task always ends in
                 // the catch block.
@@ -153,10 +153,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                                     lhs_pd_100.CalibrationPoint = info;
                                                     lhs_pd_100_0.CalibrationPoint = info;
-                                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                                    lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                                    lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                                    lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                                    lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
                                                     // Reference EMF is only derived for
                                                     // electrical-output transmitters. For other signal
                                                     // types, RefEMF and RefEMFString stay at their
@@ -184,13 +184,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                                     lhs_pd_100.CalibrationPoint = info;
                                                     lhs_pd_100_0.CalibrationPoint = info;
-                                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                                     // With rising-only data, the falling point mirrors
                                                     // the rising reference and UUT value. Symmetric
                                                     // storage then still gets a falling value at every
                                                     // set point.
                                                     lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                                     lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                                     {
@@ -345,10 +345,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                                     lhs_pd_100.CalibrationPoint = info;
                                                     lhs_pd_100_0.CalibrationPoint = info;
-                                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                                    lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                                    lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                                    lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                                    lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
                                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                                     {
                                                         lhs_pd_100.RefEMF = (recordPTX.UUTInfo as PressureTransmitterInfo).PressureToEMF(lhs_pd_100.RefValue);
@@ -369,11 +369,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                                     lhs_pd_100.CalibrationPoint = info;
                                                     lhs_pd_100_0.CalibrationPoint = info;
-                                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                                     // Rising-only data: the falling point copies the
                                                     // rising values so that every set point has a pair.
                                                     lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                                     lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                                     {
@@ -549,10 +549,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 lhs_pd_100_0.CycleIndex = cycle + 1;
                                                 lhs_pd_100.CalibrationPoint = info;
                                                 lhs_pd_100_0.CalibrationPoint = info;
-                                                lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                                lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                                lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                                lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                                lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                                lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                                lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                                lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
                                                 if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                                 {
                                                     lhs_pd_100.RefEMF = (recordPTX.UUTInfo as PressureTransmitterInfo).PressureToEMF(lhs_pd_100.RefValue);
@@ -574,9 +574,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 lhs_pd_100_0.CycleIndex = cycle + 1;
                                                 lhs_pd_100.CalibrationPoint = info;
                                                 lhs_pd_100_0.CalibrationPoint = info;
-                                                lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                                lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                                 lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                                lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                                lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                                 lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                                 if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                                 {
@@ -753,10 +753,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                     lhs_pd_100.CalibrationPoint = info;
                                     lhs_pd_100_0.CalibrationPoint = info;
-                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                    lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                    lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                    lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                    lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
 
                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                     {
@@ -779,11 +779,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                     lhs_pd_100.CalibrationPoint = info;
                                     lhs_pd_100_0.CalibrationPoint = info;
-                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                     // Rising-only: the falling point mirrors the rising point so
                                     // every set point has a falling value.
                                     lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                     lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                     {
@@ -864,10 +864,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CalibrationPoint = info;
                                     if (containsResult_LEFT)
                                     {
-                                        lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                        lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                        lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                        lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                        lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                        lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                        lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                        lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
                                         if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                         {
                                             lhs_pd_100.RefEMF = (recordPTX.UUTInfo as PressureTransmitterInfo).PressureToEMF(lhs_pd_100.RefValue);
@@ -891,11 +891,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CalibrationPoint = info;
                                     if (containsResult_LEFT)
                                     {
-                                        lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                        lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                         // Rising-only as-left data: the falling point copies the
                                         // rising values.
                                         lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                        lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                        lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                         lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                         if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                         {
@@ -982,10 +982,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                     lhs_pd_100.CalibrationPoint = info;
                                     lhs_pd_100_0.CalibrationPoint = info;
-                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
-                                    lhs_pd_100_0.RefValue = (double)pro.InputDownDatas[index];
-                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
-                                    lhs_pd_100_0.UUTValue = (double)pro.OutputDownDatas[index];
+                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
+                                    lhs_pd_100_0.RefValue = pro.InputDownDatas[index];
+                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
+                                    lhs_pd_100_0.UUTValue = pro.OutputDownDatas[index];
                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                     {
                                         lhs_pd_100.RefEMF = (recordPTX.UUTInfo as PressureTransmitterInfo).PressureToEMF(lhs_pd_100.RefValue);
@@ -1010,9 +1010,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     lhs_pd_100_0.CycleIndex = cycle + 1;
                                     lhs_pd_100.CalibrationPoint = info;
                                     lhs_pd_100_0.CalibrationPoint = info;
-                                    lhs_pd_100.RefValue = (double)pro.InputUpDatas[index];
+                                    lhs_pd_100.RefValue = pro.InputUpDatas[index];
                                     lhs_pd_100_0.RefValue = lhs_pd_100.RefValue;
-                                    lhs_pd_100.UUTValue = (double)pro.OutputUpDatas[index];
+                                    lhs_pd_100.UUTValue = pro.OutputUpDatas[index];
                                     lhs_pd_100_0.UUTValue = lhs_pd_100.UUTValue;
                                     if ((recordPTX.UUTInfo as PressureTransmitterInfo).OutputSignal.Type == SignalType.ElectricSignal)
                                     {
@@ -1140,7 +1140,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 // The message names the device of the failed task. Records saved before the
                 // exception stay saved and remain in recordNos.
                 string info = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
-                string message = string.Format("{0} {1}", ((DIInstrument)taskSelect.TaskInstrument).DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
+                string message = string.Format("{0} {1}", taskSelect.TaskInstrument.DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
                 // The message box is raised through DispatcherInvoke, so it is shown by way of the
                 // view model's dispatcher.
                 base.DispatcherInvoke(new System.Action(() =>

@@ -144,10 +144,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // groups, each with its own UUT type ID.
                         if (ACalProductInfo.Company == CompanyName.Drareria || scanType.TaskCounts == 0)
                         {
-                            DispatcherInvoke((Action)(() =>
+                            DispatcherInvoke(() =>
                             {
                                 UUTTypeList.Add(scanType);
-                            }));
+                            });
                         }
                         else
                         {
@@ -190,10 +190,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 scanTypeDail.ScanedTaskList = normal;
                                 scanTypeDail.TaskCounts = normal.Count;
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     UUTTypeList.Add(scanTypeDail);
-                                }));
+                                });
 
                             }
 
@@ -210,10 +210,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 scanTypePrecise.TaskCounts = precise.Count;
 
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     UUTTypeList.Add(scanTypePrecise);
-                                }));
+                                });
 
                             }
                         }
@@ -242,10 +242,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         scanType.ScanedTaskList = ShowBriefInfo(mycondition);
                         scanType.TaskCounts = scanType.ScanedTaskList.Count;
 
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             UUTTypeList.Add(scanType);
-                        }));
+                        });
                     }
                     if (IsSelectedTransmitter)
                     {
@@ -269,10 +269,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         scanType.TaskCounts = scanType.ScanedTaskList.Count;
 
 
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             UUTTypeList.Add(scanType);
-                        }));
+                        });
                     }
                     if (IsSelectedSwitch)
                     {
@@ -295,10 +295,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         scanType.ScanedTaskList = ShowBriefInfo(mycondition);
                         scanType.TaskCounts = scanType.ScanedTaskList.Count;
 
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             UUTTypeList.Add(scanType);
-                        }));
+                        });
                     }
                     if (IsSelectedIPConverter)
                     {
@@ -324,10 +324,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         scanType.ScanedTaskList = ShowBriefInfo(mycondition);
                         scanType.TaskCounts = scanType.ScanedTaskList.Count;
 
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             UUTTypeList.Add(scanType);
-                        }));
+                        });
                     }
 
                     // ModeRead must run after every category is queued so each entry gets its
@@ -343,12 +343,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         IsHasTask = true;
                         // IsReadingData was cleared just above, so this evaluates to IsHasTask.
                         IsEnableImport = !IsReadingData && IsHasTask;
-                        DispatcherInvoke((Action)(() =>
+                        DispatcherInvoke(() =>
                         {
                             // Selecting the first type triggers SelectTypeChanged, which copies
                             // its setting mode and selects its first task.
                             SelectedTaskType = UUTTypeList[0];
-                        }));
+                        });
                     }
                 });
                 #endregion
@@ -689,24 +689,24 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 taskInfo.ResultType = LanguageHelper.Instance.GetString("HPCTASKIMPORTASSISTANT_ASFOUND");
                                 taskInfo.ResultName = resultHeaders[i].ExecuteDateTime.ToString("yyyy-MM-dd");
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     mytask.FoundResultList.Add(taskInfo);
                                     // Each dispatched add reselects index 0, so the first result
                                     // stays selected however many are added.
                                     mytask.FoundResultList[0].IsSelected = true;
-                                }));
+                                });
                             }
                             if (resultHeaders[i].ResultType == TaskResultTypes.AsLeft)
                             {
                                 taskInfo.ResultType = LanguageHelper.Instance.GetString("HPCTASKIMPORTASSISTANT_ASLEFT");
                                 taskInfo.ResultName = resultHeaders[i].ExecuteDateTime.ToString("yyyy-MM-dd");
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     mytask.LeftResultList.Add(taskInfo);
                                     mytask.LeftResultList[0].IsSelected = true;
-                                }));
+                                });
                             }
                         }
                         else
@@ -736,11 +736,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 tempInfo = List1[j];
 
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     mytask.ResultList.Add(tempInfo);
                                     mytask.ResultList[0].IsSelected = true;
-                                }));
+                                });
                             }
                         }
                         if (List2.Count > 0)
@@ -750,7 +750,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 TaskResultInfo tempInfo = new TaskResultInfo();
                                 tempInfo = List2[j];
 
-                                DispatcherInvoke((Action)(() =>
+                                DispatcherInvoke(() =>
                                 {
                                     mytask.ResultList.Add(tempInfo);
                                     if (List1.Count == 0)
@@ -770,7 +770,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             mytask.ResultList[List1.Count].IsSelected = true;
                                         }
                                     }
-                                }));
+                                });
                             }
                         }
                     }

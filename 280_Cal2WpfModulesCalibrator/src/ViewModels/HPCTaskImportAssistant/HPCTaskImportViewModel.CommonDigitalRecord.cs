@@ -148,8 +148,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // used.
             if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
             {
-                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? (int?)null : (int)uut.CalInterval;
-                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? (int?)null : (int)uut.CalIntervalDateType;
+                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? null : (int)uut.CalInterval;
+                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? null : (int)uut.CalIntervalDateType;
             }
             else
             {

@@ -131,8 +131,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 // The null checks in the condition make the null branches here unreachable. The
                 // values are cast straight to int.
-                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? (int?)null : (int)(uut.CalInterval);
-                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? (int?)null : (int)(uut.CalIntervalDateType);
+                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval == null ? null : (int)(uut.CalInterval);
+                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType == null ? null : (int)(uut.CalIntervalDateType);
             }
             else
             {

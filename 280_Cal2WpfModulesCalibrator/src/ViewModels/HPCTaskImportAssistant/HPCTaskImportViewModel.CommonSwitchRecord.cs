@@ -92,11 +92,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             //存储精度信息
             ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy = new PressureAccuracy();
             //如果检定模式，设置精度为检定精度
-            if (((UUTConfiguration)calibrationRecord.UUTConfiguration).StandardType == MetrologyBase.IndustryStandardType.JJG) ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.Type = MetrologyBase.AccuracyType.VerificationLevel;
+            if (calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG) ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.Type = MetrologyBase.AccuracyType.VerificationLevel;
             else ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.Type = MetrologyBase.AccuracyType.FullSpan;
             ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyFS, 7);
             //按照格式化的百分比去掉小数位数，例如：2.0
-            ((UUTBaseInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).AccuracyStr = ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.ToString();
+            (calibrationRecord.UUTInfo as PressureSwitchInfo).AccuracyStr = ((PressureGaugeInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.ToString();
 
 
             #region 更新自定义精度列表
@@ -125,7 +125,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             #endregion
 
 
-            ((UUTBaseInfo)calibrationRecord.UUTInfo as PressureSwitchInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
+            (calibrationRecord.UUTInfo as PressureSwitchInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
 
             //给开关压力表添加对波按点的默认值
             (calibrationRecord.UUTInfo as PressureSwitchInfo).RegulateSetPoint = RegulateType.UnRegulate;
@@ -145,8 +145,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {//检验周期
                 // The interval stored on the UUT wins, but only when both the value and the date
                 // type are present; otherwise the default period for this UUT info is used.
-                calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)uut.CalInterval;
-                calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)uut.CalIntervalDateType;
+                calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval;
+                calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType;
             }
             else
             {

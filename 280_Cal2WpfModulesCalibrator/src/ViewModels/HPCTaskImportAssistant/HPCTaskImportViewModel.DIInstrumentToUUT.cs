@@ -336,7 +336,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
                                 // Each point is rounded half-up to the output decimal count.
                                 // Sequence numbers start at 1 and follow the order in the task.
-                                var cpi = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)dIInstrument.CalPoints[k], decimalDigits))
+                                var cpi = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(dIInstrument.CalPoints[k], decimalDigits))
                                 {
                                     SequenceNumber = k + 1,
                                     Unit = uut.InputSignalUnit
@@ -375,7 +375,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 {
                                     p++;
                                 }
-                                var cpi = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)dIInstrument.CalPoints[k], decimalDigits))
+                                var cpi = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(dIInstrument.CalPoints[k], decimalDigits))
                                 {
                                     SequenceNumber = k + 1,
                                     Unit = uut.InputSignalUnit
@@ -419,7 +419,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             {
                                 // Every switch point gets the same deadband limits and the High
                                 // control type.
-                                var cpi = new SwitchCalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)dIInstrument.CalPoints[k], decimalDigits), floatToDouble(diDeviceIO3.DeadbandMin), floatToDouble(diDeviceIO3.DeadbandMax), PressureSwitchSetPointControlType.High)
+                                var cpi = new SwitchCalibrationPointInfo(DecimalDigitsRound.RoundDouble45(dIInstrument.CalPoints[k], decimalDigits), floatToDouble(diDeviceIO3.DeadbandMin), floatToDouble(diDeviceIO3.DeadbandMax), PressureSwitchSetPointControlType.High)
                                 {
                                     SequenceNumber = k + 1,
                                     Unit = uut.InputSignalUnit
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 // Unlike the other categories, I/P converter points are not
                                 // rounded and use a quantity built from the parsed unit.
                                 var cpi = new CalibrationPointInfo(PhysicalQuantity.CreateRightInstance(
-                                    (double)dIInstrument.CalPoints[k],
+                                    dIInstrument.CalPoints[k],
                                     Selbera.Domain.Unit.Parse(uut.InputSignalUnit)))
                                 {
                                     SequenceNumber = k + 1

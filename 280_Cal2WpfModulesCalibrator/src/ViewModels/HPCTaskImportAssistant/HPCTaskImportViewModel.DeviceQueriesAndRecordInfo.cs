@@ -77,7 +77,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             for (int batchIndex = 0; batchIndex < batch; batchIndex++)
             {
                 // 查询指定的摘要数量
-                List<DIInstrumentBriefInfo> tempInfo = USBDeviceInstance.GetQueryTaskBriefInfo(conditions, (batchIndex * 25), (ushort)25).Result;
+                List<DIInstrumentBriefInfo> tempInfo = USBDeviceInstance.GetQueryTaskBriefInfo(conditions, (batchIndex * 25), 25).Result;
                 // A null batch is skipped without stopping the loop. The returned list can then be
                 // shorter than count, and the caller cannot see which offsets were missed.
                 if (tempInfo != null)
@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 // The offset is passed as uint and the batch size as ushort. The batch size is at
                 // most 10 here, so the narrowing cast cannot overflow.
-                List<DITestResultInfoHeader> tempInfo = USBDeviceInstance.GetTaskInstrumentResultHeader(instrumentId, (uint)(batchIndex * 10), (ushort)10).Result;
+                List<DITestResultInfoHeader> tempInfo = USBDeviceInstance.GetTaskInstrumentResultHeader(instrumentId, (uint)(batchIndex * 10), 10).Result;
                 if (tempInfo != null)
                 {
                     allResultInfoHeaders.AddRange(tempInfo);

@@ -194,16 +194,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // the value as a custom grade.
                                     try
                                     {
-                                        double a = (GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
+                                        double a = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
                                     }
                                     catch
                                     {
-                                        (GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).CustomAccuracyList.Add((calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent);
+                                        GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent);
                                         // The custom list is saved as one ":"-joined string under
                                         // CalSettings/CustomAccuracyList/DialPressureGauge.
                                         // Example: 1.6 and 2.5 are stored as "1.6:2.5".
                                         SystemSetDAO systemSetDAO = new SystemSetDAO("", "CalSettings");
-                                        systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC((GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).CustomAccuracyList.ToArray(), ":"));
+                                        systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.ToArray(), ":"));
                                         systemSetDAO.Save();
                                     }
                                     SetRecordNo(calibrationRecord);
@@ -215,8 +215,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // table for this UUT type is used.
                                     if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
                                     {
-                                        calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)uut.CalInterval;
-                                        calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)uut.CalIntervalDateType;
+                                        calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval;
+                                        calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType;
                                     }
                                     else
                                     {
@@ -282,13 +282,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // data below uses the unrounded values.
                                     for (int i = 0; i < notTappedTestResultInfo.CalPoints.Length; i++)
                                     {
-                                        CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)notTappedTestResultInfo.CalPoints[i], 7));
+                                        CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(notTappedTestResultInfo.CalPoints[i], 7));
                                         calibrationPointTemp.SequenceNumber = i + 1;
                                         calibrationProfile.Points.Add(calibrationPointTemp);
                                     }
                                     calibrationProfile.Cycles = notTappedTestResultInfo.Repeats;
-                                    calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
-                                    calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
+                                    calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
+                                    calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                                     ObservableCollection<DialPressureGaugeSetPointData> decreasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
                                     ObservableCollection<DialPressureGaugeSetPointData> increasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
                                     // In calibration mode, or under ISO17025, both as-found and
@@ -335,22 +335,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
                                                         // Up and down readings are kept separate in two-way
                                                         // mode, so hysteresis is available to Calculate.
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                        setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         if (isTapping)
                                                         {
                                                             // With tapping, the not-tapped reading comes from
                                                             // the tapping arrays. Without tapping, the tapped
                                                             // reading is reused for it.
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
                                                         decreasedata.Add(setPointDataDecrease);
@@ -368,20 +368,20 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                         // In one-way mode the decrease entry only mirrors
                                                         // the increase entry and is never added to any list.
                                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
@@ -507,19 +507,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                        setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
                                                         decreasedata.Add(setPointDataDecrease);
@@ -536,18 +536,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
@@ -689,19 +689,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                     setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                     setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                    setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                    setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                    setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                    setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                    setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                    setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                    setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                     if (isTapping)
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                        setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                        setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                     }
                                                     else
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                     }
                                                     increasedata.Add(setPointDataIncrease);
                                                     decreasedata.Add(setPointDataDecrease);
@@ -719,18 +719,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                     setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                     setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                    setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                    setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                     setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                    setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                     setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                     if (isTapping)
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                         setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                     }
                                                     else
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                     }
                                                     increasedata.Add(setPointDataIncrease);
@@ -851,8 +851,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         calibrationRecord.CalibrationInfo.RecordNo = RecordNoPrefix + (taskSelect.TaskInstrument as DIInstrumentPressureDialGauge).DeviceName;
                                     if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
                                     {
-                                        calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)uut.CalInterval;
-                                        calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)uut.CalIntervalDateType;
+                                        calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval;
+                                        calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType;
                                     }
                                     else
                                     {
@@ -912,7 +912,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     calibrationProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                                     for (int i = 0; i < notTappedTestResultInfo.CalPoints.Length; i++)
                                     {
-                                        CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)notTappedTestResultInfo.CalPoints[i], 7));
+                                        CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(notTappedTestResultInfo.CalPoints[i], 7));
                                         calibrationPointTemp.SequenceNumber = i + 1;
                                         calibrationProfile.Points.Add(calibrationPointTemp);
                                     }
@@ -950,19 +950,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                        setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
                                                         decreasedata.Add(setPointDataDecrease);
@@ -983,18 +983,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
@@ -1113,19 +1113,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                        setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                            setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
                                                         decreasedata.Add(setPointDataDecrease);
@@ -1143,18 +1143,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                         setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                        setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                        setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                        setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                         if (isTapping)
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         else
                                                         {
-                                                            setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                            setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                         }
                                                         increasedata.Add(setPointDataIncrease);
@@ -1292,19 +1292,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                     setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                     setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                    setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
-                                                    setPointDataDecrease.RefValue = (double)tempNotTappedTestResultInfo.InputDownDatas[i];
-                                                    setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                    setPointDataDecrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                    setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                    setPointDataDecrease.RefValue = tempNotTappedTestResultInfo.InputDownDatas[i];
+                                                    setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataDecrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                     if (isTapping)
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                        setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                        setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                     }
                                                     else
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
-                                                        setPointDataDecrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputDownDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataDecrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputDownDatas[i];
                                                     }
                                                     increasedata.Add(setPointDataIncrease);
                                                     decreasedata.Add(setPointDataDecrease);
@@ -1322,18 +1322,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setPointDataDecrease.DataDigits = tempNotTappedTestResultInfo.OutputDecimals;
                                                     setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                                     setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                                    setPointDataIncrease.RefValue = (double)tempNotTappedTestResultInfo.InputUpDatas[i];
+                                                    setPointDataIncrease.RefValue = tempNotTappedTestResultInfo.InputUpDatas[i];
                                                     setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                    setPointDataIncrease.TappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataIncrease.TappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                     setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                     if (isTapping)
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                         setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                     }
                                                     else
                                                     {
-                                                        setPointDataIncrease.NotTappedUUTValue = (double)tempNotTappedTestResultInfo.OutputUpDatas[i];
+                                                        setPointDataIncrease.NotTappedUUTValue = tempNotTappedTestResultInfo.OutputUpDatas[i];
                                                         setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                     }
                                                     increasedata.Add(setPointDataIncrease);
@@ -1554,13 +1554,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         (calibrationRecord.UUTInfo as DialPressureGaugeInfo).AccuracyStr = (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.ToString();
                         try
                         {
-                            double a = (GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
+                            double a = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
                         }
                         catch
                         {
-                            (GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).CustomAccuracyList.Add((calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent);
+                            GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.FSPercent);
                             SystemSetDAO systemSetDAO = new SystemSetDAO("", "CalSettings");
-                            systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC((GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting).CustomAccuracyList.ToArray(), ":"));
+                            systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.ToArray(), ":"));
                             systemSetDAO.Save();
                         }
                         SetRecordNo(calibrationRecord);
@@ -1568,8 +1568,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.RecordNo = RecordNoPrefix + (taskSelect.TaskInstrument as DIInstrumentPressureDialGauge).DeviceName;
                         if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
                         {
-                            calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)uut.CalInterval;
-                            calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)uut.CalIntervalDateType;
+                            calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval;
+                            calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType;
                         }
                         else
                         {
@@ -1630,15 +1630,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                             for (int i = 0; i < tempUpDownTestResultInfo.CalPoints.Length; i++)
                             {
-                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)tempUpDownTestResultInfo.CalPoints[i], 7));
+                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(tempUpDownTestResultInfo.CalPoints[i], 7));
                                 calibrationPointTemp.SequenceNumber = i + 1;
                                 calibrationProfile.Points.Add(calibrationPointTemp);
                             }
                             calibrationProfile.Cycles = tempUpDownTestResultInfo.Repeats;
-                            calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
+                            calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                             // AsLeftData is created only when a decrease result exists. The
                             // isDecrease guards below depend on this.
-                            if (isDecrease) calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
+                            if (isDecrease) calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                             ObservableCollection<DialPressureGaugeSetPointData> decreasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
                             ObservableCollection<DialPressureGaugeSetPointData> increasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
 
@@ -1669,19 +1669,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempUpTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempUpTestResultInfo.InputUpDatas[i];
-                                        setPointDataDecrease.RefValue = (double)tempUpTestResultInfo.InputDownDatas[i];
-                                        setPointDataIncrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
-                                        setPointDataDecrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputDownDatas[i];
+                                        setPointDataIncrease.RefValue = tempUpTestResultInfo.InputUpDatas[i];
+                                        setPointDataDecrease.RefValue = tempUpTestResultInfo.InputDownDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
+                                        setPointDataDecrease.TappedUUTValue = tempUpTestResultInfo.OutputDownDatas[i];
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputDownDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempUpTestResultInfo.OutputDownDatas[i];
                                         }
                                         increasedata.Add(setPointDataIncrease);
                                         decreasedata.Add(setPointDataDecrease);
@@ -1699,18 +1699,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempUpTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempUpTestResultInfo.InputUpDatas[i];
+                                        setPointDataIncrease.RefValue = tempUpTestResultInfo.InputUpDatas[i];
                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                        setPointDataIncrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         increasedata.Add(setPointDataIncrease);
@@ -1785,19 +1785,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
 
 
-                                                setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
-                                                setPointDataDecrease.RefValue = (double)tempDecreaseTestResultInfo.InputDownDatas[i];
-                                                setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                                setPointDataDecrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                                setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
+                                                setPointDataDecrease.RefValue = tempDecreaseTestResultInfo.InputDownDatas[i];
+                                                setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                setPointDataDecrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                                 if (isTapping)
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                    setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                    setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                 }
                                                 else
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                                    setPointDataDecrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataDecrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                                 }
                                             }
                                             increasedata.Add(setPointDataIncrease);
@@ -1817,18 +1817,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                           
                                             setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                             setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                            setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
+                                            setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
                                             setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                            setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                            setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                             setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                             if (isTapping)
                                             {
-                                                setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                 setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                             }
                                             else
                                             {
-                                                setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                                 setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                             }
                                             increasedata.Add(setPointDataIncrease);
@@ -1896,15 +1896,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                             for (int i = 0; i < decreaseTestResultInfo.CalPoints.Length; i++)
                             {
-                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)decreaseTestResultInfo.CalPoints[i], 7));
+                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(decreaseTestResultInfo.CalPoints[i], 7));
                                 calibrationPointTemp.SequenceNumber = i + 1;
                                 calibrationProfile.Points.Add(calibrationPointTemp);
                             }
                             calibrationProfile.Cycles = decreaseTestResultInfo.Repeats;
                             // isUp is always false in this branch, so AsFoundData keeps its
                             // previous value.
-                            if (isUp) calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
-                            calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy as AccuracyGradesSetting);
+                            if (isUp) calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
+                            calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, calibrationProfile, GlobalParam.Instance.DialPressureGauge.Accuracy);
                             ObservableCollection<DialPressureGaugeSetPointData> decreasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
                             ObservableCollection<DialPressureGaugeSetPointData> increasedata = new ObservableCollection<DialPressureGaugeSetPointData>();
                             for (int k = 0; k < decreaseTestResultInfo.Repeats; k++)
@@ -1975,18 +1975,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
+                                        setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                        setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         increasedata.Add(setPointDataIncrease);
@@ -2171,8 +2171,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.RecordNo = RecordNoPrefix + (taskSelect.TaskInstrument as DIInstrumentPressureDialGauge).DeviceName;
                         if (uut != null && uut.CalInterval != null && uut.CalIntervalDateType != null)
                         {
-                            calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)uut.CalInterval;
-                            calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)uut.CalIntervalDateType;
+                            calibrationRecord.CalibrationInfo.CalIntervalValue = uut.CalInterval;
+                            calibrationRecord.CalibrationInfo.CalIntervalDateType = uut.CalIntervalDateType;
                         }
                         else
                         {
@@ -2232,7 +2232,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                             for (int i = 0; i < tempUpDownTestResultInfo.CalPoints.Length; i++)
                             {
-                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)tempUpDownTestResultInfo.CalPoints[i], 7));
+                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(tempUpDownTestResultInfo.CalPoints[i], 7));
                                 calibrationPointTemp.SequenceNumber = i + 1;
                                 calibrationProfile.Points.Add(calibrationPointTemp);
                             }
@@ -2268,19 +2268,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempUpTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempUpTestResultInfo.InputUpDatas[i];
-                                        setPointDataDecrease.RefValue = (double)tempUpTestResultInfo.InputDownDatas[i];
-                                        setPointDataIncrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
-                                        setPointDataDecrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputDownDatas[i];
+                                        setPointDataIncrease.RefValue = tempUpTestResultInfo.InputUpDatas[i];
+                                        setPointDataDecrease.RefValue = tempUpTestResultInfo.InputDownDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
+                                        setPointDataDecrease.TappedUUTValue = tempUpTestResultInfo.OutputDownDatas[i];
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputDownDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempUpTestResultInfo.OutputDownDatas[i];
                                         }
                                         increasedata.Add(setPointDataIncrease);
                                         decreasedata.Add(setPointDataDecrease);
@@ -2298,18 +2298,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempUpTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempUpTestResultInfo.InputUpDatas[i];
+                                        setPointDataIncrease.RefValue = tempUpTestResultInfo.InputUpDatas[i];
                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                        setPointDataIncrease.TappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempUpTestResultInfo.OutputUpDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempUpTestResultInfo.OutputUpDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         increasedata.Add(setPointDataIncrease);
@@ -2370,19 +2370,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             {
                                                 setPointDataIncrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
                                                 setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
-                                                setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
-                                                setPointDataDecrease.RefValue = (double)tempDecreaseTestResultInfo.InputDownDatas[i];
-                                                setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                                setPointDataDecrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                                setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
+                                                setPointDataDecrease.RefValue = tempDecreaseTestResultInfo.InputDownDatas[i];
+                                                setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                setPointDataDecrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                                 if (isTapping)
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                                    setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                                    setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                                 }
                                                 else
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                                    setPointDataDecrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataDecrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                                 }
                                             }
                                             increasedata.Add(setPointDataIncrease);
@@ -2403,18 +2403,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             {
                                                 setPointDataIncrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
                                                 setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
-                                                setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
+                                                setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
                                                 setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                                setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                                 setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                                 if (isTapping)
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                                     setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                 }
                                                 else
                                                 {
-                                                    setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                                    setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                                     setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                                 }
                                             }
@@ -2479,7 +2479,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationProfile.Points = new ObservableCollection<CalibrationPointInfo>();
                             for (int i = 0; i < decreaseTestResultInfo.CalPoints.Length; i++)
                             {
-                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)decreaseTestResultInfo.CalPoints[i], 7));
+                                CalibrationPointInfo calibrationPointTemp = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45(decreaseTestResultInfo.CalPoints[i], 7));
                                 calibrationPointTemp.SequenceNumber = i + 1;
                                 calibrationProfile.Points.Add(calibrationPointTemp);
                             }
@@ -2516,19 +2516,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
-                                        setPointDataDecrease.RefValue = (double)tempDecreaseTestResultInfo.InputDownDatas[i];
-                                        setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                        setPointDataDecrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                        setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
+                                        setPointDataDecrease.RefValue = tempDecreaseTestResultInfo.InputDownDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                        setPointDataDecrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempTappingData.OutputDownNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempTappingData.OutputDownNotTappedDatas[i];
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
-                                            setPointDataDecrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputDownDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                            setPointDataDecrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputDownDatas[i];
                                         }
                                         increasedata.Add(setPointDataIncrease);
                                         decreasedata.Add(setPointDataDecrease);
@@ -2547,18 +2547,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         setPointDataDecrease.DataDigits = tempDecreaseTestResultInfo.OutputDecimals;
                                         setPointDataIncrease.CalibrationPoint = calibrationPointTemp;
                                         setPointDataDecrease.CalibrationPoint = calibrationPointTemp;
-                                        setPointDataIncrease.RefValue = (double)tempDecreaseTestResultInfo.InputUpDatas[i];
+                                        setPointDataIncrease.RefValue = tempDecreaseTestResultInfo.InputUpDatas[i];
                                         setPointDataDecrease.RefValue = setPointDataIncrease.RefValue;
-                                        setPointDataIncrease.TappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                        setPointDataIncrease.TappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                         setPointDataDecrease.TappedUUTValue = setPointDataIncrease.TappedUUTValue;
                                         if (isTapping)
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempTappingData.OutputUpNotTappedDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempTappingData.OutputUpNotTappedDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         else
                                         {
-                                            setPointDataIncrease.NotTappedUUTValue = (double)tempDecreaseTestResultInfo.OutputUpDatas[i];
+                                            setPointDataIncrease.NotTappedUUTValue = tempDecreaseTestResultInfo.OutputUpDatas[i];
                                             setPointDataDecrease.NotTappedUUTValue = setPointDataIncrease.NotTappedUUTValue;
                                         }
                                         increasedata.Add(setPointDataIncrease);

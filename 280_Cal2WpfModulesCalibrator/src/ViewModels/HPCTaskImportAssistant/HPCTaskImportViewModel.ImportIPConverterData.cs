@@ -144,10 +144,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     // The up and down arrays are read at the same index
                                                     // as the calibration point, so each must be at least
                                                     // as long as CalPoints.
-                                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                                    RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                                    RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                                    RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                                    RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                     RTIPSData.CycleIndex = repeat;
                                                     ((JJG23_1989_TestData)(calibrationRecord.AsLeftData)).PressureData.Add(RTIPSData);
@@ -162,12 +162,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     RTIPSData.TestData = calibrationRecord.AsLeftData;
                                                     RTIPSData.CalibrationPoint = calPoint;
                                                     RTIPSData.SequenceNumber = i + 1;
-                                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                                     // With no descending data, the ascending values are
                                                     // mirrored so that any later calculation over
                                                     // descending values sees the same numbers.
                                                     RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                                     RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                     RTIPSData.CycleIndex = repeat;
@@ -230,10 +230,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     RTIPSData.TestData = calibrationRecord.AsFoundData;
                                                     RTIPSData.CalibrationPoint = calPoint;
                                                     RTIPSData.SequenceNumber = i + 1;
-                                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                                    RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                                    RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                                    RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                                    RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                     RTIPSData.CycleIndex = repeat;
                                                     ((JJG23_1989_TestData)(calibrationRecord.AsFoundData)).PressureData.Add(RTIPSData);
@@ -244,9 +244,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     RTIPSData.TestData = calibrationRecord.AsFoundData;
                                                     RTIPSData.CalibrationPoint = calPoint;
                                                     RTIPSData.SequenceNumber = i + 1;
-                                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                                     RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                                     RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                     RTIPSData.CycleIndex = repeat;
@@ -343,10 +343,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 RTIPSData.TestData = calibrationRecord.AsFoundData;
                                                 RTIPSData.CalibrationPoint = calPoint;
                                                 RTIPSData.SequenceNumber = i + 1;
-                                                RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                                RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                                RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                                RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                                RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                                RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                                RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                                RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                                 RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                 RTIPSData.CycleIndex = repeat;
                                                 ((JJG23_1989_TestData)(calibrationRecord.AsFoundData)).PressureData.Add(RTIPSData);
@@ -357,9 +357,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 RTIPSData.TestData = calibrationRecord.AsFoundData;
                                                 RTIPSData.CalibrationPoint = calPoint;
                                                 RTIPSData.SequenceNumber = i + 1;
-                                                RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                                RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                                 RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                                RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                                RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                                 RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                                 RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                                 RTIPSData.CycleIndex = repeat;
@@ -518,10 +518,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     RTIPSData.TestData = calibrationRecord.AsFoundData;
                                     RTIPSData.CalibrationPoint = calPoint;
                                     RTIPSData.SequenceNumber = i + 1;
-                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                    RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                    RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                    RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                    RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                     RTIPSData.CycleIndex = repeat;
                                     ((JJG23_1989_TestData)(calibrationRecord.AsFoundData)).PressureData.Add(RTIPSData);
                                 }
@@ -531,9 +531,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     RTIPSData.TestData = calibrationRecord.AsFoundData;
                                     RTIPSData.CalibrationPoint = calPoint;
                                     RTIPSData.SequenceNumber = i + 1;
-                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                     RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                     RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                     RTIPSData.CycleIndex = repeat;
@@ -571,10 +571,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         RTIPSData.CycleIndex = repeat;
                                         if (bAsLeftExist)
                                         {
-                                            RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                            RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                            RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                            RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                            RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                            RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                            RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                            RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                         }
                                         ((JJG23_1989_TestData)(calibrationRecord.AsLeftData)).PressureData.Add(RTIPSData);
                                     }
@@ -587,9 +587,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         RTIPSData.CycleIndex = repeat;
                                         if (bAsLeftExist)
                                         {
-                                            RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                            RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                             RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                            RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                            RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                             RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                         }
                                         ((JJG23_1989_TestData)(calibrationRecord.AsLeftData)).PressureData.Add(RTIPSData);
@@ -640,10 +640,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     RTIPSData.TestData = calibrationRecord.AsLeftData;
                                     RTIPSData.CalibrationPoint = calPoint;
                                     RTIPSData.SequenceNumber = i + 1;
-                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
-                                    RTIPSData.DescRefValue = (double)pressData.InputDownDatas[i];
-                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
-                                    RTIPSData.DescUUTValue = (double)pressData.OutputDownDatas[i];
+                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
+                                    RTIPSData.DescRefValue = pressData.InputDownDatas[i];
+                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
+                                    RTIPSData.DescUUTValue = pressData.OutputDownDatas[i];
                                     RTIPSData.CycleIndex = repeat;
                                     ((JJG23_1989_TestData)(calibrationRecord.AsLeftData)).PressureData.Add(RTIPSData);
                                 }
@@ -653,9 +653,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     RTIPSData.TestData = calibrationRecord.AsLeftData;
                                     RTIPSData.CalibrationPoint = calPoint;
                                     RTIPSData.SequenceNumber = i + 1;
-                                    RTIPSData.AscRefValue = (double)pressData.InputUpDatas[i];
+                                    RTIPSData.AscRefValue = pressData.InputUpDatas[i];
                                     RTIPSData.DescRefValue = RTIPSData.AscRefValue;
-                                    RTIPSData.AscUUTValue = (double)pressData.OutputUpDatas[i];
+                                    RTIPSData.AscUUTValue = pressData.OutputUpDatas[i];
                                     RTIPSData.DescUUTValue = RTIPSData.AscUUTValue;
                                     RTIPSData.CalibrationPoint.SequenceNumber = i + 1;
                                     RTIPSData.CycleIndex = repeat;

@@ -211,14 +211,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 if (!isup)
                                                 {
                                                     point.Type = PressureSwitchSetPointControlType.High;
-                                                    asFound.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    asFound.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    asFound.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    asFound.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 else
                                                 {
                                                     point.Type = PressureSwitchSetPointControlType.Low;
-                                                    asFound.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    asFound.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    asFound.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    asFound.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 (calibrationRecord.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(asFound);
 
@@ -250,14 +250,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 if (!isup)
                                                 {
                                                     point.Type = PressureSwitchSetPointControlType.High;
-                                                    asLeft.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    asLeft.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    asLeft.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    asLeft.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 else
                                                 {
                                                     point.Type = PressureSwitchSetPointControlType.Low;
-                                                    asLeft.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                    asLeft.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                    asLeft.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                    asLeft.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 }
                                                 (calibrationRecord.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(asLeft);
 
@@ -291,8 +291,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 else
                                                     point.SetPoint = Double.NaN;
                                                 asFound.CalibrationPoint = point;
-                                                asFound.SetValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                asFound.ResetValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                asFound.SetValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                asFound.ResetValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 (calibrationRecord.AsFoundData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(asFound);
 
                                                 // As Left
@@ -319,8 +319,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 else
                                                     point.SetPoint = Double.NaN;
                                                 asLeft.CalibrationPoint = point;
-                                                asLeft.SetValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                                asLeft.ResetValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                                asLeft.SetValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                                asLeft.ResetValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                                 (calibrationRecord.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(asLeft);
                                                 // As Found
                                                 ISO17025_PressureSwitchSetPointData asFound = new ISO17025_PressureSwitchSetPointData(calibrationRecord.AsFoundData, point);
@@ -354,14 +354,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         if (!isup)
                                         {
                                             point.Type = PressureSwitchSetPointControlType.High;
-                                            asFound.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                            asFound.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                            asFound.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                            asFound.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                         }
                                         else
                                         {
                                             point.Type = PressureSwitchSetPointControlType.Low;
-                                            asFound.LowSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                            asFound.HighSwitchingValue = (double)CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                            asFound.LowSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                            asFound.HighSwitchingValue = CurrentResultInfo.ProcessDatas[i].InputDownDatas[0];
                                         }
                                         (calibrationRecord.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(asFound);
                                     }
@@ -607,14 +607,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 if (!isup)
                                 {
                                     point.Type = PressureSwitchSetPointControlType.High;
-                                    asFound.HighSwitchingValue = (double)FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    asFound.LowSwitchingValue = (double)FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    asFound.HighSwitchingValue = FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    asFound.LowSwitchingValue = FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 else
                                 {
                                     point.Type = PressureSwitchSetPointControlType.Low;
-                                    asFound.LowSwitchingValue = (double)FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    asFound.HighSwitchingValue = (double)FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    asFound.LowSwitchingValue = FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    asFound.HighSwitchingValue = FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (calibrationRecord.AsFoundData as PressureSwitch_TestData).SourcePressureData.Add(asFound);
 
@@ -635,14 +635,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     if (!isup)
                                     {
                                         point.Type = PressureSwitchSetPointControlType.High;
-                                        asLeft.HighSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                        asLeft.LowSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                        asLeft.HighSwitchingValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                        asLeft.LowSwitchingValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                     }
                                     else
                                     {
                                         point.Type = PressureSwitchSetPointControlType.Low;
-                                        asLeft.LowSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                        asLeft.HighSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                        asLeft.LowSwitchingValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                        asLeft.HighSwitchingValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                     }
                                 }
                                 (calibrationRecord.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(asLeft);
@@ -660,8 +660,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 else
                                     point.SetPoint = Double.NaN;
                                 asFound.CalibrationPoint = point;
-                                asFound.SetValue = (double)FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                asFound.ResetValue = (double)FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                asFound.SetValue = FoundResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                asFound.ResetValue = FoundResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 (calibrationRecord.AsFoundData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(asFound);
 
                                 //As Left
@@ -676,8 +676,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 asLeft.CalibrationPoint = point;
                                 if (isLeftChoosed)
                                 {
-                                    asLeft.SetValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    asLeft.ResetValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    asLeft.SetValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    asLeft.ResetValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (calibrationRecord.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(asLeft);
                             }
@@ -753,14 +753,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 if (!isup)
                                 {
                                     point.Type = PressureSwitchSetPointControlType.High;
-                                    asLeft.HighSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    asLeft.LowSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    asLeft.HighSwitchingValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    asLeft.LowSwitchingValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 else
                                 {
                                     point.Type = PressureSwitchSetPointControlType.Low;
-                                    asLeft.LowSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                    asLeft.HighSwitchingValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                    asLeft.LowSwitchingValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                    asLeft.HighSwitchingValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 }
                                 (calibrationRecord.AsLeftData as PressureSwitch_TestData).SourcePressureData.Add(asLeft);
 
@@ -787,8 +787,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 else
                                     point.SetPoint = Double.NaN;
                                 asLeft.CalibrationPoint = point;
-                                asLeft.SetValue = (double)LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
-                                asLeft.ResetValue = (double)LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
+                                asLeft.SetValue = LeftResultInfo.ProcessDatas[i].InputUpDatas[0];
+                                asLeft.ResetValue = LeftResultInfo.ProcessDatas[i].InputDownDatas[0];
                                 (calibrationRecord.AsLeftData as ISO17025_PressureSwitch_TestData).SourcePressureData.Add(asLeft);
 
                                 ISO17025_PressureSwitchSetPointData asFound = new ISO17025_PressureSwitchSetPointData(calibrationRecord.AsFoundData, point);

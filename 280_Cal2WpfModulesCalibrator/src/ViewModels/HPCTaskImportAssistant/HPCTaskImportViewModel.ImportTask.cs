@@ -318,7 +318,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             existResults.Add(result);
                                         }
                                     }
-                                    existInfo += string.Format("\r\n  {0}\t{1}\t\t{2}", ++existCount, (task.TaskInstrument as DIInstrument).DeviceName, string.Empty);
+                                    existInfo += string.Format("\r\n  {0}\t{1}\t\t{2}", ++existCount, task.TaskInstrument.DeviceName, string.Empty);
                                 }
                                 else
                                 {
@@ -328,7 +328,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     {
                                         task.RecordNo = cd.DataNumber;
                                         task.CertificateNo = cd.CertNo;
-                                        existInfo += string.Format("\r\n  {0}\t{1}", ++existCount, (task.TaskInstrument as DIInstrument).DeviceName, string.Empty);
+                                        existInfo += string.Format("\r\n  {0}\t{1}", ++existCount, task.TaskInstrument.DeviceName, string.Empty);
                                         existTasks.Add(task);
                                     }
                                 }
@@ -428,7 +428,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     string uutType = LanguageHelper.Instance.GetString("LANG_UUT_UUTTYPE");
                                     string assName = type.ScanedUUTType.Name;
                                     string taskName = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_TASKNAME");
-                                    string detailInfo = string.Format("({0}: {1} ! {2}:  {3} )\r\n", uutType, assName, taskName, (task.TaskInstrument as DIInstrument).DeviceName);
+                                    string detailInfo = string.Format("({0}: {1} ! {2}:  {3} )\r\n", uutType, assName, taskName, task.TaskInstrument.DeviceName);
                                     DispatcherInvoke(new Action(
                                         delegate { ImportShowInfo = barText; ImportShowDetail = detailInfo; }
                                         ));
@@ -438,7 +438,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     Thread.Sleep(100);
                                     // A category not listed here is counted in the progress bar,
                                     // but no import method is called for it.
-                                    switch ((task.TaskInstrument as DIInstrument).Category)
+                                    switch (task.TaskInstrument.Category)
                                     {
                                         case InstrumentCategory.PressureDialGauge:
                                             this.ImportDialData(task, labDevice, updateTask, ref importRecordNos);
@@ -682,7 +682,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         List<Guid> selectIds = new List<Guid>();
                         for (int i = 0; i < this.mySelectedTasks.Count; i++)
                         {
-                            selectIds.Add((mySelectedTasks[i].TaskInstrument as DIInstrument).Id);
+                            selectIds.Add(mySelectedTasks[i].TaskInstrument.Id);
                         }
                         bool result = DeleteTasks(HPCdeviceInstance, selectIds);
                         if (result)

@@ -38,7 +38,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 DIInstrumentPressure instrument = null;
                 // Only pressure instruments are imported here; any other instrument type leaves
                 // the method without touching the record, the counters or recordNos.
-                instrument = taskSelect.TaskInstrument as DIInstrumentPressure;
+                instrument = taskSelect.TaskInstrument;
                 if (null == instrument) { return; }
                 // This cast gives null for a pressure instrument that is not a transmitter, and
                 // tran is later cast to DIInstrument to read the input unit name for every
@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 // The calibration point numbers start at 1, in the
                                                 // same order as the device's point list.
                                                 cpoint.SequenceNumber = j + 1;
-                                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                                 // The device stores set points as float values; they
                                                 // are widened to double before being stored.
                                                 double calpoint = floatToDouble(selectResultInfo.CalPoints[j]);
@@ -177,10 +177,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setpoint1.CalibrationPoint = cpoint;
                                                     // The explicit casts turn the device readings into
                                                     // double before they are stored.
-                                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                                    setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                                    setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                                    setpoint.RefValue = testData.InputUpDatas[j];
+                                                    setpoint1.RefValue = testData.InputDownDatas[j];
+                                                    setpoint.UUTValue = testData.OutputUpDatas[j];
+                                                    setpoint1.UUTValue = testData.OutputDownDatas[j];
                                                     // Only an electrical output needs the reference
                                                     // pressure turned into the expected electrical
                                                     // value. For other output types RefEMF and
@@ -217,12 +217,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setpoint1.DataDigits = testData.OutputDecimals;
                                                     setpoint.CalibrationPoint = cpoint;
                                                     setpoint1.CalibrationPoint = cpoint;
-                                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                                    setpoint.RefValue = testData.InputUpDatas[j];
                                                     // In one-way mode the falling point only mirrors the
                                                     // rising reading; the falling arrays are never read,
                                                     // so they may be missing or have a different length.
                                                     setpoint1.RefValue = setpoint.RefValue;
-                                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                                    setpoint.UUTValue = testData.OutputUpDatas[j];
                                                     setpoint1.UUTValue = setpoint.UUTValue;                                                    
                                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                                     {
@@ -284,7 +284,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             {
                                                 CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                                 cpoint.SequenceNumber = j + 1;
-                                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                                 double calpoint = floatToDouble(selectResultInfo.CalPoints[j]);
                                                 cpoint.SetPoint = calpoint;
                                                 if (!isUseOnewayPoint)
@@ -371,7 +371,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             {
                                                 CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                                 cpoint.SequenceNumber = j + 1;
-                                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                                 double calpoint = floatToDouble(selectResultInfo.CalPoints[j]);
                                                 cpoint.SetPoint = calpoint;
                                                 if (!isUseOnewayPoint)
@@ -390,10 +390,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setpoint1.CalibrationPoint = cpoint;
                                                     // The rising and falling readings come from separate
                                                     // arrays of the same cycle.
-                                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                                    setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                                    setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                                    setpoint.RefValue = testData.InputUpDatas[j];
+                                                    setpoint1.RefValue = testData.InputDownDatas[j];
+                                                    setpoint.UUTValue = testData.OutputUpDatas[j];
+                                                    setpoint1.UUTValue = testData.OutputDownDatas[j];
                                                     // An EMF value is derived only for an electrical
                                                     // output signal.
                                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
@@ -423,11 +423,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                     setpoint1.DataDigits = testData.OutputDecimals;
                                                     setpoint.CalibrationPoint = cpoint;
                                                     setpoint1.CalibrationPoint = cpoint;
-                                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                                    setpoint.RefValue = testData.InputUpDatas[j];
                                                     // The falling reading copies the rising reading
                                                     // because the device gave no usable falling series.
                                                     setpoint1.RefValue = setpoint.RefValue;
-                                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                                    setpoint.UUTValue = testData.OutputUpDatas[j];
                                                     setpoint1.UUTValue = setpoint.UUTValue;
                                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                                     {
@@ -480,7 +480,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             {
                                                 CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                                 cpoint.SequenceNumber = j + 1;
-                                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                                 double calpoint = floatToDouble(selectResultInfo.CalPoints[j]);
                                                 cpoint.SetPoint = calpoint;
                                                 if (!isUseOnewayPoint)
@@ -592,7 +592,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                         {
                                             CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                             cpoint.SequenceNumber = j + 1;
-                                            cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                            cpoint.Unit = tran.InputInfo.Unit.Name;
                                             double calpoint = floatToDouble(selectResultInfo.CalPoints[j]);
                                             cpoint.SetPoint = calpoint;
                                             if (!isUseOnewayPoint)
@@ -609,10 +609,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 setpoint1.DataDigits = testData.OutputDecimals;
                                                 setpoint.CalibrationPoint = cpoint;
                                                 setpoint1.CalibrationPoint = cpoint;
-                                                setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                                setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                                setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                                setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                                setpoint.RefValue = testData.InputUpDatas[j];
+                                                setpoint1.RefValue = testData.InputDownDatas[j];
+                                                setpoint.UUTValue = testData.OutputUpDatas[j];
+                                                setpoint1.UUTValue = testData.OutputDownDatas[j];
                                                 if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                                 {
                                                     setpoint.RefEMF = ((PressureTransmitterInfo)calibrationRecord.UUTInfo).PressureToEMF(setpoint.RefValue);
@@ -640,11 +640,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                                 setpoint1.DataDigits = testData.OutputDecimals;
                                                 setpoint.CalibrationPoint = cpoint;
                                                 setpoint1.CalibrationPoint = cpoint;
-                                                setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                                setpoint.RefValue = testData.InputUpDatas[j];
                                                 // The falling values copy the rising ones in one-way
                                                 // mode.
                                                 setpoint1.RefValue = setpoint.RefValue;
-                                                setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                                setpoint.UUTValue = testData.OutputUpDatas[j];
                                                 setpoint1.UUTValue = setpoint.UUTValue;
                                                 if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                                 {
@@ -831,7 +831,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             {
                                 CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                 cpoint.SequenceNumber = j + 1;
-                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                 double calpoint = floatToDouble(rightResultInfo.CalPoints[j]);
                                 cpoint.SetPoint = calpoint;
                                 if (!isUseOnewayPoint)
@@ -848,10 +848,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     setpoint1.DataDigits = testData.OutputDecimals;
                                     setpoint.CalibrationPoint = cpoint;
                                     setpoint1.CalibrationPoint = cpoint;
-                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                    setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                    setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                    setpoint.RefValue = testData.InputUpDatas[j];
+                                    setpoint1.RefValue = testData.InputDownDatas[j];
+                                    setpoint.UUTValue = testData.OutputUpDatas[j];
+                                    setpoint1.UUTValue = testData.OutputDownDatas[j];
                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                     {
                                         setpoint.RefEMF = ((PressureTransmitterInfo)calibrationRecord.UUTInfo).PressureToEMF(setpoint.RefValue);
@@ -877,10 +877,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     setpoint1.DataDigits = testData.OutputDecimals;
                                     setpoint.CalibrationPoint = cpoint;
                                     setpoint1.CalibrationPoint = cpoint;
-                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                    setpoint.RefValue = testData.InputUpDatas[j];
                                     // In one-way mode the falling point mirrors the rising values.
                                     setpoint1.RefValue = setpoint.RefValue;
-                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                    setpoint.UUTValue = testData.OutputUpDatas[j];
                                     setpoint1.UUTValue = setpoint.UUTValue;
                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                     {
@@ -949,7 +949,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 {
                                     CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                     cpoint.SequenceNumber = j + 1;
-                                    cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                    cpoint.Unit = tran.InputInfo.Unit.Name;
                                     double calpoint = floatToDouble(rightResultInfo.CalPoints[j]);
                                     cpoint.SetPoint = calpoint;
                                     if (!isUseOnewayPoint)
@@ -970,10 +970,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             // The as-left points take their readings from the left
                                             // result; only the set points come from the found
                                             // result.
-                                            setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                            setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                            setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                            setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                            setpoint.RefValue = testData.InputUpDatas[j];
+                                            setpoint1.RefValue = testData.InputDownDatas[j];
+                                            setpoint.UUTValue = testData.OutputUpDatas[j];
+                                            setpoint1.UUTValue = testData.OutputDownDatas[j];
                                             // The EMF is derived for an electrical output, in the
                                             // same way as for the as-found data.
                                             if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
@@ -1007,11 +1007,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                             // the as-left data.
                                             setpoint.DataDigits = testData.OutputDecimals;
                                             setpoint1.DataDigits = testData.OutputDecimals;
-                                            setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                            setpoint.RefValue = testData.InputUpDatas[j];
                                             // In one-way mode the falling values mirror the rising
                                             // ones.
                                             setpoint1.RefValue = setpoint.RefValue;
-                                            setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                            setpoint.UUTValue = testData.OutputUpDatas[j];
                                             setpoint1.UUTValue = setpoint.UUTValue;
                                             if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                             {
@@ -1103,7 +1103,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             {
                                 CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                 cpoint.SequenceNumber = j + 1;
-                                cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                cpoint.Unit = tran.InputInfo.Unit.Name;
                                 double calpoint = floatToDouble(leftResultInfo.CalPoints[j]);
                                 cpoint.SetPoint = calpoint;
                                 if (!isUseOnewayPoint)
@@ -1120,10 +1120,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     setpoint1.DataDigits = testData.OutputDecimals;
                                     setpoint.CalibrationPoint = cpoint;
                                     setpoint1.CalibrationPoint = cpoint;
-                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
-                                    setpoint1.RefValue = (double)testData.InputDownDatas[j];
-                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
-                                    setpoint1.UUTValue = (double)testData.OutputDownDatas[j];
+                                    setpoint.RefValue = testData.InputUpDatas[j];
+                                    setpoint1.RefValue = testData.InputDownDatas[j];
+                                    setpoint.UUTValue = testData.OutputUpDatas[j];
+                                    setpoint1.UUTValue = testData.OutputDownDatas[j];
                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                     {
                                         setpoint.RefEMF = ((PressureTransmitterInfo)calibrationRecord.UUTInfo).PressureToEMF(setpoint.RefValue);
@@ -1154,11 +1154,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     setpoint1.DataDigits = testData.OutputDecimals;
                                     setpoint.CalibrationPoint = cpoint;
                                     setpoint1.CalibrationPoint = cpoint;
-                                    setpoint.RefValue = (double)testData.InputUpDatas[j];
+                                    setpoint.RefValue = testData.InputUpDatas[j];
                                     // The falling values copy the rising ones when the falling
                                     // series is unusable.
                                     setpoint1.RefValue = setpoint.RefValue;
-                                    setpoint.UUTValue = (double)testData.OutputUpDatas[j];
+                                    setpoint.UUTValue = testData.OutputUpDatas[j];
                                     setpoint1.UUTValue = setpoint.UUTValue;
                                     if (((PressureTransmitterInfo)calibrationRecord.UUTInfo).OutputSignal.Type == DomainModel.SignalType.ElectricSignal)
                                     {
@@ -1216,7 +1216,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 {
                                     CalibrationPointInfo cpoint = new CalibrationPointInfo();
                                     cpoint.SequenceNumber = j + 1;
-                                    cpoint.Unit = ((DIInstrument)tran).InputInfo.Unit.Name;
+                                    cpoint.Unit = tran.InputInfo.Unit.Name;
                                     double calpoint = floatToDouble(leftResultInfo.CalPoints[j]);
                                     cpoint.SetPoint = calpoint;
                                     if (!isUseOnewayPoint)
@@ -1309,7 +1309,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 string strTip = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
                 // The message names the failing instrument by its device name, using the same cast
                 // as the rest of the method.
-                string strInfo = string.Format("{0} {1}", ((DIInstrument)taskSelect.TaskInstrument).DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
+                string strInfo = string.Format("{0} {1}", taskSelect.TaskInstrument.DeviceName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG"));
                 // The message box is shown through DispatcherInvoke rather than directly from this
                 // method.
                 this.DispatcherInvoke(() =>

@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             foreach (ScanedTask st in scanType.ScanedTaskList)
                             {                          
                                 DIInstrumentPressure pressInstrument = null;
-                                pressInstrument = st.TaskInstrument as DIInstrumentPressure;
+                                pressInstrument = st.TaskInstrument;
                                 // Tasks whose instrument is not a pressure instrument fall into
                                 // neither group, so they are left out of the split lists.
                                 if (pressInstrument != null)

@@ -484,7 +484,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         {
             this.MyDeleteTask = task;
             // The instrument must be a DIInstrument. Any other type makes this cast throw.
-            this.TaskName = ((HPCTask.DIInstrument)task.TaskInstrument).DeviceName;
+            this.TaskName = task.TaskInstrument.DeviceName;
             this.HPCdevice = hpc;
             this.Mode = mode;
             if (!mode)

@@ -144,8 +144,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     && tempUUT.CalInterval != null
                     && tempUUT.CalIntervalDateType != null)
                 {
-                    calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)tempUUT.CalInterval;
-                    calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)tempUUT.CalIntervalDateType;
+                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval;
+                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType;
                 }
                 else//从数据库中获取
                 {

@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).Resolution = GetValidResolution(scanedTask);
                 ((IPConvertersInfo)(calibrationRecord.UUTInfo)).TransferFunction = scanedTask.TaskData.XmittransferFuncion == Selbera.Comm.Common.Data.DataEnumeration.TransferFunction.LinearOut ? DomainModel.TransferFunction.Linear : DomainModel.TransferFunction.Square;
                 //设备工作条件
-                ((UUTBaseInfo)calibrationRecord.UUTInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
+                calibrationRecord.UUTInfo.ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
 
 
                 // Each scanned pressure type is mapped to the sensor type shown here. Any other
@@ -123,13 +123,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     // First throws when no configured accuracy is within 0.00001 of FSPercent. The
                     // catch treats that as a new value: it adds the value to the custom list and
                     // persists the IPConverters custom list as a ":"-joined string.
-                    accuracy3 = ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First();
+                    accuracy3 = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First();
                 }
                 catch
                 {
-                    ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
+                    GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
                     SystemSetDAO systemSetDAO = new SystemSetDAO("", "CalSettings");
-                    systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "IPConverters", DataConverter.JoinWithIC(((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).CustomAccuracyList.ToArray(), ":"));
+                    systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "IPConverters", DataConverter.JoinWithIC(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.ToArray(), ":"));
                     systemSetDAO.Save();
                 }
 
@@ -143,8 +143,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 //检定周期
                 if (tempUUT != null && tempUUT.CalInterval != null && tempUUT.CalIntervalDateType != null)
                 {
-                    calibrationRecord.CalibrationInfo.CalIntervalValue = (int?)tempUUT.CalInterval;
-                    calibrationRecord.CalibrationInfo.CalIntervalDateType = (int?)tempUUT.CalIntervalDateType;
+                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval;
+                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType;
                 }
                 else
                 {
@@ -226,8 +226,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         break;
                 }
                 //创建检定数据 
-                calibrationRecord.AsFoundData = new JJG23_1989_TestData(((IPConvertersInfo)calibrationRecord.UUTInfo), profile, ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)));
-                calibrationRecord.AsLeftData = new JJG23_1989_TestData(((IPConvertersInfo)calibrationRecord.UUTInfo), profile, ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)));
+                calibrationRecord.AsFoundData = new JJG23_1989_TestData(((IPConvertersInfo)calibrationRecord.UUTInfo), profile, GlobalParam.Instance.IPConverters.Accuracy);
+                calibrationRecord.AsLeftData = new JJG23_1989_TestData(((IPConvertersInfo)calibrationRecord.UUTInfo), profile, GlobalParam.Instance.IPConverters.Accuracy);
 
 
                 //APC里传来的有效数字是标准器的，这里动态配置为设备本身

@@ -136,8 +136,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
                 if (tempUUT != null && tempUUT.CalInterval != null && tempUUT.CalIntervalDateType != null)
                 {
-                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval == null ? null : (int?)tempUUT.CalInterval;
-                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType == null ? null : (int?)tempUUT.CalIntervalDateType;
+                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval == null ? null : tempUUT.CalInterval;
+                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType == null ? null : tempUUT.CalIntervalDateType;
                 }
                 else
                 {

@@ -75,7 +75,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskData.TaskName, ref tempUUT);
                 }
 
-                ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Range =
+                (calibrationRecord.UUTInfo as PressureTransmitterInfo).Range =
                     new PressureRange(scanedTask.TaskData.OutputingLow,
                                       scanedTask.TaskData.OutputingHigh,
                                       GetValidOutputUnit(scanedTask.TaskData));
@@ -85,37 +85,37 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 GlobalParamDAO.LoadCalibrationItemsSetting(new System.Collections.ObjectModel.ObservableCollection<UUTConfiguration>() { calibrationRecord.UUTConfiguration });
                 calibrationRecord.CalibrationInfo.CalibrationItemConfig = calibrationRecord.UUTConfiguration.CalibrationItemList;
 
-                ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy = new PressureAccuracy();
+                (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy = new PressureAccuracy();
                 // The accuracy type follows the profile's standard: JJG uses a verification level,
                 // and anything else uses percent of full span.
                 if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                 {
-                    ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.Type = AccuracyType.VerificationLevel;
+                    (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.Type = AccuracyType.VerificationLevel;
                 }
                 else
                 {
-                    ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.Type = AccuracyType.FullSpan;
+                    (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.Type = AccuracyType.FullSpan;
                 }
 
-                ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
-                ((UUTBaseInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).AccuracyStr = ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.ToString();
+                (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
+                (calibrationRecord.UUTInfo as PressureTransmitterInfo).AccuracyStr = (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.ToString();
 
                 try
                 {
                     // First throws when no configured accuracy grade lies within 0.00001 of the
                     // task's FSPercent. That exception is the signal for the catch below to
                     // register the value as a custom accuracy.
-                    var value = ((AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy).AccuracyList.AsEnumerable().Where(t => (Math.Abs(t - ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.FSPercent) < 0.00001)).First();
+                    var value = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList.AsEnumerable().Where(t => (Math.Abs(t - (calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.FSPercent) < 0.00001)).First();
                 }
                 catch
                 {
-                    ((AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy).CustomAccuracyList.Add(((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Accuracy.FSPercent);
+                    GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as PressureTransmitterInfo).Accuracy.FSPercent);
                     // The whole custom accuracy list is written back as one colon-joined string.
                     // Any earlier custom values therefore stay in the saved setting alongside the
                     // new one.
                     SystemSetDAO da = new SystemSetDAO("", "CalSettings");
                     da.SetValue("", "CalSettings", "CustomAccuracyList", "TransmitterPressureGauge",
-                        DataConverter.JoinWithIC(((AccuracyGradesSetting)GlobalParam.Instance.PressureTransmitter.Accuracy).CustomAccuracyList.ToArray(), ":"));
+                        DataConverter.JoinWithIC(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList.ToArray(), ":"));
                     da.Save();
                 }
 
@@ -123,13 +123,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 switch (scanedTask.TaskData.PressureType)
                 {
                     case PressureType.A:
-                        ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).SensorType = PressureSensorType.A;
+                        (calibrationRecord.UUTInfo as PressureTransmitterInfo).SensorType = PressureSensorType.A;
                         break;
                     case PressureType.D:
-                        ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).SensorType = PressureSensorType.D;
+                        (calibrationRecord.UUTInfo as PressureTransmitterInfo).SensorType = PressureSensorType.D;
                         break;
                     case PressureType.G:
-                        ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).SensorType = PressureSensorType.G;
+                        (calibrationRecord.UUTInfo as PressureTransmitterInfo).SensorType = PressureSensorType.G;
                         break;
                 }
 
@@ -144,13 +144,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     // The resolution is 10 to the power of minus (digits - 2). For example, 5
                     // digits gives 1/10^3 = 0.001, rounded to 7 decimals.
                     case TestDataType.AsFound:
-                        ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundCouloMBitNum - 2), 7);
+                        (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundCouloMBitNum - 2), 7);
                         break;
                     // AsLeftAsReceived takes its digit count from the as-left data, the same as
                     // AsLeft.
                     case TestDataType.AsLeft:
                     case TestDataType.AsFoundAsLeft:
-                        ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftCouloMBitNum - 2), 7);
+                        (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftCouloMBitNum - 2), 7);
                         break;
                     default:
                         break;
@@ -170,19 +170,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             break;
                         case HartProcessItem.Percent:
                             (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = HART.Percent;
-                            ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, 3), 7);
+                            (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, 3), 7);
                             break;
                         case HartProcessItem.PV:
                             (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = HART.PV;
                             switch (scanedTask.TaskData.Status)
                             {
                                 case TestDataType.AsFound:
-                                    ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundStandardBit), 7);
+                                    (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundStandardBit), 7);
 
                                     break;
                                 case TestDataType.AsLeft:
                                 case TestDataType.AsFoundAsLeft:
-                                    ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftStandardBit), 7);
+                                    (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftStandardBit), 7);
                                     break;
                                 default:
                                     break;
@@ -222,8 +222,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // which may leave both unset.
                 if (tempUUT != null && tempUUT.CalInterval != null && tempUUT.CalIntervalDateType != null)
                 {
-                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval == null ? (int?)null : (int)tempUUT.CalInterval;
-                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType == null ? (int?)null : (int)tempUUT.CalIntervalDateType;
+                    calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval == null ? null : (int)tempUUT.CalInterval;
+                    calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType == null ? null : (int)tempUUT.CalIntervalDateType;
                 }
                 else
                 {

@@ -28,15 +28,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         public ScanedTask ReadDigitalData(ScanedTask scanedTaskTemp)
         {
             // TaskData.Status holds a TestDataType code: which tests of the task were run.
-            switch ((int)scanedTaskTemp.TaskData.Status)
+            switch (scanedTaskTemp.TaskData.Status)
             {
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                     // Rows are grouped by the property named "CycleIndex", passed as a string.
                     // Renaming SingleCalibrationData.CycleIndex would silently break the grouping.
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     break;
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, false);
                     scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                     break;
@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // after this case those fields show the as-left values. Only the two row lists and
                 // their grouped lists keep both sets. Swapping the two calls would leave the
                 // as-found header values in place instead.
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, false);
@@ -129,12 +129,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
                 // Only RoundTrip and Symmetric are mapped explicitly. Every other process mode
                 // value, including unknown ones, is shown as OneWay.
-                switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
+                switch (scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -225,12 +225,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.HumididtyBinding = scanedTaskTemp.TaskData.AsLeftHumidity;
                 scanedTaskTemp.CalDate = scanedTaskTemp.TaskData.AsLeftTime;
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
-                switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
+                switch (scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -300,19 +300,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         /// </summary>
         public ScanedTask ReadTransmitterData(ScanedTask scanedTaskTemp)
         {
-            switch ((int)scanedTaskTemp.TaskData.Status)
+            switch (scanedTaskTemp.TaskData.Status)
             {
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     break;
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, false);
                     scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                     break;
                 // The order matters here as in the digital case. The as-left pass runs last, so
                 // its conditions, date and mode remain in the shared fields.
-                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, false);
@@ -348,12 +348,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.CalDate = scanedTaskTemp.TaskData.AsFoundTime;
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
                 // Unmapped process modes default to OneWay, as in the digital version.
-                switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
+                switch (scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -429,12 +429,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.HumididtyBinding = scanedTaskTemp.TaskData.AsLeftHumidity;
                 scanedTaskTemp.CalDate = scanedTaskTemp.TaskData.AsLeftTime;
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
-                switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
+                switch (scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:

@@ -33,7 +33,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             // Status 0 holds only as-found data, 1 only as-left data and 2 both; any other value
             // leaves the lists empty and shows the task as unexecuted in the date column.
-            switch ((int)scanedTaskTemp.TaskData.Status)
+            switch (scanedTaskTemp.TaskData.Status)
             {
                 case 0:
                     ReadSwitchDataFoundLeft(scanedTaskTemp, true);
@@ -69,7 +69,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             // The trip type label is written again on each as-found or as-left pass. Any value
             // other than 0 or 1 shows the "none" text.
-            switch ((int)scanedTaskTemp.TaskData.TripType)
+            switch (scanedTaskTemp.TaskData.TripType)
             {
                 case 0:
                     scanedTaskTemp.TripTypeString = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_STABILITYHIGH");
@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             // This uses the same status rules as the switch reader: 0 means as-found, 1 means
             // as-left, 2 means both, with as-left read last, and anything else means unexecuted.
-            switch ((int)scanedTaskTemp.TaskData.Status)
+            switch (scanedTaskTemp.TaskData.Status)
             {
                 case 0:
                     ReadIPConverterDataFoundLeft(scanedTaskTemp, true);
@@ -226,7 +226,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
                 // Process mode 1 is round trip and 2 is symmetric. Every other value, including 0,
                 // falls back to one-way.
-                switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
+                switch (scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
                     case 1:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
@@ -302,7 +302,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.HumididtyBinding = scanedTaskTemp.TaskData.AsLeftHumidity;
                 scanedTaskTemp.CalDate = scanedTaskTemp.TaskData.AsLeftTime;
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
-                switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
+                switch (scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
                     case 1:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         isEmpty = true;
                         // A status of -1 means the task never ran. The user is told, and no record
                         // is built for it.
-                        if ((int)itemise.TaskData.Status == -1)
+                        if (itemise.TaskData.Status == -1)
                         {
                             ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                                 string.Format("{0} {1}", itemise.TaskData.TaskName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILNOTEXECUTED")));

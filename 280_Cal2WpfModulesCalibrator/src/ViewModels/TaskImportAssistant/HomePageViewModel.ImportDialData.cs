@@ -54,20 +54,20 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
                     calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
                     calibrationRecord.UUTInfo.FactoryNo = scanedTask.TaskData.TaskName;
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Range = new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh, scanedTask.TaskData.OutputingUnit);
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Resolution = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
-                    ((DomainModel.Calibration.UUTInfo.UUTBaseInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).ServiceCondition = (DomainModel.TestConfiguration.GlobalParam.Instance.DefaultServiceCondition);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Range = new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh, scanedTask.TaskData.OutputingUnit);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Resolution = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).ServiceCondition = (DomainModel.TestConfiguration.GlobalParam.Instance.DefaultServiceCondition);
                     // Any pressure type not listed leaves SensorType at its default value.
                     switch (scanedTask.TaskData.PressureType)
                     {
                         case PressureType.Absolute:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).SensorType = PressureSensorType.A;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).SensorType = PressureSensorType.A;
                             break;
                         case PressureType.Differential:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).SensorType = PressureSensorType.D;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).SensorType = PressureSensorType.D;
                             break;
                         case PressureType.Gauge:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).SensorType = PressureSensorType.G;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).SensorType = PressureSensorType.G;
                             break;
                     }
                     // The default profile of the gauge type supplies the calibration items, the
@@ -84,29 +84,29 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         if (scanedTask.TaskData.IsTapped) calibrationRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.Code == "TappedChanges").All(t => { t.SelectedStatus = DomainModel.TestConfiguration.CalibrationItemConfig.JoinCalibration; return true; });//已加载就更改
                         else calibrationRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.Code == "TappedChanges").All(t => { t.SelectedStatus = DomainModel.TestConfiguration.CalibrationItemConfig.NeverCalibration; return true; });
                     }
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy = new PressureAccuracy();
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy = new PressureAccuracy();
                     // JJG records express accuracy as a verification level, and the other
                     // standards express it as a percentage of full span. FSPercent carries the
                     // number in both cases.
                     if (calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
-                        ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.Type = AccuracyType.VerificationLevel;
-                    else ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.Type = AccuracyType.FullSpan;
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
-                    ((DomainModel.Calibration.UUTInfo.UUTBaseInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).AccuracyStr = (((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.ToString());
+                        (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.Type = AccuracyType.VerificationLevel;
+                    else (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.Type = AccuracyType.FullSpan;
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).AccuracyStr = ((calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.ToString());
                     double accuracyTemp; //新精度
                     try
                     {
                         // A configured accuracy counts as a match when it lies within 0.00001 of
                         // the imported one, so 1.6 and 1.600004 match. First throws when nothing
                         // matches, and that exception is what triggers the catch.
-                        accuracyTemp = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.FSPercent) < 0.00001).First();
+                        accuracyTemp = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
                     }
                     catch
                     {
                         // An unmatched accuracy is added to the custom list and saved as a
                         // ":"-joined setting, so it can be offered next time. This runs again for
                         // every import with an unmatched value.
-                        GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.Add(((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Accuracy.FSPercent);
+                        GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Accuracy.FSPercent);
 
                         DataAccess.DataClass.SystemSetDAO systemSetDAO = new DataAccess.DataClass.SystemSetDAO("", BusinessModuleEnum.CalSettings.ToString());
                         systemSetDAO.SetValue("", BusinessModuleEnum.CalSettings.ToString(), "CustomAccuracyList", BusinessTypeEnum.DialPressureGauge.ToString(), DataConverter.JoinWithIC(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList.ToArray(), ":"));
@@ -162,7 +162,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         calibrationRecord.JJGCalibrationMode = true;//计算标准校准需要
                     }
                     PressureCalibrationProfile businessProfile = new PressureCalibrationProfile();
-                    businessProfile.Range = ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).Range;
+                    businessProfile.Range = (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo).Range;
                     businessProfile.IsTapping = scanedTask.TaskData.IsTapped;
                     // Zero and positive points count as positive set points, and only values below
                     // zero count as negative. For example, points 0, 2, 4 and -1 give 3 positive
@@ -208,19 +208,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
                     calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
                     calibrationRecord.UUTInfo.FactoryNo = scanedTask.TaskData.TaskName;
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Range = new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh, scanedTask.TaskData.OutputingUnit);
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Resolution = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
-                    ((DomainModel.Calibration.UUTInfo.UUTBaseInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).ServiceCondition = (DomainModel.TestConfiguration.GlobalParam.Instance.DefaultServiceCondition);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Range = new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh, scanedTask.TaskData.OutputingUnit);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Resolution = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).ServiceCondition = (DomainModel.TestConfiguration.GlobalParam.Instance.DefaultServiceCondition);
                     switch (scanedTask.TaskData.PressureType)
                     {
                         case PressureType.Absolute:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).SensorType = PressureSensorType.A;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).SensorType = PressureSensorType.A;
                             break;
                         case PressureType.Differential:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).SensorType = PressureSensorType.D;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).SensorType = PressureSensorType.D;
                             break;
                         case PressureType.Gauge:
-                            ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).SensorType = PressureSensorType.G;
+                            (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).SensorType = PressureSensorType.G;
                             break;
                     }
                     calibrationRecord.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(calibrationRecord.UUTInfo.UUTType);
@@ -232,22 +232,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         if (scanedTask.TaskData.IsTapped) calibrationRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.Code == "TappedChanges").All(t => { t.SelectedStatus = DomainModel.TestConfiguration.CalibrationItemConfig.JoinCalibration; return true; });//已加载就更改
                         else calibrationRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.Code == "TappedChanges").All(t => { t.SelectedStatus = DomainModel.TestConfiguration.CalibrationItemConfig.NeverCalibration; return true; });
                     }
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy = new PressureAccuracy();
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy = new PressureAccuracy();
                     if (calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.JJG)
-                        ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.Type = AccuracyType.VerificationLevel;
-                    else ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.Type = AccuracyType.FullSpan;
-                    ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
-                    ((DomainModel.Calibration.UUTInfo.UUTBaseInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).AccuracyStr = (((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.ToString());
+                        (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.Type = AccuracyType.VerificationLevel;
+                    else (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.Type = AccuracyType.FullSpan;
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
+                    (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).AccuracyStr = ((calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.ToString());
                     double accuracyTemp; //新精度
                     try
                     {
                         // The tolerance is the same 0.00001 as in the dial branch, but the
                         // comparison is against the precision gauge accuracy list.
-                        accuracyTemp = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.FSPercent) < 0.00001).First();
+                        accuracyTemp = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
                     }
                     catch
                     {
-                        GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add(((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Accuracy.FSPercent);
+                        GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Accuracy.FSPercent);
 
                         DataAccess.DataClass.SystemSetDAO systemSetDAO = new DataAccess.DataClass.SystemSetDAO("", BusinessModuleEnum.CalSettings.ToString());
                         // Custom precision accuracies are stored under their own business type
@@ -295,7 +295,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         calibrationRecord.JJGCalibrationMode = true;//计算标准校准需要
                     }
                     PressureCalibrationProfile businessProfile = new PressureCalibrationProfile();
-                    businessProfile.Range = ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).Range;
+                    businessProfile.Range = (calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo).Range;
                     businessProfile.IsTapping = scanedTask.TaskData.IsTapped;
                     businessProfile.SetPointNumber = scanedTask.TaskData.CalibrationPointValue.Where(t => t >= 0).Count();
                     businessProfile.NegativeSetPointNumber = scanedTask.TaskData.CalibrationPointValue.Where(t => t < 0).Count();

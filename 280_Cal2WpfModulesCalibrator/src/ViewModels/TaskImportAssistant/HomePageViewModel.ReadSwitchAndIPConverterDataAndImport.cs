@@ -34,7 +34,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
             // The Low trip type is given the STABILITYHIGH text and High the STABILITYLOW text.
             // Any other trip type shows the NONE text.
-            switch ((int)scanedTaskTemp.TaskData.TripType)
+            switch (scanedTaskTemp.TaskData.TripType)
             {
                 case (int)Selbera.Comm.Data.Common.TripTypeInSwitch.Low:
                     scanedTaskTemp.TripTypeString = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCONFIGURATION_STABILITYHIGH");
@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         /// </summary>
         private ScanedTask ReadIPConverterData(ScanedTask scanedTaskTemp)
         {
-            switch ((int)scanedTaskTemp.TaskData.Status)
+            switch (scanedTaskTemp.TaskData.Status)
             {
                 case (int)Selbera.Comm.Data.Common.TaskCalibrationStatus.AsFounded:
                     ReadIPConverterDataFoundLeft(scanedTaskTemp, true);
@@ -212,12 +212,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
                 // The device's RoundTip mode maps to RoundTrip and Symmetric maps to Symmetric.
                 // Any other mode falls back to OneWay.
-                switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
+                switch (scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.Common.TaskProcessMode.RoundTip:
+                    case Selbera.Comm.Data.Common.TaskProcessMode.RoundTip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.Common.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.Common.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -308,12 +308,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // The as-left side reads its own process mode, so the as-found and as-left sides
                 // can use different divisions. The value left on the task is the one from the side
                 // read last.
-                switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
+                switch (scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
-                    case (int)Selbera.Comm.Data.Common.TaskProcessMode.RoundTip:
+                    case Selbera.Comm.Data.Common.TaskProcessMode.RoundTip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)Selbera.Comm.Data.Common.TaskProcessMode.Symmetric:
+                    case Selbera.Comm.Data.Common.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         isCheck = true;
                         // Unexecuted tasks are reported one by one and skipped. The other selected
                         // tasks are still imported.
-                        if ((int)taskTemp.TaskData.Status == (int)Selbera.Comm.Data.Common.TaskCalibrationStatus.Unexecuted)
+                        if (taskTemp.TaskData.Status == (int)Selbera.Comm.Data.Common.TaskCalibrationStatus.Unexecuted)
                         {
                             ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format("{0} {1}", taskTemp.TaskData.TaskName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILNOTEXECUTED")));//导入计量任务失败，原因：该计量任务未执行
                             continue;
