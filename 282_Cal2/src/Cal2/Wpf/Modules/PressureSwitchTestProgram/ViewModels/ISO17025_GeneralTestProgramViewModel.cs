@@ -2353,8 +2353,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     switchSetPointData.ResetValue = inputValue;
                 }
-                (switchSetPointData as ISO17025_PressureSwitchSetPointData).AssignmentData();
-                ((ISO17025_PressureSwitchSetPointData)switchSetPointData).Calculate();
+                switchSetPointData.AssignmentData();
+                switchSetPointData.Calculate();
             }
             // A dialog result of null counts as cancelled.
             return result == null ? false : (bool)result;

@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
             // The edited copy is kept in _tempUUTBaseInfo, so IsIndictorInfoChange can later
             // compare it against the current UUTInfo.
-            _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo((tempUUTInfo as PressureSwitchInfo).BuildInfo());
+            _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo(tempUUTInfo.BuildInfo());
 
             Cal2.DomainModel.UUT pUUT = (_tempUUTBaseInfo as PressureSwitchInfo).ConvertToUUT();
             // The calibration profile data is carried over from the current UUT, because profile

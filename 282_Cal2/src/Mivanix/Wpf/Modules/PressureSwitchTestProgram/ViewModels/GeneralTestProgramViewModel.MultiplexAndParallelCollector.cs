@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     Thread.Sleep(1000);
                                 }
                                
-                                SwitchValue switchValue = (SwitchValue)switchValues[i];
+                                SwitchValue switchValue = switchValues[i];
                                 // An Unknown state is replaced by the last state and records no
                                 // action pressure.
                                 if (switchValue.CurrentStatus == SwitchStatus.Unknown)
