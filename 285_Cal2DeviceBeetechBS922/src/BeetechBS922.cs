@@ -525,7 +525,7 @@ namespace Cal2.Device.BeetechBS922
             // The flag is set before subscribing because the handler returns early while
             // IsASyncReceived is false.
             _IsASyncReceived = true;
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
         string MemoryStr = string.Empty;
         private void CommInstance_DataReceived()
@@ -624,7 +624,7 @@ namespace Cal2.Device.BeetechBS922
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         void System.IDisposable.Dispose()
