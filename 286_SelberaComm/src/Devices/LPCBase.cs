@@ -1376,7 +1376,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetCircuitThresholdResistance(int value)
         {
-            return this.InnerSetParams("OLOOPOHM", new string[] { DataConverter.DoubleToICString((double)value) });
+            return this.InnerSetParams("OLOOPOHM", new string[] { DataConverter.DoubleToICString(value) });
         }
 
         public iResponse SetMeasureItemRange(double rangeDown, double rangeUp, MeasureTransitionFunction function)
