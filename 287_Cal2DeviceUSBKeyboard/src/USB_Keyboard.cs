@@ -280,9 +280,9 @@ namespace Cal2.Device.USBKeyboard
             // Both guards go through the IDevice view of this object, so they see the same flags
             // the interface exposes; a read already in progress makes later events return at once
             // instead of starting a second polling loop.
-            if (!((IDevice)Scanner).IsASyncReceived)
+            if (!Scanner.IsASyncReceived)
                 return;
-            if (((IDevice)Scanner).IsHandlingAsyncMessage)
+            if (Scanner.IsHandlingAsyncMessage)
                 return;
             try
             {
