@@ -37,7 +37,7 @@ namespace Cal2.Device.XenonHID
             // tells them apart.
             _Unknown = new HIDScannerType(10, "Unknown", 0x0907, 0xC2E, "Unknown");
 			_Xenon1900 = new HIDScannerType(20, "Xenon1900", 0x0907, 0xC2E, "Xenon1900");			
-			_Xenon1902 = new HIDScannerType(30, "Xenon1902", (UInt16)(0x0927), 0xC2E, "Xenon1902");
+			_Xenon1902 = new HIDScannerType(30, "Xenon1902", 0x0927, 0xC2E, "Xenon1902");
             // CustomScanner holds 0 for both IDs. Its real IDs come from the settings file when it
             // is chosen.
             _CustomScanner = new HIDScannerType(40, "CustomScanner", 0, 0, "Other");
@@ -378,8 +378,8 @@ namespace Cal2.Device.XenonHID
         {
             // Reports that arrive while one is being handled are dropped, not queued. The busy
             // flag is a plain field with no lock, so two threads can pass this check together.
-            if (!((IDevice)Scanner).IsASyncReceived) return;
-            if (((IDevice)Scanner).IsHandlingAsyncMessage) return;
+            if (!Scanner.IsASyncReceived) return;
+            if (Scanner.IsHandlingAsyncMessage) return;
             try
             {
                 _IsHandingAsyncMessage = true;
