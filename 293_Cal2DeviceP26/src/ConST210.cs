@@ -39,7 +39,7 @@ namespace Cal2.Device.P26
 
         bool Cal2.Device.Interfaces.Base.IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -48,7 +48,7 @@ namespace Cal2.Device.P26
                 // A live connection is closed before the instance is replaced so the old port or
                 // link is not left held open.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Telveria601(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Telveria601(ISolutionDeviceInterface.CommSettings);
                 // Both BLE work modes get shorter timeouts: 500 ms receive idle and 1000 ms per
                 // request.
                 if (_DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDevice || _DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDeviceNative)

@@ -33,7 +33,7 @@ namespace Cal2.Device.P26
 
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {    
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -41,7 +41,7 @@ namespace Cal2.Device.P26
             {
                 // Reopening first closes any live connection, so Open can be called again safely.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Telveria680A(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Telveria680A(ISolutionDeviceInterface.CommSettings);
                 if (_DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDevice || _DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDeviceNative)
                 {
                     _DeviceCommInstance.Policy.ReceiveIdleTimeOut = 500;
@@ -70,7 +70,7 @@ namespace Cal2.Device.P26
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(
                     config.SerialPort,
                     _SerialPortConfig.Baudrate,
                     _SerialPortConfig.DataBits,
@@ -79,7 +79,7 @@ namespace Cal2.Device.P26
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), Int32.Parse(config.Port), true, 2500) 
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), Int32.Parse(config.Port), true, 2500) 
                 { MaxConnectRetryCount = 4 };
             }
             else if (config.CommunicationMode == CommunicationMode.Bluetooth)
@@ -88,7 +88,7 @@ namespace Cal2.Device.P26
                 // link goes through a BLE adapter on BLEDSerialPort.
                 if (!config.IsBLEDevice)
                 {
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new BLECommSettings(
+                    ISolutionDeviceInterface.CommSettings = new BLECommSettings(
                         ulong.Parse(config.BLEMacAddress.Replace(":", ""), System.Globalization.NumberStyles.HexNumber),
                         "0000ffe1-0000-1000-8000-00805f9b34fb",
                         "00002ae2-0000-1000-8000-00805f9b34fb",
@@ -98,7 +98,7 @@ namespace Cal2.Device.P26
                 }
                 else
                 {
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new BLEDCommSettings(
+                    ISolutionDeviceInterface.CommSettings = new BLEDCommSettings(
                         config.BLEDSerialPort,
                         ulong.Parse(config.BLEMacAddress.Replace(":", ""), System.Globalization.NumberStyles.HexNumber),
                         "0000ffe1-0000-1000-8000-00805f9b34fb",

@@ -29,7 +29,7 @@ namespace Cal2.Device.P26
 
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -38,7 +38,7 @@ namespace Cal2.Device.P26
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
                 // Telveria680P is the protocol class that separates this model from ConST218A,
                 // which uses Telveria680A.
-                _DeviceCommInstance = new Telveria680P(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Telveria680P(ISolutionDeviceInterface.CommSettings);
                 // BLE links get 500 ms idle and 1000 ms request timeouts; serial and network keep
                 // the policy defaults.
                 if (_DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDevice || _DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.WinBleDeviceNative)
