@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
             {
                 // The task ID is passed along to the visualizer; any failure is logged and
                 // reported as false.
-                return (bool)_uiVisualizer.Show(viewKey, viewModel, true, null, viewModel.CalibrationTask.TaskID);
+                return _uiVisualizer.Show(viewKey, viewModel, true, null, viewModel.CalibrationTask.TaskID);
 
             }
             catch (System.Exception ex)

@@ -1838,7 +1838,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
 
                 if (ProgramStatus == TemperatureTestProgramStatus.CollectingData)
                 {
-                    SpaceTemperatureFieldTestDataBase data = (DUTPanel.TestData as SpaceTemperatureFieldTestDataBase);
+                    SpaceTemperatureFieldTestDataBase data = DUTPanel.TestData;
                     if (data != null)
                     {
                         SpaceTemperatureFieldSetPointFinalResultBase setPoint = data.SetPointDatas.FirstOrDefault(t => t.TemperatureSetPoint == CurrentSetPoint.SetPoint && t.HumiditySetPoint == CurrentSetPoint.HumiditySetPoint);
@@ -1986,7 +1986,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
 
             #region 记录数据和采集时间
 
-            SpaceTemperatureFieldTestDataBase testData = DUTPanel.TestData as SpaceTemperatureFieldTestDataBase;
+            SpaceTemperatureFieldTestDataBase testData = DUTPanel.TestData;
             SpaceTemperatureFieldSetPointFinalResultBase setPoint = testData.SetPointDatas.FirstOrDefault(t => t.TemperatureSetPoint == CurrentSetPoint.SetPoint&& t.HumiditySetPoint==CurrentSetPoint.HumiditySetPoint);
 
             DispatcherInvoke(() =>
@@ -2098,7 +2098,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                     record.CalibrationInfo.CalibrationResult = CalibrationRecordTestItemStatus.InCalibration;
                     GlobalDAO.SetCalibrationDefaultValue(record.CalibrationInfo, CalibrationTask.CalConfiguration);
                     record.CalibrationInfo.IsCycleCal = record.UUTInfo.IsCycleCal;
-                    record.CalibrationInfo.CalIntervalValue = record.UUTInfo.CalInterval.HasValue == true ? (int?)record.UUTInfo.CalInterval.Value : null;
+                    record.CalibrationInfo.CalIntervalValue = record.UUTInfo.CalInterval.HasValue == true ? record.UUTInfo.CalInterval.Value : null;
                     record.CalibrationInfo.CalIntervalDateType = record.UUTInfo.CalIntervalDateType.ID;
                     record.CalibrationInfo.Verifier = CalibrationTask.Verifier;
                     record.CalibrationInfo.CalibrationDate = CalibrationTask.CalDate!=null && CalibrationTask.CalDate.HasValue?CalibrationTask.CalDate.Value :DateTime.Now;

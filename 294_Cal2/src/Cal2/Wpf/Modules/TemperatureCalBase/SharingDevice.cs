@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                         {
                             try
                             {
-                                ok = ((IDevice)WorkingDevice.CommInstance).Open();
+                                ok = WorkingDevice.CommInstance.Open();
                             }
                             catch (Exceptions.MissingCommSettingException)
                             {
@@ -178,7 +178,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                                 // filled from the current configuration and Open is tried once
                                 // more; a second failure reaches the outer catch.
                                 WorkingDevice.CommInstance.InitializeCommunication(WorkingDevice.CurrentCommunicationConfig);
-                                ok = ((IDevice)WorkingDevice.CommInstance).Open();
+                                ok = WorkingDevice.CommInstance.Open();
                             }
 
                             if (ok)
@@ -342,10 +342,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
         /// </summary>
         public void CloseDevice()
         {
-            if (((IDevice)WorkingDevice.CommInstance).DeviceCommInstance != null)
+            if (WorkingDevice.CommInstance.DeviceCommInstance != null)
             {
                 WorkingDevice.CommInstance.LockKeyboard(false);
-                (WorkingDevice.CommInstance as IDevice).Close();
+                WorkingDevice.CommInstance.Close();
             }
 
             IsInitialized = false;

@@ -263,11 +263,11 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
                 {
                     if (IsCollecting)
                     {
-                        _str = (String)LanguageHelper.Instance.GetString("LANG_MODULE_TF_TESTCENTER_PLEASESELECTCHANNEL");
+                        _str = LanguageHelper.Instance.GetString("LANG_MODULE_TF_TESTCENTER_PLEASESELECTCHANNEL");
                     }
                     else
                     {
-                        _str = (String)LanguageHelper.Instance.GetString("LANG_COMMON_NONE");
+                        _str = LanguageHelper.Instance.GetString("LANG_COMMON_NONE");
                     }
                 }
                 return _str;

@@ -605,7 +605,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
             probe.ChannelProfile.Times = 5;
             probe.ChannelProfile.DataFilterMethod = DataCollectorFilteringMethod.None;
             // The same object as probe.ChannelProfile, because it was assigned just above.
-            channel.CurrentCalItemType = (byte)1;
+            channel.CurrentCalItemType = 1;
             if (probe.IsVirtualProbe)
             {
                 probe.ChannelProfile.RTDWireType = (byte)probe.WireType;

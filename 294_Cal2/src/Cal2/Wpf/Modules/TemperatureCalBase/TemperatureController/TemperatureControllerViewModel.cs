@@ -445,7 +445,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
         {
             // The old unit is captured before TargetTemperature is replaced. The chart conversion
             // at the end needs it.
-            Unit oldTargetUnit = ((PhysicalQuantity)TargetTemperature).Unit;
+            Unit oldTargetUnit = TargetTemperature.Unit;
 
             TargetTemperature = new Temperature(TargetValue, TargetUnit);
             // Adaptive-command devices skip every range check and go straight to setting the
@@ -455,28 +455,28 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
                 // Ranges are fetched here only when none are known yet. The field device supplies
                 // them when it has a real connection. Otherwise the controller's rated and
                 // set-point ranges are used.
-                if (ControlTemperatureRange == null || ((PhysicalQuantityRange)ControlTemperatureRange).IsEmpty())
+                if (ControlTemperatureRange == null || ControlTemperatureRange.IsEmpty())
                 {
                     if (!TemperatureField.CreateCommInstance() || TemperatureField.CommInstance.IsVirtualed)
                     {
                         TemperatureRange range = (TemperatureController.CommInstance as ITemperatureController).RatedControlRange;
-                        if (range != null) ControlTemperatureRange = ((PhysicalQuantityRange)range).ToOtherUnit(TargetUnit) as TemperatureRange;
+                        if (range != null) ControlTemperatureRange = range.ToOtherUnit(TargetUnit) as TemperatureRange;
 
                         range = (TemperatureController.CommInstance as ITemperatureController).SetPointRange;
-                        if (range != null) ControlSetPointTemperatureRange = ((PhysicalQuantityRange)range).ToOtherUnit(TargetUnit) as TemperatureRange;
+                        if (range != null) ControlSetPointTemperatureRange = range.ToOtherUnit(TargetUnit) as TemperatureRange;
                     }
                     else
                     {
                         TemperatureRange range = (TemperatureField.CommInstance as ITemperatureField).GetTemperatureFieldRatedRange();
-                        if (range != null) ControlTemperatureRange = ((PhysicalQuantityRange)range).ToOtherUnit(TargetUnit) as TemperatureRange;
+                        if (range != null) ControlTemperatureRange = range.ToOtherUnit(TargetUnit) as TemperatureRange;
 
                         range = (TemperatureField.CommInstance as ITemperatureField).GetTemperatureFieldSetPointRange();
-                        if (range != null) ControlSetPointTemperatureRange = ((PhysicalQuantityRange)range).ToOtherUnit(TargetUnit) as TemperatureRange;
+                        if (range != null) ControlSetPointTemperatureRange = range.ToOtherUnit(TargetUnit) as TemperatureRange;
                     }
                 }
                 // The range is checked again after fetching, because both sources may still return
                 // nothing.
-                if (ControlTemperatureRange == null || ((PhysicalQuantityRange)ControlTemperatureRange).IsEmpty())
+                if (ControlTemperatureRange == null || ControlTemperatureRange.IsEmpty())
                 {
                     ShowModalError(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_UNABLE_OBTAIN_TEMPERATURE_CONTROL_RANGE"));
                     return;
@@ -485,9 +485,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
                 // A target outside the control range is still allowed if it lies inside the
                 // set-point range. The user must confirm it, No is the default answer, and the
                 // question counts down from 10. A target outside both ranges is refused.
-                if (!((PhysicalQuantityRange)ControlTemperatureRange).IsEmpty() && !((PhysicalQuantityRange)ControlTemperatureRange).Contains(TargetTemperature))
+                if (!ControlTemperatureRange.IsEmpty() && !ControlTemperatureRange.Contains(TargetTemperature))
                 {
-                    if (ControlSetPointTemperatureRange != null && !((PhysicalQuantityRange)ControlSetPointTemperatureRange).IsEmpty() && ((PhysicalQuantityRange)ControlSetPointTemperatureRange).Contains(TargetTemperature))
+                    if (ControlSetPointTemperatureRange != null && !ControlSetPointTemperatureRange.IsEmpty() && ControlSetPointTemperatureRange.Contains(TargetTemperature))
                     {
                         MessageBoxResult result = ShowModalQuestion(string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_EXCEEDING_TEMPERATURE_CONTROL_SETPONTRANGE"), ControlTemperatureRange.ToString()), MessageBoxResult.No, 10);
                         if (result == MessageBoxResult.No)

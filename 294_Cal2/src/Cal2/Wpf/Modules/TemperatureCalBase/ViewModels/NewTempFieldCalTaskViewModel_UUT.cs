@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // Works on a converted copy; the task's device changes only if the dialog returns
                 // true.
-                Cal2.DomainModel.UUT uut = ((UUTBaseInfo)Task.DUTInfo).ConvertToUUT();
+                Cal2.DomainModel.UUT uut = Task.DUTInfo.ConvertToUUT();
                 if (uut == null) return;
                 EditUUTViewModel vm = new EditUUTViewModel(uut) { Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT") };
                 bool? ret = this._uiVisualizer.ShowDialog("EditUUTView", vm, this.MyViewWindow);

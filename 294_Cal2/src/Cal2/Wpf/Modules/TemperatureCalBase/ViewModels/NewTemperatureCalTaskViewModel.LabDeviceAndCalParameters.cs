@@ -202,7 +202,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         {
                             t.UUT.CheapMetalTCType = CheapMetalTCType.Sheathed;
                             t.DUTProfile =
-                                (CalibrationProfileBase)TemperatureDUTCalibrationProfile.GetDefaultCalibrationProfile(t, SelectedUUTConfiguration, Task.CalSetting);
+                                TemperatureDUTCalibrationProfile.GetDefaultCalibrationProfile(t, SelectedUUTConfiguration, Task.CalSetting);
                         }
                     });
                 }
@@ -215,7 +215,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         {
                             t.UUT.CheapMetalTCType = CheapMetalTCType.BaseMetal;
                             t.DUTProfile =
-                                (CalibrationProfileBase)TemperatureDUTCalibrationProfile.GetDefaultCalibrationProfile(t, SelectedUUTConfiguration, Task.CalSetting);
+                                TemperatureDUTCalibrationProfile.GetDefaultCalibrationProfile(t, SelectedUUTConfiguration, Task.CalSetting);
                         }
                     });
                 }

@@ -45,12 +45,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // Without a sub-type the filtered list stays empty here. The sensor-kind
                     // filter then has nothing to narrow, and the result falls back to the first
                     // source entry.
-                    if (((TemperatureUUTInfo)Task.UUTList[0]).SubUUTType != null)  // 根据二级型号 过滤计量参数
+                    if (Task.UUTList[0].SubUUTType != null)  // 根据二级型号 过滤计量参数
                     {
                         // The first instrument's sub-type stands for the whole task. A parameter
                         // qualifies when its sub-type ID list contains that ID. For example,
                         // sub-type 12 matches a parameter listing {3, 12}.
-                        sourceCalParameterListByChild = sourceCalParameterList.Where(t => t.SubTypeIDIntList.Contains(((TemperatureUUTInfo)(Task.UUTList[0])).SubUUTType.UUTTypeID)).ToList();
+                        sourceCalParameterListByChild = sourceCalParameterList.Where(t => t.SubTypeIDIntList.Contains(Task.UUTList[0].SubUUTType.UUTTypeID)).ToList();
                     }
                     // 变送器，根据传感器类型重新过滤参数源列表
                     if (SelectedUUTConfiguration.ID == "9528DE827C8841B1BFB2871FF6353382")
@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 else if (sourceCalParameterListByChild.Count > 1)
                 {
                     // 玻璃温度计按等级过滤计量参数
-                    if (((TemperatureUUTInfo)Task.UUTList[0]).UUTType.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
+                    if (Task.UUTList[0].UUTType.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                     {
                         // The category check alone does not guarantee this type, so the cast is
                         // guarded. A different runtime type skips grade filtering.

@@ -315,7 +315,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // to null through one chained assignment.
                     double? l = null;
 
-                    (currSwicthPointForL as TemperatureSwitchCalPointInfo).LowActionRecognizationURV =  (currSwicthPointForH as TemperatureSwitchCalPointInfo).ActionRecognizationURV = (currSwicthPointForHistorisis as TemperatureSwitchCalPointInfo).LowActionRecognizationLRV = (currSwicthPointForL as TemperatureSwitchCalPointInfo).ActionRecognizationLRV = l;
+                    currSwicthPointForL.LowActionRecognizationURV =  currSwicthPointForH.ActionRecognizationURV = currSwicthPointForHistorisis.LowActionRecognizationLRV = currSwicthPointForL.ActionRecognizationLRV = l;
                 }
                 UpdateDownTripCalibrationStates();//设定点被写成空则必须更新温控被校系统的窗体的设定点内容
             }
@@ -356,8 +356,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             if (range != null && !range.IsEmpty())
                             {
                                 //因为是对称容差，所以主被校不用区分多个容差值，直接拷过去
-                                (currSwicthPoint as TemperatureSwitchCalPointInfo).ToleranceOfLowerLRV = currSwicthPoint.ToleranceOfUpperLRV = range.Lower.Value;
-                                (currSwicthPoint as TemperatureSwitchCalPointInfo).ToleranceOfLowerURV = currSwicthPoint.ToleranceOfUpperURV = range.Upper.Value;
+                                currSwicthPoint.ToleranceOfLowerLRV = currSwicthPoint.ToleranceOfUpperLRV = range.Lower.Value;
+                                currSwicthPoint.ToleranceOfLowerURV = currSwicthPoint.ToleranceOfUpperURV = range.Upper.Value;
                             }
                         }
                     }

@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             try
             {
-                var uut = ((UUTBaseInfo)SelectedUUT).ConvertToUUT();
+                var uut = SelectedUUT.ConvertToUUT();
                 if(uut==null)
                 {
                     return;

@@ -504,7 +504,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
                 // An open that fails and a device that does not answer both report "unconnected".
                 // Exceptions report "verify failed" and are logged.
-                if (!((IDevice)_CommInstance).Open())
+                if (!_CommInstance.Open())
                 {
                     VerifyPassed = false;
                     if (showMessageBox)
@@ -543,8 +543,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 if (_CommInstance != null)
                 {
-                    ((IDevice)_CommInstance).Close();
-                    ((IDisposable)_CommInstance).Dispose();
+                    _CommInstance.Close();
+                    _CommInstance.Dispose();
                 }
             }
             catch (Exception ex)
@@ -992,8 +992,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // instruments use the span of their set points.
                 if (UUTInfo is ThermometerInfo)
                 {
-                    double down = ((PhysicalQuantityRange)UUTInfo.MeasureRange).Lower.Value;
-                    double up = ((PhysicalQuantityRange)UUTInfo.MeasureRange).Upper.Value;
+                    double down = UUTInfo.MeasureRange.Lower.Value;
+                    double up = UUTInfo.MeasureRange.Upper.Value;
                     SetHorizontalByPressureGaugeRange(down, up);
                 }
                 else
@@ -1002,10 +1002,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // Despite the names, the first query takes the highest set point and the next
                     // one the lowest. The range helper accepts either order, so the result is the
                     // same.
-                    var mintuut = TempIndData.SetPointDatas.OrderByDescending(t => ((PhysicalQuantity)t.TemperatureSetPoint).Value).FirstOrDefault();
-                    var maxuut = TempIndData.SetPointDatas.OrderBy(t => ((PhysicalQuantity)t.TemperatureSetPoint).Value).FirstOrDefault();
-                    SetHorizontalByPressureGaugeRange(((PhysicalQuantity)mintuut.TemperatureSetPoint).Value,
-                        ((PhysicalQuantity)maxuut.TemperatureSetPoint).Value);
+                    var mintuut = TempIndData.SetPointDatas.OrderByDescending(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+                    var maxuut = TempIndData.SetPointDatas.OrderBy(t => t.TemperatureSetPoint.Value).FirstOrDefault();
+                    SetHorizontalByPressureGaugeRange(mintuut.TemperatureSetPoint.Value,
+                        maxuut.TemperatureSetPoint.Value);
                 }
                 SetTemperatureVerticalRangeByAccuracy(UUTInfo, TestData);
                 ChartTitle = $"{UUTInfo.BindingSequenceNumber} {LanguageHelper.Instance.GetString(UUTInfo.UUTType.ResxName)}";

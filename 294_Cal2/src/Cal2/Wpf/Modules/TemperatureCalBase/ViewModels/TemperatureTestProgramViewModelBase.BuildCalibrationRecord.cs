@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     cr.CalibrationInfo.CalibrationResult = MetrologyBase.CalibrationRecordTestItemStatus.InCalibration;
                     GlobalDAO.SetCalibrationDefaultValue(cr.CalibrationInfo, CalibrationTask.CalConfiguration);
                     cr.CalibrationInfo.IsCycleCal = cr.UUTInfo.IsCycleCal;
-                    cr.CalibrationInfo.CalIntervalValue = cr.UUTInfo.CalInterval == null ? null : (int?)cr.UUTInfo.CalInterval;
+                    cr.CalibrationInfo.CalIntervalValue = cr.UUTInfo.CalInterval == null ? null : cr.UUTInfo.CalInterval;
                     cr.CalibrationInfo.CalIntervalDateType = cr.UUTInfo.CalIntervalDateType.ID;
                     cr.CalibrationInfo.Verifier = CalibrationTask.Verifier;
                     cr.CalibrationInfo.CalibrationDate = CalibrationTask.CalDate.Value;
@@ -181,10 +181,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // The exception is shown on the dispatcher thread because this method may run off
                 // the UI thread. The caller sees only the false return.
-                DispatcherInvoke((Action)(() =>
+                DispatcherInvoke(() =>
                 {
                     Cal2.Wpf.ModuleBase.ExceptionHelper.HandleException(ex);
-                }));
+                });
 
                 return false;
             }

@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // Refreshes the environment readings into the profile at the start of each
                     // point. It is called again after the loop so the final record also gets
                     // current values.
-                    GlobalDAO.GetEnvironmentRealInfo((CalibrationProfileBase)CalibrationTask.CalProfile);
+                    GlobalDAO.GetEnvironmentRealInfo(CalibrationTask.CalProfile);
 
                     //获取下一个校准点
                     var calibrationPoint = GetNextCalibrationPoint(out isAsc);
@@ -371,7 +371,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         break;
                 }
 
-                GlobalDAO.GetEnvironmentRealInfo((CalibrationProfileBase)CalibrationTask.CalProfile);
+                GlobalDAO.GetEnvironmentRealInfo(CalibrationTask.CalProfile);
 
                 //如果校准任务为已完成任务并且启用了自动上传，校准结束后自动上传记录
                 if (CalibrationTask.Status == TemperatureCalTaskStatus.Finished

@@ -490,13 +490,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
 
                         //如果温度控制器的控温速度的单位与校准点控制速度的单位不一样，全部转成以校准点的单位为基础的单位
-                        if (ControlTemperatureRate_Range.Unit != ((PhysicalQuantity)CurrentSetPoint.BindingCalPointTemperature).Unit)
+                        if (ControlTemperatureRate_Range.Unit != CurrentSetPoint.BindingCalPointTemperature.Unit)
                         {
                             // The span conversion is used because a rate is a temperature
                             // difference. For example, an upper of 9 °F converts to 5 °C, not
                             // -12.8 °C.
-                            var upper = ControlTemperatureRate_Range.Upper.ToOtherUnit_Span(((PhysicalQuantity)CurrentSetPoint.BindingCalPointTemperature).Unit) as Temperature;
-                            var lower = ControlTemperatureRate_Range.Lower.ToOtherUnit_Span(((PhysicalQuantity)CurrentSetPoint.BindingCalPointTemperature).Unit) as Temperature;
+                            var upper = ControlTemperatureRate_Range.Upper.ToOtherUnit_Span(CurrentSetPoint.BindingCalPointTemperature.Unit) as Temperature;
+                            var lower = ControlTemperatureRate_Range.Lower.ToOtherUnit_Span(CurrentSetPoint.BindingCalPointTemperature.Unit) as Temperature;
                             ControlTemperatureRate_Range = new TemperatureRange(lower, upper);
                         }
 

@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // Only the first channel of the live data is read. Its unit id is converted to a
             // display unit below.
             var liveData = e.DUT.LiveData.Channels[0].Value;
-            var unit = (int)(e.DUT.LiveData.Channels[0].UnitId);
+            var unit = e.DUT.LiveData.Channels[0].UnitId;
             dutPanel.UUTLiveData = liveData;
             dutPanel.LiveDataTime = e.DUT.LiveDataTime;
             // The raw value and time are stored even when the value is NaN or infinite; only the

@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.EnableSoftFilter)
             {
                 int failCount = 0;
-                MetrologyBase.DataFilter filter = new MetrologyBase.DataFilter((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DataCollectTimes
+                MetrologyBase.DataFilter filter = new MetrologyBase.DataFilter(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DataCollectTimes
                     , CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.FilteringMethod
                     , CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.LeaveOutExtremums);
 
@@ -195,7 +195,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     if ((WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Negative))
                     {
-                        Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                        Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
                         ret = GetMultimeterMeasuringValue();
                     }
                 }
@@ -431,7 +431,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 MultimeterCurrentValue = temper;
                                 MultiChannelTemperatureCollectorCurrentValue = temp;
 
-                                CoolendTemperature = new Temperature(new Random().NextDouble() / 20, Unit.Parse(((CalibrationPointInfo)CurrentSetPoint).Unit));
+                                CoolendTemperature = new Temperature(new Random().NextDouble() / 20, Unit.Parse(CurrentSetPoint.Unit));
                                 return;
                             }
 
@@ -458,7 +458,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             // When no converter matches IndustrySensorID, the cold-end temperature
                             // keeps its previous value.
                             if (converter != null)
-                                CoolendTemperature = converter.EtoT(temp.Value, Unit.Parse(((CalibrationPointInfo)CurrentSetPoint).Unit));
+                                CoolendTemperature = converter.EtoT(temp.Value, Unit.Parse(CurrentSetPoint.Unit));
                            
                         }
                         else//参考标准铂电阻冷端
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     MultimeterCurrentValue = temper;
                                     MultiChannelTemperatureCollectorCurrentValue = temp;
 
-                                    CoolendTemperature = new Temperature(new Random().NextDouble() / 20, Unit.Parse(((CalibrationPointInfo)CurrentSetPoint).Unit));
+                                    CoolendTemperature = new Temperature(new Random().NextDouble() / 20, Unit.Parse(CurrentSetPoint.Unit));
                                     return;
                                 }
                                 object ret = GetCurrentMeasuringValue(CoolTestDataPanel.ChannelInfo,true);
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 if (technicalIndicator != null)
                                 {
                                     TSensorConverterBase converter = TSensorConverterHelper.GetReferenceSensorConversion(technicalIndicator);
-                                    CoolendTemperature = converter.EtoT(temp.Value, Unit.Parse(((CalibrationPointInfo)CurrentSetPoint).Unit));
+                                    CoolendTemperature = converter.EtoT(temp.Value, Unit.Parse(CurrentSetPoint.Unit));
                                 }
                             }
                         }

@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (value != null)
                     {
                         CurrentCalibrationItem = CalibrationTask.CalProfile.GetTestItem(value);
-                        CustomSetPointTemperature = ((CalibrationPointInfo)value).SetPoint;
+                        CustomSetPointTemperature = value.SetPoint;
                     }
                     else
                     {
@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     // The cast to PhysicalQuantity makes this an explicit null test. A null or
                     // empty temperature is shown as "---" with no unit.
-                    if ((PhysicalQuantity)value == null || value.IsEmpty())
+                    if (value == null || value.IsEmpty())
                     {
                         CurrentTemperatureValueString = @"---";
                         CurrentTemperatureUnitString = "";
@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 SetPropertyValue(ref _CoolendTemperature, value, "CoolendTemperature");
                 // Unlike CurrentTemperature, the display strings are refreshed on every set, even
                 // when the value is unchanged. It is rounded to ControllerDisplayDecimals.
-                if ((PhysicalQuantity)value == null || value.IsEmpty()) CoolendTemperatureString = "---";
+                if (value == null || value.IsEmpty()) CoolendTemperatureString = "---";
                 else
                 {
                     CoolendTemperatureString = Cal2.Util.DecimalDigitsRound.Round(value.Value, ControllerDisplayDecimals);

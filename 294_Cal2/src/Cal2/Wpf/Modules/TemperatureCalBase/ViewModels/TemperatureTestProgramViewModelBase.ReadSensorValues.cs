@@ -216,7 +216,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     {
                                         isUsingMultplexSwitchCmd = false;
                                     }
-                                    if (isMeasDeviceSupportCmd) Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                                    if (isMeasDeviceSupportCmd) Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
                                   
                                     electricalValue = isUsingMultplexSwitchCmd
                                                       ? MeasureRTDWithCommutate(commRtdmc)
@@ -332,7 +332,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (tempDutPanel == null) return null;
             CollectionDataBase database = new CollectionDataBase(dutPanel);
             var tempValue = tempDutPanel.MeasuringValue;
-            database.TemperatureValue = tempValue as PhysicalQuantity;
+            database.TemperatureValue = tempValue;
             return database;
         }
 
@@ -347,7 +347,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     collectionData = new CollectionDataBase(tempDutPanel);
                 var tempValue = tempDutPanel.MeasuringValue;
                 if (tempValue is PhysicalQuantity)
-                    collectionData.TemperatureValue = tempValue as PhysicalQuantity;
+                    collectionData.TemperatureValue = tempValue;
             }
             return collectionData;
         }
@@ -458,7 +458,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
                         // When the meter reverses the current in hardware, the configured delay is
                         // spent once up front so that its own reading is settled.
-                        if (isMeasDeviceSupportCmd) Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                        if (isMeasDeviceSupportCmd) Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
                         collectionData = new CollectionDataRTD(dutPanel);
 
                         //三线制
@@ -484,10 +484,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     // settling. Ra must be read before Rb because of the formula
                                     // below.
                                     sharingDevice.Wire3SwitchChannel(channelInfo, 1);
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
                                     collectionData.Ra = isUsingMultplexSwitchCmd ? MeasureRTDWithCommutate(commRtdmc) : GetMultimeterMeasuringValue();
                                     sharingDevice.Wire3SwitchChannel(channelInfo, 2);
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
                                     collectionData.Rb = isUsingMultplexSwitchCmd ? MeasureRTDWithCommutate(commRtdmc) : GetMultimeterMeasuringValue();
                                     // Three-wire value from two readings: Ra and Rb are taken over
                                     // the two wire pairs, and 2·Ra − Rb cancels the lead
@@ -498,10 +498,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 else if (autoMeasureRtdmc != null)
                                 {
                                     autoMeasureRtdmc.SwitchChannel(channelInfo.ChannelNumber, 1);
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
                                     collectionData.Ra = isUsingMultplexSwitchCmd ? MeasureRTDWithCommutate(commRtdmc) : GetMultimeterMeasuringValue();
                                     autoMeasureRtdmc.SwitchChannel(channelInfo.ChannelNumber, 2);
-                                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
+                                    Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChangeConnectionDelayOfWire3RTD);
                                     collectionData.Rb = isUsingMultplexSwitchCmd ? MeasureRTDWithCommutate(commRtdmc) : GetMultimeterMeasuringValue();
                                     collectionData.ElectricalValue = collectionData.Ra + collectionData.Ra - collectionData.Rb;
                                 }                               
@@ -563,7 +563,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // reading is taken with the same polarity.
             if (cc.CurrentCommunicate())
             {
-                Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
+                Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent);
             }
 
             var tempValue2 = GetMultimeterMeasuringValue();

@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         if (CurrentPointCalibrateProcess == SetPointCalibrateProcess.CollectingData ||
                             CurrentPointCalibrateProcess == SetPointCalibrateProcess.ForceCollectingData)
                             System.Threading.Thread.Sleep(
-                                (int) CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                 CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                         DataAcquisitionChannelData dac = null;
                         if (CurrentCalibrationItem.IsSwitchCalibrationItem())
                         {
@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         if (CurrentPointCalibrateProcess == SetPointCalibrateProcess.CollectingData ||
                             CurrentPointCalibrateProcess == SetPointCalibrateProcess.ForceCollectingData)
                             System.Threading.Thread.Sleep(
-                                (int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                         cd = new CollectionDataBase(StandardTestDataPanel);
                         // The gauge value is taken from the switch data only when it is present.
                         // Otherwise the gauge is read directly.
@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                             string.Format(LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_RESCANCHANNEL"),
                                                 StandardTestDataPanel.ChannelInfo.
                                                     Description)), false);
-                                    System.Threading.Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                                    System.Threading.Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
 
                                     var multiCh = SharingDeviceManager.Instance.FindSharingDevice(WorkingMultiChannelTemperatureCollector);
                                     multiCh.DelayOfMultiTemperatureCollector(StandardTestDataPanel.ChannelInfo);
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                             isSupportCommutate = false;
                                         }
                                         if (isHardwareCommutation)
-                                            System.Threading.Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.
+                                            System.Threading.Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.
                                                 DelayOfReversingCurrent);
                                         measuredValue = isSupportCommutate
                                                             ? MeasureRTDWithCommutate(multChanCurrentSwitchCom)

@@ -756,8 +756,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
           // Switch points reset every group in both directions, not only the current group.
           foreach (TestGroupProgress ggp in setPoint.TestGroupProgress)
           {
-            setPoint.SetTestGroupState((int)ggp.GroupNo, true, true);
-            setPoint.SetTestGroupState((int)ggp.GroupNo, false, true);
+            setPoint.SetTestGroupState(ggp.GroupNo, true, true);
+            setPoint.SetTestGroupState(ggp.GroupNo, false, true);
           }
         }
       }

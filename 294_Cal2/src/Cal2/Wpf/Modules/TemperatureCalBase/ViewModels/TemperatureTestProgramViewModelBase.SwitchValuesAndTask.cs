@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
             if (isDelay)
             {
-                Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
             }
 
             // The post-switch delay is always at Fast rate with the board's sample count.

@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (TemperatureCalTaskManager.Instance.IsDeveloperMode)
             {
                 IsControllingTemperature = true;
-                ControllerSetTemperature = (Temperature)t;
+                ControllerSetTemperature = t;
                 ControlTemperatureRate = slewrate;
                 return true;
             }
@@ -68,7 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         lock(_TemperatureControllerLock)
                         {
                             result = TemperatureCalTaskManager.Instance.BlendTaskDictionary[WorkingTemperatureController]
-                                .CustomControlTemperature((Temperature)t, slewrate as Temperature, this);
+                                .CustomControlTemperature(t, slewrate as Temperature, this);
                         }
 
                         return result;
@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             else
             {
                 ShowModalInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TEMPERATURE_CONTROL_MANUALLY")
-                    + string.Format("：{0}", ((Temperature)t).ToString()));
+                    + string.Format("：{0}", t.ToString()));
 
                 return true;
             }
@@ -335,7 +335,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // or when the flag asks for it; a first read on an unchanged channel skips it.
                     if (tryGetCount > 0 || isReScanChannel || isAppliedChannelReadingDelay)
                     {
-                        System.Threading.Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
+                        System.Threading.Thread.Sleep(CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                     }
 
                     sharingDevice.DelayOfMultiTemperatureCollector(channelInfo);
@@ -507,7 +507,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     var expressionParameter = new TemperatureToleranceExpressionParameter();
                     expressionParameter.SetPoint = temperature;
                     expressionParameter.Range = dutPanel.UUTInfo.MeasureRange;
-                    expressionParameter.ToleranceUnit = ((PhysicalQuantity)temperature).Unit ;
+                    expressionParameter.ToleranceUnit = temperature.Unit ;
 
                     // LastOrDefault returns null on an empty level list, and this call would then
                     // throw.
@@ -575,7 +575,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
 
                         referenceTemperature = TSensorConverterHelper.GetReferenceSensorTemperature(technicalIndicator, data.ChannelData,
-                                (PhysicalQuantity)coldendTemperature,
+                                coldendTemperature,
                                 CurrentSetPoint.BindingCalPointTemperature.Unit);
                     }
                     else if (stdPanel.IsRTD)

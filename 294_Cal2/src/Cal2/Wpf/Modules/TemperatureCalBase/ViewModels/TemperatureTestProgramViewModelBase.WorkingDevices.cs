@@ -878,7 +878,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     sharingSrc.MultiplexChangeChannel(channelInfo);
                     // ChannelReadingDealy is truncated to whole milliseconds for Thread.Sleep.
-                    Thread.Sleep((int)((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy));
+                    Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                     MultiplexCurrentChannelInfo = channelInfo.ChannelNumber.ToString();
                 }
                 else
@@ -886,7 +886,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // When the channel is unchanged, the settling delay is applied only if
                     // isAppliedChannelReadingDelay is set.
                     if (isAppliedChannelReadingDelay)
-                        Thread.Sleep((int)((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy));
+                        Thread.Sleep((int)CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                 }
 
             }

@@ -272,10 +272,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                 Grid destTwoWireChannelGrid = this.FindParentElement(e.OriginalSource as FrameworkElement, 15, typeof(Grid), new string[] { "gridTwoWireCenter" }) as Grid;
                 Grid destThreeFourWireChannelGrid = this.FindParentElement(e.OriginalSource as FrameworkElement, 15, typeof(Grid), new string[] { "gridFourWire", "gridThreeWire" }) as Grid;
 
-                Border sourceTwoWireChannelBorder = this.FindParentElement(ucDeviceEndInfo as FrameworkElement, 15, typeof(Border), new string[] { "borderA", "borderB" }) as Border;
-                Grid sourceTwoWireChannelGrid = this.FindParentElement(ucDeviceEndInfo as FrameworkElement, 15, typeof(Grid), new string[] { "gridTwoWireCenter" }) as Grid;
-                Grid sourceThreeFourWireChannelGrid = this.FindParentElement(ucDeviceEndInfo as FrameworkElement, 15, typeof(Grid), new string[] { "gridFourWire" }) as Grid;
-                Grid sourceThreWireChannelGrid = this.FindParentElement(ucDeviceEndInfo as FrameworkElement, 15, typeof(Grid), new string[] { "gridThreeWire" }) as Grid;
+                Border sourceTwoWireChannelBorder = this.FindParentElement(ucDeviceEndInfo, 15, typeof(Border), new string[] { "borderA", "borderB" }) as Border;
+                Grid sourceTwoWireChannelGrid = this.FindParentElement(ucDeviceEndInfo, 15, typeof(Grid), new string[] { "gridTwoWireCenter" }) as Grid;
+                Grid sourceThreeFourWireChannelGrid = this.FindParentElement(ucDeviceEndInfo, 15, typeof(Grid), new string[] { "gridFourWire" }) as Grid;
+                Grid sourceThreWireChannelGrid = this.FindParentElement(ucDeviceEndInfo, 15, typeof(Grid), new string[] { "gridThreeWire" }) as Grid;
 
                 // A three-wire or four-wire device dropped back onto its own channel is refused.
                 // Only two-wire devices may change slots within one channel.
@@ -922,7 +922,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                                 // disappear with it.
                                 ListBoxItem lbItem = sourceList.ItemContainerGenerator.ContainerFromItem(selectedItem) as ListBoxItem;
                                 //如果源列表项的是测试通道列表，需要先把连接线路的设备和测量列表清掉
-                                FrameworkElement UCContainer = this.FindChildElement(lbItem as FrameworkElement, new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) });
+                                FrameworkElement UCContainer = this.FindChildElement(lbItem, new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) });
                                 if (UCContainer != null)
                                 {
                                     //对测量线路上的设备数据进行反绑定
@@ -1014,7 +1014,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                                 //处理从lstBoxSelectedChannels中拖动出来的
                                 ListBoxItem lbItem = sourceList.ItemContainerGenerator.ContainerFromItem(selectedItem) as ListBoxItem;
                                 //如果源列表项的是测试通道列表，需要先把连接线路的设备和测量列表清掉
-                                FrameworkElement UCContainer = this.FindChildElement(lbItem as FrameworkElement, new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) });
+                                FrameworkElement UCContainer = this.FindChildElement(lbItem, new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) });
                                 if (UCContainer != null)
                                 {
                                     //对测量线路上的设备数据进行反绑定
@@ -1361,7 +1361,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                         Cal2.DomainModel.Temperatures.RTDWireType jcEndInfoType = jcEndInfo.WireType;
 
                         var channelConatiner = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(selectedChannels[jcChannelIndex]) as ListBoxItem;
-                        UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner as FrameworkElement,
+                        UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner,
                                 new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
 
                         if (selectedChannels[jcChannelIndex].SubChannelInfoA != null && selectedChannels[jcChannelIndex].SubChannelInfoB != null)
@@ -1601,7 +1601,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                 {
                     ListBoxItem channelConatiner = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(selectedChannel) as ListBoxItem;
 
-                    UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner as FrameworkElement,
+                    UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner,
                                 new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
 
                     if (uCMultiFunctionChannelContainer != null)
@@ -1679,7 +1679,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                 {
                     ListBoxItem channelConatiner = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(selectedChannel) as ListBoxItem;
 
-                    UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner as FrameworkElement,
+                    UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner,
                                 new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
 
                     if (uCMultiFunctionChannelContainer != null)
@@ -1788,13 +1788,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                         DataAcquisitionChannelInfoBinding fitlerChannelInfo = viewModel.SelectedChannels.Where(t =>
                         t.ChannelInfo.BoardInfo.BoardType == channelProfile.BoardType
                         && t.ChannelInfo.BoardInfo.BoardNumber == channelProfile.BoardNumber
-                        && ((Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase)t.ChannelInfo).ChannelNumber == channelProfile.ChannelNumber).FirstOrDefault();
+                        && t.ChannelInfo.ChannelNumber == channelProfile.ChannelNumber).FirstOrDefault();
 
                         if (fitlerChannelInfo != null)
                         {
                             ListBoxItem channelConatiner = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(fitlerChannelInfo) as ListBoxItem;
 
-                            UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner as FrameworkElement,
+                            UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(channelConatiner,
                                         new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
 
                             //根据重新放置的 channelConatiner 根据通道列表的两线制通道特征放置设备
@@ -1977,7 +1977,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                 if (this.JudgeCanMeasure(destChannelContainer, endInfo))
                 {
                     //目的通道为空时才放置设备
-                    UcMultiFunctionChannelContainer ucMultiFunctionChannelContainer = destChannelContainer as UcMultiFunctionChannelContainer;
+                    UcMultiFunctionChannelContainer ucMultiFunctionChannelContainer = destChannelContainer;
                     UcDeviceChannelInfo findedDevice = this.FindChildElement(ucMultiFunctionChannelContainer,
                         new List<System.Type>() { typeof(UcUUTChannelInfo), typeof(UcCoolChannelInfo), typeof(UcStandardChannelInfo), typeof(UcDeviceChannelInfo) }) as UcDeviceChannelInfo;
 
@@ -2363,7 +2363,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                             {
                                 //得到化pannel
                                 var ucChannelContainer = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(channelInfo) as ListBoxItem;
-                                UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(ucChannelContainer as FrameworkElement,
+                                UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(ucChannelContainer,
                                            new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
                                 if (uCMultiFunctionChannelContainer != null)
                                 {
@@ -2478,7 +2478,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                             {
                                 // Busy is hidden only on a successful relock. A timeout leaves it
                                 // to the finally block.
-                                if ((bool)base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
+                                if (base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
                                 {
                                     base.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -2564,7 +2564,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
 
                             //得到化pannel
                             var ucChannelContainer = lstBoxSelectedChannels.ItemContainerGenerator.ContainerFromItem(dataContainerChannelInfo) as ListBoxItem;
-                            UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(ucChannelContainer as FrameworkElement,
+                            UcMultiFunctionChannelContainer uCMultiFunctionChannelContainer = this.FindChildElement(ucChannelContainer,
                                        new List<System.Type>() { typeof(UcMultiFunctionChannelContainer) }) as UcMultiFunctionChannelContainer;
                             if (uCMultiFunctionChannelContainer != null)
                             {
@@ -2654,7 +2654,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
             {
                 this.IsLockingFailure = false;
                 this.IsSmartConnectionMode = false;
-                if ((bool)base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
+                if (base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
                 {
                     base.Dispatcher.Invoke(new Action(() =>
                     {
@@ -2957,7 +2957,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
         {
             // A new collection replaces the old one so the bound list redraws sorted by sequence
             // number.
-            var sortedUUTList = (this.DataContext as TemperatureMulitFunctionChannelSettingViewModel).UUTWebcamList.OrderBy(t => (t as TemperatureDUTWebcamTestPanel).UUTInfo.SequenceNumber).ToList();
+            var sortedUUTList = (this.DataContext as TemperatureMulitFunctionChannelSettingViewModel).UUTWebcamList.OrderBy(t => t.UUTInfo.SequenceNumber).ToList();
             (this.DataContext as TemperatureMulitFunctionChannelSettingViewModel).UUTWebcamList = new System.Collections.ObjectModel.ObservableCollection<TemperatureDUTWebcamTestPanel>();
             sortedUUTList.ForEach(t => (this.DataContext as TemperatureMulitFunctionChannelSettingViewModel).UUTWebcamList.Add(t));
         }

@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 foreach (var item in this.CommInstanceDictionary)
                 {
-                    (item.Value as ISolutionDevice)?.Close();
+                    item.Value?.Close();
                     (item.Value as IDisposable)?.Dispose();
                 }
             }

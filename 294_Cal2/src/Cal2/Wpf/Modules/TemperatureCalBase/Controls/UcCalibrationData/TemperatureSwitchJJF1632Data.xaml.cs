@@ -83,7 +83,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData {
             if (ctrl == null || ctrl.CalTask == null)
                 return;
 
-            TemperatureCalibrationProfile profile = ctrl.CalTask.CalProfile as TemperatureCalibrationProfile;
+            TemperatureCalibrationProfile profile = ctrl.CalTask.CalProfile;
             if (profile != null) {
                 // Sets the item first, because RefreshCycleInfoViewModel reads
                 // TestSwitchItem.Points and TestSwitchItem.Groups.

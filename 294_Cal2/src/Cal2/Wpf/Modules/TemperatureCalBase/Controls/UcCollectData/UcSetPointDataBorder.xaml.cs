@@ -22,13 +22,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectData
 
         public object Property1
         {
-            get { return (object)GetValue(Property1Property); }
+            get { return GetValue(Property1Property); }
             set { SetValue(Property1Property, value); }
         }
 
         // Using a DependencyProperty as the backing store for Property1.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty Property1Property =
-            DependencyProperty.Register("Property1", typeof(object), typeof(UcSetPointDataBorder), new PropertyMetadata((object)null, Property1ChangedCallback));
+            DependencyProperty.Register("Property1", typeof(object), typeof(UcSetPointDataBorder), new PropertyMetadata(null, Property1ChangedCallback));
 
         /// <summary>
         /// A change to either compared value recomputes the highlight, so the two values can be
@@ -45,13 +45,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectData
 
         public object Property2
         {
-            get { return (object)GetValue(Property2Property); }
+            get { return GetValue(Property2Property); }
             set { SetValue(Property2Property, value); }
         }
 
         // Using a DependencyProperty as the backing store for Property2.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty Property2Property =
-            DependencyProperty.Register("Property2", typeof(object), typeof(UcSetPointDataBorder), new PropertyMetadata((object)null, Property2ChangedCallback));
+            DependencyProperty.Register("Property2", typeof(object), typeof(UcSetPointDataBorder), new PropertyMetadata(null, Property2ChangedCallback));
 
         private static void Property2ChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

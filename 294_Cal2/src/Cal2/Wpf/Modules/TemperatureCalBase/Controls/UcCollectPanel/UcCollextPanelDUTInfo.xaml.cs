@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
             string sUnit = uc.Unit;
             // A thermistor whose accuracy is tested as a B value shows the DUT's own unit instead
             // of the reference unit.
-            if (uc.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo && ((Cal2.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo)(uc.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo)).Accuracy.IsThermistorTestBValue)
+            if (uc.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo && (uc.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo).Accuracy.IsThermistorTestBValue)
             {
                 sUnit = uc.DutUnit;
             }

@@ -72,11 +72,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                         // of 0 becomes -1 and the loop then ends.
                         System.Threading.Thread.Sleep(1000);
 
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             if (generation == countDownButton._countDownGeneration)
                                 countDownButton.Count--;
-                        }));
+                        });
                         
                     } while (countDownButton.Count > 0);
 
@@ -84,22 +84,22 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                     // without executing it.
                     if (countDownButton.IsCanCountDown)
                     {
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             if (generation == countDownButton._countDownGeneration && countDownButton.FinishedCommand != null)
                                 countDownButton.FinishedCommand.Execute(null);
-                        }));
+                        });
                     }
                 }
                 finally
                 {
                     // IsStartCountDown is reset, even when stopped or on an exception, unless a newer
                     // countdown has started, so the next true value starts a new countdown.
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (generation == countDownButton._countDownGeneration)
                             countDownButton.IsStartCountDown = false;
-                    }));
+                    });
                 }
             });
             // Marked as a background thread so a pending countdown does not keep the process alive

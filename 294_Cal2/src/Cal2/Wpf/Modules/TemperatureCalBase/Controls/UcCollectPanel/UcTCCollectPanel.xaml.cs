@@ -29,7 +29,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                 var ttvmb = this.DataContext as TemperatureTestProgramViewModelBase;
                 // Delegate.Combine adds this handler to any already present instead of replacing
                 // them. Each Loaded adds one more copy, and nothing here removes it.
-                ttvmb.SVPositionChanged = (Action<int>)Delegate.Combine(ttvmb.SVPositionChanged, (Action<int>)SVPositionChanged);
+                ttvmb.SVPositionChanged = (Action<int>)Delegate.Combine(ttvmb.SVPositionChanged, SVPositionChanged);
                 // Collapses the device row to zero height when the view model hides the device
                 // data panels. This is read once at load.
                 if (!(this.DataContext as TemperatureTestProgramViewModelBase).IsShowDUTDataPanels) dutRow.Height = new GridLength(0);

@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
         }
 
         public object DafultValue {
-            get { return (object)GetValue(DafultValueProperty); }
+            get { return GetValue(DafultValueProperty); }
             set { SetValue(DafultValueProperty, value); }
         }
         public static readonly DependencyProperty DafultValueProperty =
@@ -68,7 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
         }
 
         public object Item {
-            get { return (object)GetValue(ItemProperty); }
+            get { return GetValue(ItemProperty); }
             set { SetValue(ItemProperty, value); }
         }
         public static readonly DependencyProperty ItemProperty =

@@ -34,7 +34,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
 
         public object PropertyValue
         {
-            get { return (object)GetValue(PropertyValueProperty); }
+            get { return GetValue(PropertyValueProperty); }
             set { SetValue(PropertyValueProperty, value); }
         }
         public static readonly DependencyProperty PropertyValueProperty =
@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
         }
 
         public object DafultValue {
-            get { return (object)GetValue(DafultValueProperty); }
+            get { return GetValue(DafultValueProperty); }
             set { SetValue(DafultValueProperty, value); }
         }
         public static readonly DependencyProperty DafultValueProperty =
@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
         }
 
         public object Item {
-            get { return (object)GetValue(ItemProperty); }
+            get { return GetValue(ItemProperty); }
             set { SetValue(ItemProperty, value); }
         }
         public static readonly DependencyProperty ItemProperty =
@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcFindChildElement
             {
                 var fieldNames = fieldName.Split('.');
                 Type type = null;
-                var result = (Object)obj;
+                var result = obj;
                 foreach (string fName in fieldNames)
                 {
                     type = result.GetType();
