@@ -194,7 +194,7 @@ namespace Cal2.Device.WebcamMultimeter
         {
             if (_IDevice != null)
             {
-                ((IDisposable)_IDevice).Dispose(); 
+                _IDevice.Dispose(); 
             }
         }
 
