@@ -519,7 +519,7 @@ namespace Cal2.Device.MensorCPC6000
                             var p = (this as IPressureGauge).GetPressure();
                             if (_OnInstrumentComm != null)
                             {
-                                _OnInstrumentComm((ISolutionDevice)this, new List<MeasureValueBase> { p });
+                                _OnInstrumentComm(this, new List<MeasureValueBase> { p });
                             }
                         }
                     });
@@ -574,11 +574,11 @@ namespace Cal2.Device.MensorCPC6000
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
             }
         }
 
@@ -650,7 +650,7 @@ namespace Cal2.Device.MensorCPC6000
         bool IDevice.Open()
         {
             // Communication settings must be set through InitializeCommunication first.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new Exceptions.MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -659,7 +659,7 @@ namespace Cal2.Device.MensorCPC6000
                 // An open connection is closed first, as a new driver instance replaces it.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Selbera.Comm.Devices.CPC6000(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.CPC6000(ISolutionDeviceInterface.CommSettings);
                 // Each command gets two retries before it is reported as failed.
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
@@ -695,18 +695,18 @@ namespace Cal2.Device.MensorCPC6000
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         void CommInstance_DataReceived()
         {
             // Incoming data is ignored while the device is disabled, when asynchronous receiving
             // is off, or while an earlier message is still being handled.
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
             try
             {
@@ -720,7 +720,7 @@ namespace Cal2.Device.MensorCPC6000
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
         #endregion
@@ -734,7 +734,7 @@ namespace Cal2.Device.MensorCPC6000
                 SyncDataUploadThread = null;
             }
 
-            (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
