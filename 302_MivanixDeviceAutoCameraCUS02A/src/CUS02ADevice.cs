@@ -280,7 +280,7 @@ namespace Cal2.Device.AutoCamera.CUS02A
                 var socketCommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                 socketCommSettings.MaxConnectRetryCount = 4;
                 socketCommSettings.SocketConnectTimeout = TimeSpan.FromMilliseconds(3000);
-                ((IDevice)ISolutionDeviceInterface).CommSettings = socketCommSettings;
+                ISolutionDeviceInterface.CommSettings = socketCommSettings;
             }
         }
 
@@ -393,7 +393,7 @@ namespace Cal2.Device.AutoCamera.CUS02A
         /// </summary>
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -404,7 +404,7 @@ namespace Cal2.Device.AutoCamera.CUS02A
                     _XmasCommInstance.Close();
 
                 // Each request is retried twice by the comm instance.
-                _XmasCommInstance = new CUS02ABase(((IDevice)ISolutionDeviceInterface).CommSettings) { RetryCount = 2 };
+                _XmasCommInstance = new CUS02ABase(ISolutionDeviceInterface.CommSettings) { RetryCount = 2 };
                 return _XmasCommInstance.Open();
             }
             catch (Exception ex)
