@@ -206,7 +206,7 @@ namespace Selbera.Comm.Devices.BelnoRio
         {
             // Presence is judged by a full temperature read, including its retries, so a missing
             // device blocks for every attempt and every sleep before this returns false.
-            return ((iResponse)GetCurrentTemperature()).IsCorrect;
+            return GetCurrentTemperature().IsCorrect;
         }
     }
 }
