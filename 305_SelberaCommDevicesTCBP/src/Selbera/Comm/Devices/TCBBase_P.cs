@@ -1349,7 +1349,7 @@ namespace Selbera.Comm.Devices
 
                     if (int.TryParse(values[0], out temp))
                     {
-                        result.NowProjectUnit = (Unit)Unit.Parse(temp);
+                        result.NowProjectUnit = Unit.Parse(temp);
                     }
                     else
                     {
@@ -2989,7 +2989,7 @@ namespace Selbera.Comm.Devices
 
                     if (int.TryParse(values[2], out unit))
                     {
-                        Result.Unit = (Unit)(Unit.Parse(unit));
+                        Result.Unit = Unit.Parse(unit);
                     }
                     else
                     {
@@ -3679,7 +3679,7 @@ namespace Selbera.Comm.Devices
                 {
                     foreach (byte v in values)
                     {
-                        resultList.Add((int)v);
+                        resultList.Add(v);
                     }
                     result = resultList;
                     return true;
