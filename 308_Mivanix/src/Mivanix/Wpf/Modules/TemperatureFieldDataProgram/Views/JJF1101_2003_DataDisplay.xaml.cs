@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 		/// 是否温度测试依赖属性
 		/// </summary>
 		public static readonly DependencyProperty IsTemperatureProperty =
-			DependencyProperty.Register("IsTemperature", typeof(bool), typeof(JJF1101_2003_DataDisplay), new PropertyMetadata((Boolean)true));
+			DependencyProperty.Register("IsTemperature", typeof(bool), typeof(JJF1101_2003_DataDisplay), new PropertyMetadata(true));
 
 		/// <summary>
 		/// 是否温度测试
@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 		/// binding turns it off.
 		/// </summary>
 		public static readonly DependencyProperty IsEnableEditProperty =
-			DependencyProperty.Register("IsEnableEdit", typeof(bool), typeof(JJF1101_2003_DataDisplay), new PropertyMetadata((Boolean)true));
+			DependencyProperty.Register("IsEnableEdit", typeof(bool), typeof(JJF1101_2003_DataDisplay), new PropertyMetadata(true));
 
 		public bool IsEnableEdit
 		{

@@ -25,7 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views.SpaceTemperatureFie
         /// <summary>
         /// 初始化校准点
         /// </summary>
-        public static readonly DependencyProperty PositionPointsProperty = DependencyProperty.Register("PositionPoints", typeof(ObservableCollection<PositionPointInfo>), typeof(UcSpaceTemperatureFieldProfile), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty PositionPointsProperty = DependencyProperty.Register("PositionPoints", typeof(ObservableCollection<PositionPointInfo>), typeof(UcSpaceTemperatureFieldProfile), new PropertyMetadata(null));
 
         /// <summary>
         /// 初始化校准点
