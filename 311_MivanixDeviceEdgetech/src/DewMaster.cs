@@ -235,7 +235,7 @@ namespace Cal2.Device.Edgetech
                         _SerialPortConfig = config.SerialPortConfig;
                     }
                     ((IDevice)this).SetDeviceAddress(config.DeviceAddress);
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 }
                 else if (config.CommunicationMode == CommunicationMode.Network)
                 {
@@ -246,7 +246,7 @@ namespace Cal2.Device.Edgetech
                     // The socket connection is attempted up to four times, with the 2500 passed to
                     // the settings constructor.
                     sc.MaxConnectRetryCount = 4;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = sc;
+                    ISolutionDeviceInterface.CommSettings = sc;
                 }
             }
             catch (Exception )
@@ -356,7 +356,7 @@ namespace Cal2.Device.Edgetech
         {
             // Open requires InitializeCommunication (or a direct CommSettings assignment) to have
             // run first; without settings it throws rather than returning false.
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -367,7 +367,7 @@ namespace Cal2.Device.Edgetech
                 // before a new connection claims it.
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
-                _DeviceCommInstance = new Selbera.Comm.Devices.Edgetech.DewMaster(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.Edgetech.DewMaster(ISolutionDeviceInterface.CommSettings);
                 // The comm instance retries a failed exchange twice before giving up.
                 _DeviceCommInstance.RetryCount = 2;
                 return _DeviceCommInstance.Open();
@@ -426,7 +426,7 @@ namespace Cal2.Device.Edgetech
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         /// <summary>
@@ -435,11 +435,11 @@ namespace Cal2.Device.Edgetech
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((IDevice)ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
                 return;
-            if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
                 return;
-            if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                 return;
             try
             {
@@ -456,7 +456,7 @@ namespace Cal2.Device.Edgetech
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance).DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= new DataReceivedEventHandler(CommInstance_DataReceived);
             // Cleared after the handler is detached, so incoming data arriving in between is still
             // dropped by the IsASyncReceived check.
             _IsASyncReceived = false;
@@ -465,7 +465,7 @@ namespace Cal2.Device.Edgetech
         void IDisposable.Dispose()
         {
             if (_DeviceCommInstance != null && _DeviceCommInstance.CommInstance != null)
-                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion IDevice
 
