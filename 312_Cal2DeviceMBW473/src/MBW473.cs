@@ -240,7 +240,7 @@ namespace Cal2.Device.MBW473
                     //获取设备地址，默认地址255
                     ((IDevice)this).SetDeviceAddress(config.DeviceAddress);
 
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                    ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 }
                 else if (config.CommunicationMode == CommunicationMode.Network)
                 {
@@ -249,7 +249,7 @@ namespace Cal2.Device.MBW473
                     SocketCommSettings sc = new SocketCommSettings(System.Net.IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                     // Connection is retried up to four times before giving up.
                     sc.MaxConnectRetryCount = 4;
-                    ((IDevice)ISolutionDeviceInterface).CommSettings = sc;
+                    ISolutionDeviceInterface.CommSettings = sc;
                 }
             }
             catch (Exception ex)
