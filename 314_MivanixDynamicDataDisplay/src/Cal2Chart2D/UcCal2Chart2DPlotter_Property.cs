@@ -51,7 +51,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsLastPointVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsLastPointVisibleProperty =
             DependencyProperty.Register("IsLastPointVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false,
+                new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     OnPlotterChildrenPropertyChanged));
 
@@ -106,7 +106,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsDateTimeOrTimeSpanHorizontalAxis.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsDateTimeOrTimeSpanHorizontalAxisProperty =
             DependencyProperty.Register("IsDateTimeOrTimeSpanHorizontalAxis", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false,
+                new FrameworkPropertyMetadata(false,
                     FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSupportToolBarPropertyChanged));
 
         public bool IsDateTimeOrTimeSpanHorizontalAxis
@@ -125,7 +125,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsHeaderVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsHeaderVisibleProperty =
             DependencyProperty.Register("IsHeaderVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public bool IsHeaderVisible
         {
@@ -142,7 +142,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for HeaderText.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty HeaderTextProperty =
             DependencyProperty.Register("HeaderText", typeof(string), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((string)string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public string HeaderText
         {
@@ -159,7 +159,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsFooterVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsFooterVisibleProperty =
             DependencyProperty.Register("IsFooterVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public bool IsFooterVisible
         {
@@ -176,7 +176,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for FooterText.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty FooterTextProperty =
             DependencyProperty.Register("FooterText", typeof(string), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((string)string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public string FooterText
         {
@@ -193,7 +193,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsBottomTitleVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsBottomTitleVisibleProperty =
             DependencyProperty.Register("IsBottomTitleVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public bool IsBottomTitleVisible
         {
@@ -210,7 +210,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for BottomTitleText.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty BottomTitleTextProperty =
             DependencyProperty.Register("BottomTitleText", typeof(string), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((string)string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public string BottomTitleText
         {
@@ -227,7 +227,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsLeftTitleVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsLeftTitleVisibleProperty =
             DependencyProperty.Register("IsLeftTitleVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public bool IsLeftTitleVisible
         {
@@ -244,7 +244,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for LeftTitleText.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty LeftTitleTextProperty =
             DependencyProperty.Register("LeftTitleText", typeof(string), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((string)string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public string LeftTitleText
         {
@@ -261,7 +261,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsCursorCoordinateVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsCursorCoordinateVisibleProperty =
             DependencyProperty.Register("IsCursorCoordinateVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public bool IsCursorCoordinateVisible
         {
@@ -278,7 +278,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsAutoTrace.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsAutoTraceProperty =
             DependencyProperty.Register("IsAutoTrace", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new FrameworkPropertyMetadata((bool)true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     OnIsAutoTracePropertyChanged));
 
         public bool IsAutoTrace
@@ -313,7 +313,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsRecoverAutoTrace.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsRecoverAutoTraceProperty =
             DependencyProperty.Register("IsRecoverAutoTrace", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new PropertyMetadata((bool)true, OnIsRecoverAutoTracePropertyChanged));
+                new PropertyMetadata(true, OnIsRecoverAutoTracePropertyChanged));
 
         public bool IsRecoverAutoTrace
         {
@@ -347,7 +347,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         // Using a DependencyProperty as the backing store for IsDataSourceBorderVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsDataSourceBorderVisibleProperty =
             DependencyProperty.Register("IsDataSourceBorderVisible", typeof(bool), typeof(UcCal2Chart2DPlotter),
-                new PropertyMetadata((bool)true));
+                new PropertyMetadata(true));
 
         public bool IsDataSourceBorderVisible
         {
