@@ -90,7 +90,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
             bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UIPressureControllerProfileView", viewModel, this.View, this.MyWindow);
             if (result.HasValue && result.Value == true)
             {
-                TestConfiguration.Profile = viewModel.Profile as CalibrationProfileBase;
+                TestConfiguration.Profile = viewModel.Profile;
                 CalibrationProfile = viewModel.Profile;
                 _IsNeedRefreshProfile = false;
                 _IsProfileFromUUT = false;
@@ -129,7 +129,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                         var viewModel = new PressureControllerProfileWindowViewModel(TestConfiguration, uutProfile as PressureControllerCalibrationProfile);
                         profile = viewModel.Profile;
-                        TestConfiguration.Profile = profile as CalibrationProfileBase;
+                        TestConfiguration.Profile = profile;
                         CalibrationProfile = profile;
                     }
                     else

@@ -830,16 +830,16 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
 		private void ReferenceStableConfig()
 		{
-			StableConditionConfigViewModel vm = new StableConditionConfigViewModel(Profile as PressureCalibrationProfile);
+			StableConditionConfigViewModel vm = new StableConditionConfigViewModel(Profile);
 			bool? isOk = _uiVisualizer.ShowDialog("Cal2UIPressureProfileStableConditionConfigView", vm);
 			if (isOk.HasValue && isOk.Value)
 			{
-				(Profile as PressureCalibrationProfile).StabilityParameter = vm.StabilityParameter;
-				(Profile as PressureCalibrationProfile).AllowDeviationParameter = vm.AllowDeviationParameter;
-				(Profile as PressureCalibrationProfile).IsEnableNegativeAllowDeviationParameter = vm.IsEnableNegativeAllowDeviationParameter;
-				(Profile as PressureCalibrationProfile).NegativeAllowDeviationParameter = vm.NegativeAllowDeviationParameter;
-				(Profile as PressureCalibrationProfile).LimitDataSize = vm.LimitDataSize;
-				(Profile as PressureCalibrationProfile).LimitCollectionTime = vm.LimitCollectionTime;
+				Profile.StabilityParameter = vm.StabilityParameter;
+				Profile.AllowDeviationParameter = vm.AllowDeviationParameter;
+				Profile.IsEnableNegativeAllowDeviationParameter = vm.IsEnableNegativeAllowDeviationParameter;
+				Profile.NegativeAllowDeviationParameter = vm.NegativeAllowDeviationParameter;
+				Profile.LimitDataSize = vm.LimitDataSize;
+				Profile.LimitCollectionTime = vm.LimitCollectionTime;
 			}
 		}
 
@@ -876,9 +876,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 							return;
 						// The range check is skipped when the profile has no range or an empty
 						// one.
-						if ((Profile as PressureCalibrationProfile).Range != null && !(Profile as PressureCalibrationProfile).Range.IsEmpty())
+						if (Profile.Range != null && !Profile.Range.IsEmpty())
 						{
-							string unit = (Profile as PressureCalibrationProfile).Range.Unit.ToString();
+							string unit = Profile.Range.Unit.ToString();
 							List<string> errors = new List<string>();
 							foreach (var point in t.Points)
 							{
@@ -886,14 +886,14 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 								// range. Each offending bound is reported by its displayed text.
 								if (point is StepRangeCalbrationPointInfo)
 								{
-									if (!(Profile as PressureCalibrationProfile).Range.Contains(new Pressure((point as StepRangeCalbrationPointInfo).StepRangeUp, unit)))
+									if (!Profile.Range.Contains(new Pressure((point as StepRangeCalbrationPointInfo).StepRangeUp, unit)))
 										errors.Add((point as StepRangeCalbrationPointInfo).BindingStepRangeUp);
-									if (!(Profile as PressureCalibrationProfile).Range.Contains(new Pressure((point as StepRangeCalbrationPointInfo).StepRangeDown, unit)))
+									if (!Profile.Range.Contains(new Pressure((point as StepRangeCalbrationPointInfo).StepRangeDown, unit)))
 										errors.Add((point as StepRangeCalbrationPointInfo).BindingStepRangeDown);
 								}
 								else
 								{
-									if (!(Profile as PressureCalibrationProfile).Range.Contains(new Pressure(point.SetPoint, unit)))
+									if (!Profile.Range.Contains(new Pressure(point.SetPoint, unit)))
 										errors.Add(point.BindingSetPoint);
 								}
 							}
@@ -910,32 +910,32 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 				// profile.
 				GlobalDAO.SaveEnvironmentInfoToIniFile(Profile);
 				#region [Save Calibration Parameter to Ini File]
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPressure", ((PressureCalibrationProfile)Profile).IsOverPressure ? "1" : "0");
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPressure2", ((PressureCalibrationProfile)Profile).IsOverPressure2 ? "1" : "0");
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).OverDuration));
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).OverDuration2));
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).OverPercent));
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).OverPercent2));
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "Exercise", ((PressureCalibrationProfile)Profile).EnableExercise ? "1" : "0");
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "ExerciseCount", ((PressureCalibrationProfile)Profile).ExerciseCount.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "IsReferenceJudgeStable", ((PressureCalibrationProfile)Profile).IsReferenceJudgeStable ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPressure", Profile.IsOverPressure ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPressure2", Profile.IsOverPressure2 ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration", DataConverter.DoubleToICString(Profile.OverDuration));
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2", DataConverter.DoubleToICString(Profile.OverDuration2));
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent", DataConverter.DoubleToICString(Profile.OverPercent));
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2", DataConverter.DoubleToICString(Profile.OverPercent2));
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "Exercise", Profile.EnableExercise ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "ExerciseCount", Profile.ExerciseCount.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "IsReferenceJudgeStable", Profile.IsReferenceJudgeStable ? "1" : "0");
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "BusinessType", "Type", BusinessType.TypeID.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "StabilityParameter", ((PressureCalibrationProfile)Profile).StabilityParameter.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "AllowDeviationParameter", ((PressureCalibrationProfile)Profile).AllowDeviationParameter.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "IsEnableNegativeAllowDeviationParameter", ((PressureCalibrationProfile)Profile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "NegativeAllowDeviationParameter", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).NegativeAllowDeviationParameter));
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitDataSize", ((PressureCalibrationProfile)Profile).LimitDataSize.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitCollectionTime", ((PressureCalibrationProfile)Profile).LimitCollectionTime.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "StabilityParameter", Profile.StabilityParameter.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "AllowDeviationParameter", Profile.AllowDeviationParameter.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "IsEnableNegativeAllowDeviationParameter", Profile.IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "NegativeAllowDeviationParameter", DataConverter.DoubleToICString(Profile.NegativeAllowDeviationParameter));
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitDataSize", Profile.LimitDataSize.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitCollectionTime", Profile.LimitCollectionTime.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "ControlTestItemParam", "ControlTestItemDelayCollectSecond", Profile.ControlTestItemDelayCollectSecond.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "ControlTestItemParam", "ControlTestItemStableParamOfLimitDataSize", Profile.ControlTestItemStableParamOfLimitDataSize.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "ControlTestItemParam", "ControlTestItemStableParamOfLimitCollectionTime", Profile.ControlTestItemStableParamOfLimitCollectionTime.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "IsEnableEnvironmentInfoOverRangeAlarm", ((PressureCalibrationProfile)Profile).IsEnableEnvironmentInfoOverRangeAlarm ? "1" : "0");
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "AtmosphereAlarmLower", ((PressureCalibrationProfile)Profile).AtmosphereAlarmLower.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "AtmosphereAlarmUpper", ((PressureCalibrationProfile)Profile).AtmosphereAlarmUpper.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "HumidityAlarmLower", ((PressureCalibrationProfile)Profile).HumidityAlarmLower.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "HumidityAlarmUpper", ((PressureCalibrationProfile)Profile).HumidityAlarmUpper.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", ((PressureCalibrationProfile)Profile).TemperatureAlarmLower.ToString());
-				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", ((PressureCalibrationProfile)Profile).TemperatureAlarmUpper.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "IsEnableEnvironmentInfoOverRangeAlarm", Profile.IsEnableEnvironmentInfoOverRangeAlarm ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "AtmosphereAlarmLower", Profile.AtmosphereAlarmLower.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "AtmosphereAlarmUpper", Profile.AtmosphereAlarmUpper.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "HumidityAlarmLower", Profile.HumidityAlarmLower.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "HumidityAlarmUpper", Profile.HumidityAlarmUpper.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", Profile.TemperatureAlarmLower.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", Profile.TemperatureAlarmUpper.ToString());
 				#endregion
 				// The profile is handed back to the test configuration only after every write
 				// succeeded. An exception is handled and the dialog does not close.
@@ -956,15 +956,15 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (SelectedTestItem != null)
 			{
 				int num = 0;
-				if ((Profile as PressureCalibrationProfile).Range.RangeType == PressureRangeType.Positive)
+				if (Profile.Range.RangeType == PressureRangeType.Positive)
 				{
 					num = SelectedTestItem.SetPointNumber;
 				}
-				else if ((Profile as PressureCalibrationProfile).Range.RangeType == PressureRangeType.Negative)
+				else if (Profile.Range.RangeType == PressureRangeType.Negative)
 				{
 					num = SelectedTestItem.SetPointNumber;
 				}
-				else if ((Profile as PressureCalibrationProfile).Range.RangeType == PressureRangeType.Compound)
+				else if (Profile.Range.RangeType == PressureRangeType.Compound)
 				{
 					// For a compound range, the total is the positive count plus the negative
 					// count. For example, 5 positive and 3 negative points means 8 points are

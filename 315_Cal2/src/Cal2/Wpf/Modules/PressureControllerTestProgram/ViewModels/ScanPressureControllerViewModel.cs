@@ -757,7 +757,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         // uppercased reply. Order matters: "APC2" is tested before "APC" and the
                         // "P25" MPC case before plain "MPC", because the longer names also contain
                         // the shorter ones.
-                        iConSTCommand cs4P = new iConSTCommand((byte)0xFF, ConST.RWMark.Read, "OVER", new char[1], Encoding.ASCII);
+                        iConSTCommand cs4P = new iConSTCommand(0xFF, ConST.RWMark.Read, "OVER", new char[1], Encoding.ASCII);
                         var cs4Result = client.Execute(cs4P);
                         if (cs4Result.IsCorrect)
                         {
@@ -1052,7 +1052,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         }
                                     }
                                     catch { }
-                                    var info = PressureControllerInfo.CreateInstance(_UUTProfile) as PressureControllerInfo;
+                                    var info = PressureControllerInfo.CreateInstance(_UUTProfile);
 
                                     info.Accuracy = null;
                                     info.FactoryNo = deviceCode;

@@ -468,8 +468,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Stopping)
                         return;
 
-                    (testData as JJG1107_2015_TestData).AssignmentData();
-                    (testData as JJG1107_2015_TestData).CalculateControlResponseTime(new StringBuilder());
+                    testData.AssignmentData();
+                    testData.CalculateControlResponseTime(new StringBuilder());
                 }
 
 
