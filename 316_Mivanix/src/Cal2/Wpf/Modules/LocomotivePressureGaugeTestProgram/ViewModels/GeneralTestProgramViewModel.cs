@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         spFinalResult.SetPointDataList.All(spData =>
                         {
-                            RoundTripLocomotivePressureGaugeSetPointData curSpData = spData as RoundTripLocomotivePressureGaugeSetPointData;
+                            RoundTripLocomotivePressureGaugeSetPointData curSpData = spData;
                             spFinalResult.FinishTestDate = null;
                             curSpData.StartTestDate = null;
                             curSpData.TestElapsedTime = "";  
@@ -1759,7 +1759,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 IsEnableEditUUTType = false
             };
 
-            bool? dialogResult = ModuleManager.Instance.ShowView(this._uiVisualizer, "EditUUTView", vm, ((TestProgramViewModelBase)this).View, this.MyWindow);
+            bool? dialogResult = ModuleManager.Instance.ShowView(this._uiVisualizer, "EditUUTView", vm, this.View, this.MyWindow);
             if (dialogResult.HasValue && dialogResult.Value)
             {
                 // A missing resolution only warns, and the UUT is still added.
@@ -2204,7 +2204,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         public override void OpenDataCenter()
         {
             SpecifyUUTDataCenterViewModel viewmodel = new SpecifyUUTDataCenterViewModel(base.TestConfiguration.UUTType);
-            ModuleManager.Instance.ShowView(this._uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", viewmodel, ((TestProgramViewModelBase)this).View, this.MyWindow);
+            ModuleManager.Instance.ShowView(this._uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", viewmodel, this.View, this.MyWindow);
         }
 
         public override StationSelectionDUTFieldVisibilityState GetDUTFieldVisibility()

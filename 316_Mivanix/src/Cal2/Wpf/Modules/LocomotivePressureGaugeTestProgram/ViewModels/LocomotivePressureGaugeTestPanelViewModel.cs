@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             if (this.TestProgramViewModel.CalibrationProfile != null)
             {
                 LocomotivePressureGaugeInfo pGaugeInfo = this.UUTInfo as LocomotivePressureGaugeInfo;
-                this.UUTTestData = new JJG193_2007_TestData(pGaugeInfo as LocomotivePressureGaugeInfo, this.TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.LocomotivePressureGauge.Accuracy);
+                this.UUTTestData = new JJG193_2007_TestData(pGaugeInfo, this.TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.LocomotivePressureGauge.Accuracy);
                 this.UUTTestData.InitialCalibrationItems(new System.Collections.ObjectModel.ObservableCollection<CalibrationItem>(this.TestProgramViewModel.TestConfiguration.Configuration.CalibrationItemList.Where(t => t.ServiceCondition == pGaugeInfo.ServiceCondition)));
               
             }
@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             // is created so that it can still be imported.
             if (this.CalRecord == null || (this.CalRecord.AsLeftData == null && this.CalRecord.AsFoundData == null))
             {
-                this.OtherItemTestData = new JJG193_2007_TestData(pGaugeInfo as LocomotivePressureGaugeInfo, this.TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.LocomotivePressureGauge.Accuracy);
+                this.OtherItemTestData = new JJG193_2007_TestData(pGaugeInfo, this.TestProgramViewModel.CalibrationProfile, GlobalParam.Instance.LocomotivePressureGauge.Accuracy);
             }
             else
             {
@@ -666,7 +666,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             {
                                 this.ImageFileName = string.Empty;
                             }
-                            this.TappedUUTValueImageFileID = this.SaveCameraImage(ir as IInstrumentRecognizer);
+                            this.TappedUUTValueImageFileID = this.SaveCameraImage(ir);
                             //不轻拍图片更名
 
                             if (tempValueNotTap != this.NotTappedUUTValue)
@@ -701,7 +701,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             {
                                 this.ImageFileName = string.Empty;
                             }
-                            this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir as IInstrumentRecognizer);
+                            this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir);
                         }
                         else
                         {
@@ -728,7 +728,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     // The image ID is stored in NotTappedUUTValueImageFileID even though the value
                     // goes to UUTValue. The non-tapping paths all use that field.
-                    this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir as IInstrumentRecognizer);
+                    this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir);
                     }
                     else
                     {
@@ -744,7 +744,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // The older camera path takes ScanedCamera.ReadingValue as read, with no
                     // retry, tolerance check or correction.
                     this.UUTValue = this.ScanedCamera.ReadingValue;
-                    this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir as IInstrumentRecognizer);
+                    this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir);
                 }
                 else
                 {
