@@ -399,7 +399,7 @@ namespace Cal2.Device.GalneTor
         {
             if (config.CommunicationMode == CommunicationMode.ZIGBEE)
             {
-                ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.HidCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16));
+                ISolutionDeviceInterface.CommSettings = new Selbera.Comm.Core.HidCommSettings(Convert.ToUInt16(config.Vid, 16), Convert.ToUInt16(config.Pid, 16));
                 ChannelNumber = config.ChannelNumber;
                 _isSetWirelessMaster = false;
             }
@@ -482,7 +482,7 @@ namespace Cal2.Device.GalneTor
         /// </summary>
         bool IDevice.Open()
         {
-            if (((IDevice)ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -491,7 +491,7 @@ namespace Cal2.Device.GalneTor
                 //先关闭
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected) _DeviceCommInstance.Close();
 
-                _DeviceCommInstance = new DPGW_Wireless(((IDevice)ISolutionDeviceInterface).CommSettings);
+                _DeviceCommInstance = new DPGW_Wireless(ISolutionDeviceInterface.CommSettings);
                 // Each command is retried up to two times.
                 _DeviceCommInstance.RetryCount = 2;
                 //再打开
@@ -537,7 +537,7 @@ namespace Cal2.Device.GalneTor
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += CommInstance_DataReceived;
         }
 
         /// <summary>
@@ -548,15 +548,15 @@ namespace Cal2.Device.GalneTor
         {
             lock (_lock)
             {
-                if (!((IDevice)ISolutionDeviceInterface).Enabled)
+                if (!ISolutionDeviceInterface.Enabled)
                     return;
 
-                if (!((IDevice)ISolutionDeviceInterface).IsASyncReceived)
+                if (!ISolutionDeviceInterface.IsASyncReceived)
                     return;
 
                 // This flag guards against re-entry on the same thread, which the lock alone does
                 // not stop. The finally block always clears it, even when parsing throws.
-                if (((IDevice)ISolutionDeviceInterface).IsHandlingAsyncMessage)
+                if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
                     return;
                 try
                 {
@@ -565,13 +565,13 @@ namespace Cal2.Device.GalneTor
                     string szAllData = MemoryStr;
                     // When nothing is available, szAllData starts from MemoryStr, so the else
                     // branch below keeps a tail held from the previous read.
-                    if (((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
+                    if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] bytes = null;
-                        int length = ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Read(out bytes);
+                        int length = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Read(out bytes);
                         if (length > 0)
                         {
-                            szAllData = ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Settings.Encoding.GetString(bytes);
+                            szAllData = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Settings.Encoding.GetString(bytes);
                             // Bytes left over from the previous read are put in front, so a frame
                             // split across two reads is joined back together before parsing.
                             szAllData = MemoryStr + szAllData;
@@ -644,7 +644,7 @@ namespace Cal2.Device.GalneTor
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             _IsASyncReceived = false;
         }
         #endregion

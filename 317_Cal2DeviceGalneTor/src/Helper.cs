@@ -139,7 +139,7 @@ namespace Cal2.Device.GalneTor
             }
             // Returns a new HIDDevice opened by VID/PID, not the enumerated object, so with
             // several matches which one is used depends on HIDDevice.
-            return new HIDDevice((int)deviceList.First().VID, (int)deviceList.First().PID);
+            return new HIDDevice(deviceList.First().VID, deviceList.First().PID);
 
         }
 
