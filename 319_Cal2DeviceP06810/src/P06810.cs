@@ -3338,7 +3338,7 @@ namespace Cal2.Device.P06810
 
         public void ImportRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
         {
-            ((BaseDevice)_DeviceCommInstance).RetryCount = 3;
+            _DeviceCommInstance.RetryCount = 3;
 
             List<UUTType> list = ((ICalibratorTask)(this)).GetSupportUUTTaskTypes();
 
@@ -3388,10 +3388,10 @@ namespace Cal2.Device.P06810
                 lock (_lock)
                 {
                     if (resultDataAsFound != null)
-                        response = ((HPCBase)_DeviceCommInstance).GetTaskInstrument(
+                        response = _DeviceCommInstance.GetTaskInstrument(
                         resultDataAsFound.InstrumentId);
                     else
-                        response = ((HPCBase)_DeviceCommInstance).GetTaskInstrument(
+                        response = _DeviceCommInstance.GetTaskInstrument(
                         resultDataAsLeft.InstrumentId);
 
 
@@ -3415,7 +3415,7 @@ namespace Cal2.Device.P06810
                             try
                             {
                                 dIInstrument.Id = instrumentID;
-                                response = ((HPCBase)_DeviceCommInstance).AddTaskInstrument(
+                                response = _DeviceCommInstance.AddTaskInstrument(
                             dIInstrument);
                                 break;
                             }
@@ -3445,13 +3445,13 @@ namespace Cal2.Device.P06810
 
                         if (resultDataAsFound != null)
                         {
-                            response = ((HPCBase)_DeviceCommInstance).AddTaskResult(resultDataAsFound);
+                            response = _DeviceCommInstance.AddTaskResult(resultDataAsFound);
                             totalSuccess &= response.IsCorrect;
                         }
 
                         if (resultDataAsLeft != null)
                         {
-                            response = ((HPCBase)_DeviceCommInstance).AddTaskResult(resultDataAsLeft);
+                            response = _DeviceCommInstance.AddTaskResult(resultDataAsLeft);
                             totalSuccess &= response.IsCorrect;
                         }
 
