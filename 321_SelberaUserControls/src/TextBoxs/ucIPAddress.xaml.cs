@@ -412,7 +412,7 @@ namespace Selbera.UserControls.TextBoxs
                 {
                     if (IPandPort == null)
                     {
-                        IPandPort = new IPEndPoint(nowIPAddress, (int)Port);
+                        IPandPort = new IPEndPoint(nowIPAddress, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -469,7 +469,7 @@ namespace Selbera.UserControls.TextBoxs
                     IPAddress newIPAddress = new IPAddress(new byte[] { IP1, IP2, IP3, IP4 });
                     if (IPandPort == null)
                     {
-                        IPandPort = new IPEndPoint(newIPAddress, (int)Port);
+                        IPandPort = new IPEndPoint(newIPAddress, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -533,7 +533,7 @@ namespace Selbera.UserControls.TextBoxs
                 {
                     if (IPandPort == null)
                     {
-                        IPandPort = new IPEndPoint(nowIPAddress, (int)Port);
+                        IPandPort = new IPEndPoint(nowIPAddress, Port);
                         IsIPandPortCorrect = IsIPAddressCorrect && IsPortCorrect;
                     }
                     else
@@ -564,19 +564,19 @@ namespace Selbera.UserControls.TextBoxs
                         {
                             // Without an IP yet, the endpoint is built from the four byte
                             // properties, which default to 0.0.0.0.
-                            IPandPort = new IPEndPoint(new IPAddress(new byte[] { IP1, IP2, IP3, IP4 }), (int)Port);
+                            IPandPort = new IPEndPoint(new IPAddress(new byte[] { IP1, IP2, IP3, IP4 }), Port);
 
                         }
                         else
                         {
-                            IPandPort = new IPEndPoint(IP, (int)Port);
+                            IPandPort = new IPEndPoint(IP, Port);
                         }
                     }
                     else
                     {
                         // Updated in place, as for the address, so IPandPort listeners get no
                         // change notice.
-                        IPandPort.Port = (int)Port;            //IPandPortの変更
+                        IPandPort.Port = Port;            //IPandPortの変更
                     }
                     if (DisablePortList != null && DisablePortList.Contains(port))
                     {
