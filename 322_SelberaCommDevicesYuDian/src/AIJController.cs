@@ -164,7 +164,7 @@ namespace Selbera.Comm.Devices.YuDian
         /// <returns></returns>
         public iResponse<int> GetBaud()
         {
-            iBinaryCommand cmd = base.BuildReadRegisterCommand(((int)ParameterAddress_Baudrate).ToString(), 8);
+            iBinaryCommand cmd = base.BuildReadRegisterCommand(ParameterAddress_Baudrate.ToString(), 8);
             AnalyseReturnValueHandler_Byte<int> analyseReturnValue = new AnalyseReturnValueHandler_Byte<int>(GetBaudrateCallback);
 
 
@@ -259,7 +259,7 @@ namespace Selbera.Comm.Devices.YuDian
 
         public iResponse<Temperature> GetCurrentSetTemperature()
         {
-            iBinaryCommand cmd = base.BuildReadRegisterCommand(ParameterAddress_SV.ToString(), (byte)8);
+            iBinaryCommand cmd = base.BuildReadRegisterCommand(ParameterAddress_SV.ToString(), 8);
             AnalyseReturnValueHandler_Byte<Temperature> analyseReturnValue = new AnalyseReturnValueHandler_Byte<Temperature>(GetCurrentSetTemperatureCallback);
 
             return OnExecuteQuery_AIJ(analyseReturnValue, cmd);
@@ -429,14 +429,14 @@ namespace Selbera.Comm.Devices.YuDian
             if (!ret1.IsCorrect)
                 return new iResponse<TemperatureRange>(ret1.Content, ret1.ErrorCode);
             // Both limits use the same DecimalPlace scaling as temperatures; raw -80000 gives -80.
-            dLower = (double)ret1.Result / Math.Pow(10, DecimalPlace);
+            dLower = ret1.Result / Math.Pow(10, DecimalPlace);
 
             double dUpper = 0;
             iBinaryCommand cmd1 = base.BuildReadRegisterCommand(ParameterAddress_RangeH.ToString(), 8);
             iResponse<int> ret2 = OnExecuteQuery_AIJ(analyseReturnValue, cmd1);
             if (!ret2.IsCorrect)
                 return new iResponse<TemperatureRange>(ret2.Content, ret2.ErrorCode);
-            dUpper = (double)ret2.Result / Math.Pow(10, DecimalPlace);
+            dUpper = ret2.Result / Math.Pow(10, DecimalPlace);
 
             // Two zero limits are taken as an unset range and replaced by the defaults of -80 and
             // 350.
@@ -448,7 +448,7 @@ namespace Selbera.Comm.Devices.YuDian
 
             TemperatureRange tr = new TemperatureRange(dLower, dUpper, TemperatureUnit.C);
             // Only the first read's content is kept in the combined response.
-            return new iResponse<TemperatureRange>(ret1.Content, true, (iErrorCode)null, tr);
+            return new iResponse<TemperatureRange>(ret1.Content, true, null, tr);
         }
 
         #endregion

@@ -140,7 +140,7 @@ namespace Selbera.Comm.Devices.YuDian
                 state = EnumAIJRunningState.Stop;
                 if (returnValue.Length == 2)
                 {
-                    state = (EnumAIJRunningState)((ByteTransformBase)this.ByteTransform).TransInt16(returnValue, 0);
+                    state = (EnumAIJRunningState)ByteTransform.TransInt16(returnValue, 0);
                     return true;
                 }
                 else
@@ -363,8 +363,8 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse SetSVNo1()
         {
             byte[] valueBytes = new byte[2];
-            valueBytes[0] = (byte)(0x00);
-            valueBytes[1] = (byte)(0x01);
+            valueBytes[0] = 0x00;
+            valueBytes[1] = 0x01;
             iResponse response = this.WriteOneRegister(ParameterAddress_StepNo.ToString(), valueBytes[0], valueBytes[1]);
             return response;
         }
