@@ -760,7 +760,7 @@ namespace Cal2.Device.Fluke8508A
                 // The value and unit are taken as the meter reports them, and the unit string is
                 // passed on to build the platform quantity. An empty reply becomes
                 // PhysicalQuantity.Empty.
-                Selbera.Domain.IPhysicalQuantity v = (Selbera.Domain.IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_mV();
+                Selbera.Domain.IPhysicalQuantity v = _DeviceCommInstance.GetMeasureValue_mV();
 
                 if (!v.IsEmpty())
                 {
@@ -828,7 +828,7 @@ namespace Cal2.Device.Fluke8508A
         {
             lock (_lock)
             {
-                Selbera.Domain.IPhysicalQuantity v = (Selbera.Domain.IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_Resistance();
+                Selbera.Domain.IPhysicalQuantity v = _DeviceCommInstance.GetMeasureValue_Resistance();
 
                 if (!v.IsEmpty())
                 {
@@ -889,7 +889,7 @@ namespace Cal2.Device.Fluke8508A
         {
             lock (_lock)
             {
-                Selbera.Domain.IPhysicalQuantity v = (Selbera.Domain.IPhysicalQuantity)_DeviceCommInstance.GetMeasureValue_Current();
+                Selbera.Domain.IPhysicalQuantity v = _DeviceCommInstance.GetMeasureValue_Current();
 
                 if (!v.IsEmpty())
                 {

@@ -454,7 +454,7 @@ namespace Cal2.Device.Fluke8508A
                     _SerialPortConfig = config.SerialPortConfig;
                 }
 
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(
                     config.SerialPort,
                     _SerialPortConfig.Baudrate,
                     _SerialPortConfig.DataBits,
@@ -463,7 +463,7 @@ namespace Cal2.Device.Fluke8508A
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SocketCommSettings(
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(
                     IPAddress.Parse(config.IPAddress), 
                     int.Parse(config.Port),
                     true,
@@ -474,7 +474,7 @@ namespace Cal2.Device.Fluke8508A
                 //通用接口
                 if (!string.IsNullOrEmpty(config.GPIBAddress))
                 {
-                    (ISolutionDeviceInterface as IDevice).CommSettings = new GPIBCommSettings(config.GPIBAddress);
+                    ISolutionDeviceInterface.CommSettings = new GPIBCommSettings(config.GPIBAddress);
                 }
             }
         }
@@ -578,7 +578,7 @@ namespace Cal2.Device.Fluke8508A
         {
             // Settings must be assigned, normally through InitializeCommunication, before opening.
             // Otherwise this throws instead of returning false.
-            if ((ISolutionDeviceInterface as IDevice).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -591,7 +591,7 @@ namespace Cal2.Device.Fluke8508A
                     _DeviceCommInstance.Close();
 
                 _DeviceCommInstance = new Selbera.Comm.Devices.Fluke8588A(
-                    (ISolutionDeviceInterface as IDevice).CommSettings);
+                    ISolutionDeviceInterface.CommSettings);
 
                 // Each command is attempted again up to the retry count set on the comm instance.
                 _DeviceCommInstance.RetryCount = 2;
@@ -631,7 +631,7 @@ namespace Cal2.Device.Fluke8508A
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
         private void CommInstance_DataReceived()
         {
@@ -657,7 +657,7 @@ namespace Cal2.Device.Fluke8508A
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            (ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= CommInstance_DataReceived;
             // The flag is cleared after detaching, so StartPostbackData and StopDataRecieve only
             // resume their work once no more callbacks can arrive.
             _IsASyncReceived = false;
