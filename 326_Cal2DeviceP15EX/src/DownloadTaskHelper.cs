@@ -95,17 +95,17 @@ namespace Cal2.Device.P15EX
             // 6 go to the pressure setup, 7 to 10 to loop, 11 to 14 and 19 to temperature, and
             // everything else (including None) to flow, so renumbering InstrumentCategory silently
             // moves UUT types between branches.
-            if ((uint)task.TTask.Category <= 6)
+            if (task.TTask.Category <= 6)
             {
                 //压力类任务
                 task = InitPressureTask(taskInfo, task);
             }
-            else if ((uint)task.TTask.Category <= 10)
+            else if (task.TTask.Category <= 10)
             {
                 //回路控制类任务
                 task = InitLoopTask(taskInfo, task);
             }
-            else if ((uint)task.TTask.Category <= 14 || (uint)task.TTask.Category == 19)
+            else if (task.TTask.Category <= 14 || task.TTask.Category == 19)
             {
                 //温度类任务
                 task = InitTempTask(taskInfo, task);

@@ -121,7 +121,7 @@ namespace Cal2.Device.P15EX
             {
                 if (this._DriverInstaller == null)
                 {
-                    this._DriverInstaller = new USBDriverInstaller("STM32", unchecked((ushort)0x0483), unchecked((ushort)0x5740));
+                    this._DriverInstaller = new USBDriverInstaller("STM32", unchecked(0x0483), unchecked(0x5740));
                 }
 
                 return this._DriverInstaller;
@@ -516,7 +516,7 @@ namespace Cal2.Device.P15EX
                     SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SerialPortCommSettings(
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(
                     config.SerialPort,
                     this.SerialPortConfig.Baudrate,
                     (ushort)this.SerialPortConfig.DataBits,
@@ -531,7 +531,7 @@ namespace Cal2.Device.P15EX
                 true,
                 2500);
                 settings.MaxConnectRetryCount = 4;
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = settings;
+                ISolutionDeviceInterface.CommSettings = settings;
             }
             else if (config.CommunicationMode == CommunicationMode.USB)
             {
@@ -542,7 +542,7 @@ namespace Cal2.Device.P15EX
                     this.SerialPortConfig = config.SerialPortConfig;
                 }
 
-                ((IDevice)this.ISolutionDeviceInterface).CommSettings = new UsbCommSettings(
+                ISolutionDeviceInterface.CommSettings = new UsbCommSettings(
                     string.IsNullOrEmpty(config.Vid) ? (ushort)0 : Convert.ToUInt16(config.Vid, 16),
                     string.IsNullOrEmpty(config.Pid) ? (ushort)0 : Convert.ToUInt16(config.Pid, 16),
                     config.Location);
@@ -659,14 +659,14 @@ namespace Cal2.Device.P15EX
         /// </summary>
         bool IDevice.Open()
         {
-            if (((IDevice)this.ISolutionDeviceInterface).CommSettings == null)
+            if (ISolutionDeviceInterface.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
 
             try
             {
-                if (((IDevice)this.ISolutionDeviceInterface).CommSettings == null)
+                if (ISolutionDeviceInterface.CommSettings == null)
                 {
                     throw new MissingCommSettingException("please set communication parameter before connecting");
                 }
@@ -677,7 +677,7 @@ namespace Cal2.Device.P15EX
                 }
 
                 this.DeviceCommInstance = Activator.CreateInstance(
-                    DeviceCommInstanceType, new object[] { ((IDevice)this.ISolutionDeviceInterface).CommSettings }) as Selbera.Comm.Devices.DPCEXBase;
+                    DeviceCommInstanceType, new object[] { ISolutionDeviceInterface.CommSettings }) as Selbera.Comm.Devices.DPCEXBase;
 
                 // Two retries per request is the default; GetChannelData raises it to 3 while
                 // sampling.
@@ -713,12 +713,12 @@ namespace Cal2.Device.P15EX
         void IDevice.RegisterAsyncReceivedHandler()
         {
             this.IsASyncReceived = true;
-            ((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived += this.CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived += this.CommInstance_DataReceived;
         }
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.DataReceived -= this.CommInstance_DataReceived;
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -= this.CommInstance_DataReceived;
             this.IsASyncReceived = false;
 
         }
@@ -964,7 +964,7 @@ namespace Cal2.Device.P15EX
                             TCConfigStruct config = new TCConfigStruct
                             {
                                 TCSensorTypes = (TCSensorTypes)Enum.Parse(typeof(TCSensorTypes), channel.SubUUTType.Name),
-                                TCUint = ((PhysicalQuantityRange)((TemperatureUUTInfo)(channel.Instrument)).MeasureRange).Unit,
+                                TCUint = ((TemperatureUUTInfo)(channel.Instrument)).MeasureRange.Unit,
                                 DecimalDigits = (ushort)((TemperatureUUTInfo)(channel.Instrument)).Resolution,
                                 CJCType = channel.CJCType,
                                 CJCValue = channel.CJCFixedValue
@@ -1436,17 +1436,17 @@ namespace Cal2.Device.P15EX
         /// </summary>
         private void CommInstance_DataReceived()
         {
-            if (!((IDevice)this.ISolutionDeviceInterface).Enabled)
+            if (!ISolutionDeviceInterface.Enabled)
             {
                 return;
             }
 
-            if (!((IDevice)this.ISolutionDeviceInterface).IsASyncReceived)
+            if (!ISolutionDeviceInterface.IsASyncReceived)
             {
                 return;
             }
 
-            if (((IDevice)this.ISolutionDeviceInterface).IsHandlingAsyncMessage)
+            if (ISolutionDeviceInterface.IsHandlingAsyncMessage)
             {
                 return;
             }
@@ -1457,13 +1457,13 @@ namespace Cal2.Device.P15EX
                 this.IsHandlingAsyncMessage = true;
 
                 string retStr = this.MemoryStr;
-                if (((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Available > 0)
+                if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                 {
                     byte[] data = null;
-                    int retLen = ((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Read(out data);
+                    int retLen = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Read(out data);
                     if (retLen > 0)
                     {
-                        retStr = ((IDevice)this.ISolutionDeviceInterface).DeviceCommInstance.CommInstance.Settings.Encoding.GetString(data);
+                        retStr = ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Settings.Encoding.GetString(data);
                         // Leftover text from the previous call goes first so that a frame split
                         // across two reads is rejoined in order.
                         retStr = this.MemoryStr + retStr;
@@ -1537,7 +1537,7 @@ namespace Cal2.Device.P15EX
             }
             else
             {
-                DataFilter filter = new DataFilter((int)channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
+                DataFilter filter = new DataFilter(channel.Times, channel.DataFilterMethod, channel.LeaveOutExtremums);
                 filter.AddRange(values.ToArray());
                 return filter.GetValue();
             }
