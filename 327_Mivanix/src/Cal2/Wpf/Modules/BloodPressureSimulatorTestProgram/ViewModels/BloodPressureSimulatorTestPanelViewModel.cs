@@ -528,7 +528,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
             //编辑弹窗
             bool? flag = ModuleManager.Instance.ShowView(this._uiVisualizer, "EditUUTView", editUUTViewModel,
-                                         (TestProgramViewModel as TestProgramViewModelBase).View, base.TestProgramViewModel.MyWindow);
+                                         TestProgramViewModel.View, base.TestProgramViewModel.MyWindow);
 
             //判断保存修改按钮是否被点击
             if (flag != null && flag.Value)

@@ -544,7 +544,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
         /// <returns></returns>
         public override bool IsReferencePressureCloseToCurrentSetPoint(double maxTolerance) {
             // The first unit's range sets the span for all units.
-            var range = (UUTTestPanels[0].UUTInfo as BloodPressureSimulatorInfo).Range as PressureRange;
+            var range = (UUTTestPanels[0].UUTInfo as BloodPressureSimulatorInfo).Range;
             if (CurrentSetPoint != null && RealReferencePressure != null) {
                 Pressure val = new Pressure(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit.Name);
                 // The allowed deviation is a percentage of the range span. For example, 0.1 with a

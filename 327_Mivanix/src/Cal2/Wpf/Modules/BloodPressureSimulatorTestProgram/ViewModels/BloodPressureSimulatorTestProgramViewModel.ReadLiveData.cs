@@ -299,7 +299,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 else
                                 {
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
-                                    RealControllerValue = (PressureControllerMeasureValue)pcmv;
+                                    RealControllerValue = pcmv;
                                     PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
                                     PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                 }
@@ -324,7 +324,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             else
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
-                                                RealControllerValue = (PressureControllerMeasureValue)pcmv;
+                                                RealControllerValue = pcmv;
                                                 PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
                                                 PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }
@@ -421,7 +421,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 else
                                 {
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
-                                    RealControllerValue = (PressureControllerMeasureValue)pcmv;
+                                    RealControllerValue = pcmv;
                                     RealReferencePressure = RealControllerValue.CurrentPressure;
                                     // The balance collector receives only valid reference values,
                                     // in the range unit.
@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             else
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
-                                                RealControllerValue = (PressureControllerMeasureValue)pcmv;
+                                                RealControllerValue = pcmv;
                                                 PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
                                                 PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }

@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             });
             var profile = CalibrationProfile as BloodPressureSimulatorCalibrationProfile;
             var testItem = profile.TestItemOfSimulateBloodPressureRange;
-            var calPoints = testItem.Points as ObservableCollection<CalibrationPointInfo>;
+            var calPoints = testItem.Points;
 
             CurrentControlTestItemSetPointCount = calPoints.Count;
             bool isSimulationRisePressure = profile.IsSimulationRisePressure;
@@ -89,7 +89,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                 {
                     var testData = UUTTestPanels[uutIndex].UUTTestData as JJF1626_2017_TestData;
-                    var rangeSetPointDatas = testData?.RangeSetPointData as ObservableCollection<BloodPressureSimulatorBloodRangeSetPointData>;
+                    var rangeSetPointDatas = testData?.RangeSetPointData;
                     rangeSetPointDatas[pointIndex].ClearTestData();
                 }
 
@@ -293,7 +293,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 {
                     // The amplitude for each unit comes from the data read during the sweep.
                     var testData = UUTTestPanels[uutIndex].UUTTestData as JJF1626_2017_TestData;
-                    var rangeSetPointDatas = testData?.RangeSetPointData as ObservableCollection<BloodPressureSimulatorBloodRangeSetPointData>;
+                    var rangeSetPointDatas = testData?.RangeSetPointData;
                     rangeSetPointDatas[pointIndex].Calculate();
                 }
                 // With manual judgement on, the run waits for the operator to close the result
@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             });
             var profile = CalibrationProfile as BloodPressureSimulatorCalibrationProfile;
             var testItem = profile.TestItemOfBloodRepeatability;
-            var calPoints = (testItem.Points as ObservableCollection<CalibrationPointInfo>);
+            var calPoints = testItem.Points;
             // The repeatability amplitude unit is the electrical signal unit when that is
             // configured, and otherwise the device pressure unit. It is set before any point is
             // read.
@@ -389,15 +389,15 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                     uutPanel.SelectPressureRepeatabilityIndex = pointIndex;
                 }
 
-                var calPoint = calPoints[pointIndex] as CalibrationPointInfo;
+                var calPoint = calPoints[pointIndex];
                 for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                 {
                     var testData = UUTTestPanels[uutIndex].UUTTestData as JJF1626_2017_TestData;
-                    var repeatabilitySetPointDatas = testData?.RepeatabilitySetPointData as ObservableCollection<BloodPressureSimulatorRepeatabilitySetPointData>;
+                    var repeatabilitySetPointDatas = testData?.RepeatabilitySetPointData;
                     repeatabilitySetPointDatas[pointIndex].ClearTestData();
                 }
                 //↑↓按钮状态传递同时改变图表
-                this.UcBloodTestStationPointToolbarViewModel.Updata(((TestItemCalibrationPointSettings)profile.TestItemOfBloodRepeatability).TestItemName, DUTUnit.ToString(), profile.TestItemOfBloodRepeatability.BindingSystolicPressure, profile.TestItemOfBloodRepeatability.BindingDiastolicPressure, profile.TestItemOfBloodRepeatability.BindingPulseRate, true, calPoint.BindingSetPoint, false, "");
+                this.UcBloodTestStationPointToolbarViewModel.Updata(profile.TestItemOfBloodRepeatability.TestItemName, DUTUnit.ToString(), profile.TestItemOfBloodRepeatability.BindingSystolicPressure, profile.TestItemOfBloodRepeatability.BindingDiastolicPressure, profile.TestItemOfBloodRepeatability.BindingPulseRate, true, calPoint.BindingSetPoint, false, "");
                 if (ProgramStatus == TestProgramStatus.Pausing)
                 {
                     SetPauseStatus();
@@ -537,7 +537,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                 {
                     var testData = UUTTestPanels[uutIndex].UUTTestData as JJF1626_2017_TestData;
-                    var repeatabilitySetPointDatas = testData?.RepeatabilitySetPointData as ObservableCollection<BloodPressureSimulatorRepeatabilitySetPointData>;
+                    var repeatabilitySetPointDatas = testData?.RepeatabilitySetPointData;
                     repeatabilitySetPointDatas[pointIndex].Calculate();
                 }
             }
