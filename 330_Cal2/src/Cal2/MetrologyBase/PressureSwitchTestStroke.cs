@@ -77,7 +77,7 @@ namespace Cal2.MetrologyBase
         /// </summary>
         public static bool operator== (PressureSwitchTestStroke a, PressureSwitchTestStroke b)
         {
-            if ((object)a == (object)b)
+            if (a == (object)b)
             {
                 return true;
             }

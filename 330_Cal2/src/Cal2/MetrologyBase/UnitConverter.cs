@@ -11,7 +11,7 @@ namespace Cal2.MetrologyBase
             if (currentUnit == null || targetUnit == null)
                 return double.NaN;
 
-            if (currentUnit.SupportConvert == (byte)0 || targetUnit.SupportConvert == (byte)0)
+            if (currentUnit.SupportConvert == 0 || targetUnit.SupportConvert == 0)
                 return double.NaN;
 
             // A unit without NewUnitID takes its UnitID as text, so same-unit checks work for
@@ -47,7 +47,7 @@ namespace Cal2.MetrologyBase
             if (currentUnit == null || targetUnit == null)
                 return 0;
 
-            if (currentUnit.SupportConvert == (byte)0 || targetUnit.SupportConvert == (byte)0)
+            if (currentUnit.SupportConvert == 0 || targetUnit.SupportConvert == 0)
                 return 0;
 
             if (String.IsNullOrEmpty(currentUnit.NewUnitID) && currentUnit.UnitID > 0)
@@ -61,7 +61,7 @@ namespace Cal2.MetrologyBase
 
             try
             {
-                result = (decimal)gValue * ToBaseUnit(currentUnit) * ToTargetUnit(targetUnit);
+                result = gValue * ToBaseUnit(currentUnit) * ToTargetUnit(targetUnit);
             }
             catch
             {

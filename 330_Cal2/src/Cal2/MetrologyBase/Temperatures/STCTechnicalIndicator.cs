@@ -46,7 +46,7 @@ namespace Cal2.MetrologyBase.Temperatures
             Temperature zinc = new Temperature(ZINC_POINT, TemperatureUnit.C);
             // Compared as PhysicalQuantity, so the match depends on that type's equality and unit
             // handling rather than on a raw double comparison.
-            return (PhysicalQuantity)t == (PhysicalQuantity)zinc;
+            return t == zinc;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Cal2.MetrologyBase.Temperatures
         public static bool IsAluminumPoint(Temperature t)
         {
             Temperature aluminum = new Temperature(ALUMINUM_POINT, TemperatureUnit.C);
-            return (PhysicalQuantity)t == (PhysicalQuantity)aluminum;
+            return t == aluminum;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Cal2.MetrologyBase.Temperatures
         public static bool IsAntimonyPoint(Temperature t)
         {
             Temperature antimony = new Temperature(ANTIMONY_POINT, TemperatureUnit.C);
-            return (PhysicalQuantity)t == (PhysicalQuantity)antimony;
+            return t == antimony;
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Cal2.MetrologyBase.Temperatures
         public static bool IsCopperPoint(Temperature t)
         {
             Temperature copper = new Temperature(COPPER_POINT, TemperatureUnit.C);
-            return (PhysicalQuantity)t == (PhysicalQuantity)copper;
+            return t == copper;
         }
 
         #region Public Properties
