@@ -499,7 +499,7 @@ namespace Cal2.Device.T06
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IClient)this.ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived +=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived +=
             new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
@@ -531,7 +531,7 @@ namespace Cal2.Device.T06
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IClient)this.ISolutionDeviceInterface.DeviceCommInstance.CommInstance).DataReceived -=
+            ISolutionDeviceInterface.DeviceCommInstance.CommInstance.DataReceived -=
             new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
             _IsASyncReceived = false;
         }
@@ -542,7 +542,7 @@ namespace Cal2.Device.T06
         #region IDispose
         void IDisposable.Dispose()
         {
-            ((IDisposable)this._DeviceCommInstance.CommInstance).Dispose();
+            _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion IDispose
 
