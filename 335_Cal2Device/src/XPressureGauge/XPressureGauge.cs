@@ -52,20 +52,20 @@ namespace Cal2.Device.XPressureGauge
         public XPressureGauge(string serialPortName, int baudrate, int databits, StopBits stopBits, Parity parity)
             : this()
         {
-            (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(serialPortName, baudrate, databits, stopBits, parity);
+            ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(serialPortName, baudrate, databits, stopBits, parity);
         }
 
         public XPressureGauge(string serialPortName, int baudrate, int databits,
             StopBits stopBits, Parity parity, bool dtr, bool rts, Handshake handshake)
             : this()
         {
-            (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(serialPortName, baudrate, databits, stopBits, parity, dtr, rts, handshake);
+            ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(serialPortName, baudrate, databits, stopBits, parity, dtr, rts, handshake);
         }
 
         public XPressureGauge(string ipAddress, int port)
             : this()
         {
-            (ISolutionDeviceInterface as IDevice).CommSettings = new SocketCommSettings(IPAddress.Parse(ipAddress), port, true, 10000);
+            ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(ipAddress), port, true, 10000);
         }
 
         #endregion Construction
@@ -438,11 +438,11 @@ namespace Cal2.Device.XPressureGauge
                 if (config.SerialPortConfig != null)
                     _SerialPortConfig = config.SerialPortConfig;
 
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, _SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {
-                (ISolutionDeviceInterface as IDevice).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
+                ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 10000);
             }
 
             (ISolutionDeviceInterface as ICustomDevice).LoadScriptContract(_DeviceConfig);
