@@ -48,17 +48,17 @@ namespace ProcessDataMigration.ViewModels
                 case 300010: 
                 case 310010:
                     //数字指示器
-                    result &= IndicatorDataConvert(uut, (bool)(310010 == uut.UUTTypeID));
+                    result &= IndicatorDataConvert(uut, 310010 == uut.UUTTypeID);
                     break;
                 case 300020:
                 case 310020:
                     //温度变送器
-                    result &= TransmitterDataConvert(uut, (bool)(310020 == uut.UUTTypeID));
+                    result &= TransmitterDataConvert(uut, 310020 == uut.UUTTypeID);
                     break;
                 case 300030:
                 case 310030:
                     //温度开关
-                    result &= SwitchDataConvert(uut, (bool)(310030 == uut.UUTTypeID));
+                    result &= SwitchDataConvert(uut, 310030 == uut.UUTTypeID);
                     break;
                
             }
