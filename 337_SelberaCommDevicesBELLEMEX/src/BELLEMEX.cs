@@ -73,8 +73,8 @@ namespace Selbera.Comm.Devices.BELLEMEX
 
             // The address and control bytes are fixed here for every instance; any other unit
             // address must be set after construction.
-            Address = (byte)1;
-            Control = (byte)0x02;
+            Address = 1;
+            Control = 0x02;
             RetryTimeSpan = 50;
 
             // The encoding is changed on the shared settings object, then pushed back so the link
