@@ -91,10 +91,10 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
 
                 // Both casts assume DUTInfo is a UUTBaseInfo. If it is some other type, the "as"
                 // yields null and the member access throws.
-                this.txtUUTNumber.Text = ((e.NewValue as DUTSignalEndInfo).DUTInfo as UUTBaseInfo).SequenceNumber.ToString();
+                this.txtUUTNumber.Text = (e.NewValue as DUTSignalEndInfo).DUTInfo.SequenceNumber.ToString();
                 this.txtInputType.Text = (e.NewValue as DUTSignalEndInfo).InputType.ToString();
 
-                this.ToolTip = ((this.DataContext as DUTSignalEndInfo).DUTInfo as UUTBaseInfo).GetUUTToolTip();
+                this.ToolTip = (DataContext as DUTSignalEndInfo).DUTInfo.GetUUTToolTip();
 
                 // The DUT view shows the device number and input type, and hides the set point
                 // fields.

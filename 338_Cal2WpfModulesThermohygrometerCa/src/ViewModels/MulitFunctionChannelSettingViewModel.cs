@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
             // communication instance.
             channelProfile.DataAcquisitionDeviceSystemID = this.MultiplexChannelDevice.CommInstance.DeviceID;
 
-            channelProfile.PowerSupply = (byte)1;
+            channelProfile.PowerSupply = 1;
             if (this.SelectedChannels != null && this.SelectedChannels.Count > 0)
             {
                 foreach (DataAcquisitionChannelInfoBinding boardInfoBinding in this.SelectedChannels)

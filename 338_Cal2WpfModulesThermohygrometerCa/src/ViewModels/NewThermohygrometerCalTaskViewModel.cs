@@ -286,7 +286,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   var existItem = this.Task.UUTList.FirstOrDefault(t => t.UUTID == uutInfo.UUTID);
                   if (existItem == null)
                   {
-                      this.Task.UUTList.Add((ThermohygrometerDUTInfo)uutInfo);
+                      this.Task.UUTList.Add(uutInfo);
                   }
               }
               // The list is renumbered after every add or remove so that sequence numbers stay
@@ -307,7 +307,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               DomainModel.UUT uut = new DomainModel.UUT();
               uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(600);
               uut.CurrentUUTType = this.SelectedUUTType;
-              EditUUTViewModel editUUTVM = new EditUUTViewModel(uut, (RefreshUUTHandler)HandleNewUUT, this.SelectedUUTConfiguration, false)
+              EditUUTViewModel editUUTVM = new EditUUTViewModel(uut, HandleNewUUT, this.SelectedUUTConfiguration, false)
               {
                   Title = LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
                   IsEnableEditUUTType = false,
@@ -460,7 +460,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               {
                   ThermohygrometerDUTInfo selectedUUT = this.SelectedUUT;
 
-                  var uut = ((UUTBaseInfo)selectedUUT).ConvertToUUT();
+                  var uut = selectedUUT.ConvertToUUT();
                   if (uut == null)
                   {
                       return;
@@ -945,7 +945,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   string oldSolutionID = string.Empty;
                   if (SelectedTestSolution != null) oldSolutionID = SelectedTestSolution.ID;
                   TestSolutionSubScriptionViewModel viewModel = new TestSolutionSubScriptionViewModel(600);
-                  bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_SystemProfiles_TestSolutionSubScriptionView", viewModel, (string)null);
+                  bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_SystemProfiles_TestSolutionSubScriptionView", viewModel, null);
                   if (result.HasValue && result.Value)
                   {
                       AvailableTestSolutionList = Cal2.DataAccess.Config.NewTestSolutionDAO.GetThermohygrometerTestSolution(SelectedUUTType);

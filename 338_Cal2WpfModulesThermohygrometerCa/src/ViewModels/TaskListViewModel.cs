@@ -202,7 +202,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
             {
                 // Passes null paging, so all matching tasks for the logged-in user are fetched in
                 // one call.
-                var taskList = CalibrationTaskDataViewDAO.GetAllViewData((PagingConfig)null, 600, termohygrometerUUTType, TaskStatusOfQuery, GlobalParam.Instance.LoginUserName);
+                var taskList = CalibrationTaskDataViewDAO.GetAllViewData(null, 600, termohygrometerUUTType, TaskStatusOfQuery, GlobalParam.Instance.LoginUserName);
                 if (taskList != null)
                 {
                     var taskIDList = taskList.Select(p => p.TaskID).ToList();

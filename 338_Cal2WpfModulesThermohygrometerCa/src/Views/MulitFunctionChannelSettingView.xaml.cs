@@ -929,7 +929,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Views
             {
                 DataAcquisitionChannelInfoBinding dataAcquisitionChannelInfoBinding = destChannelContainer.DataContext as DataAcquisitionChannelInfoBinding;
 
-                var tempMapList = from x in ((DataAcquisitionChannelInfoBase)dataAcquisitionChannelInfoBinding.ChannelInfo).MeasuringCapabilitys
+                var tempMapList = from x in dataAcquisitionChannelInfoBinding.ChannelInfo.MeasuringCapabilitys
                                   where
                                   (from y in endInfo.MeasuringItem where x.GetType() == y.GetType() select x).Any()
                                   select x;
@@ -939,7 +939,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Views
 
                 if (isAdd)
                 {
-                    if (((DataAcquisitionChannelInfoBase)dataAcquisitionChannelInfoBinding.ChannelInfo).WireCapabilitys.Contains(endInfo.WireType))
+                    if (dataAcquisitionChannelInfoBinding.ChannelInfo.WireCapabilitys.Contains(endInfo.WireType))
                         isAdd = true;
                     else
                         isAdd = false;

@@ -354,7 +354,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                             // Waits the configured channel settling delay before reading the
                             // reference temperature. The value is cast to int, so any fractional
                             // part is dropped.
-                            Thread.Sleep((int)WorkingSolution.DataCollectProfile.ChannelReadingDealy);
+                            Thread.Sleep(WorkingSolution.DataCollectProfile.ChannelReadingDealy);
                             vm.REFTestPanel.CollectDataList[cycle].TemperatureValue =  ReadREFTemperatureValue();
                         }
                         //露点发生器
@@ -566,7 +566,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
             sharingDevice.ScanChannelOfMultiTemperatureCollector(channelInfo);
             if (isNextTime)
             {
-                Thread.Sleep((int)WorkingSolution.DataCollectProfile.ChannelReadingDealy);
+                Thread.Sleep(WorkingSolution.DataCollectProfile.ChannelReadingDealy);
             }
 
             sharingDevice.DelayOfMultiTemperatureCollector(channelInfo);

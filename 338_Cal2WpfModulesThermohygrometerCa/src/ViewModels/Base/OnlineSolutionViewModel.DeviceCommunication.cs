@@ -501,84 +501,84 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
         #region 属性
         public DataCollector TemperatureCollector
         {
-            get { return (DataCollector)_TemperatureCollector; }
+            get { return _TemperatureCollector; }
             set { base.SetPropertyValue<DataCollector>(ref _TemperatureCollector, value, "TemperatureCollector"); }
         }
 
         public DataCollector HumidityCollector
         {
-            get { return (DataCollector)_HumidityCollector; }
+            get { return _HumidityCollector; }
             set { base.SetPropertyValue<DataCollector>(ref _HumidityCollector, value, "HumidityCollector"); }
         }
 
 
         public Temperature AllowTemperatureFluctuation
         {
-            get { return (Temperature)_AllowTemperatureFluctuation; }
+            get { return _AllowTemperatureFluctuation; }
             set { base.SetPropertyValue<Temperature>(ref _AllowTemperatureFluctuation, value, "AllowTemperatureFluctuation"); }
         }
 
         public TimeSpan TemperatureFluctuationTime
         {
-            get { return (TimeSpan)_TemperatureFluctuationTime; }
+            get { return _TemperatureFluctuationTime; }
             set { base.SetPropertyValue<TimeSpan>(ref _TemperatureFluctuationTime, value, "TemperatureFluctuationTime"); }
         }
 
 
         public Humidity AllowHumidityFluctuation
         {
-            get { return (Humidity)_AllowHumidityFluctuation; }
+            get { return _AllowHumidityFluctuation; }
             set { base.SetPropertyValue<Humidity>(ref _AllowHumidityFluctuation, value, "AllowHumidityFluctuation"); }
         }
 
         public TimeSpan HumidityFluctuationTime
         {
-            get { return (TimeSpan)_HumidityFluctuationTime; }
+            get { return _HumidityFluctuationTime; }
             set { base.SetPropertyValue<TimeSpan>(ref _HumidityFluctuationTime, value, "HumidityFluctuationTime"); }
         }
 
 
         public Temperature AllowTemperatureDeviation
         {
-            get { return (Temperature)_AllowTemperatureDeviation; }
+            get { return _AllowTemperatureDeviation; }
             set { base.SetPropertyValue<Temperature>(ref _AllowTemperatureDeviation, value, "AllowTemperatureDeviation"); }
         }
 
         public Humidity AllowHumidityDeviation
         {
-            get { return (Humidity)_AllowHumidityDeviation; }
+            get { return _AllowHumidityDeviation; }
             set { base.SetPropertyValue<Humidity>(ref _AllowHumidityDeviation, value, "AllowHumidityDeviation"); }
         }
 
 
         public Temperature CurrentTemperatureFluctuation
         {
-            get { return (Temperature)_CurrentTemperatureFluctuation; }
+            get { return _CurrentTemperatureFluctuation; }
             set { base.SetPropertyValue<Temperature>(ref _CurrentTemperatureFluctuation, value, "CurrentTemperatureFluctuation"); }
         }
 
         public Humidity CurrentHumidityFluctuation
         {
-            get { return (Humidity)_CurrentHumidityFluctuation; }
+            get { return _CurrentHumidityFluctuation; }
             set { base.SetPropertyValue<Humidity>(ref _CurrentHumidityFluctuation, value, "CurrentHumidityFluctuation"); }
         }
 
         public Temperature CurrentTemperatureDeviation
         {
-            get { return (Temperature)_CurrentTemperatureDeviation; }
+            get { return _CurrentTemperatureDeviation; }
             set { base.SetPropertyValue<Temperature>(ref _CurrentTemperatureDeviation, value, "CurrentTemperatureDeviation"); }
         }
 
         public Humidity CurrentHumidityDeviation
         {
-            get { return (Humidity)_CurrentHumidityDeviation; }
+            get { return _CurrentHumidityDeviation; }
             set { base.SetPropertyValue<Humidity>(ref _CurrentHumidityDeviation, value, "CurrentHumidityDeviation"); }
         }
 
 
         public TimeSpan RunTime
         {
-            get { return (TimeSpan)_RunTime; }
+            get { return _RunTime; }
             set
             {
                 base.SetPropertyValue<TimeSpan>(ref _RunTime, value, "RunTime");
@@ -590,19 +590,19 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
         public string RunTimeString
         {
-            get { return (string)_RunTimeString; }
+            get { return _RunTimeString; }
             set { base.SetPropertyValue<string>(ref _RunTimeString, value, "RunTimeString"); }
         }
 
         public DateTime BeginHeatPreservationTime
         {
-            get { return (DateTime)_BeginHeatPreservationTime; }
+            get { return _BeginHeatPreservationTime; }
             set { base.SetPropertyValue<DateTime>(ref _BeginHeatPreservationTime, value, "BeginHeatPreservationTime"); }
         }
 
         public TimeSpan HeatPreservationTimeSpan         //协议中保温时间
         {
-            get { return (TimeSpan)_HeatPreservationTimeSpan; }
+            get { return _HeatPreservationTimeSpan; }
             set { base.SetPropertyValue<TimeSpan>(ref _HeatPreservationTimeSpan, value, "HeatPreservationTimeSpan"); }
         }
 
@@ -632,7 +632,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     // it replaces 1 %RH over 10 min (0.1). A zero-minute window divides by zero
                     // and yields infinity or NaN, so the comparison picks unpredictably. The first
                     // pass relies on the null check alone.
-                    if (AllowHumidityFluctuation == null || AllowHumidityFluctuation.Value / HumidityFluctuationTime.TotalMinutes < ((Humidity)model.AllowHumidityFluctuation).Value / model.HumidityFluctuationTime.TotalMinutes)
+                    if (AllowHumidityFluctuation == null || AllowHumidityFluctuation.Value / HumidityFluctuationTime.TotalMinutes < model.AllowHumidityFluctuation.Value / model.HumidityFluctuationTime.TotalMinutes)
                     {
                         AllowHumidityFluctuation = model.AllowHumidityFluctuation;
                         HumidityFluctuationTime = model.HumidityFluctuationTime;
@@ -645,7 +645,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 // Same loosest-rate rule for temperature. Example: 0.3 over 15 min (0.02/min)
                 // replaces 0.1 over 10 min (0.01/min). The kept value is converted to the set
                 // point's unit, so later comparisons depend on Value being in that unit.
-                if (AllowTemperatureFluctuation == null || AllowTemperatureFluctuation.Value / TemperatureFluctuationTime.TotalMinutes < ((Temperature)model.AllowTemperatureFluctuation).Value / model.TemperatureFluctuationTime.TotalMinutes)
+                if (AllowTemperatureFluctuation == null || AllowTemperatureFluctuation.Value / TemperatureFluctuationTime.TotalMinutes < model.AllowTemperatureFluctuation.Value / model.TemperatureFluctuationTime.TotalMinutes)
                 {
                     AllowTemperatureFluctuation = model.AllowTemperatureFluctuation.ToUnit(u);
                     TemperatureFluctuationTime = model.TemperatureFluctuationTime;
@@ -676,7 +676,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 //default add controller value
                 if (ReferenceTemperature != null && !ReferenceTemperature.IsEmpty())
                 {
-                    TemperatureCollector.Add(((Temperature)ReferenceTemperature).Value);
+                    TemperatureCollector.Add(ReferenceTemperature.Value);
                 }
             }
 
