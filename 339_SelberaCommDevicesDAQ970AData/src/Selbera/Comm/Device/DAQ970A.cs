@@ -73,8 +73,8 @@ namespace Selbera.Comm.Device
             Policy = new iPolicy(4000/*超时*/,300,1,CmdPostfixs);
             RetryCount = 0;
             RetryTimeSpan = 300;
-            ((IClient)CommInstance).Settings.Encoding = Encoding.UTF8;
-            ((IClient)CommInstance).Settings.WriteBufferSize = 409600;
+            CommInstance.Settings.Encoding = Encoding.UTF8;
+            CommInstance.Settings.WriteBufferSize = 409600;
         }
         #endregion
 
