@@ -444,7 +444,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                     // A null UUT type opens the queue dialog without a preselected type.
                     // Calibration starts only on a true dialog result. Cancel and close do
                     // nothing.
-                    AddUUTTestQueueViewModel queueModel = new AddUUTTestQueueViewModel((UUTType)null, false);
+                    AddUUTTestQueueViewModel queueModel = new AddUUTTestQueueViewModel(null, false);
                     bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_AddUUTTestQueueView", queueModel);
                     if (result.HasValue && result.Value)
                     {
