@@ -29,7 +29,7 @@ namespace CalneVia.Windows.Drawing
 
             // An empty set or points that all share one X make the denominator zero, and float
             // division then yields NaN or infinity rather than throwing.
-            return (summm * sumNum - sumT * sumNT) / ((float)(ptf.Length) * summm - sumT * sumT);
+            return (summm * sumNum - sumT * sumNT) / (ptf.Length * summm - sumT * sumT);
         }
 
         public static float Distance(List<PointF> ptf)
@@ -44,7 +44,7 @@ namespace CalneVia.Windows.Drawing
                 sumNT = sumNT + ptf[i].X * ptf[i].Y;
             }
 
-            return (summm * sumNum - sumT * sumNT) / ((float)(ptf.Count) * summm - sumT * sumT);
+            return (summm * sumNum - sumT * sumNT) / (ptf.Count * summm - sumT * sumT);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace CalneVia.Windows.Drawing
 
             // Same zero-denominator case as the intercept: with no points or a single repeated X
             // the result is NaN or infinity.
-            return ((float)(ptf.Length) * sumCB - sumY * sumX) / ((float)(ptf.Length) * sumMM - sumX * sumX);
+            return (ptf.Length * sumCB - sumY * sumX) / (ptf.Length * sumMM - sumX * sumX);
         }
 
         public static float Slope(List<PointF> ptf) //斜率
@@ -80,7 +80,7 @@ namespace CalneVia.Windows.Drawing
                 sumMM = sumMM + ptf[i].X * ptf[i].X;
             }
 
-            return ((float)(ptf.Count) * sumCB - sumY * sumX) / ((float)(ptf.Count) * sumMM - sumX * sumX);
+            return (ptf.Count * sumCB - sumY * sumX) / (ptf.Count * sumMM - sumX * sumX);
         }
     }
 }

@@ -37,8 +37,8 @@ namespace CalneVia.Windows.Drawing
         {
             if (g == null || palette == null) { return; }
 
-            PointF p1 = palette.UPoint2PPoint(new PointF((float)_X1, (float)palette.MaxiY));
-            PointF p2 = palette.UPoint2PPoint(new PointF((float)_X2, (float)palette.MiniY));
+            PointF p1 = palette.UPoint2PPoint(new PointF(_X1, (float)palette.MaxiY));
+            PointF p2 = palette.UPoint2PPoint(new PointF(_X2, (float)palette.MiniY));
 
             // The X positions are rounded to whole pixels so that a vertical line stays one pixel
             // sharp.

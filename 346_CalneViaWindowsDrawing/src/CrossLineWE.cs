@@ -34,8 +34,8 @@ namespace CalneVia.Windows.Drawing
 
         internal override void Draw(Graphics g, Palette palette)
         {
-            PointF p1 = palette.UPoint2PPoint(new PointF((float)palette.MiniX, (float)_Y1));
-            PointF p2 = palette.UPoint2PPoint(new PointF((float)palette.MaxiX, (float)_Y2));
+            PointF p1 = palette.UPoint2PPoint(new PointF((float)palette.MiniX, _Y1));
+            PointF p2 = palette.UPoint2PPoint(new PointF((float)palette.MaxiX, _Y2));
             // The Y positions are rounded to whole pixels so that a horizontal line stays one
             // pixel sharp.
             p1.Y = (float)Math.Round(p1.Y, 0);

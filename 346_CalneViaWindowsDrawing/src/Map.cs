@@ -91,8 +91,8 @@ namespace CalneVia.Windows.Drawing
                     {
                         PointF pf = mapPalette.PPoint2UPoint(_ClickPosition);
 
-                        PointF leftTop = mapPalette.PPoint2UPoint(new PointF((float)viewRectangle.X, (float)viewRectangle.Y));
-                        PointF rightBottom = mapPalette.PPoint2UPoint(new PointF((float)(viewRectangle.X + viewRectangle.Width), (float)(viewRectangle.Y + viewRectangle.Height)));
+                        PointF leftTop = mapPalette.PPoint2UPoint(new PointF(viewRectangle.X, viewRectangle.Y));
+                        PointF rightBottom = mapPalette.PPoint2UPoint(new PointF(viewRectangle.X + viewRectangle.Width, viewRectangle.Y + viewRectangle.Height));
 
                         parentPalette.XOriginValue = pf.X;
                         parentPalette.YOriginValue = pf.Y;
@@ -189,8 +189,8 @@ namespace CalneVia.Windows.Drawing
             {
                 // These are the data units per grid cell needed to fit the data across the map's
                 // width (Top) and height (Left).
-                double lpscaleTop = (limitPoint.Right.X - limitPoint.Left.X) / ((float)mapPalette.Width / (float)mapPalette.GridCellWidth);
-                double lpscaleLeft = (limitPoint.Top.Y - limitPoint.Bottom.Y) / ((float)mapPalette.Height / (float)mapPalette.GridCellHeight);
+                double lpscaleTop = (limitPoint.Right.X - limitPoint.Left.X) / (mapPalette.Width / (float)mapPalette.GridCellWidth);
+                double lpscaleLeft = (limitPoint.Top.Y - limitPoint.Bottom.Y) / (mapPalette.Height / (float)mapPalette.GridCellHeight);
 
                 double ppscaleTop = parentPalette.XScaleValue / parentPalette.YScaleValue;
 
@@ -209,8 +209,8 @@ namespace CalneVia.Windows.Drawing
 
                 mapPalette.OriginLocation = new Point(0, mapPalette.Height);
 
-                double ppMapSizeWidth = ((float)mapPalette.Width / (float)mapPalette.GridCellWidth) * mapPalette.XScaleValue;
-                double ppMapSizeHeight = ((float)mapPalette.Height / (float)mapPalette.GridCellHeight) * mapPalette.YScaleValue;
+                double ppMapSizeWidth = (mapPalette.Width / (float)mapPalette.GridCellWidth) * mapPalette.XScaleValue;
+                double ppMapSizeHeight = (mapPalette.Height / (float)mapPalette.GridCellHeight) * mapPalette.YScaleValue;
 
                 mapPalette.XOriginValue = limitPoint.Left.X;
                 mapPalette.YOriginValue = limitPoint.Bottom.Y;
