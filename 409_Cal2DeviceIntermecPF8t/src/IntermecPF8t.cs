@@ -93,7 +93,7 @@ namespace Cal2.Device.IntermecPF8t
         {
             // Open uses the settings assigned through IDevice.CommSettings, not the serial config
             // loaded in the constructor.
-            if (((IDevice)Maker).CommSettings == null)
+            if (Maker.CommSettings == null)
             {
                 throw new MissingCommSettingException("please set communication parameter before connecting");
             }
@@ -105,7 +105,7 @@ namespace Cal2.Device.IntermecPF8t
                 if (_DeviceCommInstance != null && _DeviceCommInstance.Connected)
                     _DeviceCommInstance.Close();
 
-                _DeviceCommInstance = new Selbera.Comm.Devices.IntermecPF8t(((IDevice)Maker).CommSettings);
+                _DeviceCommInstance = new Selbera.Comm.Devices.IntermecPF8t(Maker.CommSettings);
                 return _DeviceCommInstance.Open();
             }
             catch (Exception e)
@@ -141,7 +141,7 @@ namespace Cal2.Device.IntermecPF8t
         void IDevice.RegisterAsyncReceivedHandler()
         {
             _IsASyncReceived = true;
-            ((IDevice)Maker).DeviceCommInstance.CommInstance.DataReceived += new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
+            Maker.DeviceCommInstance.CommInstance.DataReceived += new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
         void CommInstance_DataReceived()
@@ -151,7 +151,7 @@ namespace Cal2.Device.IntermecPF8t
 
         void IDevice.UnRegisiterAsyncReceivedHandler()
         {
-            ((IDevice)Maker).DeviceCommInstance.CommInstance.DataReceived -= new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
+            Maker.DeviceCommInstance.CommInstance.DataReceived -= new Selbera.Comm.Core.DataReceivedEventHandler(CommInstance_DataReceived);
 
             _IsASyncReceived = false;
         }
@@ -228,8 +228,8 @@ namespace Cal2.Device.IntermecPF8t
             {
                 // Closing first releases the port the current instance holds, otherwise its own
                 // port would fail to open during probing.
-                if (((IDevice)Maker).DeviceCommInstance != null && ((IDevice)Maker).DeviceCommInstance.Connected)
-                    ((IDevice)Maker).DeviceCommInstance.Close();
+                if (Maker.DeviceCommInstance != null && Maker.DeviceCommInstance.Connected)
+                    Maker.DeviceCommInstance.Close();
                 string[] ports = System.IO.Ports.SerialPort.GetPortNames();
                 if (ports.Length == 0)
                     return false;
