@@ -126,8 +126,8 @@ namespace Cal2.Wpf.App
 
                 // Dragging is only allowed from the 26-pixel title row and the 24-pixel footer
                 // row. These values must match the Grid row heights in MainWindow.xaml.
-                if ((p.Y <= (double)26) //最小化POPUP區域內
-                    || (distanceFromBottom > (double)0 && distanceFromBottom <= (double)24))//AutoTesting區域內
+                if ((p.Y <= 26) //最小化POPUP區域內
+                    || (distanceFromBottom > 0 && distanceFromBottom <= 24))//AutoTesting區域內
                 {
                     // DragMove throws InvalidOperationException if the mouse button is already
                     // released, so the catch below logs it instead of crashing.

@@ -1679,7 +1679,7 @@ namespace Cal2.Wpf.App.ViewModel
 
         private void CloseMaker()
         {
-            ((IDevice)MakerProvider.MakerInstance.Maker).Close();
+            MakerProvider.MakerInstance.Maker.Close();
 
 
             IsConnectMaker = false;

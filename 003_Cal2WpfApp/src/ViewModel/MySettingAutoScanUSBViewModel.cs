@@ -186,8 +186,8 @@ namespace Cal2.Wpf.App.ViewModel
                 if (receiveStr.Contains(BarcodeString))
                 {
                     IsFindPidAndVid = true;
-                    USBVid = (ushort)usbDevice.VID;
-                    USBPid = (ushort)usbDevice.PID;
+                    USBVid = usbDevice.VID;
+                    USBPid = usbDevice.PID;
                     if (sender is HIDDevice)
                     {
                         UsbDeviceType = ScannerType.Xenon_HID;
