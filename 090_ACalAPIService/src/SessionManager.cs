@@ -61,7 +61,7 @@ namespace ACalAPIService
             }
             else
             {
-                if (((int)type) != 0)
+                if (type != 0)
                 {
                     string name = Cal2.Util.EnumHelper<DataContracts.PermissionType>.GetDescription(type);
                     string[] names = name.Split(new char[] { ',' });

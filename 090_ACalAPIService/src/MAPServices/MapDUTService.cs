@@ -62,10 +62,10 @@ namespace ACalAPIService.MAPServices
                     var deleteDatas = userContext.ReplyDataSet.Where(x => x.Topic == replyTopic).ToList();
                     foreach (var subscribe in deleteDatas)
                         userContext.ReplyDataSet.Remove(subscribe);
-                    userContext.Subscribe(new string[] { replyTopic }, new byte[] { (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
+                    userContext.Subscribe(new string[] { replyTopic }, new byte[] { uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
                     var topic = "map/" + GlobalMemoryState.Version + "/" + appInfo.ProductKey + "/" + userContext.GroupId + "/" + appid + "/" + "dut" + "/" + "download";
                     MqttSendParm sendParam = new MqttSendParm(topic,
-                        base64, (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
+                        base64, uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     var sendTask = userContext.Publish(sendParam);
                     Stopwatch aTimer = new Stopwatch();
                     aTimer.Start();
@@ -122,7 +122,7 @@ namespace ACalAPIService.MAPServices
                     };
                     var base64 = Json.ObjectToBase64Converter.ObjectToBase64Bytes(request);
                     MqttSendParm sendParam = new MqttSendParm("map/v1/A05a/" + userContext.GroupId + "/0ce7d786059d40e5/dut/download",
-                        base64, (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
+                        base64, uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     var sendTask = userContext.Publish(sendParam);
                 }
                 return new { StatusCode = ResponseStatusCode.OK, Message = "" };

@@ -205,7 +205,7 @@ namespace ACalAPIService.Services
                 // Query hands back its rows as a sequence that is cast to
                 // IEnumerable<Certificate>; if the DAO's element type changes, this cast fails at
                 // run time, not at compile time.
-                var dto = TestCertificateDtoConverter.GetDtoTestCerts((System.Collections.Generic.IEnumerable<Certificate>)certs);
+                var dto = TestCertificateDtoConverter.GetDtoTestCerts(certs);
                 return new
                 {
                     Status = ResponseStatusCode.OK,

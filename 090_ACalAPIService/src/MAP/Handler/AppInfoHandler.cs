@@ -15,7 +15,7 @@ namespace ACalAPIService.MAP.Handler
     public class AppInfoHandler : IHandlerBase
     {
         public Cal2.DomainModel.Common.MapServiceInfoConfig mapConfig { get; set; }
-        public byte MyMqttMsgBase => (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
+        public byte MyMqttMsgBase => uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
         public bool IsLocal { get; set; }
         public ACalMAPService ACalMAPService { get; set; }
         public string Topic { get; set; }

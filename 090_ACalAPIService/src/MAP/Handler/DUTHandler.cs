@@ -15,7 +15,7 @@ namespace ACalAPIService.MAP.Handler
 {
     public class DUTHandler : IHandlerBase
     {
-        public byte MyMqttMsgBase => (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
+        public byte MyMqttMsgBase => uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
         public Cal2.DomainModel.Common.MapServiceInfoConfig mapConfig { get; set; }
         public ACalMAPService ACalMAPService { get; set; }
         public bool IsLocal { get; set; }
@@ -51,7 +51,7 @@ namespace ACalAPIService.MAP.Handler
                         Msg = new System.UnauthorizedAccessException().Message + Environment.NewLine + new System.UnauthorizedAccessException().StackTrace
                     };
                     MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
+                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     await this.ACalMAPService.MqttContext.Publish(sendParam);
                     return;
                 };
@@ -71,7 +71,7 @@ namespace ACalAPIService.MAP.Handler
                             Code = MAPServices.MapModel.MqttResultCode.SUCCESS
                         };
                         MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                            Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
+                            Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                         await this.ACalMAPService.MqttContext.Publish(sendParam);
                     }
                 }
@@ -87,7 +87,7 @@ namespace ACalAPIService.MAP.Handler
                         Msg = ex.Message + Environment.NewLine + ex.StackTrace
                     };
                     MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
+                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     await this.ACalMAPService.MqttContext.Publish(sendParam);
                 }
 
