@@ -579,7 +579,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             try
             {
                 settings.ReadBufferSize = 1048576;
-                ClientInstance = CommBuilder.CreateClient(settings) as ICommClient;
+                ClientInstance = CommBuilder.CreateClient(settings);
                 ClientInstance.Connect();
                 if (ClientInstance != null)
                 {
@@ -694,7 +694,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                         if (SelectedTerminator != "Null")
                             SendedText = SendedText + SelectTime(sp + SelectedTerminator).ToString() + "\r\n";
                         else SendedText = SendedText + SelectTime(sp).ToString() + "\r\n";
-                        view.Dispatcher.BeginInvoke((Action)(() => { view.txtSendArea.ScrollToEnd(); }));
+                        view.Dispatcher.BeginInvoke(() => { view.txtSendArea.ScrollToEnd(); });
                         if (dd.Command >= 99)
                         {
                             dd.CommandCount = "99+";
@@ -721,14 +721,14 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 if (SelectedTerminator != "Null")
                     SendedText = SendedText + SelectTime(sp + SelectedTerminator).ToString() + "\r\n";
                 else SendedText = SendedText + SelectTime(sp).ToString() + "\r\n";
-                view.Dispatcher.BeginInvoke((Action)(() => { view.txtSendArea.ScrollToEnd(); }));
+                view.Dispatcher.BeginInvoke(() => { view.txtSendArea.ScrollToEnd(); });
                 sc.Command = 1;
                 sc.CommandCount = sc.Command.ToString();
                 // Adding to the ObservableCollection goes through the dispatcher.
-                view.Dispatcher.BeginInvoke((Action)(() =>
+                view.Dispatcher.BeginInvoke(() =>
                 {
                     SendCommandList.Add(sc);
-                }));
+                });
 
             }
         }
@@ -838,7 +838,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                         recList = null;
                         // Runs on the receive thread, so scrolling is marshalled to the view's
                         // dispatcher.
-                        view.Dispatcher.BeginInvoke((Action)(() => { view.txtReceiveArea.ScrollToEnd(); }));
+                        view.Dispatcher.BeginInvoke(() => { view.txtReceiveArea.ScrollToEnd(); });
                     }
                 }
             }
@@ -1064,7 +1064,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             if (SelectedTerminator != "Null")
                 SendedText = SendedText + SelectTime(btn.Content.ToString() + SelectedTerminator).ToString() + "\r\n";
             else SendedText = SendedText + SelectTime(btn.Content.ToString()).ToString() + "\r\n";
-            view.Dispatcher.BeginInvoke((Action)(() => { view.txtSendArea.ScrollToEnd(); }));
+            view.Dispatcher.BeginInvoke(() => { view.txtSendArea.ScrollToEnd(); });
         }
         public void ShowCommPopup()
         {
@@ -1235,11 +1235,11 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                     Thread.Sleep(num);
                 else Thread.Sleep(100);
                 if (ClientInstance == null || !ClientInstance.IsOpen) return;
-                view.Dispatcher.Invoke((Action)(() =>
+                view.Dispatcher.Invoke(() =>
                 {
                     if (RegularThreadFlag && RegularSendCommandThread == current)
                         Send();
-                }));
+                });
             }
         }
         private void ShowHexOrNot()

@@ -36,7 +36,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 if (ClientInstance.IsOpen == true)
                 {
                     ((SerialProfileViewModel)Profile).SerialEnabled = false;
-                    ((LayoutContent)view.anchor).Title = ((SerialProfileViewModel)Profile).SelectedSerialPort;
+                    view.anchor.Title = ((SerialProfileViewModel)Profile).SelectedSerialPort;
                     return true;
                 }
             }

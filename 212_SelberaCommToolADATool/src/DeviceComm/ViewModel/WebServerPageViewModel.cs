@@ -114,7 +114,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._ClientInstanceList == (object)value))
+                if (!(_ClientInstanceList == value))
                 {
                     this._ClientInstanceList = value;
                 }
@@ -130,7 +130,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._ClientIndexList == (object)value))
+                if (!(_ClientIndexList == value))
                 {
                     this._ClientIndexList = value;
                     this.NotifyPropertyChanged("ClientIndexList");
@@ -147,7 +147,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._SelectedClientIndex == (object)value))
+                if (!(_SelectedClientIndex == value))
                 {
                     this._SelectedClientIndex = value;
                     this.NotifyPropertyChanged("SelectedClientIndex");
@@ -383,7 +383,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
                 // ReceiveFrom needs a ref EndPoint of the right address family. It overwrites this
                 // placeholder with the sender's endpoint.
                 IPEndPoint senderRemote = new IPEndPoint(IPAddress.Any, 0);
-                EndPoint Remote = (EndPoint)(senderRemote);
+                EndPoint Remote = senderRemote;
                 int recLen;
                 try
                 {

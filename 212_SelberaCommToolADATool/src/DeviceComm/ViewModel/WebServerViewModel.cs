@@ -93,7 +93,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._SelectedTCPServerIndex == (object)value))
+                if (!(_SelectedTCPServerIndex == value))
                 {
                     this._SelectedTCPServerIndex = value;
                     this.NotifyPropertyChanged("SelectedTCPServerIndex");
@@ -110,7 +110,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._SelectedUDPServerIndex == (object)value))
+                if (!(_SelectedUDPServerIndex == value))
                 {
                     this._SelectedUDPServerIndex = value;
                     this.NotifyPropertyChanged("SelectedUDPServerIndex");
@@ -127,7 +127,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._UDPServerIndexList == (object)value))
+                if (!(_UDPServerIndexList == value))
                 {
                     this._UDPServerIndexList = value;
                     this.NotifyPropertyChanged("UDPServerIndexList");
@@ -144,7 +144,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._TCPServerIndexList == (object)value))
+                if (!(_TCPServerIndexList == value))
                 {
                     this._TCPServerIndexList = value;
                     this.NotifyPropertyChanged("TCPServerIndexList");
@@ -161,7 +161,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._TCPServerInstanceList == (object)value))
+                if (!(_TCPServerInstanceList == value))
                 {
                     this._TCPServerInstanceList = value;
                 }
@@ -177,7 +177,7 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             }
             set
             {
-                if (!((object)this._UDPServerInstanceList == (object)value))
+                if (!(_UDPServerInstanceList == value))
                 {
                     this._UDPServerInstanceList = value;
                 }
