@@ -204,25 +204,25 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // A side counts only when the task reports it as HasCalibrated; a side that was
                 // not run is still filled in below and then dropped, so the record carries only
                 // the sides that were actually measured.
-                var f1 = task.IsCalibratedAsFound == TaskExecuteState.Executed;
-                var f2 = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
+                var hasAsFoundData = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var hasAsLeftData = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 bool f_hasUp = false;
                 // Only index 0 of the up and down process lists is checked, and as-found wins over
                 // as-left when both were run. An empty list here throws, which is caught by the
                 // outer handler and reported as an import failure.
-                if (f1)
+                if (hasAsFoundData)
                     f_hasUp = !string.IsNullOrEmpty(task.AsFoundUpProcessList[0]);
-                else if (f2)
+                else if (hasAsLeftData)
                     f_hasUp = !string.IsNullOrEmpty(task.AsLeftUpProcessList[0]);
                 bool f_hasDown = false;
-                if (f1)
+                if (hasAsFoundData)
                     f_hasDown = !string.IsNullOrEmpty(task.AsFoundDownProcessList[0]);
-                else if (f2)
+                else if (hasAsLeftData)
                     f_hasDown = !string.IsNullOrEmpty(task.AsLeftDownProcessList[0]);
 
                 // This flag is computed but not read further in this method.
                 bool isUpOrDown = !f_hasUp || !f_hasDown;
-                if (f1)
+                if (hasAsFoundData)
                 {
                     // The loop runs to CalPoints, while the profile points follow
                     // CalPointsList.Count; each reading list must hold at least CalPoints items or
@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     }
 
                 }
-                if (f2)
+                if (hasAsLeftData)
                 {
                     // Same build as the as-found loop, but it reads the as-left lists and attaches
                     // to AsLeftData.
@@ -372,11 +372,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // Both test-data objects were created up front so the loops could attach set
                 // points; the side that was not calibrated is cleared here so it is neither
                 // calculated nor saved.
-                if (!f2)
+                if (!hasAsLeftData)
                 {
                     model.AsLeftData = null;
                 }
-                if (!f1)
+                if (!hasAsFoundData)
                 {
                     model.AsFoundData = null;
                 }

@@ -309,15 +309,15 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             var point = new DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                             point.SequenceNumber = j + 1;
                             point.Unit = task.UUTData.InputUnitName;
-                            int jj = j;
-                            // With a single cycle (i = 0) jj always equals j. The wrap only
+                            int pointIndex = j;
+                            // With a single cycle (i = 0) pointIndex always equals j. The wrap only
                             // matters if more cycles are looped, so that every cycle reuses the
                             // same CalPoints entries.
-                            while (jj >= task.CalPoints)
+                            while (pointIndex >= task.CalPoints)
                             {
-                                jj -= task.CalPoints;
+                                pointIndex -= task.CalPoints;
                             }
-                            point.SetPoint = task.CalPointsList[jj];
+                            point.SetPoint = task.CalPointsList[pointIndex];
                             point.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
                             if (alloUp)
                             {
@@ -328,11 +328,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 double d = double.NaN;
                                 // A standard or process string that does not parse becomes NaN
                                 // instead of failing the import.
-                                if (DataConverter.ICStringToDouble(task.AsFoundUpStandardList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsFoundUpStandardList[pointIndex], out d))
                                     upData.RefValue = d;
                                 else
                                     upData.RefValue = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsFoundUpProcessList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsFoundUpProcessList[pointIndex], out d))
                                     upData.TappedUUTValue = d;
                                 else
                                     upData.TappedUUTValue = double.NaN;
@@ -348,11 +348,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 downData.CycleIndex = i + 1;
                                 downData.CalibrationPoint = point;
                                 double d = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsFoundDownStandardList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsFoundDownStandardList[pointIndex], out d))
                                     downData.RefValue = d;
                                 else
                                     downData.RefValue = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsFoundDownProcessList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsFoundDownProcessList[pointIndex], out d))
                                     downData.TappedUUTValue = d;
                                 else
                                     downData.TappedUUTValue = double.NaN;
@@ -389,12 +389,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             var point = new DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                             point.SequenceNumber = j + 1;
                             point.Unit = task.UUTData.InputUnitName;
-                            int jj = j;
-                            while (jj >= task.CalPoints)
+                            int pointIndex = j;
+                            while (pointIndex >= task.CalPoints)
                             {
-                                jj -= task.CalPoints;
+                                pointIndex -= task.CalPoints;
                             }
-                            point.SetPoint = task.CalPointsList[jj];
+                            point.SetPoint = task.CalPointsList[pointIndex];
                             point.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
                             if (alloUp)
                             {
@@ -403,11 +403,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 upData.CycleIndex = i + 1;
                                 upData.CalibrationPoint = point;
                                 double d = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsLeftUpStandardList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsLeftUpStandardList[pointIndex], out d))
                                     upData.RefValue = d;
                                 else
                                     upData.RefValue = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsLeftUpProcessList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsLeftUpProcessList[pointIndex], out d))
                                     upData.TappedUUTValue = d;
                                 else
                                     upData.TappedUUTValue = double.NaN;
@@ -420,11 +420,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 downData.CycleIndex = i + 1;
                                 downData.CalibrationPoint = point;
                                 double d = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsLeftDownStandardList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsLeftDownStandardList[pointIndex], out d))
                                     downData.RefValue = d;
                                 else
                                     downData.RefValue = double.NaN;
-                                if (DataConverter.ICStringToDouble(task.AsLeftDownProcessList[jj], out d))
+                                if (DataConverter.ICStringToDouble(task.AsLeftDownProcessList[pointIndex], out d))
                                     downData.TappedUUTValue = d;
                                 else
                                     downData.TappedUUTValue = double.NaN;

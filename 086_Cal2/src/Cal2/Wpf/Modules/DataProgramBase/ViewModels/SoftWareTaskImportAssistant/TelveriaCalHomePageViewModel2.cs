@@ -268,15 +268,15 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // as-found set, and the result is then calculated on empty data.
                 if (record.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && hasAsFoundData)
                 {
-                    // This runs exactly one cycle (cc is always 0), so index runs 0..CalPoints-1
+                    // This runs exactly one cycle (cycleIndex is always 0), so index runs 0..CalPoints-1
                     // and originalIndex always equals index.
-                    for (int cc = 0; cc < 1; cc++)
+                    for (int cycleIndex = 0; cycleIndex < 1; cycleIndex++)
                     {
                         ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> asFoundSourcePressureDataList = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData>();
                         ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> asFoundSourcePressureDataList_Sup = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData>();
 
                         var cycleCal = task.CalPoints;
-                        for (int index = cc * cycleCal; index < cc * cycleCal + cycleCal; index++)
+                        for (int index = cycleIndex * cycleCal; index < cycleIndex * cycleCal + cycleCal; index++)
                         {
                             //检定点信息
                             CalibrationPointInfo calPoint = new CalibrationPointInfo();
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                                 // from 2n down to n+1. With n = 4, up gets 1,2,3,4 and down for
                                 // points 0..3 gets 8,7,6,5.
                                 ascSetPointData.SequenceNumber = index % cycleCal + 1;
-                                ascSetPointData.CycleIndex = cc + 1;
+                                ascSetPointData.CycleIndex = cycleIndex + 1;
                                 ascSetPointData.CalibrationPoint = calPoint;
 
                                 double ascValue = double.NaN;
@@ -317,7 +317,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             {
                                 Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData descSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsFoundData, calPoint);
                                 descSetPointData.SequenceNumber = 2 * cycleCal - (index % cycleCal);
-                                descSetPointData.CycleIndex = cc + 1;
+                                descSetPointData.CycleIndex = cycleIndex + 1;
                                 descSetPointData.CalibrationPoint = calPoint;
 
                                 double descValue = double.NaN;
@@ -352,13 +352,13 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 if (record.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && hasAsLeftData)
                 {
-                    for (int cc = 0; cc < 1; cc++)
+                    for (int cycleIndex = 0; cycleIndex < 1; cycleIndex++)
                     {
                         ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> asLeftSourcePressureDataList = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData>();
                         ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> asLeftSourcePressureDataList_Sup = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData>();
 
                         var cycleCal = task.CalPoints;
-                        for (int index = cc * cycleCal; index < cc * cycleCal + cycleCal; index++)
+                        for (int index = cycleIndex * cycleCal; index < cycleIndex * cycleCal + cycleCal; index++)
                         {
                             //检定点信息
                             CalibrationPointInfo calPoint = new CalibrationPointInfo();
@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             {
                                 Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData ascSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsLeftData, calPoint);
                                 ascSetPointData.SequenceNumber = index % cycleCal + 1;
-                                ascSetPointData.CycleIndex = cc + 1;
+                                ascSetPointData.CycleIndex = cycleIndex + 1;
                                 ascSetPointData.CalibrationPoint = calPoint;
 
                                 double ascValue = double.NaN;
@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             {
                                 Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData descSetPointData = new Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData(record.AsLeftData, calPoint);
                                 descSetPointData.SequenceNumber = 2 * cycleCal - (index % cycleCal);
-                                descSetPointData.CycleIndex = cc + 1;
+                                descSetPointData.CycleIndex = cycleIndex + 1;
                                 descSetPointData.CalibrationPoint = calPoint;
 
                                 double descValue = double.NaN;
