@@ -255,10 +255,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                         calibrationRecord.CalibrationInfo.IndustryNormCode = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Code;
                                         calibrationRecord.CalibrationInfo.IndustryNormName = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Name;
                                         calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<SerializableIndustryNorm>();
-                                        foreach (var incls in calibrationRecord.UUTConfiguration.IndustryNorms)
+                                        foreach (var industryNorm in calibrationRecord.UUTConfiguration.IndustryNorms)
                                         {
-                                            var idincl = new SerializableIndustryNorm(incls);
-                                            calibrationRecord.CalibrationInfo.IndustryNormList.Add(idincl);
+                                            var serializableIndustryNorm = new SerializableIndustryNorm(industryNorm);
+                                            calibrationRecord.CalibrationInfo.IndustryNormList.Add(serializableIndustryNorm);
                                         }
                                     }
                                     // JJG profiles are saved as verification, with
@@ -967,10 +967,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                         calibrationRecord.CalibrationInfo.IndustryNormCode = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Code;
                                         calibrationRecord.CalibrationInfo.IndustryNormName = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Name;
                                         calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<SerializableIndustryNorm>();
-                                        foreach (var incls in calibrationRecord.UUTConfiguration.IndustryNorms)
+                                        foreach (var industryNorm in calibrationRecord.UUTConfiguration.IndustryNorms)
                                         {
-                                            var idincl = new SerializableIndustryNorm(incls);
-                                            calibrationRecord.CalibrationInfo.IndustryNormList.Add(idincl);
+                                            var serializableIndustryNorm = new SerializableIndustryNorm(industryNorm);
+                                            calibrationRecord.CalibrationInfo.IndustryNormList.Add(serializableIndustryNorm);
                                         }
                                     }
                                     if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
@@ -1724,10 +1724,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.IndustryNormCode = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Code;
                             calibrationRecord.CalibrationInfo.IndustryNormName = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Name;
                             calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<SerializableIndustryNorm>();
-                            foreach (var incls in calibrationRecord.UUTConfiguration.IndustryNorms)
+                            foreach (var industryNorm in calibrationRecord.UUTConfiguration.IndustryNorms)
                             {
-                                var idincl = new SerializableIndustryNorm(incls);
-                                calibrationRecord.CalibrationInfo.IndustryNormList.Add(idincl);
+                                var serializableIndustryNorm = new SerializableIndustryNorm(industryNorm);
+                                calibrationRecord.CalibrationInfo.IndustryNormList.Add(serializableIndustryNorm);
                             }
                         }
                         if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
@@ -2305,10 +2305,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.IndustryNormCode = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Code;
                             calibrationRecord.CalibrationInfo.IndustryNormName = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Name;
                             calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<SerializableIndustryNorm>();
-                            foreach (var incls in calibrationRecord.UUTConfiguration.IndustryNorms)
+                            foreach (var industryNorm in calibrationRecord.UUTConfiguration.IndustryNorms)
                             {
-                                var idincl = new SerializableIndustryNorm(incls);
-                                calibrationRecord.CalibrationInfo.IndustryNormList.Add(idincl);
+                                var serializableIndustryNorm = new SerializableIndustryNorm(industryNorm);
+                                calibrationRecord.CalibrationInfo.IndustryNormList.Add(serializableIndustryNorm);
                             }
                         }
                         if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)

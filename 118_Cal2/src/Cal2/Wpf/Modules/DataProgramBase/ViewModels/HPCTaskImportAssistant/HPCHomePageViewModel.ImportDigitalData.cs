@@ -148,9 +148,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
                                                 // Set points arrive from the device as float and are
                                                 // widened through floatToDouble before storage.
-                                                double pressc = floatToDouble(testresult.CalPoints[indexPress]);
+                                                double setPoint = floatToDouble(testresult.CalPoints[indexPress]);
 
-                                                calpt.SetPoint = pressc;
+                                                calpt.SetPoint = setPoint;
 
 
                                                 if (!isSymmerticalDivision)
@@ -270,9 +270,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                                 calpt.SequenceNumber = indexPress + 1;
                                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                                double pressc = floatToDouble(testresult.CalPoints[indexPress]);
+                                                double setPoint = floatToDouble(testresult.CalPoints[indexPress]);
 
-                                                calpt.SetPoint = pressc;
+                                                calpt.SetPoint = setPoint;
 
 
                                                 // Both branches produce identical empty points here,
@@ -361,9 +361,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                                 calpt.SequenceNumber = indexPress + 1;
                                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                                double pressc = floatToDouble(testresult.CalPoints[indexPress]);
+                                                double setPoint = floatToDouble(testresult.CalPoints[indexPress]);
 
-                                                calpt.SetPoint = pressc;
+                                                calpt.SetPoint = setPoint;
 
                                                 if (!isSymmerticalDivision)
                                                 {
@@ -456,9 +456,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                                 calpt.SequenceNumber = indexPress + 1;
                                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                                double pressc = floatToDouble(testresult.CalPoints[indexPress]);
+                                                double setPoint = floatToDouble(testresult.CalPoints[indexPress]);
 
-                                                calpt.SetPoint = pressc;
+                                                calpt.SetPoint = setPoint;
 
 
                                                 // No readings are copied here, so both branches
@@ -569,9 +569,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                             CalibrationPointInfo calpt = new CalibrationPointInfo();
                                             calpt.SequenceNumber = indexPress + 1;
                                             calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                            double pressc = floatToDouble(testresult.CalPoints[indexPress]);
+                                            double setPoint = floatToDouble(testresult.CalPoints[indexPress]);
 
-                                            calpt.SetPoint = pressc;
+                                            calpt.SetPoint = setPoint;
 
 
 
@@ -782,9 +782,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                 calpt.SequenceNumber = indexPress + 1;
                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                double pressc = floatToDouble(resultInfo.CalPoints[indexPress]);
+                                double setPoint = floatToDouble(resultInfo.CalPoints[indexPress]);
 
-                                calpt.SetPoint = pressc;
+                                calpt.SetPoint = setPoint;
 
 
                                 if (!isSymmerticalDivision)
@@ -888,9 +888,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                 calpt.SequenceNumber = indexPress + 1;
                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                double pressc = floatToDouble(resultInfo.CalPoints[indexPress]);
+                                double setPoint = floatToDouble(resultInfo.CalPoints[indexPress]);
 
-                                calpt.SetPoint = pressc;
+                                calpt.SetPoint = setPoint;
 
                                 if (!isSymmerticalDivision)
                                 {
@@ -1004,9 +1004,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                 calpt.SequenceNumber = indexPress + 1;
                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                double pressc = floatToDouble(resultInfoLeft.CalPoints[indexPress]);
+                                double setPoint = floatToDouble(resultInfoLeft.CalPoints[indexPress]);
 
-                                calpt.SetPoint = pressc;
+                                calpt.SetPoint = setPoint;
 
 
                                 if (!isSymmerticalDivision)
@@ -1103,9 +1103,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calpt = new CalibrationPointInfo();
                                 calpt.SequenceNumber = indexPress + 1;
                                 calpt.Unit = deviceTemp.InputInfo.Unit.Name;
-                                double pressc = floatToDouble(resultInfoLeft.CalPoints[indexPress]);
+                                double setPoint = floatToDouble(resultInfoLeft.CalPoints[indexPress]);
 
-                                calpt.SetPoint = pressc;
+                                calpt.SetPoint = setPoint;
 
                                 if (!isSymmerticalDivision)
                                 {

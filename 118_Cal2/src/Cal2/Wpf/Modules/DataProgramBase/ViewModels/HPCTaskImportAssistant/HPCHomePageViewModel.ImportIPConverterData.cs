@@ -113,8 +113,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
                                                 // Setpoints arrive as float and are widened through
                                                 // floatToDouble before being stored as double.
-                                                double douTet = floatToDouble(taskresultup.CalPoints[j]);
-                                                calibrationpoint.SetPoint = douTet;
+                                                double setPoint = floatToDouble(taskresultup.CalPoints[j]);
+                                                calibrationpoint.SetPoint = setPoint;
                                                 RoundTripIPConvertersSetPointData setPointData =
                                                     new RoundTripIPConvertersSetPointData();
                                                 // With descending data, each point carries four
@@ -175,8 +175,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                                 calibrationpoint.SequenceNumber = y + 1;
                                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                                double douTet = floatToDouble(taskresultup.CalPoints[y]);
-                                                calibrationpoint.SetPoint = douTet;
+                                                double setPoint = floatToDouble(taskresultup.CalPoints[y]);
+                                                calibrationpoint.SetPoint = setPoint;
                                                 RoundTripIPConvertersSetPointData setPointData =
                                                     new RoundTripIPConvertersSetPointData();
                                                 // The one-way decision comes from the measured side
@@ -221,8 +221,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                                 calibrationpoint.SequenceNumber = j + 1;
                                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                                double douTet = floatToDouble(taskresultup.CalPoints[j]);
-                                                calibrationpoint.SetPoint = douTet;
+                                                double setPoint = floatToDouble(taskresultup.CalPoints[j]);
+                                                calibrationpoint.SetPoint = setPoint;
                                                 RoundTripIPConvertersSetPointData setPointData =
                                                     new RoundTripIPConvertersSetPointData();
                                                 if (!isone)
@@ -267,8 +267,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                                 calibrationpoint.SequenceNumber = y + 1;
                                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                                double douTet = floatToDouble(taskresultup.CalPoints[y]);
-                                                calibrationpoint.SetPoint = douTet;
+                                                double setPoint = floatToDouble(taskresultup.CalPoints[y]);
+                                                calibrationpoint.SetPoint = setPoint;
                                                 RoundTripIPConvertersSetPointData setPointData =
                                                     new RoundTripIPConvertersSetPointData();
                                                 if (!isone)
@@ -339,8 +339,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                             CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                             calibrationpoint.SequenceNumber = j + 1;
                                             calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                            double douTet = floatToDouble(taskresultup.CalPoints[j]);
-                                            calibrationpoint.SetPoint = douTet;
+                                            double setPoint = floatToDouble(taskresultup.CalPoints[j]);
+                                            calibrationpoint.SetPoint = setPoint;
                                             RoundTripIPConvertersSetPointData setPointData =
                                                 new RoundTripIPConvertersSetPointData();
                                             if (!isone)
@@ -508,8 +508,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                 calibrationpoint.SequenceNumber = j + 1;
                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                double douTet = floatToDouble(taskresult.CalPoints[j]);
-                                calibrationpoint.SetPoint = douTet;
+                                double setPoint = floatToDouble(taskresult.CalPoints[j]);
+                                calibrationpoint.SetPoint = setPoint;
                                 RoundTripIPConvertersSetPointData setPointData =
                                     new RoundTripIPConvertersSetPointData();
                                 if (!isone)
@@ -563,8 +563,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                 calibrationpoint.SequenceNumber = y + 1;
                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                double douTet = floatToDouble(taskresult.CalPoints[y]);
-                                calibrationpoint.SetPoint = douTet;
+                                double setPoint = floatToDouble(taskresult.CalPoints[y]);
+                                calibrationpoint.SetPoint = setPoint;
                                 RoundTripIPConvertersSetPointData setPointData =
                                     new RoundTripIPConvertersSetPointData();
                                 if (!isone)
@@ -632,8 +632,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                 calibrationpoint.SequenceNumber = j + 1;
                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                double douTet = floatToDouble(taskresultup.CalPoints[j]);
-                                calibrationpoint.SetPoint = douTet;
+                                double setPoint = floatToDouble(taskresultup.CalPoints[j]);
+                                calibrationpoint.SetPoint = setPoint;
                                 RoundTripIPConvertersSetPointData setPointData =
                                     new RoundTripIPConvertersSetPointData();
                                 if (!isone)
@@ -677,8 +677,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 CalibrationPointInfo calibrationpoint = new CalibrationPointInfo();
                                 calibrationpoint.SequenceNumber = y + 1;
                                 calibrationpoint.Unit = DIInstrumentIPConverter.InputInfo.Unit.Name;
-                                double douTet = floatToDouble(taskresultup.CalPoints[y]);
-                                calibrationpoint.SetPoint = douTet;
+                                double setPoint = floatToDouble(taskresultup.CalPoints[y]);
+                                calibrationpoint.SetPoint = setPoint;
                                 RoundTripIPConvertersSetPointData setPointData =
                                     new RoundTripIPConvertersSetPointData();
                                 if (!isone)

@@ -186,14 +186,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(matchedData.AsFoundData, point);
                                                 foundPressureData.CycleIndex = i + 1;
                                                 foundPressureData.SequenceNumber = 1;
-                                                double aa = double.NaN;
+                                                double foundSetPoint = double.NaN;
                                                 // Float.ToString gives the short form of the value,
                                                 // so 0.1f parses back as 0.1 rather than the widened
                                                 // 0.10000000149. Both calls use the current culture,
                                                 // so the text round-trips. A failed parse stores
                                                 // NaN.
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                                    point.SetPoint = aa;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                                    point.SetPoint = foundSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 foundPressureData.CalibrationPoint = point;
@@ -221,9 +221,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 PressureSwitchSetPointData leftPressureData = new PressureSwitchSetPointData(matchedData.AsLeftData, point);
                                                 leftPressureData.CycleIndex = i + 1;
                                                 leftPressureData.SequenceNumber = 1;
-                                                double bb = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                                    point.SetPoint = bb;
+                                                double leftSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                                    point.SetPoint = leftSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 leftPressureData.CalibrationPoint = point;
@@ -237,9 +237,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 PressureSwitchSetPointData leftPressureData = new PressureSwitchSetPointData(matchedData.AsLeftData, point);
                                                 leftPressureData.CycleIndex = i + 1;
                                                 leftPressureData.SequenceNumber = 1;
-                                                double aa = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                                    point.SetPoint = aa;
+                                                double leftSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                                    point.SetPoint = leftSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 leftPressureData.CalibrationPoint = point;
@@ -259,9 +259,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(matchedData.AsFoundData, point);
                                                 foundPressureData.CycleIndex = i + 1;
                                                 foundPressureData.SequenceNumber = 1;
-                                                double bb = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                                    point.SetPoint = bb;
+                                                double foundSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                                    point.SetPoint = foundSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 foundPressureData.CalibrationPoint = point;
@@ -278,9 +278,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 ISO17025_PressureSwitchSetPointData foundPressureData = new ISO17025_PressureSwitchSetPointData(matchedData.AsFoundData, point);
                                                 foundPressureData.CycleIndex = i + 1;
                                                 foundPressureData.SequenceNumber = 1;
-                                                double aa = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                                    point.SetPoint = aa;
+                                                double foundSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                                    point.SetPoint = foundSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 foundPressureData.CalibrationPoint = point;
@@ -293,9 +293,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 ISO17025_PressureSwitchSetPointData leftPressureData = new ISO17025_PressureSwitchSetPointData(matchedData.AsLeftData, point);
                                                 leftPressureData.CycleIndex = i + 1;
                                                 leftPressureData.SequenceNumber = 1;
-                                                double bb = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                                    point.SetPoint = bb;
+                                                double leftSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                                    point.SetPoint = leftSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 leftPressureData.CalibrationPoint = point;
@@ -306,9 +306,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 ISO17025_PressureSwitchSetPointData leftPressureData = new ISO17025_PressureSwitchSetPointData(matchedData.AsLeftData, point);
                                                 leftPressureData.CycleIndex = i + 1;
                                                 leftPressureData.SequenceNumber = 1;
-                                                double aa = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                                    point.SetPoint = aa;
+                                                double leftSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                                    point.SetPoint = leftSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 leftPressureData.CalibrationPoint = point;
@@ -318,9 +318,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                                 ISO17025_PressureSwitchSetPointData foundPressureData = new ISO17025_PressureSwitchSetPointData(matchedData.AsFoundData, point);
                                                 foundPressureData.CycleIndex = i + 1;
                                                 foundPressureData.SequenceNumber = 1;
-                                                double bb = double.NaN;
-                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                                    point.SetPoint = bb;
+                                                double foundSetPoint = double.NaN;
+                                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                                    point.SetPoint = foundSetPoint;
                                                 else
                                                     point.SetPoint = double.NaN;
                                                 foundPressureData.CalibrationPoint = point;
@@ -335,9 +335,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                         PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(matchedData.AsFoundData, point);
                                         foundPressureData.CycleIndex = i + 1;
                                         foundPressureData.SequenceNumber = 1;
-                                        double aa = double.NaN;
-                                        if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                            point.SetPoint = aa;
+                                        double foundSetPoint = double.NaN;
+                                        if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                            point.SetPoint = foundSetPoint;
                                         else
                                             point.SetPoint = double.NaN;
                                         foundPressureData.CalibrationPoint = point;
@@ -587,9 +587,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(amatchData.AsFoundData, point);
                                 foundPressureData.CycleIndex = i + 1;
                                 foundPressureData.SequenceNumber = 1;
-                                double aa = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                    point.SetPoint = aa;
+                                double foundSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                    point.SetPoint = foundSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 foundPressureData.CalibrationPoint = point;
@@ -609,9 +609,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 PressureSwitchSetPointData leftPressureData = new PressureSwitchSetPointData(amatchData.AsLeftData, point);
                                 leftPressureData.CycleIndex = i + 1;
                                 leftPressureData.SequenceNumber = 1;
-                                double bb = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                    point.SetPoint = bb;
+                                double leftSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                    point.SetPoint = leftSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 leftPressureData.CalibrationPoint = point;
@@ -639,9 +639,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 ISO17025_PressureSwitchSetPointData foundPressureData = new ISO17025_PressureSwitchSetPointData(amatchData.AsFoundData, point);
                                 foundPressureData.CycleIndex = i + 1;
                                 foundPressureData.SequenceNumber = 1;
-                                double aa = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                    point.SetPoint = aa;
+                                double foundSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                    point.SetPoint = foundSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 foundPressureData.CalibrationPoint = point;
@@ -651,9 +651,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 ISO17025_PressureSwitchSetPointData leftPressureData = new ISO17025_PressureSwitchSetPointData(amatchData.AsLeftData, point);
                                 leftPressureData.CycleIndex = i + 1;
                                 leftPressureData.SequenceNumber = 1;
-                                double bb = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                    point.SetPoint = bb;
+                                double leftSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                    point.SetPoint = leftSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 leftPressureData.CalibrationPoint = point;
@@ -740,9 +740,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 PressureSwitchSetPointData foundPressureData = new PressureSwitchSetPointData(amatchData.AsLeftData, point);
                                 foundPressureData.CycleIndex = i + 1;
                                 foundPressureData.SequenceNumber = 1;
-                                double aa = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                    point.SetPoint = aa;
+                                double foundSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                    point.SetPoint = foundSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 foundPressureData.CalibrationPoint = point;
@@ -763,9 +763,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 PressureSwitchSetPointData leftPressureData = new PressureSwitchSetPointData(amatchData.AsFoundData, point);
                                 leftPressureData.CycleIndex = i + 1;
                                 leftPressureData.SequenceNumber = 1;
-                                double bb = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                    point.SetPoint = bb;
+                                double leftSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                    point.SetPoint = leftSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 leftPressureData.CalibrationPoint = point;
@@ -778,9 +778,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 ISO17025_PressureSwitchSetPointData foundPressureData = new ISO17025_PressureSwitchSetPointData(amatchData.AsLeftData, point);
                                 foundPressureData.CycleIndex = i + 1;
                                 foundPressureData.SequenceNumber = 1;
-                                double aa = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out aa))
-                                    point.SetPoint = aa;
+                                double foundSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out foundSetPoint))
+                                    point.SetPoint = foundSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 foundPressureData.CalibrationPoint = point;
@@ -791,9 +791,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 ISO17025_PressureSwitchSetPointData leftPressureData = new ISO17025_PressureSwitchSetPointData(amatchData.AsFoundData, point);
                                 leftPressureData.CycleIndex = i + 1;
                                 leftPressureData.SequenceNumber = 1;
-                                double bb = double.NaN;
-                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out bb))
-                                    point.SetPoint = bb;
+                                double leftSetPoint = double.NaN;
+                                if (double.TryParse(pinsPressureSwitchTask.SetPoint.ToString(), out leftSetPoint))
+                                    point.SetPoint = leftSetPoint;
                                 else
                                     point.SetPoint = double.NaN;
                                 leftPressureData.CalibrationPoint = point;

@@ -298,8 +298,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                         // one.
                         List<Guid> taskIDList = new List<Guid>();
                         taskIDList.Add(this.MyDeleteTask.TaskInstrument.InstrumentID);
-                        var tt = DeleteTasks(this.HPCdevice, taskIDList);
-                        if (tt)
+                        var isDeleted = DeleteTasks(this.HPCdevice, taskIDList);
+                        if (isDeleted)
                         {
                             IsDeleteTask = true;
                             RaiseCloseRequest(true);
@@ -330,8 +330,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                                 if (!isSure)
                                     return;
 
-                                var tt = DeleteResults(this.HPCdevice, resultIDList);
-                                if (tt)
+                                var isDeleted = DeleteResults(this.HPCdevice, resultIDList);
+                                if (isDeleted)
                                 {
                                     IsDeleteResult = true;
                                     // The surviving results are those left unchecked. The task's
@@ -441,8 +441,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
         public bool DeleteResults(HPC USBDeviceInstance, List<Guid> resultIds)
         {
             HPCBase hpcBase = USBDeviceInstance;
-            var tt = hpcBase.DeleteTaskResults(resultIds);
-            if (tt.IsCorrect)
+            var response = hpcBase.DeleteTaskResults(resultIds);
+            if (response.IsCorrect)
                 return true;
             else
                 return false;
