@@ -277,43 +277,43 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
             PressureSwitch_TestData d = new PressureSwitch_TestData(calibrationRecord.UUTInfo as PressureSwitchInfo, s, GlobalParam.Instance.PressureSwitch.Accuracy);
 
-            int dd = instrumentResultData.TestInfo.ProcessSetting.Repeats;
+            int repeats = instrumentResultData.TestInfo.ProcessSetting.Repeats;
             DISwitchStatus forAdd = SwitchSetActionType2DISwitchStatus(instrumentInfo.SetActionType);
             #region 循环生成数据
 
-            for (int cycleIndex = 0; cycleIndex < dd; cycleIndex++)
+            for (int cycleIndex = 0; cycleIndex < repeats; cycleIndex++)
             {
                 // Only the first contact point list is read; switch results for every cycle come
                 // from it.
-                var ss = instrumentResultData.ResultData.ContactPointLists[0].ResultPoints;
-                var c = ss.Where(t => t.RepeatIndex == cycleIndex).ToList();//筛选出第几圈循环的数据
+                var allResultPoints = instrumentResultData.ResultData.ContactPointLists[0].ResultPoints;
+                var resultPoints = allResultPoints.Where(t => t.RepeatIndex == cycleIndex).ToList();//筛选出第几圈循环的数据
                 // NaN and infinite action values are dropped before sorting, so an untriggered
                 // reading can be neither the high nor the low switching point.
-                var pointResult = c
+                var pointResult = resultPoints
                     .Where(p => !double.IsNaN(p.ActionValue) && !double.IsInfinity(p.ActionValue))
                     .OrderBy(p => p.ActionValue).ToList();
 
                 // After the ascending sort, the largest action value is taken as the high
                 // switching point and the smallest as the low one; with one valid reading both are
                 // the same point, and with none both are null.
-                var p1 = pointResult.LastOrDefault();
-                var p2 = pointResult.FirstOrDefault();
+                var highPoint = pointResult.LastOrDefault();
+                var lowPoint = pointResult.FirstOrDefault();
                 // The switch type is decided from the first cycle only: if the highest reading has
                 // the configured action status the switch is high-acting, else if the lowest does
                 // it is low-acting; otherwise the High default stays.
                 if (cycleIndex == 0)
                 {
-                    if (p1 != null && forAdd == p1.SwStatus)
+                    if (highPoint != null && forAdd == highPoint.SwStatus)
                     {
                         sh.Type = PressureSwitchSetPointControlType.High;
                     }
-                    else if (p2 != null && forAdd == p2.SwStatus)
+                    else if (lowPoint != null && forAdd == lowPoint.SwStatus)
                     {
                         sh.Type = PressureSwitchSetPointControlType.Low;
                     }
                 }
-                Initialize_ContactPointData(p1);
-                Initialize_ContactPointData(p2);
+                Initialize_ContactPointData(highPoint);
+                Initialize_ContactPointData(lowPoint);
 
                 // Every cycle shares the single switch point, so each row has sequence number 1
                 // and differs only in its one-based cycle index.
@@ -323,8 +323,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 o.CalibrationPoint = sh;
                 // A cycle with no valid reading records NaN for the missing switching value
                 // instead of failing.
-                o.HighSwitchingValue = p1 == null ? double.NaN : p1.ActionValue;
-                o.LowSwitchingValue = p2 == null ? double.NaN : p2.ActionValue;
+                o.HighSwitchingValue = highPoint == null ? double.NaN : highPoint.ActionValue;
+                o.LowSwitchingValue = lowPoint == null ? double.NaN : lowPoint.ActionValue;
                 d.SourcePressureData.Add(o);
             }
 

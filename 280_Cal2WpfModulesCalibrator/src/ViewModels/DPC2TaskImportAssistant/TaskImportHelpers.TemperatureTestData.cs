@@ -86,9 +86,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         // gives a null reference here.
                         var unitSymbol = (calRecord.UUTInfo as TemperatureUUTInfo).MeasureRange.Unit.ToString();
 
-                        foreach (var ii in pointList)
+                        foreach (var testPoint in pointList)
                         {
-                            var point = item.NewPoint(ii.SetValue, unitSymbol);
+                            var point = item.NewPoint(testPoint.SetValue, unitSymbol);
                             // A fresh InnerID per point is the key of SetPointConfigDicts below,
                             // so two points with the same SetValue still get separate entries.
                             point.InnerID = Guid.NewGuid().ToString();
@@ -192,17 +192,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                                         // repeat index and direction. If nothing matches,
                                         // FirstOrDefault gives null, and the import helper then
                                         // leaves the set point untouched.
-                                        var atcspData = pointListR.ResultPoints.FirstOrDefault(ii => (ii.SetValue == spFinalResult.CalibrationPoint.SetPoint
-                                            && ii.RepeatIndex == groupIndex + 0
-                                             && ii.ProcessDirection == ProcessDirection.UpTrip));
+                                        var atcspData = pointListR.ResultPoints.FirstOrDefault(resultPoint => (resultPoint.SetValue == spFinalResult.CalibrationPoint.SetPoint
+                                            && resultPoint.RepeatIndex == groupIndex + 0
+                                             && resultPoint.ProcessDirection == ProcessDirection.UpTrip));
                                         ImportDataToSetPointData_TemperatureIndicatorWithSensor(spv.AscSetPointData, atcspData);
                                     }
 
                                     if (spv.DescSetPointData != null)
                                     {
-                                        var atcspData = pointListR.ResultPoints.FirstOrDefault(ii => (ii.SetValue == spFinalResult.CalibrationPoint.SetPoint
-                                        && ii.RepeatIndex == groupIndex + 0
-                                        && ii.ProcessDirection == ProcessDirection.DownTrip));
+                                        var atcspData = pointListR.ResultPoints.FirstOrDefault(resultPoint => (resultPoint.SetValue == spFinalResult.CalibrationPoint.SetPoint
+                                        && resultPoint.RepeatIndex == groupIndex + 0
+                                        && resultPoint.ProcessDirection == ProcessDirection.DownTrip));
                                         ImportDataToSetPointData_TemperatureIndicatorWithSensor(spv.DescSetPointData, atcspData);
                                     }
                                 }

@@ -67,8 +67,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         CalibrationPointInfo SourceData = new CalibrationPointInfo();
                         SourceData.SequenceNumber = i + 1;
                         SourceData.Unit = scanedTask.TaskCalInfo.UUTInputUnit;
-                        double mm = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
-                        SourceData.SetPoint = mm;
+                        double setPoint = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
+                        SourceData.SetPoint = setPoint;
                         // The set point is rounded to 7 decimals, so the float-to-double widening
                         // noise does not show in the stored value.
                         SourceData.SetPoint = DecimalDigitsRound.RoundDouble45(SourceData.SetPoint, 7);
@@ -187,8 +187,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         CalibrationPointInfo SourceData = new CalibrationPointInfo();
                         SourceData.SequenceNumber = i + 1;
                         SourceData.Unit = scanedTask.TaskCalInfo.UUTInputUnit;
-                        double mm = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
-                        SourceData.SetPoint = mm;
+                        double setPoint = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
+                        SourceData.SetPoint = setPoint;
                         SourceData.SetPoint = DecimalDigitsRound.RoundDouble45(SourceData.SetPoint, 7);
                         DialPressureGaugeSetPointData left = new DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, SourceData);
                         // The entries are bound to AsFoundData because, on this path, the as-left
@@ -253,8 +253,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         CalibrationPointInfo SourceData = new CalibrationPointInfo();
                         SourceData.SequenceNumber = i + 1;
                         SourceData.Unit = scanedTask.TaskCalInfo.UUTInputUnit;
-                        double mm = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
-                        SourceData.SetPoint = mm;
+                        double setPoint = floatToDouble(scanedTask.TaskCalInfo.TaskCalPointList[i]);
+                        SourceData.SetPoint = setPoint;
                         SourceData.SetPoint = DecimalDigitsRound.RoundDouble45(SourceData.SetPoint, 7);
                         DialPressureGaugeSetPointData left = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, SourceData);
                         DialPressureGaugeSetPointData rignt = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, SourceData);

@@ -40,9 +40,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 calibrationRecord = this.SetFlowVTUUTInfo(calibrationRecord, scanedTask);
                 //校验检定点
-                bool isForImport = scanedTask.TaskCalInfo.IsCalibratedAsFound;
-                bool isForImport1 = scanedTask.TaskCalInfo.IsCalibratedAsLeft;
-                if (isForImport)
+                bool isCalibratedAsFound = scanedTask.TaskCalInfo.IsCalibratedAsFound;
+                bool isCalibratedAsLeft = scanedTask.TaskCalInfo.IsCalibratedAsLeft;
+                if (isCalibratedAsFound)
 
                 {
                     // A totalizer task always yields exactly three cycles. All three reuse the
@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     ((calibrationRecord.AsFoundData) as Process_FLOW_VolumeTotalizers_TestData).SourceProcessData = new ObservableCollection<FLOWVolumeTotalizers_SetPointData>();
                     ((calibrationRecord.AsFoundData) as Process_FLOW_VolumeTotalizers_TestData).SourceProcessData = processList;
                 }
-                if (isForImport1)
+                if (isCalibratedAsLeft)
                 {
                     // Mirrors the as-found block but reads CalDataAsLeft and the as-left digit
                     // settings.
@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case ExcuteState.AsLeft:
                         if (GlobalParam.Instance.IsCalibrationMode || (calibrationRecord.UUTConfiguration.StandardType != MetrologyBase.IndustryStandardType.JJG))
                         { calibrationRecord.AsFoundData = null; }
-                        else if (isForImport)
+                        else if (isCalibratedAsFound)
                         { calibrationRecord.AsLeftData = null; }
                         else
                         { calibrationRecord.AsFoundData = null; }
@@ -254,11 +254,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 calibrationRecord = this.SetPro_TransmittersUUTInfo(calibrationRecord, scanedTask, isTC);
                 //校验检定点
-                bool isForImport = scanedTask.TaskCalInfo.IsCalibratedAsFound;
-                bool isForImport1 = scanedTask.TaskCalInfo.IsCalibratedAsLeft;
+                bool isCalibratedAsFound = scanedTask.TaskCalInfo.IsCalibratedAsFound;
+                bool isCalibratedAsLeft = scanedTask.TaskCalInfo.IsCalibratedAsLeft;
                 CalibrationPointInfo calPointInfo = null;
 
-                if (isForImport)
+                if (isCalibratedAsFound)
                 {
                     // The number of points imported comes from GetBNoNaNCount for the as-found
                     // data and may be smaller than TaskCalPointList. Each point index must exist
@@ -286,7 +286,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     ((calibrationRecord.AsFoundData) as Pro_Transmitter_TestData).SourceProcessData = new ObservableCollection<Pro_SetPointData_Base>();
                     ((calibrationRecord.AsFoundData) as Pro_Transmitter_TestData).SourceProcessData = processList;
                 }
-                if (isForImport1)
+                if (isCalibratedAsLeft)
                 {
                     ObservableCollection<Pro_SetPointData_Base> processList = new ObservableCollection<Pro_SetPointData_Base>();
                     // The count is taken separately for the as-left data (false), so the as-found

@@ -74,14 +74,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // rebuild.
             ShowUUTRange = false;
             //Input列表排除掉source
-            ScanedUUTCategaryInputList = DeviceConfigForPitTest.DPCReceiverInfoNoSource[scanedTask.TaskCalInfo.UUTCategoryID].Where(file => file.SourceConfigID != (int)ComR200UUTTypes.DPC_Source).Select(file => file.SourceType).ToList();
+            ScanedUUTCategaryInputList = DeviceConfigForPitTest.DPCReceiverInfoNoSource[scanedTask.TaskCalInfo.UUTCategoryID].Where(sourceInfo => sourceInfo.SourceConfigID != (int)ComR200UUTTypes.DPC_Source).Select(sourceInfo => sourceInfo.SourceType).ToList();
             ShowUUTRange = true;
             //显示和TI一样的可试设备类型
             ScanedUUTTypeList = ImportUUTTypeList;
 
             // If the task's input number is not offered for this category, the first offered entry
             // is chosen instead (null when the list is empty).
-            if (ScanedUUTCategaryInputList.Where(file => (int)file == (int)scanedTask.TaskCalInfo.UUTInputAppNumber).Count() == 0)
+            if (ScanedUUTCategaryInputList.Where(appNumber => (int)appNumber == (int)scanedTask.TaskCalInfo.UUTInputAppNumber).Count() == 0)
             {
                 ScanedUUTCategaryInput = ScanedUUTCategaryInputList.FirstOrDefault();
 
@@ -95,9 +95,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
 
             // 再刷新Output列表
-            ScanedUUTCategaryOutputList = DeviceConfigForPitTest.DPCReceiverInfo[scanedTask.TaskCalInfo.UUTCategoryID].Where(file => file.ReceiverConfigID != (int)ComR200UUTTypes.DPC_Display).Select(file => file.ReceiverType).ToList();
+            ScanedUUTCategaryOutputList = DeviceConfigForPitTest.DPCReceiverInfo[scanedTask.TaskCalInfo.UUTCategoryID].Where(receiverInfo => receiverInfo.ReceiverConfigID != (int)ComR200UUTTypes.DPC_Display).Select(receiverInfo => receiverInfo.ReceiverType).ToList();
             // Same fallback rule as for the input list, applied to the output list.
-            if (ScanedUUTCategaryOutputList.Where(file => (int)file == (int)scanedTask.TaskCalInfo.UUTOutputAppNumber).Count() == 0)
+            if (ScanedUUTCategaryOutputList.Where(appNumber => (int)appNumber == (int)scanedTask.TaskCalInfo.UUTOutputAppNumber).Count() == 0)
             {
                 ScanedUUTCategaryOutput = ScanedUUTCategaryOutputList.FirstOrDefault();
 
@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // Looks for the name across all categories; returns "N/A" when nothing matches, but
             // SingleOrDefault throws when more than one entry matches, and appNumber.Value throws
             // when null.
-            return DeviceConfigForPitTest.UPCPIFunctionInfos.SelectMany(p => p.UUTTransferType_Opt).Where(file => file.ReceiverType == appNumber.Value).Select(file => file.Name).DefaultIfEmpty("N/A").SingleOrDefault();
+            return DeviceConfigForPitTest.UPCPIFunctionInfos.SelectMany(p => p.UUTTransferType_Opt).Where(transferType => transferType.ReceiverType == appNumber.Value).Select(transferType => transferType.Name).DefaultIfEmpty("N/A").SingleOrDefault();
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
         {
             // The input number is cast to the output enum to look in the same transfer table; only
             // the first match's FunctionID is used.
-            List<int> iLstGuage = DeviceConfigForPitTest.UPCPIFunctionInfos.SelectMany(p => p.UUTTransferType_Opt).Where(file => file.ReceiverType == (AppMEANumber)appNumber.Value).Select(file => file.FunctionID).ToList();
+            List<int> iLstGuage = DeviceConfigForPitTest.UPCPIFunctionInfos.SelectMany(p => p.UUTTransferType_Opt).Where(transferType => transferType.ReceiverType == (AppMEANumber)appNumber.Value).Select(transferType => transferType.FunctionID).ToList();
             if (iLstGuage.Count < 1)
                 return "N/A";
             return IDToConverter.ImportTypeDictionary_Input[iLstGuage[0]];

@@ -53,9 +53,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         // IPC is null if the instrument is pressure-only. It is first dereferenced through
         // IPC.InputInfo while the points are built, so that case surfaces as a data error.
         DIInstrumentIPConverter IPC = ip as DIInstrumentIPConverter;
-        DITestResultInfo ai = new DITestResultInfo();
-        DITestResultInfo fi = new DITestResultInfo();
-        DITestResultInfo i = new DITestResultInfo();
+        DITestResultInfo leftResultInfo = new DITestResultInfo();
+        DITestResultInfo foundResultInfo = new DITestResultInfo();
+        DITestResultInfo resultInfo = new DITestResultInfo();
         // The result lists used below are only filled in after the task has been read.
         if (!taskSelect.IsHaveReadTask)
         {
@@ -72,18 +72,18 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
               // Reset for each result, so one result's direction check never carries over to the
               // next record.
-              i = new DITestResultInfo();
+              resultInfo = new DITestResultInfo();
               isHaveIand = false;
               // Every result gets its own fresh common record, even results that are skipped as
               // unselected.
               CalibrationRecord crCommon = InliCommonRecord(lab);
               if (trr.IsSelected)
               {
-                i = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
+                resultInfo = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
                 // Only the first cycle decides the direction layout. Up and down input arrays must
                 // both exist and be equal in length, for example 5 and 5, to count as a two-way
                 // run. A length mismatch such as 5 and 4 is treated as one-way.
-                if (i.ProcessDatas[0].InputUpDatas != null && i.ProcessDatas[0].InputDownDatas != null && i.ProcessDatas[0].InputDownDatas.Length == i.ProcessDatas[0].InputUpDatas.Length)
+                if (resultInfo.ProcessDatas[0].InputUpDatas != null && resultInfo.ProcessDatas[0].InputDownDatas != null && resultInfo.ProcessDatas[0].InputDownDatas.Length == resultInfo.ProcessDatas[0].InputUpDatas.Length)
                 {
                   isHaveIand = false;
                 }
@@ -91,7 +91,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 {
                   isHaveIand = true;
                 }
-                crCommon = CommonIPConverterRecord(crCommon, IPC, i);
+                crCommon = CommonIPConverterRecord(crCommon, IPC, resultInfo);
 
                 // Calibration mode, or an ISO17025 standard, keeps both as-found and as-left.
                 // Otherwise the result is stored as as-found only, with a Symmetric or, for one-way data, OneWay profile.
@@ -99,34 +99,34 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 {
                   // A Mix result fills the as-left data with measurements. The as-found data gets
                   // the same point layout but no values.
-                  if (i.ResultType == TaskResultTypes.Mix)
+                  if (resultInfo.ResultType == TaskResultTypes.Mix)
                   {
                     (crCommon.AsLeftData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
                     // Assumes ProcessDatas holds at least Repeats entries. Data is indexed by
                     // cycle first, then by calibration point.
-                    for (int mTime = 0; mTime < i.Repeats; mTime++)
+                    for (int cycleIndex = 0; cycleIndex < resultInfo.Repeats; cycleIndex++)
                     {
-                      DITestProcessData dITestProcessData = i.ProcessDatas[mTime];
-                      for (int jtime = 0; jtime < i.CalPoints.Length; jtime++)
+                      DITestProcessData dITestProcessData = resultInfo.ProcessDatas[cycleIndex];
+                      for (int pointIndex = 0; pointIndex < resultInfo.CalPoints.Length; pointIndex++)
                       {
                         CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                        calibrationPointInfo.SequenceNumber = jtime + 1;
+                        calibrationPointInfo.SequenceNumber = pointIndex + 1;
                         calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
                         // CalPoints are floats widened to double for the set point.
-                        double point2 = floatToDouble(i.CalPoints[jtime]);
-                        calibrationPointInfo.SetPoint = point2;
+                        double setPoint = floatToDouble(resultInfo.CalPoints[pointIndex]);
+                        calibrationPointInfo.SetPoint = setPoint;
                         RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                         if (!isHaveIand)
                         {
                           pdata.TestData = crCommon.AsLeftData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = jtime + 1;
-                          pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
-                          pdata.DescRefValue = dITestProcessData.InputDownDatas[jtime];
-                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
-                          pdata.DescUUTValue = dITestProcessData.OutputDownDatas[jtime];
-                          pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                          pdata.CycleIndex = mTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                          pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                          pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                         else
@@ -137,38 +137,38 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                           crCommon.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                           pdata.TestData = crCommon.AsLeftData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = jtime + 1;
-                          pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                           // There is no descending pass, so it mirrors ascending and the
                           // hysteresis works out to zero.
                           pdata.DescRefValue = pdata.AscRefValue;
-                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
+                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                           pdata.DescUUTValue = pdata.AscUUTValue;
-                          pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                          pdata.CycleIndex = mTime;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
 
                       }
                     }
                     (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-                    for (int mTime = 0; mTime < i.Repeats; mTime++)
+                    for (int cycleIndex = 0; cycleIndex < resultInfo.Repeats; cycleIndex++)
                     {
-                      for (int jtime = 0; jtime < i.CalPoints.Length; jtime++)
+                      for (int pointIndex = 0; pointIndex < resultInfo.CalPoints.Length; pointIndex++)
                       {
                         CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                        calibrationPointInfo.SequenceNumber = jtime + 1;
+                        calibrationPointInfo.SequenceNumber = pointIndex + 1;
                         calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                        double point2 = floatToDouble(i.CalPoints[jtime]);
-                        calibrationPointInfo.SetPoint = point2;
+                        double setPoint = floatToDouble(resultInfo.CalPoints[pointIndex]);
+                        calibrationPointInfo.SetPoint = setPoint;
                         RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                         if (!isHaveIand)
                         {
                           pdata.TestData = crCommon.AsFoundData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = jtime + 1;
-                          pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                          pdata.CycleIndex = mTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                         else
@@ -176,9 +176,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                           crCommon.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                           pdata.TestData = crCommon.AsFoundData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = jtime + 1;
-                          pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                          pdata.CycleIndex = mTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                       }
@@ -187,31 +187,31 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   // A Found result is the mirror of Mix. As-found gets the measurements and
                   // as-left gets empty points. Any other result type leaves both collections as
                   // built by CommonIPConverterRecord.
-                  if (i.ResultType == TaskResultTypes.Found)
+                  if (resultInfo.ResultType == TaskResultTypes.Found)
                   {
                     (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-                    for (int fTime = 0; fTime < i.Repeats; fTime++)
+                    for (int cycleIndex = 0; cycleIndex < resultInfo.Repeats; cycleIndex++)
                     {
-                      DITestProcessData dITestProcessData = i.ProcessDatas[fTime];
-                      for (int fjTime = 0; fjTime < i.CalPoints.Length; fjTime++)
+                      DITestProcessData dITestProcessData = resultInfo.ProcessDatas[cycleIndex];
+                      for (int pointIndex = 0; pointIndex < resultInfo.CalPoints.Length; pointIndex++)
                       {
                         CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                        calibrationPointInfo.SequenceNumber = fjTime + 1;
+                        calibrationPointInfo.SequenceNumber = pointIndex + 1;
                         calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                        double point2 = floatToDouble(i.CalPoints[fjTime]);
-                        calibrationPointInfo.SetPoint = point2;
+                        double setPoint = floatToDouble(resultInfo.CalPoints[pointIndex]);
+                        calibrationPointInfo.SetPoint = setPoint;
                         RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                         if (!isHaveIand)
                         {
                           pdata.TestData = crCommon.AsFoundData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = fjTime + 1;
-                          pdata.AscRefValue = dITestProcessData.InputUpDatas[fjTime];
-                          pdata.DescRefValue = dITestProcessData.InputDownDatas[fjTime];
-                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[fjTime];
-                          pdata.DescUUTValue = dITestProcessData.OutputDownDatas[fjTime];
-                          pdata.CalibrationPoint.SequenceNumber = fjTime + 1;
-                          pdata.CycleIndex = fTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                          pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                          pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                         else
@@ -219,36 +219,36 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                           crCommon.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                           pdata.TestData = crCommon.AsFoundData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = fjTime + 1;
-                          pdata.AscRefValue = dITestProcessData.InputUpDatas[fjTime];
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                           pdata.DescRefValue = pdata.AscRefValue;
-                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[fjTime];
+                          pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                           pdata.DescUUTValue = pdata.AscUUTValue;
-                          pdata.CalibrationPoint.SequenceNumber = fjTime + 1;
-                          pdata.CycleIndex = fTime;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                       }
                     }
                     (crCommon.AsLeftData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-                    for (int fTime = 0; fTime < i.Repeats; fTime++)
+                    for (int cycleIndex = 0; cycleIndex < resultInfo.Repeats; cycleIndex++)
                     {
-                      for (int fjTime = 0; fjTime < i.CalPoints.Length; fjTime++)
+                      for (int pointIndex = 0; pointIndex < resultInfo.CalPoints.Length; pointIndex++)
                       {
                         CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                        calibrationPointInfo.SequenceNumber = fjTime + 1;
+                        calibrationPointInfo.SequenceNumber = pointIndex + 1;
                         calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
 
-                        double point2 = floatToDouble(i.CalPoints[fjTime]);
-                        calibrationPointInfo.SetPoint = point2;
+                        double setPoint = floatToDouble(resultInfo.CalPoints[pointIndex]);
+                        calibrationPointInfo.SetPoint = setPoint;
                         RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                         if (!isHaveIand)
                         {
                           pdata.TestData = crCommon.AsLeftData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = fjTime + 1;
-                          pdata.CalibrationPoint.SequenceNumber = fjTime + 1;
-                          pdata.CycleIndex = fTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                         else
@@ -256,9 +256,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                           crCommon.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                           pdata.TestData = crCommon.AsLeftData;
                           pdata.CalibrationPoint = calibrationPointInfo;
-                          pdata.SequenceNumber = fjTime + 1;
-                          pdata.CalibrationPoint.SequenceNumber = fjTime + 1;
-                          pdata.CycleIndex = fTime;
+                          pdata.SequenceNumber = pointIndex + 1;
+                          pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                          pdata.CycleIndex = cycleIndex;
                           (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                         }
                       }
@@ -290,41 +290,41 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   // a Symmetric one, and the as-left data is not filled.
                   crCommon.AsFoundData.Profile.DivisionMethod = isHaveIand ? CalibrationPointDivisionMethod.OneWay : CalibrationPointDivisionMethod.Symmetric;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-                  for (int mTime = 0; mTime < i.Repeats; mTime++)
+                  for (int cycleIndex = 0; cycleIndex < resultInfo.Repeats; cycleIndex++)
                   {
-                    DITestProcessData dITestProcessData = i.ProcessDatas[mTime];
-                    for (int jtime = 0; jtime < i.CalPoints.Length; jtime++)
+                    DITestProcessData dITestProcessData = resultInfo.ProcessDatas[cycleIndex];
+                    for (int pointIndex = 0; pointIndex < resultInfo.CalPoints.Length; pointIndex++)
                     {
                       CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                      calibrationPointInfo.SequenceNumber = jtime + 1;
+                      calibrationPointInfo.SequenceNumber = pointIndex + 1;
                       calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                      double point2 = floatToDouble(i.CalPoints[jtime]);
-                      calibrationPointInfo.SetPoint = point2;
+                      double setPoint = floatToDouble(resultInfo.CalPoints[pointIndex]);
+                      calibrationPointInfo.SetPoint = setPoint;
                       RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                       if (!isHaveIand)
                       {
                         pdata.TestData = crCommon.AsFoundData;
                         pdata.CalibrationPoint = calibrationPointInfo;
-                        pdata.SequenceNumber = jtime + 1;
-                        pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
-                        pdata.DescRefValue = dITestProcessData.InputDownDatas[jtime];
-                        pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
-                        pdata.DescUUTValue = dITestProcessData.OutputDownDatas[jtime];
-                        pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                        pdata.CycleIndex = mTime;
+                        pdata.SequenceNumber = pointIndex + 1;
+                        pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                        pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                        pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                        pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
+                        pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                        pdata.CycleIndex = cycleIndex;
                         (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                       }
                       else
                       {
                         pdata.TestData = crCommon.AsFoundData;
                         pdata.CalibrationPoint = calibrationPointInfo;
-                        pdata.SequenceNumber = jtime + 1;
-                        pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
+                        pdata.SequenceNumber = pointIndex + 1;
+                        pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                         pdata.DescRefValue = pdata.AscRefValue;
-                        pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
+                        pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                         pdata.DescUUTValue = pdata.AscUUTValue;
-                        pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                        pdata.CycleIndex = mTime;
+                        pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                        pdata.CycleIndex = cycleIndex;
                         (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                       }
                     }
@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
               if (trr.IsSelected)
               {
                 isHaveFtask = true;
-                fi = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
+                foundResultInfo = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
                 // Only the first selected entry is used. Any other selected entries in the same
                 // list are ignored.
                 break;
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             }
             if (isHaveFtask)
             {
-              if (fi.ProcessDatas[0].InputUpDatas != null && fi.ProcessDatas[0].InputDownDatas != null && fi.ProcessDatas[0].InputDownDatas.Length == fi.ProcessDatas[0].InputUpDatas.Length)
+              if (foundResultInfo.ProcessDatas[0].InputUpDatas != null && foundResultInfo.ProcessDatas[0].InputDownDatas != null && foundResultInfo.ProcessDatas[0].InputDownDatas.Length == foundResultInfo.ProcessDatas[0].InputUpDatas.Length)
               {
                 isHaveFiandTask = false;
               }
@@ -385,13 +385,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
               if (trr.IsSelected)
               {
                 isHaveLtask = true;
-                ai = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
+                leftResultInfo = HPCdeviceInstance.GetTaskAResult(trr.TaskResultInstance.Id).Result;
                 break;
               }
             }
             if (isHaveLtask)
             {
-              if (ai.ProcessDatas[0].InputUpDatas != null && ai.ProcessDatas[0].InputDownDatas != null && ai.ProcessDatas[0].InputDownDatas.Length == ai.ProcessDatas[0].InputUpDatas.Length)
+              if (leftResultInfo.ProcessDatas[0].InputUpDatas != null && leftResultInfo.ProcessDatas[0].InputDownDatas != null && leftResultInfo.ProcessDatas[0].InputDownDatas.Length == leftResultInfo.ProcessDatas[0].InputUpDatas.Length)
               {
                 isHaveLiandTask = false;
               }
@@ -412,20 +412,20 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
           // same repeat count. Any mismatch returns quietly with no record and no message.
           if (isHaveFtask && isHaveLtask)
           {
-            if (fi.CalPoints.Length == ai.CalPoints.Length)
+            if (foundResultInfo.CalPoints.Length == leftResultInfo.CalPoints.Length)
             {
-              for (int i4 = 0; i4 < fi.CalPoints.Length; i4++)
+              for (int i4 = 0; i4 < foundResultInfo.CalPoints.Length; i4++)
               {
                 // Exact float equality. Points the device reports with even slightly different
                 // values cause the import to be dropped.
-                if (fi.CalPoints[i4] != ai.CalPoints[i4])
+                if (foundResultInfo.CalPoints[i4] != leftResultInfo.CalPoints[i4])
                 {
                   return;
                 }
               }
             }
 
-            if (fi.CalPoints.Length != ai.CalPoints.Length || isHaveFiandTask != isHaveLiandTask || fi.Repeats != ai.Repeats)
+            if (foundResultInfo.CalPoints.Length != leftResultInfo.CalPoints.Length || isHaveFiandTask != isHaveLiandTask || foundResultInfo.Repeats != leftResultInfo.Repeats)
             {
               return;
             }
@@ -447,32 +447,32 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
           CalibrationRecord crCommon = InliCommonRecord(lab);
           if (isHaveFtask)
           {
-            crCommon = CommonIPConverterRecord(crCommon, IPC, fi);
+            crCommon = CommonIPConverterRecord(crCommon, IPC, foundResultInfo);
             (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-            for (int mTime = 0; mTime < fi.Repeats; mTime++)
+            for (int cycleIndex = 0; cycleIndex < foundResultInfo.Repeats; cycleIndex++)
             {
-              DITestProcessData dITestProcessData = fi.ProcessDatas[mTime];
-              for (int jtime = 0; jtime < fi.CalPoints.Length; jtime++)
+              DITestProcessData dITestProcessData = foundResultInfo.ProcessDatas[cycleIndex];
+              for (int pointIndex = 0; pointIndex < foundResultInfo.CalPoints.Length; pointIndex++)
               {
                 CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                calibrationPointInfo.SequenceNumber = jtime + 1;
+                calibrationPointInfo.SequenceNumber = pointIndex + 1;
                 calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                double point2 = floatToDouble(fi.CalPoints[jtime]);
-                calibrationPointInfo.SetPoint = point2;
+                double setPoint = floatToDouble(foundResultInfo.CalPoints[pointIndex]);
+                calibrationPointInfo.SetPoint = setPoint;
                 RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                 if (!isHaveIand)
                 {
                   pdata.TestData = crCommon.AsFoundData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
-                  pdata.DescRefValue = dITestProcessData.InputDownDatas[jtime];
-                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
-                  pdata.DescUUTValue = dITestProcessData.OutputDownDatas[jtime];
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                  pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                  pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
                   // Unlike the other branches, this one does not set
                   // CalibrationPoint.SequenceNumber again. The value comes from the point info set
                   // above.
-                  pdata.CycleIndex = mTime;
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
                 else
@@ -480,13 +480,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   crCommon.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                   pdata.TestData = crCommon.AsFoundData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                   pdata.DescRefValue = pdata.AscRefValue;
-                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
+                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                   pdata.DescUUTValue = pdata.AscUUTValue;
-                  pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
 
@@ -495,37 +495,37 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             (crCommon.AsLeftData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
             // The as-left loop is driven by the as-found repeats and points. That is valid because
             // the match check above forces them to be equal whenever both exist.
-            for (int mTime = 0; mTime < fi.Repeats; mTime++)
+            for (int cycleIndex = 0; cycleIndex < foundResultInfo.Repeats; cycleIndex++)
             {
               // With no as-left result, this empty process data is never read. The as-left points
               // stay empty, and as-left is still calculated below.
               DITestProcessData dITestProcessData = new DITestProcessData();
               if (isHaveLtask)
               {
-                dITestProcessData = ai.ProcessDatas[mTime];
+                dITestProcessData = leftResultInfo.ProcessDatas[cycleIndex];
               }
-              for (int jtime = 0; jtime < fi.CalPoints.Length; jtime++)
+              for (int pointIndex = 0; pointIndex < foundResultInfo.CalPoints.Length; pointIndex++)
               {
                 CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                calibrationPointInfo.SequenceNumber = jtime + 1;
+                calibrationPointInfo.SequenceNumber = pointIndex + 1;
                 calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                double point2 = floatToDouble(fi.CalPoints[jtime]);
-                calibrationPointInfo.SetPoint = point2;
+                double setPoint = floatToDouble(foundResultInfo.CalPoints[pointIndex]);
+                calibrationPointInfo.SetPoint = setPoint;
                 RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                 if (!isHaveIand)
                 {
                   pdata.TestData = crCommon.AsLeftData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   // Measurements are copied only when a real as-left result was selected.
                   if (isHaveLtask)
                   {
 
-                    pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
-                    pdata.DescRefValue = dITestProcessData.InputDownDatas[jtime];
-                    pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
-                    pdata.DescUUTValue = dITestProcessData.OutputDownDatas[jtime];
+                    pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                    pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                    pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                    pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
                   }
                   (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
@@ -534,13 +534,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   crCommon.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                   pdata.TestData = crCommon.AsLeftData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   if (isHaveLtask)
                   {
-                    pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
+                    pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                     pdata.DescRefValue = pdata.AscRefValue;
-                    pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
+                    pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                     pdata.DescUUTValue = pdata.AscUUTValue;
                   }
                   (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
@@ -564,29 +564,29 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
           {
             // Only as-left was selected. The record header comes from it, and the as-found data is
             // filled with empty points of the same layout.
-            crCommon = CommonIPConverterRecord(crCommon, IPC, ai);
+            crCommon = CommonIPConverterRecord(crCommon, IPC, leftResultInfo);
             (crCommon.AsLeftData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-            for (int mTime = 0; mTime < ai.Repeats; mTime++)
+            for (int cycleIndex = 0; cycleIndex < leftResultInfo.Repeats; cycleIndex++)
             {
-              DITestProcessData dITestProcessData = ai.ProcessDatas[mTime];
-              for (int jtime = 0; jtime < ai.CalPoints.Length; jtime++)
+              DITestProcessData dITestProcessData = leftResultInfo.ProcessDatas[cycleIndex];
+              for (int pointIndex = 0; pointIndex < leftResultInfo.CalPoints.Length; pointIndex++)
               {
                 CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                calibrationPointInfo.SequenceNumber = jtime + 1;
+                calibrationPointInfo.SequenceNumber = pointIndex + 1;
                 calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                double point2 = floatToDouble(ai.CalPoints[jtime]);
-                calibrationPointInfo.SetPoint = point2;
+                double setPoint = floatToDouble(leftResultInfo.CalPoints[pointIndex]);
+                calibrationPointInfo.SetPoint = setPoint;
                 RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                 if (!isHaveIand)
                 {
                   pdata.TestData = crCommon.AsLeftData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
-                  pdata.DescRefValue = dITestProcessData.InputDownDatas[jtime];
-                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
-                  pdata.DescUUTValue = dITestProcessData.OutputDownDatas[jtime];
-                  pdata.CycleIndex = mTime;
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
+                  pdata.DescRefValue = dITestProcessData.InputDownDatas[pointIndex];
+                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
+                  pdata.DescUUTValue = dITestProcessData.OutputDownDatas[pointIndex];
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
                 else
@@ -594,35 +594,35 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   crCommon.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                   pdata.TestData = crCommon.AsLeftData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.AscRefValue = dITestProcessData.InputUpDatas[jtime];
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.AscRefValue = dITestProcessData.InputUpDatas[pointIndex];
                   pdata.DescRefValue = pdata.AscRefValue;
-                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[jtime];
+                  pdata.AscUUTValue = dITestProcessData.OutputUpDatas[pointIndex];
                   pdata.DescUUTValue = pdata.AscUUTValue;
-                  pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsLeftData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
               }
             }
             (crCommon.AsFoundData as JJG23_1989_TestData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
-            for (int mTime = 0; mTime < ai.Repeats; mTime++)
+            for (int cycleIndex = 0; cycleIndex < leftResultInfo.Repeats; cycleIndex++)
             {
-              for (int jtime = 0; jtime < ai.CalPoints.Length; jtime++)
+              for (int pointIndex = 0; pointIndex < leftResultInfo.CalPoints.Length; pointIndex++)
               {
                 CalibrationPointInfo calibrationPointInfo = new CalibrationPointInfo();
-                calibrationPointInfo.SequenceNumber = jtime + 1;
+                calibrationPointInfo.SequenceNumber = pointIndex + 1;
                 calibrationPointInfo.Unit = IPC.InputInfo.Unit.Name;
-                double point2 = floatToDouble(ai.CalPoints[jtime]);
-                calibrationPointInfo.SetPoint = point2;
+                double setPoint = floatToDouble(leftResultInfo.CalPoints[pointIndex]);
+                calibrationPointInfo.SetPoint = setPoint;
                 RoundTripIPConvertersSetPointData pdata = new RoundTripIPConvertersSetPointData();
                 if (!isHaveIand)
                 {
                   pdata.TestData = crCommon.AsFoundData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
                 else
@@ -630,9 +630,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                   crCommon.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                   pdata.TestData = crCommon.AsFoundData;
                   pdata.CalibrationPoint = calibrationPointInfo;
-                  pdata.SequenceNumber = jtime + 1;
-                  pdata.CalibrationPoint.SequenceNumber = jtime + 1;
-                  pdata.CycleIndex = mTime;
+                  pdata.SequenceNumber = pointIndex + 1;
+                  pdata.CalibrationPoint.SequenceNumber = pointIndex + 1;
+                  pdata.CycleIndex = cycleIndex;
                   (crCommon.AsFoundData as JJG23_1989_TestData).PressureData.Add(pdata);
                 }
               }

@@ -21,7 +21,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// </summary>
         private iResponse<Selbera.Comm.Devices.HPCTask.DIInstrument> GetTaskInstrument(Guid guid)
         {
-            int ii = 0;
+            int tryCount = 0;
             do
             {
                 try
@@ -32,13 +32,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         return Resultdata;
                     }
                     // An incorrect response uses one try. A thrown exception uses one in the catch.
-                    ii++;
+                    tryCount++;
                 }
                 catch
                 {
-                    ii++;
+                    tryCount++;
                 }
-            } while (ii < 3);
+            } while (tryCount < 3);
             return null;
 
         }
@@ -49,7 +49,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// </summary>
         private HPCTask.DITestResultInfo GetTaskAResult(Guid guid)
         {
-            int ii = 0;
+            int tryCount = 0;
             do
             {
                 try
@@ -61,13 +61,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     }
                     // As in GetTaskInstrument, a null result and an exception each count as a
                     // used try.
-                    ii++;
+                    tryCount++;
                 }
                 catch
                 {
-                    ii++;
+                    tryCount++;
                 }
-            } while (ii < 3);
+            } while (tryCount < 3);
             return null;
 
         }
@@ -774,8 +774,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// </summary>
         public bool DeleteTasks(HPC USBDeviceInstance, List<Guid> instrumentIds)
         {
-             var oX = USBDeviceInstance.DeleteTaskInstruments(instrumentIds);
-             if (oX.IsCorrect) return true;
+             var response = USBDeviceInstance.DeleteTaskInstruments(instrumentIds);
+             if (response.IsCorrect) return true;
              else return false;
         }
 
@@ -784,8 +784,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// </summary>
         public bool DeleteResults(HPC USBDeviceInstance, List<Guid> resultIds)
         {
-            var oX = USBDeviceInstance.DeleteTaskResults(resultIds);
-            if (oX.IsCorrect) return true;
+            var response = USBDeviceInstance.DeleteTaskResults(resultIds);
+            if (response.IsCorrect) return true;
             else return false;
         }
     }

@@ -210,8 +210,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                                 }
                                 else
                                 {
-                                    var c1 = TSensorConverterHelper.GetRTDConversion(result.UUTSubType.UUTTypeID);
-                                    var data = c1.GetSensorDefaultArgs() as RTDConversionArgs;
+                                    var defaultConversion = TSensorConverterHelper.GetRTDConversion(result.UUTSubType.UUTTypeID);
+                                    var data = defaultConversion.GetSensorDefaultArgs() as RTDConversionArgs;
                                     newTec.a = data.a;
                                     newTec.b = data.b;
                                     newTec.c = data.c;
@@ -267,12 +267,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         result.ToleranceReading2 = 8;
                         break;
                     case InstrumentCategory.TemperatureController:
-                        var tt = (dIInstrument as DIInstrumentTemperatureController);
-                        if (tt != null)
+                        var temperatureController = (dIInstrument as DIInstrumentTemperatureController);
+                        if (temperatureController != null)
                         {
                             // Controllers with contacts get subtype 22000003 and a second
                             // tolerance. Those without contacts get 22000001 only.
-                            if (tt.ContactCount > 0)
+                            if (temperatureController.ContactCount > 0)
                             {
                                 result.UUTSubTypeID = 22000003;
                                 if (result.SelectedTemperatureAccuracyType == TemperatureAccuracyType.FixedValue)

@@ -89,12 +89,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             double dRes = 0.01;
             // Only the first as-found point's up reading is looked at; a missing list, an empty
             // list or a null entry falls back to the default.
-            string stemp = scanedTask?.AsFoundCalibrationDataList?.Count > 0 ? scanedTask.AsFoundCalibrationDataList[0]?.ReadingValueUp : "";
-            stemp = string.IsNullOrEmpty(stemp) ? dRes.ToString() : stemp;
+            string readingText = scanedTask?.AsFoundCalibrationDataList?.Count > 0 ? scanedTask.AsFoundCalibrationDataList[0]?.ReadingValueUp : "";
+            readingText = string.IsNullOrEmpty(readingText) ? dRes.ToString() : readingText;
 
             // On a failed parse dRes becomes 0, and "0" has no decimal point, so the 0 itself is
             // returned.
-            double.TryParse(stemp, out dRes);
+            double.TryParse(readingText, out dRes);
 
             // Counts the digits after the decimal point of the parsed value, e.g. "12.345" gives 6
             // - 2 - 1 = 3 and a step of 0.001. With no point the count is 0, so a non-zero whole
