@@ -817,12 +817,12 @@ namespace Cal2.DomainModel.TestConfiguration
             get
             {
                 var v = PressureGauge_Other;
-                int ii;
+                int dataLength;
                 // The "other" text doubles as a data length. Any non-integer text, including null
                 // or empty, gives null.
-                if (int.TryParse(v, out ii))
+                if (int.TryParse(v, out dataLength))
                 {
-                    return ii;
+                    return dataLength;
                 }
                 return null;
             }

@@ -61,18 +61,18 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                     if (Profile != null && Profile is ElectricContactPressureGaugeCalibrationProfile)
                     {
-                        ElectricContactPressureGaugeCalibrationProfile d = Profile as ElectricContactPressureGaugeCalibrationProfile;
+                        ElectricContactPressureGaugeCalibrationProfile electricContactProfile = Profile as ElectricContactPressureGaugeCalibrationProfile;
                         // A missing tolerance block is created on the profile itself, so its
                         // defaults are both used here and kept on the profile afterwards.
-                        if (d.ToleranceInfo == null)
-                            d.ToleranceInfo = new ElectricContactPressureGaugeToleranceInfo();
+                        if (electricContactProfile.ToleranceInfo == null)
+                            electricContactProfile.ToleranceInfo = new ElectricContactPressureGaugeToleranceInfo();
 
-                        dTolPercOfSwitch = d.ToleranceInfo.ToleranceOfSwitch;
+                        dTolPercOfSwitch = electricContactProfile.ToleranceInfo.ToleranceOfSwitch;
                         // Absolute values are taken for the set-point limits, so a negative entry
                         // in the profile still yields a positive band. The switching tolerance is
                         // taken as stored.
-                        dTolPercOfSPLRV = Math.Abs(d.ToleranceInfo.ToleranceOfSetPointLrv);
-                        dTolPercOfSPURV = Math.Abs(d.ToleranceInfo.ToleranceOfSetPointUrv);
+                        dTolPercOfSPLRV = Math.Abs(electricContactProfile.ToleranceInfo.ToleranceOfSetPointLrv);
+                        dTolPercOfSPURV = Math.Abs(electricContactProfile.ToleranceInfo.ToleranceOfSetPointUrv);
                     }
                     // The set-point deviation must lie within a band: at least the lower limit and
                     // at most the upper limit. Example: a 0 to 10 range with 4% and 0.5% gives 0.4

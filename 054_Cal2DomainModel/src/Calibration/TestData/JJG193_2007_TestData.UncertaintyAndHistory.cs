@@ -39,7 +39,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             var u = Unit.GetUnit(uncertaintyUnit);
             var UUT = this.UUTInfo as PressureGaugeInfo;
             var unit = UUT.Range.Unit.ToString() ;
-            var bb = CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.DoNotAcquisition ;
+            var untappedNotAcquired = CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.DoNotAcquisition ;
             // Expected count is two readings (ascending and descending) per cycle; with 3 cycles
             // that is 6, doubled to 12 when untapped readings are also taken from the gauge data.
             var length = Profile.Cycles * 2;
@@ -48,7 +48,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 // Only gauge readings carry untapped values; reference readings stay at two per
                 // cycle.
-                if (!bb) length *= 2;
+                if (!untappedNotAcquired) length *= 2;
             }
            
             var data = new SingleGroupRepeatabiletyData(setpoint, setpointUnit, uncertaintyUnit, length, this.UUTDecimalDigits);
@@ -62,7 +62,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     // order.
                     data.Datas.Add(new Cal2.DomainModel.Calibration.SetPointData.Temperatures.SetPointDataValue() { DecimalDigits = this.UUTDecimalDigits, Value = MetrologyBase.Pressure.ConvertTo(new MetrologyBase.Pressure(p.AscTappedValue, unit), u).P });
                     data.Datas.Add(new Cal2.DomainModel.Calibration.SetPointData.Temperatures.SetPointDataValue() { DecimalDigits = this.UUTDecimalDigits, Value = MetrologyBase.Pressure.ConvertTo(new MetrologyBase.Pressure(p.DescTappedValue, unit), u).P });
-                    if (!bb)
+                    if (!untappedNotAcquired)
                     {
                         data.Datas.Add(new Cal2.DomainModel.Calibration.SetPointData.Temperatures.SetPointDataValue() { DecimalDigits = this.UUTDecimalDigits, Value = MetrologyBase.Pressure.ConvertTo(new MetrologyBase.Pressure(p.AscNotTappedValue, unit), u).P });
                         data.Datas.Add(new Cal2.DomainModel.Calibration.SetPointData.Temperatures.SetPointDataValue() { DecimalDigits = this.UUTDecimalDigits, Value = MetrologyBase.Pressure.ConvertTo(new MetrologyBase.Pressure(p.DescNotTappedValue, unit), u).P });
@@ -123,11 +123,11 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
                 // The gauge-level uncertainty shown for the whole instrument is the largest one
                 // among the setpoints that received a value.
-                var ss = result.Where(p => p.Uncertainty != null).Select(p => p.Uncertainty).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
-                if (ss != null)
+                var maxUncertainty = result.Where(p => p.Uncertainty != null).Select(p => p.Uncertainty).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
+                if (maxUncertainty != null)
                 {
-                    this.UUTInfo.Uncertainty = ss.UncertaintyString;
-                    this.UUTInfo.EUncertainty = ss.EUncertaintyString;
+                    this.UUTInfo.Uncertainty = maxUncertainty.UncertaintyString;
+                    this.UUTInfo.EUncertainty = maxUncertainty.EUncertaintyString;
                 }
             }
         }
@@ -153,19 +153,19 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     // Only final results of this gauge type accept an uncertainty; other key types
                     // are skipped.
-                    var t3 = item as DomainModel.Calibration.SetPointData.LocomotivePressureGaugeSetPointFinalResult;
-                    if (t3 != null)
+                    var finalResult = item as DomainModel.Calibration.SetPointData.LocomotivePressureGaugeSetPointFinalResult;
+                    if (finalResult != null)
                     {
-                        t3.Uncertainty = udics[item];
+                        finalResult.Uncertainty = udics[item];
                     }
                 }
                 // Same rule as the record-based overload: the largest setpoint uncertainty becomes
                 // the gauge-level value.
-                var ss = this.SetPointResult?.Where(p => p.Uncertainty != null).Select(p => p.Uncertainty).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
-                if (ss != null)
+                var maxUncertainty = this.SetPointResult?.Where(p => p.Uncertainty != null).Select(p => p.Uncertainty).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
+                if (maxUncertainty != null)
                 {
-                    this.UUTInfo.Uncertainty = ss.UncertaintyString;
-                    this.UUTInfo.EUncertainty = ss.EUncertaintyString;
+                    this.UUTInfo.Uncertainty = maxUncertainty.UncertaintyString;
+                    this.UUTInfo.EUncertainty = maxUncertainty.EUncertaintyString;
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (spdData != null)
             {
                 // The tolerance of the first reading row stands for the whole setpoint.
-                var vv = spdData.SetPointDataList.FirstOrDefault().GetTolerance();
+                var tolerance = spdData.SetPointDataList.FirstOrDefault().GetTolerance();
                 var tv = new ToleranceValue();
                 switch (type)
                 {
@@ -213,19 +213,19 @@ namespace Cal2.DomainModel.Calibration.TestData
                         // Signed errors such as reading and zero error get a symmetric band of
                         // plus or minus the tolerance; magnitudes such as fluctuation, tapping and
                         // repeatability get a band from zero up to the tolerance.
-                        tv.SetSingleToleranceValue(-vv, vv);
+                        tv.SetSingleToleranceValue(-tolerance, tolerance);
                         break;
                     case TestItemType.FluctuationError:
-                        tv.SetSingleToleranceValue(0, vv);
+                        tv.SetSingleToleranceValue(0, tolerance);
                         break;
                     case TestItemType.ZeroError:
-                        tv.SetSingleToleranceValue(-vv, vv);
+                        tv.SetSingleToleranceValue(-tolerance, tolerance);
                         break;
                     case TestItemType.TappingError:
-                        tv.SetSingleToleranceValue(0, vv);
+                        tv.SetSingleToleranceValue(0, tolerance);
                         break;
                     case TestItemType.RepeatabilityError:
-                        tv.SetSingleToleranceValue(0, vv);
+                        tv.SetSingleToleranceValue(0, tolerance);
                         break;
                     // An empty tolerance is returned for None rather than null.
                     case TestItemType.None:

@@ -90,49 +90,49 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             List<TemperatureTolerance> list = new List<TemperatureTolerance>();
 
             //第1个范围
-            var tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            var tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
             // Adjacent bands share their endpoints (36, 39), so which band owns a boundary value
             // depends on how TemperatureRange treats its ends.
-            tt.Range = new TemperatureRange(0, 36, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(0, 36, TemperatureUnit.C);
 
             // Tolerance strings are direct formulas in Celsius; the up tolerance of "0" leaves all
             // allowance on the down side.
-            tt.DownToleranceFormula = "0.3";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.3";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第2个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
-            tt.Range = new TemperatureRange(36, 39, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(36, 39, TemperatureUnit.C);
 
-            tt.DownToleranceFormula = "0.2";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.2";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第3个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
             // Bands run 0–36, 36–39 and 39–100 °C with no gaps; readings outside 0–100 °C match no
             // band.
-            tt.Range = new TemperatureRange(39, 100, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(39, 100, TemperatureUnit.C);
 
-            tt.DownToleranceFormula = "0.3";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.3";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             return list;
         }

@@ -43,76 +43,76 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             List<TemperatureTolerance> list = new List<TemperatureTolerance>();
 
             //第1个范围
-            var tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            var tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
             // Five contiguous Celsius bands cover 0–100: 0–35.3, 35.3–37, 37–39, 39–41 and 41–100,
             // with shared endpoints between neighbours.
-            tt.Range = new TemperatureRange(0, 35.3, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(0, 35.3, TemperatureUnit.C);
 
             // Formulas are direct Celsius values; every band puts its allowance only in the down
             // tolerance, since the up tolerance is "0".
-            tt.DownToleranceFormula = "0.3";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.3";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第2个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
-            tt.Range = new TemperatureRange(35.3, 37, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(35.3, 37, TemperatureUnit.C);
 
-            tt.DownToleranceFormula = "0.2";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.2";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第3个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
-            tt.Range = new TemperatureRange(37, 39, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(37, 39, TemperatureUnit.C);
 
             // The tightest allowance, 0.1 °C, applies only in 37–39 °C, widening to 0.2 and then
             // 0.3 farther out on either side.
-            tt.DownToleranceFormula = "0.1";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.1";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第4个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
-            tt.Range = new TemperatureRange(39, 41, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(39, 41, TemperatureUnit.C);
 
-            tt.DownToleranceFormula = "0.2";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.2";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             //第5个范围
-            tt = new TemperatureTolerance();
-            tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.Default;
-            tt.ToleranceUnit = TemperatureUnit.C;
+            tolerance = new TemperatureTolerance();
+            tolerance.Type = TemperatureToleranceType.Temperature;
+            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
+            tolerance.ToleranceUnit = TemperatureUnit.C;
 
             // The last band stops at 100 °C, so readings above it find no default tolerance.
-            tt.Range = new TemperatureRange(41, 100, TemperatureUnit.C);
+            tolerance.Range = new TemperatureRange(41, 100, TemperatureUnit.C);
 
-            tt.DownToleranceFormula = "0.3";
-            tt.UpToleranceFormula = "0";
+            tolerance.DownToleranceFormula = "0.3";
+            tolerance.UpToleranceFormula = "0";
 
-            list.Add(tt);
+            list.Add(tolerance);
 
             return list;
         }

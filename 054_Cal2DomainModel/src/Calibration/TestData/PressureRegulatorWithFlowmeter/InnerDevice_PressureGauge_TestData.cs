@@ -984,9 +984,9 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             string result = string.Empty;
             CalculateToleranceOfPressureData();
 
-            bool b2 = PressureData.Count > 0
+            bool allPointsValid = PressureData.Count > 0
                  && PressureData.All(spData => spData.ValidData());
-            if (b2)
+            if (allPointsValid)
             {
                 foreach (var spData in this.SetPointResult)
                 {
@@ -1030,8 +1030,8 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                 MaxReadingErrorSymbolHandler.IsAvailable = true;
                 MaxReadingErrorSymbolHandler.ProcessIfIsAvailable();
             }
-            bool b2 = SetPointResult.All(spData => spData.IsReadingErrorPass);
-            if (b2)
+            bool allReadingErrorsPass = SetPointResult.All(spData => spData.IsReadingErrorPass);
+            if (allReadingErrorsPass)
             {
                 TestItemOfReadingError = CalibrationRecordTestItemStatus.Pass;
                 ReadingErrorResultMessage = LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS");
@@ -1057,8 +1057,8 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             {
                 MaxHysteresisError = Cal2.MetrologyBase.PressureDataCalculator.GetAbsMaxValue(
                     SetPointResult.Select(spdData => spdData.MaxHysteresisError).ToList());
-                bool b3 = SetPointResult.All(spData => spData.IsHysteresisErrorPass);
-                if (b3)
+                bool allHysteresisErrorsPass = SetPointResult.All(spData => spData.IsHysteresisErrorPass);
+                if (allHysteresisErrorsPass)
                 {
                     TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
                     HysteresisErrorResultMessage = LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS");
@@ -1082,8 +1082,8 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             {
                 MaxTappedChanges = Cal2.MetrologyBase.PressureDataCalculator.GetAbsMaxValue(
                     SetPointResult.Select(spdData => spdData.MaxTappingError).ToList());
-                bool b4 = SetPointResult.All(spData => spData.IsTappedErrorPass);
-                if (b4)
+                bool allTappedErrorsPass = SetPointResult.All(spData => spData.IsTappedErrorPass);
+                if (allTappedErrorsPass)
                 {
                     TestItemOfTappedChanges = CalibrationRecordTestItemStatus.Pass;
                     TappedChangesResultMessage = LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS");

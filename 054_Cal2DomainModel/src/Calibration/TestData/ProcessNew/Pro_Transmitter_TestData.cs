@@ -1133,25 +1133,25 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                 // results.
                 spd.Calculate(this.UUTDecimalDigits, ToleranceOfReading, ToleranceOfDisplayReading);
             }
-            double dd = this.SourceProcessData.Max(t => t.UUTValueError);
-            double dd1 = this.SourceProcessData.Min(t => t.UUTValueError);
-            if (Math.Abs(dd1) > Math.Abs(dd))
+            double worstError = this.SourceProcessData.Max(t => t.UUTValueError);
+            double minError = this.SourceProcessData.Min(t => t.UUTValueError);
+            if (Math.Abs(minError) > Math.Abs(worstError))
             {
-                dd = dd1;
+                worstError = minError;
             }
 
-            this.MaxReadingError = dd;
+            this.MaxReadingError = worstError;
             this.MaxReadingErrorStr = DecimalDigitsRound.Round(this.MaxReadingError, this.UUTDecimalDigits);
             // UUTDisplayValueError here is whatever the points computed. When the display is not
             // checked, this maximum is not judged.
-            dd = this.SourceProcessData.Max(t=>(t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
-            dd1 = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
-            if (Math.Abs(dd1) > Math.Abs(dd))
+            worstError = this.SourceProcessData.Max(t=>(t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
+            minError = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
+            if (Math.Abs(minError) > Math.Abs(worstError))
             {
-                dd = dd1;
+                worstError = minError;
             }
 
-            this.MaxDisplayReadingError = dd;
+            this.MaxDisplayReadingError = worstError;
             this.MaxDisplayReadingErrorStr = DecimalDigitsRound.Round(this.MaxDisplayReadingError, this.TemperatureDigit);
 
             // An empty rounded string marks the maximum error as not computed.
@@ -1410,26 +1410,26 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             // Max and Min are compared by magnitude so the sign of the worst error is kept.
             // Example: max 0.03 and min -0.05 give -0.05. NaN values take part in Max and Min, so
             // they affect the result.
-            double dd = this.SourceProcessData.Max(t => t.UUTValueError);
-            double dd1 = this.SourceProcessData.Min(t => t.UUTValueError);
-            if (Math.Abs(dd1) > Math.Abs(dd)) dd = dd1;
-            this.MaxReadingError = dd;
+            double worstError = this.SourceProcessData.Max(t => t.UUTValueError);
+            double minError = this.SourceProcessData.Min(t => t.UUTValueError);
+            if (Math.Abs(minError) > Math.Abs(worstError)) worstError = minError;
+            this.MaxReadingError = worstError;
             this.MaxReadingErrorStr = DecimalDigitsRound.Round(this.MaxReadingError, this.UUTDecimalDigits);
 
             // Same signed-largest-magnitude rule as above, applied to Delta_t in input units. The
             // result feeds MaxReadingTError, which is shown at TemperatureDigit decimals.
-            dd = this.SourceProcessData.Max(t => (t as Pro_Transmitters_SetPointData).Delta_t);
-            dd1 = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).Delta_t);
-            if (Math.Abs(dd1) > Math.Abs(dd)) dd = dd1;
-            this.MaxReadingTError = dd;
+            worstError = this.SourceProcessData.Max(t => (t as Pro_Transmitters_SetPointData).Delta_t);
+            minError = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).Delta_t);
+            if (Math.Abs(minError) > Math.Abs(worstError)) worstError = minError;
+            this.MaxReadingTError = worstError;
             this.MaxReadingTErrorString = DecimalDigitsRound.Round(this.MaxReadingTError, this.TemperatureDigit);
 
             if (IsCheckDisplayValue)
             {
-                dd = this.SourceProcessData.Max(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
-                dd1 = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
-                if (Math.Abs(dd1) > Math.Abs(dd)) dd = dd1;
-                this.MaxDisplayReadingError = dd;
+                worstError = this.SourceProcessData.Max(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
+                minError = this.SourceProcessData.Min(t => (t as Pro_Transmitters_SetPointData).UUTDisplayValueError);
+                if (Math.Abs(minError) > Math.Abs(worstError)) worstError = minError;
+                this.MaxDisplayReadingError = worstError;
                 this.MaxDisplayReadingErrorStr = DecimalDigitsRound.Round(this.MaxDisplayReadingError, this.TemperatureDigit);
             }
 
