@@ -134,14 +134,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     {
                         // The count lambda fills in a missing LabDeviceInfo for existing entries
                         // before their DeviceID is read, so the comparison does not fail on them.
-                        int dd = LabDeviceList.Count(cfgDevice =>
+                        int matchCount = LabDeviceList.Count(cfgDevice =>
                             {
                                 if(cfgDevice.LabDeviceInfo == null) cfgDevice.LabDeviceInfo = cfgDevice.CreateLabDeviceInstance();
                                 return selectedDevices[i].LabDeviceInfo.DeviceID.Equals(cfgDevice.LabDeviceInfo.DeviceID);
                             });
                         // A device is added only when no listed device has the same DeviceID, so
                         // picking one twice never duplicates it.
-                        if (dd == 0)
+                        if (matchCount == 0)
                         {
                             //这个设备还没有添加过
                             LabDeviceList.Add(selectedDevices[i]);

@@ -185,17 +185,17 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // one corrupt record does not block loading the others.
                     try
                     {
-                        var pp = SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase),
+                        var historyPointProfile = SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase),
                                                                      pointProfile.PointData) as CalibrationPointProfileBase;
-                        if (pp != null)
+                        if (historyPointProfile != null)
                         {
-                            pp.ID = pointProfile.ID;
+                            historyPointProfile.ID = pointProfile.ID;
                             // History entries go through the same vacuum-check normalization as
                             // current points, which keeps the set-point comparison below
                             // consistent.
-                            NormalizeDialPressureGaugePointProfile(pp);
+                            NormalizeDialPressureGaugePointProfile(historyPointProfile);
 
-                            PointProfileVM.CalibrationPointProfiles.Add(pp);
+                            PointProfileVM.CalibrationPointProfiles.Add(historyPointProfile);
                         }
                     }
                     catch

@@ -552,11 +552,11 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 						// Each stored entry is binary-deserialized and given its database ID, so
 						// it can be deleted later. Entries that fail to deserialize, or are of
 						// another type, are skipped silently.
-						var pp = SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase), t.PointData) as CalibrationPointProfileBase;
-						if (pp != null)
+						var historyPointProfile = SerializerFactory.BinaryDeserialize(typeof(CalibrationPointProfileBase), t.PointData) as CalibrationPointProfileBase;
+						if (historyPointProfile != null)
 						{
-							pp.ID = t.ID;
-							PointProfileVM.CalibrationPointProfiles.Add(pp);
+							historyPointProfile.ID = t.ID;
+							PointProfileVM.CalibrationPointProfiles.Add(historyPointProfile);
 						}
 					}
 					catch
