@@ -46,9 +46,9 @@ namespace Cal2.DataAccess
             {
                 // Only a stored integer 1 enables preview. Non-numeric text parses to 0 and
                 // disables it. With no row the property keeps its prior value.
-                var jj = 0;
-                int.TryParse(set.Value, out jj);
-                GlobalParam.Instance.IsPreviewCalibrationDataFirst = jj == 1 ? true : false;
+                var flagValue = 0;
+                int.TryParse(set.Value, out flagValue);
+                GlobalParam.Instance.IsPreviewCalibrationDataFirst = flagValue == 1 ? true : false;
             }
             set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.Global,
                 KeyKindGlobal.IsOneWayCalRoundTrip);
@@ -56,9 +56,9 @@ namespace Cal2.DataAccess
             {
                 // Same rule: exactly the integer 1 turns one-way round-trip on; anything else
                 // turns it off when a row exists.
-                var jj = 0;
-                int.TryParse(set.Value, out jj);
-                GlobalParam.Instance.IsOneWayCalRoundTrip = jj == 1 ? true : false;
+                var flagValue = 0;
+                int.TryParse(set.Value, out flagValue);
+                GlobalParam.Instance.IsOneWayCalRoundTrip = flagValue == 1 ? true : false;
             }
 
             //数据线显示示值

@@ -116,9 +116,9 @@ namespace Cal2.DataAccess.Config
 
                 // Matches the type string "DefaultTestSolution" used in SetDefaultSolution, and
                 // removes only the first matching setting.
-                var ss = context.SystemSets.FirstOrDefault(t => t.Type == "DefaultTestSolution" && t.Value.Contains(id));
-                if (ss != null)
-                    context.SystemSets.Remove(ss);
+                var defaultSolutionSetting = context.SystemSets.FirstOrDefault(t => t.Type == "DefaultTestSolution" && t.Value.Contains(id));
+                if (defaultSolutionSetting != null)
+                    context.SystemSets.Remove(defaultSolutionSetting);
 
                 return context.SaveChanges() > 0;
             }

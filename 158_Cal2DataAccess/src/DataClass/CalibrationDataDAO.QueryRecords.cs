@@ -284,13 +284,13 @@ namespace Cal2.DataAccess.DataClass
             }
             // The sixth argument and the last are passed as empty strings, which leaves those
             // criteria unset for this search.
-            var ss = GetCalibrationDatasByCondition(pagingConfig, uutTypeIDList, recordNo, certNo, orderNo,string.Empty, uutName, factoryNo, UUTSampleNo, ReserveNoOne, ReserveNoTwo, Operator, Customer, uutModel, dateType,
+            var calibrationDatas = GetCalibrationDatasByCondition(pagingConfig, uutTypeIDList, recordNo, certNo, orderNo,string.Empty, uutName, factoryNo, UUTSampleNo, ReserveNoOne, ReserveNoTwo, Operator, Customer, uutModel, dateType,
                 begin, end, auditStatus, approvalStatus, dataSyncStatus,containtNotPassData, certGenerated, "");
 
             List<CalibrationRecord> results = new List<CalibrationRecord>();
             // Converted after the data call returns, one record per CalibrationData, keeping the
             // page's order.
-            foreach (CalibrationData cd in ss)
+            foreach (CalibrationData cd in calibrationDatas)
             {
                 CalibrationRecord record = CreateCalibrationRecord(cd);
                 results.Add(record);
