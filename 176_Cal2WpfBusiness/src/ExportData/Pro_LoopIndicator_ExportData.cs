@@ -133,8 +133,8 @@ namespace Cal2.Wpf.Business.ExportData
                                 // A set point passes only when the ascending error, the descending
                                 // error and the hysteresis error are all within the absolute base
                                 // tolerance. A value exactly equal to the tolerance still passes.
-                                bool ss = Math.Abs(model2.AscReadingError) <= Math.Abs(asFoundData.ToleranceOfBase) && Math.Abs(model2.DescReadingError) <= Math.Abs(asFoundData.ToleranceOfBase) && Math.Abs(model2.HysterisisError) <= Math.Abs(asFoundData.ToleranceOfBase);
-                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("L", OneCycleWidthInExcel, j, FirstDataRow + i), ss ? LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS") : LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_UNPASS")));
+                                bool pointPassed = Math.Abs(model2.AscReadingError) <= Math.Abs(asFoundData.ToleranceOfBase) && Math.Abs(model2.DescReadingError) <= Math.Abs(asFoundData.ToleranceOfBase) && Math.Abs(model2.HysterisisError) <= Math.Abs(asFoundData.ToleranceOfBase);
+                                result.Add(new NPOIValue(Data1SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("L", OneCycleWidthInExcel, j, FirstDataRow + i), pointPassed ? LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS") : LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_UNPASS")));
                             }
                         }
                     }
@@ -195,8 +195,8 @@ namespace Cal2.Wpf.Business.ExportData
                                 result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("J", OneCycleWidthInExcel, j, FirstDataRow + i), Math.Abs(model2.AscReadingError) > Math.Abs(model2.DescReadingError) ? model2.AscReadingErrorStr : model2.DescReadingErrorStr));//C3
                                 result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("K", OneCycleWidthInExcel, j, FirstDataRow + i), Math.Abs(model2.AscReadingErrorPercent) > Math.Abs(model2.DescReadingErrorPencent) ? model2.AscReadingErrorPercentStr : model2.DescReadingErrorPercentStr));//C3
 
-                                bool ss = Math.Abs(model2.AscReadingError) <= Math.Abs(asLeftData.ToleranceOfBase) && Math.Abs(model2.DescReadingError) <= Math.Abs(asLeftData.ToleranceOfBase) && Math.Abs(model2.HysterisisError) <= Math.Abs(asLeftData.ToleranceOfBase);
-                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("L", OneCycleWidthInExcel, j, FirstDataRow + i), ss ? LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS") : LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_UNPASS")));
+                                bool pointPassed = Math.Abs(model2.AscReadingError) <= Math.Abs(asLeftData.ToleranceOfBase) && Math.Abs(model2.DescReadingError) <= Math.Abs(asLeftData.ToleranceOfBase) && Math.Abs(model2.HysterisisError) <= Math.Abs(asLeftData.ToleranceOfBase);
+                                result.Add(new NPOIValue(Data2SheetName, ExportCellCRToNumHelper.GetTemplateLocationStr("L", OneCycleWidthInExcel, j, FirstDataRow + i), pointPassed ? LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_PASS") : LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_UNPASS")));
 
                             }
                         }

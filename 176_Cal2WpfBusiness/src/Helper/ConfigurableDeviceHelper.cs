@@ -53,15 +53,15 @@ namespace Cal2.Wpf.Business.Helper
                             var newList = new System.Collections.Generic.List<MetrologyBase.PressureRange>();
                             // Each line of the text holds one range. Blank lines and lines that
                             // fail to parse or are empty are skipped.
-                            var ss = v.Trim().Split(new string[] { "\r", "\n" },
+                            var rangeLines = v.Trim().Split(new string[] { "\r", "\n" },
                                 StringSplitOptions.RemoveEmptyEntries);
-                            if (ss != null && ss.Length > 0)
+                            if (rangeLines != null && rangeLines.Length > 0)
                             {
-                                for (int i = 0; i < ss.Length; i++)
+                                for (int i = 0; i < rangeLines.Length; i++)
                                 {
                                     var p = MetrologyBase.PressureRange.Empty;
-                                    var vv = ss[i].Trim();
-                                    if (MetrologyBase.PressureRange.TryParse(vv, out p))
+                                    var rangeLine = rangeLines[i].Trim();
+                                    if (MetrologyBase.PressureRange.TryParse(rangeLine, out p))
                                     {
                                         if (!p.IsEmpty())
                                         {
