@@ -2540,15 +2540,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                         recordNoResponse = UserPluginHelper.GetRecordNo(TestConfiguration.UUTType, calibrationRecordCount);
                         if (recordNoResponse != null && recordNoResponse.IsSuccess)
                         {
-                            int cc = 0;
+                            int recordNoIndex = 0;
                             foreach (var panel in uutTestPanels)
                             {
                                 if (!panel.IsCheckedSave || !calibrationRecords.Contains(panel.CalRecord))
                                     continue;
                                 if (string.IsNullOrEmpty(panel.CalRecord.CalibrationInfo.RecordNo))
                                 {
-                                    if (cc < recordNoResponse.RecordNoList.Count)
-                                        panel.CalRecord.CalibrationInfo.RecordNo = recordNoResponse.RecordNoList[cc++];
+                                    if (recordNoIndex < recordNoResponse.RecordNoList.Count)
+                                        panel.CalRecord.CalibrationInfo.RecordNo = recordNoResponse.RecordNoList[recordNoIndex++];
                                 }
                             }
                         }
@@ -3356,18 +3356,18 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             }
             else
             {
-                UUT uu = response.UUTList[0];
-                if (uu.UUTTypeID == 0)
+                UUT userUUT = response.UUTList[0];
+                if (userUUT.UUTTypeID == 0)
                 {
-                    uu.CurrentUUTType = TestConfiguration.Configuration.CurrentUUTType;
+                    userUUT.CurrentUUTType = TestConfiguration.Configuration.CurrentUUTType;
                 }
-                if (uu.CurrentUUTType != TestConfiguration.Configuration.CurrentUUTType)
+                if (userUUT.CurrentUUTType != TestConfiguration.Configuration.CurrentUUTType)
                 {
                     ACalMessageBox.ShowResxError("LANG_PROFILE_BARCODEUUTTYPENOTSUITTHISCALPROGRAM");
                     return;
                 }
-                UUT uut = UUTDAO.GetUserUUTByUniqueNumberType(response.UniqueNoList, uu);
-                InitialUserUUTByDalreRexUUT(uu, uut);
+                UUT uut = UUTDAO.GetUserUUTByUniqueNumberType(response.UniqueNoList, userUUT);
+                InitialUserUUTByDalreRexUUT(userUUT, uut);
 
                 AutoReaderViewModel autoReader = null;
                 if (this.IsRecognizer)
@@ -3391,7 +3391,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                     var ui = this.TestProgramStations.FirstOrDefault(t => t.AutoReader == autoReader);
                     if (ui != null)
                     {
-                        ui.UpdateUUTInfo(uu, true, true, true);
+                        ui.UpdateUUTInfo(userUUT, true, true, true);
                         ui.UpdateUUTPanel(null,true);
                     }
                 }
@@ -3407,7 +3407,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                         }
                         if (ui != null)
                         {
-                            ui.UpdateUUTInfo(uu, true, true, true);
+                            ui.UpdateUUTInfo(userUUT, true, true, true);
                             ui.UpdateUUTPanel(null,true);
                         }
 
