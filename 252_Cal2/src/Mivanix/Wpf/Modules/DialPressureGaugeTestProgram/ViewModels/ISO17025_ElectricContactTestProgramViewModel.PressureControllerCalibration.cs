@@ -266,13 +266,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // One background thread runs queued device commands in order while another watches
             // ProgramStatus and injects stop commands. Both are background threads, so they do not
             // keep the process alive.
-            Thread hced = new Thread(HandleCalibrationEvent);
-            hced.IsBackground = true;
-            hced.Start();
+            Thread eventHandlerThread = new Thread(HandleCalibrationEvent);
+            eventHandlerThread.IsBackground = true;
+            eventHandlerThread.Start();
 
-            Thread pss = new Thread(CatchProgramStatus);
-            pss.IsBackground = true;
-            pss.Start(e);
+            Thread statusWatchThread = new Thread(CatchProgramStatus);
+            statusWatchThread.IsBackground = true;
+            statusWatchThread.Start(e);
             #endregion
 
             ElectricContactPressureGaugeCalibrationProfile eCalProfile = e.CalibrationProfile as ElectricContactPressureGaugeCalibrationProfile;
@@ -400,21 +400,21 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             // Captures whether the handler thread was still running before shutdown; that value is
             // what this method returns.
-            bool isisnothread = hced.IsAlive;
+            bool handlerThreadWasAlive = eventHandlerThread.IsAlive;
             _IsHandleCalibrationEvent = false;
             _WaitHandleCalibrationEvent.Set();
             // The short sleep lets the handler thread leave its wait after the Set before Abort is
             // tried as a last resort.
             Thread.Sleep(1);
-            if (hced.IsAlive)
+            if (eventHandlerThread.IsAlive)
             {
-                hced.Abort();
+                eventHandlerThread.Abort();
             }
-            if (pss.IsAlive)
+            if (statusWatchThread.IsAlive)
             {
-                pss.Abort();
+                statusWatchThread.Abort();
             }
-            return isisnothread;
+            return handlerThreadWasAlive;
         }
 
         private bool BeforeGetControlerCalActionValue(CalibrationEventArgs e, ISO17025_ElectricContactTestPanelViewModel pstpvm, int pointIndex)
