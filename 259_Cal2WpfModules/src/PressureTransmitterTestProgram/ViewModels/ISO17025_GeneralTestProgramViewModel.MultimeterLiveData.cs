@@ -184,17 +184,17 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         if (ProgramStatus != TestProgramStatus.Finished && ProgramStatus != TestProgramStatus.Stopping && ProgramStatus != TestProgramStatus.Stopped)
                         {
                             PressureTransmitterInfo uutInfo = panel.UUTInfo as PressureTransmitterInfo;
-                            // g54 is the number of decimal places in the unit's resolution.
-                            // Readings are shown with g54 places and the reference with one more;
+                            // resolutionDigits is the number of decimal places in the unit's resolution.
+                            // Readings are shown with resolutionDigits places and the reference with one more;
                             // a resolution of 0.01 gives 2 and 3.
-                            int g54 = Util.DecimalDigitsRound.GetDataDigits(uutInfo.Resolution);
+                            int resolutionDigits = Util.DecimalDigitsRound.GetDataDigits(uutInfo.Resolution);
                             // TDAP devices only mirror the reference pressure; no reading is taken
                             // from the device here.
                             if (panel.IsTDAPDevice)
                             {
                                 panel.RefValue = RealReferencePressure.P;
                                 if (!Double.IsNaN(panel.RefValue))
-                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                             }
                             else if (panel.IsValidMultimeter)
                             {
@@ -337,12 +337,12 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                         // The device pressure is converted into the range
                                                         // unit and rounded to the unit's own decimal places
                                                         // before display.
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(Pressure.ConvertTo(a11PVValue, uutInfo.Range.Unit).P, g54);  //用产品小数位数
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(Pressure.ConvertTo(a11PVValue, uutInfo.Range.Unit).P, resolutionDigits);  //用产品小数位数
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
                                             }
@@ -359,9 +359,9 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         if (!panel.IsConfirmUUTValue)
                                                         {
-                                                            panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), g54 + 1); ;
+                                                            panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), resolutionDigits + 1); ;
                                                             if (!Double.IsNaN(panel.RefValue))
-                                                                panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                                panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                         }
                                                     }
                                                     else
@@ -372,14 +372,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                         // from the same pass.
                                                         if (!multimeterValue.IsEmpty())
                                                         {
-                                                            panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), g54 + 1);
+                                                            panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), resolutionDigits + 1);
                                                             if (!Double.IsNaN(panel.RefValue))
-                                                                panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                                panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                             // The meter value is taken as read, without unit
                                                             // conversion, since the reference was converted to
                                                             // the output signal above.
                                                             panel.UUTValue = multimeterValue.Value;
-                                                            panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                            panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                         }
                                                     }
                                                 }
@@ -404,13 +404,13 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                 {
                                                     panel.RefValue = RealReferencePressure.P;
                                                     if (!Double.IsNaN(panel.RefValue))
-                                                        panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                        panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                 }
                                                 else  // 2--cur 4, 3--cur 48
                                                 {
-                                                    panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), g54 + 1); ;
+                                                    panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), resolutionDigits + 1); ;
                                                     if (!Double.IsNaN(panel.RefValue))
-                                                        panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                        panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                 }
 
                                                 #endregion
@@ -439,21 +439,21 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                         // The HART value's unit is parsed from its display
                                                         // text before conversion to the range unit, so an
                                                         // unparseable unit text throws and is caught by the
                                                         // general handler below.
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(hartProcessValue.Value, PressureUnit.Parse(hartProcessValue.Unit.Display), uutInfo.Range.Unit), g54);  //用产品小数位数
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(hartProcessValue.Value, PressureUnit.Parse(hartProcessValue.Unit.Display), uutInfo.Range.Unit), resolutionDigits);  //用产品小数位数
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                     else  // 2--cur 4, 3--cur 48
                                                     {
-                                                        panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), g54 + 1);
+                                                        panel.RefValue = Util.DecimalDigitsRound.RoundDouble(uutInfo.PressureToEMF(RealReferencePressure.P), resolutionDigits + 1);
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                                         panel.UUTValue = hartProcessValue.Value;
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
                                             }
@@ -479,9 +479,9 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), g54);  //用产品小数位数
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), resolutionDigits);  //用产品小数位数
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
                                             }
@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                             {
                                                 panel.RefValue = RealReferencePressure.P;
                                                 if (!Double.IsNaN(panel.RefValue))
-                                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                             }
                                             else
                                             {
@@ -501,9 +501,9 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), g54);  //用产品小数位数
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), resolutionDigits);  //用产品小数位数
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
 
@@ -529,9 +529,9 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), g54);  //用产品小数位数；
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), resolutionDigits);  //用产品小数位数；
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
                                             }
@@ -539,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                             {
                                                 panel.RefValue = RealReferencePressure.P;
                                                 if (!Double.IsNaN(panel.RefValue))
-                                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
+                                                    panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
                                             }
                                             else
                                             {
@@ -551,9 +551,9 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                                     {
                                                         panel.RefValue = RealReferencePressure.P;
                                                         if (!Double.IsNaN(panel.RefValue))
-                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", g54 + 1));
-                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), g54);  //用产品小数位数；
-                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", g54));
+                                                            panel.RefValueString = panel.RefValue.ToString(String.Format("F{0}", resolutionDigits + 1));
+                                                        panel.UUTValue = Util.DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(transmitterProcessValue.Value, PressureUnit.Parse(transmitterProcessValue.Unit.Display), uutInfo.Range.Unit), resolutionDigits);  //用产品小数位数；
+                                                        panel.UUTValueString = panel.UUTValue.ToString(String.Format("F{0}", resolutionDigits));
                                                     }
                                                 }
                                             }
