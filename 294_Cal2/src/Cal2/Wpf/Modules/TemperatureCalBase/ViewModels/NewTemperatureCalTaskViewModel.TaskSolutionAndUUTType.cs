@@ -425,14 +425,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // missing, or uses no standards, the list is left as it was too.
             if (cpInfo.SelectedTestSolution != null)
             {
-                SubscribedTestSolutionDataView sss = SubscribedTestSolutionDataViewDAO.GetSubscribedTestSolutionView(TestConfigurationGlobal.ClientID,
+                SubscribedTestSolutionDataView subscribedSolution = SubscribedTestSolutionDataViewDAO.GetSubscribedTestSolutionView(TestConfigurationGlobal.ClientID,
                     cpInfo.SelectedTestSolution.ID);
-                if (sss == null) return;
-                sss.LoadReferenceConfig();
-                if (sss.UsingMeasurementStandardInfos.Count > 0)
+                if (subscribedSolution == null) return;
+                subscribedSolution.LoadReferenceConfig();
+                if (subscribedSolution.UsingMeasurementStandardInfos.Count > 0)
                 {
                     List<MeasurementStandardInfo> list = new List<MeasurementStandardInfo>();
-                    foreach (string measurementstd in sss.UsingMeasurementStandardInfos)
+                    foreach (string measurementstd in subscribedSolution.UsingMeasurementStandardInfos)
                     {
                         // Standards that cannot be found by ID are dropped instead of failing the
                         // whole list.

@@ -344,7 +344,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         }
 
-        private void nh()
+        private void RemoveWorkingControllerBlendTask()
         {
             // Only the working controller's entry leaves the shared blend task table. Entries for
             // other controllers stay, so other programs sharing the table keep their tasks.
