@@ -682,8 +682,8 @@ namespace Selbera.Comm.Devices
             {
                 // The serial number is the third comma-separated field of the identity reply. A
                 // reply with fewer than three fields, or a failed query, gives an empty string.
-                var ss = response.Result.Split(new char[] { ',' });
-                if (ss.Length >= 3) return ss[2];
+                var fields = response.Result.Split(new char[] { ',' });
+                if (fields.Length >= 3) return fields[2];
             }
             return string.Empty;
         }
