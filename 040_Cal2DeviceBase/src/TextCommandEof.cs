@@ -155,8 +155,8 @@ namespace Cal2.Device.Base
             // null.
             var items = GetEofs().Where(c => c.ID == id);
             if (items == null) return null;
-            var xx = items.ToArray();
-            return xx.Length == 0 ? null : xx[0];
+            var matches = items.ToArray();
+            return matches.Length == 0 ? null : matches[0];
         }
 
         public static TextCommandEof Parse(string name)
@@ -165,8 +165,8 @@ namespace Cal2.Device.Base
             // returned.
             var items = GetEofs().Where(c => c.Name == name);
             if (items == null) return null;
-            var xx = items.ToArray();
-            return xx.Length == 0 ? null : xx[0];
+            var matches = items.ToArray();
+            return matches.Length == 0 ? null : matches[0];
         }
     }
 }
