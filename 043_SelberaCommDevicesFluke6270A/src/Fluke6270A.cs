@@ -1475,14 +1475,14 @@ namespace Selbera.Comm.Devices.Fluke6270A
             bool parsed = int.TryParse(pressureStableState, out value);
             string state = null;
             // Binary text is most-significant bit first, so it is padded to two digits and read
-            // from the right; ss[ss.Length - 2] is always status bit 1 (settling). Example: reply
+            // from the right; binaryText[binaryText.Length - 2] is always status bit 1 (settling). Example: reply
             // "16" gives "10000", bit 1 is '0', so the state is Stable; reply "18" gives "10010",
             // bit 1 is '1', so it is UnStable.
-            string ss = Convert.ToString(value, 2).PadLeft(2, '0');
+            string binaryText = Convert.ToString(value, 2).PadLeft(2, '0');
             if (parsed)
             {
                 // A '1' at this position maps to UnStable and a '0' maps to Stable.
-                state = ss[ss.Length - 2] == '1' ? "0" : "1"; //第三位不为1表示稳定
+                state = binaryText[binaryText.Length - 2] == '1' ? "0" : "1"; //第三位不为1表示稳定
             }
             switch (state)
             {
