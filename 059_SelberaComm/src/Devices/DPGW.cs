@@ -1119,10 +1119,10 @@ namespace Selbera.Comm.Devices
                 }
                 // A new iResult wraps the trimmed bytes for parsing only. The untrimmed xResult is
                 // what goes into the returned list.
-                iResult rr = new iResult(xResult.CommInstance, xResult.Command, xResult.Policy, data);
+                iResult trimmedResult = new iResult(xResult.CommInstance, xResult.Command, xResult.Policy, data);
                 string[] response = new string[] { };
                 //Execute ConST Command 
-                if (AnalyseResult(out response, out errorCode,rr, command, 6, 3, 3))
+                if (AnalyseResult(out response, out errorCode,trimmedResult, command, 6, 3, 3))
                 {
                     //校验返回值
                     bool isResultOk = true;
@@ -1810,17 +1810,17 @@ namespace Selbera.Comm.Devices
                 iResult xResult = this.Execute(ConST.RWMark.Read, command);//Execute ConST Command 
                 result.Add(xResult);
                 // Decodes as UTF-8 whatever encoding the link is configured with.
-                string ttt = Encoding.UTF8.GetString(xResult.Data);
+                string replyText = Encoding.UTF8.GetString(xResult.Data);
 
                 // An empty reply returns Fault3001 at once, without retrying.
-                if (string.IsNullOrWhiteSpace(ttt))
+                if (string.IsNullOrWhiteSpace(replyText))
                 {
                     errorCode = iErrorCode.Fault3001;
                     return new iResponse<MeasureSpeed>(result, errorCode);
                 }
                 // Field 3 of the colon-split reply is the rate code. Fewer than four fields, or a
                 // non-integer there, also returns at once without retrying.
-                string[] println = ttt.Split(':');
+                string[] println = replyText.Split(':');
                 int result1 = 0;
                 if (println.Length > 3 && int.TryParse(println[3], out result1))
                 {

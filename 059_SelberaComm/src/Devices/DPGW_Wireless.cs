@@ -2096,12 +2096,12 @@ namespace Selbera.Comm.Devices
 
             // NUL, CR and LF are stripped one after another, so no line break is left before
             // splitting.
-            string rr = response.GetResultString().Replace("\0", "");
-            rr = rr.Replace("\r", "");
-            rr = rr.Replace("\n", "");
+            string replyText = response.GetResultString().Replace("\0", "");
+            replyText = replyText.Replace("\r", "");
+            replyText = replyText.Replace("\n", "");
 
             string[] result = new string[] { };
-            result = rr.Split(':');
+            result = replyText.Split(':');
             if (result.Count() >= 5)
             {
 
