@@ -291,10 +291,10 @@ namespace ACalAPIService
                     if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalLab
                    || ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.AMeterLab)
                     {
-                        var ss = INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "Custom", "CustomDBPath");
+                        var customDBPath = INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "Custom", "CustomDBPath");
                         // For lab editions, a write that leaves the custom database path unchanged
                         // does not cause a restart.
-                        if (ss == ACalCustomDBPath)
+                        if (customDBPath == ACalCustomDBPath)
                         {
                             return;
                         }
@@ -507,9 +507,9 @@ namespace ACalAPIService
                     }
                 }
             }
-            catch (Exception eee)
+            catch (Exception ex)
             {
-                Cal2Logger.Instance.Exception(eee);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 

@@ -110,7 +110,7 @@ namespace ACalAPIService.MAP.Handler
 
                         Cal2Logger.Instance.Info("app_online" + clientInfo.DeviceId + "&" + clientInfo.DeviceSN);
 
-                        var ss = parm.Topic.Split('/');
+                        var topicParts = parm.Topic.Split('/');
                         var MapAppInfo = new MapAppClientInfo()
                         {
                             Name = clientInfo.Name,
@@ -118,7 +118,7 @@ namespace ACalAPIService.MAP.Handler
                             Manufacturer = clientInfo.Manufacturer,
                             Model = clientInfo.Model,
                             Platform = clientInfo.Platform,
-                            ProductKey = ss[2], //主题带过来的数据
+                            ProductKey = topicParts[2], //主题带过来的数据
                             SystemVersion = clientInfo.SystemVersion,
                             DeviceId = clientInfo.DeviceId,
                             DeviceSN = clientInfo.DeviceSN,
