@@ -2744,8 +2744,8 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                 {
                                     AutoScanConfirmDeviceList.ForEach(d =>
                                     {
-                                        var ss = NonVirtualDeviceList.Where(s => d.DeviceNameWithSequenceNumber == s.DeviceNameWithSequenceNumber).LastOrDefault();
-                                        PassDeviceCount = this.SaveDeviceConfig(ss, PassDeviceCount, PassSerialPortList, d.SelectedConf);
+                                        var matchedDevice = NonVirtualDeviceList.Where(s => d.DeviceNameWithSequenceNumber == s.DeviceNameWithSequenceNumber).LastOrDefault();
+                                        PassDeviceCount = this.SaveDeviceConfig(matchedDevice, PassDeviceCount, PassSerialPortList, d.SelectedConf);
                                     });
                                 }
                                 catch (Exception) { }
