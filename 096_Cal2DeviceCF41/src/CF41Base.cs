@@ -776,10 +776,10 @@ namespace Cal2.Device.CF41
             if (xmasSensor == null) return null;
             TemperatureSensorInfo ti = new TemperatureSensorInfo();
 
-            var ss = xmasSensor.Base64Data;
+            var coefficientData = xmasSensor.Base64Data;
             // The due date comes from the decoded coefficient data, while serial number and name
             // come from the outer record.
-            ti.DueDate = ss.NextCalDate;
+            ti.DueDate = coefficientData.NextCalDate;
             ti.SerialNumber = xmasSensor.SerialNumber;
             ti.Name = xmasSensor.Name;
             Guid x;
@@ -790,9 +790,9 @@ namespace Cal2.Device.CF41
                 ti.Id = x.ToString("N");
             }
 
-            if (ss is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
+            if (coefficientData is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
             {
-                var temp = ss as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+                var temp = coefficientData as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
                 RTDTechnicalIndicator rti = new RTDTechnicalIndicator();
                 rti.R0 = temp.R0;
                 rti.a = temp.A;
@@ -805,12 +805,12 @@ namespace Cal2.Device.CF41
                 ti.TechnicalIndicator = rti;
                 // Read-only coefficient data marks the sensor as smart. This must follow assigning
                 // TechnicalIndicator, since it writes through that property.
-                ti.TechnicalIndicator.IsSmartSensor = ss.IsReadOnly;
+                ti.TechnicalIndicator.IsSmartSensor = coefficientData.IsReadOnly;
                 return ti;
             }
-            else if (ss is Selbera.Comm.Devices.TCB_P.SPRTSensor)
+            else if (coefficientData is Selbera.Comm.Devices.TCB_P.SPRTSensor)
             {
-                var temp = ss as Selbera.Comm.Devices.TCB_P.SPRTSensor;
+                var temp = coefficientData as Selbera.Comm.Devices.TCB_P.SPRTSensor;
                 SPRTTechnicalIndicator ci = new SPRTTechnicalIndicator();
                 ci.Rtp = temp.Rtp;
                 ci.a = temp.a;
@@ -821,7 +821,7 @@ namespace Cal2.Device.CF41
                 ci.Range = new TemperatureRange(xmasSensor.MeasureRange.LowerValue, xmasSensor.MeasureRange.UpperValue, xmasSensor.MeasureRange.Unit);
                 ci.InterfaceID = typeof(Cal2.Device.Interfaces.Temperatures.IPlatinumThermalResistance).Name;
                 ti.TechnicalIndicator = ci;
-                ti.TechnicalIndicator.IsSmartSensor = ss.IsReadOnly;
+                ti.TechnicalIndicator.IsSmartSensor = coefficientData.IsReadOnly;
                 return ti;
             }
             else
