@@ -60,15 +60,15 @@ namespace Cal2.UserPlugs.UserPlugsBase
             {
                 string[] parts = propertyPath.Split(new Char[] { '.' }, 2);
 
-                var ss = parts[0];
-                var propertyValue1 = GetPropertyValue(sourceInstance, ss);
+                var propertyName = parts[0];
+                var propertyValue1 = GetPropertyValue(sourceInstance, propertyName);
                 if (propertyValue1 == null)
                 {
-                    PropertyInfo propertyInfo = sourceInstance.GetType().GetProperty(ss);
+                    PropertyInfo propertyInfo = sourceInstance.GetType().GetProperty(propertyName);
                     if (propertyInfo != null)
                     {
                         propertyValue1 = Activator.CreateInstance(propertyInfo.PropertyType);
-                        SetPropertyValue(sourceInstance, ss, propertyValue1);
+                        SetPropertyValue(sourceInstance, propertyName, propertyValue1);
                     }
                 }
                 if (propertyValue1 != null)

@@ -38,9 +38,9 @@ namespace Cal2.UserPlugs.UserPlugsBase
             // Takes hash bytes 4 to 11 and drops the dashes, giving 16 uppercase hex characters,
             // the middle of the 32-character form. The text is encoded with the system default
             // code page, so non-ASCII input can hash differently from StringToMD5Hash.
-            string t2 = System.BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(str)), 4, 8);
-            t2 = t2.Replace("-", "");
-            return t2;
+            string hash = System.BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(str)), 4, 8);
+            hash = hash.Replace("-", "");
+            return hash;
         }
 
         public static string GetMd5Hash(byte[] byteData)
@@ -51,8 +51,8 @@ namespace Cal2.UserPlugs.UserPlugsBase
 
             // 32 uppercase hex characters, unlike the lowercase StringToMD5Hash.
             string s = System.BitConverter.ToString(data);
-            string ss = s.Replace("-", "");
-            return ss;
+            string hash = s.Replace("-", "");
+            return hash;
         }
 
         public static string GetMd5Hash(System.IO.Stream stream)
@@ -63,8 +63,8 @@ namespace Cal2.UserPlugs.UserPlugsBase
             byte[] data = md5.ComputeHash(stream);
 
             string s = System.BitConverter.ToString(data);
-            string ss = s.Replace("-", "");
-            return ss;
+            string hash = s.Replace("-", "");
+            return hash;
         }
     }
 }
