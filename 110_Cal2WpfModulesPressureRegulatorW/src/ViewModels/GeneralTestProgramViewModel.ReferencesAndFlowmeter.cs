@@ -436,11 +436,11 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             bool result = base.InitializeWorkingReference();
             // This reads the first panel's flowmeter-1 resolution and assumes the first panel and
             // its extended info are present.
-            double bb = UUTTestPanels[0].UUTInfo.UUT.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.Resolution;
+            double flowmeterResolution = UUTTestPanels[0].UUTInfo.UUT.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.Resolution;
             double flowmeterEstimatedAccuracy = GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultFlowmeterEstimatedAccuracy;
             // Rounding to seven digits before counting keeps floating-point noise in the product
             // from inflating the digit count.
-            int decimalDigitsRound = Cal2.Util.DecimalDigitsRound.GetDataDigits(Math.Round(bb * flowmeterEstimatedAccuracy, 7));
+            int decimalDigitsRound = Cal2.Util.DecimalDigitsRound.GetDataDigits(Math.Round(flowmeterResolution * flowmeterEstimatedAccuracy, 7));
             // The input step is one digit finer than the estimated flow accuracy. For example,
             // resolution 0.1 times accuracy 0.05 gives 0.005, three decimal digits; the step then
             // has four digits, interval ".0001" and format "0.0000".
