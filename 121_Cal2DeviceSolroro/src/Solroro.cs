@@ -912,19 +912,19 @@ namespace Cal2.Device.Solroro
                             // notice.
                             if (tmp.Length < 16)
                                 continue;
-                            Cal2.MetrologyBase.Pressure aa = Cal2.MetrologyBase.Pressure.Empty;
+                            Cal2.MetrologyBase.Pressure pressure = Cal2.MetrologyBase.Pressure.Empty;
                             // Layout of a "*P" frame: the value is characters 2–10 and the unit is
                             // characters 11–15, both padded with spaces. A frame with another
                             // prefix is still raised, as Pressure.Empty. A value that fails to
                             // parse throws, and the catch below then drops the rest of the batch.
                             if (tmp.StartsWith("*P"))
                             {
-                                aa.P = double.Parse(tmp.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
-                                aa.SUnit = tmp.Substring(11, 5).Replace(" ", "");
+                                pressure.P = double.Parse(tmp.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
+                                pressure.SUnit = tmp.Substring(11, 5).Replace(" ", "");
                             }
                             if (this._OnInstrumentComm != null)
                             {
-                                this._OnInstrumentComm(this, new System.Collections.Generic.List<Cal2.MetrologyBase.MeasureValue.MeasureValueBase>() { aa });
+                                this._OnInstrumentComm(this, new System.Collections.Generic.List<Cal2.MetrologyBase.MeasureValue.MeasureValueBase>() { pressure });
                             }
                         }
                     }
@@ -1074,10 +1074,10 @@ namespace Cal2.Device.Solroro
                 string version = ((ISolutionDevice)this).GetDeviceVersion();
                 if (!string.IsNullOrEmpty(version))
                 {
-                    string[] ss = version.ToUpper().Split(',');
-                    if (ss.Length == 2)
+                    string[] versionParts = version.ToUpper().Split(',');
+                    if (versionParts.Length == 2)
                     {
-                        string[] vers = ss[0].Split('V');
+                        string[] vers = versionParts[0].Split('V');
                         if (vers.Length == 2)
                         {
                             string vstr = "2.0.3.15";
@@ -1376,8 +1376,8 @@ namespace Cal2.Device.Solroro
                 try
                 {
                     _DeviceCommInstance.FW_IPM.PCal_UserCancel();
-                    bool bb = _DeviceCommInstance.FW_IPM.PCal_UserStart().IsCorrect;
-                    return bb;
+                    bool started = _DeviceCommInstance.FW_IPM.PCal_UserStart().IsCorrect;
+                    return started;
                 }
                 catch (Exception ex)
                 {
@@ -1519,10 +1519,10 @@ namespace Cal2.Device.Solroro
                 string version = ((ISolutionDevice)this).GetDeviceVersion();
                 if (!string.IsNullOrEmpty(version))
                 {
-                    string[] ss = version.ToUpper().Split(',');
-                    if (ss.Length == 2)
+                    string[] versionParts = version.ToUpper().Split(',');
+                    if (versionParts.Length == 2)
                     {
-                        string[] vers = ss[0].Split('V');
+                        string[] vers = versionParts[0].Split('V');
                         if (vers.Length == 2)
                         {
                             string vstr = "2.0.3.15";
