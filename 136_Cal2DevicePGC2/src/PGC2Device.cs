@@ -542,9 +542,9 @@ namespace Cal2.Device.PGC2
                                                 // of 0.001. A value without a '.' falls back to 0.1,
                                                 // and so does one that rounds to a whole number.
                                                 v = Math.Round(v, 7);
-                                                string ssssssss = v.ToString(CultureInfo.InvariantCulture);
-                                                int dotIndex = ssssssss.IndexOf('.');
-                                                int weishus2 = ssssssss.Length - dotIndex - 1;
+                                                string roundedText = v.ToString(CultureInfo.InvariantCulture);
+                                                int dotIndex = roundedText.IndexOf('.');
+                                                int weishus2 = roundedText.Length - dotIndex - 1;
                                                 transmitter.Resolution = dotIndex < 0 ? 0.1 : 1 / Math.Pow(10, weishus2);
                                             }
                                             else
