@@ -112,15 +112,15 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         /// the instrument's comm instance. Values the user already entered are never overwritten.
         /// </summary>
         public DeviceInterfaceAttribute SelectedImplementInterface { get { return _selectedImplementInterface; } set { if (SetPropertyValue(ref _selectedImplementInterface, value, () => SelectedImplementInterface)) { if (value != null) { if (value.Tag == null) { value.Tag = TechnicalIndicatorViewModelBase.Create(value, NewLabDevice, technicalIndicatorDocument); if (value.Tag != null) {
-                                                    var mm = (value.Tag as TechnicalIndicatorViewModelBase).TechnicalIndicator as Cal2.MetrologyBase.TechnicalIndicator.IMultimeterMeasureTechinicalIndicatorInfo;
-                                                    if (mm != null)
+                                                    var multimeterIndicator = (value.Tag as TechnicalIndicatorViewModelBase).TechnicalIndicator as Cal2.MetrologyBase.TechnicalIndicator.IMultimeterMeasureTechinicalIndicatorInfo;
+                                                    if (multimeterIndicator != null)
                                                     {
                                                         var mi = Cal2.DomainModel.TestConfiguration.ConfigurableDevice.CreateCommInstance(SelectedConfigurableDevice);
                                                         var dev = mi as IMultimeterAccuracyInfo;
                                                         if (dev != null)
                                                         {
-                                                            if (string.IsNullOrWhiteSpace(mm.MeasureRangeInfo)) mm.MeasureRangeInfo = dev.GetRangeInfo();
-                                                            if (string.IsNullOrWhiteSpace(mm.AccuracyInfo)) mm.AccuracyInfo = dev.GetAccuracyInfo();
+                                                            if (string.IsNullOrWhiteSpace(multimeterIndicator.MeasureRangeInfo)) multimeterIndicator.MeasureRangeInfo = dev.GetRangeInfo();
+                                                            if (string.IsNullOrWhiteSpace(multimeterIndicator.AccuracyInfo)) multimeterIndicator.AccuracyInfo = dev.GetAccuracyInfo();
                                                         }
                                                     }
                                                 var multiTargert = (value.Tag as TechnicalIndicatorViewModelBase).TechnicalIndicator as Cal2.MetrologyBase.TechnicalIndicator.MultifunctionSourceTechnicalIndicator;

@@ -323,8 +323,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                 bool? result = _uiVisualizer.ShowDialog("Cal2UI_SpaceTemperatureField_ManageProbeView", managevm, MyViewWindow);
                 if (result.HasValue && result.Value)
                 {
-                    var xx = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
-                    TempFieldProbeView newDevice = new TempFieldProbeView(xx, SubAName, SupportBoxID);
+                    var selectedLabDevice = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
+                    TempFieldProbeView newDevice = new TempFieldProbeView(selectedLabDevice, SubAName, SupportBoxID);
                     SubAProbe = newDevice;
                 }
             }
@@ -368,8 +368,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                 bool? result = _uiVisualizer.ShowDialog("Cal2UI_SpaceTemperatureField_ManageProbeView", managevm, MyViewWindow);
                 if (result.HasValue && result.Value)
                 {
-                    var xx = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
-                    TempFieldProbeView newDevice = new TempFieldProbeView(xx, SubBName, SupportBoxID);
+                    var selectedLabDevice = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
+                    TempFieldProbeView newDevice = new TempFieldProbeView(selectedLabDevice, SubBName, SupportBoxID);
                     SubBProbe = newDevice;
                 }
             }
