@@ -1012,9 +1012,9 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     if (device.DeviceInfo != null && device.DeviceInfo.CommInstance != null && device.UUTInfo != null && device.IsChecked)
                     {
                         var ds = device.UUTInfo as DigitalPressureGaugeInfo;
-                        var pp = ds.DUTProfile as PressureCalibrationProfile;
+                        var pressureProfile = ds.DUTProfile as PressureCalibrationProfile;
                         //规格不完整，或量程与使用中的不一致
-                        if (ds.UUT == null || ds.Range == null || ds.Range.IsEmpty() || string.IsNullOrEmpty(ds.AccuracyStr) || string.IsNullOrEmpty(ds.ResolutionStr) || (pp != null && pp.Range != ds.Range))
+                        if (ds.UUT == null || ds.Range == null || ds.Range.IsEmpty() || string.IsNullOrEmpty(ds.AccuracyStr) || string.IsNullOrEmpty(ds.ResolutionStr) || (pressureProfile != null && pressureProfile.Range != ds.Range))
                         {
                             string msg = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
                             string msgbox = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_FILLUUTINFORMATIONFIRST");
