@@ -449,17 +449,17 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     var _point = this.DUTTestPanelList[index].UUTInfo as TemperatureTransmitterInfo;
                     // Span of the output signal. Abs lets ranges with LRV above URV give a
                     // positive span.
-                    var ss = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
-                    var ss_t = _point.MeasureRange.GetSpan();//传感器温度量程
+                    var signalSpan = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
+                    var temperatureSpan = _point.MeasureRange.GetSpan();//传感器温度量程
                     // Linear map from the set point to the expected output signal. For example,
-                    // with an output of 4 to 20 mA (ss = 16) over a range of 0 to 100 (ss_t =
+                    // with an output of 4 to 20 mA (signalSpan = 16) over a range of 0 to 100 (temperatureSpan =
                     // 100), a set point of 25 gives 16 / 100 * 25 + 4 = 8 mA.
-                    var srealov = ss / ss_t * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
+                    var srealov = signalSpan / temperatureSpan * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
                     // Simulated reading: adds a random offset in [0, 1) to the ideal signal, so
                     // repeated cycles do not give identical values.
                     var srealv = PhysicalQuantity.CreateRightInstance(new Random().NextDouble() + srealov, _point.OutputSignal.Unit);
                     CollectionDataBase collectData = new CollectionDataBase(this.DUTTestPanelList[index], currentCycle, srealv);
-                    collectData.TemperatureValue = PhysicalQuantity.CreateRightInstance(srealv.Value * ss / ss_t, _point.MeasureRange.Unit);
+                    collectData.TemperatureValue = PhysicalQuantity.CreateRightInstance(srealv.Value * signalSpan / temperatureSpan, _point.MeasureRange.Unit);
                     // CollectDataList is bound to the view, so additions are made on the UI
                     // thread.
                     DispatcherInvoke(new Action(() =>
@@ -485,12 +485,12 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     if (!this.DUTTestPanelList[index].IsCalibrating(point)) { continue; }
                     DispatcherSleeper.Sleep(3);
                     var _point = this.DUTTestPanelList[index].UUTInfo as TemperatureTransmitterInfo;
-                    var ss = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
-                    var ss_t = _point.MeasureRange.GetSpan();//传感器温度量程
-                    var srealov = ss / ss_t * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
+                    var signalSpan = Math.Abs(_point.OutputSignal.URV - _point.OutputSignal.LRV);//传感器电信号量程
+                    var temperatureSpan = _point.MeasureRange.GetSpan();//传感器温度量程
+                    var srealov = signalSpan / temperatureSpan * (point.SetPoint - _point.MeasureRange.Lower.Value) + _point.OutputSignal.LRV;
                     var srealv = PhysicalQuantity.CreateRightInstance(new Random().NextDouble() + srealov, _point.OutputSignal.Unit);
                     CollectionDataBase collectData = new CollectionDataBase(this.DUTTestPanelList[index], currentCycle, srealv);
-                    collectData.TemperatureValue = PhysicalQuantity.CreateRightInstance(srealv.Value * ss / ss_t, _point.MeasureRange.Unit);
+                    collectData.TemperatureValue = PhysicalQuantity.CreateRightInstance(srealv.Value * signalSpan / temperatureSpan, _point.MeasureRange.Unit);
                     DispatcherInvoke(new Action(() =>
                         {
                             this.DUTTestPanelList[index].CollectDataList.Add(collectData);
