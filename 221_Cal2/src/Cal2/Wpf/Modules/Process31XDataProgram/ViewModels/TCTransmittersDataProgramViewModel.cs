@@ -1203,12 +1203,12 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
         public void SetVerticalRangeByAccuracy(double up, double down, double resolution)
         {
             // Converts a full-scale percentage into a symmetric error band. Example: up 20, down
-            // 4, accuracy 0.5 gives aa = 16 * 0.5 * 0.01 = 0.08 and bb = |0.08 / 16 * 100| = 0.5,
+            // 4, accuracy 0.5 gives absoluteError = 16 * 0.5 * 0.01 = 0.08 and errorPercent = |0.08 / 16 * 100| = 0.5,
             // so the band is -0.5 to 0.5 before scaling. When up equals down, the division is 0/0,
-            // bb is NaN and the range is NaN.
-            var aa = Math.Abs(up - down) * resolution * 0.01;
-            var bb = Math.Abs((aa / (up - down)) * 100);
-            Range<double> verticalRangeTemp = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-bb, bb);
+            // errorPercent is NaN and the range is NaN.
+            var absoluteError = Math.Abs(up - down) * resolution * 0.01;
+            var errorPercent = Math.Abs((absoluteError / (up - down)) * 100);
+            Range<double> verticalRangeTemp = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-errorPercent, errorPercent);
 
             // The band is widened by a factor of 2.2 so points near the tolerance limit stay
             // inside the plot. In the example above the axis runs from -1.1 to 1.1. Visible,
