@@ -1833,41 +1833,41 @@ namespace Cal2.Device.P15
                                 // manufacturer, name and serial. Section 1 field 4 holds a sample
                                 // value used for resolution. Section 2 holds unit, lower, upper
                                 // and transfer function in fields 0, 1, 2 and 4.
-                                var aa = allInfoHartResp.Result.Split(';');
-                                if (aa.Length > 2)
+                                var sections = allInfoHartResp.Result.Split(';');
+                                if (sections.Length > 2)
                                 {
-                                    var cc = aa[0].Split('|');
-                                    var dd = aa[1].Split('|');
-                                    var ee = aa[2].Split('|');
+                                    var identityFields = sections[0].Split('|');
+                                    var sensorFields = sections[1].Split('|');
+                                    var outputFields = sections[2].Split('|');
 
-                                    if (cc.Length > 3 && dd.Length > 4 && ee.Length > 4)
+                                    if (identityFields.Length > 3 && sensorFields.Length > 4 && outputFields.Length > 4)
                                     {
                                         try
                                         {
                                             info = new TransmitterDeviceInfo(); ;
-                                            info.Tag = cc[0];
-                                            info.Manufacturer = cc[1];
-                                            info.Name = cc[2];
-                                            info.SerialNumber = cc[3];
+                                            info.Tag = identityFields[0];
+                                            info.Manufacturer = identityFields[1];
+                                            info.Name = identityFields[2];
+                                            info.SerialNumber = identityFields[3];
 
                                             // These two IDs are handled as temperature
                                             // transmitters, so the range goes to DUTRange. The
                                             // other HART ID gets a pressure Range.
                                             if (transmitterTypeID == 40002020 || transmitterTypeID == 22001020)
-                                                info.DUTRange = new Cal2.MetrologyBase.Temperatures.TemperatureRange(double.Parse(ee[1]), double.Parse(ee[2]), Selbera.Domain.Thermology.TemperatureUnit.Parse(ee[0]));
+                                                info.DUTRange = new Cal2.MetrologyBase.Temperatures.TemperatureRange(double.Parse(outputFields[1]), double.Parse(outputFields[2]), Selbera.Domain.Thermology.TemperatureUnit.Parse(outputFields[0]));
                                             else
-                                                info.Range = new PressureRange(double.Parse(ee[1]), double.Parse(ee[2]), PressureUnit.Parse(ee[0]));
+                                                info.Range = new PressureRange(double.Parse(outputFields[1]), double.Parse(outputFields[2]), PressureUnit.Parse(outputFields[0]));
 
                                             // Resolution is one unit in the last decimal place of
                                             // the sample value. For example, "12.345" gives 3
                                             // decimals and so 0.001. A value without a decimal
                                             // point, or one that fails to parse, keeps 0.001.
                                             Double resolution = 1E-3;  //0.001
-                                            if (!string.IsNullOrEmpty(dd[4]))
+                                            if (!string.IsNullOrEmpty(sensorFields[4]))
                                             {
                                                 Double value = 1E-3;  //0.001
 
-                                                if (Double.TryParse(dd[4], out value))
+                                                if (Double.TryParse(sensorFields[4], out value))
                                                 {
                                                     //先四舍五入，以处理浮点数精度不精确问题
                                                     value = Math.Round(value, 7);
@@ -1883,7 +1883,7 @@ namespace Cal2.Device.P15
                                             info.Resolution = resolution;
                                             // Any transfer function text without "Linear" is
                                             // treated as square root.
-                                            info.TransferFunction = ee[4].Contains("Linear") ? TransferFunction.Linear : TransferFunction.Square;
+                                            info.TransferFunction = outputFields[4].Contains("Linear") ? TransferFunction.Linear : TransferFunction.Square;
                                         }
                                         catch (Exception)
                                         {
@@ -2173,11 +2173,11 @@ namespace Cal2.Device.P15
 
                 if (!string.IsNullOrEmpty(devVer))
                 {
-                    var vvv = devVer.ToUpper().Split(' ');
-                    if (vvv.Length == 2)
+                    var versionParts = devVer.ToUpper().Split(' ');
+                    if (versionParts.Length == 2)
                     {
                         var versionSupply = new Version(supplyFieldbusTranWithTransmissionVersion);
-                        var versionActual = new Version(vvv[1]);
+                        var versionActual = new Version(versionParts[1]);
                         return versionActual.CompareTo(versionSupply) >= 0;
                     }
                 }
