@@ -123,26 +123,26 @@ namespace Cal2.Device.T01
                 case 210020:
                     dIInstrument = new DIInstrumentBimetallicThermometer();
                     (dIInstrument as DIInstrumentBimetallicThermometer).ScaleInterval = (double)uut.UUTResolution.Value;
-                    var pp = (SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData)) as CalibrationProfileBase;
-                    var ccc = (pp as TemperatureDUTCalibrationProfile).TestItems.
+                    var bimetallicProfile = (SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData)) as CalibrationProfileBase;
+                    var bimetallicSwitchItem = (bimetallicProfile as TemperatureDUTCalibrationProfile).TestItems.
                         FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch)
                         as TemperatureSwitchCalibrationItem;
-                    if (ccc != null && ccc.IsEnable)
+                    if (bimetallicSwitchItem != null && bimetallicSwitchItem.IsEnable)
                     {
-                        var count = ccc.Points.Count() >= 2 ? 2 : ccc.Points.Count();
+                        var count = bimetallicSwitchItem.Points.Count() >= 2 ? 2 : bimetallicSwitchItem.Points.Count();
                         (dIInstrument as DIInstrumentBimetallicThermometer).ContactCount = count;
 
                         if (count >= 2)
                         {
-                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContact = ccc.Points[1].SetPoint;
-                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContactLower = (float)(ccc.Points[1] as TemperatureSwitchCalPointInfo).ActionRecognizationLRV.Value;
-                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContactUpper = (float)(ccc.Points[1] as TemperatureSwitchCalPointInfo).ActionRecognizationURV.Value;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContact = bimetallicSwitchItem.Points[1].SetPoint;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContactLower = (float)(bimetallicSwitchItem.Points[1] as TemperatureSwitchCalPointInfo).ActionRecognizationLRV.Value;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).SecondContactUpper = (float)(bimetallicSwitchItem.Points[1] as TemperatureSwitchCalPointInfo).ActionRecognizationURV.Value;
                         }
                         if (count >= 1)
                         {
-                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContact = ccc.Points[0].SetPoint;
-                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContactLower = (float)(ccc.Points[0] as TemperatureSwitchCalPointInfo).ActionRecognizationLRV.Value;
-                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContactUpper = (float)(ccc.Points[0] as TemperatureSwitchCalPointInfo).ActionRecognizationURV.Value;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContact = bimetallicSwitchItem.Points[0].SetPoint;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContactLower = (float)(bimetallicSwitchItem.Points[0] as TemperatureSwitchCalPointInfo).ActionRecognizationLRV.Value;
+                            (dIInstrument as DIInstrumentBimetallicThermometer).FirstContactUpper = (float)(bimetallicSwitchItem.Points[0] as TemperatureSwitchCalPointInfo).ActionRecognizationURV.Value;
                         }
                     }
 
@@ -580,30 +580,30 @@ namespace Cal2.Device.T01
                     uut.CustomTemperatureTolerance.Tolerances = new ObservableCollection<TemperatureTolerance>();
                     for (int i = 0; i < dITErrorDataInfo.SegmentErrorStrs.Count(); i++)
                     {
-                        TemperatureTolerance tt = new TemperatureTolerance();
-                        tt.Range = new TemperatureRange(dITErrorDataInfo.SegmentPoints[i], dITErrorDataInfo.SegmentPoints[i + 1], uut.TemperatureUnitObject);
-                        tt.Type = TemperatureToleranceType.Temperature;
-                        tt.FormulaType = TemperatureToleranceFormulaType.Custom;
+                        TemperatureTolerance tolerance = new TemperatureTolerance();
+                        tolerance.Range = new TemperatureRange(dITErrorDataInfo.SegmentPoints[i], dITErrorDataInfo.SegmentPoints[i + 1], uut.TemperatureUnitObject);
+                        tolerance.Type = TemperatureToleranceType.Temperature;
+                        tolerance.FormulaType = TemperatureToleranceFormulaType.Custom;
                         // "a+b*..." splits into down = a and up = b; "b*..." gives down = 0 and up
                         // = b; a plain value gives down = value and up = 0.
                         string tol = dITErrorDataInfo.SegmentErrorStrs[i].Split(' ')[1];//± ( 0.01 * FS) °C
                         string accurSonStr = tol.Split('*')[0];
                         if (!tol.Contains("*"))
                         {
-                            tt.DownToleranceFormula = tol;
-                            tt.UpToleranceFormula = "0";
+                            tolerance.DownToleranceFormula = tol;
+                            tolerance.UpToleranceFormula = "0";
                         }
                         else if (accurSonStr.Contains("+"))
                         {
-                            tt.DownToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Trim('(').Split('+')[0]).ToString();
-                            tt.UpToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Split('+')[1]).ToString();
+                            tolerance.DownToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Trim('(').Split('+')[0]).ToString();
+                            tolerance.UpToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Split('+')[1]).ToString();
                         }
                         else
                         {
-                            tt.DownToleranceFormula = "0";
-                            tt.UpToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Trim('(')).ToString();
+                            tolerance.DownToleranceFormula = "0";
+                            tolerance.UpToleranceFormula = DataConverter.ICStringToDouble(accurSonStr.Trim('(')).ToString();
                         } 
-                        uut.CustomTemperatureTolerance.Tolerances.Add(tt);
+                        uut.CustomTemperatureTolerance.Tolerances.Add(tolerance);
                     }
                     uut.ToleranceCustomData = uut.CustomTemperatureTolerance.WriteToBuffer();
                 }
@@ -832,9 +832,9 @@ namespace Cal2.Device.T01
                 return;
             lock (_lock)
             {
-                var mm = _DeviceCommInstance.AddInstrument(instrument);
+                var addResponse = _DeviceCommInstance.AddInstrument(instrument);
 
-                if (mm.IsCorrect)
+                if (addResponse.IsCorrect)
                     taskInfo.IsDownload = true;
             }
         }
@@ -948,9 +948,9 @@ namespace Cal2.Device.T01
 
             lock (_lock)
             {
-                var mm = _DeviceCommInstance.SensorInfoAdd(type, convert.Base64Data);
+                var addResponse = _DeviceCommInstance.SensorInfoAdd(type, convert.Base64Data);
 
-                if (mm.IsCorrect)
+                if (addResponse.IsCorrect)
                     taskInfo.IsDownload = true;
             }
 
@@ -1034,9 +1034,9 @@ namespace Cal2.Device.T01
                 lock (_lock)
                 {
                     // IsDownload becomes true if any task is accepted, even when others fail.
-                    var mm = _DeviceCommInstance.AddTask(item);
+                    var addResponse = _DeviceCommInstance.AddTask(item);
 
-                    if (mm.IsCorrect)
+                    if (addResponse.IsCorrect)
                         calTaskInfo.IsDownload = true;
                 }
             }
