@@ -30,7 +30,7 @@ namespace MimeZo.Utils
                 aes.Key = secretKey;
 
                 // 创建加密器
-                var sss = aes.CreateEncryptor(aes.Key, aes.IV);
+                var encryptor = aes.CreateEncryptor(aes.Key, aes.IV);
 
                 byte[] pwdbytes = Encoding.UTF8.GetBytes(password);
 
@@ -39,7 +39,7 @@ namespace MimeZo.Utils
                 byte[] encrypted;
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, sss, CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
                         cryptoStream.Write(pwdbytes, 0, pwdbytes.Length);
                         // FlushFinalBlock writes the padded last block, so ToArray must come after

@@ -217,7 +217,7 @@ namespace MimeZo.Utils
             var dicPoint = GetAllResolutionConnectBySpace(startPoint1, level);
             foreach (var value in dicPoint.Values.Distinct())
             {
-                var xx = dicPoint.Where(t => t.Value == value).OrderBy(t=>t.Key).Select(t => "Φ" + t.Key.ToString());
+                var diameterLabels = dicPoint.Where(t => t.Value == value).OrderBy(t=>t.Key).Select(t => "Φ" + t.Key.ToString());
             }
 
             return reDic;
