@@ -241,7 +241,7 @@ namespace Selbera.Comm.Devices.ObreFen.Base
             if (returnValue.Length < 6)
                 return false;
 
-            string aa = Encoding.GetEncoding(0).GetString(returnValue);//返回例子：!.0068.
+            string replyText = Encoding.GetEncoding(0).GetString(returnValue);//返回例子：!.0068.
 
             // The reply must be '!' (33), CR, a sign byte, two value bytes and CR. A nonzero sign
             // byte forces the value negative.
