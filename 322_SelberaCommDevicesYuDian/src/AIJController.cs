@@ -268,11 +268,11 @@ namespace Selbera.Comm.Devices.YuDian
 
         public iResponse SetTargetTemperature(Temperature targetT)
         {
-            double tt = targetT.ToUnit(TemperatureUnit.C).Value;
+            double targetCelsius = targetT.ToUnit(TemperatureUnit.C).Value;
 
             // Scales to an integer with DecimalPlace digits, truncating toward zero; 25.5 C
             // becomes 25500 and 25.4567 becomes 25456.
-            int iTart = (int)(tt * Math.Pow(10, DecimalPlace));
+            int iTart = (int)(targetCelsius * Math.Pow(10, DecimalPlace));
 
             // BitConverter yields host order, little-endian on the usual platforms, so the copy
             // below reverses it into the high-byte-first order the frame carries.
