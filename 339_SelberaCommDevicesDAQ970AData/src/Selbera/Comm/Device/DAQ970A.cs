@@ -485,7 +485,7 @@ namespace Selbera.Comm.Device
                         try
                         {
                             List<DIReading> results = null;
-                            bool aa = false;
+                            bool isParsed = false;
                             if (returnValue != null && returnValue.Length != 0)
                             {
                                 /*
@@ -551,12 +551,12 @@ namespace Selbera.Comm.Device
                                         results.Add(r);
                                     }
                                 }
-                                aa = true;
+                                isParsed = true;
                             }
                             // Only the first channel group is returned, so with several scanned
                             // channels the others are parsed and then dropped.
                             result = results.FirstOrDefault();
-                            return aa;
+                            return isParsed;
                         }
                         catch
                         {
@@ -610,7 +610,7 @@ namespace Selbera.Comm.Device
                             results = new List<DIReading>();
                             // Success is reported even when the reply has fewer than two fields,
                             // in which case the list comes back empty.
-                            bool aa = true;
+                            bool isParsed = true;
                             //遍历
                             for (int i = 0; i < len; i++)
                             {
@@ -642,7 +642,7 @@ namespace Selbera.Comm.Device
                                     results.Add(r);
                                 }
                             }
-                            return aa;
+                            return isParsed;
                         }
                         catch
                         {
@@ -672,7 +672,7 @@ namespace Selbera.Comm.Device
                             +0.500000E+001,103
                         */
                         CJCValue r = null;
-                        bool aa = false;
+                        bool isParsed = false;
                         if (returnValue != null && returnValue.Length !=0)
                         {
                             r = new CJCValue();
@@ -680,10 +680,10 @@ namespace Selbera.Comm.Device
                             // taken from the argument rather than from the reply.
                             r.TemperatureValue = DataConverter.ICStringToDouble(returnValue[0].Split(',')[0]);
                             r.ChannelIndex = ch;
-                            aa = true;
+                            isParsed = true;
                         }
                         result = r;
-                        return aa;
+                        return isParsed;
                     }
                     catch
                     {
@@ -725,14 +725,14 @@ namespace Selbera.Comm.Device
                                 */
                                 List<CJCValue> list = null;
                                 CJCValue r = null;
-                                bool aa = false;
+                                bool isParsed = false;
                                 if (returnValue != null && returnValue.Length != 0)
                                 {
                                     var tmpArry = returnValue[0].Split(',');
                                     if (tmpArry != null && tmpArry.Length != 0)
                                     {
                                         list = new List<CJCValue>();
-                                        aa = true;
+                                        isParsed = true;
                                         var step = tmpArry.Length == 2 * ch_list.Count ? 2 : 1;
                                         for (int i = 0; i < tmpArry.Length / step; i++)
                                         {
@@ -749,7 +749,7 @@ namespace Selbera.Comm.Device
 
                                 }
                                 result = list;
-                                return aa;
+                                return isParsed;
                             }
                             catch
                             {
@@ -782,7 +782,7 @@ namespace Selbera.Comm.Device
                               (@3101,3103,3105,3107,3109,3201,3203,3205,3207,3209,3211)
                         */
                         List<int> list = null;
-                        bool aa = false;
+                        bool isParsed = false;
                         if (returnValue != null && returnValue.Length != 0)
                         {
                             var tmp = returnValue[0].Split(';');
@@ -792,32 +792,32 @@ namespace Selbera.Comm.Device
                             var st = tmp[1].Replace("(", "").Replace(")", "").Split('@');
                             if (st != null && st.Length == 2)
                             {
-                                var ss = st[1].Split(',');
+                                var scanChannels = st[1].Split(',');
                                 // Configuration entries end in a quote followed by a comma, so
                                 // splitting on that pair gives one entry per channel, matched by
                                 // position to the scan list.
                                 var series = Regex.Split(tmp[0], "\",");
                                 // The two lists must have the same length, because the function of
                                 // channel i is read from entry i; a mismatch returns failure.
-                                if (ss.Length == series.Length)
+                                if (scanChannels.Length == series.Length)
                                 {
-                                    aa = true;
+                                    isParsed = true;
                                     list = new List<int>();
                                     //进入此方法前，已经配置过测量的模块。
                                     //对于电流的测量，需两个端子合用一个输入冗余端子，
                                     //因此每次配置操作时 将自动增加（或减少）相关联的端子
-                                    for (int i = 0; i < ss.Length; i++)
+                                    for (int i = 0; i < scanChannels.Length; i++)
                                     {
                                         // Current channels are left out of the list, so a later
                                         // cold-junction query never includes them.
                                         if(!series[i].Contains("CURR"))
-                                        list.Add(int.Parse(ss[i]));
+                                        list.Add(int.Parse(scanChannels[i]));
                                     }
                                 }
                             }
                         }
                         result = list;
-                        return aa;
+                        return isParsed;
                     }
                     catch
                     {
