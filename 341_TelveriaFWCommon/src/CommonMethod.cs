@@ -294,8 +294,8 @@ namespace Telveria.FW.Common
                 }
             }
 
-            decimal aa = newValue / multiple;
-            return Convert.ToDouble(aa);
+            decimal roundedValue = newValue / multiple;
+            return Convert.ToDouble(roundedValue);
         }
 
         /// <summary>
@@ -334,8 +334,8 @@ namespace Telveria.FW.Common
                 }
             }
 
-            decimal aa = newValue / multiple;
-            return Convert.ToDouble(aa);
+            decimal roundedValue = newValue / multiple;
+            return Convert.ToDouble(roundedValue);
         }
 
         #region 温度切换
