@@ -290,14 +290,14 @@ namespace CalneVia.Windows.Drawing
 
             viewRectangle.Location = new Point(x, y);
 
-            int xx = e.X - clientRectangle.X; ;
-            int yy = e.Y - clientRectangle.Y;
-            if (xx > clientRectangle.Width) xx = clientRectangle.Width;
-            if (xx < 0) xx = 0;
-            if (yy < 0) yy = 0;
-            if (yy > clientRectangle.Height) yy = clientRectangle.Height;
+            int clickX = e.X - clientRectangle.X; ;
+            int clickY = e.Y - clientRectangle.Y;
+            if (clickX > clientRectangle.Width) clickX = clientRectangle.Width;
+            if (clickX < 0) clickX = 0;
+            if (clickY < 0) clickY = 0;
+            if (clickY > clientRectangle.Height) clickY = clientRectangle.Height;
 
-            _ClickPosition = new PointF(xx, yy);
+            _ClickPosition = new PointF(clickX, clickY);
         }
 
         /// <summary>

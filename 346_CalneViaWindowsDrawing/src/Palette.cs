@@ -761,7 +761,7 @@ namespace CalneVia.Windows.Drawing
                 int x0 = 0, y0 = 0;
                 int x1 = 0, y1 = 0;
 
-                bool bb = true;  //刻度点状态
+                bool isMajorTick = true;  //刻度点状态
 
                 //刻度右对齐
                 StringFormat f = new StringFormat();
@@ -777,7 +777,7 @@ namespace CalneVia.Windows.Drawing
                     // The flag is flipped before the first tick, so the tick one cell from the
                     // origin is the short 3-pixel one. Every second cell (2, 4, 6...) gets a
                     // 6-pixel tick and a label.
-                    bb = !bb;
+                    isMajorTick = !isMajorTick;
                     tempX -= _GridCellWidth;
                     x1 -= _GridCellWidth;
                     // Moving left one cell lowers the value by one scale unit. Example: origin
@@ -786,7 +786,7 @@ namespace CalneVia.Windows.Drawing
                     if (tempX <= 0)
                         break;
 
-                    switch (bb)
+                    switch (isMajorTick)
                     {
                         case true:
                             g.DrawLine(this._AxisPen, tempX, _OriginLocation.Y, x1, _OriginLocation.Y + 6);
@@ -797,7 +797,7 @@ namespace CalneVia.Windows.Drawing
                         default:
                             break;
                     }
-                    if (bb)
+                    if (isMajorTick)
                     {
                         using (Brush rfBrush = new SolidBrush(this._AxisPen.Color))
                         {
@@ -824,16 +824,16 @@ namespace CalneVia.Windows.Drawing
                 //正方向
                 tempX = x1 = _OriginLocation.X;
                 valueX = _XOriginValue;
-                bb = true;
+                isMajorTick = true;
                 while (true)
                 {
-                    bb = !bb;
+                    isMajorTick = !isMajorTick;
                     tempX += this._GridCellWidth;
                     x1 += this._GridCellWidth;
                     valueX += this.XScaleValue;
                     if (tempX >= this._Width)
                         break;
-                    switch (bb)
+                    switch (isMajorTick)
                     {
                         case true:
                             g.DrawLine(this._AxisPen, tempX, _OriginLocation.Y, x1, _OriginLocation.Y + 6);
@@ -844,7 +844,7 @@ namespace CalneVia.Windows.Drawing
                         default:
                             break;
                     }
-                    if (bb)
+                    if (isMajorTick)
                     {
                         using (Brush rfBrush = new SolidBrush(_AxisPen.Color))
                         {
@@ -869,10 +869,10 @@ namespace CalneVia.Windows.Drawing
                 x1 = _Width;
                 y1 = _OriginLocation.Y;
                 valueY = _YOriginValue;
-                bb = true;
+                isMajorTick = true;
                 while (true)
                 {
-                    bb = !bb;
+                    isMajorTick = !isMajorTick;
                     tempY -= this._GridCellHeight;
                     y1 -= this._GridCellHeight;
                     // Going up the screen (smaller pixel Y) raises the value. This is the opposite
@@ -882,7 +882,7 @@ namespace CalneVia.Windows.Drawing
                     // Always true here, because the enclosing block already checked the same flag.
                     if (this._CoordinateAxisVisible)
                     {
-                        switch (bb)
+                        switch (isMajorTick)
                         {
                             case true:
                                 g.DrawLine(this._AxisPen, _OriginLocation.X, tempY, _OriginLocation.X - 6, y1);
@@ -893,7 +893,7 @@ namespace CalneVia.Windows.Drawing
                             default:
                                 break;
                         }
-                        if (bb)
+                        if (isMajorTick)
                         {
                             using (Brush rfBrush = new SolidBrush(this._AxisPen.Color))
                             {
@@ -916,10 +916,10 @@ namespace CalneVia.Windows.Drawing
                 //正方向
                 tempY = y1 = _OriginLocation.Y;
                 valueY = _YOriginValue;
-                bb = true;
+                isMajorTick = true;
                 while (true)
                 {
-                    bb = !bb;
+                    isMajorTick = !isMajorTick;
                     tempY += this._GridCellHeight;
                     y1 += this._GridCellHeight;
                     // Going down the screen lowers the Y value by one scale unit per cell.
@@ -927,7 +927,7 @@ namespace CalneVia.Windows.Drawing
                     if (tempY >= this._Height) break;
                     if (this._CoordinateAxisVisible)
                     {
-                        switch (bb)
+                        switch (isMajorTick)
                         {
                             case true:
                                 g.DrawLine(this._AxisPen, _OriginLocation.X, tempY, _OriginLocation.X - 6, y1);
@@ -938,7 +938,7 @@ namespace CalneVia.Windows.Drawing
                             default:
                                 break;
                         }
-                        if (bb)
+                        if (isMajorTick)
                         {
                             using (Brush rfBrush = new SolidBrush(this._AxisPen.Color))
                             {
@@ -1111,14 +1111,14 @@ namespace CalneVia.Windows.Drawing
 
             int font_cha;
 
-            bool bb = true;  //刻度点状态
+            bool isMajorTick = true;  //刻度点状态
 
             //负方向
             tempX = x1 = this._VisualOriginPoint.X;
             y0 = 0;
             y1 = this._Height;
             valueX = this._XOriginValue;
-            bb = true;
+            isMajorTick = true;
 
             // At the bottom edge, positive tick lengths are subtracted, so ticks point up into the
             // view and labels sit 20 pixels above. At the top edge the signs flip, so ticks point
@@ -1138,14 +1138,14 @@ namespace CalneVia.Windows.Drawing
 
             while (true)
             {
-                bb = !bb;
+                isMajorTick = !isMajorTick;
                 tempX -= this._GridCellWidth;
                 x1 -= this._GridCellWidth;
                 valueX -= XScaleValue;
                 if (tempX <= 0)
                     break;
 
-                if (bb)
+                if (isMajorTick)
                 {
                     g.DrawLine(this._AxisPen, tempX, _VisualOriginPoint.Y, x1, _VisualOriginPoint.Y - max_cha);
                 }
@@ -1154,7 +1154,7 @@ namespace CalneVia.Windows.Drawing
                     g.DrawLine(this._AxisPen, tempX, _VisualOriginPoint.Y, x1, _VisualOriginPoint.Y - min_cha);
                 }
 
-                if (bb)
+                if (isMajorTick)
                 {
                     using (Brush rfBrush = new SolidBrush(_AxisPen.Color))
                     {
@@ -1181,17 +1181,17 @@ namespace CalneVia.Windows.Drawing
             tempX = x1 = this._VisualOriginPoint.X;
             y1 = this._Height;
             valueX = this._XOriginValue;
-            bb = true;
+            isMajorTick = true;
             while (true)
             {
-                bb = !bb;
+                isMajorTick = !isMajorTick;
                 tempX += this._GridCellWidth;
                 x1 += this._GridCellWidth;
                 valueX += XScaleValue;
                 if (tempX >= this._Width)
                     break;
 
-                if (bb)
+                if (isMajorTick)
                 {
                     g.DrawLine(this._AxisPen, tempX, _VisualOriginPoint.Y, x1, _VisualOriginPoint.Y - max_cha);
                 }
@@ -1200,7 +1200,7 @@ namespace CalneVia.Windows.Drawing
                     g.DrawLine(this._AxisPen, tempX, _VisualOriginPoint.Y, x1, _VisualOriginPoint.Y - min_cha);
                 }
 
-                if (bb)
+                if (isMajorTick)
                 {
                     using (Brush rfBrush = new SolidBrush(_AxisPen.Color))
                     {
@@ -1236,14 +1236,14 @@ namespace CalneVia.Windows.Drawing
             int x1 = 0, y1 = 0;
 
             StringFormat f = new StringFormat();
-            bool bb = true;     //刻度点状态
+            bool isMajorTick = true;     //刻度点状态
 
             //负方向 
             tempY = y1 = this._VisualOriginPoint.Y;
             x1 = this._Width;
             y1 = this._VisualOriginPoint.Y;
             valueY = this._YOriginValue;
-            bb = true;
+            isMajorTick = true;
 
             if (coordinatesDirection)
             {
@@ -1265,14 +1265,14 @@ namespace CalneVia.Windows.Drawing
 
             while (true)
             {
-                bb = !bb;
+                isMajorTick = !isMajorTick;
                 tempY -= this._GridCellHeight;
                 y1 -= this._GridCellHeight;
                 // Same rule as the main Y axis: moving up one cell raises the value by one scale
                 // unit.
                 valueY += YScaleValue;
                 if (tempY <= 0) break;
-                if (bb)
+                if (isMajorTick)
                 {
                     g.DrawLine(this._AxisPen, _VisualOriginPoint.X, tempY, _VisualOriginPoint.X - max_cha, y1);
                 }
@@ -1280,7 +1280,7 @@ namespace CalneVia.Windows.Drawing
                 {
                     g.DrawLine(this._AxisPen, _VisualOriginPoint.X, tempY, _VisualOriginPoint.X - min_cha, y1);
                 }
-                if (bb)
+                if (isMajorTick)
                 {
                     using (Brush rfBrush = new SolidBrush(this._AxisPen.Color))
                     {
@@ -1299,15 +1299,15 @@ namespace CalneVia.Windows.Drawing
             //正方向
             tempY = y1 = this._VisualOriginPoint.Y;
             valueY = this._YOriginValue;
-            bb = true;
+            isMajorTick = true;
             while (true)
             {
-                bb = !bb;
+                isMajorTick = !isMajorTick;
                 tempY += this._GridCellHeight;
                 y1 += this._GridCellHeight;
                 valueY -= YScaleValue;
                 if (tempY >= this._Height) break;
-                if (bb)
+                if (isMajorTick)
                 {
                     g.DrawLine(this._AxisPen, this._VisualOriginPoint.X, tempY, this._VisualOriginPoint.X - max_cha, y1);
                 }
@@ -1316,7 +1316,7 @@ namespace CalneVia.Windows.Drawing
                     g.DrawLine(this._AxisPen, this._VisualOriginPoint.X, tempY, this._VisualOriginPoint.X - min_cha, y1);
 
                 }
-                if (bb)
+                if (isMajorTick)
                 {
                     using (Brush rfBrush = new SolidBrush(_AxisPen.Color))
                     {
@@ -1416,14 +1416,14 @@ namespace CalneVia.Windows.Drawing
 
              // The mouse readout shows one more decimal place than the axis labels, so it is finer
              // than the ticks.
-             string xx = MyMath.Round45(tidu.X , XDecimalPalces + 1); 
-             string yy = MyMath.Round45(tidu.Y , YDecimalPalces + 1);
+             string xLabel = MyMath.Round45(tidu.X , XDecimalPalces + 1); 
+             string yLabel = MyMath.Round45(tidu.Y , YDecimalPalces + 1);
 
              using (Brush rfBrush = new SolidBrush(this.MouseCoordiateColor))
              {
                  // The readout is drawn 5 pixels right of and 20 pixels above the cursor, so the
                  // cursor does not cover it.
-                 g.DrawString("(" + xx + " , " + yy + ")", this.AxisFont, rfBrush, x + 5, y - 20);
+                 g.DrawString("(" + xLabel + " , " + yLabel + ")", this.AxisFont, rfBrush, x + 5, y - 20);
              }
 
              if (this._ShowMouseCrossLine)
