@@ -48,8 +48,7 @@ namespace Cal2.SpreadSheet.CertificateTemplate
 
         protected override CommentRuleBase CreateInstanceFromJson(string commentJson)
         {
-            var instance = this.DeserializeCommentRuleJson<CommentRuleFoldAll>(commentJson);
-            return instance;
+            return this.DeserializeCommentRuleJson<CommentRuleFoldAll>(commentJson);
         }
     }
 }

@@ -49,8 +49,7 @@ namespace Cal2.SpreadSheet.CertificateTemplate
 
         protected override CommentRuleBase CreateInstanceFromJson(string commentJson)
         {
-            var instance = this.DeserializeCommentRuleJson<CommentRuleFoldPartial>(commentJson);
-            return instance;
+            return this.DeserializeCommentRuleJson<CommentRuleFoldPartial>(commentJson);
         }
     }
 }
