@@ -976,8 +976,7 @@ namespace Selbera.Comm.Devices
                     var apertureModeRet = ChangeToMeasure_Current(ApertureMode.MANual);
                     if (apertureModeRet.IsCorrect)
                     {
-                        var nplcRet = ChangeToMeasure_Current(nplc);
-                        return nplcRet;
+                        return ChangeToMeasure_Current(nplc);
                     }
                     else
                     {
@@ -1292,8 +1291,7 @@ namespace Selbera.Comm.Devices
                     var apertureModeRet = ChangeToMeasure_Voltage(ApertureMode.MANual);
                     if (apertureModeRet.IsCorrect)
                     {
-                        var nplcRet = ChangeToMeasure_Voltage(nplc);
-                        return nplcRet;
+                        return ChangeToMeasure_Voltage(nplc);
                     }
                     else
                     {
@@ -1834,8 +1832,7 @@ namespace Selbera.Comm.Devices
             var nplcRet = ChangeToMeasure_Resistance(wires, nplc);
             if (!nplcRet.IsCorrect) return nplcRet;
 
-            var flitRet = ChangeToMeasure_Resistance_Flit(wires, flit);
-            return flitRet;
+            return ChangeToMeasure_Resistance_Flit(wires, flit);
         }
 
         /// <summary>
