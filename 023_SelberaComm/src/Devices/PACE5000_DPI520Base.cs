@@ -194,8 +194,7 @@ namespace Selbera.Comm.Devices
                 command = "R1";
             else
                 command = "R0";
-            var result = OnExecute(command);
-            return result;
+            return OnExecute(command);
         }
 
         public iResponse LockKeyboard()
@@ -248,8 +247,7 @@ namespace Selbera.Comm.Devices
             int unitIndex = ParameterMapping.PressureUnit2Index(unit);
             // Units are sent by numeric index, for example S3,U2, not by name.
             string command = string.Format("S3,U{0}", unitIndex);
-            var result = OnExecute(command);
-            return result;
+            return OnExecute(command);
         }
 
         #endregion IPressureUnitModifiable
@@ -301,8 +299,7 @@ namespace Selbera.Comm.Devices
             var command = ParameterMapping.PressureControlMode2String(mode);
             // When the mode has no command string, an empty command is sent instead of passing
             // null to the command builder.
-            var result = OnExecute(command ?? "");
-            return result;
+            return OnExecute(command ?? "");
         }
 
         public iResponse ChangeToPressureControl()
