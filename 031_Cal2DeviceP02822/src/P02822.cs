@@ -1872,8 +1872,7 @@ namespace Cal2.Device.P02822
 
         List<PressureWithTimestamp> IFastReadingPressure.GetUnreadingPressureWithTimestamp(bool isEnableTimeRandom)
         {
-            var medata = new List<PressureWithTimestamp>();
-            return medata;
+            return new List<PressureWithTimestamp>();
         }
         #endregion
 
@@ -2145,8 +2144,7 @@ namespace Cal2.Device.P02822
             SetControllerDO3Mode(mode);
             // Success is judged only by the cached mode. On older firmware the cache is preset to
             // control, so this returns true without any command being sent.
-            var result = _ControllerDO3Mode == mode;
-            return result;
+            return _ControllerDO3Mode == mode;
         }
 
         bool IDriveSolenoidValve.OpenSolenoidValve(int portId)
