@@ -642,8 +642,7 @@ namespace Cal2.Device.Fluke5500
 
         TemperatureSourceOutputInfo ITemperatureMultiSource.GetTemperatureSourceOutputInfo()
         {
-            var result = new TemperatureSourceOutputInfo();
-            return result;
+            return new TemperatureSourceOutputInfo();
         }
 
         #endregion
