@@ -461,8 +461,7 @@ namespace Cal2.Wpf.ModuleBase.Views
             newWin.Close();
             // MbResult can still be read after Close because it is an ordinary field, not window
             // state.
-            var result = newWin.MbResult;
-            return result;
+            return newWin.MbResult;
         }
 
         public static MessageBoxResult ShowResult(string title, string content, MessageBoxButton button, MessageBoxImage image, MessageBoxResult defaultResult, int countDownSecond)
@@ -470,8 +469,7 @@ namespace Cal2.Wpf.ModuleBase.Views
             var newWin = new ACalMessageboxView(title, content, button, image, defaultResult, countDownSecond);
             var dr = newWin.ShowDialog();
             newWin.Close();
-            var result = newWin.MbResult;
-            return result;
+            return newWin.MbResult;
         }
     }
 }
