@@ -664,8 +664,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                                         fr.CycleData1.DescSetPointData.RefValue
                                     };
                                 var averValue = lists.Average();
-                                var value = Math.Abs(currentRefValue - averValue);
-                                return value;
+                                return Math.Abs(currentRefValue - averValue);
                             })
                     .Take(2).ToList();
 

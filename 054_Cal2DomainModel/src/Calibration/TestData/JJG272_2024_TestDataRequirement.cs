@@ -53,8 +53,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 					var sp1 = sp as RoundTripAneroidBarometerSetPointData;
 					// Between 830 and 1030 hPa inclusive the allowed change between adjacent
 					// points is 0.5, elsewhere 1.0; for example 830 gives 0.5 and 820 gives 1.0.
-					var tolerance = sp1.SetPoint >= 830.0d && sp1.SetPoint <= 1030 ? 0.5d : 1.0d;
-					return tolerance;
+					return sp1.SetPoint >= 830.0d && sp1.SetPoint <= 1030 ? 0.5d : 1.0d;
 				},
 				CheckRule = (sp, td) =>
 				{
@@ -119,8 +118,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 					// Only the two range ends of the device get the wider limit 1.4; every
 					// interior point must stay within 1.2. The comparison is exact equality, so an
 					// end point that differs by any fraction falls to 1.2.
-					var tolerance = sp1.SetPoint == td.FullDUTInfo.Range.Down.P || sp1.SetPoint == td.FullDUTInfo.Range.Up.P ? 1.4 : 1.2;
-					return tolerance;
+					return sp1.SetPoint == td.FullDUTInfo.Range.Down.P || sp1.SetPoint == td.FullDUTInfo.Range.Up.P ? 1.4 : 1.2;
 				},
 				CheckRule = (sp, td) =>
 				{
@@ -142,8 +140,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 				GetSetPointTolerance = (sp, td) =>
 				{
 					var sp1 = sp as RoundTripAneroidBarometerSetPointData;
-					var tolerance = sp1.SetPoint >= 830.0d && sp1.SetPoint <= 1030 ? 0.5d : 1.0d;
-					return tolerance;
+					return sp1.SetPoint >= 830.0d && sp1.SetPoint <= 1030 ? 0.5d : 1.0d;
 				},
 				CheckRule = (sp, td) =>
 				{
@@ -216,8 +213,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 					var sp1 = sp as RoundTripAneroidBarometerSetPointData;
 					// The highland instrument uses a wider band, 550 to 1030 hPa inclusive, with
 					// 1.3 inside it and 2.6 outside; for example 540 gives 2.6.
-					var tolerance = sp1.SetPoint >= 550.0d && sp1.SetPoint <= 1030 ? 1.3d : 2.6d;
-					return tolerance;
+					return sp1.SetPoint >= 550.0d && sp1.SetPoint <= 1030 ? 1.3d : 2.6d;
 				},
 				CheckRule = (sp, td) =>
 				{

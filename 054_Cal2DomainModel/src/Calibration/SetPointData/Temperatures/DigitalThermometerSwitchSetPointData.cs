@@ -137,8 +137,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
             // The switching value tolerance is 1.5 times the accuracy tolerance at the set point,
             // for example ±0.5 becomes ±0.75.
-            var toleranceRange = new TemperatureRange(tolerance.Lower.Value * 1.5, tolerance.Upper.Value * 1.5, tolerance.Unit);
-            return toleranceRange;
+            return new TemperatureRange(tolerance.Lower.Value * 1.5, tolerance.Upper.Value * 1.5, tolerance.Unit);
         }
 
         public override TemperatureRange GetTemperatureRange2()
@@ -155,8 +154,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             var tolerance = uutInfo.GetTolerance(sourceTemperature);
 
             // For example, ±0.5 accuracy gives a ±0.25 repeatability band.
-            var toleranceRange = new TemperatureRange(tolerance.Lower.Value / 2, tolerance.Upper.Value / 2, tolerance.Unit);
-            return toleranceRange;
+            return new TemperatureRange(tolerance.Lower.Value / 2, tolerance.Upper.Value / 2, tolerance.Unit);
         }
     }
 }

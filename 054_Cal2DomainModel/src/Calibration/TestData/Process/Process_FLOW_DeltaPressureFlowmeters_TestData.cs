@@ -433,8 +433,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         {
             // This is looser than IsPass: only an explicit UnPass fails, so items that are still
             // InCalibration do not fail here.
-            var isPass = !(new List<CalibrationRecordTestItemStatus> { this.TestItemOfBaseError, this.TestItemOfHysteresisError }.Any(t => t == CalibrationRecordTestItemStatus.UnPass));
-            return isPass;
+            return !(new List<CalibrationRecordTestItemStatus> { this.TestItemOfBaseError, this.TestItemOfHysteresisError }.Any(t => t == CalibrationRecordTestItemStatus.UnPass));
         }
 
         #endregion

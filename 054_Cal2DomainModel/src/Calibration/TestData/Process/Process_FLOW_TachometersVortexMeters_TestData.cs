@@ -487,8 +487,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         {
             // Unlike IsPass, only an explicit UnPass fails here; InCalibration items still count
             // as passing.
-            var isPass = !new List<CalibrationRecordTestItemStatus>() { TestItemOfBaseError, TestItemOfHysteresisError }.Any(t => t == CalibrationRecordTestItemStatus.UnPass);
-            return isPass;
+            return !new List<CalibrationRecordTestItemStatus>() { TestItemOfBaseError, TestItemOfHysteresisError }.Any(t => t == CalibrationRecordTestItemStatus.UnPass);
         }
 
         public void PaddingTestData()

@@ -936,8 +936,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             var allItemStatus = new List<CalibrationRecordTestItemStatus>() { TestItemOfBaseError, TestItemOfHysteresisError };
             // Unlike IsPass, InCalibration also counts here, so this answers only whether a
             // computed item has failed.
-            var r = allItemStatus.All(b => b == CalibrationRecordTestItemStatus.Pass || b == CalibrationRecordTestItemStatus.NotCalibration || b == CalibrationRecordTestItemStatus.InCalibration);
-            return r;
+            return allItemStatus.All(b => b == CalibrationRecordTestItemStatus.Pass || b == CalibrationRecordTestItemStatus.NotCalibration || b == CalibrationRecordTestItemStatus.InCalibration);
         }
 
         public static ObservableCollection<ChartPoint> GetChartPointList(Process_TC_Indicator_TestData testData)

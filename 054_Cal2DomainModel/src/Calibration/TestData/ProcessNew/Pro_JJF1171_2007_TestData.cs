@@ -574,8 +574,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
         #region 图表显示
         public static ObservableCollection<ChartPoint> GetChartPointList(Pro_JJF1171_2007_TestData testData)
         {
-            var list = new ObservableCollection<ChartPoint>();
-            return list;
+            return new ObservableCollection<ChartPoint>();
         }
         #endregion
 

@@ -40,8 +40,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         {
             get
             {
-                var t = new ObservableCollection<TestItemBase>() { TestItemOfUncertainty };
-                return t;
+                return new ObservableCollection<TestItemBase>() { TestItemOfUncertainty };
             }
         }
 
@@ -52,8 +51,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         {
             get
             {
-                var t = new ObservableCollection<TestItemBase>() { };
-                return t;
+                return new ObservableCollection<TestItemBase>() { };
             }
         }
 

@@ -31,14 +31,12 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestResultItem
         { }
         public static bool TestItemStatusToIsPass(CalibrationRecordTestItemStatus testItemStatus)
         {
-            var rslt = testItemStatus == CalibrationRecordTestItemStatus.Pass;
-            return rslt;
+            return testItemStatus == CalibrationRecordTestItemStatus.Pass;
         }
 
         public static CalibrationRecordTestItemStatus IsPassToTestItemStatus(bool isPassed)
         {
-            var retVal = isPassed ? CalibrationRecordTestItemStatus.Pass : CalibrationRecordTestItemStatus.UnPass;
-            return retVal;
+            return isPassed ? CalibrationRecordTestItemStatus.Pass : CalibrationRecordTestItemStatus.UnPass;
         }
         /// <summary>
         /// A checked item starts as passed with an empty note; otherwise status is taken from the

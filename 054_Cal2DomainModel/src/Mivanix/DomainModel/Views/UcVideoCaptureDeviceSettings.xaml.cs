@@ -882,8 +882,7 @@ namespace Cal2.DomainModel.Views
             responseObject[KEY_IMAGERECOGNITION] = JToken.Parse(recognitionAlgorithmString);
 
             // Formatting.None gives single-line JSON with no indentation.
-            var communicationConfigurationString = responseObject.ToString(Newtonsoft.Json.Formatting.None);
-            return communicationConfigurationString;
+            return responseObject.ToString(Newtonsoft.Json.Formatting.None);
         }
         #endregion Event Handlers
     }

@@ -65,8 +65,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                             // The unit is the electrical signal over the setpoint unit, for
                             // example Ω/℃.
                             unitString = tsti.ElectricySignalUnit.Display + "/" + setpointunit;
-                            var value = conversion.DC(point);
-                            return value;
+                            return conversion.DC(point);
                         }
                     }
                 }
@@ -426,8 +425,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                         // sensitivity of RH to a dew point error of one tolerance.
                         double RH1 = HumidityConverter.GetRelativeHumidityByDewpoint(new Selbera.Domain.Thermology.Temperature(TValue, nnuit),
                             new Selbera.Domain.Thermology.Temperature(Td + tolerance, nnuit));
-                        var toltemp = RH1 - RH;
-                        return toltemp;
+                        return RH1 - RH;
                     }
                 }
 
@@ -466,8 +464,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                         double RH1 = HumidityConverter.GetRelativeHumidityByDewpoint(new Selbera.Domain.Thermology.Temperature(TValue - tolerance, nnuit),
                             new Selbera.Domain.Thermology.Temperature(Td, nnuit));
 
-                        var toltemp = RH1 - RH;
-                        return toltemp;
+                        return RH1 - RH;
                     }
                 }
 
