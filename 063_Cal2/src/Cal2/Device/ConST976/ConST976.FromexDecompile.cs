@@ -890,8 +890,7 @@ namespace Cal2.Device.ConST976
             {
                 try
                 {
-                    var list = JSONHelper.ParseFormByJson<List<ParallelCollectorMeasureItem>>(resp.Result);
-                    return list;
+                    return JSONHelper.ParseFormByJson<List<ParallelCollectorMeasureItem>>(resp.Result);
                 }
                 catch
                 {
