@@ -148,8 +148,7 @@ namespace Cal2.Device.P23
         Cal2.MetrologyBase.PressureModuleInfo IPressureController.GetExtenalPressureModuleInfo()
         {
             var infoList = ((IGetMultipleExternalPressureModuleInfo)this).GetMultipleExternalPressureModuleInfo();
-            var firstModule = infoList.FirstOrDefault();
-            return firstModule;
+            return infoList.FirstOrDefault();
         }
 
         Cal2.MetrologyBase.PressureModuleInfo IPressureController.GetExtenalPressureStandardDeviceInfo()
