@@ -72,8 +72,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             // IsPressureTypeEnable is set to true here, so the pressure type can be edited for
             // every transmitter opened through this page.
-            var uut = new PressureTransmitterCardEditViewModel(newuut as PressureTransmitterInfo, TestConfiguration.Configuration) { IsPressureTypeEnable = true, Title = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER") };
-            return uut;
+            return new PressureTransmitterCardEditViewModel(newuut as PressureTransmitterInfo, TestConfiguration.Configuration) { IsPressureTypeEnable = true, Title = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER") };
         }
 
         /// <summary>
@@ -83,8 +82,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         /// <returns>UUT卡片控件</returns>
         public override UUTCardViewModel GetCardView(UUTBaseInfo newuut)
         {
-            var card = new PressureTransmitterCardViewModel(newuut as PressureTransmitterInfo);
-            return card;
+            return new PressureTransmitterCardViewModel(newuut as PressureTransmitterInfo);
         }
 
         /// <summary>
