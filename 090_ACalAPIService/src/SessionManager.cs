@@ -99,8 +99,7 @@ namespace ACalAPIService
             string sessionID = WebOperationContext.Current.IncomingRequest.Headers["ApiKey"];
             lock (sessionlocker)
             {
-                var session = sessions.FirstOrDefault(t => t.SessionID == sessionID);
-                return session;
+                return sessions.FirstOrDefault(t => t.SessionID == sessionID);
             }
         }
 

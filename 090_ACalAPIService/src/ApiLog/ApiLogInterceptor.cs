@@ -168,8 +168,7 @@ namespace ACalAPIService.ApiLog
             }
 
             // 5. 脱敏处理
-            var maskedJson = MaskSensitiveData(jsonBody);
-            return maskedJson;
+            return MaskSensitiveData(jsonBody);
         }
 
         // 从SOAP XML中提取Binary元素内容

@@ -119,8 +119,7 @@ namespace ACalAPIService.MAPServices.MapModel
             var entityList = toListMethod.Invoke(null, new object[] { query }) as IEnumerable;
 
             // 3. 返回内存投影 (完全隔离 SQL 注入，杜绝 Select 黑洞)
-            var result = ProjectInMemory(entityList, request.Select, entityType);
-            return result;
+            return ProjectInMemory(entityList, request.Select, entityType);
         }
 
 
