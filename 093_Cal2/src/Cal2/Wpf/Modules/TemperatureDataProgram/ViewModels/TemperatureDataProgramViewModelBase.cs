@@ -805,8 +805,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 // built from it.
                 if (Profile != null)
                     Profile.UUTConfiguration = CalRecord.UUTConfiguration;
-                var testData = Activator.CreateInstance(TestDataReflectionType, uutInfo, Profile, CalRecord.UUTConfiguration.CalibrationItemList) as TemperatureTestData;
-                return testData;
+                return Activator.CreateInstance(TestDataReflectionType, uutInfo, Profile, CalRecord.UUTConfiguration.CalibrationItemList) as TemperatureTestData;
             }
 
             return null;
@@ -1228,8 +1227,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         protected override bool ValidCalibrationDevice(ref string errorMessage)
         {
-            var result = true;
-            return result;
+            return true;
         }
 
         public override bool Calculate(bool isShowMessage)
