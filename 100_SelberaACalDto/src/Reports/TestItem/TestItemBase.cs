@@ -44,8 +44,7 @@ namespace Selbera.ACal.Dto.Reports.TestItem
         /// <returns></returns>
         public static TestItemState IsCheckToTestItemStatus(bool isCheck)
         {
-            var value = isCheck ? TestItemState.Testing : TestItemState.NotTesting;
-            return value;
+            return isCheck ? TestItemState.Testing : TestItemState.NotTesting;
         }
 
 

@@ -37,8 +37,7 @@ namespace Selbera.ACal.Dto.Reports.TestItem
         public static bool TestItemStatusToIsPass(TestItemState testItemStatus)
         {
             // Every state other than Pass, including Testing and NotTesting, maps to false.
-            var value = testItemStatus == TestItemState.Pass ? true : false;
-            return value;
+            return testItemStatus == TestItemState.Pass ? true : false;
         }
 
         /// <summary>
@@ -48,8 +47,7 @@ namespace Selbera.ACal.Dto.Reports.TestItem
         /// <returns></returns>
         public static TestItemState IsPassToTestItemStatus(bool isPassed)
         {
-            var value = isPassed ? TestItemState.Pass : TestItemState.NoPass;
-            return value;
+            return isPassed ? TestItemState.Pass : TestItemState.NoPass;
         }
 
 
