@@ -506,8 +506,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                            // If the returned name has no matching property, taskValue becomes null
                            // and the item is reported as having an empty task name.
                            var taskProperty = typeof(MyCalibratorTaskView).GetProperty(taskName);
-                           var taskValue = (taskProperty?.GetValue(t, null)) as string;
-                           return taskValue;
+                           return (taskProperty?.GetValue(t, null)) as string;
                        }
                    );
         }
