@@ -1280,8 +1280,7 @@ namespace Cal2.Device.P21
         PressureModuleInfo IPressureController.GetExtenalPressureModuleInfo()
         {
             List<PressureModuleInfo> k = ((IGetMultipleExternalPressureModuleInfo)this).GetMultipleExternalPressureModuleInfo();
-            var moduleinfo = k.FirstOrDefault();
-            return moduleinfo;
+            return k.FirstOrDefault();
         }
 
         /// <inheritdoc/>
