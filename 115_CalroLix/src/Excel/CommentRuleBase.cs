@@ -153,8 +153,7 @@ namespace CalroLix.Excel
 
         protected T DeserializeCommentRuleJson<T>(string jsonCommentRule) where T: CommentRuleBase, new()
         {
-            var instance = JsonConvert.DeserializeObject<T>(jsonCommentRule);
-            return instance;
+            return JsonConvert.DeserializeObject<T>(jsonCommentRule);
         }
 
         /// <summary>

@@ -137,8 +137,7 @@ namespace CalroLix.Excel
 
         protected override CommentRuleBase CreateInstanceFromJson(string commentJson)
         {
-            var instance = this.DeserializeCommentRuleJson<CommentRuleSignature>(commentJson);
-            return instance;
+            return this.DeserializeCommentRuleJson<CommentRuleSignature>(commentJson);
         }
     }
 }
