@@ -1486,8 +1486,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
         protected override CalibrationProfileBase CreateCalibrationProfile(Cal2.DomainModel.UUT uut, CalibrationProfileBase profile)
         {
-            var calibrationProfile = base.CreateCalibrationProfile(uut, profile);
-            return calibrationProfile;
+            return base.CreateCalibrationProfile(uut, profile);
         }
 
         protected override void NewRecord()
