@@ -49,8 +49,7 @@ namespace Cal2.Wpf.Modules.UUT.Views
                 }
                 // ContainerFromIndex returns null for a column whose cell is not realized, so the
                 // caller can still get null.
-                var cell = (DataGridCell) presenter.ItemContainerGenerator.ContainerFromIndex(column);
-                return cell;
+                return (DataGridCell) presenter.ItemContainerGenerator.ContainerFromIndex(column);
             }
             return null;
         }
