@@ -1248,8 +1248,7 @@ namespace Cal2.Device.PGC2
                     // Any open session is cancelled first so start begins from a clean state. The
                     // cancel result is ignored, and pointCount is not used.
                     this.DeviceCommInstance.FW_IPM.PCal_UserCancel();
-                    var b = this.DeviceCommInstance.FW_IPM.PCal_UserStart().IsCorrect;
-                    return b;
+                    return this.DeviceCommInstance.FW_IPM.PCal_UserStart().IsCorrect;
                 }
                 catch (System.Exception ex)
                 {
