@@ -176,8 +176,7 @@ namespace Cal2.Device.ScannerLibraries
         {
             lock (_lock)
             {
-                var DeviceType = "DSA 3721";
-                return DeviceType;
+                return "DSA 3721";
             }
         }
 
