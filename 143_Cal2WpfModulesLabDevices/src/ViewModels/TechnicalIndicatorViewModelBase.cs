@@ -110,8 +110,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         // The matched type must have a public constructor taking (attr, labDevice,
                         // document), or CreateInstance throws; a type not deriving from the base
                         // yields null.
-                        var vm = Activator.CreateInstance(types[i], attr, labDevice, technicalIndicatorDocument) as TechnicalIndicatorViewModelBase;
-                        return vm;
+                        return Activator.CreateInstance(types[i], attr, labDevice, technicalIndicatorDocument) as TechnicalIndicatorViewModelBase;
                     }
                 }
             }
