@@ -504,8 +504,7 @@ namespace Selbera.Comm.Devices
                 decimals = 2;
                 if (returnValue != null && returnValue[0].Length > 0)
                 {
-                    var result = Int32.TryParse(returnValue[0], out decimals);
-                    return result;
+                    return Int32.TryParse(returnValue[0], out decimals);
                 }
 
                 return false;
