@@ -72,8 +72,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         {
             // Must build the same panel type as AddUUTPanel so both paths produce panels the casts
             // above accept.
-            var uutPanel = new AnalogueIndicatorTestPanelViewModel(uutInfo, this.TestConfiguration, this);
-            return uutPanel;
+            return new AnalogueIndicatorTestPanelViewModel(uutInfo, this.TestConfiguration, this);
         }
 
         #endregion

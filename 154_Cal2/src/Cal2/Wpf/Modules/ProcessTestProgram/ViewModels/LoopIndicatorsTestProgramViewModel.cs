@@ -75,8 +75,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
 
-            var uutTestPanelViewModel = new LoopIndicatorsTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return uutTestPanelViewModel;
+            return new LoopIndicatorsTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         /// <summary>

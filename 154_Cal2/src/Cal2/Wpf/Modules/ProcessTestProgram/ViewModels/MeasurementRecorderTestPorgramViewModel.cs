@@ -195,8 +195,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         /// <returns></returns>
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var result = new MeasurementRecorderTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return result;
+            return new MeasurementRecorderTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         /// <summary>

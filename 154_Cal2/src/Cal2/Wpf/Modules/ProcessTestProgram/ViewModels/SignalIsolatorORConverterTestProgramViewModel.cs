@@ -48,8 +48,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var uutTestPanelViewModel = new SignalIsolatorORConverterTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return uutTestPanelViewModel;
+            return new SignalIsolatorORConverterTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         protected override void BatchNewUUT()

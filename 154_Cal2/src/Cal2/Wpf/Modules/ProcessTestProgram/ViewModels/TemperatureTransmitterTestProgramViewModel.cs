@@ -230,8 +230,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var utp = new TemperatureTransmitterTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return utp;
+            return new TemperatureTransmitterTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         protected override void BatchNewUUT()

@@ -105,8 +105,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         /// <returns></returns>
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var t = new LimitSwitchORAlarmTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return t;
+            return new LimitSwitchORAlarmTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         /// <summary>
