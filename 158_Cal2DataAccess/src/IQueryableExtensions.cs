@@ -93,8 +93,7 @@ namespace Cal2.DataAccess
             }
             // Page numbers start at 1: page 3 with size 20 skips 40 rows and takes rows 41 to 60.
             // Page 0 gives a negative skip.
-            var Qresult = query.Skip((pageIndex - 1) * pageSize).Take(pageSize);
-            return Qresult;
+            return query.Skip((pageIndex - 1) * pageSize).Take(pageSize);
             
 
         }
@@ -209,8 +208,7 @@ namespace Cal2.DataAccess
                 return tmpResult;
             }
 
-            var result = entry.FirstOrDefault(predicate);
-            return result;
+            return entry.FirstOrDefault(predicate);
         }
     }
 }

@@ -97,8 +97,7 @@ namespace Cal2.DataAccess.Config
         {
             using (var ctx = Cal2Context.CreateInstance())
             {
-                var result = ctx.DocumentTags.Where(predicate).ToList();
-                return result;
+                return ctx.DocumentTags.Where(predicate).ToList();
             }
         }
 

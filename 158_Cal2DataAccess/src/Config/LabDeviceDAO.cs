@@ -370,8 +370,7 @@ namespace Cal2.DataAccess.Config
             {
                 // Soft-deleted devices are included. An empty ID list returns an empty collection.
                 context.LabDevices.Where(t => deviceIDS.Contains(t.DeviceID)).Load();
-                var labDeviceList = context.LabDevices.Local;
-                return labDeviceList;
+                return context.LabDevices.Local;
             }
         }
 

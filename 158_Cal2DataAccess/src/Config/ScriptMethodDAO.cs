@@ -49,8 +49,7 @@ namespace Cal2.DataAccess.Config
         {
             using (var ctx = Cal2Context.CreateInstance())
             {
-                var result = ctx.ScriptMethods.FirstOrDefault(t => t.ID == id);
-                return result;
+                return ctx.ScriptMethods.FirstOrDefault(t => t.ID == id);
             }
         }
 

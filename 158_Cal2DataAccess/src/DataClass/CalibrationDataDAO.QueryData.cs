@@ -214,8 +214,7 @@ namespace Cal2.DataAccess.DataClass
                 // Matches any part of DataNumber, so a short recordNo can hit several records. The
                 // most recently updated one is taken.
                 var qData = context.CalibrationDatas.Where(t => t.IsDelete == false && t.IsCertificateData == false && t.DataNumber.Contains(recordNo));
-                var qCalData = qData.OrderByDescending(t => t.UpdateDate).FirstOrDefault();
-                return qCalData;
+                return qData.OrderByDescending(t => t.UpdateDate).FirstOrDefault();
             }
         }
 

@@ -1654,8 +1654,7 @@ namespace Cal2.DataAccess.DataClass
                 }
                 // Ids are returned in descending DataID text order.
                 string selectIdsSql = string.Format(" select DataID from CalibrationData {0} {1} order by DataID desc", indexStr, sbCondition);
-                var ids = temp.Database.SqlQuery<string>(selectIdsSql).ToList();
-                return ids;
+                return temp.Database.SqlQuery<string>(selectIdsSql).ToList();
             }
         }
 

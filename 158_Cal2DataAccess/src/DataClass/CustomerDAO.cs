@@ -69,8 +69,7 @@ namespace Cal2.DataAccess.DataClass
             using (var context = Cal2Context.CreateInstance())
             {
                 // Yields null when the id is unknown or the customer is soft-deleted.
-                var item = context.Customers.Where(t => t.IsDelete != true && t.NewCustomerID == newCustomerID).FirstOrDefault();
-                return item;
+                return context.Customers.Where(t => t.IsDelete != true && t.NewCustomerID == newCustomerID).FirstOrDefault();
             }
         }
 
@@ -84,8 +83,7 @@ namespace Cal2.DataAccess.DataClass
             using (var context = Cal2Context.CreateInstance())
             {
                 // With duplicate names, whichever row the database returns first is taken.
-                var item = context.Customers.Where(t => t.IsDelete != true && t.Name == customerName).FirstOrDefault();
-                return item;
+                return context.Customers.Where(t => t.IsDelete != true && t.Name == customerName).FirstOrDefault();
             }
         }
 

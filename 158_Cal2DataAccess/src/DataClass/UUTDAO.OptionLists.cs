@@ -190,8 +190,7 @@ namespace Cal2.DataAccess.DataClass
             if (!uutTypeID.HasValue)
             {
                 var data = SystemDictionaryDAO.GetSystemDictionaryValues(DictionaryCategory.UUTName.TypeName);
-                var value = new ObservableCollection<string>(data.Distinct());
-                return value;
+                return new ObservableCollection<string>(data.Distinct());
             }
             else
             {
@@ -234,8 +233,7 @@ namespace Cal2.DataAccess.DataClass
             if (!uutTypeID.HasValue)
             {
                 var data = SystemDictionaryDAO.GetSystemDictionaryValues(DictionaryCategory.Specification.TypeName);
-                var value = new ObservableCollection<string>(data.Distinct());
-                return value;
+                return new ObservableCollection<string>(data.Distinct());
             }
             else
             {
@@ -395,8 +393,7 @@ namespace Cal2.DataAccess.DataClass
                 // With a type given, the dictionary list is returned unchanged, and no table
                 // fallback is used for it.
                 var data = SystemDictionaryDAO.GetSystemDictionaryValues(DictionaryCategory.ConnectionType.TypeName).Distinct();
-                var value = new ObservableCollection<string>(data);
-                return value;
+                return new ObservableCollection<string>(data);
             }
             else
             {
@@ -414,8 +411,7 @@ namespace Cal2.DataAccess.DataClass
                 // The handling here matches the connection type list: duplicates are removed only
                 // for the untyped case, and the dictionary is never refilled from device records.
                 var data = SystemDictionaryDAO.GetSystemDictionaryValues(DictionaryCategory.OtherInformation.TypeName).Distinct();
-                var value = new ObservableCollection<string>(data);
-                return value;
+                return new ObservableCollection<string>(data);
             }
             else
             {
