@@ -673,8 +673,7 @@ namespace Selbera.Comm.Devices
         public byte[] EncodeDataBlock(int adtype,ADataBlock datablock,int version=1)
         {
             var len = GetBlockLength(adtype,datablock.BlockType, version);
-            var data = _encoder.EncodeDataBlock(datablock, len);
-            return data;
+            return _encoder.EncodeDataBlock(datablock, len);
         }
         /// <summary>
         /// The version is taken from byte 2 of the raw block, so data must hold at least 3 bytes. A
