@@ -293,8 +293,7 @@ namespace ACalAPIService.DtoConverters.Instruments
 
         protected virtual dtoIns.Instrument Convert(UUTBaseInfo uutInfo)
         {
-            var instrument = dtoIns.Instrument.Create(dtoIns.InstrumentType.Unknown);
-            return instrument;
+            return dtoIns.Instrument.Create(dtoIns.InstrumentType.Unknown);
         }
 
         protected virtual void Convert(UUTBaseInfo sourceUUT, dtoIns.Instrument ins)
@@ -558,8 +557,7 @@ namespace ACalAPIService.DtoConverters.Instruments
 
         protected virtual UUTBaseInfo Convert(dtoIns.Instrument ins)
         {
-            var uutInfo = new UUTBaseInfo();
-            return uutInfo;
+            return new UUTBaseInfo();
         }
 
         protected virtual void Convert(dtoIns.Instrument dtoIns, UUTBaseInfo acalIns)
@@ -753,8 +751,7 @@ namespace ACalAPIService.DtoConverters.Instruments
 
         public virtual CalibrationProfileBase ConvertProfile(InstrumentTestProfileBase dtoProfile)
         {
-            var itemProfile = new CalibrationProfileBase();
-            return itemProfile;
+            return new CalibrationProfileBase();
         }
 
         public PressureAccuracy PressureAccuracyConverter(dtoData.Accuracy accuracy)
