@@ -653,8 +653,7 @@ namespace Cal2.Wpf.Business
             if (!Directory.Exists(certificatesTempsPath))
                 Directory.CreateDirectory(certificatesTempsPath);
 
-            var cerFilePath = Path.Combine(certificatesTempsPath, cerName);
-            return cerFilePath;
+            return Path.Combine(certificatesTempsPath, cerName);
         }
 
         /// <summary>
@@ -759,8 +758,7 @@ namespace Cal2.Wpf.Business
             if (!Directory.Exists(certificatesTempsPath))
                 Directory.CreateDirectory(certificatesTempsPath);
 
-            var cerFilePath = Path.Combine(certificatesTempsPath, cerName);
-            return cerFilePath;
+            return Path.Combine(certificatesTempsPath, cerName);
         }
     }
 

@@ -188,15 +188,13 @@ namespace Cal2.Wpf.Business.DataSync
                        uutsource = uutsource.Where(t => migrationUUTTypeIDs.Contains((int)t.UUTTypeID));
                    }
 
-                   var result = uutsource.Select(t => t.UUTID);
-                   return result;
+                   return uutsource.Select(t => t.UUTID);
                };
 
             Func<Cal2Context, IEnumerable<string>, IQueryable<UUT>> query_page =
                 (ctxSource, ids) =>
                 {
-                    var uutsource = ctxSource.UUTs.Where(t => ids.Contains(t.UUTID));
-                    return uutsource;
+                    return ctxSource.UUTs.Where(t => ids.Contains(t.UUTID));
                 };
 
             Func<List<UUT>, string> query_delete = (uutList) =>
@@ -255,15 +253,13 @@ namespace Cal2.Wpf.Business.DataSync
 
                     }
 
-                    var sourceList = sourceData.Select(t => t.TaskID);
-                    return sourceList;
+                    return sourceData.Select(t => t.TaskID);
                 };
 
             Func<Cal2Context, IEnumerable<string>, IQueryable<CalibrationTaskData>> query_page =
                 (ctxSource, ids) =>
                 {
-                    var sourceData = ctxSource.CalTaskDatas.Where(t => ids.Contains(t.TaskID));
-                    return sourceData;
+                    return ctxSource.CalTaskDatas.Where(t => ids.Contains(t.TaskID));
                 };
 
             Func<List<CalibrationTaskData>, string> query_delete = (taskList) =>

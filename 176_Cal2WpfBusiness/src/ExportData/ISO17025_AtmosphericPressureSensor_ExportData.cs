@@ -53,8 +53,7 @@ namespace Cal2.Wpf.Business.ExportData
         protected override List<NPOIValue> GetInfo_CalibrationResultInfo()
         {
             // This category writes no calibration-result cells.
-            var result = new List<NPOIValue>();
-            return result;
+            return new List<NPOIValue>();
         }
 
         /// <summary>

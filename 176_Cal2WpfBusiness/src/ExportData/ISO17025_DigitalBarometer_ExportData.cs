@@ -42,8 +42,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// </summary>
         protected override List<NPOIValue> GetInfo_CalibrationResultInfo()
         {
-            var continues = new List<NPOIValue>();
-            return continues;
+            return new List<NPOIValue>();
         }
 
         protected override List<NPOIValue> GetInfo_CalibrationResultData()

@@ -54,8 +54,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// </summary>
         protected override List<NPOIValue> GetInfo_CalibrationResultInfo()
         {
-            var list = new List<NPOIValue>();
-            return list;
+            return new List<NPOIValue>();
         }
 
         protected override List<NPOIValue> GetData_TestItemInfo(Cal2.DomainModel.Calibration.TestData.TestDataBase testDataBase, string sheetName)

@@ -20,8 +20,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// </summary>
         protected override List<NPOIValue> GetInfo_UUTInfo_UUTIndexInfo()
         {
-            var list = base.GetInfo_UUTInfo_UUTIndexInfo();
-            return list;
+            return base.GetInfo_UUTInfo_UUTIndexInfo();
         }
 
         /// <summary>
@@ -29,8 +28,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// </summary>
         protected override List<NPOIValue> GetInfo_CalibrationResultData()
         {
-            var list = base.GetInfo_CalibrationResultData();
-            return list;
+            return base.GetInfo_CalibrationResultData();
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
             {
                 BuildTextCalData(record2);
             };
-            var isSucceed = CalibrationDataDAO.SaveForDataCenter(record, action);
-            return isSucceed;
+            return CalibrationDataDAO.SaveForDataCenter(record, action);
         }
 
         public static bool SaveForProcessMigrationTool(CalibrationRecord record)
@@ -54,8 +53,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
             {
                 BuildTextCalData(record2);
             };
-            var isSucceed = CalibrationDataDAO.SaveForPorcessMigrationTool(record, action);
-            return isSucceed;
+            return CalibrationDataDAO.SaveForPorcessMigrationTool(record, action);
         }
 
         public static bool SaveForDataCenterByRecordNo(CalibrationRecord record)
@@ -64,8 +62,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
             {
                 BuildTextCalData(record2);
             };
-            var isSucceed = CalibrationDataDAO.SaveForDataCenterByRecordNo(record, action);
-            return isSucceed;
+            return CalibrationDataDAO.SaveForDataCenterByRecordNo(record, action);
         }
 
         public static bool SaveForDataCenterByRecordNo(ObservableCollection<CalibrationRecord> records)
@@ -74,8 +71,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
             {
                 BuildTextCalData(record);
             };
-            var isSucceed = CalibrationDataDAO.SaveForDataCenterByRecordNo(records, action);
-            return isSucceed;
+            return CalibrationDataDAO.SaveForDataCenterByRecordNo(records, action);
         }
 
         /// <summary>
@@ -135,8 +131,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
             {
                 BuildTextCalData(record);
             };
-            var isSucceed = CalibrationDataDAO.Save(calibrationRecords, action);
-            return isSucceed;
+            return CalibrationDataDAO.Save(calibrationRecords, action);
         }
 
         /// <summary>

@@ -1136,8 +1136,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             var responseContent = GetResponseContent(functionInfo);
 
             // 解析回复文件
-            var response = RecordNoResponseMsg.ParsingResponseXmlFromContent(responseContent);
-            return response;
+            return RecordNoResponseMsg.ParsingResponseXmlFromContent(responseContent);
         }
 
         /// <summary>

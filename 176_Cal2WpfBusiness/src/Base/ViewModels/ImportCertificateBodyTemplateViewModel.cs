@@ -64,8 +64,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // If no tag manager fits the class ID, "UNKNOWN" is stored as the DB value.
                 // TypeRelationValue still holds the class ID, and the device type lookup matches
                 // on it.
-                var result = templateTagManager != null ? templateTagManager.Tag3 : "UNKNOWN";
-                return result;
+                return templateTagManager != null ? templateTagManager.Tag3 : "UNKNOWN";
             }, t => t.UUTClassID.ToString(), false, false);
             // Selecting the first calibration type starts the cascade that fills the device type,
             // standard and business type lists.
@@ -201,8 +200,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         // the result becomes the default standard.
                         var uutConfigurations = UUTProfileDAO.UUTConfigurationsCache.Where(u => u.UUTTypeID.ToString() == this.SelectedDUTType.TypeRelationValue && u.IsUserEnable).OrderBy(u => u.TypeID).ThenByDescending((UUTConfiguration c) =>
                         {
-                            var r = c.IndustryNorms.FirstOrDefault()?.ReleaseDate;
-                            return r;
+                            return c.IndustryNorms.FirstOrDefault()?.ReleaseDate;
                         }).ToList();
                         // This overload also passes XlsTemplateFileName. Choosing a standard
                         // copies that value into ValidTemplateFileName.
