@@ -89,8 +89,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
         {
             // Makes the panel without adding it to UUTTestPanels; AddUUTPanel is the method that
             // adds one.
-            var newUUTPanelViewModel = new DigitalPressureGaugeTestPanelViewModel(uutInfo, TestConfiguration,this);
-            return newUUTPanelViewModel;
+            return new DigitalPressureGaugeTestPanelViewModel(uutInfo, TestConfiguration,this);
         }
 
         /// <summary>
