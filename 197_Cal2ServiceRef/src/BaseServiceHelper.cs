@@ -43,8 +43,7 @@ namespace Cal2.ServiceRef
 
         public DbConnectionStringResponse GetDbConnectionString()
         {
-            var database = serviceClient.GetDbConnectionString(ClientIDHelper.BuildClientID(GlobalParam.Instance.SessionID));
-            return database;
+            return serviceClient.GetDbConnectionString(ClientIDHelper.BuildClientID(GlobalParam.Instance.SessionID));
         }
 
         /// <summary>
