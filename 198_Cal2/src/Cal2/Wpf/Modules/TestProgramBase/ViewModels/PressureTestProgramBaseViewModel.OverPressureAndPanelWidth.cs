@@ -29,8 +29,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             // Ties keep list order, so the earlier of two equally distant targets wins; an empty
             // list returns 0, not an error.
-            var result = targets.OrderBy(p => Math.Abs(p - from)).FirstOrDefault();
-            return result;
+            return targets.OrderBy(p => Math.Abs(p - from)).FirstOrDefault();
         }
 
         //用SetPointRange（设备相应压力档位的压力范围）的下限限制定值，同时定值也不低于 -100kPa（不给予设置报错提示）.

@@ -550,8 +550,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private List<CalibrationRecord> GetCheckedCalibrationRecords(ObservableCollection<UUTTestPanelViewModelBase> uutPanelList)
         {
             // The checked records keep panel order.
-            var records = uutPanelList.Where(p => p.IsCheckedSave).Select(p => p.CalRecord).ToList();
-            return records;
+            return uutPanelList.Where(p => p.IsCheckedSave).Select(p => p.CalRecord).ToList();
         }
 
         /// <summary>
