@@ -131,8 +131,7 @@ namespace Cal2.Device.Interfaces.Scripts
                 var mode = (PressureControlMode)(-1);
                 if (isControl)
                     mode = PressureControlMode.Control;
-                var result = new PressureControllerMeasureValue(pressureSetPoint, pressureMeasure, null, null, isStable, mode, false, false);
-                return result;
+                return new PressureControllerMeasureValue(pressureSetPoint, pressureMeasure, null, null, isStable, mode, false, false);
             }
         }
 
