@@ -508,8 +508,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = new Temperature(value, this.unit);
                 return true;
             };
-            var result1 = this.OnExecute(handler, cmd);
-            return result1;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
@@ -530,8 +529,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = new Temperature(value, TemperatureUnit.C);
                 return true;
             };
-            var result1 = this.OnExecute(handler, cmd);
-            return result1;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
@@ -570,8 +568,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = BitConverter.ToInt16(returnValue, 0);
                 return true;
             };
-            var result1 = this.OnExecute(handler, cmd);
-            return result1;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
@@ -595,8 +592,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                     result = TemperatureUnit.F;
                 return true;
             };
-            var result1 = this.OnExecute(handler, cmd);
-            return result1;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>

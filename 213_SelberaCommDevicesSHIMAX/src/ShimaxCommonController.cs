@@ -363,8 +363,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = new Temperature(value, this.CurrentUnit);
                 return true;
             };
-            var tempResult = this.OnExecute(handler, cmd);
-            return tempResult;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
@@ -383,8 +382,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = new Temperature(value, this.CurrentUnit);
                 return true;
             };
-            var tempResult = this.OnExecute(handler, cmd);
-            return tempResult;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
@@ -429,8 +427,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                 result = BitConverter.ToInt16(returnValue, 0);
                 return true;
             };
-            var tempResult = this.OnExecute(handler, cmd);
-            return tempResult;
+            return this.OnExecute(handler, cmd);
         }
 
 
@@ -469,8 +466,7 @@ namespace Selbera.Comm.Devices.SHIMAX
                     result = TemperatureUnit.F;
                 return true;
             };
-            var tempResult = this.OnExecute(handler, cmd);
-            return tempResult;
+            return this.OnExecute(handler, cmd);
         }
 
         /// <summary>
