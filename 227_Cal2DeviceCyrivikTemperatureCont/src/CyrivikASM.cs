@@ -581,8 +581,7 @@ namespace Cal2.Device.CyrivikTemperatureController
             //Thermocouple or TCSwitch
             if (channel.MeasuringItem is TCMeasuringGear)
             {
-                var config = new ChannelConfig(channel.ChannelNumber, ASM.FunctionType.TC);
-                return config;
+                return new ChannelConfig(channel.ChannelNumber, ASM.FunctionType.TC);
             }
             else if (channel.MeasuringItem is RTDMeasuringGear || channel.MeasuringItem is ResistanceMeasuringGear)
             {
@@ -622,8 +621,7 @@ namespace Cal2.Device.CyrivikTemperatureController
             }
             else if (channel.MeasuringItem is CurrentMeasuringGear)
             {
-                var config = new ChannelConfig(channel.ChannelNumber, ASM.FunctionType.ISENSE);
-                return config;
+                return new ChannelConfig(channel.ChannelNumber, ASM.FunctionType.ISENSE);
             }
             else if (channel.MeasuringItem is VoltageMeasuringGear)
             {
