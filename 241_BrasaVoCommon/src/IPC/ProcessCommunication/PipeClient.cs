@@ -119,8 +119,7 @@ namespace BrasaVo.Common.IPC.ProcessCommunication
                     LogHelper.WriteLog($"[{COMM_TYPE}]管道[{this._PipeName}]发送请求结束。");
                 }, linkedCts.Token);
 
-                var r = await tcs.Task;
-                return r;
+                return await tcs.Task;
             }
             catch (Exception ex)
             {
