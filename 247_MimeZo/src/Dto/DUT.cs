@@ -86,8 +86,7 @@ namespace MimeZo.Dto
                 extendedFields.Add(attributeJson);
             }
 
-            var jsonText = extendedFields.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[] { });
-            return jsonText;
+            return extendedFields.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[] { });
         }
 
         /// <summary>

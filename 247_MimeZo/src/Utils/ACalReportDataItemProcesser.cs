@@ -246,8 +246,7 @@ namespace MimeZo.Utils
 			var processDir = Assembly.GetExecutingAssembly().Location;
 			var currentDir = Path.GetDirectoryName(processDir);
 
-			var filepath = Path.Combine(currentDir, "Configs", "ReportMappingFile", taskType.ToString() + ".json");
-			return filepath;
+			return Path.Combine(currentDir, "Configs", "ReportMappingFile", taskType.ToString() + ".json");
 		}
 
 		private const string DEFAULT_EXTENDED_FIELDS_STRING_SHEET_NAME = "Public";
@@ -288,8 +287,7 @@ namespace MimeZo.Utils
 			if (aCalReportDataItem == null) return null;
 			var taskType = GetTaskType(aCalReportDataItem.DUTTypeID);
 			if (taskType == TaskType.Unknown) throw new System.InvalidCastException("Unknown task type!");
-			var mappingTable = GetMappingTableJson(taskType);
-			return mappingTable;
+			return GetMappingTableJson(taskType);
 		}
 
 		/// <summary>

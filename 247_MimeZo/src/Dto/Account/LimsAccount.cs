@@ -95,8 +95,7 @@ namespace MimeZo.Dto.Account
 
         public static string ToJson(LimsAccount accountInfo)
         {
-            var jsonText = JsonHelper.ObjectToJson(accountInfo);
-            return jsonText;
+            return JsonHelper.ObjectToJson(accountInfo);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace MimeZo.Dto.Account
         /// </summary>
         public static LimsAccount FromJson(string accountInfoJson)
         {
-            var accountInfo = JsonHelper.JsonToObject<LimsAccount>(accountInfoJson);
-            return accountInfo;
+            return JsonHelper.JsonToObject<LimsAccount>(accountInfoJson);
         }
     }
 }
