@@ -2757,8 +2757,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var panel = new DialPressureGaugeTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return panel;
+            return new DialPressureGaugeTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         protected override void BatchNewUUT()

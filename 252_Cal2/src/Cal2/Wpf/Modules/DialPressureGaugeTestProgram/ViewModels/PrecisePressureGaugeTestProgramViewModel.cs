@@ -1512,8 +1512,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         #region Abstract Imp
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var puut = new PrecisePressureGaugeTestPanelViewModel(uutInfo, this.TestConfiguration, this);
-            return puut;
+            return new PrecisePressureGaugeTestPanelViewModel(uutInfo, this.TestConfiguration, this);
         }
         protected override void BatchNewUUT()
         {
