@@ -59,8 +59,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
         {
             // Assumes td is JJG882_2004_TestData and setPointIndex is within PressureData;
             // otherwise it throws.
-            var spd = (td as JJG882_2004_TestData).PressureData[setPointIndex];
-            return spd;
+            return (td as JJG882_2004_TestData).PressureData[setPointIndex];
         }
         /// <summary>
         /// 创建压力变送器表压板测试面板
@@ -69,8 +68,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
         /// <returns></returns>
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var panel = new PressureTransmitterTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return panel;
+            return new PressureTransmitterTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
          /// <summary>
         /// 增加UUT测试面板通用方式
