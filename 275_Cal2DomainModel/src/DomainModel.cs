@@ -565,8 +565,7 @@ using Cal2.Util;
         public static List<LoginUserInfo> ReadUsersFromXmlFile(string xmlFilePath)
         {
             UserLoginXmlHelper xmlHelper = new UserLoginXmlHelper(xmlFilePath);
-            var loginUsers = xmlHelper.Read();
-            return loginUsers;
+            return xmlHelper.Read();
         }
 
         /// <summary>
@@ -617,8 +616,7 @@ using Cal2.Util;
         public List<LoginUserInfo> Read()
         {
             ReadXml();
-            var users = RootUserNodeToUserList(_XmlDoc);
-            return users;
+            return RootUserNodeToUserList(_XmlDoc);
         }
 
         /// <summary>

@@ -2028,8 +2028,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.ToleranceType == null) return AccuracyType.Unknow;
-                var temp = AccuracyType.Parse(this.ToleranceType.Value);
-                return temp;
+                return AccuracyType.Parse(this.ToleranceType.Value);
             }
             set
             {
@@ -2053,8 +2052,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.ToleranceType2 == null) return AccuracyType.Unknow;
-                var temp = AccuracyType.Parse(this.ToleranceType2.Value);
-                return temp;
+                return AccuracyType.Parse(this.ToleranceType2.Value);
             }
             set
             {
@@ -4529,8 +4527,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.ToleranceType == null) return TemperatureAccuracyType.Unknow;
-                var temp = TemperatureAccuracyType.Parse(this.ToleranceType.Value);
-                return temp;
+                return TemperatureAccuracyType.Parse(this.ToleranceType.Value);
             }
             set
             {
@@ -4548,8 +4545,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (this.ToleranceType2 == null) return TemperatureAccuracyType.Unknow;
-                var temp = TemperatureAccuracyType.Parse(this.ToleranceType2.Value);
-                return temp;
+                return TemperatureAccuracyType.Parse(this.ToleranceType2.Value);
             }
             set
             {
