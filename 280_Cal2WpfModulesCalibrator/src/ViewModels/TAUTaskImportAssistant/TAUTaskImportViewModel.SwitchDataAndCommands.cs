@@ -511,8 +511,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 
                 if (temperatureSensorInfo.IsCorrect)
                 {
-                    var re = ConvertSensorInfo(temperatureSensorInfo.Result);
-                    return re;
+                    return ConvertSensorInfo(temperatureSensorInfo.Result);
                 }
             }
 
