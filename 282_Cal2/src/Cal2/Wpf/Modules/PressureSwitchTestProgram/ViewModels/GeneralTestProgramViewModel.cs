@@ -488,8 +488,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         }
         public override Cal2.Wpf.Modules.TestProgramBase.ViewModels.UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo)
         {
-            var panel = new PressureSwitchTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return panel;
+            return new PressureSwitchTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         protected override void BatchNewUUT()

@@ -2829,8 +2829,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         public override UUTTestPanelViewModelBase CreateUUTTestPanel(
             UUTBaseInfo uutInfo)
         {
-            var temp = new ISO17025_PressureSwitchTestPanelViewModel(uutInfo, TestConfiguration, this);
-            return temp;
+            return new ISO17025_PressureSwitchTestPanelViewModel(uutInfo, TestConfiguration, this);
         }
 
         protected override void BatchNewUUT()
