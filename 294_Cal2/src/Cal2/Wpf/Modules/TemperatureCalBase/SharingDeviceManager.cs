@@ -305,8 +305,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
             {
                 // Matching uses IsEqualSharingDeviceInstance, not reference equality, so a
                 // separate object for the same instrument finds the same entry.
-                var result = SharingDeviceList.FirstOrDefault(t => t.IsEqualSharingDeviceInstance(device));
-                return result;
+                return SharingDeviceList.FirstOrDefault(t => t.IsEqualSharingDeviceInstance(device));
             }
         }
 
@@ -362,8 +361,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                 if (item.InterfaceInfo.InterfaceID.Equals(interfaceID))
                 {
                     if (item.InterfaceSolutionDevices == null || item.InterfaceSolutionDevices.Count == 0) return null;
-                    var device = Instance.AddSharingDevice(item.InterfaceSolutionDevices[0], tp);
-                    return device;
+                    return Instance.AddSharingDevice(item.InterfaceSolutionDevices[0], tp);
                 }
             }
             return null;

@@ -656,8 +656,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             try
             {
                 // Any dialog failure is logged and treated as cancelled.
-                var popupResult = _uiVisualizer.ShowDialog(viewKey, viewModel, MyViewWindow);
-                return popupResult;
+                return _uiVisualizer.ShowDialog(viewKey, viewModel, MyViewWindow);
             }
             catch (Exception ex)
             {

@@ -281,8 +281,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 value = double.NaN;
             }
             var unit = TestData.DUTOutputSingalUnit;
-            var result = PhysicalQuantity.CreateRightInstance(value, unit);
-            return result;
+            return PhysicalQuantity.CreateRightInstance(value, unit);
         }
     }
 }

@@ -463,8 +463,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // sync counts as complete straight away. This view model is counted too when it is in
             // the online list, is running and has sync enabled, so its own current process must
             // also be in the accepted list.
-            var result = sycnedTask.All(t => calibrateProcesses.Contains(t.CurrentPointCalibrateProcess));
-            return result;
+            return sycnedTask.All(t => calibrateProcesses.Contains(t.CurrentPointCalibrateProcess));
         }
 
         #region SharingDevice
@@ -506,8 +505,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 sharingDevices.Add(WorkingMultiChannelTemperatureCollector);
             }
-            var isCanBeLock = SharingDeviceManager.Instance.LockSharingDevice(sharingDevices, this);
-            return isCanBeLock;
+            return SharingDeviceManager.Instance.LockSharingDevice(sharingDevices, this);
         }
 
         /// <summary>
@@ -533,8 +531,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 sharingDevices.Add(WorkingMultiChannelTemperatureCollector);
             }
-            var isEnableOccupySharingDevice = SharingDeviceManager.Instance.IsEnableOccupySharingDevice(sharingDevices, this);
-            return isEnableOccupySharingDevice;
+            return SharingDeviceManager.Instance.IsEnableOccupySharingDevice(sharingDevices, this);
         }
 
         /// <summary>
