@@ -324,8 +324,7 @@ namespace Cal2.Device.WebcamMultimeter
             // a fixed copy.
             var temp = VideoCapture.LatestFrame.Clone() as FrameInfo;
             var bmp = temp.Image;
-            var rv = ImageRecognition.Recognize<System.Drawing.Bitmap, double>(bmp);
-            return rv;
+            return ImageRecognition.Recognize<System.Drawing.Bitmap, double>(bmp);
         }
 
         /// <summary>
@@ -530,8 +529,7 @@ namespace Cal2.Device.WebcamMultimeter
                 dc = cascadeCommConfig.DeviceConfigs.FirstOrDefault();
             }
 
-            var json = dc.InnerConfigString;
-            return json;
+            return dc.InnerConfigString;
         }
         #endregion
 
@@ -592,8 +590,7 @@ namespace Cal2.Device.WebcamMultimeter
             var imageRecognitionString = (ImageRecognition as IInitializeWithString).SaveInitializeString();
             json[KEY_IMAGERECOGNITION] = JToken.Parse(imageRecognitionString);
 
-            var initializeString = json.ToString();
-            return initializeString;
+            return json.ToString();
         }
         #endregion
     }
