@@ -164,8 +164,7 @@ namespace Cal2.XDeviceEngine
         {
             var dicReturnValues = this.ExecuteCommand(deviceInstance, methodName);
 
-            var returnValues = GetReturnValues(methodName, dicReturnValues);
-            return returnValues;
+            return GetReturnValues(methodName, dicReturnValues);
         }
 
         /// <summary>
@@ -188,8 +187,7 @@ namespace Cal2.XDeviceEngine
 
             var dicReturnValues = this.ExecuteCommand(deviceInstance, methodName, args.ToArray());
 
-            var returnValues = GetReturnValues(methodName, dicReturnValues);
-            return returnValues;
+            return GetReturnValues(methodName, dicReturnValues);
         }
 
         public Boolean ContainMethod(String methodName)
