@@ -141,8 +141,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
         {
             // Gives -1 when no line has that name; names are compared with ordinal string
             // equality.
-            var index = this.FindIndex(l => l.Name == key);
-            return index;
+            return this.FindIndex(l => l.Name == key);
         }
 
         /// <summary>
