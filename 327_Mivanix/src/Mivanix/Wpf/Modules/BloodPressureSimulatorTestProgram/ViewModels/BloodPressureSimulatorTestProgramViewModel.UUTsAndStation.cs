@@ -257,8 +257,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
         {
             // PressureData is indexed by set point. The test data is expected to be
             // JJF1626_2017_TestData.
-            var setPointData = (td as JJF1626_2017_TestData).PressureData[setPointIndex];
-            return setPointData;
+            return (td as JJF1626_2017_TestData).PressureData[setPointIndex];
         }
 
         protected override void AddUUTPanel(UUTBaseInfo uut)
