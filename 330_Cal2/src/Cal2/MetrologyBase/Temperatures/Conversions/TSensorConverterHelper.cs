@@ -195,13 +195,11 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         /// </summary>
         public static PTC_Converter GetPTCConversion(double Rtn, double Tn, double Bp, Func<double, double> TtoB)
         {
-            var result = new PTC_Converter(subUUTTypeIDStart + 40010, "PTC", "PTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, Rtn, Tn, Bp, TtoB);
-            return result;
+            return new PTC_Converter(subUUTTypeIDStart + 40010, "PTC", "PTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, Rtn, Tn, Bp, TtoB);
         }
         public static NTC_Converter GetNTCConversion(double Rtn, double Tn, double Bp, Func<double, double> TtoB)
         {
-            var result = new NTC_Converter(subUUTTypeIDStart + 40020, "NTC", "NTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, Rtn, Tn, Bp, TtoB);
-            return result;
+            return new NTC_Converter(subUUTTypeIDStart + 40020, "NTC", "NTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, Rtn, Tn, Bp, TtoB);
         }
         /// <summary>
         /// Uses the same type ID as GetNTCConversion, so the type ID alone cannot tell the two NTC
@@ -209,8 +207,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         /// </summary>
         public static NTC_ConverterBySteinhartHart GetNTCConversionBySteinhartHart(double ParameterA, double ParameterB, double ParameterC)
         {
-            var result = new NTC_ConverterBySteinhartHart(subUUTTypeIDStart + 40020, "NTC", "NTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, ParameterA, ParameterB, ParameterC);
-            return result;
+            return new NTC_ConverterBySteinhartHart(subUUTTypeIDStart + 40020, "NTC", "NTC", 0, 0, Selbera.Domain.Electricity.ResistanceUnit.Ohm, 0, 0, Selbera.Domain.Thermology.TemperatureUnit.C, true, 1e-7, ParameterA, ParameterB, ParameterC);
         }
         /// <summary>
         /// Resistance reference sensors always go through the CVD converter with their own
