@@ -166,8 +166,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     // Only the first device bound to the interface is used. An interface with
                     // nothing bound gives null, the same as an unknown interface.
                     if (dev.InterfaceSolutionDevices == null || dev.InterfaceSolutionDevices.Count == 0) return null;     ///添加的设备数
-                    var confDevice = dev.InterfaceSolutionDevices[0];
-                    return confDevice;
+                    return dev.InterfaceSolutionDevices[0];
                 }
             }
             return null;
