@@ -536,8 +536,7 @@ namespace Cal2.Device.Webcam.AForgeVideo
 
         string ICommunicationConfigurationExtension.CommunicationConfigurationToString(CommunicationConfiguration communicationConfiguration)
         {
-            var rv = communicationConfiguration.IPAddress;
-            return rv;
+            return communicationConfiguration.IPAddress;
         }
 
         #endregion
@@ -602,8 +601,7 @@ namespace Cal2.Device.Webcam.AForgeVideo
                 {KEY_MONIKERSTRING, monikerStr },
                 {KEY_RESOLUTIONHASHCODE,resolutionHashCode }
             };
-            var saveString = JsonRoot.ToString(Newtonsoft.Json.Formatting.None);
-            return saveString;
+            return JsonRoot.ToString(Newtonsoft.Json.Formatting.None);
         }
 
         #endregion
