@@ -27,13 +27,13 @@ namespace Cal2.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
         /// <summary>
         /// The selected calibration data property.
         /// </summary>
-        public static readonly DependencyProperty SelectedCalibrationDataProperty = DependencyProperty.Register("SelectedCalibrationData", typeof(CalibrationDataView), typeof(UcCalibrationDataList), new PropertyMetadata(null, new PropertyChangedCallback(cb)));
+        public static readonly DependencyProperty SelectedCalibrationDataProperty = DependencyProperty.Register("SelectedCalibrationData", typeof(CalibrationDataView), typeof(UcCalibrationDataList), new PropertyMetadata(null, new PropertyChangedCallback(OnSelectedCalibrationDataChanged)));
 
         /// <summary>
         /// Change callback for SelectedCalibrationData; it does nothing now, so a new selection
         /// sets off no extra work here.
         /// </summary>
-        private static void cb(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnSelectedCalibrationDataChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
         }
 
