@@ -83,9 +83,9 @@ DependencyProperty.Register("SwitchTestData",
 
         public static readonly DependencyProperty IsNoEditingProperty =
             DependencyProperty.Register("IsNoEditing", typeof(bool), typeof(JJF1908_2021_BimetalThermometerDataDisplay),
-            new PropertyMetadata(false, new PropertyChangedCallback(cb)));
+            new PropertyMetadata(false, new PropertyChangedCallback(OnIsNoEditingChanged)));
 
-        private static void cb(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnIsNoEditingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
         }
 

@@ -31,7 +31,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         public static readonly DependencyProperty IsNoEditingProperty
           = DependencyProperty.Register("IsNoEditing",
           typeof(bool), typeof(BimetalThermometerDataDisplay),
-          new PropertyMetadata(false, cb));
+          new PropertyMetadata(false, OnIsNoEditingChanged));
 
 
 
@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
                 SetValue(IsNoEditingProperty, value);
             }
         }
-        private static void cb(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnIsNoEditingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
 
         }

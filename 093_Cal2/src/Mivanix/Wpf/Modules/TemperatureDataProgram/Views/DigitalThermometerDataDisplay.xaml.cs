@@ -91,7 +91,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         public static readonly DependencyProperty IsNoEditingProperty =
        DependencyProperty.Register("IsNoEditing",
                                    typeof(bool),
-                                   typeof(DigitalThermometerDataDisplay), new PropertyMetadata(false, cb));
+                                   typeof(DigitalThermometerDataDisplay), new PropertyMetadata(false, OnIsNoEditingChanged));
 
         public bool IsNoEditing
         {
@@ -99,7 +99,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
             set { SetValue(IsNoEditingProperty, value); }
         }
 
-        private static void cb(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnIsNoEditingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
         }
 
