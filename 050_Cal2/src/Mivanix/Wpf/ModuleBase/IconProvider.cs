@@ -10,7 +10,7 @@ namespace Cal2.Wpf.ModuleBase
   /// </summary>
   public class IconProvider
   {
-      private static ContentControl cc;
+      private static ContentControl iconHost;
 
       /// <summary>
       /// The dictionary is loaded once per process; a missing resource assembly fails here, on
@@ -18,8 +18,8 @@ namespace Cal2.Wpf.ModuleBase
       /// </summary>
       static IconProvider()
       {
-          cc = new ContentControl();
-          cc.Resources.MergedDictionaries.Add(new ResourceDictionary() {Source =  new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml") }); 
+          iconHost = new ContentControl();
+          iconHost.Resources.MergedDictionaries.Add(new ResourceDictionary() {Source =  new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml") }); 
       }
 
       /// <summary>
@@ -27,7 +27,7 @@ namespace Cal2.Wpf.ModuleBase
       /// </summary>
       public static  object  GetIcon(string key)
       {
-         return  cc.TryFindResource(key);
+         return  iconHost.TryFindResource(key);
       }
   }
 }
