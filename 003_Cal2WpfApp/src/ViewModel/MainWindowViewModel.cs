@@ -1938,16 +1938,16 @@ namespace Cal2.Wpf.App.ViewModel
 
             // Each calibration center is shown only when its classification exists and has at
             // least one UUT type. A null result or an empty list hides it.
-            UUTClassification pcc = UUTTypeHelper.GetUUTClassification(100);
+            UUTClassification pcc = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             IsShowPressureCalibrationCenter = pcc != null && pcc.UUTTypeList != null && pcc.UUTTypeList.Count > 0;
 
-            UUTClassification tcc = UUTTypeHelper.GetUUTClassification(200);
+            UUTClassification tcc = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             IsShowTemperatureCalibrationCenter = tcc != null && tcc.UUTTypeList != null && tcc.UUTTypeList.Count > 0;
 
-            UUTClassification hcc = UUTTypeHelper.GetUUTClassification(400);
+            UUTClassification hcc = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
             IsShowProcessCalibrationCenter = hcc != null && hcc.UUTTypeList != null && hcc.UUTTypeList.Count > 0;
 
-            UUTClassification ecc = UUTTypeHelper.GetUUTClassification(500);
+            UUTClassification ecc = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
             IsShowTempfieldCalibrationCenter = ecc != null && ecc.UUTTypeList != null && ecc.UUTTypeList.Count > 0;
 
 

@@ -392,9 +392,9 @@ namespace Cal2.Wpf.App
             UserPluginHelper.OnUserPluginUserLogin(app.UserInfo);
 
             // 启动后再启动这几项
-            if (UUTTypeHelper.GetUUTClassification(200) != null) { TemperatureCalTaskManager.Instance.ToString(); }
-            if (UUTTypeHelper.GetUUTClassification(500) != null) { TempFieldCalTaskManager.Instance.ToString(); }
-            if (UUTTypeHelper.GetUUTClassification(600) != null) { OnlineSolutionsManager.Instance.ToString(); }
+            if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS) != null) { TemperatureCalTaskManager.Instance.ToString(); }
+            if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST) != null) { TempFieldCalTaskManager.Instance.ToString(); }
+            if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS) != null) { OnlineSolutionsManager.Instance.ToString(); }
 
             ACalStandaloneDbService.UpdateCurrentDBLastLoginTime(DateTime.Now);
 

@@ -5,6 +5,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.App
 {
@@ -75,7 +76,7 @@ namespace Cal2.Wpf.App
             // in it, the lookup gives null and nothing is selected.
             UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.ACalStandaloneAndOnlineNotOnlySinTranCal);
 
-            SelectedUUTTypeNode = TreeViewHelper.FindTreeViewNode(UUTTypeNodeList, UUTTypeHelper.GetUUTType(100200));
+            SelectedUUTTypeNode = TreeViewHelper.FindTreeViewNode(UUTTypeNodeList, UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE));
 
             if (SelectedUUTTypeNode != null)
                 SelectedUUTTypeNode.SelectAndExpand();
@@ -90,7 +91,7 @@ namespace Cal2.Wpf.App
         private void SelectTransmitter()
         {
             // A null result replaces the current selection with null.
-            SelectedUUTTypeNode = TreeViewHelper.FindTreeViewNode(UUTTypeNodeList, UUTTypeHelper.GetUUTClassification(100));
+            SelectedUUTTypeNode = TreeViewHelper.FindTreeViewNode(UUTTypeNodeList, UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS));
 
             if (SelectedUUTTypeNode != null)
                 SelectedUUTTypeNode.SelectAndExpand();
