@@ -26,6 +26,7 @@ namespace Cal2.Device.BRILALIO.Pressures
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.Cspmk;
     using Selbera.Comm.Devices.Cspmk.Pressure.Data;
+using Cal2.Wpf.ModuleBase;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     [ConfigurableDevice("3000")]
@@ -174,9 +175,9 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         /// </summary>
         bool ISolutionDevice.InitializeDevice(DeviceInitializationArgument argument)
         {
-            if (argument.UUTType.UUTTypeID != 100300 &&
-                argument.UUTType.UUTTypeID != 100400 &&
-                argument.UUTType.UUTTypeID != 100600)
+            if (argument.UUTType.UUTTypeID != UUTTypeConstant.P_TRANSMITTER &&
+                argument.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES &&
+                argument.UUTType.UUTTypeID != UUTTypeConstant.P_SENSOR)
             {
                 var pressureMode = MeasureType.kPa;
 
@@ -320,7 +321,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
             if (args.ContainInterface(typeof(IMultimeter)))
             {
                 // 如果不是匹配系误差，则不需要数字表了。
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010)
                     {

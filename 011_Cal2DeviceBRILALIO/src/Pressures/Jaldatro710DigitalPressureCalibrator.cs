@@ -24,6 +24,7 @@ using Selbera.Comm.Devices.Cspmk;
 using Selbera.Comm.Devices;
 
 using Cal2.Device.Interfaces.Electrics;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
@@ -327,7 +328,7 @@ namespace Cal2.Device.BRILALIO.Pressures
             // accepted.
             if (args.ContainInterface(typeof(IMultimeter)))
             {
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010)
                     {
