@@ -24,6 +24,7 @@ using System.Collections.ObjectModel;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
@@ -464,7 +465,7 @@ namespace Cal2.Device.Agilent3458A
             {
                 // The requirement is checked only for this UUT type when a sub type is given. In
                 // that case only the two listed sub types pass, and every other case passes.
-                if (args.UUTType.UUTTypeID == 100300
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER
                     && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010
