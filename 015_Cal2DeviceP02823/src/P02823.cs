@@ -23,6 +23,7 @@ namespace Cal2.Device.P02823
 	using Selbera.Comm.Data.Common;
 	using Selbera.Comm.Devices;
 	using Selbera.Comm.Devices.BELLEMEX;
+using Cal2.Wpf.ModuleBase;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
@@ -477,14 +478,14 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 			this.testArgs = argument;
 			if (argument.IsAllowMultiplexSwitchMode)
 			{
-				if (argument.UUTType.UUTTypeID == 100300 || argument.UUTType.UUTTypeID == 100600)
+				if (argument.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || argument.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
 				{
 					if (!this._24VPower.Open24V(true))
 					{
 						return false;
 					}
 				}
-				else if (argument.UUTType.UUTTypeID == 100105 || argument.UUTType.UUTTypeID == 100400)
+				else if (argument.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || argument.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
 				{
 					if (!((ITestPressureSwitchOfMeasMode)this).SetDualSwitchMeasMode())
 					{
