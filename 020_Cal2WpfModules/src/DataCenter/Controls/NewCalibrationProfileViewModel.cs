@@ -195,7 +195,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
                 // The tapping option appears only for UUT types 100100, 100105, 100110 and
                 // 1001000, and only outside JJG. With no configuration, IsShowTapped keeps its
                 // default of false.
-                if (!(config.UUTTypeID != 100100 && config.UUTTypeID != 100105 && config.UUTTypeID != 100110) || config.UUTTypeID == 1001000)
+                if (!(config.UUTTypeID != UUTTypeConstant.P_DIAL_PRESSURE_GAUGE && config.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && config.UUTTypeID != UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE) || config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                     IsShowTapped = true;
                 else
                     IsShowTapped = false;
@@ -217,16 +217,16 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
 
                 // CurrentUUTType is read here without a null check, so a configuration must supply
                 // it.
-                if (Configuration.CurrentUUTType.UUTTypeID == 100600)
+                if (Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
                 {
                     this.CycleMinimum = 2;
                 }
                 // These type-specific minimums override the switch and non-switch value set above.
-                if (config.UUTTypeID == 1001000)
+                if (config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                 {
                     this.Minimum = 5;
                 }
-                if (config.UUTTypeID == 100900)
+                if (config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                 {
                     this.Minimum = 3;
                 }

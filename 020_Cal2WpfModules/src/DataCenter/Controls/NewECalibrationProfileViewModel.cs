@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
             if (Configuration != null)
             {
 
-                if (Configuration.CurrentUUTType.UUTTypeID == 100600)
+                if (Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
                 {
                     this.CycleMinimum = 2;
                 }

@@ -645,7 +645,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!GetLastTimeCalibrationData(base.CalRecord.UUTConfiguration.UUTTypeID, base.CalRecord.UUTConfiguration.ID))
             {
                 base.CalRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
-                if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+                if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     base.CalRecord.UUTInfo = new DialPressureGaugeInfo();
                     base.CalRecord.UUTInfo.UUTType = base.CalRecord.UUTConfiguration.CurrentUUTType;
@@ -799,14 +799,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             
             // Must be set before InitializeData, because InitialTestItem reads it to decide
             // whether the electric items are shown.
-            IsShowElectricType = base.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105;
+            IsShowElectricType = base.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE;
             base.CalRecord.AsFoundData = InitializeData(base.CalRecord.AsFoundData, true);
             ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, base.CalRecord, View);
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, base.CalRecord, View);
             ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, base.CalRecord, View);
             ManageTestDataCommand = new ManageTestDataCommandTM(this);
 
-            if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+            if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_NEWDIALGAUGECALRECORD");
             else
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_NEWELECTRICCONTACTDIALGAUGECALRECORD");
@@ -888,7 +888,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 IsShowCancelDegrade = true;
             }
 
-            if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+            if (base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
 
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_EDITDIALGAUGECALRECORD");
@@ -1265,7 +1265,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         /// <returns></returns>
         private PressureCalibrationProfile InitializeProfile(DialPressureGaugeInfo pInfo)
         {
-            if (pInfo.UUTType.UUTTypeID != 100105)
+            if (pInfo.UUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 PressureCalibrationProfile pt = new PressureCalibrationProfile();
                 pt.IsTapping = true;
@@ -1542,7 +1542,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             isBaseInfoValid = base.ValidBaseInfo(ref errorMessage);
             PressureGaugeInfo pInfo = base.CalRecord.UUTInfo as PressureGaugeInfo;
 
-            if (base.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+            if (base.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 ElectricContactPressureGaugeInfo eInfo = base.CalRecord.UUTInfo as ElectricContactPressureGaugeInfo;
                 if (eInfo.InstrumentType == ElectricContactPressureGaugeType.Unknow)
@@ -1641,7 +1641,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // The expander is hidden on every rebuild because the old pass/fail content no longer
             // matches the new rows.
             IsShowNoPassExpander = false;
-            if (base.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+            if (base.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 InitilizeEProfile(data);
             }

@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             StaticPressureTypeList = StaticPressureType.GetStaticPressureTypeItems();
 
             //初始化变送器类型
-            TransmitterTypeList = UUTTypeHelper.GetUUTType(100300).SubUUTTypeList;
+            TransmitterTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER).SubUUTTypeList;
 
             //初始化电子输出信号类型
             SignalTypeList = Cal2.DomainModel.SignalType.GetGeneralPressureTransmitterSignalTypes();

@@ -237,7 +237,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge
 
             // The merge-type choice is shown only when type 200 has at least one UUT type;
             // otherwise the wizard starts at the as-found record step of a record merge.
-            var uutTypeList = UUTTypeHelper.GetUUTClassification(200);
+            var uutTypeList = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             var result = uutTypeList != null && uutTypeList.UUTTypeList != null && uutTypeList.UUTTypeList.Count > 0;
             CurrentStep = result ? DataMergeStep.SelectMergeType : DataMergeStep.SelectAsFoundRecord;
         }
