@@ -526,7 +526,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 // A missing UUT type falls back to 400060. Sub types are then resolved from that
                 // type's own list.
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400060);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_DISPLAY);
             }
             else
                 pInfo.UUTType = UUTTypeHelper.GetUUTType(pInfo.UUTType.UUTTypeID);

@@ -530,7 +530,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // Records with no UUT type get type 400020. Otherwise the type is fetched again by ID.
             if (pInfo.UUTType == null)
             {
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400020);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
             }
             else
             {

@@ -581,7 +581,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 			if (pInfo.UUTType == null)
 			{
 				// Records with no UUT type fall back to a fixed type ID.
-				pInfo.UUTType = UUTTypeHelper.GetUUTType(400010);
+				pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
 			}
 			else
 			{

@@ -560,7 +560,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // again by ID, so SubUUTTypeList below comes from the helper's current instance.
             if (pInfo.UUTType == null)
             {
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400050);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_MEASUREMENTRECORDER);
             }
             else
             {

@@ -632,7 +632,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             //如果没有记录或者不正常，那么就进行赋值
             if (pritmInfo.UUTType == null)
             {
-                pritmInfo.UUTType = UUTTypeHelper.GetUUTType(400010);
+                pritmInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
             }
             else
             {

@@ -513,7 +513,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // re-read by its own ID.
             if (pInfo.UUTType == null)
             {
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400090);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_CONTROLLER);
             }
             else
             {

@@ -518,7 +518,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // type's own sub type list.
             if (pInfo.UUTType == null)
             {
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400060);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_DISPLAY);
             }
             else
             {

@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             if (pInfo.UUTType == null)
             {
                 // A record without a device type uses type 400030.
-                pInfo.UUTType = UUTTypeHelper.GetUUTType(400030);
+                pInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_SWITCH);
             }
             else
             {

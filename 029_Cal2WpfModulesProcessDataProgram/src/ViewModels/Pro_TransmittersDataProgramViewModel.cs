@@ -321,7 +321,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
         public Pro_TransmittersDataProgramViewModel()
         {
             InitCommand();
-            TransmitterTypeList = UUTTypeHelper.GetUUTType(400020).SubUUTTypeList;
+            TransmitterTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER).SubUUTTypeList;
             ServiceConditionList = ServiceConditionType.GetServiceConditionType();
             OutputSignalUnitsList = ElectricSignalUnit.GetProUnits();
             TransferFunctionList = TransferFunction.GetTransferFunctiontItems();
@@ -615,7 +615,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
             if ((CalRecord.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).UUTType == null)
             {
-                (CalRecord.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).UUTType = UUTTypeHelper.GetUUTType(400020);
+                (CalRecord.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
             }
             else
             {
