@@ -821,10 +821,10 @@ namespace Cal2.Device.P02822
 
                         // These four UUT type IDs get the home screen. All other UUT types get the
                         // info screen.
-                        if (argument.UUTType.UUTTypeID == 100300 ||
-                        argument.UUTType.UUTTypeID == 100600 ||
-                        argument.UUTType.UUTTypeID == 100105 ||
-                        argument.UUTType.UUTTypeID == 100400)
+                        if (argument.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         {
                             _DeviceCommInstance.SetDisplayPanel_ACal(DisplayPanel.SCREEN_HOME);
                         }
@@ -841,7 +841,7 @@ namespace Cal2.Device.P02822
                     List<System.Version> minimum = new List<System.Version>();
                     if (argument.EnabledPressureMultiplexSwitch)
                         minimum.Add(_ConST125_SupportedVersion);
-                    if (argument.UUTType.UUTTypeID == 100900)
+                    if (argument.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                         minimum.Add(_EnableSetTargetPressureIgnoreExternalLimit_SupportedVersion);
                     if (minimum.Count > 0)
                     {
@@ -1080,7 +1080,7 @@ namespace Cal2.Device.P02822
             {                
                 // For this UUT type, multimeter use requires one of the three listed sub-types. A
                 // missing sub-type is accepted.
-                if (args.UUTType.UUTTypeID == 100300 &&
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER &&
                      args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010 ||
