@@ -3,12 +3,13 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// 双金属温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210020, Common.TaskType.Temperarure_BimetalThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_BIMETAL_THERMOMETER, Common.TaskType.Temperarure_BimetalThermometer)]
     public class BimetalThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -18,8 +19,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new BimetalThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210020/*双金属温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_BIMETAL_THERMOMETER/*双金属温度计*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -41,7 +42,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 普通金属温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(200100, Common.TaskType.Temperature_CheapMetalTC)]
+    [TodoTaskConvert(UUTTypeConstant.T_CHEAP_METAL_TC, Common.TaskType.Temperature_CheapMetalTC)]
     public class CheapMetalTCDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -51,8 +52,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new CheapMetalTCInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(200100/*普通金属温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC/*普通金属温度计*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -76,7 +77,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 数字温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210040, Common.TaskType.Temperarure_DigitalThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_DIGITAL_THERMOMETER, Common.TaskType.Temperarure_DigitalThermometer)]
     public class DigitalThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -85,8 +86,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new DigitalThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210040/*数字温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_DIGITAL_THERMOMETER/*数字温度计*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -119,7 +120,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 玻璃体温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210050, Common.TaskType.Temperarure_GlassBodyThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_GLASS_BODY_THERMOMETER, Common.TaskType.Temperarure_GlassBodyThermometer)]
     public class GlassBodyThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -129,8 +130,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new ClinicalThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210050/*玻璃体温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_BODY_THERMOMETER/*玻璃体温度计*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -150,7 +151,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 玻璃液体温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210000, Common.TaskType.Temperarure_GlassLiquidThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER, Common.TaskType.Temperarure_GlassLiquidThermometer)]
     public class GlassLiquidThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -159,8 +160,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new GlassLiquidThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210000/*玻璃液体温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER/*玻璃液体温度计*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -183,7 +184,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 红外温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210070, Common.TaskType.Temperarure_InfraredThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_INFRARED_THERMOMETER, Common.TaskType.Temperarure_InfraredThermometer)]
     public class InfraredThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -193,8 +194,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new InfraredThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210070/*电辐射测温仪（红外温度计）*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_INFRARED_THERMOMETER/*电辐射测温仪（红外温度计）*/);
             return resultUUTInfo;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, Common.ACalTaskInfo task)
@@ -213,7 +214,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 医用电子体温表数据转换类
     /// </summary>
-    [TodoTaskConvert(210080, Common.TaskType.Temperarure_MedicalElectronicThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER, Common.TaskType.Temperarure_MedicalElectronicThermometer)]
     public class MedicalElectronicThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -222,8 +223,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new MedicalElectronicThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210080/*医用电子体温表*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER/*医用电子体温表*/);
             return resultUUTInfo;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, Common.ACalTaskInfo task)
@@ -240,7 +241,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 贵金属标准温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(200300, Common.TaskType.Temperature_NobleMetalSTDS)]
+    [TodoTaskConvert(UUTTypeConstant.T_NOBLE_METAL_STDS, Common.TaskType.Temperature_NobleMetalSTDS)]
     public class NobleMetalSTDSDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -250,8 +251,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new STDSTCInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(200300/*贵金属标准温度计*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_NOBLE_METAL_STDS/*贵金属标准温度计*/);
             return resultUUTInfo;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, Common.ACalTaskInfo task)
@@ -271,7 +272,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 贵金属热电偶数据转换类
     /// </summary>
-    [TodoTaskConvert(200000, Common.TaskType.Temperature_NobleMetalTC)]
+    [TodoTaskConvert(UUTTypeConstant.T_NOBLE_METAL_TC, Common.TaskType.Temperature_NobleMetalTC)]
     public class NobleMetalTCDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -280,8 +281,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new NobleMetalTCInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(200000/*贵金属热电偶*/);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_NOBLE_METAL_TC/*贵金属热电偶*/);
             return resultUUTInfo;
         }
         /// <summary>
@@ -305,7 +306,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 压力式温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210010, Common.TaskType.Temperarure_PressureFilledThermometer)]
+    [TodoTaskConvert(UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER, Common.TaskType.Temperarure_PressureFilledThermometer)]
     public class PressureFilledThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -314,8 +315,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(Common.ACalTaskInfo todoTask)
         {
             var resultUUTInfo = new PressureFilledThermometerInfo();
-            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(200/*温度*/);
-            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(210010);
+            resultUUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS/*温度*/);
+            resultUUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER);
             return resultUUTInfo;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, Common.ACalTaskInfo task)

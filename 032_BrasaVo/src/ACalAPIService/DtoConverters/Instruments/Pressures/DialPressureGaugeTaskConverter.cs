@@ -5,18 +5,19 @@ using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures {
     /// <summary>
     /// This ID must stay equal to the one passed to GetUUTType below, because CreateTaskConverter
     /// matches the task type against it.
     /// </summary>
-    [TodoTaskConvert (100100, TaskType.Pressure_DialPressureGauge)]
+    [TodoTaskConvert (UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, TaskType.Pressure_DialPressureGauge)]
     public class DialPressureGaugeTaskConverter : ACalTaskInfoConverter {
         public override UUTBaseInfo CreateUUTInfoObject (ACalTaskInfo todoTask) {
             var uutInfo = new DialPressureGaugeInfo ();
-            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification (100);
-            uutInfo.UUTType = UUTTypeHelper.GetUUTType (100100);
+            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification (UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            uutInfo.UUTType = UUTTypeHelper.GetUUTType (UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
             return uutInfo;
         }
         public override void ConvertProperties (UUTBaseInfo uutInfo, ACalTaskInfo task) {

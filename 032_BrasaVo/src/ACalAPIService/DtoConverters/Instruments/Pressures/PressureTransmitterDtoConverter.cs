@@ -5,18 +5,19 @@ using BrasaVo.DataConverter;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures {
     /// <summary>
     /// The first attribute argument must match the type ID given to GetUUTType below, because
     /// CreateTaskConverter selects this class by comparing it with the task's TaskType.
     /// </summary>
-    [TodoTaskConvert (100300, TaskType.Pressure_PressureTransmitter)]
+    [TodoTaskConvert (UUTTypeConstant.P_TRANSMITTER, TaskType.Pressure_PressureTransmitter)]
     public class PressureTransmitterDtoConverter : ACalTaskInfoConverter {
         public override UUTBaseInfo CreateUUTInfoObject (ACalTaskInfo todoTask) {
             var uutInfo = new PressureTransmitterInfo ();
-            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification (100);
-            uutInfo.UUTType = UUTTypeHelper.GetUUTType (100300);
+            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification (UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            uutInfo.UUTType = UUTTypeHelper.GetUUTType (UUTTypeConstant.P_TRANSMITTER);
             return uutInfo;
         }
         public override void ConvertProperties (UUTBaseInfo uutInfo, ACalTaskInfo task) {
