@@ -33,6 +33,7 @@ using System.Linq;
 using System;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Cal2.Wpf.ModuleBase;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Unit = Selbera.Domain.Unit;
 
@@ -606,7 +607,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
             // The flag is reset on every call and set to true only in the last branch, so a value
             // from an earlier call never carries over.
             indicationError.IsTemperatureDataInHumidity = false;
-            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == 600100)
+            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
             {
                 var indicationErrorUncRecord = Cal2.Wpf.Business.Uncertainty.TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, Cal2.DomainModel.UncertaintyCalibrationItemType.IndicationError);
                 // An item is added only when its record exists and has at least one set point. The
@@ -618,7 +619,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
                     viewModel.UncertaintyEvaluationRecordDic.Add(DomainModel.UncertaintyCalibrationItemType.IndicationError, indicationErrorUncRecord);
                 }
             }
-            else if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == 600040)
+            else if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
             {
                 var uncRecord = Cal2.Wpf.Business.Uncertainty.TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, Cal2.DomainModel.UncertaintyCalibrationItemType.IndicationErrorOfHumidity);
                 if (uncRecord != null && uncRecord.Profile.SetPoints.Count > 0)
@@ -631,7 +632,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
             {
                 // In the combined branch the temperature data is taken from the humidity points,
                 // except for the one type ID excluded here.
-                if (this.CalRecord.UUTInfo.UUTType.UUTTypeID != 600020)
+                if (this.CalRecord.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.TH_MECHANICAL)
                     indicationError.IsTemperatureDataInHumidity = true;
                 var indicationErrorUncRecord = Cal2.Wpf.Business.Uncertainty.TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, Cal2.DomainModel.UncertaintyCalibrationItemType.IndicationError);
                 if (indicationErrorUncRecord != null && indicationErrorUncRecord.Profile.SetPoints.Count > 0)
