@@ -27,6 +27,7 @@ using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
+using Cal2.Wpf.ModuleBase;
 using Enum = Selbera.Comm.Devices.CC30.Enum;
 
 namespace Cal2.Device.CC30
@@ -506,7 +507,7 @@ namespace Cal2.Device.CC30
             {
                 // As a multimeter the unit is rejected for UUT type 100300 unless the sub-type is
                 // 10030010; every other combination is accepted.
-                if (args.UUTType.UUTTypeID == 100300
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER
                    && args.SubUUTType.UUTTypeID != 10030010)
                 {
                     return false;
