@@ -509,11 +509,11 @@ namespace Cal2.Wpf.ModuleBase
 								{
 									if (SoftLicense.CheckSubSystemVersion(SoftwareVersion, LicenseModuleType.PressureCalibrationSubsystem, WelteNixwareVersion.ACalStandard)
 										&&
-										(uutClass.UUTTypeList[j].UUTTypeID == 100700 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 1001200 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 1001210 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 1001400 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 1001600))
+										(uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.P_CONTROLLER ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR))
 									{
 										if (ACalProductInfo.Company == CompanyName.Telveria)
 										{
@@ -530,10 +530,10 @@ namespace Cal2.Wpf.ModuleBase
 								{
 									if (SoftLicense.CheckSubSystemVersion(SoftwareVersion, LicenseModuleType.TemperatureCalibrationSubsystem, WelteNixwareVersion.ACalStandard)
 										&&
-										(uutClass.UUTTypeList[j].UUTTypeID == 200300 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 290000 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 290010 ||
-										 uutClass.UUTTypeList[j].UUTTypeID == 290020))
+										(uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE ||
+										 uutClass.UUTTypeList[j].UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH))
 									{
 										if (ACalProductInfo.Company == CompanyName.Telveria)
 										{

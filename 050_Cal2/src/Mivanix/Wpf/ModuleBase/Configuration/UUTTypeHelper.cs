@@ -461,7 +461,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
             var uutList = GetUUTTypes(classID);
             if (uutList == null) return null;
 
-            return new ObservableCollection<UUTType>(uutList.Where(t => (t.UUTTypeID != 290020))); //光照度计不支持
+            return new ObservableCollection<UUTType>(uutList.Where(t => (t.UUTTypeID != UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH))); //光照度计不支持
         }
 
         /// <summary>
@@ -505,10 +505,10 @@ namespace Cal2.Wpf.ModuleBase.Configuration
             // are written here. Type IDs not present in the loaded list are simply absent from the
             // result.
             var returnUUTList = uutList.Where(
-                uutType => uutType.UUTTypeID == 200000 ||
-                           uutType.UUTTypeID == 200100 ||
-                           uutType.UUTTypeID == 200300 ||
-                           uutType.UUTTypeID == 200200);
+                uutType => uutType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC ||
+                           uutType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC ||
+                           uutType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS ||
+                           uutType.UUTTypeID == UUTTypeConstant.T_RTD);
 
 
             if (returnUUTList != null) return new ObservableCollection<UUTType>(returnUUTList);
@@ -781,9 +781,9 @@ namespace Cal2.Wpf.ModuleBase.Configuration
 
             // Each of these three types must be present in the loaded list, because GetUUTType
             // returns null for an absent ID. Sub-types of 200300 are not included here.
-            list.AddRange(GetUUTType(200000).SubUUTTypeList);
-            list.AddRange(GetUUTType(200100).SubUUTTypeList);
-            list.AddRange(GetUUTType(200200).SubUUTTypeList);
+            list.AddRange(GetUUTType(UUTTypeConstant.T_NOBLE_METAL_TC).SubUUTTypeList);
+            list.AddRange(GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC).SubUUTTypeList);
+            list.AddRange(GetUUTType(UUTTypeConstant.T_RTD).SubUUTTypeList);
 
             return list;
         }

@@ -55,28 +55,28 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
             };
             TemplateTagCalibration.Pressure = new TemplateTagCalibration()
             {
-                UUTClassID = 100,
+                UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                 Tag3 = "Calibration_Pressure",
                 NameStringResx = "LANG_UUTCLASS_NAME_PRESSUREINSTRUMENTS",
                 DocumentTagID = "3E528C885E8946F29CE2115E8E33FC74"
             };
             TemplateTagCalibration.Temperature = new TemplateTagCalibration()
             {
-                UUTClassID = 200,
+                UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS,
                 Tag3 = "Calibration_Temperature",
                 NameStringResx = "LANG_UUTCLASS_NAME_TEMPERATUREINSTRUMENTS",
                 DocumentTagID = "888C3A19074845FF93F04B8535DBF0D2"
             };
             TemplateTagCalibration.TemperatureProcess = new TemplateTagCalibration()
             {
-                UUTClassID = 400,
+                UUTClassID = UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS,
                 Tag3 = "Calibration_TemperatureProcess",
                 NameStringResx = "LANG_UUTCLASS_NAME_PROCESSINSTRUMENTS",
                 DocumentTagID = "218EDC56E01A4D8D80A6CF697B692671"
             };
             TemplateTagCalibration.FlowProcess = new TemplateTagCalibration()
             {
-                UUTClassID = 420,
+                UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS,
                 Tag3 = "Calibration_FlowProcess",
                 NameStringResx = "LANG_UUTCLASS_NAME_FLOWMETERS",
                 DocumentTagID = "16AE0DE4BA934DA3943A72D5FDF60F4C"
@@ -84,7 +84,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 
             TemplateTagCalibration.LoopProcess = new TemplateTagCalibration()
             {
-                UUTClassID = 430,
+                UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS,
                 Tag3 = "Calibration_LoopProcess",
                 NameStringResx = "LANG_UUTCLASS_NAME_LOOPINSTRUMENTS",
                 DocumentTagID = "9BDFDFB1628344F8B21D990FE0240486"
@@ -92,7 +92,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 
             TemplateTagCalibration.TempField = new TemplateTagCalibration()
             {
-                UUTClassID = 500,
+                UUTClassID = UUTClassificationConstant.TEMP_FEILD_TEST,
                 Tag3 = "Calibration_TempField",
                 NameStringResx = "LANG_UUTCLASS_NAME_TEMPFIELD_INSTRUMENTS",
                 DocumentTagID = "51F2F349BD98405E802E6A54EB6B2BF0"
@@ -100,7 +100,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 
             TemplateTagCalibration.DPCProcess = new TemplateTagCalibration()
             {
-                UUTClassID = 300,
+                UUTClassID = UUTClassificationConstant.PROCESS_INSTRUMENTS,
                 Tag3 = "Calibration_DPCProcess",
                 NameStringResx = "LANG_UUTCLASS_NAME_PROCESSINSTRUMENTS_ADT22X",
                 DocumentTagID = "BC9861581321427BB2D3389D7391E7FB"
@@ -109,7 +109,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 
             TemplateTagCalibration.Thermohygrometer = new TemplateTagCalibration()
             {
-                UUTClassID = 600,
+                UUTClassID = UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS,
                 Tag3 = "Calibration_Thermohygrometer",
                 NameStringResx = "LANG_UUTCLASS_NAME_THERMO_HYGROMETER",
                 DocumentTagID = "9560C6011AE74132997CB03EFFFD070F"
@@ -120,7 +120,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
             // ignore case treats it differently.
             TemplateTagCalibration.Electrical = new TemplateTagCalibration()
             {
-                UUTClassID = 700,
+                UUTClassID = UUTClassificationConstant.ELECTRICAL_INSTRUMENTS,
                 Tag3 = "Calibration_Electrical",
                 NameStringResx = "LANG_UUTCLASS_NAME_ELECTRICAL",
                 DocumentTagID = "75bea2f15faa9a1c1f68b50c7fbbb3fd"
