@@ -224,7 +224,7 @@ namespace Cal2.DomainModel.Calibration
                     // device is a TemperatureTransmitterInfo. An empty list, a null first entry or
                     // another device class leaves the field as it was, so the unknown unit is
                     // returned.
-                    if (UUTType.UUTTypeID == 220010
+                    if (UUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER
                         && UUTList != null && UUTList.Count > 0 && UUTList[0] != null)
                     {
                         var uut = UUTList[0] as TemperatureTransmitterInfo;
@@ -236,11 +236,11 @@ namespace Cal2.DomainModel.Calibration
                             _OutputSingalUnit = Unit.Parse(uut.OutputSignal.Unit);//已经不需要判断空或者未知，外部设置会保证这部分Unit被正确设置
                         }
                     }
-                    else if (UUTType.UUTTypeID == 290000)
+                    else if (UUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
                     {
                         _OutputSingalUnit = ResistanceUnit.Ohm;
                     }
-                    else if (UUTType.UUTTypeID == 290010)
+                    else if (UUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
                     {
                         // For type 290010 the unit is the electric unit of the first reference
                         // sensor in the profile. With no reference sensors the unit stays
@@ -335,11 +335,11 @@ namespace Cal2.DomainModel.Calibration
         {
             // Only types 290000, 290010 and 290020 need lab equipment. Any other type returns
             // null, not an empty list, so callers must check for null.
-            if (uutType.UUTTypeID == 290000)
+            if (uutType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
                 return new List<DeviceType>() { DeviceType.ThermostaticBath };
-            else if (uutType.UUTTypeID == 290010)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
                 return new List<DeviceType>() { DeviceType.CalibrationFurnace };
-            else if (uutType.UUTTypeID == 290020)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                 return new List<DeviceType>() { DeviceType.MultiplexChannelSwitch, DeviceType.MultiChannelTemperatureCollector };
             else
                 return null;
@@ -501,7 +501,7 @@ namespace Cal2.DomainModel.Calibration
             // True only when the task type is 220010 and at least one device is a transmitter with
             // sub-type 22001020. A null list gives false.
             if (this.UUTType == null
-                || this.UUTType.UUTTypeID != 220010)
+                || this.UUTType.UUTTypeID != UUTTypeConstant.T_TRANSMITTER)
                 return false;
             if (UUTList != null)
             {

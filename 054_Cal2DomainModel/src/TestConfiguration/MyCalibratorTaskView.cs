@@ -176,7 +176,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 string tmpValue;
                 if (!ToleranceType.HasValue) return "";
                 tmpValue = "";
-                if (this.UUTClassID == 100)
+                if (this.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     switch (ToleranceType.Value)
                     {
@@ -213,7 +213,7 @@ namespace Cal2.DomainModel.TestConfiguration
                     }
                     return tmpValue;
                 }
-                else if (this.UUTClassID == 200)
+                else if (this.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     switch (ToleranceType.Value)
                     {

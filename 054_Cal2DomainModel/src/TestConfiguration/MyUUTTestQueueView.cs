@@ -272,7 +272,7 @@ namespace Cal2.DomainModel.TestConfiguration
 
                     // The same ToleranceType code means different things per class: in class 100,
                     // 10 is %FS, while in class 200, 10 is empty and 20 is %FS.
-                    if (UUTClassID == 100)
+                    if (UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                     {
                         switch (ToleranceType.Value)
                         {
@@ -303,13 +303,13 @@ namespace Cal2.DomainModel.TestConfiguration
                         }
                         return result;
                     }
-                    else if (UUTClassID == 200)
+                    else if (UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                     {
 
                         // For type 200400 with Shotpin2 true, the output signal's lower and upper
                         // values are shown as reading and span percentages, and ToleranceType is
                         // not consulted.
-                        if (UUTTypeID == 200400)
+                        if (UUTTypeID == UUTTypeConstant.T_THERMISTOR)
                         {
                             if (Shotpin2.HasValue && Shotpin2.Value)
                             {

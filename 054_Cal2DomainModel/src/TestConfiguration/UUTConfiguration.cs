@@ -444,7 +444,7 @@ namespace Cal2.DomainModel.TestConfiguration
 
             if (StandardType==IndustryStandardType.JJG)
             {
-                if (UUTTypeID == 1001600)
+                if (UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR)
                 {
                     list.Add(AccuracyType.FixedValue);
                 }
@@ -455,7 +455,7 @@ namespace Cal2.DomainModel.TestConfiguration
             }
             else
             {
-                if (UUTTypeID == 100400)
+                if (UUTTypeID == UUTTypeConstant.P_SWITCHES)
                 {
                     list.Add(AccuracyType.FullSpan);
                 }

@@ -1326,11 +1326,11 @@ namespace Cal2.DomainModel.Calibration.Profiles
 
 
             // The tapping setting is shown only for these UUT type IDs.
-            if ((UUTConfiguration != null && ((UUTConfiguration.UUTTypeID == 100100) ||
-                (UUTConfiguration.UUTTypeID == 100105) ||
-                (UUTConfiguration.UUTTypeID == 100110) ||
-                (UUTConfiguration.UUTTypeID == 1001000) ||
-                (UUTConfiguration.UUTTypeID == 100900))))
+            if ((UUTConfiguration != null && ((UUTConfiguration.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE) ||
+                (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) ||
+                (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE) ||
+                (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) ||
+                (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR))))
             {
                 result += string.Format(";   {0}:{1}", LanguageHelper.Instance.GetString("LANG_PROFILE_TAPPING"), IsTapping ? LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES") : LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"));
             }

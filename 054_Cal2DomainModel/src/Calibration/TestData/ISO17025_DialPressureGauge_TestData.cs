@@ -14,6 +14,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 
 using Cal2.Util;
 using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {
@@ -191,10 +192,10 @@ namespace Cal2.DomainModel.Calibration.TestData
             get
             {
                 // 非電子式壓力開關時
-                if (UUTInfo.UUTType != null && UUTInfo.UUTType.UUTTypeID != 100105) 
+                if (UUTInfo.UUTType != null && UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) 
                     return new List<CalibrationRecordTestItemStatus>() { TestItemOfReadingError, TestItemOfTappedChanges, TestItemOfHysteresisError };
                 // 電子式壓力開關時
-                else if (UUTInfo.UUTType != null && UUTInfo.UUTType.UUTTypeID == 100105) 
+                else if (UUTInfo.UUTType != null && UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) 
                     return new List<CalibrationRecordTestItemStatus>() { TestItemOfReadingError, TestItemOfTappedChanges, TestItemOfHysteresisError, TestItemOfElectricContactReadingError };
                 else
                     return new List<CalibrationRecordTestItemStatus>();
@@ -281,7 +282,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             // Unlike TestItemStatusList, this dereferences UUTType without a null check, so
             // UUTType must be set before calling. The contact flags are only ever cleared here,
             // never re-enabled, so a record reused across profiles keeps an earlier false.
-            if (this.UUTInfo.UUTType.UUTTypeID == 100105)
+            if (this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 var profile = Profile as ElectricContactPressureGaugeCalibrationProfile;
                 // If the profile is not the electric-contact profile type, the contact item keeps
@@ -337,7 +338,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
 
 
-            if (UUTInfo.UUTType.UUTTypeID == 100105)
+            if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 // Both contact items are initialized from the one configuration entry whose code
                 // matches the reading-error item. If no entry matches, both are left as lazily

@@ -11,6 +11,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core.Services;
 using Cal2.Util;
 using System.Collections.ObjectModel;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {
@@ -362,7 +363,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             // 100105 marks the electric-contact gauge type; every other type has no
             // electric-contact data.
-            if (this.UUTInfo.UUTType.UUTTypeID == 100105)
+            if (this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
 
                 this.InitilizeEProfile();
@@ -526,14 +527,14 @@ namespace Cal2.DomainModel.Calibration.TestData
             var profile = this.Profile as ElectricContactPressureGaugeCalibrationProfile;
             // Electric-contact points are checked only when the profile runs them without the
             // pressure item.
-            if (this.UUTInfo.UUTType.UUTTypeID == 100105 && profile != null && !profile.EnablePressureTestItem &&
+            if (this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && profile != null && !profile.EnablePressureTestItem &&
                 profile.EnableElectricContactPointTestItem)
             {
                 if (this.TestItemOfElectricContactReadingError != CalibrationRecordTestItemStatus.NotCalibration)
                 {
                     if (this.ElectricContactPressureData != null && this.ElectricContactPressureData.Count > 0)
                     {
-                        if (this.UUTInfo.UUTType != null && this.UUTInfo.UUTType.UUTTypeID == 100105)
+                        if (this.UUTInfo.UUTType != null && this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                         {
                             foreach (var item in this.ElectricContactPressureData)
                             {

@@ -422,7 +422,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         public static AtmosphericPressureSensorInfo CreateInstance(Cal2.DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            UUTType uutType = UUTTypeHelper.GetUUTType(1001400);
+            UUTType uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
             if (!(CacheLoad(uutType) is AtmosphericPressureSensorInfo atmosphericPressureSensorInfo))
             {
                 atmosphericPressureSensorInfo = new AtmosphericPressureSensorInfo();

@@ -20,7 +20,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <remarks>可以使用适配器同时满足：适配器在配置文件中打开，被测为压力表
         /// </remarks>
-        public bool EnableScaleMultiplier => GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == 100100;
+        public bool EnableScaleMultiplier => GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
 
         /// <summary>
         /// 比例=量程重新指定单位下的值/标准器量程 需要有区分是否有适配器 没有适配器默认为1整体进行计算 有适配器则按实际比例进行调整
@@ -195,7 +195,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public DialPressureGaugeInfo()
         {
-            UUTType = UUTTypeHelper.GetUUTType(100300);// 100300
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);// 100300
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             _RangeDownNoMultiplier = null;
             _RangeUpNoMultiplier = null;
             _ResolutionNoMultiplier = null;
-            uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == 100100;
+            uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
 
             ScaleMultiplier = uut.ScaleMultiplier;
 
@@ -249,7 +249,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public static DialPressureGaugeInfo CreateInstance(Cal2.DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            UUTType uutType = UUTTypeHelper.GetUUTType(100100);
+            UUTType uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
             // Default setup is used only when nothing is cached; the service condition is always
             // replaced.
             if (!(CacheLoad(uutType) is DialPressureGaugeInfo obj))
@@ -324,7 +324,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             _ResolutionNoMultiplier = null;
             // The record's flag is recomputed from the current settings before the multiplier is
             // applied, matching the constructor.
-            uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == 100100;
+            uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
 
             ScaleMultiplier = uut.ScaleMultiplier;
 

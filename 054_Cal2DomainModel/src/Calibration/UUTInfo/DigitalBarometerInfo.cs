@@ -25,7 +25,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public static DigitalBarometerInfo CreateInstance(Cal2.DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            UUTType uutType = UUTTypeHelper.GetUUTType(1001210);
+            UUTType uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER);
             if (!(CacheLoad(uutType) is DigitalBarometerInfo digitalBarometerInfo))
             {
                 digitalBarometerInfo = new DigitalBarometerInfo();

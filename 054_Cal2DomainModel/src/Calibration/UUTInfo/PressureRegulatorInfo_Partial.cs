@@ -543,7 +543,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             // As with the scanner, a cached record takes priority and the defaults below only seed
             // a new one.
-            UUTType type = UUTTypeHelper.GetUUTType(100900);
+            UUTType type = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRESSURE_REGULATOR);
             PressureRegulatorInfo uutModel = UUTBaseInfo.CacheLoad(type) as PressureRegulatorInfo;
 
             if (uutModel == null)

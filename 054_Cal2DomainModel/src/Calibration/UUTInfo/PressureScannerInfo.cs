@@ -120,7 +120,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo {
         {
             // Reuses a cached record of this type when one exists, so the defaults below apply
             // only to a brand-new scanner.
-            UUTType type = UUTTypeHelper.GetUUTType(1001500);
+            UUTType type = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRESSURE_SCANNER);
             PressureScannerInfo uutModel = UUTBaseInfo.CacheLoad(type) as PressureScannerInfo;
             if (uutModel == null)
             {

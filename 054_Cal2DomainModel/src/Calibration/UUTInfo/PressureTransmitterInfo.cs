@@ -5,6 +5,7 @@ using Cal2.MetrologyBase;
 using System.Xml.Serialization;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {
@@ -639,7 +640,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public static PressureTransmitterInfo CreateInstance(DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            var defaultUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(100300);
+            var defaultUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
 
             // A cached instance for the default type is returned with its own settings; the
             // defaults below apply only when nothing is cached.

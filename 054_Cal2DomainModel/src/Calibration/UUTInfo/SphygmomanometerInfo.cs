@@ -78,7 +78,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             // Uses a cached model if there is one; the defaults below apply only when no cached
             // model exists.
-            UUTType type = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(100800);
+            UUTType type = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SPHYGMOMANOMETER);
             SphygmomanometerInfo uutModel = UUTBaseInfo.CacheLoad(type) as SphygmomanometerInfo;
             if (uutModel == null)
             {

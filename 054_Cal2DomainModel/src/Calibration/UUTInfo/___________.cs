@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 
 using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {
@@ -41,7 +42,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             // Reuses the cached instance for this type when there is one. The defaults below apply
             // only when nothing is cached. ServiceCondition is reset on both paths.
-            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(100200);
+            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
 
             DigitalPressureGaugeInfo uutInfo = UUTBaseInfo.CacheLoad(uutType) as DigitalPressureGaugeInfo;
 
@@ -175,7 +176,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public static ElectricContactPressureGaugeInfo CreateInstance(DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(100105);
+            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE);
 
             ElectricContactPressureGaugeInfo uutInfo = UUTBaseInfo.CacheLoad(uutType) as ElectricContactPressureGaugeInfo;
 
@@ -623,7 +624,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         public static IPConvertersInfo CreateInstance(DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
             // Reuses the cached instance when present. Defaults are applied only on a cache miss.
-            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(1001100);
+            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_IPCONVERTERS);
 
             IPConvertersInfo uutInfo = UUTBaseInfo.CacheLoad(uutType) as IPConvertersInfo;
 
@@ -775,7 +776,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         public static LocomotivePressureGaugeInfo CreateInstance(DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
-            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(1001000);
+            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE);
 
             LocomotivePressureGaugeInfo uutInfo = UUTBaseInfo.CacheLoad(uutType) as LocomotivePressureGaugeInfo;
 
@@ -886,7 +887,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         public static PrecisionPressureGaugeInfo CreateInstance(DomainModel.TestConfiguration.UUTConfiguration uutProfile)
         {
 
-            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(100110);
+            Wpf.ModuleBase.UUTType uutType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE);
 
             PrecisionPressureGaugeInfo uutInfo = UUTBaseInfo.CacheLoad(uutType) as PrecisionPressureGaugeInfo;
 

@@ -275,21 +275,21 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                         uutType = null;
                         break;
                     case 1:
-                        uutType = UUTTypeHelper.GetUUTType(100100);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
                         break;
                     case 2:
-                        uutType = UUTTypeHelper.GetUUTType(100200);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
                         break;
                     case 3:
-                        uutType = UUTTypeHelper.GetUUTType(100300);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
                         break;
                     case 4:
-                        uutType = UUTTypeHelper.GetUUTType(100400);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SWITCHES);
                         break;
                     case 5:
                         // Code 5 maps to 1001100, which does not follow the 100x00 pattern of
                         // codes 1 to 4.
-                        uutType = UUTTypeHelper.GetUUTType(1001100);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_IPCONVERTERS);
                         break;
                     case 6:
                         uutType = null;

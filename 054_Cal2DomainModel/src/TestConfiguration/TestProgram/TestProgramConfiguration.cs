@@ -119,7 +119,7 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
                 else
                 {
                     return
-                        UUTTypeHelper.GetUUTClassification(100);
+                        UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 }
             }
         }

@@ -11,6 +11,7 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Mechanics;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase;
 using Pressure = Selbera.Domain.Mechanics.Pressure;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureUnit = Cal2.MetrologyBase.PressureUnit;
@@ -81,7 +82,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
 
                 // The branches cover only class IDs 100, 200 and 600. Any other ID leaves Result
                 // unchanged but is still scaled and marked successful.
-                if (Component.UUTClassificationID == 100) //压力计算
+                if (Component.UUTClassificationID == UUTClassificationConstant.PRESSURE_INSTRUMENTS) //压力计算
                 {
                     //Max Or RMS
                     if (cc.ComponentType == ComponentType.Max)
@@ -173,7 +174,7 @@ namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
                         }
                     }
                 }
-                else if (Component.UUTClassificationID == 200 ||  Component.UUTClassificationID == 600) //直流、频率
+                else if (Component.UUTClassificationID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS ||  Component.UUTClassificationID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS) //直流、频率
                 {
                     //Max Or RMS
                     if (cc.ComponentType == ComponentType.Max)

@@ -17,6 +17,7 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Temperature
@@ -516,17 +517,17 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 }
             }
             //红外耳温枪
-            if (uut.UUTTypeID == 210070)
+            if (uut.UUTTypeID == UUTTypeConstant.T_INFRARED_THERMOMETER)
             {
                 return GetDefaultInfraredEarThermometerProfile(uut.TemperatureMeasureRange, uut.ServiceCondition);
             }
             //医疗用（数字式温度计）
-            else if (uut.UUTTypeID == 210080)
+            else if (uut.UUTTypeID == UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
             {
                 return GetDefaultMedicalElectronicThermometerProfile(uut.TemperatureMeasureRange, uut.ServiceCondition);
             }
             //压力式温度计
-            else if (uut.UUTTypeID == 210010)
+            else if (uut.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER)
             {
                 return GetDefaultPressureThermometerProfile(uut.TemperatureMeasureRange, uut.ServiceCondition);
             }
@@ -534,7 +535,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             else if (uut.IsTC || uut.CurrentUUTType.IsRTD() || uut.IsSPRT)
             {
                 //酒类堆温
-                if (uut.UUTTypeID == 200400 && uut.Shotpin2.HasValue && uut.Shotpin2.Value)
+                if (uut.UUTTypeID == UUTTypeConstant.T_THERMISTOR && uut.Shotpin2.HasValue && uut.Shotpin2.Value)
                 {
                     //酒类堆温
                     return GetDefaultCallaTixThermistorProfile(uut.TemperatureMeasureRange, uut.ServiceCondition);
@@ -544,7 +545,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 item.IsEnable = true;
                 ret.TemperatureMeasureRange = uut.TemperatureMeasureRange;
                 //SPRT固定按校准等级设置
-                if (uut.CurrentUUTType.UUTTypeID == 200500)
+                if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.T_SPRT)
                 {
                     // A missing calibration level is passed on as an empty level ID rather than
                     // null.
@@ -586,7 +587,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 subUUTTypeID = uutInfo.SubUUTType.UUTTypeID;
             }
             //红外耳温枪
-            if (uutInfo.UUTType.UUTTypeID == 210070)
+            if (uutInfo.UUTType.UUTTypeID == UUTTypeConstant.T_INFRARED_THERMOMETER)
             {
                 var info = uutInfo as TemperatureUUTInfo;
                 if (info == null)
@@ -596,7 +597,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 return GetDefaultInfraredEarThermometerProfile(info.MeasureRange, info.ServiceCondition);
             }
             //医疗用（数字式温度计）
-            else if (uutInfo.UUTType.UUTTypeID == 210080)
+            else if (uutInfo.UUTType.UUTTypeID == UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
             {
                 var info = uutInfo as TemperatureUUTInfo;
                 if (info == null)
@@ -606,7 +607,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 return GetDefaultMedicalElectronicThermometerProfile(info.MeasureRange, info.ServiceCondition);
             }
             //压力式温度计
-            else if (uutInfo.UUTType.UUTTypeID == 210010)
+            else if (uutInfo.UUTType.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER)
             {
                 var info = uutInfo as TemperatureUUTInfo;
                 if (info == null)

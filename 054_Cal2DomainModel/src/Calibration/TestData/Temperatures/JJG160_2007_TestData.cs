@@ -21,6 +21,7 @@ using Cal2.Util;
 using Cal2.DomainModel.HistoricalError;
 using Selbera.Domain;
 using CalroLix;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
@@ -222,7 +223,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     // Only UUT type 200500 gets a level-dependent limit (in µV): 0.6 for the
                     // working standard, 0.8 for class one and 1.5 for class two. Every other type
                     // or level falls back to 0.6.
-                    if (tInfo.UUTType.UUTTypeID == 200500)
+                    if (tInfo.UUTType.UUTTypeID == UUTTypeConstant.T_SPRT)
                     {
                         if (tInfo.Accuracy.Level.LevelID == TemperatureUUTCalibrationLevel.WorkingStandard.LevelID)
                         {

@@ -20,6 +20,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Thermohygrometer
     using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
     using Cal2.MetrologyBase;
     using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
     using Unit = Selbera.Domain.Unit;
 
     [Serializable]
@@ -327,10 +328,10 @@ namespace Cal2.DomainModel.Calibration.TestData.Thermohygrometer
             // Dual-unit readings come from the converted UUT values. The flag is set for type
             // 600030, and for 600040 only with sub-type 60004001. A null sub-type gives false
             // through the ?. operator.
-            bool isDualUnit = (this.UUTInfo.UUTType.UUTTypeID == 600030 || (this.UUTInfo.UUTType.UUTTypeID == 600040	&& this.UUTInfo.SubUUTType?.UUTTypeID == 60004001))? true : false;
+            bool isDualUnit = (this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER || (this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR	&& this.UUTInfo.SubUUTType?.UUTTypeID == 60004001))? true : false;
             // Dewpoint is tested before humidity in the loop below, so a dewpoint device always
             // takes dewpoint temperatures even when IsHumidity is set.
-            bool isDewpoint = this.UUTInfo.UUTType.UUTTypeID == 600100;
+            bool isDewpoint = this.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER;
 			
             ThermohygrometerSetPointData spData = null;
 

@@ -146,7 +146,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             this.Resolution = 0.001;
             // The parent type and the sub types are set separately.
             this.IndicatorGaugeType = UUTTypeHelper.GetUUTSubType(22000010);
-            this.UUTType = UUTTypeHelper.GetUUTType(330040);
+            this.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_LIMITSWITCH);
             this.SubUUTType = this.UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 22000010);
         }
         #region 方法重载
@@ -168,7 +168,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                 this.InputSeletedItem = InputList.FirstOrDefault();
             }
             this.IndicatorGaugeType = UUTTypeHelper.GetUUTSubType(22000010);
-            this.UUTType = UUTTypeHelper.GetUUTType(330040);
+            this.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_LIMITSWITCH);
             // Gives null if type 330040 has no sub type with that ID.
             this.SubUUTType = this.UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 22000010);
         }

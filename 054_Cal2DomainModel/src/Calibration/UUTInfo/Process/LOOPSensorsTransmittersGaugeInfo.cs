@@ -7,6 +7,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -151,7 +152,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             TransMitterUpValue = 20.0;
             TransMitterUnit = ElectricSignalUnit.mA;
             OutputSignalUnitList = ElectricSignalUnit.GetLoopConvertorSignalType();
-            TransMittersType =UUTTypeHelper.GetUUTType(330030);
+            TransMittersType =UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_TRANSMITTER);
             TransferFunctionList = TransferFunction.GetTransferFunctiontItems();
             // The first list entry becomes the default transfer function.
             TransferFunctionSeletedItem = TransferFunctionList.FirstOrDefault();

@@ -8,6 +8,7 @@ using Cal2.Windows.Mvvm;
 using System.Diagnostics;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -164,7 +165,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             OutputUpValue = 100.0;
             OutputDownValue = 0.0;
             // The type, sub-type and indicator type are all set to the same looked-up type.
-            IndicatorGaugeType = this.UUTType = this.SubUUTType = UUTTypeHelper.GetUUTType(330020);
+            IndicatorGaugeType = this.UUTType = this.SubUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR);
             
         }
         public override UUT ConvertToUUT()

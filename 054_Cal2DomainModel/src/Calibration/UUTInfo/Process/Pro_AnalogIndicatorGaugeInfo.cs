@@ -3,6 +3,7 @@ using System.Linq;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -164,7 +165,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalLRV = 0;
             InputSignalURV = 100;
             InputSignalUnit = TemperatureUnit.C;
-            UUTType = UUTTypeHelper.GetUUTType(400080);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_ANALOGUE_INDICATOR);
             // FirstOrDefault leaves SubUUTType null when sub-type 40008010 is not listed, and the
             // Is...Gauge properties then throw.
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40008010);

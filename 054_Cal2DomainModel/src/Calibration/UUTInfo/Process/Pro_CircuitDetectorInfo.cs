@@ -2,6 +2,7 @@ using System;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -106,7 +107,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalLRV = 0;
             InputSignalURV = 100;
             InputSignalUnit = TemperatureUnit.C;
-            UUTType = UUTTypeHelper.GetUUTType(400040);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR);
         }
     }
 }

@@ -130,7 +130,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalLRV = 0;
             InputSignalURV = 100;
             InputSignalUnit = TemperatureUnit.C;
-            UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(400050);
+            UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_MEASUREMENTRECORDER);
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40005010);
         }
 
@@ -398,7 +398,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalUnit = TemperatureUnit.C;
             // Starts on subtype 40007010, matching SubUUTType below.
             IndicatorGaugeType = UUTTypeHelper.GetUUTSubType(40007010);
-            UUTType = UUTTypeHelper.GetUUTType(400070);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR);
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40007010);
         }
 

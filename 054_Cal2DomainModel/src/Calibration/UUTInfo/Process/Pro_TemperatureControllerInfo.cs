@@ -2,6 +2,7 @@ using System;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -44,7 +45,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             InputSignalUnit = TemperatureUnit.C;
             ToleranceType = AccuracyType.FullSpan;
 
-            UUTType = UUTTypeHelper.GetUUTType(400090);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_CONTROLLER);
             InputSignalType = UUTTypeHelper.GetUUTSubType(20010002);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
@@ -128,7 +129,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             PositiveDeviationValue = 50;
             NegativeDeviationValue = -50;
 
-            UUTType = UUTTypeHelper.GetUUTType(400060);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_DISPLAY);
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40006010);
         }
 

@@ -59,7 +59,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             // SubUUTType below.
             IndicatorGaugeType = UUTTypeHelper.GetUUTSubType(40001010);
 
-            UUTType = UUTTypeHelper.GetUUTType(400010);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40001010);
         }
 

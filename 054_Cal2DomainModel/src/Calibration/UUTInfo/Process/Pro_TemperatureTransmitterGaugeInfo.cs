@@ -67,7 +67,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 
             TransMittersType = UUTTypeHelper.GetUUTSubType(40002010);
 
-            UUTType = UUTTypeHelper.GetUUTType(400020);
+            UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
             SubUUTType = UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 40002010);
         }
         public override void ParseUUT(UUT uut)

@@ -2,6 +2,7 @@ using Cal2.Device.Base;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Temperature
 {
@@ -48,24 +49,24 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Temperature
             this.UUTID = _DUTInfo.DeviceID;
 
             // Classification is always taken from code 200, whatever the device kind.
-            this.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(200);
+            this.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
 
             // Only baths and furnaces carry a temperature field range into MeasureRange; a channel
             // switch sets only its type, and any other device leaves UUTType and MeasureRange as
             // they were.
             if (SystemDeviceIDManager.IsThermostaticBath(DUTInfo.SystemDeviceID))
             {
-                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(290000);                     
+                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.T_THERMOSTATIC_BATH);                     
                 this.MeasureRange = DUTInfo.TemperatureFieldRange;
             }
             else if (SystemDeviceIDManager.IsCalibrationFurnace(DUTInfo.SystemDeviceID))
             {
-                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(290010);
+                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CALIBRATION_FURNACE);
                 this.MeasureRange = DUTInfo.TemperatureFieldRange;
             }
             else if (SystemDeviceIDManager.IsMultiplexChannelSwitch(DUTInfo.SystemDeviceID))
             {
-                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(290020);
+                this.UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH);
             }
 
             this.FactoryNo = DUTInfo.DeviceNo;

@@ -28,6 +28,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using UnitConverter = Selbera.Domain.UnitConverter;
@@ -484,7 +485,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                 {
                     // For this UUT type the incoming setpoint is an electrical value. It is
                     // converted to pressure before the reference gauge ranges are searched.
-                    if (record.UUTInfo.UUTType.UUTTypeID == 1001100)
+                    if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                     {
                         if (record.UUTInfo is IPConvertersInfo)
                         {
@@ -587,15 +588,15 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
             {
                 double setpointValueOfMeasured = double.NaN;
                 //the setpoint convert the output range
-                if (record.UUTInfo.UUTType.UUTTypeID == 100300)
+                if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     setpointValueOfMeasured = (record.UUTInfo as PressureTransmitterInfo).PressureToEMF(setpoint);
                 }
-                else if (record.UUTInfo.UUTType.UUTTypeID == 100600)
+                else if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
                 {
                     setpointValueOfMeasured = (record.UUTInfo as PressureSensorInfo).PressureToEMF(setpoint);
                 }
-                else if (record.UUTInfo.UUTType.UUTTypeID == 1001400)
+                else if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                 {
                     // For this test data the measured average of the ascending and descending EMF
                     // readings is used instead of the nominal conversion. A missing row throws and
@@ -1551,7 +1552,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                         setpointValueOfMeasured = conversion.TtoE(new Temperature(setpoint, TemperatureUnit.Parse(setpointunit)));
                     }
                 }
-                else if (record.UUTInfo.UUTType.UUTTypeID == 220010)
+                else if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
                 {
                     // Temperature transmitters are budgeted in their output signal unit.
                     setpointValueOfMeasured = (record.UUTInfo as TemperatureTransmitterInfo).TemperatureToOutputSignal(setpoint);
@@ -2621,11 +2622,11 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
                 if (pontTemperatureUUT != null)
                 {
                     // For these type ids, Resolution holds a digit count rather than a step size.
-                    bool IshasResolution = pontTemperatureUUT.UUTType.UUTTypeID == 200000
-    || pontTemperatureUUT.UUTType.UUTTypeID == 200100
-    || pontTemperatureUUT.UUTType.UUTTypeID == 200300
-    || pontTemperatureUUT.UUTType.UUTTypeID == 200200
-    || pontTemperatureUUT.UUTType.UUTTypeID == 220010;
+                    bool IshasResolution = pontTemperatureUUT.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC
+    || pontTemperatureUUT.UUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC
+    || pontTemperatureUUT.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS
+    || pontTemperatureUUT.UUTType.UUTTypeID == UUTTypeConstant.T_RTD
+    || pontTemperatureUUT.UUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER;
                     if (IshasResolution)
                     {
                         unitString = setpointunit;

@@ -17,6 +17,7 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain.Thermology;
+using Cal2.Wpf.ModuleBase;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
@@ -522,7 +523,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                 points = (uutInfo.DUTProfile as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Indicator).Points;
             // 200500 is the UUT type ID this branch is written for. It takes indexing,
             // self-heating and Rtp flags from the DUT profile point with the same set point.
-            if (uutInfo.UUTType.UUTTypeID == 200500 && points != null)
+            if (uutInfo.UUTType.UUTTypeID == UUTTypeConstant.T_SPRT && points != null)
             {
                 for (int i = 0; i < CalibrationItemProfile.Points.Count; i++)
                 {
