@@ -26,6 +26,7 @@ using Selbera.Comm.Devices.APC2.Data;
 using Cal2.Device.Interfaces.Others;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Device.P23
 {
@@ -632,7 +633,7 @@ namespace Cal2.Device.P23
             {
                 // For instruments of type 100300, the multimeter role is accepted only for the
                 // listed subtypes. Every other case passes.
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType!=null)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType!=null)
                 {
                     //泵10030010\10030020\10030030泵校表
                     if (args.SubUUTType.UUTTypeID == 10030010 || args.SubUUTType.UUTTypeID == 10030020 || args.SubUUTType.UUTTypeID == 10030030)
