@@ -8,6 +8,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {
@@ -45,7 +46,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             this.UUT = uut;
             // For type 1001100 the UUT is cast to IPConvertersInfo, and the segment limits come
             // from its input signal instead of the pressure range.
-            if (this.UUT.UUTType.UUTTypeID == 1001100)
+            if (this.UUT.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
             {
                 IPConvertersInfo ipConvertersInfo = uut as IPConvertersInfo;
                 this.DUTRangeMin = ipConvertersInfo.InputSignal.LRV;

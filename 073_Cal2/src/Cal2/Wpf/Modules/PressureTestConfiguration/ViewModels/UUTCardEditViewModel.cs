@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             ResolutionList = new ObservableCollection<double>() { 1,0.1,0.01,0.001,0.0001,0.00001, };
             // UUT type 1001000 gets its own service-condition list; any other type, or a missing
             // unit or type, gets the general list.
-            if (uut != null && uut.UUTType != null && uut.UUTType.UUTTypeID == 1001000)
+            if (uut != null && uut.UUTType != null && uut.UUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionTypeList = ServiceConditionType.GetServiceConditionType_Locomotive();
             }

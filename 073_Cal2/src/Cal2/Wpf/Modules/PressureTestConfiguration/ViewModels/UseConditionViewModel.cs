@@ -4,6 +4,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {
@@ -43,7 +44,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             // Type ID 1001000 selects the locomotive list; a null unit or type falls back to the
             // general list.
-            if (uutInfo != null && uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == 1001000)
+            if (uutInfo != null && uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionList = ServiceConditionType.GetServiceConditionType_Locomotive();
             }
