@@ -1517,7 +1517,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
         /// <summary>
         /// The report needs at least one selected row, and no selected row may have UUTClassID 300.
         /// </summary>
-        public bool CanExportReport { get { return SelectedCertList != null && SelectedCertList.Count > 0 && SelectedCertList.All(d => d.UUTClassID != 300); } }
+        public bool CanExportReport { get { return SelectedCertList != null && SelectedCertList.Count > 0 && SelectedCertList.All(d => d.UUTClassID != UUTClassificationConstant.PROCESS_INSTRUMENTS); } }
         #region 展开菜单控制属性
 
         public bool IsOpenPreviewMenu
