@@ -612,7 +612,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 uut.Resolution = ((Cal2.DomainModel.Calibration.UUTInfo.DigitalBarometerInfo)SelectedScanedDevice.UUTInfo).Resolution;
             }
             uut.IsScanEdit = true;
-            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(1001210);
+            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER);
 
             var vm = new Cal2.Wpf.Modules.UUT.ViewModels.EditUUTViewModel(uut) { Title = (LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT")) };
             bool? result = _uiVisualizer.ShowDialog("EditUUTView", vm);
@@ -1669,7 +1669,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 					else
 					{
 						DigitalBarometerInfo UUTInfo = DigitalBarometerInfo.CreateInstance(_UUTProfile);
-						UUTInfo.UUTType = UUTTypeHelper.GetUUTType(1001210);
+						UUTInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER);
 						UUTInfo.FactoryNo = dut.SerialNumber;
 						UUTInfo.DeviceAddress = dut.DeviceAddress;   
 						UUTInfo.TdapDCInfo = deviceLiveData.DCInfo;
