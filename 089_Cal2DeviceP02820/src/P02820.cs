@@ -25,6 +25,7 @@ using System.Text;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
 using PressureControlMode = Cal2.MetrologyBase.MeasureValue.PressureControlMode;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
@@ -954,7 +955,7 @@ namespace Cal2.Device.P02820
                         supportedVersions.Add(this._ConST125_SupportedVersion);
                     }
 
-                    if (argument.UUTType != null && argument.UUTType.UUTTypeID == 100900)
+                    if (argument.UUTType != null && argument.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                     {
                         supportedVersions.Add(this._EnableSetTargetPressureIgnoreExternalLimit_SupportedVersion);
                     }
