@@ -2488,7 +2488,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
             // Which uncertainty items are shown depends on fixed UUT type IDs. Only items whose
             // evaluation has set points are added.
-            if (CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 220020)
+            if (CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_SWITCHES)
             {
                 UncertaintyEvaluationRecord detESR = TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(CalibrationRecords[index], UncertaintyCalibrationItemType.IndicationError);
                 if (detESR != null && detESR.Profile.SetPoints.Count > 0)
@@ -2497,12 +2497,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     vm.UncertaintyEvaluationRecordDic.Add(UncertaintyCalibrationItemType.IndicationError, detESR);
                 }
             }
-            if (!(CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 220020 &&
-                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 210010 &&
-                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 210020 &&
-                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 210040 &&
-                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != 210060) ||
-                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID == 220000)
+            if (!(CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_SWITCHES &&
+                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER &&
+                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_BIMETAL_THERMOMETER &&
+                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_DIGITAL_THERMOMETER &&
+                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER) ||
+                CalibrationRecords[index].UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_INDICATOR)
             {
                 UncertaintyEvaluationRecord setESR = TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(CalibrationRecords[index], UncertaintyCalibrationItemType.SetPointDeviation);
                 if (setESR != null && setESR.Profile.SetPoints.Count > 0)

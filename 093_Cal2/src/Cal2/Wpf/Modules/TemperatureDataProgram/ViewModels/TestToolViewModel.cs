@@ -1052,7 +1052,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 TCConverterBase converter = null;
                 // The sensor type ID decides which thermocouple table is used. All other types use
                 // their own sub-type.
-                if (spData.TestData.UUTInfo.UUTType.UUTTypeID == 200300) // 多功能热电偶
+                if (spData.TestData.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS) // 多功能热电偶
                 {
                     converter = TSensorConverterHelper.GetTCConversion(20000001); // 转换成S分度
                 }

@@ -106,7 +106,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     // For B-value testing on device type 200400, the resistance and B-value
                     // tolerances are placed in the output signal range fields so the edit dialog
                     // can show them. That dialog reuses those fields for this case.
-                    if ((clone as ThermistorThermometerInfo).Accuracy.IsThermistorTestBValue && uut.UUTTypeID == 200400)
+                    if ((clone as ThermistorThermometerInfo).Accuracy.IsThermistorTestBValue && uut.UUTTypeID == UUTTypeConstant.T_THERMISTOR)
                     {
                         uut.ToleranceType2 = 1;//设置系数单位为无单位
                         uut.OutputSignalLRV = (clone as ThermistorThermometerInfo).Accuracy.ResistanceTolerance;
