@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             #region 获取所有的被测对象类型
             //获取所有被测类型
             var uutTypeList = new ObservableCollection<UUTType>();
-            var cuut = UUTTypeHelper.GetUUTClassification(100);
+            var cuut = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             if (cuut != null)
             {
                 // Reverse iteration is only a collection order, since the result is re-sorted by
