@@ -255,7 +255,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
 
                 // Only rows of UUT class 100 open the record editor; other classes do nothing
                 // here.
-                if (CalDataSelectedItems[0].UUTClassID == 100)
+                if (CalDataSelectedItems[0].UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     CalibrationData calData = CalibrationDataDAO.GetCalibrationDataByDataID(CalDataSelectedItems[0].DataID);
                     CalibrationRecord curRecord = CalibrationDataDAO.CreateCalibrationRecord(calData);

@@ -582,7 +582,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         /// </summary>
         private void EditCalTask()
         {
-            if (SelectedTodoCalTask.UUTClassID == 200)
+            if (SelectedTodoCalTask.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {
                 try
                 {
