@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 {
@@ -520,7 +521,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             num = ((base.UUT.InputSignalLRV.Value < base.UUT.InputSignalURV.Value) ? base.UUT.InputSignalLRV.Value : base.UUT.InputSignalURV.Value);
             // The -105 kPa floor applies only to class 100 sensors that are not of type D. A unit
             // conversion failure also counts as invalid.
-            if (base.UUT.UUTClassID == 100 && base.UUT.PressureSensorType != PressureSensorType.D)
+            if (base.UUT.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS && base.UUT.PressureSensorType != PressureSensorType.D)
             {
                 try
                 {
