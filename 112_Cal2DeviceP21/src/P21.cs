@@ -243,7 +243,7 @@ namespace Cal2.Device.P21
                 var argumentpressurerange = argument.UUTPressureRange;
                 // The UUT's own range is replaced by its set-point span when both set points are
                 // given. UUT type 100400 is the exception and keeps the range it came with.
-                if (argument.UUTType != null && argument.UUTType.UUTTypeID!=100400 && argument.LowerSetPoint != null && argument.UpperSetPoint != null)
+                if (argument.UUTType != null && argument.UUTType.UUTTypeID!=UUTTypeConstant.P_SWITCHES && argument.LowerSetPoint != null && argument.UpperSetPoint != null)
                     argumentpressurerange = new PressureRange(argument.LowerSetPoint,argument.UpperSetPoint);
                 // ranges[1] holds the module the device reports as Low, ranges[0] the one reported
                 // as High (see ControllerRanges). A "Low" module is selected with
