@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase
 
                     // Class checks run in this order. A process-instrument ID that equals 200 or
                     // 600 is handled by the earlier exact-match branch.
-                    if (calibrationDataView.UUTClassID == 100)
+                    if (calibrationDataView.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                     {
                         _viewmodel = vm as DataProgramViewModelBase;
 
@@ -139,7 +139,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase
 
 
                     }
-                    else if (calibrationDataView.UUTClassID == 200)
+                    else if (calibrationDataView.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                     {
                         _viewmodel = vm as DataProgramViewModelBase;
 
@@ -208,7 +208,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase
 
 
                     }
-                    else if (calibrationDataView.UUTClassID == 600)
+                    else if (calibrationDataView.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                     {
                         _viewmodel = vm as DataProgramViewModelBase;
 
@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase
                     }
 
 
-                    else if (calibrationDataView.UUTClassID == 700)
+                    else if (calibrationDataView.UUTClassID == UUTClassificationConstant.ELECTRICAL_INSTRUMENTS)
                     {
                         _viewmodel = vm as DataProgramViewModelBase;
 
