@@ -1557,7 +1557,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             Cal2.DomainModel.UUT tmpUUT = new Cal2.DomainModel.UUT();
             // The UUT type and classification are only filled when this fixed type ID resolves;
             // otherwise the UUT keeps its default type.
-            var tmpUUTType = UUTTypeHelper.GetUUTType(1001500);
+            var tmpUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRESSURE_SCANNER);
             if (tmpUUTType != null)
             {
                 tmpUUT.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(tmpUUTType.ClassID);
