@@ -158,7 +158,7 @@ namespace Cal2.Wpf.Modules.UUT.Controls
 
         private void ManageModelBtn_Click(object sender, RoutedEventArgs e)
         {
-            UUTClassification topClassification = UUTTypeHelper.GetUUTClassification(700);
+            UUTClassification topClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.ELECTRICAL_INSTRUMENTS);
             UUTClassificationsTreeviewNode uutClassificationTreeViewNode = new UUTClassificationsTreeviewNode(topClassification, null);
             // 700020 is the communication multimeter type and 700010 is the plain type; the same
             // choice is made in InitMultimeterModels and in the other management handler.
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.UUT.Controls
                 // Only undeleted templates of the two multimeter type ids are copied; with an
                 // empty modelID every such template is copied, not just the clicked one.
                 var query = ctx.UUTs.Where(t => t.IsDelete != true && t.IsTemplate == true &&
-                    (t.UUTTypeID == 700010 || t.UUTTypeID == 700020));
+                    (t.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || t.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP));
                 if (!string.IsNullOrEmpty(modelID))
                 {
                     query = query.Where(t => t.UUTID == modelID);
@@ -384,7 +384,7 @@ namespace Cal2.Wpf.Modules.UUT.Controls
         /// </summary>
         private void ManageModelBtn_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            UUTClassification topClassification = UUTTypeHelper.GetUUTClassification(700);
+            UUTClassification topClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.ELECTRICAL_INSTRUMENTS);
             UUTClassificationsTreeviewNode uutClassificationTreeViewNode = new UUTClassificationsTreeviewNode(topClassification, null);
             int uutTypeId = IsShowCommunicationModel ? 700020 : 700010; // 数字万用表
             UUTType uutType = UUTTypeHelper.GetUUTType(uutTypeId);

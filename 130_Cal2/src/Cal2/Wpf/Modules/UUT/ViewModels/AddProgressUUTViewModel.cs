@@ -698,17 +698,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				var u = UUTList[i];
 				u.CalProfileData = null;
 				u.CurrentUUTType = e.AddedItems[0] as Cal2.Wpf.ModuleBase.UUTType;
-				if (SelectedUUTType.UUTTypeID == 300010)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR)
 				{
 					u.InputRTDSignalObject = RTDSensorTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 300030)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_SWITCH)
 				{
 					u.InputRTDSignalObject = RTDSensorTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 300020)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_TRANSMITTER)
 				{
 					u.InputRTDSignalObject = RTDSensorTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
@@ -721,12 +721,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 					}
 				}
 
-				if (SelectedUUTType.UUTTypeID == 310010)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR)
 				{
 					u.InputTCSignalObject = TCSignalTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 310020)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_TRANSMITTER)
 				{
 					u.InputTCSignalObject = TCSignalTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
@@ -739,12 +739,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 					}
 				}
 
-				if (SelectedUUTType.UUTTypeID == 310030)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_SWITCH)
 				{
 					u.InputTCSignalObject = TCSignalTypeList[0];
 					u.TemperatureUnitObject = TemperatureUnitList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 320010)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_DELTAPRESS)
 				{
 
 					u.InputSignalUnitObject = InputList[0];
@@ -753,17 +753,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
 					u.TransferFunctionObject = TransferFunctionList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 320020)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_INSTANTANEOUS)
 				{
 					u.OutputFlowSignalObject = InstanceOutputList[0];
 					u.Pro_InputEleSignalObject = InstanceInputList[0];
 
 					u.TransferFunctionObject = TransferFunctionList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 320030)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER)
 				{
 				}
-				if (SelectedUUTType.UUTTypeID == 320040)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_TACHO)
 				{
 					u.TransferFunctionObject = TransferFunctionList[0];
 
@@ -772,24 +772,24 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
 				}
 
-				if (SelectedUUTType.UUTTypeID == 330010)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_INDICATOR)
 				{
 					u.Pro_InputEleSignalObject = InputLoopTypeList[0];
 
 					u.TransferFunctionObject = TransferFunctionList[0];
 				}
 
-				if (SelectedUUTType.UUTTypeID == 330020)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR)
 				{
 					u.Pro_OutputEleSignalObject = OutputLoopTypeList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 330030)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_TRANSMITTER)
 				{
 
 					u.Pro_InputEleSignalObject = InputLoopTypeList[0];
 					u.Pro_OutputEleSignalObject = OutputLoopTypeList[0];
 				}
-				if (SelectedUUTType.UUTTypeID == 330040)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_LIMITSWITCH)
 				{
 					u.Pro_InputEleSignalObject = InputLoopTypeList[0];
 				}
@@ -820,21 +820,21 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			for (int i = 0; i < UUTList.Count; i++)
 			{
 				var u = UUTList[i];
-				if (u.UUTTypeID==300020)
+				if (u.UUTTypeID==UUTTypeConstant.PRO_RTD_TRANSMITTER)
 				{
 					if (u != null && u.UUTSubType != null && u.UUTSubType.UUTTypeID == 30002010)
 					{
 						IsShowRTDOutput = true;
 					}
 				}
-				if (u.UUTTypeID == 310020)
+				if (u.UUTTypeID == UUTTypeConstant.PRO_TC_TRANSMITTER)
 				{
 					if (u != null && u.UUTSubType != null && u.UUTSubType.UUTTypeID == 31002010)
 					{
 						IsShowTCOutput = true;
 					}
 				}
-				if (u.UUTTypeID == 320010)
+				if (u.UUTTypeID == UUTTypeConstant.PRO_FLOW_DELTAPRESS)
 				{
 					// The delta-pressure output panel shows for any selected output signal other
 					// than HART.
@@ -989,18 +989,18 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				uut = new DomainModel.UUT();
 				if (SelectedUUTType.ClassID == 420)
 				{
-					uut.UUTClassID = 420;
-					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(420);
+					uut.UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS;
+					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
 				}
 				else if (SelectedUUTType.ClassID == 430)
 				{
-					uut.UUTClassID = 430;
-					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(430);
+					uut.UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS;
+					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
 				}
 				else
 				{
-					uut.UUTClassID = 300;
-					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(300);
+					uut.UUTClassID = UUTClassificationConstant.PROCESS_INSTRUMENTS;
+					uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PROCESS_INSTRUMENTS);
 				}
 				uut.CurrentUUTType = SelectedUUTType;
 				uut.NewCategoryID = "1";
@@ -1100,17 +1100,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			#endregion IsShow
 			// Per-type defaults always take the first item of each option list, so every list must
 			// be non-empty for the matching type.
-			if (SelectedUUTType.UUTTypeID == 300010)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR)
 			{
 				uut.InputRTDSignalObject = RTDSensorTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 300030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_SWITCH)
 			{
 				uut.InputRTDSignalObject = RTDSensorTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 300020)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_TRANSMITTER)
 			{
 				uut.InputRTDSignalObject = RTDSensorTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
@@ -1125,12 +1125,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				}
 			}
 
-			if (SelectedUUTType.UUTTypeID == 310010)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR)
 			{
 				uut.InputTCSignalObject = TCSignalTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 310020)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_TRANSMITTER)
 			{
 				uut.InputTCSignalObject = TCSignalTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
@@ -1143,12 +1143,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				}
 			}
 
-			if (SelectedUUTType.UUTTypeID == 310030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_TC_SWITCH)
 			{
 				uut.InputTCSignalObject = TCSignalTypeList[0];
 				uut.TemperatureUnitObject = TemperatureUnitList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 320010)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_DELTAPRESS)
 			{
 
 				uut.InputSignalUnitObject = InputList[0];
@@ -1157,17 +1157,17 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
 				uut.TransferFunctionObject = TransferFunctionList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 320020)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_INSTANTANEOUS)
 			{
 				uut.OutputFlowSignalObject = InstanceOutputList[0];
 				uut.Pro_InputEleSignalObject = InstanceInputList[0];
 
 				uut.TransferFunctionObject = TransferFunctionList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 320030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER)
 			{
 			}
-			if (SelectedUUTType.UUTTypeID == 320040)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_TACHO)
 			{
 				uut.TransferFunctionObject = TransferFunctionList[0];
 
@@ -1176,24 +1176,24 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
 			}
 
-			if (SelectedUUTType.UUTTypeID == 330010)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_INDICATOR)
 			{
 				uut.Pro_InputEleSignalObject = InputLoopTypeList[0];
 
 				uut.TransferFunctionObject = TransferFunctionList[0];
 			}
 
-			if (SelectedUUTType.UUTTypeID == 330020)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR)
 			{
 				uut.Pro_OutputEleSignalObject = OutputLoopTypeList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 330030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_TRANSMITTER)
 			{
 
 				uut.Pro_InputEleSignalObject = InputLoopTypeList[0];
 				uut.Pro_OutputEleSignalObject = OutputLoopTypeList[0];
 			}
-			if (SelectedUUTType.UUTTypeID == 330040)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_LIMITSWITCH)
 			{
 				uut.Pro_InputEleSignalObject = InputLoopTypeList[0];
 			}
@@ -1386,9 +1386,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				it.InputSignalString = it.RangeString;
 				// These type IDs are checked against the selected type, while the
 				// process-instrument branch below checks each entry's own CurrentUUTType.
-				if (SelectedUUTType.UUTTypeID == 100300 || SelectedUUTType.UUTTypeID == 1001100)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
 					it.OutputSignalString = string.Format("({0}~{1}){2}", it.OutputSignalLRV.Value, it.OutputSignalURV.Value, it.OutputSignalUnit);
-				else if (SelectedUUTType.UUTTypeID == 100600)
+				else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
 					it.OutputSignalString = it.OutputSignalUnit;
 				else if (UUTClassificationConstant.IsProcessInstrument(it.UUTClassID.Value))
 				{
@@ -1402,18 +1402,18 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 					// For these types, range strings are blanked after being built above, so
 					// assignment order matters here; moving these blocks earlier would let the
 					// generic formatting overwrite them.
-					if (it.CurrentUUTType.UUTTypeID == 330020)   //回路指示器精度保存时不需要输入范围
+					if (it.CurrentUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR)   //回路指示器精度保存时不需要输入范围
 					{
 						it.InputSignalString = "";
 					}
-					if (it.CurrentUUTType.UUTTypeID == 320030)
+					if (it.CurrentUUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER)
 					{
 						it.ToleranceType = null;
 						it.InputSignalString = "";
 						it.OutputSignalString = "";
 					}
 
-					if (it.CurrentUUTType.UUTTypeID == 330040)   //保存时不需要输入范围
+					if (it.CurrentUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_LIMITSWITCH)   //保存时不需要输入范围
 					{
 						it.OutputSignalString = "";
 					}
@@ -1556,7 +1556,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				}
 				if (GlobalParam.Instance.FactoryNoSetting.IsNecessary
 					&& string.IsNullOrEmpty(item.FactoryNo)
-					&& item.CurrentUUTType.UUTTypeID != 100900)
+					&& item.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATOR)
 				{
 					message += string.Format(format + "{1}\r\n", item.SequenceNumber, GlobalParam.Instance.FactoryNoSetting.Name);
 					flag = false;
@@ -1589,12 +1589,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				}
 				// Type 320030 skips the range check entirely; 330020 checks the output range
 				// instead of the input range.
-				if (item.CurrentUUTType.UUTTypeID != 320030 && item.CurrentUUTType.UUTTypeID != 330020 && !item.IsValialRange())
+				if (item.CurrentUUTType.UUTTypeID != UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER && item.CurrentUUTType.UUTTypeID != UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR && !item.IsValialRange())
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_UUT_RANGE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 330020 && !item.Pro_IsValialOutPutRange())
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR && !item.Pro_IsValialOutPutRange())
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_UUT_RANGE") + "\r\n", item.SequenceNumber);
 					flag = false;
@@ -1616,53 +1616,53 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_DATETIME_CALIBRATIONVERIFICATIONCYCLE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100110 && item.UUTSubType == null)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE && item.UUTSubType == null)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_DOMAIN_PRECISIONPRESSUREGAUGETYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100300 && item.UUTSubType == null)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && item.UUTSubType == null)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_PROFILE_TRANSMITTERTYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100300 && item.TransferFunctionObject == TransferFunction.Unknow)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && item.TransferFunctionObject == TransferFunction.Unknow)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_MODULE_UUT_TRANSFERFUNCTION") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if ((item.CurrentUUTType.UUTTypeID == 100300 || item.CurrentUUTType.UUTTypeID == 1001100)
+				if ((item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
 					&& (!item.OutputSignalLRV.HasValue || !item.OutputSignalURV.HasValue || string.IsNullOrEmpty(item.OutputSignalUnit)))
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_UUT_OUTPUTSINGAL") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100105 && item.ElectricContactType == ElectricContactPressureGaugeType.Unknow)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && item.ElectricContactType == ElectricContactPressureGaugeType.Unknow)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_DOMAIN_ELECTRICCONTACTPRESSUREGAUGETYPE_TYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100105 && item.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.Unknow)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && item.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.Unknow)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_PROFILE_ELECTRICCONTACTADJUSTTYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100400 && item.SwitchSetPointRegulateType == RegulateType.Unknow)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES && item.SwitchSetPointRegulateType == RegulateType.Unknow)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SETPOINTTYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100400 && item.SwitchDeadbandRegulateType == RegulateType.Unknow)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES && item.SwitchDeadbandRegulateType == RegulateType.Unknow)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DEADBANDTYPE") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100600 && string.IsNullOrEmpty(item.OutputSignalUnit))
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && string.IsNullOrEmpty(item.OutputSignalUnit))
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_UUT_OUTPUTSINGAL") + "\r\n", item.SequenceNumber);
 					flag = false;
 				}
-				if (item.CurrentUUTType.UUTTypeID == 100800 && item.InputSignalLRV<0)
+				if (item.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER && item.InputSignalLRV<0)
 				{
 					message += string.Format(format + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_RANGEDOWNLESSTHANZERO") + "\r\n", item.SequenceNumber);
 					flag = false;
@@ -1748,7 +1748,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				{
 					if (u.CurrentUUTClassification.ClassID == 300)
 					{
-						if (u.CurrentUUTType.UUTTypeID == 1001100)
+						if (u.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
 						{
 							if (!u.InputSignalLRV.HasValue ||
 							!u.InputSignalURV.HasValue)
@@ -1758,7 +1758,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 						}
 						else
 						{
-							if (u.CurrentUUTType.UUTTypeID == 100900)
+							if (u.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
 							{
 								if (u.InputSignalLRV2 == null || u.InputSignalURV2 == null
 									|| u.InputSignalUnitObject2 == null)
@@ -1807,7 +1807,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				{
 					if (u.CurrentUUTClassification.ClassID == 300)
 					{
-						if (u.CurrentUUTType.UUTTypeID == 1001100)
+						if (u.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
 						{
 							if (!u.InputSignalLRV.HasValue ||
 							!u.InputSignalURV.HasValue)
@@ -1817,7 +1817,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 						}
 						else
 						{
-							if (u.CurrentUUTType.UUTTypeID == 100900)
+							if (u.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
 							{
 								if (u.InputSignalLRV2 == null || u.InputSignalURV2 == null
 									|| u.InputSignalUnitObject2 == null)

@@ -966,7 +966,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
             if (uutType != null && uutType.UUTTypeID > 0) SelectedUUTType = uutType; else SelectedUUTType = UUTTypeList[0];
 
             // This type gets the locomotive service condition list.
-            if (uutType != null && uutType.UUTTypeID == 1001000)
+            if (uutType != null && uutType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionTypeList = ServiceConditionType.GetServiceConditionType_Locomotive();
             }
@@ -1073,8 +1073,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			else {
 				uut = new UUT();
 
-				uut.UUTClassID = 100;
-				uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
+				uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+				uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
 				uut.CurrentUUTType = SelectedUUTType;
 				uut.NewCategoryID = "1";
                 uut.PressureSensorType = PressureSensorType.G;
@@ -1121,12 +1121,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				uut.PressureTransimitterPowerSupplyType = PressureTransmitterSupplyType.TwoWithPowerSuppluy;
 				// These types share a 0.001 resolution default; other branches set type-specific
 				// resolutions, sensor types and ranges.
-				if (SelectedUUTType.UUTTypeID == 100200 || SelectedUUTType.UUTTypeID == 100300 || SelectedUUTType.UUTTypeID == 100400 || SelectedUUTType.UUTTypeID == 100600
-                    || SelectedUUTType.UUTTypeID == 1001000)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR
+                    || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                 {
 					uut.Resolution = 0.001;
 				}
-                else if (SelectedUUTType.UUTTypeID == 100900 || SelectedUUTType.UUTTypeID == 100910)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                 {
                     uut.Resolution = 0.001;
                     uut.Resolution2 = 0.001;
@@ -1135,7 +1135,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
                     uut.ASMEGrade2 = uut.ASMEGrade;
                     uut.ToleranceLevelSelectedItem2 = uut.ToleranceLevelSelectedItem;
                 }
-                else if (SelectedUUTType.UUTTypeID == 1001100) {
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS) {
 					uut.Resolution = 0.01;
                     // Ranges are cleared so the user must enter them; the input unit is electric
                     // and the output is pressure for this type.
@@ -1147,18 +1147,18 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					uut.InputSignalUnit = "mA";
 					uut.OutputSignalUnit = "kPa";
 				}
-				else if (SelectedUUTType.UUTTypeID == 100800) {
+				else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER) {
 					uut.Resolution = 0.5;
 				}
-				else if (SelectedUUTType.UUTTypeID == 1001210) {
+				else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER) {
 					uut.Resolution = 0.001;
 					uut.PressureSensorType = PressureSensorType.A;
 				}
-				else if (SelectedUUTType.UUTTypeID == 1001200) {
+				else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER) {
 					uut.Resolution = 0.1;
 					uut.PressureSensorType = PressureSensorType.A;
 				}
-                else if (SelectedUUTType.UUTTypeID == 1001400)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                 {
                     uut.PressureSensorType = PressureSensorType.A;
                     uut.PressureTransimitterOutputSignalTypeObject = SignalType.ElectricSignal;
@@ -1168,7 +1168,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
                     // entry and a fixed level of 0.03.
                     uut.ToleranceLevelSelectedItem = 0.03;
                 }
-                else if (SelectedUUTType.UUTTypeID == 1001500)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)
                 {
                     // Sixteen channels are generated immediately so the channel list matches
                     // ChannelCount from the start.
@@ -1179,7 +1179,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
                     uut.PressureScannerExtendInfo.IsMultiGroup = false;
                     uut.PressureScannerExtendInfo.ChannelGroups = new ObservableCollection<PressureScannerChannelGroup>();
                 }
-                else if (SelectedUUTType.UUTTypeID == 1001600)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR)
                 {
                     uut.PressureSensorType = PressureSensorType.G;
                     uut.UUTResolution = 0.01;
@@ -1208,13 +1208,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			}
 
             // These steps run for both new and reused rows, filling values a reused DUT may lack.
-            if (SelectedUUTType.UUTTypeID == 100900 || SelectedUUTType.UUTTypeID == 100910)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
             {
                 // Safe valve defaults to true only when no value was stored.
                 if (!uut.SafeValve.HasValue) uut.SafeValve = true;
             }
 
-            if (SelectedUUTType.UUTTypeID == 100910)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
             {
                 // Unknown flowmeter tolerance types fall back to verification level.
                 if (uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.SelectedToleranceType == AccuracyType.Unknow)
@@ -1396,33 +1396,33 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 
 				uut.InputSignalTypeID = SignalType.Pressure.ID;
                 uut.InputSignalString = uut.RangeString;
-				if (uut.CurrentUUTType.UUTTypeID == 100300) {
-					if (uut.UUTSubTypeID == 10030020) uut.OutputSignalString = "HART";
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER) {
+					if (uut.UUTSubTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART) uut.OutputSignalString = "HART";
 					else if (uut.PressureTransimitterOutputSignalTypeObject == SignalType.ElectricSignal) uut.OutputSignalString = string.Format("({0}~{1}){2}", uut.OutputSignalLRV.Value, uut.OutputSignalURV.Value, uut.OutputSignalUnit);
 					else if(uut.PressureTransimitterOutputSignalTypeObject==SignalType.Pressure) uut.OutputSignalString=string.Format("({0}~{1}){2}",uut.InputSignalLRV.Value,uut.InputSignalURV.Value,uut.InputSignalUnit);
 				}
-				else if (SelectedUUTType.UUTTypeID == 1001100)
+				else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
 					uut.OutputSignalString = string.Format("({0}~{1}){2}", uut.OutputSignalLRV.Value, uut.OutputSignalURV.Value, uut.OutputSignalUnit);
-                else if (SelectedUUTType.UUTTypeID == 100600)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
                 {
                     uut.OutputSignalString = uut.OutputSignalUnit;
                 }
-                else if(uut.CurrentUUTType.UUTTypeID ==1001400)
+                else if(uut.CurrentUUTType.UUTTypeID ==UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                 {
                     if (uut.PressureTransimitterOutputSignalTypeObject == SignalType.ElectricSignal)
                     {
                         uut.OutputSignalString = string.Format("({0}~{1}){2}", uut.OutputSignalLRV.Value, uut.OutputSignalURV.Value, uut.OutputSignalUnit);
                     }
                 }
-                else if(uut.CurrentUUTType.UUTTypeID == 100900)
+                else if(uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                 {
                     uut.SetPressureRegulatorExtendInfo();
                 }
-                else if (uut.CurrentUUTType.UUTTypeID == 100910)
+                else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                 {
                     uut.SetPressureRegulatorWithFlowmeterExtendInfo();
                 }
-                else if (uut.CurrentUUTType.UUTTypeID == 1001500)
+                else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)
                 {
                     if (!uut.PressureScannerExtendInfo.IsMultiGroup)
                     {
@@ -1430,7 +1430,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
                     }
                     uut.SetPressureScannerExtendInfo();
                 }
-                else if (uut.CurrentUUTType.UUTTypeID == 1001600)
+                else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR)
                 {
                     uut.SetBloodPressureSimulatorExtendInfo();
                 }
@@ -1463,7 +1463,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				CalibrationProfileBase cpb = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
 				if (uut.CurrentUUTClassification.ClassID == 100) {
-					if (uut.CurrentUUTType.UUTTypeID == 1001100) {
+					if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS) {
 						IPConvertersCalibrationProfile icp = cpb as IPConvertersCalibrationProfile;
 						if (icp != null && icp.ElectricRange != null
 							&& !(icp.ElectricRange.URV == uut.InputSignalURV
@@ -1471,7 +1471,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 							&& icp.ElectricRange.LRV == uut.InputSignalLRV))
 							result = true;
 					}
-                    else if (uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910)
+                    else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                     {
                         PressureRegulatorCalibrationProfile prcp = cpb as PressureRegulatorCalibrationProfile;
                         if (prcp != null)
@@ -1508,10 +1508,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					// returns silently, while the window variant below tells the user.
 					if( uut.CurrentUUTClassification.ClassID == 100 ) {
 						bool result = false;
-						if (uut.CurrentUUTType.UUTTypeID == 1001100){
+						if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS){
 							if (!uut.InputSignalLRV.HasValue || !uut.InputSignalURV.HasValue) result = true;
 						}
-                        else if (uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910)
+                        else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                         {
                             // Regulator types need both the second and the main range.
                             if (!uut.InputSignalLRV2.HasValue || !uut.InputSignalURV2.HasValue || uut.InputSignalUnitObject2 == null)
@@ -1563,10 +1563,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 
 					if (uut.CurrentUUTClassification.ClassID == 100) {
 						bool result = false;
-						if (uut.CurrentUUTType.UUTTypeID == 1001100) {
+						if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS) {
 							if (!uut.InputSignalLRV.HasValue || !uut.InputSignalURV.HasValue) result = true;
 						}
-                        else if (uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910)
+                        else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                         {
                             if (!uut.InputSignalLRV2.HasValue || !uut.InputSignalURV2.HasValue || uut.InputSignalUnitObject2 == null)
                             {
@@ -1669,30 +1669,30 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowServiceCondition = false;
 
 			EnableScaleMultiplier = false;
-			if (SelectedUUTType.UUTTypeID == 100100) {
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE) {
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
 				AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 				EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100105) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) {
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
 				IsShowElectricContactAdjustType = true;
 				IsShowElectricContactType = true;
 				AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100110) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE) {
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
 				IsShowSubUUTType = true;
 				AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100200) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE) {
 				IsShowResolution = true;
 				AccuracyGradeCN = GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100300) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER) {
 				IsShowResolution = true;
 				IsShowSubUUTType = true;
 				IsShowOutputSignal = true;
@@ -1700,7 +1700,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowPowerSupply = true;
 				AccuracyGradeCN = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100400) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES) {
 				IsShowResolution = true;
 				if (ACalProductInfo.Company == CompanyName.Eldelix) {
 					IsShowSwitchDeadbandRegulateType = true;
@@ -1712,7 +1712,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 				AccuracyGradeCN = GlobalParam.Instance.PressureSwitch.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100600) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR) {
 				IsShowResolution = true;
 				IsShowSubUUTType = true;
 				IsShowSensorOutputSignalUnit = true;
@@ -1721,29 +1721,29 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				AccuracyGradeCN = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList;
 				PressureSensorTypeList = PressureSensorType.GetAllSensorTypes();
 			}
-			else if (SelectedUUTType.UUTTypeID == 100700) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER) {
 				IsShowResolution = true;
 				AccuracyGradeCN = GlobalParam.Instance.PressureController.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100800) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER) {
 				IsShowAccuracy = false;
 				IsShowSubUUTType = true;
 				IsShowDialPressureGaugeResolution = true;
 				AccuracyGradeCN = GlobalParam.Instance.Sphygmomanometer.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001000) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) {
 				IsShowAccuracy = false;
 				IsShowSubUUTType = true;
 				IsShowDialPressureGaugeResolution = IsShowDialPressureGaugeResolutionWithHelper = true;
 				AccuracyGradeCN = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.AccuracyList;
 				IsShowStopin = true;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001210) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER) {
 				IsShowResolution = true;
 				AccuracyGradeCN = GlobalParam.Instance.DigitalBarometer.Accuracy.AccuracyList;
 				IsShowPressureType = false;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100900) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR) {
 				IsShowSafeValve = true;
 				IsShowLabdeviceNoHigh = true;
 				IsShowLabdeviceNoLow = true;
@@ -1761,7 +1761,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowLowStopin = true;
 				AccuracyGradeCN = GlobalParam.Instance.PressureRegulator.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 100910) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) {
 				IsShowSafeValve = true;
 				IsShowLabdeviceNoHigh = true;
 				IsShowLabdeviceNoLow = true;
@@ -1788,14 +1788,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				AccuracyGradeCN = GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy.AccuracyList;
 				AccuracyGradeCNFlowmeter = GlobalParam.Instance.PressureRegulatorWithFlowmeter.AccuracyFlowmeter.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001200) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER) {
 				IsShowAccuracy = false;
 				IsShowSubUUTType = true;
 				IsShowResolution = true;
 				IsShowPressureType = false;
 				AccuracyGradeCN = GlobalParam.Instance.AneroidBarometer.Accuracy.SystemAccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001400) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR) {
 				IsShowResolution = true;
 				IsShowAccuracy = true;
 				IsShowSubUUTType = false;
@@ -1805,12 +1805,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				IsShowElectricOutputSignal = true;
 				AccuracyGradeCN = GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001500) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER) {
 				IsShowResolution = true;
 				IsShowChannelCount = true;
 				AccuracyGradeCN = GlobalParam.Instance.PressureScanner.Accuracy.AccuracyList;
 			}
-			else if (SelectedUUTType.UUTTypeID == 1001600) {
+			else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR) {
 				IsShowResolution = true;
 				IsShowPressureType = false;
 				IsShowAccuracy = false;
@@ -1823,7 +1823,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 
 			// This check is separate from the chain above so this type always gets its electric
 			// range columns and hides the rest.
-			if (SelectedUUTType.UUTTypeID == 1001100) {
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS) {
 				IsShowPressureRange = false;
 				IsShowElectricRange = true;
 				IsShowOutputSignal = false;
@@ -1883,11 +1883,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				if (!PressureSensorTypeList.Contains(uut.PressureSensorType))
 					uut.PressureSensorType = PressureSensorTypeList.FirstOrDefault();
 
-				if (SelectedUUTType.UUTTypeID == 100200 || SelectedUUTType.UUTTypeID == 100300 || SelectedUUTType.UUTTypeID == 100400 || SelectedUUTType.UUTTypeID == 100600
-					|| SelectedUUTType.UUTTypeID == 1001000)
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR
+					|| SelectedUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
 					uut.Resolution = 0.001;
 
-				if (SelectedUUTType.UUTTypeID == 100900 || SelectedUUTType.UUTTypeID == 100910) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) {
 					uut.Resolution = 0.001;
 					uut.Resolution2 = 0.001;
 					uut.InputSignalUnitObject2 = GlobalParam.Instance.DefaultPressureUnit;
@@ -1896,26 +1896,26 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					uut.ToleranceLevelSelectedItem2 = uut.ToleranceLevelSelectedItem;
 				}
 
-				if (SelectedUUTType.UUTTypeID == 100910 && uut.PressureRegulatorWithFlowmeterExtendInfo != null && MediumDensityListList != null && MediumDensityListList.Count > 0) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER && uut.PressureRegulatorWithFlowmeterExtendInfo != null && MediumDensityListList != null && MediumDensityListList.Count > 0) {
 					if (uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.Density == null)
 						uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.Density = MediumDensityListList.FirstOrDefault();
 					if (uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter2Info.Density == null)
 						uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter2Info.Density = MediumDensityListList.FirstOrDefault();
 				}
 
-				if (SelectedUUTType.UUTTypeID == 1001100) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS) {
 					if (!uut.Resolution.HasValue) uut.Resolution = 0.01;
 					if (string.IsNullOrEmpty(uut.InputSignalUnit)) uut.InputSignalUnit = "mA";
 					if (string.IsNullOrEmpty(uut.OutputSignalUnit)) uut.OutputSignalUnit = "kPa";
 				}
 
-				if (SelectedUUTType.UUTTypeID == 1001400) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR) {
 					uut.PressureSensorType = PressureSensorType.A;
 					uut.PressureTransimitterOutputSignalTypeObject = SignalType.ElectricSignal;
 					if (!uut.Resolution.HasValue) uut.Resolution = 0.001;
 				}
 
-				if (SelectedUUTType.UUTTypeID == 1001500) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER) {
 					if (!uut.ChannelCount.HasValue) {
 						uut.ChannelCount = 16;
 						ChannelCountChanged(uut);
@@ -1928,11 +1928,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					uut.PressureScannerExtendInfo.ChannelGroups = new ObservableCollection<PressureScannerChannelGroup>();
 				}
 
-				if (SelectedUUTType.UUTTypeID == 100800) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER) {
 					uut.Resolution = 0.5;
 				}
 
-				if (SelectedUUTType.UUTTypeID == 1001600) {
+				if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR) {
 					uut.PressureSensorType = PressureSensorType.G;
 					uut.SelectedToleranceType = AccuracyType.FixedValue;
 				}
@@ -2031,7 +2031,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					if (uut != null) {
 				// Only dial gauges take the global scale multiplier setting; all others have it
 				// off.
-				if (uut.UUTTypeID == 100100 ){
+				if (uut.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ){
 							uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
 						} 
 						else {
@@ -2129,7 +2129,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 
 				// Factory number is not required for regulator types.
-				if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && uut.CurrentUUTType.UUTTypeID != 100900 && uut.CurrentUUTType.UUTTypeID != 100910) {
+				if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && uut.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATOR && uut.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) {
 					validString += string.Format(commonText + "{1}\r\n", uut.SequenceNumber, GlobalParam.Instance.FactoryNoSetting.Name);
 					isValid = false;
 				}
@@ -2172,7 +2172,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 
                 //测量范围
 				if (!uut.IsValialRange()) {
-                    if (uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910)
+                    if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                     {
                         validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_COMMON_MEASUREMENTRANGE_HIGH") + "\r\n", uut.SequenceNumber);
                     }
@@ -2180,7 +2180,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					isValid = false;
 				}
 
-                if ((uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910) && !uut.IsValialRange2())
+                if ((uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) && !uut.IsValialRange2())
                 {
                     validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_COMMON_MEASUREMENTRANGE_LOW") + "\r\n", uut.SequenceNumber);
                     isValid = false;
@@ -2199,27 +2199,27 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 
                 //分辨力
-                if ((uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910) && (uut.UUTResolution2 == null || Double.IsNaN((double)uut.UUTResolution2)))
+                if ((uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) && (uut.UUTResolution2 == null || Double.IsNaN((double)uut.UUTResolution2)))
                 {
                     validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_RESOLUTIONNOUN") + "\r\n", uut.SequenceNumber);
                     isValid = false;
                 }
 
 				//标准器装置编号
-                if ((uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910) && string.IsNullOrEmpty(uut.InnerModule1SN))
+                if ((uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) && string.IsNullOrEmpty(uut.InnerModule1SN))
                 {
                     validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_LABDEVICEQRTYPE_LABDEVICENO_HIGH") + "\r\n", uut.SequenceNumber);
                     isValid = false;
                 }
 
                 //标准器装置编号
-                if ((uut.CurrentUUTType.UUTTypeID == 100900 || uut.CurrentUUTType.UUTTypeID == 100910) && string.IsNullOrEmpty(uut.InnerModule2SN))
+                if ((uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) && string.IsNullOrEmpty(uut.InnerModule2SN))
                 {
                     validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_LABDEVICEQRTYPE_LABDEVICENO_LOW") + "\r\n", uut.SequenceNumber);
                     isValid = false;
                 }
 
-                if (uut.CurrentUUTType.UUTTypeID == 100910)
+                if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                 {
                     //流量计编号
                     if (string.IsNullOrEmpty(uut.PressureRegulatorWithFlowmeterExtendInfo.Flowmeter1Info.SN))
@@ -2273,74 +2273,74 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 
 				// 精密压力表变送器类型
-				if (uut.CurrentUUTType.UUTTypeID == 100110 && uut.UUTSubType == null) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE && uut.UUTSubType == null) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_DOMAIN_PRECISIONPRESSUREGAUGETYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力变送器类型
-				if (uut.CurrentUUTType.UUTTypeID == 100300 && uut.UUTSubType == null) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && uut.UUTSubType == null) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_PROFILE_TRANSMITTERTYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 传输函数
-				if (uut.CurrentUUTType.UUTTypeID == 100300 && uut.TransferFunctionObject == DomainModel.TransferFunction.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && uut.TransferFunctionObject == DomainModel.TransferFunction.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_UUT_TRANSFERFUNCTION") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 输出信号
-				if ((uut.CurrentUUTType.UUTTypeID == 100300 || uut.CurrentUUTType.UUTTypeID == 1001100 || uut.CurrentUUTType.UUTTypeID == 1001400) &&
+				if ((uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS || uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR) &&
 					(uut.OutputSignalLRV == null || uut.OutputSignalURV == null || string.IsNullOrEmpty(uut.OutputSignalUnit))) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_UUT_OUTPUTSINGAL") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 电控压力表电接点类型
-				if (uut.CurrentUUTType.UUTTypeID == 100105 && uut.ElectricContactType == ElectricContactPressureGaugeType.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && uut.ElectricContactType == ElectricContactPressureGaugeType.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_DOMAIN_ELECTRICCONTACTPRESSUREGAUGETYPE_TYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 电控压力表电接点调整方式
-				if (uut.CurrentUUTType.UUTTypeID == 100105 && uut.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE && uut.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_PROFILE_ELECTRICCONTACTADJUSTTYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力开关设定点回差类型
-				if (uut.CurrentUUTType.UUTTypeID == 100400 && uut.SwitchSetPointRegulateType == RegulateType.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES && uut.SwitchSetPointRegulateType == RegulateType.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SETPOINTTYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力开关设定点回差类型
-				if (uut.CurrentUUTType.UUTTypeID == 100400 && uut.SwitchDeadbandRegulateType == RegulateType.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES && uut.SwitchDeadbandRegulateType == RegulateType.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DEADBANDTYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力传感器 输出信号
-				if (uut.CurrentUUTType.UUTTypeID == 100600 && string.IsNullOrEmpty(uut.OutputSignalUnit)) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && string.IsNullOrEmpty(uut.OutputSignalUnit)) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_UUT_OUTPUTSINGAL") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力传感器 线性类型
-				if (uut.CurrentUUTType.UUTTypeID == 100600 && uut.SensorLinearTypeObject == SensorLinearType.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && uut.SensorLinearTypeObject == SensorLinearType.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_UUT_SENSORLINEARTYPE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// 压力传感器 工作线
-				if (uut.CurrentUUTType.UUTTypeID == 100600 && uut.SensorWorkLineObject == SensorWorkLine.Unknow) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && uut.SensorWorkLineObject == SensorWorkLine.Unknow) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_UUT_SENSORWORKLINE") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}
 
 				// Negative lower range is rejected for type 100800.
-				if (uut.CurrentUUTType.UUTTypeID == 100800 && uut.InputSignalLRV < 0.0) {
+				if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER && uut.InputSignalLRV < 0.0) {
 					validString += string.Format(commonText + LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_RANGEDOWNLESSTHANZERO") + "\r\n", uut.SequenceNumber);
 					isValid = false;
 				}

@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 //可以进行编辑之前的判断
                 if (this.UUT.CurrentUUTClassification.ClassID == 100)
                 {
-                    if (this.UUT.CurrentUUTType.UUTTypeID == 1001100)
+                    if (this.UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                     {
                         if (!this.UUT.InputSignalLRV.HasValue || !this.UUT.InputSignalURV.HasValue)
                         {
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                             return false;
                         }
                     }
-                    else if (this.UUT.CurrentUUTType.UUTTypeID == 100900)//减压阀
+                    else if (this.UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)//减压阀
                     {
                         // A null IsIgnoreLowPressureGauge counts as not ignored, so the second
                         // range and unit are required.
@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                             return false;
                         }
                     }
-                    else if (this.UUT.CurrentUUTType.UUTTypeID == 1001500)//压力扫描阀
+                    else if (this.UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)//压力扫描阀
                     {
                         // With no scanner extend info the range check is skipped altogether.
                         if (this.UUT.PressureScannerExtendInfo != null)
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     // Type 330020 may have no range; going by the note in the code, a default of 0
                     // to 100 °C is then used.
                     if ((!this.UUT.InputSignalLRV.HasValue || !this.UUT.InputSignalURV.HasValue) &&
-                        this.UUT.CurrentUUTType.UUTTypeID != 330020)//过程仪表&温度巡检仪在没有设置量程的情况下，使用默认量程0～100°C
+                        this.UUT.CurrentUUTType.UUTTypeID != UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR)//过程仪表&温度巡检仪在没有设置量程的情况下，使用默认量程0～100°C
                     {
                         ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTPROGRAME_CONFIG_RANGE_BEFORE_STARTCAL");
                         return false;
@@ -801,7 +801,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         /// </summary>
         private void UUTClassificationSelectionChanged()
         {
-            if (UUT.UUTClassID == 200)
+            if (UUT.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {
                 UUTTypeList = UUTTypeHelper.GetSupportUUTManagementTemperatureUUTTypes();
             }
@@ -868,7 +868,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 calProfileData = UUT.CalProfileData;
             }
 
-            if (UUT.UUTTypeID == 100100)
+            if (UUT.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                 UUT.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
             else
                 UUT.EnableScaleMultiplier = false;
@@ -917,11 +917,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     UUT.CalIntervalObject = 12;
                     UUT.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
                 }
-                if (UUT.UUTClassID == 200 && UUT.UUTTypeID != 200400)
+                if (UUT.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && UUT.UUTTypeID != UUTTypeConstant.T_THERMISTOR)
                 {
                     UUT.IsTestBValue = false;
                 }
-                if (UUT.UUTClassID == 200 && UUT.UUTTypeID == 200400)
+                if (UUT.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && UUT.UUTTypeID == UUTTypeConstant.T_THERMISTOR)
                 {
                     if (UUT.SelectedTemperatureAccuracyType != TemperatureAccuracyType.FullSpan
                         && UUT.SelectedTemperatureAccuracyType != TemperatureAccuracyType.FixedValue
@@ -1060,7 +1060,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // In batch mode the factory number comes from the number list, so an empty one is
             // allowed; the pressure regulator type never needs it.
             if (!IsBatchMode && param.FactoryNoSetting.IsUsing && param.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(UUT.FactoryNo)
-                && UUT.CurrentUUTType.UUTTypeID != 100900)
+                && UUT.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 errorMsg.Append(param.FactoryNoSetting.Name + notEmpty + "\r\n");
                 isValid = false;
@@ -1095,7 +1095,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             var regulatorInfo = UUT.PressureRegulatorExtendInfo;
             // The rated pressure of each gauge must not be above the upper range value of that
             // gauge.
-            if (UUT.CurrentUUTType.UUTTypeID == 100900 && regulatorInfo != null
+            if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR && regulatorInfo != null
                 && ((regulatorInfo.HighGaugeInfo != null && regulatorInfo.HighGaugeInfo.RatedPressure.HasValue
                         && UUT.InputSignalURV.HasValue && UUT.InputSignalURV.Value < regulatorInfo.HighGaugeInfo.RatedPressure.Value)
                     || (regulatorInfo.LowGaugeInfo != null && regulatorInfo.LowGaugeInfo.RatedPressure.HasValue
@@ -1107,7 +1107,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
             //减压阀集成流量计额定压力校验
             var flowmeterInfo = UUT.PressureRegulatorWithFlowmeterExtendInfo;
-            if (UUT.CurrentUUTType.UUTTypeID == 100910 && flowmeterInfo != null
+            if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER && flowmeterInfo != null
                 && ((flowmeterInfo.HighGaugeInfo != null && flowmeterInfo.HighGaugeInfo.RatedPressure.HasValue
                         && UUT.InputSignalURV.HasValue && UUT.InputSignalURV.Value < flowmeterInfo.HighGaugeInfo.RatedPressure.Value)
                     || (flowmeterInfo.LowGaugeInfo != null && flowmeterInfo.LowGaugeInfo.RatedPressure.HasValue
@@ -1125,7 +1125,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {
                 // Classes 200 and 600 write their own messages into errorMsg; the others get one
                 // general heading followed by the feature's message.
-                if (UUT.UUTClassID == 200 || UUT.UUTClassID == 600)
+                if (UUT.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS || UUT.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                 {
                     if (!UUTFeatureData.IsValidData(errorMsg))
                     {
@@ -1143,7 +1143,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     }
                 }
             }
-            if (UUT.UUTTypeID == 200400 && UUT.IsTestBValue)
+            if (UUT.UUTTypeID == UUTTypeConstant.T_THERMISTOR && UUT.IsTestBValue)
             {
                 if (!UUT.OutputSignalLRV.HasValue || !UUT.OutputSignalURV.HasValue)
                 {
@@ -1254,12 +1254,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 // joins two such ranges with a comma.
                 const string rangeFormat = "({0}~{1}){2}";
                 const string doubleRangeFormat = "({0}~{1}){2},({3}~{4}){5}";
-                if (UUT.UUTClassID == 100)
+                if (UUT.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     UUT.InputSignalTypeID = uutTypeID == 1001100 ? SignalType.ElectricSignal.ID : SignalType.Pressure.ID;
                     if (uutTypeID == 100300 || uutTypeID == 1001400)
                     {
-                        if (uutTypeID == 100300 && UUT.UUTSubTypeID == 10030020)
+                        if (uutTypeID == 100300 && UUT.UUTSubTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
                         {
                             UUT.OutputSignalString = "HART";
                         }
@@ -1292,7 +1292,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                         UUT.ToleranceUnit = "%FS";
                     }
                 }
-                else if (UUT.UUTClassID == 200)
+                else if (UUT.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     UUT.InputSignalTypeID = SignalType.Temperature.ID;
                 }
@@ -1321,9 +1321,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                         UUT.OutputSignalString = "";
                     }
                 }
-                else if (UUT.UUTClassID == 600)
+                else if (UUT.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                 {
-                    if (UUT.UUTTypeID == 600040)
+                    if (UUT.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                     {
                         UUT.InputSignalString = string.Format(rangeFormat, UUT.InputSignalLRV2.Value, UUT.InputSignalURV2.Value, UUT.HumidityUnitObject.Display);
                         bool hasOutputSignal = UUT.UUTSubType != null && UUT.UUTSubType.UUTTypeID == 60004001;
@@ -1332,7 +1332,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                         else
                             UUT.OutputSignalString = string.Format(rangeFormat, UUT.OutputSignalLRV2.Value, UUT.OutputSignalURV2.Value, UUT.OutputSignalUnitString2);
                     }
-                    else if (UUT.UUTTypeID == 600100)
+                    else if (UUT.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         UUT.InputSignalString = string.Format(rangeFormat, UUT.InputSignalLRV.Value, UUT.InputSignalURV.Value, UUT.TemperatureUnitObject.Display);
                     }
@@ -1342,7 +1342,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                             UUT.InputSignalLRV.Value, UUT.InputSignalURV.Value, UUT.TemperatureUnitObject.Display,
                             UUT.InputSignalLRV2.Value, UUT.InputSignalURV2.Value, UUT.HumidityUnitObject.Display);
                     }
-                    if (UUT.UUTTypeID == 600030)
+                    if (UUT.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
                     {
                         // When both output channels have the same range and unit, one range is
                         // written instead of two.

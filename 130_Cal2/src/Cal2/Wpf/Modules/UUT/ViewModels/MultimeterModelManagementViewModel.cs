@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
             // An empty UUTType is placed first so the category filter can show no choice.
             DeviceCategories = new ObservableCollection<UUTType>() { new UUTType() };
-            DeviceCategories.AddRange(UUTTypeHelper.GetUUTType(700010).SubUUTTypeList);
+            DeviceCategories.AddRange(UUTTypeHelper.GetUUTType(UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD).SubUUTTypeList);
 
             // Any value other than "0", including a missing key, shows system models.
             IsShowSystemModel = INIFile.ReadINIValue(StationConfigFilePath, "Common", "IsShowSystemModel") == "0" ? false : true;

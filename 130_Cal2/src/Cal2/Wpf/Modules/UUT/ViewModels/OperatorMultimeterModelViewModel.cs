@@ -459,7 +459,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             CommunicableModels = new ObservableCollection<CommunicableModelInfo>(CommunicableDeviceHelper.DigitalMultimeter);
             // Only this UUT type shows communicable models. Save compares against the same value
             // to decide whether the model has a communication interface.
-            IsShowCommunicableModels = UUTTypeID == 700020;
+            IsShowCommunicableModels = UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP;
             if (IsShowCommunicableModels) SelectedCommunicableModel = CommunicableModels.FirstOrDefault();
             // The backing field is written directly so that no range is touched. The call to
             // SelectedCommunicableModel above has already run, so this value overrides whatever
@@ -944,7 +944,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 MultimeterModel.Note = Note;
                 // A model with a communication interface is always saved as a DMM, whatever
                 // category was selected, and it carries the chosen communicable model.
-                MultimeterModel.CommunicableInterfaceType = UUTTypeID == 700020 ? ComunicationInterfaceType.Exist : ComunicationInterfaceType.None;
+                MultimeterModel.CommunicableInterfaceType = UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP ? ComunicationInterfaceType.Exist : ComunicationInterfaceType.None;
                 if (MultimeterModel.CommunicableInterfaceType == ComunicationInterfaceType.Exist)
                 {
                     MultimeterModel.Category = MultimeterCategory.Auto;
@@ -959,7 +959,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 if (OperationType == ItemOperationType.Create)
                 {
                     this.UUT = new DomainModel.UUT();
-                    UUT.UUTClassID = 700;
+                    UUT.UUTClassID = UUTClassificationConstant.ELECTRICAL_INSTRUMENTS;
                     UUT.UUTTypeID = UUTTypeID;
                     UUT.UUTID = Cal2Guid.NewGuid();
                 }
@@ -979,7 +979,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 UUT.Model = DeviceModel;
                 UUT.UUTSubTypeID = GetUUTSubTypeIDByCategory(SelectedCategory);
                 UUT.DisplayBitsType = SelectedDisplayBits;
-                UUT.ComunicationInterfaceType = UUTTypeID == 700020 ? ComunicationInterfaceType.Exist : ComunicationInterfaceType.None;
+                UUT.ComunicationInterfaceType = UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP ? ComunicationInterfaceType.Exist : ComunicationInterfaceType.None;
 
 
                 DigitalMultimeterCalibrationProfile calProfile = new DigitalMultimeterCalibrationProfile();

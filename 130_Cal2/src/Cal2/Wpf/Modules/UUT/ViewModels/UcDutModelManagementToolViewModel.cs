@@ -192,7 +192,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {
                 // Needs exactly one selected row. Rows of class ID 700 cannot be confirmed. The
                 // multimeter type IDs 700010 and 700020 open their own editor instead.
-                return IsEnableEdit && UUTSelectedItems.FirstOrDefault().UUTClassID != 700;
+                return IsEnableEdit && UUTSelectedItems.FirstOrDefault().UUTClassID != UUTClassificationConstant.ELECTRICAL_INSTRUMENTS;
             }
         }
 
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 RefreshUUTHandler refreshAction = new RefreshUUTHandler(Refresh);
 
                 //万用表单独处理
-                if (SelectedDutType.UUTTypeID == 700010 || SelectedDutType.UUTTypeID == 700020)
+                if (SelectedDutType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || SelectedDutType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP)
                 {
                     AddMultimeterModel(SelectedDutType.UUTTypeID);
                     return;
@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     return;
                 }
 
-                if (UUTSelectedItem.UUTTypeID == 700010 || UUTSelectedItem.UUTTypeID == 700020)
+                if (UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP)
                 {
                     CopyMultimeterModel(uut);
                     return;
@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             else
             {
                 //万用表单独处理
-                if ((UUTSelectedItem.UUTTypeID == 700010 || UUTSelectedItem.UUTTypeID == 700020) && IsEnableEdit)
+                if ((UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP) && IsEnableEdit)
                 {
                     if (!IsShowEdit)
                     {
@@ -621,7 +621,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 }
 
                 //万用表单独处理
-                if (UUTSelectedItem.UUTTypeID == 700010 || UUTSelectedItem.UUTTypeID == 700020)
+                if (UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || UUTSelectedItem.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP)
                 {
                     EditMultimeterModel(uut);
                     return;

@@ -971,7 +971,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             }
 
             // NPR002 Classic: force Statistics mode, hide Classic/SetPoint buttons
-            if (this.UUTTypeID == 100600 && ACalProductInfo.Company == CompanyName.Mivanix)
+            if (this.UUTTypeID == UUTTypeConstant.P_SENSOR && ACalProductInfo.Company == CompanyName.Mivanix)
             {
                 if (this.SelectedChartMode != ChartMode.Statistics)
                 {
@@ -1010,7 +1010,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // choice.
             bool shouldUsePercentage = hasValidPercentage && savedIsPercentage;
 
-            if (this.UUTTypeID == 100600 && ACalProductInfo.Company == CompanyName.Mivanix)
+            if (this.UUTTypeID == UUTTypeConstant.P_SENSOR && ACalProductInfo.Company == CompanyName.Mivanix)
             {
                 this.IsPercentageModeVisible = false;
                 shouldUsePercentage = true;

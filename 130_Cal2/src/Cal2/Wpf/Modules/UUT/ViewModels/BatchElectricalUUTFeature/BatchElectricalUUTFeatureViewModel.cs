@@ -564,8 +564,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
             UUT uut = new UUT();
             // New entries default to a six-month cyclic interval, category "1", today's receive
             // date and the global default service condition.
-            uut.UUTClassID = 700;
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(700);
+            uut.UUTClassID = UUTClassificationConstant.ELECTRICAL_INSTRUMENTS;
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.ELECTRICAL_INSTRUMENTS);
             uut.CurrentUUTType = this.UUTType;
             uut.NewCategoryID = "1";
             uut.ReceiveDate = DateTime.Now;
@@ -707,7 +707,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
 
             // Entries of type 100900 are exempt from the required factory number.
             if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && String.IsNullOrEmpty(uut.FactoryNo)
-                && (uut.CurrentUUTType.UUTTypeID != 100900))
+                && (uut.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATOR))
             {
                 errorMsg += string.Format(ErrorHeader + "{1}\r\n", uut.SequenceNumber, GlobalParam.Instance.FactoryNoSetting.Name);
                 result = false;

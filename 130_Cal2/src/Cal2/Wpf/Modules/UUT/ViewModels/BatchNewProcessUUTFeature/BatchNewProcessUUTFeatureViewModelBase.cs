@@ -865,7 +865,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
             // Defaults for a row when no instrument of this type exists: class 400, category "1",
             // received now, cyclic calibration every 6 months, and the global service condition
             // and temperature unit.
-            uut.UUTClassID = 400;
+            uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS;
             uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(uut.UUTClassID.Value);
             uut.CurrentUUTType = this.UUTType;
             uut.NewCategoryID = "1";
@@ -1055,7 +1055,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
             // as necessary.
             if (GlobalParam.Instance.FactoryNoSetting.IsNecessary
                 && string.IsNullOrEmpty(uut.FactoryNo)
-                && ! (uut.CurrentUUTType.UUTTypeID == 100900))
+                && ! (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR))
             {
                 errorMsg += string.Format(this.ErrorHeader + "{1}" + Environment.NewLine, uut.SequenceNumber,
                     GlobalParam.Instance.FactoryNoSetting.Name);

@@ -212,7 +212,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             isValid = base.ValidSingleUUTData(uut, ref message);
             // Type 200500 is exempt from needing a graduation type; every other row must have one,
             // and every row must have a calibration level.
-            if (uut.UUTTypeID!=200500&&
+            if (uut.UUTTypeID!=UUTTypeConstant.T_SPRT&&
                 uut.UUTSubType == null)
             {
                 // ErrorHeader carries the {0} placeholder filled with the row's sequence number;

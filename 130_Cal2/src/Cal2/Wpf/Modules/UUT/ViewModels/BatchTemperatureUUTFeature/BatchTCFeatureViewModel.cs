@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             // With a null UUT type the visibility keeps its default of false.
             if(uutType != null)
             {
-                if (uutType.UUTTypeID == 200100)
+                if (uutType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
                     IsTCTypeVisible = true;
                 else
                     IsTCTypeVisible = false;
@@ -100,11 +100,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
                 // existing diameter is kept otherwise.
                 if (result.IsNew && !result.IsLatestUUT)
                 {
-                    if (result.UUTTypeID == 200000)
+                    if (result.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC)
                     {
                         result.TCDiameter = 0.5;
                     }
-                    if (result.UUTTypeID == 200100)
+                    if (result.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
                     {
                         result.TCDiameter = 0.3;
                     }

@@ -743,8 +743,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             UUT uut = new UUT();
             // Class 200 is used both as the class ID and for looking up its classification. The
             // default calibration interval is 6 months, and the input unit is Celsius.
-            uut.UUTClassID = 200;
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
+            uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS;
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             uut.CurrentUUTType = this.UUTType;
             uut.NewCategoryID = "1";
             uut.ReceiveDate = DateTime.Now;
@@ -918,7 +918,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             }
 
             // Type 100900 is exempt from the required factory-number rule.
-            if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && !(uut.CurrentUUTType.UUTTypeID == 100900))
+            if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && !(uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR))
             {
                 errorMsg = errorMsg + string.Format(ErrorHeader + "{1}\r\n", uut.SequenceNumber, GlobalParam.Instance.FactoryNoSetting.Name);
                 ret = false;
@@ -969,7 +969,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             }
 
             //B值不能为空
-            if (uut.UUTTypeID == 200400 && uut.IsTestBValue)
+            if (uut.UUTTypeID == UUTTypeConstant.T_THERMISTOR && uut.IsTestBValue)
             {
                 if (!uut.OutputSignalLRV.HasValue || !uut.OutputSignalURV.HasValue)
                 {

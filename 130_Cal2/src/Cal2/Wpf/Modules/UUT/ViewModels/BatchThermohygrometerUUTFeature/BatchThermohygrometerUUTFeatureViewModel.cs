@@ -293,12 +293,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
                 // The type id picks which ranges the summary strings describe. The humidity type
                 // uses only the second range pair. Type 600100 uses only the first pair and leaves
                 // OutputSignalString as it was. Every other type joins both pairs into one string.
-                if (u.UUTTypeID == 600040)//humidity
+                if (u.UUTTypeID == UUTTypeConstant.TH_SENSOR)//humidity
                 {
                     u.InputSignalString = string.Format("({0}~{1}){2}", u.InputSignalLRV2.Value, u.InputSignalURV2.Value, u.HumidityUnitObject.Display);
                     u.OutputSignalString = string.Format("({0}~{1}){2}", u.OutputSignalLRV2.Value, u.OutputSignalURV2.Value, u.OutputSignalUnitString2); 
                 }
-                else if (u.UUTTypeID == 600100)
+                else if (u.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                 {
                     u.InputSignalString = string.Format("({0}~{1}){2}", u.InputSignalLRV.Value, u.InputSignalURV.Value, u.TemperatureUnitObject.Display);
                     
@@ -309,7 +309,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
                     u.InputSignalString = string.Format("({0}~{1}){2},({3}~{4}){5}", u.InputSignalLRV.Value, u.InputSignalURV.Value, u.TemperatureUnitObject.Display, u.InputSignalLRV2.Value, u.InputSignalURV2.Value, u.HumidityUnitObject.Display);  
                 }
 
-                if (u.UUTTypeID == 600030)
+                if (u.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
                 {
                     // When both output ranges and units are identical, one range is written
                     // instead of a repeated pair, e.g. "(4~20)mA" rather than "(4~20)mA,(4~20)mA".
@@ -507,8 +507,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
             UUT uut = new UUT();
             // Defaults used when no earlier device of this type exists: category "1", cyclic
             // calibration every 6 months, and °C as the input unit.
-            uut.UUTClassID = 600;
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(600);
+            uut.UUTClassID = UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS;
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
             uut.CurrentUUTType = this.UUTType;
             uut.NewCategoryID = "1";
             uut.ReceiveDate = DateTime.Now;
@@ -631,7 +631,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
             }
             // The factory number is never required for type 100900, even when the setting marks it
             // as necessary.
-            if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && !(uut.CurrentUUTType.UUTTypeID == 100900))
+            if (GlobalParam.Instance.FactoryNoSetting.IsNecessary && string.IsNullOrEmpty(uut.FactoryNo) && !(uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR))
             {
                 errorMsg = errorMsg + string.Format(ErrorHeader + "{1}\r\n", uut.SequenceNumber, GlobalParam.Instance.FactoryNoSetting.Name);
                 isValid = false;

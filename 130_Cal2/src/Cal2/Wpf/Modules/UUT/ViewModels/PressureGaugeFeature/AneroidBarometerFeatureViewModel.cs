@@ -67,19 +67,19 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
             {
                 // Each subtype has a fixed resolution. The last branch also gives 1, so an unknown
                 // subtype behaves like 100120000.
-                if (this.UUT.UUTSubTypeID == 100120000)
+                if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_GENERAL)
                 {
                     this.UUT.UUTResolution = 1;
                 }
-                else if (this.UUT.UUTSubTypeID == 100120005)
+                else if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_PRECISE)
                 {
                     this.UUT.UUTResolution = 0.5;
                 }
-                else if (this.UUT.UUTSubTypeID == 100120010)
+                else if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_HIGHLAND)
                 {
                     this.UUT.UUTResolution = 2;
                 }
-                else if (this.UUT.UUTSubTypeID == 100120015 || this.UUT.UUTSubTypeID == 100120020)
+                else if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROGRAPH_DIARY || this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROGRAPH_WEEKLY)
                 {
                     this.UUT.UUTResolution = 1;
                 }
@@ -94,12 +94,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
         {
             if (this.UUT.IsNew && this.UUT.IsUserPluinUUT == false)
             {
-                if (this.UUT.UUTSubTypeID == 100120005 || this.UUT.UUTSubTypeID == 100120000)
+                if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_PRECISE || this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_GENERAL)
                 {
                     this.UUT.InputSignalLRV = 800;
                     this.UUT.InputSignalURV = 1060;
                 }
-                else if (this.UUT.UUTSubTypeID == 100120010)
+                else if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROMETER_HIGHLAND)
                 {
                     this.UUT.InputSignalLRV = 500;
                     this.UUT.InputSignalURV = 1030;
@@ -107,7 +107,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 
                 // This is a separate if, not an else-if. It is kept as written because none of its
                 // subtype codes overlap with the branch above.
-                if (this.UUT.UUTSubTypeID == 100120015 || this.UUT.UUTSubTypeID == 100120020)
+                if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROGRAPH_DIARY || this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_ANEROID_BAROGRAPH_WEEKLY)
                 {
                     this.UUT.InputSignalLRV = 870;
                     this.UUT.InputSignalURV = 1050;

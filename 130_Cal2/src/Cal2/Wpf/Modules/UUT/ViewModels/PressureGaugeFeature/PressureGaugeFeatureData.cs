@@ -143,7 +143,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
             ResolutionList = new List<double> { 1, 0.1, 0.01, 0.001, 0.0001, 0.00001 };
 
             // The null-conditional keeps a null uut on the general service-condition list.
-            if (uut?.UUTTypeID == 1001000)
+            if (uut?.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionTypeList = ServiceConditionType.GetServiceConditionType_Locomotive();
             }

@@ -17,6 +17,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 #endregion
 
@@ -541,7 +542,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 return false;
             }
             min = UUT.InputSignalLRV < UUT.InputSignalURV ? (double)UUT.InputSignalLRV : (double)UUT.InputSignalURV;
-            if (UUT.UUTClassID == 100 && UUT.PressureSensorType != PressureSensorType.D)
+            if (UUT.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS && UUT.PressureSensorType != PressureSensorType.D)
             {
                 try
                 {

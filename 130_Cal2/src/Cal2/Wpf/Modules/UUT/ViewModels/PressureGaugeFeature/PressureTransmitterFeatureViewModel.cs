@@ -9,6 +9,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
@@ -258,7 +259,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 
             isValidData = isValidData && this.UUT.IsValidOutputSignal();
 
-            if (this.UUT.UUTSubTypeID == 10030020)
+            if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_TRANSMITTER_HART)
             {
                 this.UUT.OutputSignalString = "HART";
             }

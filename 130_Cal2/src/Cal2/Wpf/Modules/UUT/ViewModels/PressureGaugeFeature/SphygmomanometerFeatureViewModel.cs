@@ -3,6 +3,7 @@ using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
@@ -29,7 +30,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
                 if (null == UUT.UUTInputSignalURV) UUT.UUTInputSignalURV = 38;
                 // This branch can never set 40: the line above has already filled
                 // UUTInputSignalURV with 38 when it was null.
-                if (UUT.UUTSubTypeID == 10080002)
+                if (UUT.UUTSubTypeID == SubUUTTypeConstant.P_SPHYGMOMANOMETER_GAUGE)
                 {
                     if (null == UUT.UUTInputSignalURV) UUT.UUTInputSignalURV = 40;
                 }

@@ -812,7 +812,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                                 // A stored record is reused only when its UUTTypeID is 310020;
                                 // otherwise a new record is built from the device info, even when
                                 // the serial number already exists under a different type.
-                                if (uut != null && uut.UUTTypeID == 310020)
+                                if (uut != null && uut.UUTTypeID == UUTTypeConstant.PRO_TC_TRANSMITTER)
                                 {
                                     Device.UUTInfo = UUTBaseInfo.CreateInstance(uut);
                                 }
@@ -970,7 +970,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                 {
                     uut.IsScanEdit = true;
 
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(400020);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
                     uut.UUTSubType = UUTTypeHelper.GetUUTSubType(40002020);
                     var vm = new EditUUTViewModel(uut);
                     vm.Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT");

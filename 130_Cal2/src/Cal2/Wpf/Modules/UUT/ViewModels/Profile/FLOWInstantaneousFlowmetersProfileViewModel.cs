@@ -198,7 +198,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // configuration.
             if (Configuration != null)
             {
-                IsShowTapped = (config.UUTTypeID == 100100) || (config.UUTTypeID == 100105) || (config.UUTTypeID == 100110) || (config.UUTTypeID == 1001000) || config.UUTTypeID == 100900;
+                IsShowTapped = (config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE) || (config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) || (config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE) || (config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) || config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR;
             }
             Profile.RoundSetPoint(Profile.Points);
         }

@@ -108,7 +108,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             (profile as PressureCalibrationProfile).NegativeSetPointNumber = 3;
             // Only for this UUT type is the set-point count taken from the global locomotive gauge
             // settings instead of the profile.
-            if (UUT.CurrentUUTType.UUTTypeID == 1001000)
+            if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 profile.SetPointNumber = GlobalParam.Instance.LocomotivePressureGauge.SetPointNumber;
             }
@@ -168,7 +168,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             if (Configuration != null)
             {
                 // The tapped option is shown only for this fixed set of UUT type IDs.
-                IsShowTapped = (config.UUTTypeID == 100100 || config.UUTTypeID == 100105 || config.UUTTypeID == 100110 || config.UUTTypeID == 1001000) || config.UUTTypeID == 100900;
+                IsShowTapped = (config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) || config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR;
             }
 
             // Rounding runs after any automatic division, so generated points are rounded as well.

@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 profile = new PressureCalibrationProfile();
                 // A new profile whose division method has ID 0 gets Symmetric as its default.
                 if (profile.DivisionMethod.ID == 0) profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
-                if (UUT.CurrentUUTType.UUTTypeID == 1001400)
+                if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                 {
                     profile.Cycles = 2;//大气压传感器–2周期
                 }
@@ -155,11 +155,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             (profile as PressureCalibrationProfile).NegativeSetPointNumber = 3;
 
             //判断当前数据项，设定初始设定点 数量
-            if (UUT.CurrentUUTType.UUTTypeID == 1001000)     //机车压力表
+            if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)     //机车压力表
             {
                 profile.SetPointNumber = GlobalParam.Instance.LocomotivePressureGauge.SetPointNumber;
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 100100)   //压力表
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)   //压力表
             {
                 profile.SetPointNumber = GlobalParam.Instance.DialPressureGauge.SetPointNumber;
 
@@ -186,7 +186,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     }
                 }
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 100110)   //精密压力表
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)   //精密压力表
             {
                 profile.SetPointNumber = GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber;
 
@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     }
                 }
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 100200) //数字
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE) //数字
             {
                 if (UUT.SelectedToleranceType == AccuracyType.VerificationLevel)
                 {
@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     }
                 }
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 100600)     //压力传感器
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)     //压力传感器
             {
                 // If the tolerance type is neither VerificationLevel nor FullSpan, SetPointNumber
                 // keeps whatever the profile already held.
@@ -277,11 +277,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         profile.SetPointNumber = GlobalParam.Instance.PressureSensor.ZeroPointZeroFiveAccuracySetPointNumber;
                 }
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 100800)     //血压计
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER)     //血压计
             {
                 profile.SetPointNumber = GlobalParam.Instance.Sphygmomanometer.SetPointNumber;
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 1001210)       //数字气压
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER)       //数字气压
             {
                 profile.SetPointNumber = GlobalParam.Instance.DigitalBarometer.SetPointNumber;
                 // This branch does not check the tolerance type. It always reads
@@ -291,7 +291,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 else
                 profile.Cycles = 2;
             }
-            else if (UUT.CurrentUUTType.UUTTypeID == 1001400)       //大气压传感器
+            else if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)       //大气压传感器
             {
                 profile.SetPointNumber = GlobalParam.Instance.AtmosphericPressureSensor.SetPointNumber;
             }
@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             if (Configuration != null)
             {
                 //显示敲击
-                IsShowTapped = config.UUTTypeID == 100100 || config.UUTTypeID == 100105 || config.UUTTypeID == 100110 || config.UUTTypeID == 1001000 || config.UUTTypeID == 100900;
+                IsShowTapped = config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE || config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR;
             }
             // Rounding runs after any regeneration, so both kept and new points are rounded.
             Profile.RoundSetPoint(Profile.Points);

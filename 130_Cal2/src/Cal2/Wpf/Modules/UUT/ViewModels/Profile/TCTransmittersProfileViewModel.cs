@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 // IsShowTapped is true only for these five UUT type IDs. When Configuration is
                 // null the flag keeps its previous value, which is false on a fresh instance.
-                IsShowTapped = config.UUTTypeID == 100100 || config.UUTTypeID == 100105 || config.UUTTypeID == 100110 || config.UUTTypeID == 1001000 || config.UUTTypeID == 100900 ? true : false;
+                IsShowTapped = config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE || config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE || config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR ? true : false;
             }
             // Loaded and generated points are both rounded before display.
             Profile.RoundSetPoint(Profile.Points);

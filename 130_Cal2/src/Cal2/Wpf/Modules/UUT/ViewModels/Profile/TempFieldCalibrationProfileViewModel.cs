@@ -18,6 +18,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
@@ -141,7 +142,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             Profile = dutProfile;
 
             // hygrometer
-            if (UUT.CurrentUUTType.UUTTypeID == 500010)
+            if (UUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT)
                 IsShowHumidity = true;
         }
 

@@ -305,8 +305,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             this.uut = UUT;
             SwitchControlTypeList = TemperatureSwitchControlType.GetData();
-            IsSPRT = uut.UUTTypeID == 200500;
-            IsShowGlassLiquidThermometer = uut.UUTTypeID == 210000;
+            IsSPRT = uut.UUTTypeID == UUTTypeConstant.T_SPRT;
+            IsShowGlassLiquidThermometer = uut.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER;
             IsShowSetDefaultSetPointButton = uut.TemperatureProfile_IsShowSetDefaultSetPointButton;
             IsShowAutoDivideSetPointButton = uut.TemperatureProfile_IsShowAutoDivideSetPointButton;
             if (!UUT.TemperatureMeasureRange.IsEmpty())
@@ -763,7 +763,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             });
 
             //根据UUT类型，控制tab的显示
-            if (uutType.UUTTypeID == 210010 || uutType.UUTTypeID == 210020 || uutType.UUTTypeID == 210040)
+            if (uutType.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER || uutType.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER || uutType.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
             {
                 //如果新策略，也是第一次则默认选中
                 if (IsNew)
@@ -772,7 +772,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 TestItemOfIndicator.IsNecessary = TestItemOfIndicator.IsVisible = true;
                 TestItemOfSwitch.IsVisible = true;
             }
-            else if (uutType.UUTTypeID == 220020)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_SWITCHES)
             {
                 //类型等于比较特殊，开关特有，如果新策略，也是第一次则默认选中
                 if (IsNew)
@@ -781,7 +781,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 // required but stays hidden.
                 TestItemOfIndicator.IsNecessary = TestItemOfSwitch.IsVisible = true;
             }
-            else if (uutType.UUTTypeID == 210060)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER)
             {
                 //如果新策略，也是第一次则默认选中
                 if (IsNew)
@@ -795,7 +795,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 TestItemOfSwitch.IsVisible = true;
                 TestItemOfThermalSimulation.IsVisible = true;
             }
-            else if (uutType.UUTTypeID == 220000)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_INDICATOR)
             {
                 TestItemOfIndicator.IsNecessary = TestItemOfIndicator.IsVisible = true;
                 // The switch tab is offered only when the probe's configuration includes a

@@ -335,12 +335,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             // The type ID decides which set-point columns the view shows. Exactly one of the three
             // flags ends up true.
-            if (uutType.UUTTypeID == 600040) // 湿度计
+            if (uutType.UUTTypeID == UUTTypeConstant.TH_SENSOR) // 湿度计
             {
                 IsShowHumidityPoint = true;
                 IsShowTemperaturePoint = IsTemperatureAndHumidityPoint = false;
             }
-            else if (uutType.UUTTypeID == 600100) // 露点湿度计
+            else if (uutType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER) // 露点湿度计
             {
                 IsShowTemperaturePoint = true;
                 IsShowHumidityPoint = IsTemperatureAndHumidityPoint = false;
@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
             // Only type 600020 shows the hysteresis and repeatability tabs. Hidden tabs are
             // skipped in UpdateProfile, so their points are never saved for other types.
-            if (uutType.UUTTypeID == 600020) // 精度
+            if (uutType.UUTTypeID == UUTTypeConstant.TH_MECHANICAL) // 精度
             {
                 TestItemOfHysteresis.IsVisible = true;
                 TestItemOfRepeatability.IsVisible = true;
@@ -588,7 +588,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 {
                     // Type 600020 gets three temperature points and three humidity points at 20
                     // degrees.
-                    if (uut.CurrentUUTType.UUTTypeID == 600020)
+                    if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_MECHANICAL)
                     {
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(15, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));
@@ -597,7 +597,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 60, HumidityUnit, ThermohygroCalibrationPointType.HumidityPoint));
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 80, HumidityUnit, ThermohygroCalibrationPointType.HumidityPoint));
                     }
-                    else if (uut.CurrentUUTType.UUTTypeID == 600040)
+                    else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                     {
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 30, HumidityUnit, ThermohygroCalibrationPointType.SingleHumidityPoint));
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 40, HumidityUnit, ThermohygroCalibrationPointType.SingleHumidityPoint));
@@ -606,7 +606,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 95, HumidityUnit, ThermohygroCalibrationPointType.SingleHumidityPoint));
                         TestItemOfIndicator.CalProfile.ReadingTimes = 3;
                     }
-                    else if (uut.CurrentUUTType.UUTTypeID == 600100)
+                    else if (uut.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(-20, TemperatureUnit, ThermohygroCalibrationPointType.DewpointPoint));
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(-10, TemperatureUnit, ThermohygroCalibrationPointType.DewpointPoint));

@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             CancelCommand = new DelegateCommand(Cancel);
 
             // The selectable grades are the sub-types of type 210000.
-            SubUUTTypeList = UUTTypeHelper.GetUUTType(210000).SubUUTTypeList;
+            SubUUTTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER).SubUUTTypeList;
             // If graurationType has no match among the sub-types, GraurationType becomes null and
             // GraurationTypeChanged throws.
             GraurationType = SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == graurationType.UUTTypeID);

@@ -720,7 +720,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                     uut.TransferFunctionObject = (SelectedScanedDevice.UUTInfo as TemperatureTransmitterInfo).TransferFunction;
                 }
                 uut.IsScanEdit = true;
-                uut.CurrentUUTType = UUTTypeHelper.GetUUTType(220010);
+                uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSMITTER);
                 uut.UUTSubType = UUTTypeHelper.GetUUTSubType(TransmitterTypeID);
                 var editUUT = new EditUUTViewModel(uut)
                 {
@@ -1013,7 +1013,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                                     Cal2.DomainModel.UUT uut = DataAccess.DataClass.UUTDAO.GetUUTByFactoryNo(deviceInfo.SerialNumber);
                                     // A saved record is reused only when its type is 220010.
                                     // Otherwise a new info object is filled from the transmitter.
-                                    if (uut != null && uut.UUTTypeID == 220010)
+                                    if (uut != null && uut.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
                                     {
                                         Device.UUTInfo = UUTBaseInfo.CreateInstance(uut);
                                     }

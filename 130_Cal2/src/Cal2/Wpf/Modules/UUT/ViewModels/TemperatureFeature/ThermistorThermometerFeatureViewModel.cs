@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             // The indicator is taken from the UUT without a null check, so the UUT must already
             // carry one before this runs.
             TechnicalIndicator = this.UUT.ThermistorThermometerTechnicalIndicator;
-            TechnicalIndicator.IsNTC = this.UUT.UUTSubTypeID == 20040020;
+            TechnicalIndicator.IsNTC = this.UUT.UUTSubTypeID == SubUUTTypeConstant.T_THERMISTOR_NTC;
 
             // The inner check for the "未知" name means the default applies only to an unknown type,
             // even for a new device.

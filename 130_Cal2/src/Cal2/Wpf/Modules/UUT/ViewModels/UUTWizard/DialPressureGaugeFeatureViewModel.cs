@@ -321,16 +321,16 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             IsPrecisionPressureGauge = false;
             IsElectricContactPressureGauge = false;
             // Init AccuracyGradeCN & IsPrecisionPressureGauge
-            if (this.UUT.UUTTypeID == 100100)
+            if (this.UUT.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
             {
                 AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
             }
-            else if (this.UUT.UUTTypeID == 100105)
+            else if (this.UUT.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 AccuracyGradeCN = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
                 IsElectricContactPressureGauge = true;
             }
-            else if (this.UUT.UUTTypeID == 100110)
+            else if (this.UUT.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
             {
                 AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList;
                 IsPrecisionPressureGauge = true;
@@ -497,11 +497,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             if (this.UUT.UUTSubType == null)
                 return;
 
-            if (this.UUT.UUTSubTypeID == 10011001)
+            if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_GENERAL)
             {
                 AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList;
             }
-            else if (this.UUT.UUTSubTypeID == 10011002)
+            else if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_300)
             {
                 AccuracyGradeCN = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList;
             }

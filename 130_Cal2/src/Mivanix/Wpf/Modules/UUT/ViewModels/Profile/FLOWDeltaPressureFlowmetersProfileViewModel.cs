@@ -151,11 +151,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 // Only these device type IDs show the tapped option; a null configuration leaves
                 // it false.
                 IsShowTapped =
-                    config.UUTTypeID == 100100 ||
-                    config.UUTTypeID == 100105 ||
-                    config.UUTTypeID == 100110 ||
-                    config.UUTTypeID == 1001000 ||
-                    config.UUTTypeID == 100900 ? true : false;
+                    config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR ? true : false;
             }
             // Rounding runs last so both stored and newly divided points are rounded.
             this.Profile.RoundSetPoint(Profile.Points);

@@ -148,11 +148,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 // Only the listed type IDs show the tapped option; with no configuration it stays
                 // false.
                 IsShowTapped =
-                    config.UUTTypeID == 100100 ||
-                    config.UUTTypeID == 100105 ||
-                    config.UUTTypeID == 100110 ||
-                    config.UUTTypeID == 1001000 ||
-                    config.UUTTypeID == 100900 ? true : false;
+                    config.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE ||
+                    config.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR ? true : false;
             }
             // Rounding applies to both kept and newly divided points.
             this.Profile.RoundSetPoint(Profile.Points);

@@ -11,6 +11,7 @@ using Cal2.Windows.Services;
 using Cal2.Util;
 using Cal2.DataAccess;
 using System.Windows;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
@@ -183,7 +184,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             PressureSensorTypeList = Cal2.MetrologyBase.PressureSensorType.GetAllSensorTypes();
 
             // Device type 1001000 gets its own service condition list.
-            if(this.UUT != null && this.UUT.UUTTypeID == 1001000)
+            if(this.UUT != null && this.UUT.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionTypeList = DomainModel.ServiceConditionType.GetServiceConditionType_Locomotive();
             }
