@@ -803,7 +803,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             // software version. Class 600 profiles go to the thermohygrometer path; every other
             // class goes to the pressure path.
             if (!LicenseVerifyHelper.VerifyModule(SelectedCalProfile.UUTTypeID, ACalProductInfo.SoftwareVersion)) return;
-            if (SelectedCalProfile.UUTClassID == 600)
+            if (SelectedCalProfile.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {
                 StartThermohygrometerCalibration();
             }
@@ -1811,7 +1811,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
                                 IsEnableAddCalibratorList = TemperatureTaskSelectedItems.All(t =>
                                 {
                                     //过滤掉温度计电位器以及直流标准交流电压表（温度）的校准任务
-                                    return t.UUTType.UUTTypeID != 200300 && t.UUTType.UUTTypeID != 210050;
+                                    return t.UUTType.UUTTypeID != UUTTypeConstant.T_NOBLE_METAL_STDS && t.UUTType.UUTTypeID != UUTTypeConstant.T_GLASS_BODY_THERMOMETER;
                                 });
                             }
                             else
@@ -1862,7 +1862,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
                 IsEnableAddCalibratorList = TemperatureTaskSelectedItems.All(t =>
                 {
                     //过滤掉温度计电位器以及直流标准交流电压表（温度）的校准任务
-                    return t.UUTType.UUTTypeID != 200300 && t.UUTType.UUTTypeID != 210050;
+                    return t.UUTType.UUTTypeID != UUTTypeConstant.T_NOBLE_METAL_STDS && t.UUTType.UUTTypeID != UUTTypeConstant.T_GLASS_BODY_THERMOMETER;
                 });
             }
             else
