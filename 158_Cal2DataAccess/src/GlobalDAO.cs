@@ -194,29 +194,29 @@ namespace Cal2.DataAccess
 
             // Certificate wording is chosen by UUTTypeID. 100100 and 100105 share the dial
             // pressure gauge wording. Any ID not listed leaves WordsOfCertificate unchanged.
-            if (testConfiguration.UUTTypeID == 100100 || testConfiguration.UUTTypeID == 100105)
+            if (testConfiguration.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || testConfiguration.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.DialPressureGauge.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100200)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.DigitalPressureGauge.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100110)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PrecisionPressureGauge.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100300)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureTransmitter.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100400)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureSwitch.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100600)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_SENSOR)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureSensor.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100700)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureController.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100800)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.Sphygmomanometer.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 100900)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureRegulator.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 1001000)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.LocomotivePressureGauge.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 1001100)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.IPConverters.WordsOfCertificate;
-            else if (testConfiguration.UUTTypeID == 1001500)
+            else if (testConfiguration.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)
                 calInfo.WordsOfCertificate = GlobalParam.Instance.PressureScanner.WordsOfCertificate;
         }
 

@@ -577,7 +577,7 @@ namespace Cal2.DataAccess
                 // Type 1001000 uses its own list of service conditions. Every other type uses the
                 // general list. The list chosen decides which ServiceCondition elements are
                 // written.
-                if (configuration.UUTTypeID == 1001000)
+                if (configuration.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                 {
                     serviceConditionList = ServiceConditionType.GetServiceConditionType_Locomotive();
                 }

@@ -329,15 +329,15 @@ namespace Cal2.DataAccess.Config
                         uutConfig.CalibrationItemList = new ObservableCollection<CalibrationItem>();
 
                     //温湿度类计量器具
-                    else if (uutConfig.UUTTypeID == 600010)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.TH_DIGITAL)
                         uutConfig.CalibrationItemList = GetDigitalThermohygrometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == 600020)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.TH_MECHANICAL)
                         uutConfig.CalibrationItemList = GetMechanicalThermohygrometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == 600030)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
                         uutConfig.CalibrationItemList = GetTemperatureHumidityTransmitterCalibrationItems();
-                    else if (uutConfig.UUTTypeID == 600040)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                         uutConfig.CalibrationItemList = GetHumiditySensorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == 600100)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                         uutConfig.CalibrationItemList = GetDewPointHygrometerCalibrationItems();
                 }
                 else if (uutConfig.StandardType == IndustryStandardType.ISO17025)

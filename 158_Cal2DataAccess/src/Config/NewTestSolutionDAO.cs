@@ -117,7 +117,7 @@ namespace Cal2.DataAccess.Config
 
                 // Subscriptions are fetched in one query for this client, filtered to
                 // classification 200 and to the loaded solution ids.
-                List<SubscribedTestSolutionDataView> subScribedtsList = ctx.SubscribedTestSolutionDataViews.Where(t => t.ClientID == TestConfigurationGlobal.ClientID && t.UUTClassID == 200 && solutionIDList.Contains(t.SolutionID)).ToList();
+                List<SubscribedTestSolutionDataView> subScribedtsList = ctx.SubscribedTestSolutionDataViews.Where(t => t.ClientID == TestConfigurationGlobal.ClientID && t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && solutionIDList.Contains(t.SolutionID)).ToList();
                 // ToList never returns null, so this check does not end the method early.
                 if (subScribedtsList == null) return enableSolutions;
                 foreach (var ts in originSolutions)
@@ -126,7 +126,7 @@ namespace Cal2.DataAccess.Config
                     {
                         // The range is recorded for every subscribed solution, even ones that end
                         // up not enabled.
-                        SubscribedTestSolutionDataView subScribedts = subScribedtsList.FirstOrDefault(t => t.UUTClassID == 200 && t.SolutionID == ts.ID);
+                        SubscribedTestSolutionDataView subScribedts = subScribedtsList.FirstOrDefault(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS && t.SolutionID == ts.ID);
                         if (subScribedts != null)
                         {
                             subScribedts.LoadReferenceConfig();//refresh wherein saved solution config maybe references another
@@ -180,7 +180,7 @@ namespace Cal2.DataAccess.Config
                 foreach (var ts in tmpSolutions)
                 {
                     // Each solution issues its own subscription query, under classification 500.
-                    SubscribedTestSolutionDataView subScribedts = ctx.SubscribedTestSolutionDataViews.FirstOrDefault(t => t.ClientID.Equals(TestConfigurationGlobal.ClientID) && t.UUTClassID == 500 && t.SolutionID == ts.ID);
+                    SubscribedTestSolutionDataView subScribedts = ctx.SubscribedTestSolutionDataViews.FirstOrDefault(t => t.ClientID.Equals(TestConfigurationGlobal.ClientID) && t.UUTClassID == UUTClassificationConstant.TEMP_FEILD_TEST && t.SolutionID == ts.ID);
                     if (subScribedts != null)
                     {
                         subScribedts.LoadReferenceConfig();
@@ -211,7 +211,7 @@ namespace Cal2.DataAccess.Config
                 {
                     // Classification 600 subscriptions; unsubscribed solutions are skipped before
                     // the interface check.
-                    SubscribedTestSolutionDataView subScribedts = ctx.SubscribedTestSolutionDataViews.FirstOrDefault(t => t.ClientID.Equals(TestConfigurationGlobal.ClientID) && t.UUTClassID == 600 && t.SolutionID == ts.ID);
+                    SubscribedTestSolutionDataView subScribedts = ctx.SubscribedTestSolutionDataViews.FirstOrDefault(t => t.ClientID.Equals(TestConfigurationGlobal.ClientID) && t.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS && t.SolutionID == ts.ID);
                     if (subScribedts != null)
                     {
                         subScribedts.LoadReferenceConfig();

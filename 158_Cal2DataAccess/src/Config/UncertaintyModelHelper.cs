@@ -7,6 +7,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DataAccess.Config
 {
@@ -68,7 +69,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100100,
+                    UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -88,7 +89,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100110,
+                    UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -111,7 +112,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT",
                     Name = LanguageHelper.Instance.GetString("LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100105,
+                    UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -131,7 +132,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT",
                     Name = LanguageHelper.Instance.GetString("LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100105,
+                    UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -151,7 +152,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT",
                     Name = LanguageHelper.Instance.GetString("LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100105,
+                    UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -171,7 +172,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100200,
+                    UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE,
                     InclusionFactor = 2
                 };
 
@@ -190,7 +191,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTOutputRange },
-                    UUTTypeID = 100300,
+                    UUTTypeID = UUTTypeConstant.P_TRANSMITTER,
                     InclusionFactor = 2
                 };
 
@@ -209,7 +210,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100300,
+                    UUTTypeID = UUTTypeConstant.P_TRANSMITTER,
                     InclusionFactor = 2
                 };
 
@@ -229,7 +230,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100400,
+                    UUTTypeID = UUTTypeConstant.P_SWITCHES,
                     InclusionFactor = 2
                 };
 
@@ -251,7 +252,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100400,
+                    UUTTypeID = UUTTypeConstant.P_SWITCHES,
                     InclusionFactor = 2
                 };
 
@@ -271,7 +272,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURESENSORS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESENSORS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTOutputRange },
-                    UUTTypeID = 100600,
+                    UUTTypeID = UUTTypeConstant.P_SENSOR,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -292,7 +293,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSURECONTROLLERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURECONTROLLERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100700,
+                    UUTTypeID = UUTTypeConstant.P_CONTROLLER,
                     InclusionFactor = 2
                 };
 
@@ -313,7 +314,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_SPHYGMOMANOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SPHYGMOMANOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100800,
+                    UUTTypeID = UUTTypeConstant.P_SPHYGMOMANOMETER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -335,7 +336,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSUREREGULATOR",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSUREREGULATOR"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100900,
+                    UUTTypeID = UUTTypeConstant.P_PRESSURE_REGULATOR,
                     InclusionFactor = 2
                 };
 
@@ -356,7 +357,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_PRESSUREREGULATOR",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSUREREGULATOR"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 100900,
+                    UUTTypeID = UUTTypeConstant.P_PRESSURE_REGULATOR,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -378,7 +379,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_LOCOMOTIVEPRESSUREGAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LOCOMOTIVEPRESSUREGAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 1001000,
+                    UUTTypeID = UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -398,7 +399,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 1001100,
+                    UUTTypeID = UUTTypeConstant.P_IPCONVERTERS,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -418,7 +419,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_ANEROID_BAROMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_ANEROID_BAROMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 1001200,
+                    UUTTypeID = UUTTypeConstant.P_ANEROID_BAROMETER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -438,7 +439,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_BAROMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_BAROMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 1001210,
+                    UUTTypeID = UUTTypeConstant.P_DIGITAL_BAROMETER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -460,7 +461,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_ATMOSPHERIC_PRESSURE_SENSOR",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_ATMOSPHERIC_PRESSURE_SENSOR"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTOutputRange },
-                    UUTTypeID = 1001400,
+                    UUTTypeID = UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -487,7 +488,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "mV" },
-                    UUTTypeID = 200100,
+                    UUTTypeID = UUTTypeConstant.T_CHEAP_METAL_TC,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -516,7 +517,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200100,
+                    UUTTypeID = UUTTypeConstant.T_CHEAP_METAL_TC,
                     InclusionFactor = 2
                 };
                 // Defined next to 0102 but added in the second run of the temperature list, after
@@ -541,7 +542,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200100,
+                    UUTTypeID = UUTTypeConstant.T_CHEAP_METAL_TC,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -568,7 +569,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200200,
+                    UUTTypeID = UUTTypeConstant.T_RTD,
                     InclusionFactor = 2
                 };
 
@@ -588,7 +589,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200200,
+                    UUTTypeID = UUTTypeConstant.T_RTD,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -612,7 +613,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "mV" },
-                    UUTTypeID = 200000,
+                    UUTTypeID = UUTTypeConstant.T_NOBLE_METAL_TC,
                     InclusionFactor = 2
                 };
 
@@ -634,7 +635,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_WORKINGNOBLEMETALTHERMOCOUPLES",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGNOBLEMETALTHERMOCOUPLES"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200000,
+                    UUTTypeID = UUTTypeConstant.T_NOBLE_METAL_TC,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -658,7 +659,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTOutputRange },
-                    UUTTypeID = 220010,
+                    UUTTypeID = UUTTypeConstant.T_TRANSMITTER,
                     InclusionFactor = 2
                 };
 
@@ -680,7 +681,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 220010,
+                    UUTTypeID = UUTTypeConstant.T_TRANSMITTER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -708,7 +709,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURESWITCH",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURESWITCH"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220020,
+                    UUTTypeID = UUTTypeConstant.T_SWITCHES,
                     InclusionFactor = 2
                 };
 
@@ -728,7 +729,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURESWITCH",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURESWITCH"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220020,
+                    UUTTypeID = UUTTypeConstant.T_SWITCHES,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -752,7 +753,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURESWITCH",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURESWITCH"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220020,
+                    UUTTypeID = UUTTypeConstant.T_SWITCHES,
                     InclusionFactor = 2
                 };
 
@@ -771,7 +772,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATURESWITCH",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURESWITCH"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220020,
+                    UUTTypeID = UUTTypeConstant.T_SWITCHES,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -795,7 +796,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -816,7 +817,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // Set-point model for 210010. 0160 sits third, before 0137 and 0142. The
@@ -836,7 +837,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -859,7 +860,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -879,7 +880,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // Same components and order as 0138; only CalItemType and ID differ.
@@ -900,7 +901,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210010,
+                    UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -920,7 +921,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // Same components and order as 0137, under the bimetallic resource key.
@@ -939,7 +940,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // Same components as 0109, but ordered 0144, 0143, 0137, 0142, 0160. Code that
@@ -959,7 +960,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -981,7 +982,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1001,7 +1002,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1023,7 +1024,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210020,
+                    UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // The only model for UUTTypeID 210070 and the only one that uses components 0149
@@ -1044,7 +1045,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INFRAREDTHERMOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INFRAREDTHERMOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210070,
+                    UUTTypeID = UUTTypeConstant.T_INFRARED_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1068,7 +1069,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_MEDICALELECTRONICTHERMOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_MEDICALELECTRONICTHERMOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210080,
+                    UUTTypeID = UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1088,7 +1089,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_MEDICALELECTRONICTHERMOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_MEDICALELECTRONICTHERMOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210080,
+                    UUTTypeID = UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -1114,7 +1115,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_STANDARDPLATINUM-10%RHODIUM/PLATINUMTHERMOCOUPLE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_STANDARDPLATINUM-10%RHODIUM/PLATINUMTHERMOCOUPLE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "mV" },
-                    UUTTypeID = 200300,
+                    UUTTypeID = UUTTypeConstant.T_NOBLE_METAL_STDS,
                     InclusionFactor = 2
                 };
                 // The ℃ partner of 0116, with the same six components in the same order as 0130
@@ -1134,7 +1135,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_STANDARDPLATINUM-10%RHODIUM/PLATINUMTHERMOCOUPLE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_STANDARDPLATINUM-10%RHODIUM/PLATINUMTHERMOCOUPLE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200300,
+                    UUTTypeID = UUTTypeConstant.T_NOBLE_METAL_STDS,
                     InclusionFactor = 2
                 };
 
@@ -1160,7 +1161,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMISTORS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMISTORS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200400,
+                    UUTTypeID = UUTTypeConstant.T_THERMISTOR,
                     InclusionFactor = 2
                 };
 
@@ -1179,7 +1180,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMISTORS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMISTORS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200400,
+                    UUTTypeID = UUTTypeConstant.T_THERMISTOR,
                     InclusionFactor = 2
                 };
 
@@ -1200,7 +1201,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_SPRT",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SPRT"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200500,
+                    UUTTypeID = UUTTypeConstant.T_SPRT,
                     InclusionFactor = 2
                 };
 
@@ -1220,7 +1221,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_SPRT",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SPRT"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 200500,
+                    UUTTypeID = UUTTypeConstant.T_SPRT,
                     InclusionFactor = 2
                 };
 
@@ -1239,7 +1240,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
                 // Same components and order as 0137 and 0140.
@@ -1258,7 +1259,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
 
@@ -1279,7 +1280,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
 
@@ -1301,7 +1302,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
 
@@ -1321,7 +1322,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
                 // DifferentialGap twin of 0147 with the same six components.
@@ -1342,7 +1343,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_INDICATORSRECORDERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 220000,
+                    UUTTypeID = UUTTypeConstant.T_INDICATOR,
                     InclusionFactor = 2
                 };
 
@@ -1362,7 +1363,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1383,7 +1384,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1404,7 +1405,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1426,7 +1427,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // DifferentialGap twin of 0123 with the same list.
@@ -1445,7 +1446,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1467,7 +1468,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_TEMPERATURE_GAUGE"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210040,
+                    UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1489,7 +1490,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_CLINICALTHERMOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_CLINICALTHERMOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210050,
+                    UUTTypeID = UUTTypeConstant.T_GLASS_BODY_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1507,7 +1508,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_CLINICALTHERMOMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_CLINICALTHERMOMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210050,
+                    UUTTypeID = UUTTypeConstant.T_GLASS_BODY_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1528,7 +1529,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
                 // Same components and order as 0137, 0140 and 0146.
@@ -1547,7 +1548,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1568,7 +1569,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1590,7 +1591,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1610,7 +1611,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1632,7 +1633,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210060,
+                    UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER,
                     InclusionFactor = 2
                 };
 
@@ -1651,7 +1652,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_LIQUID-IN-GLASSTHERMOMETERS",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LIQUID-IN-GLASSTHERMOMETERS"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.StaticUnit, StaticUnitString = "℃" },
-                    UUTTypeID = 210000,
+                    UUTTypeID = UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -1673,7 +1674,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600010,
+                    UUTTypeID = UUTTypeConstant.TH_DIGITAL,
                     InclusionFactor = 2
                 };
 
@@ -1694,7 +1695,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DIGITAL",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600010,
+                    UUTTypeID = UUTTypeConstant.TH_DIGITAL,
                     InclusionFactor = 2
                 };
 
@@ -1714,7 +1715,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_MECHANICAL",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_MECHANICAL"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600020,
+                    UUTTypeID = UUTTypeConstant.TH_MECHANICAL,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -1739,7 +1740,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_MECHANICAL",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_MECHANICAL"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600020,
+                    UUTTypeID = UUTTypeConstant.TH_MECHANICAL,
                     InclusionFactor = 2
                 };
 
@@ -1759,7 +1760,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATUREHUMIDITYTRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREHUMIDITYTRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600030,
+                    UUTTypeID = UUTTypeConstant.TH_TRANSMITTER,
                     InclusionFactor = 2
                 };
                 #endregion
@@ -1782,7 +1783,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_TEMPERATUREHUMIDITYTRANSMITTER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREHUMIDITYTRANSMITTER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600030,
+                    UUTTypeID = UUTTypeConstant.TH_TRANSMITTER,
                     InclusionFactor = 2
                 };
 
@@ -1805,7 +1806,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_DEWPOINTHYGROMETER",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DEWPOINTHYGROMETER"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600100,
+                    UUTTypeID = UUTTypeConstant.TH_DEWPOINTMETER,
                     InclusionFactor = 2
                 };
 
@@ -1827,7 +1828,7 @@ namespace Cal2.DataAccess.Config
                     ResxName = "LANG_UUTTYPE_NAME_HUMIDITYSENSOR",
                     Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_HUMIDITYSENSOR"),
                     UncertaintyUnitInfo = new UnitInfo { Type = UnitType.DynamicUnit, DynamicType = DynamicUnitType.FromDUTMeasureRange },
-                    UUTTypeID = 600040,
+                    UUTTypeID = UUTTypeConstant.TH_SENSOR,
                     InclusionFactor = 2
                 }; 
                 #endregion
@@ -1843,7 +1844,7 @@ namespace Cal2.DataAccess.Config
                 // from 100100 to 100900 and from 1001000 to 1001400. Only a null result from
                 // GetUUTClassification leaves the family out. The models are still built above
                 // either way.
-                if (UUTTypeHelper.GetUUTClassification(100) != null)
+                if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS) != null)
                 {
                     // The three dial-gauge models 0001, 0002 and 0003 lead the list. Their
                     // set-point and gap variants, 0015 and 0016, are added further down in ID
@@ -1873,7 +1874,7 @@ namespace Cal2.DataAccess.Config
                 }
                 // Classification 200 gates all 55 temperature-region models, UUTTypeIDs 200000 to
                 // 220020, added in two ascending ID runs.
-                if (UUTTypeHelper.GetUUTClassification(200) != null)
+                if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS) != null)
                 {
                     models.Add(workingBaseMetalThermocouples);
                     models.Add(workingBaseMetalThermocouples2);
@@ -1942,7 +1943,7 @@ namespace Cal2.DataAccess.Config
                 }
                 // Classification 600 gates the eight humidity-region models, UUTTypeIDs 600010 to
                 // 600100.
-                if (UUTTypeHelper.GetUUTClassification(600) != null)
+                if (UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS) != null)
                 {
                     models.Add(digital);
                     models.Add(digital2);

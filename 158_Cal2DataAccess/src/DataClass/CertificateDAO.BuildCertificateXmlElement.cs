@@ -298,7 +298,7 @@ namespace Cal2.DataAccess.DataClass
                         // For these types the sub-type comes from the type-specific info object,
                         // so UUTInfo must be of the matching derived class for the cast to give a
                         // usable value.
-                        if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == 100110 && cert.CalRecord.UUTInfo != null)
+                        if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE && cert.CalRecord.UUTInfo != null)
                         {
                             PrecisionPressureGaugeInfo ppgInfo = cert.CalRecord.UUTInfo as PrecisionPressureGaugeInfo;
                             XmlElement SubUUTTypeID = xmldoc.CreateElement("SubUUTTypeID");
@@ -306,7 +306,7 @@ namespace Cal2.DataAccess.DataClass
                             SubUUTTypeID.AppendChild(textNode);
                             Certificate_UUT_Information.AppendChild(SubUUTTypeID);
                         }
-                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == 100300)
+                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                         {
                             PressureTransmitterInfo ptInfo = cert.CalRecord.UUTInfo as PressureTransmitterInfo;
                             // A transmitter without a sub-type still gets an empty SubUUTTypeID,
@@ -326,7 +326,7 @@ namespace Cal2.DataAccess.DataClass
                                 Certificate_UUT_Information.AppendChild(SubUUTTypeID);
                             }
                         }
-                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == 100800)
+                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER)
                         {
                             SphygmomanometerInfo bpInfo = cert.CalRecord.UUTInfo as SphygmomanometerInfo;
                             XmlElement SubUUTTypeID = xmldoc.CreateElement("SubUUTTypeID");
@@ -334,7 +334,7 @@ namespace Cal2.DataAccess.DataClass
                             SubUUTTypeID.AppendChild(textNode);
                             Certificate_UUT_Information.AppendChild(SubUUTTypeID);
                         }
-                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == 1001000)
+                        else if (cert.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                         {
                             LocomotivePressureGaugeInfo lpInfo = cert.CalRecord.UUTInfo as LocomotivePressureGaugeInfo;
                             XmlElement SubUUTTypeID = xmldoc.CreateElement("SubUUTTypeID");
@@ -802,7 +802,7 @@ namespace Cal2.DataAccess.DataClass
                                     {
                                         // For type 100100, electric contact and insulation fields
                                         // are left out of the flat list.
-                                        if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100100)
+                                        if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                                         {
                                             if (v.Description.Contains("ElectricContact"))
                                             {
@@ -974,7 +974,7 @@ namespace Cal2.DataAccess.DataClass
 
                                     // Electric contact data is written only for type 100105, and
                                     // the element is present even when it has no set points.
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                                     {
                                         XmlElement ElectricContactData = xmldoc.CreateElement("ElectricContactData");
                                         textNode = xmldoc.CreateTextNode("");
@@ -1024,7 +1024,7 @@ namespace Cal2.DataAccess.DataClass
 
                                     // Type 100200 always gets both the zero shift and the static
                                     // pressure zero lists, possibly empty.
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100200)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
                                     {
                                         XmlElement ZeroShiftValueList = xmldoc.CreateElement("ZeroShiftValueList");
                                         textNode = xmldoc.CreateTextNode("");
@@ -1083,14 +1083,14 @@ namespace Cal2.DataAccess.DataClass
 
                                     // Types 100600 and 100800 add set point results only when such
                                     // entries exist.
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600 && AsFoundSetPointResult != null && AsFoundSetPointResult.Count > 0)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && AsFoundSetPointResult != null && AsFoundSetPointResult.Count > 0)
                                     {
                                         ParseSetPointData(xmldoc, AsFound_Data, AsFoundSetPointResult, "SetPointResult");
                                     }
 
                                     // Type 100700 always passes all six set point lists, including
                                     // empty ones, so what appears depends on ParseSetPointData.
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100700)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                                     {
                                         ParseSetPointData(xmldoc, AsFound_Data, AsFoundSetPointResult, "SetPointResult");
                                         ParseSetPointData(xmldoc, AsFound_Data, AsFoundStabilitySetPointDataList, "StabilitySetPointDataList");
@@ -1100,7 +1100,7 @@ namespace Cal2.DataAccess.DataClass
                                         ParseSetPointData(xmldoc, AsFound_Data, AsFoundControlResponseTimeSetPointDataList, "ControlResponseTimeSetPointDataList");
                                     }
 
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100800 && AsFoundSetPointResult != null && AsFoundSetPointResult.Count > 0)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER && AsFoundSetPointResult != null && AsFoundSetPointResult.Count > 0)
                                     {
                                         ParseSetPointData(xmldoc, AsFound_Data, AsFoundSetPointResult, "SetPointResult");
                                     }
@@ -1198,7 +1198,7 @@ namespace Cal2.DataAccess.DataClass
                                 {
                                     foreach (NPOIValue v in AsLeftExceptSpecialDataResult)
                                     {
-                                        if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100100)
+                                        if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                                         {
                                             if (v.Description.Contains("ElectricContact"))
                                             {
@@ -1349,7 +1349,7 @@ namespace Cal2.DataAccess.DataClass
 
 
 
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                                     {
                                         XmlElement ElectricContactData = xmldoc.CreateElement("ElectricContactData");
                                         textNode = xmldoc.CreateTextNode("");
@@ -1397,7 +1397,7 @@ namespace Cal2.DataAccess.DataClass
                                         AsLeft_Data.AppendChild(ElectricContactData);
                                     }
 
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100200)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
                                     {
                                         XmlElement ZeroShiftValueList = xmldoc.CreateElement("ZeroShiftValueList");
                                         textNode = xmldoc.CreateTextNode("");
@@ -1445,12 +1445,12 @@ namespace Cal2.DataAccess.DataClass
                                         AsLeft_Data.AppendChild(StaticPressureZeroValueList);
                                     }
 
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600 && AsLeftSetPointResult != null && AsLeftSetPointResult.Count > 0)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR && AsLeftSetPointResult != null && AsLeftSetPointResult.Count > 0)
                                     {
                                         ParseSetPointData(xmldoc, AsLeft_Data, AsLeftSetPointResult, "SetPointResult");
                                     }
 
-                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100700)
+                                    if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                                     {
                                         ParseSetPointData(xmldoc, AsLeft_Data, AsLeftSetPointResult, "SetPointResult");
                                         ParseSetPointData(xmldoc, AsLeft_Data, AsLeftStabilitySetPointDataList, "StabilitySetPointDataList");
@@ -1467,7 +1467,7 @@ namespace Cal2.DataAccess.DataClass
                                 // For type 100800 the set point results are added after
                                 // AsLeft_Data is attached. They still appear in the output because
                                 // the node is already in the tree.
-                                if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100800 && AsLeftSetPointResult != null && AsLeftSetPointResult.Count > 0)
+                                if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER && AsLeftSetPointResult != null && AsLeftSetPointResult.Count > 0)
                                 {
                                     ParseSetPointData(xmldoc, AsLeft_Data, AsLeftSetPointResult, "SetPointResult");
                                 }

@@ -17,6 +17,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.IO;
 using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DataAccess.DataClass
 {
@@ -201,7 +202,7 @@ namespace Cal2.DataAccess.DataClass
                             // For class 100 the stored profile is reused only when both pressure
                             // ranges are present, non-empty and equal; other classes always
                             // inherit the stored profile when none was supplied.
-                            if (uut.UUTClassID == 100)
+                            if (uut.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                             {
                                 if (uut.PressureRange != null && tmpUUT.PressureRange != null
                                     && !uut.PressureRange.IsEmpty() && !tmpUUT.PressureRange.IsEmpty() && uut.PressureRange.Equals(tmpUUT.PressureRange))

@@ -796,7 +796,7 @@ namespace Cal2.DataAccess.DataClass
                 {
                     // The sub type is looked up among the sub types of type 700010. If it is not
                     // found there, no sub-type filter is applied.
-                    var sub = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(700010).SubUUTTypeList.Where(t => t.UUTTypeID == subUUTType.UUTTypeID).FirstOrDefault();
+                    var sub = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD).SubUUTTypeList.Where(t => t.UUTTypeID == subUUTType.UUTTypeID).FirstOrDefault();
                     if (sub != null)
                         linq = linq.Where(t => t.UUTSubTypeID == sub.UUTTypeID);
                 }
@@ -871,7 +871,7 @@ namespace Cal2.DataAccess.DataClass
 
                 if (subUUTType != null)
                 {
-                    var sub = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(700010).SubUUTTypeList.Where(t => t.UUTTypeID == subUUTType.UUTTypeID).FirstOrDefault();
+                    var sub = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD).SubUUTTypeList.Where(t => t.UUTTypeID == subUUTType.UUTTypeID).FirstOrDefault();
                     if (sub != null)
                         linq = linq.Where(t => t.UUTSubTypeID == sub.UUTTypeID);
                 }
@@ -911,7 +911,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 // Loads the templates of both types 700010 and 700020, with no paging.
                 IQueryable<UUTView> linq = ctx.UUTViews.Where(t => t.IsDelete != true && t.IsTemplate == true && 
-                    (t.UUTTypeID == 700010 || t.UUTTypeID == 700020));
+                    (t.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD || t.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP));
                 
                 linq.Load();
 
