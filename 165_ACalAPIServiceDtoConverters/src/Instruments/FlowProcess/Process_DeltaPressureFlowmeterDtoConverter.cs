@@ -16,6 +16,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters.Instruments.FlowProcess;
 using ACalAPIService.DtoConverters.Attributes;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
@@ -23,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// <summary>
     /// The code 320010 must match the UUT type assigned in Convert(Instrument) below.
     /// </summary>
-    [InstrumentObjectConvert(320010, Selbera.ACal.Dto.Instruments.InstrumentType.Process_DeltaPressureFlowmeter)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_FLOW_DELTAPRESS, Selbera.ACal.Dto.Instruments.InstrumentType.Process_DeltaPressureFlowmeter)]
     public class Process_DeltaPressureFlowmeterDtoConverter : FlowProcessGaugeDtoConverter
     {
 
@@ -54,8 +55,8 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 
             // Classification 420 and type 320010 are assigned after the base copy, so they
             // override it.
-            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(420);
-            returnInfo.UUTType = UUTTypeHelper.GetUUTType(320010);
+            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+            returnInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_DELTAPRESS);
 
             returnInfo.InputDownValue = dtoInfo.InputRange.LowerValue;
             returnInfo.InputUpValue = dtoInfo.InputRange.UpperValue;

@@ -13,6 +13,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.FlowProcess;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.FlowProcess;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 {
@@ -20,7 +21,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Registered under type code 320030; the reverse conversion stamps the same code with
     /// classification 420.
     /// </summary>
-    [InstrumentObjectConvert(320030, InstrumentType.Process_FlowVolumeTotalizer)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER, InstrumentType.Process_FlowVolumeTotalizer)]
     public class Process_FlowVolumeTotalizerDtoConverter : FlowProcessGaugeDtoConverter
     {
         #region Overrides of UUTDtoConverterBase
@@ -39,8 +40,8 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
             Process_FlowVolumeTotalizer dtoTmp = dtoIns as Process_FlowVolumeTotalizer;
             FLOWVolumeTotalizersGaugeInfo acalIns = new FLOWVolumeTotalizersGaugeInfo();
             Convert(dtoTmp, acalIns);
-            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(420);
-            acalIns.UUTType = UUTTypeHelper.GetUUTType(320030);
+            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+            acalIns.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER);
             return acalIns;
         }
 

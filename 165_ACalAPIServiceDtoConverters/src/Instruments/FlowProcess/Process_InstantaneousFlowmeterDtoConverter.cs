@@ -16,6 +16,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters.Instruments.FlowProcess;
 using ACalAPIService.DtoConverters.Attributes;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
@@ -24,7 +25,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// The code 320020 must match the UUT type set in Convert(Instrument) below. The two are kept
     /// in step by hand.
     /// </summary>
-    [InstrumentObjectConvert(320020, Selbera.ACal.Dto.Instruments.InstrumentType.Process_InstantaneousFlowmeter)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_FLOW_INSTANTANEOUS, Selbera.ACal.Dto.Instruments.InstrumentType.Process_InstantaneousFlowmeter)]
     public class Process_InstantaneousFlowmeterDtoConverter : FlowProcessGaugeDtoConverter
     {
 
@@ -58,8 +59,8 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 
             // Classification 420 and type 320020 are assigned after the base copy, so they replace
             // whatever the base converter set for these fields.
-            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(420);
-            returnInfo.UUTType = UUTTypeHelper.GetUUTType(320020);
+            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+            returnInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_INSTANTANEOUS);
 
             returnInfo.InputDownValue = dtoInfo.InputRange.LowerValue;
             returnInfo.InputUpValue = dtoInfo.InputRange.UpperValue;

@@ -11,6 +11,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.LoopProcess;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.LoopProcess;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 {
@@ -18,7 +19,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Binds this converter to UUT type 330020 and instrument type 432. The same 330020 is written
     /// back when converting a DTO into the domain model.
     /// </summary>
-    [InstrumentObjectConvert(330020, InstrumentType.Process_SignalIsolatorConverter)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR, InstrumentType.Process_SignalIsolatorConverter)]
     public class Process_SignalIsolatorConverterDtoConverter : LoopProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -40,8 +41,8 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
             base.Convert(dtoIns2, info);
             // Classification 430 and type 330020 are set after base.Convert, so they override
             // anything the base step assigned.
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification(430);
-            info.UUTType = UUTTypeHelper.GetUUTType(330020);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR);
             info.OutputDownValue = dtoIns2.OutputRange.LowerValue;
             info.OutputUpValue = dtoIns2.OutputRange.UpperValue;
             info.OutputUnitStr = dtoIns2.OutputRange.Unit.Value.ToString();

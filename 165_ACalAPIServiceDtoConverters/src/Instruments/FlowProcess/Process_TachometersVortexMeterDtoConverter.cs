@@ -15,6 +15,7 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters.Attributes;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
@@ -22,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// <summary>
     /// The code 320040 must match the UUT type assigned in Convert(Instrument) below.
     /// </summary>
-    [InstrumentObjectConvert(320040, Selbera.ACal.Dto.Instruments.InstrumentType.Process_TachometersVortexMeter)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_FLOW_TACHO, Selbera.ACal.Dto.Instruments.InstrumentType.Process_TachometersVortexMeter)]
     public class Process_TachometersVortexMeterDtoConverter : FlowProcessGaugeDtoConverter
     {
 
@@ -53,8 +54,8 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 
             // Classification 420 and type 320040 are set after the base copy, so they take
             // precedence over anything the base set.
-            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(420);
-            returnInfo.UUTType = UUTTypeHelper.GetUUTType(320040);
+            returnInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+            returnInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_TACHO);
 
             returnInfo.InputDownValue = dtoInfo.InputRange.LowerValue;
             returnInfo.InputUpValue = dtoInfo.InputRange.UpperValue;

@@ -10,6 +10,7 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.DomainModel;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -17,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered under type code 1001200, which must match the UUTType assigned when converting
     /// back to the domain model.
     /// </summary>
-    [InstrumentObjectConvert(1001200, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_AneroidBarometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_ANEROID_BAROMETER, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_AneroidBarometer)]
     public class AneroidBarometerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(UUTBaseInfo uutInfo)
@@ -60,7 +61,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             var instrument = dtoIns as AneroidBarometer;
             var uut = new AneroidBarometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(1001200)
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ANEROID_BAROMETER)
             };
             this.Convert(dtoIns, uut);
             // Unknow and any unmapped DTO value both map to the general barometer, so the domain

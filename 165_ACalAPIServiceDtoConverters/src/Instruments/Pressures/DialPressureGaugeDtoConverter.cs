@@ -11,13 +11,14 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using Selbera.ACal.Dto.Reports;
 using System.Linq;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
     /// <summary>
     /// Pairs domain type 100100 with the service's dial gauge type.
     /// </summary>
-    [InstrumentObjectConvert(100100, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DialPressureGauge)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DialPressureGauge)]
     public class DialPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -39,8 +40,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         {
             var p = dtoIns as DialPressureGauge;
             var t = new DialPressureGaugeInfo();
-            t.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
-            t.UUTType = UUTTypeHelper.GetUUTType(100100);
+            t.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            t.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
             // A non-dial instrument leaves p null and throws here.
             t.StopPin = p.Shotpin;
             t.EstimatedAccuracy = p.EstimatedAccuracy;

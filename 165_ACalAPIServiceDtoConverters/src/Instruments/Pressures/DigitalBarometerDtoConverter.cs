@@ -9,6 +9,7 @@ using ACalAPIService.DtoConverters.Attributes;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -16,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered under type code 1001210, which must match the UUTType assigned when converting
     /// back to the domain model.
     /// </summary>
-    [InstrumentObjectConvert(1001210, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DigitalBarometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_DIGITAL_BAROMETER, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DigitalBarometer)]
     public class DigitalBarometerDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>
@@ -35,7 +36,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         {
             var instrument = new DigitalBarometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(1001210)
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER)
             };
             this.Convert(dtoIns, instrument);
 

@@ -11,6 +11,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -36,7 +37,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             DigitalPressureGaugeInfo uutInfo = new DigitalPressureGaugeInfo();
             // Unlike the other pressure converters, this one also sets classification 100
             // explicitly, and does so before the base copy runs.
-            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
             Convert(dtoIns, uutInfo);
 

@@ -15,6 +15,7 @@ using Selbera.ACal.Dto.Profiles.Pressures;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Profiles;
 using ACalAPIService.DtoConverters.Attributes;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -23,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// type; the same code is passed to GetUUTType when building the model, so the two must stay
     /// equal.
     /// </summary>
-    [InstrumentObjectConvert(100700, InstrumentType.Pressure_PressureController)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_CONTROLLER, InstrumentType.Pressure_PressureController)]
     public class PressureControllerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -36,7 +37,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
         protected override UUTBaseInfo Convert(Instrument dtoIns)
         {
-            var acalInfo = new PressureControllerInfo { UUTType = UUTTypeHelper.GetUUTType(100700) };
+            var acalInfo = new PressureControllerInfo { UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_CONTROLLER) };
             Convert(dtoIns, acalInfo);
             string result;
             // A resolution is kept only if it parses as a power of ten; otherwise it is rebuilt

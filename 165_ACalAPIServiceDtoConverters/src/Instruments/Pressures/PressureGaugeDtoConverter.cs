@@ -14,6 +14,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
+using Cal2.Wpf.ModuleBase;
 using LocomotivePressureGaugeType = Selbera.ACal.Dto.Instruments.Pressures.Data.LocomotivePressureGaugeType;
 using TransferFunction = Selbera.ACal.Dto.Data.TransferFunction;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
@@ -23,7 +24,7 @@ using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
-    [InstrumentObjectConvert(1001000,InstrumentType.Pressure_LocomotiveDialPressureGauge)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE,InstrumentType.Pressure_LocomotiveDialPressureGauge)]
     public class LocomotiveDialPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -60,7 +61,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             LocomotiveDialPressureGauge dtoLocoDialGau = dtoIns as LocomotiveDialPressureGauge;
 
             LocomotivePressureGaugeInfo acalLocoDialGau =
-                new LocomotivePressureGaugeInfo() {UUTType = UUTTypeHelper.GetUUTType(1001000)};
+                new LocomotivePressureGaugeInfo() {UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)};
 
             base.Convert(dtoIns,acalLocoDialGau);
 
@@ -161,7 +162,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         #endregion
     }
 
-    [InstrumentObjectConvert(1001100,InstrumentType.Pressure_IPConverter)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_IPCONVERTERS,InstrumentType.Pressure_IPConverter)]
     public class IPConverterDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -199,7 +200,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         protected override UUTBaseInfo Convert(Selbera.ACal.Dto.Instruments.Instrument dtoIns)
         {
             IPConverter dtoIpconverter = dtoIns as IPConverter;
-            IPConvertersInfo ipConverterInfo = new IPConvertersInfo(){UUTType = UUTTypeHelper.GetUUTType(1001100)};
+            IPConvertersInfo ipConverterInfo = new IPConvertersInfo(){UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_IPCONVERTERS)};
             if (!dtoIpconverter.Range.IsEmpty())
                 ipConverterInfo.InputSignal = new Cal2.DomainModel.Signal()
                     {LRV = dtoIpconverter.Range.LowerValue, URV = dtoIpconverter.Range.UpperValue, Unit = dtoIpconverter.Range.Unit.Display, Type = SignalType.ElectricSignal};
@@ -329,7 +330,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         #endregion
     }
 
-    [InstrumentObjectConvert(100800,InstrumentType.Pressure_Sphygmomanometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_SPHYGMOMANOMETER,InstrumentType.Pressure_Sphygmomanometer)]
     public class SphygmomanometerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -361,7 +362,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             var aSphygmomanometer =new SphygmomanometerInfo()
                                        {
                                            UUTType =
-                                               UUTTypeHelper.GetUUTType(100800)
+                                               UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SPHYGMOMANOMETER)
                                        };
             base.Convert(dtoIns,aSphygmomanometer);
 

@@ -15,6 +15,7 @@ using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Instruments.Pressures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 using PressureSensorType = Cal2.MetrologyBase.PressureSensorType;
 using Unit = Selbera.ACal.Dto.Unit;
@@ -25,7 +26,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Both conversion directions use the same instrument code passed to this attribute, and it
     /// also appears in GetUUTType below.
     /// </summary>
-    [InstrumentObjectConvert(100900, InstrumentType.Pressure_PressureRegulator)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_PRESSURE_REGULATOR, InstrumentType.Pressure_PressureRegulator)]
     public class PressureRegulatorDtoConverter : UUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -83,7 +84,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             var ins = dtoIns as PressureRegulator;
             var acalIns = new PressureRegulatorInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(100900)
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRESSURE_REGULATOR)
             };
             base.Convert(dtoIns, acalIns);
 

@@ -10,6 +10,7 @@ using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Instruments.Pressures.Data.Enum;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
+using Cal2.Wpf.ModuleBase;
 using HARTProcessType = Selbera.ACal.Dto.Data.Enum.HARTProcessType;
 using PressureTransmitterSupplyType = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureTransmitterSupplyType;
 
@@ -20,7 +21,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// PressureTransmitter type, so the two IDs must stay paired with the ones used in the Convert
     /// methods below.
     /// </summary>
-    [InstrumentObjectConvert(100300, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_PressureTransmitter)]
+    [InstrumentObjectConvert(UUTTypeConstant.P_TRANSMITTER, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_PressureTransmitter)]
     public class PressureTransmitterDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>
@@ -140,8 +141,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 var fstPercent = percentList.FirstOrDefault();
                 t.Accuracy = new Cal2.MetrologyBase.PressureAccuracy() { Type = Cal2.MetrologyBase.AccuracyType.VerificationLevel, FSPercent = fstPercent };
             }
-            t.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
-            t.UUTType = UUTTypeHelper.GetUUTType(100300);
+            t.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            t.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
 
             switch (dtoTransmitter.TransmitterType)
             {

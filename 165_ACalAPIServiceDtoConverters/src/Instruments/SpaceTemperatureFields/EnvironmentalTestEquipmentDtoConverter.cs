@@ -1,6 +1,7 @@
 using System;
 using ACalAPIService.DtoConverters.Attributes;
 using Selbera.ACal.Dto.Instruments.SpaceTemperatureFields;
+using Cal2.Wpf.ModuleBase;
 using EDtoPhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 using SnEnvironmentalTestEquipmentInfo = Cal2.DomainModel.Calibration.UUTInfo.EnvironmentalTestEquipmentInfo;
 
@@ -9,7 +10,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
     /// <summary>
     /// EnvironmentalTestEquipment dto转换器
     /// </summary>
-    [InstrumentObjectConvert(500010, Selbera.ACal.Dto.Instruments.InstrumentType.TemperatureFiled_EnvironmentalTestEquipment)]
+    [InstrumentObjectConvert(UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT, Selbera.ACal.Dto.Instruments.InstrumentType.TemperatureFiled_EnvironmentalTestEquipment)]
     public class EnvironmentalTestEquipmentDtoConverter : SpaceTemperatureFieldDUTDtoConverter
     {
         /// <summary>
@@ -113,7 +114,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             EnvironmentalTestEquipmentInfo info = dtoInfo as EnvironmentalTestEquipmentInfo;
             SnEnvironmentalTestEquipmentInfo pmeInfo = new SnEnvironmentalTestEquipmentInfo()
             {
-                UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(500010)
+                UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT)
             };
             // UUTType is set before the base conversion runs; the base also sets the
             // classification, so both are in place before the sub-type is chosen.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Selbera.ACal.Dto.Instruments.SpaceTemperatureFields;
+using Cal2.Wpf.ModuleBase;
 using EDtoPhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 using SnSpaceTemperatureFieldUUTInfo = Cal2.DomainModel.Calibration.UUTInfo.SpaceTemperatureFieldUUTInfo;
 using SnTempFieldCalibrationPointInfo = Cal2.DomainModel.Calibration.CalibrationPoint.SpaceTemperatureField.TempFieldCalibrationPointInfo;
@@ -45,7 +46,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             SnSpaceTemperatureFieldUUTInfo spaceTempFieldInfo = targetUUT as SnSpaceTemperatureFieldUUTInfo;
             // Classification 500 is always set on import, whatever the dto says, so every
             // instrument converted here is in that class.
-            spaceTempFieldInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(500);
+            spaceTempFieldInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
             // The range unit is reparsed through the domain Unit type from the dto unit's Value
             // text.
             if(!info.TemperatureMeasureRange.IsEmpty())

@@ -12,6 +12,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.SpaceTemperatureFields;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.SpaceTemperatureFields;
+using Cal2.Wpf.ModuleBase;
 using TemperatureAccuracyType = Cal2.DomainModel.Temperatures.TemperatureAccuracyType;
 using TemperatureAccuracyType1 = Selbera.ACal.Dto.Data.AccuracyType;
 using ThermalTreatmentFurnaceInfo = Cal2.DomainModel.Calibration.UUTInfo.ThermalTreatmentFurnaceInfo;
@@ -25,7 +26,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
     /// Registers this converter for the instrument type code 500020; the domain-to-DTO direction
     /// always stamps the same 500020 as the UUT type, so the two must stay equal.
     /// </summary>
-    [InstrumentObjectConvert(500020, InstrumentType.TemperatureFiled_HeatingTreatmentFurnace)]
+    [InstrumentObjectConvert(UUTTypeConstant.TF_HEATING_TREATMENT_FUNACE, InstrumentType.TemperatureFiled_HeatingTreatmentFurnace)]
     public class ThermalTreatmentFurnaceDtoConverter : SpaceTemperatureFieldDUTDtoConverter
     {
         /// <summary>
@@ -110,7 +111,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             var thermalTreatmentFurnaceInfo = new ThermalTreatmentFurnaceInfo();
             // UUTType is set before the base copy, so the base conversion already sees the furnace
             // type.
-            thermalTreatmentFurnaceInfo.UUTType = UUTTypeHelper.GetUUTType(500020);
+            thermalTreatmentFurnaceInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.TF_HEATING_TREATMENT_FUNACE);
             this.Convert(dtoInfo, thermalTreatmentFurnaceInfo);
             switch (instrument.GaugeType)
             {

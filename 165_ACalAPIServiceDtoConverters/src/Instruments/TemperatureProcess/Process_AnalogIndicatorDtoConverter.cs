@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
@@ -73,7 +74,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             base.Convert(dtoIns, uutInfo);
 
             // Classification 400 and the analog indicator type are fixed, whatever the DTO says.
-            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
+            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
             uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_ANALOGUE_INDICATOR);
 
             uutInfo.SubUUTType = DataConvertorHelper.Instance.ConvertSubUUTType(dtoIns_2.SubUUTType);

@@ -15,6 +15,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
@@ -72,7 +73,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 
             // Classification 400 is fixed for this gauge, so the domain object is never tagged
             // from the incoming DTO.
-            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
+            uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
             uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_TEMPERATURE_DISPLAY);
 
             uutInfo.SubUUTType = DataConvertorHelper.Instance.ConvertSubUUTType(dtoIns_2.SubUUTType);

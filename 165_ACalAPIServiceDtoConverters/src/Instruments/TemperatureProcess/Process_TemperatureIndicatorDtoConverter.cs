@@ -12,6 +12,7 @@ using Selbera.ACal.Dto.Profiles.TemperatureProcess;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {
@@ -19,7 +20,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// Registered for the internal type code 400010; the reverse conversion below writes the same
     /// code and class 400, so the attribute and those calls must change together.
     /// </summary>
-    [InstrumentObjectConvert(400010, InstrumentType.Process_TemperatureIndicator)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_DIGITAL_INDICATOR, InstrumentType.Process_TemperatureIndicator)]
     public class Process_TemperatureIndicatorDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         /// <summary>
@@ -53,8 +54,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             var instrument = new  Pro_TemperatureIndicatorGaugeInfo();
             base.Convert(ins,instrument);
 
-            instrument.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
-            instrument.UUTType = UUTTypeHelper.GetUUTType(400010);
+            instrument.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+            instrument.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
             // The one service value fills both SubUUTType and IndicatorGaugeType, so the two
             // always match after this conversion.
             instrument.SubUUTType = instrument.IndicatorGaugeType = DataConvertorHelper.Instance.ConvertSubUUTType(ins.SubUUTType);

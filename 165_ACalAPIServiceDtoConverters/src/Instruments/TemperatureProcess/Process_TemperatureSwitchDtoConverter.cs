@@ -12,6 +12,7 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.TemperatureProcess;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {
@@ -19,7 +20,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// Registered for the internal type code 400030, which the reverse conversion below also
     /// writes.
     /// </summary>
-    [InstrumentObjectConvert(400030, InstrumentType.Process_TemperatureSwitch)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_TEMPERATURE_SWITCH, InstrumentType.Process_TemperatureSwitch)]
     public class Process_TemperatureSwitchDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         /// <summary>
@@ -50,8 +51,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // switch-specific fields below.
             base.Convert(dtoIns, instrument);
 
-            instrument.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
-            instrument.UUTType = UUTTypeHelper.GetUUTType(400030);
+            instrument.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+            instrument.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_SWITCH);
             instrument.SubUUTType = instrument.IndicatorGaugeType = DataConvertorHelper.Instance.ConvertSubUUTType(ins.SubUUTType);
             instrument.InputSignalLRV = ins.InputRange.LowerValue;
             instrument.InputSignalURV = ins.InputRange.UpperValue;

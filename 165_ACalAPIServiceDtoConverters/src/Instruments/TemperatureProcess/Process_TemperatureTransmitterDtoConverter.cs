@@ -15,6 +15,7 @@ using Selbera.ACal.Dto.Instruments.TemperatureProcess;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.TemperatureProcess;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {
@@ -22,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// Registered under the numeric type code 400020; the reverse conversion writes the same code
     /// and its classification 400 onto the model, so these numbers must stay in step.
     /// </summary>
-    [InstrumentObjectConvert(400020, InstrumentType.Process_TemperatureTransmitter)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_TRANSMITTER, InstrumentType.Process_TemperatureTransmitter)]
     public class Process_TemperatureTransmitterDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         #region Overrides of UUTDtoConverterBase
@@ -54,8 +55,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             Process_TemperatureTransmitter dtoTmp = dtoIns as Process_TemperatureTransmitter;
             TemperatureTransmitterInfo acalIns = new TemperatureTransmitterInfo();
             Convert(dtoIns, acalIns);
-            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
-            acalIns.UUTType = UUTTypeHelper.GetUUTType(400020);
+            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+            acalIns.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
             // The same converted value is written to both SubUUTType and TransMittersType so the
             // two model fields agree.
             acalIns.SubUUTType = acalIns.TransMittersType = DataConvertorHelper.Instance.ConvertSubUUTType(dtoTmp.SubUUTType);

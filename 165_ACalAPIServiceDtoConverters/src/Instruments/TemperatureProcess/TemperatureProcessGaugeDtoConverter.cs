@@ -15,6 +15,7 @@ using Selbera.ACal.Dto.Instruments.TemperatureProcess;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.TemperatureProcess;
 using System.Collections.Generic;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {
@@ -104,7 +105,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// <summary>
     /// Registers this converter for the circuit detector instrument type under code 400040.
     /// </summary>
-    [InstrumentObjectConvert(400040, Selbera.ACal.Dto.Instruments.InstrumentType.Process_CircuitDetector)]
+    [InstrumentObjectConvert(UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR, Selbera.ACal.Dto.Instruments.InstrumentType.Process_CircuitDetector)]
     public class Process_CircuitDetectorDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(UUTBaseInfo uutInfo)

@@ -10,6 +10,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -17,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210020 and instrument type 210. The reverse conversion sets
     /// the same 210020.
     /// </summary>
-    [InstrumentObjectConvert(210020, InstrumentType.Temperarure_BimetalThermometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_BIMETAL_THERMOMETER, InstrumentType.Temperarure_BimetalThermometer)]
     public class BimetalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -33,7 +34,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // it and can overwrite it.
             var info = new Cal2.DomainModel.Calibration.UUTInfo.BimetalThermometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(210020),
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_BIMETAL_THERMOMETER),
             };
             base.Convert(dtoInfo, info);
             return info;

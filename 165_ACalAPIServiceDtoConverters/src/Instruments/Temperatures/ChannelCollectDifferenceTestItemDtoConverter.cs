@@ -8,6 +8,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Profiles.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -150,33 +151,33 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (source.AnalogTemperatureSensorType)
             {
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalTC:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200000); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_NOBLE_METAL_TC); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_CheapMetalTC:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200100); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_RTD:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200200); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_RTD); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalSTDS:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200300); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_NOBLE_METAL_STDS); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_Thermistor:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200400); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_THERMISTOR); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SPRT:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200500); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SPRT); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_GlassLiquidThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210000); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_PressureFilledThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210010); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_BimetalThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210020); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_BIMETAL_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SurfaceThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210030); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SURFACE_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_DigitalThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210040); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_DIGITAL_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_GlassBodyThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210050); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_BODY_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_InfraredThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210070); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_INFRARED_THERMOMETER); break;
                 case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_MedicalElectronicThermometer:
-                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210080); break;
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER); break;
                 default: break;
             }
             //模拟温度

@@ -11,6 +11,7 @@ using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -18,7 +19,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 200100 and instrument type 202. The reverse conversion sets
     /// the same 200100.
     /// </summary>
-    [InstrumentObjectConvert(200100, InstrumentType.Temperature_CheapMetalTC)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_CHEAP_METAL_TC, InstrumentType.Temperature_CheapMetalTC)]
     public class CheapMetalTCDtoConverter : TCDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -55,7 +56,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         {
             var info = new Cal2.DomainModel.Calibration.UUTInfo.CheapMetalTCInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(200100),
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC),
             };
             base.Convert(dtoInfo, info);
 

@@ -9,6 +9,7 @@ using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -16,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210050 and instrument type 213. The reverse conversion sets
     /// the same 210050.
     /// </summary>
-    [InstrumentObjectConvert(210050, InstrumentType.Temperarure_GlassBodyThermometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_GLASS_BODY_THERMOMETER, InstrumentType.Temperarure_GlassBodyThermometer)]
     public class ClinicalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -55,7 +56,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         {
             var info = new Cal2.DomainModel.Calibration.UUTInfo.ClinicalThermometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(210050),
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_GLASS_BODY_THERMOMETER),
             };
             // The DTO is cast before base.Convert, but the cast result is only read afterwards, in
             // the switch.

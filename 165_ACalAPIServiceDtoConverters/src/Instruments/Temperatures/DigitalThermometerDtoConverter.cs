@@ -10,6 +10,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -17,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Binds this converter to UUT type 210040 and instrument type 212. The reverse conversion sets
     /// the same 210040.
     /// </summary>
-    [InstrumentObjectConvert(210040, InstrumentType.Temperarure_DigitalThermometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_DIGITAL_THERMOMETER, InstrumentType.Temperarure_DigitalThermometer)]
     public class DigitalThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -47,7 +48,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             var dtoInfo2 = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.DigitalThermometerInfo;
             var info = new Cal2.DomainModel.Calibration.UUTInfo.DigitalThermometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(210040),
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_DIGITAL_THERMOMETER),
             };
             base.Convert(dtoInfo, info);
 

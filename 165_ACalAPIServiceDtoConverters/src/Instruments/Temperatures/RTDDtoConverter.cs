@@ -8,6 +8,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Cal2.MetrologyBase.Temperatures.Conversions;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -15,7 +16,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registered for domain type code 200200; the reverse conversion stamps the same code through
     /// UUTTypeHelper, so both must change together.
     /// </summary>
-    [InstrumentObjectConvert(200200, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_RTD)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_RTD, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_RTD)]
     public class RTDDtoConverter : TemperatureSensorDtoConverter
     {
         /// <summary>
@@ -84,7 +85,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo Convert(Selbera.ACal.Dto.Instruments.Instrument dtoInfo)
         {
             var dtoInfo1 = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.RTDInfo;
-            Cal2.DomainModel.Calibration.UUTInfo.RTDInfo acalInfo = new Cal2.DomainModel.Calibration.UUTInfo.RTDInfo { UUTType = UUTTypeHelper.GetUUTType(200200) };
+            Cal2.DomainModel.Calibration.UUTInfo.RTDInfo acalInfo = new Cal2.DomainModel.Calibration.UUTInfo.RTDInfo { UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_RTD) };
             base.Convert(dtoInfo, acalInfo);
             // Unlike the outbound direction, an unrecognised DTO wire type falls back to Wire4
             // rather than staying at the default.

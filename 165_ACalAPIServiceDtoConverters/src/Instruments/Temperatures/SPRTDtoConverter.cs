@@ -7,6 +7,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Cal2.MetrologyBase.Temperatures.Conversions;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -14,7 +15,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registered for domain type code 200500, which must match the code stamped in the
     /// DTO-to-domain method.
     /// </summary>
-    [InstrumentObjectConvert(200500, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SPRT)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_SPRT, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SPRT)]
     public class SPRTDtoConverter : TemperatureSensorDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo uutInfo)
@@ -65,7 +66,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo Convert(Selbera.ACal.Dto.Instruments.Instrument dtoInfo)
         {
             var dtoInfo1 = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.SPRTInfo;
-            Cal2.DomainModel.Calibration.UUTInfo.SPRTInfo acalInfo = new Cal2.DomainModel.Calibration.UUTInfo.SPRTInfo { UUTType = UUTTypeHelper.GetUUTType(200500) };
+            Cal2.DomainModel.Calibration.UUTInfo.SPRTInfo acalInfo = new Cal2.DomainModel.Calibration.UUTInfo.SPRTInfo { UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SPRT) };
             base.Convert(dtoInfo, acalInfo);
             // Unrecognised DTO wire types fall back to Wire4.
             switch (dtoInfo1.WireType)

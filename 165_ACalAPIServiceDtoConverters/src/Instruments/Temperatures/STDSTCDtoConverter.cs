@@ -5,13 +5,14 @@ using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
     /// <summary>
     /// Registered for domain type code 200300, also used to stamp UUTType when converting back.
     /// </summary>
-    [InstrumentObjectConvert(200300, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalSTDS)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_NOBLE_METAL_STDS, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalSTDS)]
     public class STDSTCDtoConverter : TCDtoConverter
     {
         /// <summary>
@@ -27,7 +28,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo Convert(Selbera.ACal.Dto.Instruments.Instrument dtoInfo)
         {
             // UUTType is set before the base copy so base logic sees the concrete type code.
-            var result = new Cal2.DomainModel.Calibration.UUTInfo.STDSTCInfo { UUTType = UUTTypeHelper.GetUUTType(200300) };
+            var result = new Cal2.DomainModel.Calibration.UUTInfo.STDSTCInfo { UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_NOBLE_METAL_STDS) };
             base.Convert(dtoInfo, result);
             return result;
         }

@@ -5,13 +5,14 @@ using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
     /// <summary>
     /// Registered for domain type code 210030, matching the code stamped below.
     /// </summary>
-    [InstrumentObjectConvert(210030, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SurfaceThermometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_SURFACE_THERMOMETER, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SurfaceThermometer)]
     public class SurfaceThermometerDtoConverter : ThermometerDtoConverter
     {
         /// <summary>
@@ -26,7 +27,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo Convert(Selbera.ACal.Dto.Instruments.Instrument dtoInfo)
         {
             // UUTType is set at construction, before the base copy runs.
-            var result = new Cal2.DomainModel.Calibration.UUTInfo.SurfaceThermometerInfo { UUTType = UUTTypeHelper.GetUUTType(210030) };
+            var result = new Cal2.DomainModel.Calibration.UUTInfo.SurfaceThermometerInfo { UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SURFACE_THERMOMETER) };
             base.Convert(dtoInfo, result);
             return result;
         }

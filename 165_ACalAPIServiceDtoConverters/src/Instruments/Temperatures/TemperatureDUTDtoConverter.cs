@@ -13,6 +13,7 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Profiles.Temperatures;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -64,7 +65,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 
             // Every temperature DUT read from a DTO is given classification 200, whatever the
             // source carried.
-            targetDUT.UUTClassification = UUTTypeHelper.GetUUTClassification(200);
+            targetDUT.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             targetDUT.Accuracy = TemperatureAccuracyConverter(sourceTempUUT.Accuracy);
             targetDUT.Accuracy2 = TemperatureAccuracyConverter(sourceTempUUT.Accuracy2);
             if (!sourceTempUUT.MeasureRange.IsEmpty())

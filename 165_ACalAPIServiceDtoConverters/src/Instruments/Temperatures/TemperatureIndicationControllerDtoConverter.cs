@@ -8,6 +8,7 @@ using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -15,7 +16,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for UUT type 220000 and the TemperatureIndicationController DTO
     /// type. The reverse conversion sets the same type code.
     /// </summary>
-    [InstrumentObjectConvert(220000, InstrumentType.Temperarure_Indicator)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_INDICATOR, InstrumentType.Temperarure_Indicator)]
     public class TemperatureIndicationControllerDtoConverter : TemperatureDUTDtoConverter
     {
         #region Convert between ACalObject and DTO
@@ -62,7 +63,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             var targetObject = new TemperatureIndicationController();
             // UUTType is set before base.Convert, so the base mapping runs on an object that
             // already has its type.
-            targetObject.UUTType = UUTTypeHelper.GetUUTType(220000);
+            targetObject.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_INDICATOR);
             base.Convert(dtoInfo, targetObject);
             // Inverse of the sub-type table above. A GaugeType outside it leaves SubUUTType unset.
             switch (sourceDto.GaugeType)

@@ -8,6 +8,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Profiles;
+using Cal2.Wpf.ModuleBase;
     
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {
@@ -15,7 +16,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for instrument type code 220020, the same code the DTO-to-domain
     /// direction passes to UUTTypeHelper.GetUUTType, so both directions must change together.
     /// </summary>
-    [InstrumentObjectConvert(220020, InstrumentType.Temperarure_Switches)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_SWITCHES, InstrumentType.Temperarure_Switches)]
     public class TemperatureSwitchDtoConverter : TemperatureDUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -61,7 +62,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             var source = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.TemperatureSwitchInfo;
             var target = new TemperatureSwitchInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(220020)
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SWITCHES)
             };
             // The base copy runs after UUTType is set in the initializer, so any UUTType it
             // assigns wins.

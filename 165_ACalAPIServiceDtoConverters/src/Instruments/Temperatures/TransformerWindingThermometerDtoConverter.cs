@@ -15,6 +15,7 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
+using Cal2.Wpf.ModuleBase;
 using Instrument = Selbera.ACal.Dto.Instruments.Instrument;
 using Unit = Selbera.Domain.Unit;
 
@@ -23,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Thermometer DTO转换器
     /// </summary>
-    [InstrumentObjectConvert(210060, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_TransformerWindingThermometer)]
+    [InstrumentObjectConvert(UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_TransformerWindingThermometer)]
     public class TransformerWindingThermometerDtoConverter : TemperatureDUTDtoConverter
     {
         #region 测温设备转换 --DomainDTO
@@ -107,7 +108,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // The type code here matches the 210060 in the class attribute.
             var targetUut = new TransformerWindingThermometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType(210060)
+                UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER)
             };
             Convert(dtoInfo, targetUut);
             targetUut.IsEnabledTeletransmissionSignal = temperatureUut.IsEnabledTeletransmissionSignal;
