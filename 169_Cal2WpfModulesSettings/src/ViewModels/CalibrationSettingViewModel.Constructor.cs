@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
             CalTemperatureUnitList = new System.Collections.Generic.List<Selbera.Domain.Unit>(((DomainUnitCollectionBase)TemperatureUnitCollection.Units).UnitsArrayKCF);
 
             //输出公式里的温度
-            TempUUTClassification = UUTTypeHelper.GetUUTClassification(200);
+            TempUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
 
             DecimalDigitsRoundingOffModes = new ObservableCollection<DecimalDigitsRoundingOffMode> 
             {
