@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 // Any type ID other than 100105 is set up as a dial gauge. 100105 gets an
                 // ElectricContactPressureGaugeInfo. The same ID test decides the title,
                 // IsShowElectricType and the extra uncertainty items.
-                if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+                if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     var pinfo = CalRecord.UUTInfo as DialPressureGaugeInfo;
                     pinfo.UUTType = CalRecord.UUTConfiguration.CurrentUUTType;
@@ -554,7 +554,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             CalRecord.CalibrationInfo.BusinessType = BusinessType.Calibration;
             CalRecord.CalibrationInfo.CalFee = CalRecord.UUTInfo.CalFee;
 
-            IsShowElectricType = (CalRecord.UUTInfo.UUTType.UUTTypeID == 100105);
+            IsShowElectricType = (CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE);
 
             // As-found data is built, then rebuilt through InitializeData with initialAllInfo,
             // which makes a new object from the current profile.
@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             this.ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, CalRecord, this.View);
             this.ManageTestDataCommand = new ManageTestDataCommandTM(this);
 
-            if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+            if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ISO_NEWDIALGAUGECALRECORD");
             else Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ISO_NEWELECTRICCONTACTDIALGAUGECALRECORD");
 
@@ -603,7 +603,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             // CalRecord is set before the title and list lookups, because they read its UUT info.
             CalRecord = record;
 
-            if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != 100105)
+            if (CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ISO_EDITDIALGAUGECALRECORD");
             }
@@ -1910,7 +1910,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 item.UncertaintyEvaluationRecordDic.Add(UncertaintyCalibrationItemType.IndicationError, indicationError);
             }
 
-            if (CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+            if (CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 var setpointdeviation = Cal2.Wpf.Business.Uncertainty.TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(CalRecord, UncertaintyCalibrationItemType.SetPointDeviation);
                 if (setpointdeviation != null && setpointdeviation.Profile.SetPoints.Count > 0)

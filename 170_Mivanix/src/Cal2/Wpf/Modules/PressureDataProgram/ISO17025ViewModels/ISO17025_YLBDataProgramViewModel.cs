@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             {
                 ElectricSingalUnitStrList.Add(ElectricSingalUnitList[i].Name);
             }
-            TransmitterTypeList = UUTTypeHelper.GetUUTType(100300).SubUUTTypeList;
+            TransmitterTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER).SubUUTTypeList;
             TransferFunctionList = TransferFunction.GetTransferFunctiontItems();
             HARTProcessItemList = HART.GetHARTProcessTypeItems();
 

@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             SwitchTripTypeList = PressureSwitchTripType.GetPressureSwitchTripTypetems();
             PressureSwitchTypeList = PressureSwitchType.GetPressureSwitchTypeItmes();
             PressureSensorTypeList = PressureSensorType.GetAllSensorTypes();
-            SwitchTypeList = UUTTypeHelper.GetUUTType(100400).SubUUTTypeList;
+            SwitchTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SWITCHES).SubUUTTypeList;
             //初始化精度等级
             InitializeAccuracyList();
         }

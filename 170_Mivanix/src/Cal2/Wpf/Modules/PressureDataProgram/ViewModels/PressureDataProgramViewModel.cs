@@ -10,6 +10,7 @@ using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
@@ -140,7 +141,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             // Every type except 100400 offers the indication-error item; 100400 is handled only by
             // the set-point branch below, so it never gets this item.
-            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID != 100400)
+            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 UncertaintyEvaluationRecord ucrecord = TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, UncertaintyCalibrationItemType.IndicationError, null);
                 // An item is added only when a record comes back with at least one set point, so
@@ -158,7 +159,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             }
             // Type 100105 passes both checks and ends up with indication error plus set-point
             // deviation and differential gap. Type 100400 gets only the latter two.
-            if ( this.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400 || this.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)
+            if ( this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
             {
                 UncertaintyEvaluationRecord ucrecord2 = TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, UncertaintyCalibrationItemType.SetPointDeviation, null);
                 if (ucrecord2 != null && ucrecord2.Profile.SetPoints.Count > 0)
@@ -178,7 +179,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             // Type 100900 passes the first check too, so it shows indication error and also the
             // low-range indication error.
-            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == 100900)
+            if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 UncertaintyEvaluationRecord ucrecord2 = TemperatureMeasuringUncertaintyBAO.GetUncertaintyCalRecord(this.CalRecord, UncertaintyCalibrationItemType.IndicationErrorOfLow, null);
                 if (ucrecord2 != null && ucrecord2.Profile.SetPoints.Count > 0)

@@ -226,7 +226,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             this.WorkMediumList = Cal2.DomainModel.WorkMediumHelper.GetDefaultData(); //介质类型集合
             this.PressureSensorTypeList = PressureSensorType.GetAllSensorTypes(); //压力敏感元件集合
             this.StaticPressureTypeList = StaticPressureType.GetLowerStaticPressureTypeItem(); //静压次序集合
-            this.TransmitterTypeList = UUTTypeHelper.GetUUTType(100300).SubUUTTypeList; //类型集合
+            this.TransmitterTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER).SubUUTTypeList; //类型集合
 
             //加载压力变送器输出信号Item
             this.SignalTypeList = SignalType.GetGeneralPressureTransmitterSignalTypes();
