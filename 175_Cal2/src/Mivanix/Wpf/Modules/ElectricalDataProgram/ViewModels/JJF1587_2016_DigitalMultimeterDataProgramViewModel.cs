@@ -25,6 +25,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
 {
@@ -161,11 +162,11 @@ namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
             base.InitializeCalibrationRecord(record);
             // Type 700010 is the handheld meter and 700020 the benchtop meter;
             // IsBenchtopMultimeter and the window title follow the same rule.
-            if (CalRecord.UUTConfiguration.UUTTypeID == 700010)
+            if (CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                 CalRecord.UUTInfo = new DigitalMultimeterInfo();
-            if (CalRecord.UUTConfiguration.UUTTypeID == 700020)
+            if (CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP)
                 CalRecord.UUTInfo = new BenchtopDigitalMultimeterInfo();
-            IsBenchtopMultimeter = CalRecord.UUTConfiguration.UUTTypeID == 700020;
+            IsBenchtopMultimeter = CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP;
 
             // When no earlier calibration of this configuration is found, device, standard and UUT
             // info start empty, and UUTInfo is recreated so that nothing from a previous record is
@@ -173,9 +174,9 @@ namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
             if (!GetLastTimeCalibrationData(CalRecord.UUTConfiguration.UUTTypeID, CalRecord.UUTConfiguration.ID))
             {
                 CalRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<DomainModel.TestConfiguration.LabDevice>();
-                if (CalRecord.UUTConfiguration.UUTTypeID == 700010)
+                if (CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                     CalRecord.UUTInfo = new DigitalMultimeterInfo();
-                if (CalRecord.UUTConfiguration.UUTTypeID == 700020)
+                if (CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP)
                     CalRecord.UUTInfo = new BenchtopDigitalMultimeterInfo();
                 CalRecord.UUTInfo.UUTType = CalRecord.UUTConfiguration.CurrentUUTType;
                 CalRecord.CalibrationInfo.MeasurementStandarList = new ObservableCollection<MeasurementStandardInfo>();
@@ -279,7 +280,7 @@ namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
                
             }
 
-            IsBenchtopMultimeter = CalRecord.UUTConfiguration.UUTTypeID == 700020;
+            IsBenchtopMultimeter = CalRecord.UUTConfiguration.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP;
             if (CalRecord.CalibrationInfo.BusinessType == BusinessType.Unknow)
             {
                 CalRecord.CalibrationInfo.BusinessType = BusinessType.Calibration;
