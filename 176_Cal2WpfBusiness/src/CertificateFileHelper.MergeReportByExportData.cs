@@ -323,7 +323,7 @@ namespace Cal2.Wpf.Business
                 InitialFunctionHelper.ExecuteCustomStateFunctions(report, initializeArgs, firstCert, "After");
             }
             //在自定义工作簿函数task之后生成曲线图
-            if ((firstCert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025) && (firstCert.CalRecord.UUTInfo.UUTType.UUTTypeID != 100400))
+            if ((firstCert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025) && (firstCert.CalRecord.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES))
             {
                 bool removeSheet = false;
                 var errorGraphSheetName = "ACalErrorGraph";

@@ -110,8 +110,8 @@ namespace Cal2.Wpf.Business
                     // does so for UUT types 100400 and 100600 when there are more than 3 as-found
                     // cycles.
                     if (displayNeededsheets == null || displayNeededsheets.Count == 0 || String.IsNullOrEmpty(displayNeededsheets[0])
-                        || (((tempCer.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400)
-                        || (tempCer.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600))
+                        || (((tempCer.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
+                        || (tempCer.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR))
                         && tempCer.CalRecord.AsFoundData.Profile.Cycles > 3))
                     {
                         string tempRecordName = GetRecordXName(configPath, tempCer);

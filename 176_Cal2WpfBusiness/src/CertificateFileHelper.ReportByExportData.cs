@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Business
                         // the as-found profile has more than 3 cycles. The switch happens only if
                         // that sheet exists in the template.
                         if (configSheetNames == null || configSheetNames.Count == 0 || string.IsNullOrEmpty(configSheetNames[0]) ||
-                            ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400 || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600) && cert.CalRecord.AsFoundData != null && cert.CalRecord.AsFoundData.Profile.Cycles > 3))
+                            ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR) && cert.CalRecord.AsFoundData != null && cert.CalRecord.AsFoundData.Profile.Cycles > 3))
                         {
                             string recordXName = GetRecordXName(fileCongig, cert);
                             if (excel.IsExistSheet(recordXName))
@@ -305,7 +305,7 @@ namespace Cal2.Wpf.Business
 
             // The error graph is skipped for UUT type 100400 and for non-ISO17025 standards. A
             // RemoveSheet entry for ACalErrorGraph also suppresses it.
-            if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID != 100400)
+            if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 bool errorGraphSheetShouldRemove = false;
                 string errorGraphSheetName = "ACalErrorGraph";

@@ -249,7 +249,7 @@ namespace Cal2.Wpf.Business
                     // the as-found profile has more than 3 cycles. The multi-record sheet replaces
                     // the list only if the workbook really contains it.
                     if (validStateSheetNames == null || validStateSheetNames.Count == 0 || string.IsNullOrEmpty(validStateSheetNames[0]) || //增加(验证或校准点数大于3就设置为多记录模板 20201112)
-                        ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400 || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600) && (cert.CalRecord.AsFoundData.Profile.Cycles > 3)))
+                        ((cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR) && (cert.CalRecord.AsFoundData.Profile.Cycles > 3)))
                     {
                         // 2021.4.9 多记录模板
                        string multiRecordConfigFileName = GetRecordXName(oldCoverSheetFileName, cert);
@@ -368,7 +368,7 @@ namespace Cal2.Wpf.Business
 
             // Error graphs are drawn only for ISO17025 records, and never for device type ID
             // 100400.
-            if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025&&!(cert.CalRecord.UUTInfo.UUTType.UUTTypeID==100400))
+            if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025&&!(cert.CalRecord.UUTInfo.UUTType.UUTTypeID==UUTTypeConstant.P_SWITCHES))
             {
                 bool isRemoveChart = false;
                 string errorGraphSheetName = "ACalErrorGraph";

@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Business
             var pressureInfo = testData.UUTInfo as PressureGaugeInfo;
             // Every pressure branch requires the ISO17025 standard; any other standard falls
             // through the remaining checks and ends in the final null return.
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100100 || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100105)  //指示型压力表
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)  //指示型压力表
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, pressureInfo);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100200)  //数字压力表
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)  //数字压力表
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, pressureInfo);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100300)  //压力变送器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)  //压力变送器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -87,7 +87,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, pressureInfo);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 1001100)  //I/P转换器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)  //I/P转换器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, pressureInfo);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600)  //压力传感器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)  //压力传感器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -106,7 +106,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, pressureInfo);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 1001210)  //差压变送器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER)  //差压变送器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -121,7 +121,7 @@ namespace Cal2.Wpf.Business
             // standard. It is tested against the UUT info of the test data, not of the calibration
             // record as the other branches are. When either cast fails, execution continues to the
             // checks below instead of returning.
-            if (testData.UUTInfo.UUTType.ClassID == 200 && testData.UUTInfo.UUTType.UUTTypeID != 200300)
+            if (testData.UUTInfo.UUTType.ClassID == 200 && testData.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.T_NOBLE_METAL_STDS)
             {
                 var data = testData as TemperatureTestData;
                 var TempInfo = testData.UUTInfo as TemperatureUUTInfo;
@@ -135,7 +135,7 @@ namespace Cal2.Wpf.Business
             // the type ID tested next. When the cast does not match, it becomes null even if an
             // earlier cast succeeded.
             ProcessGaugeInfo TemInfo = testData.UUTInfo as RTDIndicatorGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 300010)  //温度指示-电阻
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR)  //温度指示-电阻
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as TCIndicatorGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 310010)  //温度指示-热电偶
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR)  //温度指示-热电偶
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -160,7 +160,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as LOOPIndicatorsGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 330010)  //环路供电-指示器一体
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_INDICATOR)  //环路供电-指示器一体
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -173,7 +173,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as LOOPSignalIsolatorConvertersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 330020)  //环路供电-信号隔离器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR)  //环路供电-信号隔离器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -185,7 +185,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as RTDTransmittersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 300020)  //温度变送器-电阻
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_RTD_TRANSMITTER)  //温度变送器-电阻
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -198,7 +198,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as TCTransmittersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 310020)  //温度变送器-热电偶
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_TC_TRANSMITTER)  //温度变送器-热电偶
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as LOOPSensorsTransmittersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 330030)  //环路供电-传感器
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_LOOP_TRANSMITTER)  //环路供电-传感器
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as FLOWDeltaPressureFlowmetersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 320010)  //流量-差压
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_DELTAPRESS)  //流量-差压
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -236,7 +236,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as FLOWInstantaneousFlowmetersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 320020)  //流量-瞬时流量
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_INSTANTANEOUS)  //流量-瞬时流量
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Business
                 }
             }
             TemInfo = testData.UUTInfo as FLOWTachometersVortexMetersGaugeInfo;
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 320040)  //流量-转速式
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_FLOW_TACHO)  //流量-转速式
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Business
             }
             // The branches from here on cast testData.UUTInfo directly at each argument instead of
             // going through TemInfo.
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 400010)  //数显-温度指示-热电偶
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_DIGITAL_INDICATOR)  //数显-温度指示-热电偶
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, (testData.UUTInfo as Pro_TemperatureIndicatorGaugeInfo).InputSignalURV, (testData.UUTInfo as Pro_TemperatureIndicatorGaugeInfo).InputSignalLRV, (testData.UUTInfo as Pro_TemperatureIndicatorGaugeInfo).FullScaleAccuracy, testData.UUTInfo.UUTType.ResxName, (testData.UUTInfo as Pro_TemperatureIndicatorGaugeInfo).InputSignalUnit.Display);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 400020)  //温度变送器-热电偶
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_TRANSMITTER)  //温度变送器-热电偶
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
@@ -285,7 +285,7 @@ namespace Cal2.Wpf.Business
                     return GetChartStream(dataType, errorData, (testData.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).OutputSignalURV, (testData.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).OutputSignalLRV, (testData.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).FullScaleAccuracy, testData.UUTInfo.UUTType.ResxName, (testData.UUTInfo as Pro_TemperatureTransmitterGaugeInfo).InputSignalUnit.Display);
                 }
             }
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 400060)  //温度巡检仪-热电阻
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.PRO_TEMPERATURE_DISPLAY)  //温度巡检仪-热电阻
             {
                 if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {

@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Business
                 profile.Data.Add(new NPOIValue(sheetName, 3, 20, cert.BusinessType.TypeName));
             }
             //不符合项目
-            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100600)
+            if (cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
             {
                 // Instrument type 100600 takes the non-conforming items at row 35. Every other
                 // type uses row 32.

@@ -766,7 +766,7 @@ namespace Cal2.Wpf.Business
                 // Every imported device gets a new ID, so importing the same rows twice creates
                 // separate devices.
                 uutInfo.UUTID =Cal2Guid.NewGuid();
-                uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             }
             return uutInfo;
         }

@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // Electric contact results exist only for type ID 100105, and only when the
                 // profile enables the contact point test item. For other types, columns 11 to 34
                 // of this sheet are left as in the template.
-                if (final.UUTInfo.UUTType.UUTTypeID == 100105)
+                if (final.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if ((final.Profile as ElectricContactPressureGaugeCalibrationProfile).EnableElectricContactPointTestItem)
                     {
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                 // Type ID 100100 chooses among plain, tapped and tapped-reverse templates, with an
                 // as-found/as-left variant of each.
-                if (info.Record.UUTInfo.UUTType.UUTTypeID == 100100)
+                if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                 {
                     if (info.Record.TestDataType == TestDataType.AsFoundAndAsLeft)
                     {
@@ -363,7 +363,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                 // Type ID 100105 has no reverse-calibration variant, so the conversely flag is
                 // ignored for it and only tapping and as-found/as-left mode decide the sheet.
-                if (info.Record.UUTInfo.UUTType.UUTTypeID == 100105)
+                if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if (info.Record.TestDataType == TestDataType.AsFoundAndAsLeft)
                     {
@@ -402,7 +402,7 @@ namespace Cal2.Wpf.Business.ExportData
             // the contact columns on the item sheet. This keeps the cover and the detail pages
             // consistent.
             if (data != null
-             && data.UUTInfo.UUTType.UUTTypeID == 100105
+             && data.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
              && (data.Profile as ElectricContactPressureGaugeCalibrationProfile).EnableElectricContactPointTestItem)
             {
                 ret.AddRange(GetCoverParamResult(ExportDataBase.CoverResultItem.MAX_SETPOINT_ERROR, data.MaxElectricContactSetPointDeviationPercentStr, isAsLeft));

@@ -822,7 +822,7 @@ namespace Cal2.Wpf.Business.ExportData
                 && info.Record != null
                 && info.ExportType.ID == SheetType.Record.ID
                 && info.Record.UUTConfiguration.StandardType == IndustryStandardType.JJG
-                && info.Record.UUTInfo?.UUTType?.UUTTypeID == 100910;
+                && info.Record.UUTInfo?.UUTType?.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER;
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
 using Math = System.Math;
 namespace Cal2.Wpf.Business.ExportData
 {
@@ -87,7 +88,7 @@ namespace Cal2.Wpf.Business.ExportData
                 list.Add(new NPOIValue(InfoSheetName, 18, 21, testDataTemp.TestItemOfDoubleIndicatorWithCode.Note));
                 // Electric-contact items and the electric-contact reading error message are
                 // written only for gauge type 100105.
-                if (testDataTemp.UUTInfo.UUTType.UUTTypeID == 100105)
+                if (testDataTemp.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if (string.IsNullOrEmpty(testDataTemp.ElectricContactReadingErrorResultMessage))
                     {
@@ -186,7 +187,7 @@ namespace Cal2.Wpf.Business.ExportData
                 list.Add(new NPOIValue(sheetName, 17, 7, GetCalItemSettingTxt(testDataTemp.TestResultWithCode)));
 
                 list.Add(new NPOIValue(sheetName, 2, 8, testDataTemp.NoPassContent));
-                if (testDataTemp.UUTInfo.UUTType.UUTTypeID == 100105)
+                if (testDataTemp.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     list.Add(new NPOIValue(sheetName, 2, 12, testDataTemp.ToleranceOfElectricContactSetPointDeviationStr));
                     list.Add(new NPOIValue(sheetName, 3, 12, testDataTemp.ToleranceOfElectricContactSetPointDeviationMegnetic));
@@ -439,7 +440,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // Type 100100 is handled with the dial sheet names and 100105 with the contact
                 // sheet names. Any other type, or a certificate/record choice that returns nothing
                 // here, falls back to the base class.
-                if (info.Record.UUTInfo.UUTType.UUTTypeID == 100100)
+                if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                 {
                     if (info.ExportType.ID == SheetType.Certificate.ID)
                     {
@@ -483,7 +484,7 @@ namespace Cal2.Wpf.Business.ExportData
                         }
                     }
                 }
-                else if (info.Record.UUTInfo.UUTType.UUTTypeID == 100105)
+                else if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if (info.ExportType.ID == SheetType.Certificate.ID)
                     {

@@ -21,6 +21,7 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
+using Cal2.Wpf.ModuleBase;
 
 
 
@@ -914,7 +915,7 @@ namespace Cal2.Wpf.Business.ExportData
         {
             var data = info.Record.TestData as TemperatureTestData;
             // Flag passed to the sheet name conversion, true only for these four UUT type IDs.
-            bool f= (data.UUTInfo.UUTType.UUTTypeID == 200000 || data.UUTInfo.UUTType.UUTTypeID == 200100||data.UUTInfo.UUTType.UUTTypeID == 200200)||(data.UUTInfo.UUTType.UUTTypeID == 200400);
+            bool f= (data.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC || data.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC||data.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_RTD)||(data.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_THERMISTOR);
             if (info.Record.TestDataType == TestDataType.AsFoundAndAsLeft)
             {
                 if (data.IsRoundTrip)

@@ -807,7 +807,7 @@ namespace Cal2.Wpf.Business.Helper
                     foundValuesOffset = cert.CalRecord.AsFoundData.Profile.Points.Count;
                     // For ISO17025 records of UUT type 100400 the cycle count is taken from the
                     // point count instead of the profile's cycles.
-                    if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400)
+                    if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         cyclesOffset = cert.CalRecord.AsFoundData.Profile.Points.Count;
                     else
                         cyclesOffset = cert.CalRecord.AsFoundData.Profile.Cycles;
@@ -836,7 +836,7 @@ namespace Cal2.Wpf.Business.Helper
                 {
                     // Points is read here with the same null check used for as-found data.
                     foundValuesOffset = cert.CalRecord.AsLeftData.Profile.Points.Count;
-                    if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID == 100400)
+                    if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && cert.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         cyclesOffset = cert.CalRecord.AsLeftData.Profile.Points.Count;
                     else
                         cyclesOffset = cert.CalRecord.AsLeftData.Profile.Cycles;

@@ -28,6 +28,7 @@ using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Uncertainty.Configurations;
 using Selbera.Domain.Thermology;
+using Cal2.Wpf.ModuleBase;
 using ComponentDataSources = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 
 namespace Cal2.Wpf.Business.Uncertainty
@@ -667,7 +668,7 @@ namespace Cal2.Wpf.Business.Uncertainty
             if (uncertaintyBAO == null) uncertaintyBAO = new TemperatureMeasuringUncertaintyBAO(uutConfigurationID);
 
             //绑定
-            if (record.UUTInfo.UUTType.UUTTypeID != 100400)
+            if (record.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 var indicationPoints = data.GetUncertaintyResultPoints(UncertaintyCalibrationItemType.IndicationError);
                 var indicationUncertainties = new Dictionary<SetPointDataBase, SetPointUncertainty>();
@@ -678,7 +679,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 }
                 data.SetUncertainty(indicationUncertainties, UncertaintyCalibrationItemType.IndicationError);
             }
-            if (record.UUTInfo.UUTType.UUTTypeID == 100900)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 var indicationPoints = data.GetUncertaintyResultPoints(UncertaintyCalibrationItemType.IndicationErrorOfLow);
                 var indicationUncertainties = new Dictionary<SetPointDataBase, SetPointUncertainty>();
@@ -689,7 +690,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 }
                 data.SetUncertainty(indicationUncertainties, UncertaintyCalibrationItemType.IndicationErrorOfLow);
             }
-            if (record.UUTInfo.UUTType.UUTTypeID == 100105 || record.UUTInfo.UUTType.UUTTypeID == 100400)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
             {
                 var diffPoints = data.GetUncertaintyResultPoints(UncertaintyCalibrationItemType.SetPointDeviation);
                 var diffUncertainties = new Dictionary<SetPointDataBase, SetPointUncertainty>();
@@ -713,24 +714,24 @@ namespace Cal2.Wpf.Business.Uncertainty
         {
 
             //电气转换器类型的量程用输出信号表示，所以这里手动转换一下
-            if (record.UUTInfo.UUTType.UUTTypeID == 1001100)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                 (record.UUTInfo as PressureGaugeInfo).Range = (record.UUTInfo as IPConvertersInfo).OutputSignal;
 
             //绑定
             PressureRange range;
             // Nothing is written when the range cannot be parsed.
             if (!PressureRange.TryParse(record.UUTInfo.UUTRangeStr, out range)) return;
-            if (record.UUTInfo.UUTType.UUTTypeID != 100400)
+            if (record.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 UncertaintyEvaluationRecord indiRecord = GetUncertaintyCalRecord(record, UncertaintyCalibrationItemType.IndicationError, isAsFound);
                 data.SetUncertainty(indiRecord, UncertaintyCalibrationItemType.IndicationError);
             }
-            if (record.UUTInfo.UUTType.UUTTypeID == 100900)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 UncertaintyEvaluationRecord indiLowRecord = GetUncertaintyCalRecord(record, UncertaintyCalibrationItemType.IndicationErrorOfLow, isAsFound);
                 data.SetUncertainty(indiLowRecord, UncertaintyCalibrationItemType.IndicationErrorOfLow);
             }
-            if (record.UUTInfo.UUTType.UUTTypeID == 100105 || record.UUTInfo.UUTType.UUTTypeID == 100400)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
             {
                 UncertaintyEvaluationRecord diffRecord = GetUncertaintyCalRecord(record, UncertaintyCalibrationItemType.DifferentialGap, isAsFound);
                 data.SetUncertainty(diffRecord, UncertaintyCalibrationItemType.DifferentialGap);
@@ -877,7 +878,7 @@ namespace Cal2.Wpf.Business.Uncertainty
             // Type 600100 skips the humidity collection and 600040 skips the temperature
             // collection. The IsTemperatureDataInHumidity flag set before each evaluation tells
             // GetUncertaintyCalRecord which collection holds the temperature points.
-            if (indicator != null && indicator.HumidityBindingCollection != null && record.UUTInfo.UUTType.UUTTypeID != 600100)
+            if (indicator != null && indicator.HumidityBindingCollection != null && record.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.TH_DEWPOINTMETER)
             {
                 indicator.IsTemperatureDataInHumidity = true;
                 UncertaintyEvaluationRecord indiRecord = GetUncertaintyCalRecord(record, UncertaintyCalibrationItemType.IndicationError, isAsFound);
@@ -904,7 +905,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                     }
                 }
             }
-            if (indicator != null && indicator.TemperatureBindingCollection != null && record.UUTInfo.UUTType.UUTTypeID != 600040)
+            if (indicator != null && indicator.TemperatureBindingCollection != null && record.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.TH_SENSOR)
             {
                 indicator.IsTemperatureDataInHumidity = false;
                 UncertaintyEvaluationRecord indiRecord = GetUncertaintyCalRecord(record, UncertaintyCalibrationItemType.IndicationError, isAsFound);
@@ -972,7 +973,7 @@ namespace Cal2.Wpf.Business.Uncertainty
         private static void AutoCalculateElectricTestDataUncertainty(CalibrationRecord record, TestDataBase testData, bool isAsFound = true)
         {
             //绑定
-            if (record.UUTInfo.UUTType.UUTTypeID == 700020 || record.UUTInfo.UUTType.UUTTypeID == 700010)
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP || record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
             {
                 var testDataTemp = testData as JJF1587_2016TestData;
                 if (testDataTemp != null)
@@ -1372,7 +1373,7 @@ namespace Cal2.Wpf.Business.Uncertainty
 
             // For 220010, Tag2 separates temperature output models from electrical output models,
             // and Tag1 is ignored. It returns null when no model carries the tag.
-            if (record.UUTInfo.UUTType.UUTTypeID == 220010)//温度发讯器，区分电和温度实例
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)//温度发讯器，区分电和温度实例
             {
                 if (TemperatureUnit.TryParse(record.UUTInfo.GetOutputRangeUnit(), out Selbera.Domain.Unit unit))//温度发生器模拟温度类型的MU
                 {
@@ -1413,7 +1414,7 @@ namespace Cal2.Wpf.Business.Uncertainty
             UncertaintyModel model = null;
             string tag2 = string.Empty;
             // For 100300, Tag2 separates pressure output models from electrical output models.
-            if (record.UUTInfo.UUTType.UUTTypeID == 100300)//压力发讯器，区分电和压力实例
+            if (record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)//压力发讯器，区分电和压力实例
             {
                 if (PressureUnit.TryParse(record.UUTInfo.GetOutputRangeUnit(), out Cal2.MetrologyBase.Unit unit))//压力发生器模拟压力类型的MU
                 {

@@ -100,7 +100,7 @@ namespace Cal2.Wpf.Business.ViewModels
             Begin = End.AddMonths(-1);
             string Temp = Begin.ToString("yyyy-MM-dd");
             Begin = DateTime.Parse(Temp);
-            UUTTypeList = new ObservableCollection<UUTType>() { Configuration.UUTTypeHelper.GetUUTType(100100) };
+            UUTTypeList = new ObservableCollection<UUTType>() { Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE) };
             if (UUTTypeList != null && UUTTypeList.Count > 0)
             {
                 SelectedUUTType = UUTTypeList[0];

@@ -58,7 +58,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels {
             AddSetPointCommand = new DelegateCommand(AddSetPoint);
             DeleteSetPointCommand = new DelegateCommand(DeleteSetPoint);
 
-            GraduationTypeList = UUTTypeHelper.GetUUTType(200100).SubUUTTypeList;
+            GraduationTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC).SubUUTTypeList;
 
             TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArrayKCF);
             // Deviations may be entered either as a temperature or as a voltage; the two mV/uV

@@ -9,6 +9,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {
@@ -26,7 +27,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         {
             // Type 600100 is the one treated as dew point; the same ID drives IsDewpoint on the
             // parameter screen, so both must change together.
-            if (uut.UUTTypeID == 600100)
+            if (uut.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
             {
                 isDewPoint = true;
             }

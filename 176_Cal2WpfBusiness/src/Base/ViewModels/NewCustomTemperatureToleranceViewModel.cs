@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // nothing.
                 if (ACalProductInfo.Company == CompanyName.Telveria)
                 {
-                    if (this.DUT.UUTTypeID == 210070 || this.DUT.UUTTypeID == 210080)
+                    if (this.DUT.UUTTypeID == UUTTypeConstant.T_INFRARED_THERMOMETER || this.DUT.UUTTypeID == UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
                     {
                         this.IsShowCommonButton = true;
                     }

@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             }
 
             // The selectable graduation types are the sub types of UUT type 200100.
-            GraduationTypeList = UUTTypeHelper.GetUUTType(200100).SubUUTTypeList;
+            GraduationTypeList = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_CHEAP_METAL_TC).SubUUTTypeList;
             // With the selector locked, the selection is matched by UUTTypeID against the given
             // sub type; if nothing matches it stays null.
             if (IsEnableUUTType)

@@ -798,9 +798,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 
 			// Sub-types are offered only when the type has any and is a thermocouple type or type
 			// 200200.
-			IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == 200200);
+			IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == UUTTypeConstant.T_RTD);
 
-			var uuttc = UUTTypeHelper.GetUUTClassification(100);
+			var uuttc = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
 			if (uuttc == null)
 			{
 				this.IsShowMeasureRange = false;
@@ -936,7 +936,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				600040
 			}.Any(t => t == SelectedUUTType.UUTTypeID);
 
-			IsShowIndicatorUnit = SelectedUUTType.UUTTypeID != 600040;
+			IsShowIndicatorUnit = SelectedUUTType.UUTTypeID != UUTTypeConstant.TH_SENSOR;
 
 			// 分辨率/分度值 UUTType
 			if (new List<int>
@@ -947,7 +947,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				100900,
 				1001000,
 				1001200
-			}.Any(t => t == SelectedUUTType.UUTTypeID) || SelectedUUTType.UUTTypeID == 100800)
+			}.Any(t => t == SelectedUUTType.UUTTypeID) || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER)
 			{
 				IsShowDivision = true;
 			}
@@ -956,7 +956,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				IsShowDivision = false;
 			}
 
-			if (SelectedUUTType.UUTTypeID == 100900)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
 			{
 				IsShowIndicatorPointsOfLow = true;
 				// A missing low-range item is created and added to tmuSettings. That keeps its
@@ -974,10 +974,10 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				IndicatorUCalItemOfLow = null;
 			}
 
-			if (SelectedUUTType.UUTTypeID == 600010 ||
-				SelectedUUTType.UUTTypeID == 600020 ||
-				SelectedUUTType.UUTTypeID == 600030 ||
-				SelectedUUTType.UUTTypeID == 600040)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DIGITAL ||
+				SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_MECHANICAL ||
+				SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER ||
+				SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
 			{
 				IsShowIndicatorPointsOfHumidity = true;
 				// As with the low-range item, a missing humidity item is added to tmuSettings so
@@ -998,7 +998,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 			// chosen, and type 600040 then overrides that with the humidity tab.
 			if (!IsShowIndicatorPoints)
 				SelectedTestIndex = 1;
-			if (SelectedUUTType.UUTTypeID == 600040)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
 				SelectedTestIndex = 4;
 		}
 
@@ -1035,8 +1035,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 			// For these output types the first point's uncertainty unit decides the signal. A
 			// pressure unit means a pressure output, anything else means an electric signal with
 			// its first unit as the default.
-			if (SelectedUUTType.UUTTypeID == 100300 ||
-				SelectedUUTType.UUTTypeID == 100600)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER ||
+				SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
 			{
 				UnitList.Clear();
 				this.OutputSignalTypeList = SignalType.GetGeneralPressureTransmitterSignalTypes();
@@ -1107,7 +1107,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 			UncertaintyUnit = string.Empty;
 			// This mirrors the pressure logic. A temperature unit on the first point means a
 			// temperature output, otherwise an electric signal.
-			if (SelectedUUTType.UUTTypeID == 220010)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
 			{
 				UnitList.Clear();
 				this.OutputSignalTypeList = SignalType.GetGeneralTemperatureTransmitterSignalTypes();
@@ -1163,7 +1163,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 		{
 			SetpointUnitList.Clear();
 			// Type 600040 gets no set-point units, so SetpointUnit keeps its previous value.
-			if (SelectedUUTType.UUTTypeID != 600040)
+			if (SelectedUUTType.UUTTypeID != UUTTypeConstant.TH_SENSOR)
 			{
 				Unit.GetTemperatureUnits().All(t =>
 				{
@@ -1180,7 +1180,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 			SelectedOutputSignalType2 = null;
 			UncertaintyUnit = string.Empty;
 			UncertaintyUnit2 = string.Empty;
-			if (SelectedUUTType.UUTTypeID == 600030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
 			{
 				UnitList.Clear();
 				this.OutputSignalTypeList = SignalType.GetGeneralTemperatureTransmitterSignalTypes();
@@ -1217,8 +1217,8 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 
 			// Only these two humidity types have a second output, chosen between %RH and
 			// electric-signal units by the first humidity point's unit.
-			if (SelectedUUTType.UUTTypeID == 600040 ||
-				SelectedUUTType.UUTTypeID == 600030)
+			if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR ||
+				SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
 			{
 				UnitList2.Clear();
 				this.OutputSignalTypeList2 = SignalType.GetHumidityTransmitterSignalTypes();
@@ -1320,7 +1320,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				}
 				else if (SelectedUUTClassType.ClassID == 600)
 				{
-					if (SelectedUUTType.UUTTypeID == 600040)
+					if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
 					{
 						this.OutputSignalTypeList = SignalType.GetHumidityTransmitterSignalTypes();
 						ElectricSignalUnit.GetUnits().All(t =>
@@ -1384,7 +1384,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				// electric selection leaves UnitList2 empty and UncertaintyUnit2 null.
 				if (SelectedUUTClassType.ClassID == 600)
 				{
-					if (SelectedUUTType.UUTTypeID == 600040)
+					if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
 					{
 						OutputSignalTypeList2 = SignalType.GetHumidityTransmitterSignalTypes();
 						ElectricSignalUnit.GetUnits().All(t =>

@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // sub-type choices.
                 if (LevelInstance.IsNew && uutType == null)
                 {
-                    UUTClassification classification = UUTTypeHelper.GetUUTClassification(200);
+                    UUTClassification classification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
                     LevelInstance.CurrentUUTClassification = classification;
                     UUTType serUUT = TemperatureUUTTypeList[0];
                     LevelInstance.CurrentUUTType = serUUT;

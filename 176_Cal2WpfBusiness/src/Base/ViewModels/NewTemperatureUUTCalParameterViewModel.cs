@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                     {
                         IsContainTemperatureSwitchTestItem = value.IsContainTemperatureSwitchTestItem();
                         IsContainTemperatureIndicatorTestItem = value.IsContainTemperatureIndicatorTestItem();
-                        if (value.UUTTypeID == 290020)
+                        if (value.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                         {
                             IsShowTemperatureUnit = false;
                         }
@@ -184,7 +184,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         {
                             IsShowTemperatureUnit = true;
                         }
-                        if (value.UUTTypeID == 290020)
+                        if (value.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                         {
                             IsShowControlParameter = false;
                         }
@@ -228,7 +228,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                             && UUTConfigurationList.Count > 0)
                             SelectedUUTConfiguration = UUTConfigurationList[0];
 
-                        if (value.UUTTypeID == 210000)
+                        if (value.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                         {
                             TemperatureUUTGradeList = GlassLiquidThermometerCalibrationLevel.GetAllTypes();
                             // Only type 210000 offers grades, and the first grade is preselected.
@@ -871,7 +871,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             SelectedUUTType = UUTParameter.CurrentUUTType;
             SelectedTemperatureUUTGrade = UUTParameter.CurrentUUTGrade;
             // Type 200500 allows only the OneWay division method.
-            if (SelectedUUTType.UUTTypeID == 200500)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_SPRT)
             {
                 PointDivisionMethodList = new List<CalibrationPointDivisionMethod>() { CalibrationPointDivisionMethod.OneWay };
             }
@@ -1020,17 +1020,17 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             IsShowChannelCollectDifferenceTestSetting = SelectedUUTConfiguration != null && UUTConfigurationIDManager.IsChannelCollectDifferenceConfiguration(SelectedUUTConfiguration.ID);
             IsShowRepeatabilityTestSetting = SelectedUUTConfiguration != null && UUTConfigurationIDManager.IsRepeatabilityConfiguration(SelectedUUTConfiguration.ID);
             IsShowUncertaintyTestSetting = SelectedUUTConfiguration != null && UUTConfigurationIDManager.IsUncertaintyConfiguration(SelectedUUTConfiguration.ID);
-            IsShowTemperatureFieldSetting = uutType.UUTTypeID == 290000 || uutType.UUTTypeID == 290010;
-            IsShowThermostaticBathSetting = uutType.UUTTypeID == 290000;
+            IsShowTemperatureFieldSetting = uutType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || uutType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE;
+            IsShowThermostaticBathSetting = uutType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH;
             IsRadialTemperatureFieldTestPointsEnabled = SelectedUUTConfiguration != null && SelectedUUTConfiguration.ID != "543338C3C43440C5A34B5A47346F1465";
-            IsShowCalibrationFurnaceSetting = uutType.UUTTypeID == 290010;
+            IsShowCalibrationFurnaceSetting = uutType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE;
             // The common task block is shown only when none of the special test setups applies.
             IsShowCommonTaskParameterSettings = !IsShowTemperatureFieldSetting && !IsShowParasiticPotentialTestSetting && !IsShowChannelCollectDifferenceTestSetting && !IsShowRepeatabilityTestSetting && !IsShowUncertaintyTestSetting;
             IsShowVariationRangeOfTemperature = SelectedUUTConfiguration != null && UUTConfigurationIDManager.IsRepeatabilityConfiguration(SelectedUUTConfiguration.ID);
             IsShowElectricalTolerence = IsShowParasiticPotentialTestSetting || IsShowChannelCollectDifferenceTestSetting;
             IsShowTemperatureTolerance = false;
             ElectricalTolerenceUnitList = new ObservableCollection<Unit>();
-            IsShowClinicalThermometerSetting = uutType.UUTTypeID == 210050;
+            IsShowClinicalThermometerSetting = uutType.UUTTypeID == UUTTypeConstant.T_GLASS_BODY_THERMOMETER;
             IsShowTemperatureControlRateSetting = (SelectedUUTConfiguration != null && SelectedUUTConfiguration.ID == "E49A4E6A5EA44A3D95EDEB2540C6605E");  //数显贝克曼温度计
             IsShowMultiGroupSetting = (uutType.IsTC() || uutType.IsRTD());
             IsShowNumberOfDataAcquistion = SelectedUUTConfiguration == null || SelectedUUTConfiguration.ID != "E36EBC284E2D48D6B821968AB224F09C";

@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         public bool IsDewpoint
         {
             // 600100 matches the dew point ID used by the segment tolerance screen.
-            get { return SelectedUUTType != null && SelectedUUTType.UUTTypeID == 600100; }
+            get { return SelectedUUTType != null && SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER; }
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         /// </summary>
         public bool IsHumiditySensor
         {
-            get { return SelectedUUTType != null && SelectedUUTType.UUTTypeID == 600040; }
+            get { return SelectedUUTType != null && SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR; }
         }
 
         /// <summary>

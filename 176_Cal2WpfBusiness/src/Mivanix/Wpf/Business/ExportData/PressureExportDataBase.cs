@@ -14,6 +14,7 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Business.ExportData
 {
@@ -756,8 +757,8 @@ namespace Cal2.Wpf.Business.ExportData
                 // These two device types get a plain pass or fail word. All others get a grant or
                 // not-grant text formatted with the accuracy, which is blank when UUTInfo is not a
                 // PressureGaugeInfo or has no Accuracy.
-                if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == 100800
-                    || this.CalRecord.UUTInfo.UUTType.UUTTypeID == 1001400)//标准压力计、气压计
+                if (this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER
+                    || this.CalRecord.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)//标准压力计、气压计
                 {
                     if (CalRecord.TestData.TestResult == CalibrationRecordTestItemStatus.Pass)
                     {
@@ -883,16 +884,16 @@ namespace Cal2.Wpf.Business.ExportData
                             // Device types in this list always use the single as-found-and-as-left
                             // record sheet, whatever the cycle count. The same ID list appears in
                             // the single-data branch below, so keep the two lists in step.
-                            if (info.Record.UUTInfo.UUTType.UUTTypeID == 100400//气压计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100600//智能真空压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100700//微压计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100800//标准压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001100//绝压表
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100900//精密压力表（压力真空表、绝压压力计）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100910//精密压力表（正负压智能压力表）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001200//精密大气压力计（圆图式）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001210//精密大气压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001400)//气压计
+                            if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES//气压计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR//智能真空压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER//微压计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER//标准压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS//绝压表
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR//精密压力表（压力真空表、绝压压力计）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER//精密压力表（正负压智能压力表）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER//精密大气压力计（圆图式）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER//精密大气压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)//气压计
                                 return this.ConvertLanguageResourceToSheetName(SHEETNAME_SELVENO_RECORD_AFAL);
 
                             // For as-found-and-as-left records of other device types, only cycle
@@ -915,16 +916,16 @@ namespace Cal2.Wpf.Business.ExportData
                             // Same device-type list as the as-found-and-as-left branch above;
                             // these types take the basic record sheet, whose error table holds at
                             // most four rows.
-                            if (info.Record.UUTInfo.UUTType.UUTTypeID == 100400//气压计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100600//智能真空压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100700//微压计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100800//标准压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001100//绝压表
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100900//精密压力表（压力真空表、绝压压力计）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 100910//精密压力表（正负压智能压力表）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001200//精密大气压力计（圆图式）
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001210//精密大气压力计
-                            || info.Record.UUTInfo.UUTType.UUTTypeID == 1001400)//气压计
+                            if (info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES//气压计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR//智能真空压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER//微压计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER//标准压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS//绝压表
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR//精密压力表（压力真空表、绝压压力计）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER//精密压力表（正负压智能压力表）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER//精密大气压力计（圆图式）
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER//精密大气压力计
+                            || info.Record.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)//气压计
                                 return this.ConvertLanguageResourceToSheetName(SHEETNAME_SELVENO_RECORD);
 
                             // Counts 1, 2 and 3 map to their own record sheets. Any other count,

@@ -464,16 +464,16 @@ namespace Cal2.Wpf.Business.ViewModels
                 // against the localized edition name, so it depends on SoftwareVersion having been
                 // set from the same language string.
                 if ((SoftwareVersion?.Equals(LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_VERSION_ACALSTANDARD")) ?? false)
-    && (!(t.UUTTypeID != 100700
-    && t.UUTTypeID != 1001200
-    && t.UUTTypeID != 1001210
-    && t.UUTTypeID != 1001400
-    && t.UUTTypeID != 1001600
-    && t.UUTTypeID != 200300
-    && t.UUTTypeID != 290000
-    && t.UUTTypeID != 290010
-    && t.UUTTypeID != 290020)
-    || t.UUTClassID == 500))
+    && (!(t.UUTTypeID != UUTTypeConstant.P_CONTROLLER
+    && t.UUTTypeID != UUTTypeConstant.P_ANEROID_BAROMETER
+    && t.UUTTypeID != UUTTypeConstant.P_DIGITAL_BAROMETER
+    && t.UUTTypeID != UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR
+    && t.UUTTypeID != UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR
+    && t.UUTTypeID != UUTTypeConstant.T_NOBLE_METAL_STDS
+    && t.UUTTypeID != UUTTypeConstant.T_THERMOSTATIC_BATH
+    && t.UUTTypeID != UUTTypeConstant.T_CALIBRATION_FURNACE
+    && t.UUTTypeID != UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
+    || t.UUTClassID == UUTClassificationConstant.TEMP_FEILD_TEST))
                 {
                     continue;
                 }
