@@ -356,7 +356,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 
             // Instrument type 1001000 uses its own set of service conditions; the snap check
             // condition is reset only on the other branch.
-            if (UUTConfigurationSelectedItem != null && UUTConfigurationSelectedItem.UUTTypeID == 1001000)
+            if (UUTConfigurationSelectedItem != null && UUTConfigurationSelectedItem.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 //can not create snap check file.
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType_Locomotive());
@@ -442,7 +442,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 
             // The same 1001000 rule as in UUTTypeSelectionChanged is used here so that the first
             // load matches a later change of selection.
-            if (UUTConfigurationSelectedItem != null && UUTConfigurationSelectedItem.UUTTypeID == 1001000)
+            if (UUTConfigurationSelectedItem != null && UUTConfigurationSelectedItem.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType_Locomotive());
             }
