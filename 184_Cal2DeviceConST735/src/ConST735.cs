@@ -29,6 +29,7 @@ using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.ValsaRel;
+using Cal2.Wpf.ModuleBase;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using iErrorCode = Selbera.Comm.Commander.iErrorCode;
@@ -373,7 +374,7 @@ namespace Cal2.Device.ConST735
             {
                 // For this UUT type the multimeter role is accepted only for the two sub-types the
                 // fieldbus code handles. Any other sub-type, or any other request, passes.
-                if (args.UUTType.UUTTypeID == 100300
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER
                     && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010 ||
