@@ -618,7 +618,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             }
 
             uut.IsScanEdit = true;
-            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100200);
+            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
             var viewModel = new EditUUTViewModel(uut) { Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT") };
             bool? dialogResult = _uiVisualizer.ShowDialog("EditUUTView", viewModel);
             if (dialogResult.HasValue && dialogResult.Value)
