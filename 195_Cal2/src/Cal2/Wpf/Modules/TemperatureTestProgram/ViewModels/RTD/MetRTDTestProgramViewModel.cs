@@ -93,7 +93,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 				// Needs a loaded task of UUT type 210040, a temperature-met product and at least
 				// one digital thermometer configured. If any check fails, reading and the
 				// communication button fall back to the base behaviour.
-				return CalibrationTask != null && CalibrationTask.UUTType.UUTTypeID==210040 && ACalProductInfo.IsTemperatureMet && Configuration.MeteorologicalDeviceHelper.DigitalThermometer.Count>0;
+				return CalibrationTask != null && CalibrationTask.UUTType.UUTTypeID==UUTTypeConstant.T_DIGITAL_THERMOMETER && ACalProductInfo.IsTemperatureMet && Configuration.MeteorologicalDeviceHelper.DigitalThermometer.Count>0;
 			}
 		}
 		#endregion MeteorologicalDeviceFunctionEnable
