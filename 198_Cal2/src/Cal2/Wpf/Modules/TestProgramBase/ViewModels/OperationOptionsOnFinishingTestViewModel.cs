@@ -234,7 +234,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // The calibration button is considered only for UUT type ID 100200 with at least one
             // panel. It shows if any panel supports user calibration; in every other case
             // IsShowCalibration stays at its default false.
-            if (UUTPanelList.Count > 0 && TestProgramViewModel.TestConfiguration.UUTType.UUTTypeID == 100200)
+            if (UUTPanelList.Count > 0 && TestProgramViewModel.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
             {
                 bool isShow = false;
                 foreach (var item in UUTPanelList)

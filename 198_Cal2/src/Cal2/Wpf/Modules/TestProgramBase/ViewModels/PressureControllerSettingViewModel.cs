@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 // Only type 100300 takes the global delay; every other type falls back to the
                 // constant.
-                if(uutType.UUTTypeID==100300)
+                if(uutType.UUTTypeID==UUTTypeConstant.P_TRANSMITTER)
                 {
                     DelayAfterStablity = GlobalParam.Instance.DelayAfterStablity;
                 }

@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             // UUTConfiguration is checked here before anything in this constructor assigns it, so
             // these branches depend on what the property returns at that point.
-            if (UUTConfiguration != null && IsGen2Recognizer == false && (UUTConfiguration.UUTTypeID == 100200 || UUTConfiguration.UUTTypeID == 1001210))
+            if (UUTConfiguration != null && IsGen2Recognizer == false && (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE || UUTConfiguration.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER))
             {
                 IsAdjustmentEnableSettingVisibility = Visibility.Visible;
             }
@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 IsAdjustmentEnableSettingVisibility = Visibility.Collapsed;
             }
 
-            if (UUTConfiguration != null && UUTConfiguration.UUTTypeID == 1001000) //机车
+            if (UUTConfiguration != null && UUTConfiguration.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) //机车
             {
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType_Locomotive());
             }
@@ -272,7 +272,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType());
             }
 
-            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == 1001500 || UUTConfiguration.UUTTypeID == 1001600))
+            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER || UUTConfiguration.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR))
             {
                 IsShowStationNumber = false;
                 IsShowLayoutMethod = false;

@@ -223,11 +223,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             else
             {
-                if (this.TestConfiguration.UUTType.UUTTypeID == 100300)
+                if (this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     GlobalParam.Instance.DelayAfterStablity = 10;
                 }
-                else if (this.TestConfiguration.UUTType.UUTTypeID == 100600 || this.TestConfiguration.UUTType.UUTTypeID == 100700 || this.TestConfiguration.UUTType.UUTTypeID == 100200 || this.TestConfiguration.UUTType.UUTTypeID == 1001210 || this.TestConfiguration.UUTType.UUTTypeID == 1001500)//上海仪电数显E压力表
+                else if (this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR || this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER || this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE || this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER || this.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)//上海仪电数显E压力表
                 {
                     GlobalParam.Instance.DelayAfterStablity = 5;
                 }

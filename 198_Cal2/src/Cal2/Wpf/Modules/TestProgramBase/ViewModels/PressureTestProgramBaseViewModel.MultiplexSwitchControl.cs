@@ -252,11 +252,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // 100400 the switch must also be real hardware. Types 100300, 100600 and 1001400 show
             // the panel even with a virtual switch.
             IsShowPressureMultiplexSwitchPanel = WorkingPressureMultiplexSwitch != null &&
-                                                 (!((TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != 100105 || WorkingPressureMultiplexSwitch.CommInstance.IsVirtualed)
-                                                   && (TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != 100400 || WorkingPressureMultiplexSwitch.CommInstance.IsVirtualed)
-                                                   && TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != 100300
-                                                   && TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != 100600) ||
-                                                  TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == 1001400);
+                                                 (!((TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE || WorkingPressureMultiplexSwitch.CommInstance.IsVirtualed)
+                                                   && (TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES || WorkingPressureMultiplexSwitch.CommInstance.IsVirtualed)
+                                                   && TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_TRANSMITTER
+                                                   && TestConfiguration.Configuration.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_SENSOR) ||
+                                                  TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
         }
 
 

@@ -178,9 +178,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             this.IsExpandPressureControllerPanel = true;
             // The BELLEMEX channel-delay button is shown only for these three UUT type IDs.
             // CurrentUUTType must not be null here.
-            IsShowBELLEMEXChannelDelayButtton = TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == 100300
-                                        || TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == 100600
-                                        || TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == 1001400;
+            IsShowBELLEMEXChannelDelayButtton = TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER
+                                        || TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR
+                                        || TestConfiguration.Configuration.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR;
             this.IsAsFoundSaveOption = true;
             IsManualInputReferenceValue = false;
             IsShowTestFlow = true;

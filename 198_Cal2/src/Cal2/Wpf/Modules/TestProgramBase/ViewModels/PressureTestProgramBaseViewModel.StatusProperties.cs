@@ -20,6 +20,7 @@ using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2Chart;
 using CalneVia.Windows.Drawing;
+using Cal2.Wpf.ModuleBase;
 using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 using InstrumentRecognizer = Cal2.Device.Base.InstrumentRecognizer;
 
@@ -266,13 +267,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // For UUT type 100400 the set point toolbar is hidden here, but the else
                         // branch below sets it to true again. Only types 100700 and 100105 keep
                         // whatever value the toolbar already had.
-                        if (TestConfiguration.UUTType.UUTTypeID == 100400)
+                        if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         {
                             IsShowSetPointControlToolbar = false;
 
                         }
-                        if (TestConfiguration.UUTType.UUTTypeID == 100700) { }
-                        else if (TestConfiguration.UUTType.UUTTypeID == 100105) { }
+                        if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER) { }
+                        else if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE) { }
                         else
                             IsShowSetPointControlToolbar = true;
                         IsShowUUTToolbar = false;

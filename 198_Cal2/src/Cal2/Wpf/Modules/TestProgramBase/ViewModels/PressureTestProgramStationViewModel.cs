@@ -1531,7 +1531,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             UUTPanel.SetUUTDataFormat();
             // The graph is reinitialized only for ISO 17025 configurations and for UUT types other
             // than 100400.
-            if (this.TestProgramViewModel.TestConfiguration.Configuration.StandardType == IndustryStandardType.ISO17025 && UUTPanel.UUTInfo.UUTType.UUTTypeID != 100400)
+            if (this.TestProgramViewModel.TestConfiguration.Configuration.StandardType == IndustryStandardType.ISO17025 && UUTPanel.UUTInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 UUTPanel.InitialGraph();
             }

@@ -163,17 +163,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                         // For this device type the set-point toolbar flag is cleared first. The
                         // branch below then decides its final value.
-                        if (TestConfiguration.UUTType.UUTTypeID == 100400)
+                        if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         {
                             IsShowSetPointControlToolbar = false;
                         }
 
                         // For these two device types the set-point toolbar flag keeps whatever
                         // value it already had. Every other type shows the toolbar.
-                        if (TestConfiguration.UUTType.UUTTypeID == 100700)
+                        if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                         {
                         }
-                        else if (TestConfiguration.UUTType.UUTTypeID == 100105)
+                        else if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                         {
                         }
                         else

@@ -2199,7 +2199,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             // Only these two UUT type IDs expose the adjustment setting; every other type, and a
             // null UUTConfiguration, leaves it collapsed.
-            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == 100200 || UUTConfiguration.UUTTypeID == 1001210))
+            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE || UUTConfiguration.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER))
             {
                 IsAdjustmentEnableSettingVisibility = Visibility.Visible;
             }
@@ -2208,7 +2208,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 IsAdjustmentEnableSettingVisibility = Visibility.Collapsed;
             }
 
-            if (UUTConfiguration != null && UUTConfiguration.UUTTypeID == 1001000)
+            if (UUTConfiguration != null && UUTConfiguration.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
             {
                 //机车电器
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType_Locomotive());
@@ -2218,7 +2218,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 ServiceConditionList = new ObservableCollection<ServiceConditionType>(ServiceConditionType.GetServiceConditionType());
             }
             
-            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == 1001500 || UUTConfiguration.UUTTypeID == 1001600))
+            if (UUTConfiguration != null && (UUTConfiguration.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER || UUTConfiguration.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR))
             {
                 IsShowStationNumber = false;
                 IsShowLayoutMethod = false;

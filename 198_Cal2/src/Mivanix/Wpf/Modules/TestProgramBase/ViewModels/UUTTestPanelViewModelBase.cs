@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 IsShowUseConditionButton = false;
             }
             // The error graph is offered for ISO17025 except for UUT type ID 100400.
-            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != 100400)
+            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 IsShowErrorGraphButton = true;
                 InitialGraph();
@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 IsShowUseConditionButton = false;
             }
-            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != 100400)
+            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 IsShowErrorGraphButton = true;
                 InitialGraph();
@@ -337,7 +337,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 IsShowUseConditionButton = false;
             }
-            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != 100400)
+            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 IsShowErrorGraphButton = true;
                 InitialGraph();
@@ -392,7 +392,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 IsShowUseConditionButton = false;
             }
-            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != 100400)
+            if (testConfig.Configuration.StandardType == IndustryStandardType.ISO17025 && uutInfo.UUTType.UUTTypeID != UUTTypeConstant.P_SWITCHES)
             {
                 IsShowErrorGraphButton = true;
                 InitialGraph();

@@ -827,7 +827,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 
                     RaisePropertyChanged("IsCalibratingStatus");
 
-                    if (TestConfiguration.UUTType.UUTTypeID == 700010)
+                    if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                     {
                         if ((_ProgramStatus == TestProgramStatus.WaitForGear || _ProgramStatus == TestProgramStatus.SettingSource
                             || _ProgramStatus == TestProgramStatus.WaitForStable || _ProgramStatus == TestProgramStatus.CollectingData))
@@ -1403,7 +1403,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                         foreach (ConfigurableDevice configDevice in config.InterfaceSolutionDevices)
                         {
                             //方案中自动识别需要支持通讯功能
-                            if (configDevice?.CreateCommInstance() == true && TestConfiguration.UUTType.UUTTypeID == 700010)
+                            if (configDevice?.CreateCommInstance() == true && TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                             {
                                 InitializeGen2AutoReader(configDevice);
                                 EnabledReconginerImageToolTip = GlobalParam.Instance.IsSaveRecognizeImage && GlobalParam.Instance.IsShowRecognizeImage;
@@ -4032,7 +4032,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             if (StationsCache != null)
             {
                 var stationInfos = StationsCache.Where(t => t.TestSolutionID == TestConfiguration.TestSolution.ID && t.CurrentUUTType.UUTTypeID == TestConfiguration.UUTType.UUTTypeID);
-                if (IsRecognizer && TestConfiguration.UUTType.UUTTypeID == 700010)
+                if (IsRecognizer && TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                 {
                     if (!string.IsNullOrEmpty(station.AutoReader?.Device?.CurrentCommunicationConfig?.DeviceSN))
                     {
@@ -4094,7 +4094,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                         TestProgramStations.Clear();
                     }
                 });
-                if (IsRecognizer && TestConfiguration.UUTType.UUTTypeID == 700010)
+                if (IsRecognizer && TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
                 {
                     if (!isResetData && tempStation?.AutoReader?.UUTPanel == null)
                     {
