@@ -1398,10 +1398,10 @@ namespace Cal2.Device.PCB
                 Resolution = inputSignalResolution,
                 Unit = diunit
             };
-            if (uut.UUTTypeID == 210040)
+            if (uut.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
                 ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.InputInfo = dIInstrument.InputInfo;
 
-            if (uut.UUTTypeID != 220010)
+            if (uut.UUTTypeID != UUTTypeConstant.T_TRANSMITTER)
             {
                 // Every type except transmitters reads out in the same range as its input, so the
                 // output is a clone rather than a shared reference.
@@ -1440,7 +1440,7 @@ namespace Cal2.Device.PCB
             }
             // Switches keep the DISwitchXferFunction set in their case; all other types get a
             // standard transfer function spanning input to output.
-            if (uut.UUTTypeID != 220020)
+            if (uut.UUTTypeID != UUTTypeConstant.T_SWITCHES)
             {
                 dIInstrument.XferFunction = new DIStandardXferFunction();
 
@@ -1985,7 +1985,7 @@ namespace Cal2.Device.PCB
                 // Types 200100, 200000 and 210000 are packed four UUTs per DITask; every other
                 // type gets one DITask per UUT. With 10 thermocouples this gives chunks of 4, 4
                 // and 2, so three DITasks.
-                if (calTask.UUTType.UUTTypeID == 200100 || calTask.UUTType.UUTTypeID == 200000 || calTask.UUTType.UUTTypeID == 210000)
+                if (calTask.UUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC || calTask.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC || calTask.UUTType.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                 {
                     group = 4;
                 }
@@ -2075,7 +2075,7 @@ namespace Cal2.Device.PCB
                 if (item != null && item.IsEnable && item.Points != null)
                 {
                     dITask.TestInfo.IndicationEnable = true;
-                    if(calTask.UUTType.UUTTypeID == 210040)
+                    if(calTask.UUTType.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
                     uuts.All(t => { dITask.TestInfo.AnalogEnable = (t as DigitalThermometerInfo).IsDigitalThermometerOutputEnable; return true; });
                     foreach (var point in item.Points)
                     {
@@ -2194,7 +2194,7 @@ namespace Cal2.Device.PCB
                 if (item != null && item.IsEnable && item.Points != null)
                 {
                     dITask.TestInfo.IndicationEnable = true;
-                    if (calTask.UUTType.UUTTypeID == 210040)
+                    if (calTask.UUTType.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
                     {
                         if (firstUUT != null && firstUUT is DigitalThermometerInfo)
                         {
