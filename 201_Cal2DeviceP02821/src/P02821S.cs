@@ -30,6 +30,7 @@ namespace Cal2.Device.P02821
     using System.Net;
     using System.Threading;
     using Cal2.DomainModel;
+using Cal2.Wpf.ModuleBase;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     [ConfigurableDevice("3000")]
@@ -192,10 +193,10 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                 {
                     // Only these four UUT type IDs get the single target panel; every other type
                     // gets the cycle panel. Nothing is set when UUTType is null.
-                    if (argument.UUTType.UUTTypeID == 100300 ||
-                        argument.UUTType.UUTTypeID == 100600 ||
-                        argument.UUTType.UUTTypeID == 100105 ||
-                        argument.UUTType.UUTTypeID == 100400)
+                    if (argument.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_SENSOR ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE ||
+                        argument.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                     {
                         _DeviceCommInstance.SetDisplayPanel_ACal(DisplayPanel.TargetPanel);
                     }
@@ -432,7 +433,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
             {
                 // For UUT type 100300 with a sub-type, only sub-types 10030010, 10030020 and
                 // 10030030 meet multimeter requirements. Without a sub-type, the check passes.
-                if (args.UUTType.UUTTypeID == 100300)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     if (args.SubUUTType != null)
                     {
