@@ -215,7 +215,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                     // The sub-type picker is shown only for a non-empty sub-type list on a TC type
                     // or on type 200200. The combo box is still rebuilt below for other types, but
                     // OK reads its selection only when it is shown.
-                    IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == 200200);
+                    IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == UUTTypeConstant.T_RTD);
                     // The measuring range fields apply only to class 100. The devices loaded for
                     // that class are pressure devices, and PressureUnitList supplies the units.
                     IsShowMeasureRangeType = SelectedUUTType.ClassID == 100;

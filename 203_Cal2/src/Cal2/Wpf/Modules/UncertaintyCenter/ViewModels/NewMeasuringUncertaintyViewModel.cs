@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             CreateGraduationTypeComboBoxViewModel(GraduationTypeList, Uncertainty.SubTypeIDList);
             // Sub-types are shown only for thermocouple types or type 200200, and only when the
             // type has any.
-            IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == 200200);
+            IsShowGraduationType = GraduationTypeList != null && GraduationTypeList.Count > 0 && (SelectedUUTType.IsTC() || SelectedUUTType.UUTTypeID == UUTTypeConstant.T_RTD);
             UUTConfigurationList =new ObservableCollection<UUTConfiguration>(UUTProfileDAO.GetDifferentialUUTProfile(SelectedUUTType, IsNew));
             if (UUTConfigurationList != null && UUTConfigurationList.Count > 0)
             {
@@ -691,8 +691,8 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             UncertaintyUnit = string.Empty;
             // Types 100300 and 100600 use electric output units; every other type falls through to
             // pressure units, because UncertaintyUnit is still empty at that point.
-            if (SelectedUUTType.UUTTypeID == 100300
-                || SelectedUUTType.UUTTypeID == 100600)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER
+                || SelectedUUTType.UUTTypeID == UUTTypeConstant.P_SENSOR)
             {
                 UnitList.Clear();
                 OutputSignalTypeList = SignalType.GetGeneralPressureTransmitterSignalTypes();
@@ -749,7 +749,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             UncertaintyUnit = string.Empty;
             // Only type 220010 uses electric output units here; all other temperature types report
             // in temperature units.
-            if (SelectedUUTType.UUTTypeID == 220010)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
             {
                 UnitList.Clear();
                 OutputSignalTypeList = SignalType.GetGeneralTemperatureTransmitterSignalTypes();

@@ -718,21 +718,21 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 SensitivityComponentDataSourceList = ComponentDataSourceBase.GetSensitivityAllComponentDataSourcesByUUTClassID(Component.UUTClassificationID);
 
                 //改变单位组件
-                if (Component.UUTClassificationID == 100)
+                if (Component.UUTClassificationID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     UnitList = new ObservableCollection<string>(PressureUnit.GetPressureUnitValues().ToList());
                 }
-                else if (Component.UUTClassificationID == 200)
+                else if (Component.UUTClassificationID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     UnitList = new ObservableCollection<string>(Cal2.MetrologyBase.Unit.GetTemperatureUnits().Select(t => t.Name).ToList());
                 }
-                else if (Component.UUTClassificationID == 600)
+                else if (Component.UUTClassificationID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                 {
                     UnitList = new ObservableCollection<string>(new List<string>() { TemperatureUnit.C.Display, HumidityUnit.RH.Display });
                 }
 
                 // Every classification except 600 also gets these four electrical units appended.
-                if (Component.UUTClassificationID != 600)
+                if (Component.UUTClassificationID != UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                 {
                     UnitList.Add(VoltageUnit.mV.Display);
                     UnitList.Add(VoltageUnit.uV.Display);

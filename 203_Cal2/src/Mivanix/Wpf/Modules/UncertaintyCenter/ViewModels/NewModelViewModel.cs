@@ -516,7 +516,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             }
 
             // 低差壓校正
-            if (this.Model.UUTType.UUTTypeID == 100900)
+            if (this.Model.UUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 this.CalItemTypeList.Add(UncertaintyCalibrationItemType.IndicationErrorOfLow);
             }
