@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
 
         public void AutoReadValue(MetrologyBase.PhysicalQuantity CurrentSetPoint, MultimeterGearRange currentRange)
         {
-            if (this.ElectricalTestProgramViewModel.TestConfiguration.UUTType.UUTTypeID == 700010)
+            if (this.ElectricalTestProgramViewModel.TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD)
             {
                 System.Threading.Thread.Sleep(200);
                 Device.Interfaces.Pressure.IInstrumentRecognizer camera = null;

@@ -75,7 +75,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
         /// </summary>
         public bool IsBenchtopMultimeter
         {
-            get { return TestConfiguration?.UUTType?.UUTTypeID == 700020; }
+            get { return TestConfiguration?.UUTType?.UUTTypeID == UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP; }
         }
 
         public override string View
