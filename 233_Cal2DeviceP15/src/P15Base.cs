@@ -391,7 +391,7 @@ namespace Cal2.Device.P15
         {
             if (args.ContainInterface(typeof(IMultimeter)))
             {
-                if (args.UUTType.UUTTypeID == 100300)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     if (args.SubUUTType != null)
                     {
