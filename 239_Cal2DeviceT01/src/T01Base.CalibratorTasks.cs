@@ -277,7 +277,7 @@ namespace Cal2.Device.T01
             }
             // Transmitter input and output ranges built here are replaced further down, because
             // InputInfo and OutputInfo are rebuilt for every type.
-            if (uut.UUTTypeID == 220010)
+            if (uut.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
             {
                 IOType inType = IOType.Analog;
                 float LRV = (float)uut.InputSignalLRV.Value;
@@ -316,7 +316,7 @@ namespace Cal2.Device.T01
                 (dIInstrument.XferFunction as DIStandardXferFunction).InputInfo = dIInstrument.InputInfo;
                 (dIInstrument.XferFunction as DIStandardXferFunction).OutputInfo = dIInstrument.OutputInfo;
             }
-            else if (uut.UUTTypeID == 220020)
+            else if (uut.UUTTypeID == UUTTypeConstant.T_SWITCHES)
             {
                 dIInstrument.XferFunction = new DISwitchXferFunction();
                 (dIInstrument as DIInstrumentSwitch).SwitchCategory = SWITCH_CATEGORY_DICTIONARY[uut.UUTSubTypeID.Value];
@@ -1128,7 +1128,7 @@ namespace Cal2.Device.T01
             if (item1 != null && item1.IsEnable && item1.Points != null)
             {
                 task.TestInfo.IndicationEnable = true;
-                if (calTask.UUTType.UUTTypeID == 210040)
+                if (calTask.UUTType.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
                 {
                     // When both UUTs are digital thermometers, the second one's output flag wins.
                     if (firstUUT != null&&firstUUT is DigitalThermometerInfo)
