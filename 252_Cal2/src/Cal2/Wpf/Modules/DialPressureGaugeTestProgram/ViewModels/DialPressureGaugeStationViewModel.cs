@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 {
                     // The warning is shown only for UUT type 100100 with a full span tolerance
                     // below 1, and only under the company and recognizer conditions checked above.
-                    var result = this.UUT != null && this.UUT.UUTTypeID == 100100
+                    var result = this.UUT != null && this.UUT.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE
                     && this.UUT?.ToleranceFullSpan != null && this.UUT.ToleranceFullSpan.Value < 1;
                     return result;
                 }
