@@ -956,12 +956,12 @@ namespace Cal2.DomainModel
                 // it as it is.
                 if (this.ThermistorThermometerTechnicalIndicator != null)
                 {
-                    if (this.UUTSubTypeID == 20040010)
+                    if (this.UUTSubTypeID == SubUUTTypeConstant.T_THERMISTOR_PTC)
                     {
                         ThermistorThermometerTechnicalIndicator.NTCFormulaType = ThermistorThermometerIndicator.ExponentialFormula;
                         ThermistorThermometerTechnicalIndicator.IsNTC = false;
                     }
-                    else if (this.UUTSubTypeID == 20040020)
+                    else if (this.UUTSubTypeID == SubUUTTypeConstant.T_THERMISTOR_NTC)
                     {
                         ThermistorThermometerTechnicalIndicator.IsNTC = true;
                     }
@@ -1468,7 +1468,7 @@ namespace Cal2.DomainModel
             {
                 // For the pressure class (100), the unit is appended. Example: 0.01 and "MPa" give
                 // "0.01MPa".
-                if (this.UUTClassID == 100)
+                if (this.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     if (Resolution != null)
                     {
@@ -1494,7 +1494,7 @@ namespace Cal2.DomainModel
                 string result = "";
 
                 //压力模块
-                if (this.UUTClassID == 100)
+                if (this.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     switch (this.ToleranceType.Value)
                     {
@@ -1510,7 +1510,7 @@ namespace Cal2.DomainModel
 
                     //温度模块
                 }
-                else if (this.UUTClassID == 200)
+                else if (this.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     switch (this.ToleranceType.Value)
                     {
@@ -1537,7 +1537,7 @@ namespace Cal2.DomainModel
 
                 }
                 //湿度
-                else if (this.UUTClassID == 600)
+                else if (this.UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                 {
                     if (this.SelectedHumidityToleranceType == TemperatureAccuracyType.FixedValue)
                     {
@@ -2652,13 +2652,13 @@ namespace Cal2.DomainModel
             {
                 // Scaling is reported as enabled only while the current type is 100100, even if
                 // the flag was set earlier under another type.
-                return (this._EnableScaleMultiplier && this.CurrentUUTType?.UUTTypeID == 100100);
+                return (this._EnableScaleMultiplier && this.CurrentUUTType?.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
             }
             set
             {
                 // For any other type the flag is forced off, which also resets the multiplier to 1
                 // below.
-                if (this.CurrentUUTType?.UUTTypeID == 100100) this._EnableScaleMultiplier = value;
+                if (this.CurrentUUTType?.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE) this._EnableScaleMultiplier = value;
                 else this._EnableScaleMultiplier = false;
                 if (this._EnableScaleMultiplier == false)
                     this.ScaleMultiplier = 1;
@@ -2724,9 +2724,9 @@ namespace Cal2.DomainModel
                     // These four types keep other extend info in SensorIndicatorData, so the dial
                     // gauge info must not be cleared for them. Setting it to null would wipe that
                     // shared blob.
-                    if (this.CurrentUUTType?.UUTTypeID != 100900
-                        && this.CurrentUUTType?.UUTTypeID != 100910 &&
-                        this.CurrentUUTType?.UUTTypeID != 1001600 && this.CurrentUUTType?.UUTTypeID != 1001500)
+                    if (this.CurrentUUTType?.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATOR
+                        && this.CurrentUUTType?.UUTTypeID != UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER &&
+                        this.CurrentUUTType?.UUTTypeID != UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR && this.CurrentUUTType?.UUTTypeID != UUTTypeConstant.P_PRESSURE_SCANNER)
                         this.DialPressureGaugeExtendInfo = null;
                 }
             }
@@ -3024,7 +3024,7 @@ namespace Cal2.DomainModel
         {
             // A multi-group pressure scanner is valid only if every channel group has a numeric
             // range and a unit. Non-differential groups may not go below -105 kPa.
-            if (this.CurrentUUTType.UUTTypeID == 1001500 && this.PressureScannerExtendInfo != null && this.PressureScannerExtendInfo.IsMultiGroup)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER && this.PressureScannerExtendInfo != null && this.PressureScannerExtendInfo.IsMultiGroup)
             {
                 if (this.PressureScannerExtendInfo.ChannelGroups == null || this.PressureScannerExtendInfo.ChannelGroups.Count == 0) return false;
                 foreach (var group in this.PressureScannerExtendInfo.ChannelGroups)
@@ -3059,7 +3059,7 @@ namespace Cal2.DomainModel
                 return false;
 
             // For regulators, the high gauge rated pressure must not exceed the upper range value.
-            if (this.CurrentUUTType.UUTTypeID == 100900)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 if (this.PressureRegulatorExtendInfo == null || this.PressureRegulatorExtendInfo.HighGaugeInfo == null ||
                     !this.PressureRegulatorExtendInfo.HighGaugeInfo.RatedPressure.HasValue ||
@@ -3068,7 +3068,7 @@ namespace Cal2.DomainModel
                 if (this.PressureRegulatorExtendInfo.HighGaugeInfo.RatedPressure.Value > this.InputSignalURV.Value) return false;
             }
 
-            if (this.CurrentUUTType.UUTTypeID == 100910)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
             {
                 if (this.PressureRegulatorWithFlowmeterExtendInfo == null || this.PressureRegulatorWithFlowmeterExtendInfo.HighGaugeInfo == null ||
                     !this.PressureRegulatorWithFlowmeterExtendInfo.HighGaugeInfo.RatedPressure.HasValue ||
@@ -3077,7 +3077,7 @@ namespace Cal2.DomainModel
                 if (this.PressureRegulatorWithFlowmeterExtendInfo.HighGaugeInfo.RatedPressure.Value > this.InputSignalURV.Value) return false;
             }
 
-            if (this.CurrentUUTType.UUTTypeID == 1001100)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
             {
                 // This type needs a mA range with LRV ≥ 0 and URV > LRV. Example: 4 to 20 mA
                 // passes.
@@ -3087,7 +3087,7 @@ namespace Cal2.DomainModel
             }
 
             double min = this.InputSignalLRV.Value < this.InputSignalURV.Value ? this.InputSignalLRV.Value : this.InputSignalURV.Value;
-            if (this.UUTClassID == 100 && this.PressureSensorType != Cal2.MetrologyBase.PressureSensorType.D)
+            if (this.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS && this.PressureSensorType != Cal2.MetrologyBase.PressureSensorType.D)
             {
                 try
                 {
@@ -3114,7 +3114,7 @@ namespace Cal2.DomainModel
                 return false;
 
             // The low gauge rated pressure must not exceed the second upper value.
-            if (this.CurrentUUTType.UUTTypeID == 100900)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
             {
                 if (this.PressureRegulatorExtendInfo == null || this.PressureRegulatorExtendInfo.LowGaugeInfo == null ||
                     !this.PressureRegulatorExtendInfo.LowGaugeInfo.RatedPressure.HasValue ||
@@ -3123,7 +3123,7 @@ namespace Cal2.DomainModel
                 if (this.PressureRegulatorExtendInfo.LowGaugeInfo.RatedPressure.Value > this.InputSignalURV2.Value) return false;
             }
 
-            if (this.CurrentUUTType.UUTTypeID == 100910)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
             {
                 if (this.PressureRegulatorWithFlowmeterExtendInfo == null || this.PressureRegulatorWithFlowmeterExtendInfo.LowGaugeInfo == null ||
                     !this.PressureRegulatorWithFlowmeterExtendInfo.LowGaugeInfo.RatedPressure.HasValue ||
@@ -3150,7 +3150,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public bool IsValidOutputSignal()
         {
-            if (this.CurrentUUTType.UUTTypeID == 1001100 || this.CurrentUUTType.UUTTypeID == 1001400)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS || this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
             {
                 if (!this.OutputSignalLRV.HasValue || !this.OutputSignalURV.HasValue) return false;
                 // Output ranges for these types must rise. Example: 4 to 20 passes, 20 to 4 fails.
@@ -3231,7 +3231,7 @@ namespace Cal2.DomainModel
             {
                 // Only type 100300 has this selector. Any other type, or a missing output ID,
                 // gives Unknow.
-                if (!this.OutputSignalTypeID.HasValue || this.CurrentUUTType.UUTTypeID != 100300
+                if (!this.OutputSignalTypeID.HasValue || this.CurrentUUTType.UUTTypeID != UUTTypeConstant.P_TRANSMITTER
                     || this.UUTSubType == null || this.UUTSubType.UUTTypeID == 0) return SignalType.Unknow;
                 // These subtypes fix the output as pressure or electric, whatever
                 // OutputSignalTypeID holds.
@@ -3254,13 +3254,13 @@ namespace Cal2.DomainModel
             get
             {
                 if (!this.OutputSignalTypeID.HasValue) return Visibility.Collapsed;
-                if (this.CurrentUUTType.UUTTypeID == 100300)
+                if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     if (this.UUTSubTypeID.HasValue && this.UUTSubTypeID.Value == 10030020) return Visibility.Collapsed;
                     else
                         return PressureTransimitterOutputSignalTypeObject.ID == SignalType.ElectricSignal.ID ? Visibility.Visible : Visibility.Collapsed;
                 }
-                else if (this.CurrentUUTType.UUTTypeID == 1001400)
+                else if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                     return PressureTransimitterOutputSignalTypeObject.ID == SignalType.ElectricSignal.ID ? Visibility.Visible : Visibility.Collapsed;
 
                 else return Visibility.Collapsed;
@@ -3272,16 +3272,16 @@ namespace Cal2.DomainModel
         {
             get
             {
-                if (this.CurrentUUTType.UUTTypeID == 100300 && this.UUTSubType != null)
+                if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && this.UUTSubType != null)
                 {
                     if (this.UUTSubType.UUTTypeID == 10030030 || this.UUTSubType.UUTTypeID == 10030040
                                 || this.UUTSubType.UUTTypeID == 10030020) return false;
                 }
-                else if (this.CurrentUUTType.UUTTypeID == 1001400)
+                else if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                 {
                     return true;
                 }
-                else if (this.CurrentUUTType.UUTTypeID == 600040 && this.UUTSubType != null)
+                else if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && this.UUTSubType != null)
                 {
                     if (this.UUTSubType.UUTTypeID == 60004002)
                     {
@@ -3383,7 +3383,7 @@ namespace Cal2.DomainModel
         {
             get
             {
-                if (this.UUTClassID == 100)
+                if (this.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     if (Resolution2 != null)
                     {
@@ -4675,7 +4675,7 @@ namespace Cal2.DomainModel
         {
             get
             {
-                if (UUTTypeID == 200000 || UUTTypeID == 200100 || UUTTypeID == 200300) return true;
+                if (UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC || UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC || UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS) return true;
                 else return false;
             }
         }
@@ -4687,7 +4687,7 @@ namespace Cal2.DomainModel
         {
             get
             {
-                return UUTTypeID == 200500;
+                return UUTTypeID == UUTTypeConstant.T_SPRT;
             }
         }
 
@@ -4981,10 +4981,10 @@ namespace Cal2.DomainModel
         /// </summary>
         public bool ContainControllerInTemperatureIndicatorController()
         {
-            if (this.UUTSubTypeID != 22000005
-                && this.UUTSubTypeID != 22000003
-                && this.UUTSubTypeID != 22000011
-                && this.UUTSubTypeID != 22000009
+            if (this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIAL_CONTROLLER
+                && this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIAL_INDICATOR_CONTROLLER
+                && this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIGITAL_CONTROLLER
+                && this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR_CONTROLLER
                                 ) return false;
             return true;
         }
@@ -5013,9 +5013,9 @@ namespace Cal2.DomainModel
         {
             get
             {
-                if (this.UUTSubTypeID != 22000007
-                    && this.UUTSubTypeID != 22000009
-                     && this.UUTSubTypeID != 22000011
+                if (this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR
+                    && this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR_CONTROLLER
+                     && this.UUTSubTypeID != SubUUTTypeConstant.T_INDICATORS_DIGITAL_CONTROLLER
                                  ) return false;
                 return true;
             }
@@ -5030,7 +5030,7 @@ namespace Cal2.DomainModel
             get
             {
                 if (!this.OutputSignalTypeID.HasValue ||
-                    (this.CurrentUUTType.UUTTypeID != 220010 && this.CurrentUUTType.UUTTypeID != 400020)
+                    (this.CurrentUUTType.UUTTypeID != UUTTypeConstant.T_TRANSMITTER && this.CurrentUUTType.UUTTypeID != UUTTypeConstant.PRO_TRANSMITTER)
                     || this.UUTSubType == null || this.UUTSubType.UUTTypeID == 0) return SignalType.Unknow;
                 // These subtypes fix the output as temperature or electric.
                 if (this.UUTSubType.UUTTypeID == 22001030 || this.UUTSubType.UUTTypeID == 22001040 ||

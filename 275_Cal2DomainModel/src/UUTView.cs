@@ -519,7 +519,7 @@ namespace Cal2.DomainModel
 				}
 				string _ToleranceString = string.Empty;
 				// 温度的特殊处理
-				if (UUTClassID == 100)
+				if (UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
 				{
 					switch (ToleranceType.Value)
 					{
@@ -560,10 +560,10 @@ namespace Cal2.DomainModel
                 压力表，过程仪表，压力变送器
                  * 可简单使用类别+第二级分类
                  */
-				if (UUTClassID == 200)
+				if (UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
 				{
 					//压力变送器 目前在业务盖留作（±0.05%RDG± 5级） 
-					if (UUTTypeID == 200400)
+					if (UUTTypeID == UUTTypeConstant.T_THERMISTOR)
 					{
 						//目前在业务盖留作（±0.05%RDG± 5级） 
 						if (Shotpin2 ?? false)
@@ -636,7 +636,7 @@ namespace Cal2.DomainModel
 				/*
                  * 湿度，精度跟温度的处理是一样的 其余采用精度 精度范围类型两个字段
                  */
-				if (UUTClassID == 600)
+				if (UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
 				{
 					// This branch uses TemperatureUnitObject, so the unit comes from
 					// InputSignalUnit, the same way as for temperature devices. An empty unit
