@@ -225,7 +225,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     {
                                         ClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                                         Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"),
-                                        UUTTypeID = 100110,
+                                        UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE,
                                     };
                                     uut.UUTSubTypeID = PrecisionPressureGaugeType.CommonPrecisionGauge.UUTTypeID;
                                     if (dialGauge.TestInfo != null && dialGauge.TestInfo.ProcessSetting != null)

@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedDial)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Dial, scanType.ScanedUUTType.UUTTypeID);
@@ -318,7 +318,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedDigital)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100200;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Digital, scanType.ScanedUUTType.UUTTypeID);
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedTransmitter)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100300;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Transmitter, scanType.ScanedUUTType.UUTTypeID);
@@ -348,7 +348,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedSwitch)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100400;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Switch, scanType.ScanedUUTType.UUTTypeID);
@@ -363,7 +363,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedIPConverter)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 1001100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.IPConverter, scanType.ScanedUUTType.UUTTypeID);
@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedTransducer)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100600;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SENSOR;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESENSORS";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESENSORS");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Transducer, scanType.ScanedUUTType.UUTTypeID);
@@ -401,7 +401,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     if (searchVM.IsSelectedContact)
                     {
                         scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100105;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT");
                         scanType.ScanedTaskList = GetResultHeaderList(InstrumentCategory.Contact, scanType.ScanedUUTType.UUTTypeID);

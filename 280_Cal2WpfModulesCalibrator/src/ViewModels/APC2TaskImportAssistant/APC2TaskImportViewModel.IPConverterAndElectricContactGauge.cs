@@ -188,8 +188,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 }
                 calibrationRecord.UUTInfo = new ElectricContactPressureGaugeInfo()
                 {
-                    UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100105).FirstOrDefault(),//电接点压力表
-                    UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                    UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE).FirstOrDefault(),//电接点压力表
+                    UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                     UUTName = instrumentInfo.Name,
                     UUTID = instrumentInfo.ID.ToString("N"),
                     StopPin = true

@@ -432,31 +432,31 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             {
                 case InstrumentCategory.DialPressureGauge:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE");
-                    type.UUTTypeID = 100100;
+                    type.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                     break;
                 case InstrumentCategory.PressureGauge:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
-                    type.UUTTypeID = 100200;
+                    type.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                     break;
                 case InstrumentCategory.PressureTransmitter:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
-                    type.UUTTypeID = 100300;
+                    type.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                     break;
                 case InstrumentCategory.PressureSwitch:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
-                    type.UUTTypeID = 100400;
+                    type.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                     break;
                 case InstrumentCategory.IPConverter:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
-                    type.UUTTypeID = 1001100;
+                    type.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                     break;
                 case InstrumentCategory.ElectricContactGauge:
                     type.Name = LanguageHelper.Instance.GetString("LANG_SUBUUTTYPE_DIALPRESSUREGAUGE_ELECTRICCONTACT");
-                    type.UUTTypeID = 100105;
+                    type.UUTTypeID = UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE;
                     break;
                 case InstrumentCategory.PressureSensor:
                     type.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESENSORS");
-                    type.UUTTypeID = 100600;
+                    type.UUTTypeID = UUTTypeConstant.P_SENSOR;
                     break;
                 case InstrumentCategory.ValveGauge:
                     type.Name = LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN");

@@ -187,8 +187,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 bool isTapped = false;
                 calibrationRecord.UUTInfo = new DigitalPressureGaugeInfo
                 {
-                    UUTType =UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100200).FirstOrDefault(),
-                    UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                    UUTType =UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE).FirstOrDefault(),
+                    UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                     UUTName = dipInstrumentInfo.Name,
                     UUTID = dipInstrumentInfo.ID.ToString("N")
                 };

@@ -65,8 +65,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     ///记录单类型
                     calibrationRecord.UUTInfo = new DialPressureGaugeInfo
                     {
-                        UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault(),
-                        UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                        UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault(),
+                        UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                         UUTName = apcInstrument.Name,
                         UUTID = apcInstrument.ID.ToString("N"),
                         StopPin = true,
@@ -156,8 +156,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                     ///记录单类型
                     calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo
                     {
-                        UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault(),
-                        UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                        UUTType = UUTTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault(),
+                        UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                         UUTName = apcInstrument.Name,
                         UUTID = apcInstrument.ID.ToString("N"),
                         StopPin = true,

@@ -34,7 +34,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                                                    {
                                                                        UUTType =
                                                                            (from t in UUTTypeList.AsEnumerable()
-                                                                            where t.UUTTypeID == 100400
+                                                                            where t.UUTTypeID == UUTTypeConstant.P_SWITCHES
                                                                             select t).FirstOrDefault(),
                                                                        UUTClassification =
                                                                            UUTTypeHelper.GetUUTClassification(
@@ -187,7 +187,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                                                    {
                                                                        UUTType =
                                                                            (from t in UUTTypeList.AsEnumerable()
-                                                                            where t.UUTTypeID == 1001100
+                                                                            where t.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS
                                                                             select t).FirstOrDefault(),
                                                                        UUTClassification =
                                                                            UUTTypeHelper.GetUUTClassification(

@@ -59,8 +59,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 // with no hyphens.
                 calibrationRecord.UUTInfo = new PressureSensorInfo()
                 {
-                    UUTType = UUTTypeList.Where(t => t.UUTTypeID == 100600).AsEnumerable().FirstOrDefault(),
-                    UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                    UUTType = UUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.P_SENSOR).AsEnumerable().FirstOrDefault(),
+                    UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                     UUTName = instrumentInfo.Name,
                     UUTID = instrumentInfo.ID.ToString("N"),
                 };

@@ -45,8 +45,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                 // present.
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo()
                 {
-                    UUTType = UUTTypeList.Where(t => t.UUTTypeID == 100300).AsEnumerable().FirstOrDefault(),
-                    UUTClassification = UUTTypeHelper.GetUUTClassification(100),
+                    UUTType = UUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.P_TRANSMITTER).AsEnumerable().FirstOrDefault(),
+                    UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS),
                     UUTName = pTi.Name,
                     UUTID = pTi.ID.ToString("N"),
                     Model = pTi.Model

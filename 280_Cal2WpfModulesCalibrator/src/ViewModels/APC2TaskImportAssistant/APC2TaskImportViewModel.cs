@@ -146,7 +146,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             {
                 // 100 is passed straight to the helper; the resulting classification lists every
                 // UUT type, and the loop below filters it.
-                UUTClassification c = UUTTypeHelper.GetUUTClassification(100);
+                UUTClassification c = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
 
                 // The list is walked from the end, so the supported types go into UUTTypeList in
                 // reverse classification order. Only types that support task management are kept.

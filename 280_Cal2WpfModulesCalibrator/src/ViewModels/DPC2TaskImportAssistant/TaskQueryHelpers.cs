@@ -98,22 +98,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             switch (category)
             {
                 case InstrumentCategory.DialPressureGauge:
-                    uut.UUTClassID = 100;
+                    uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
                     // The class and type objects come from UUTTypeHelper. The lines after this
                     // overwrite ClassID, Name and UUTTypeID on whatever object that call returns.
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100100);
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
                     uut.CurrentUUTType.ClassID = 100;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE");
-                    uut.CurrentUUTType.UUTTypeID = 100100;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                     break;
                 case InstrumentCategory.DigitalPressureGauge:
-                    uut.UUTClassID = 100;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100200);
+                    uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
                     uut.CurrentUUTType.ClassID = 100;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
-                    uut.CurrentUUTType.UUTTypeID = 100200;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                     break;
                 case InstrumentCategory.PressureTransmitter:
                     // Pressure transmitters and pressure sensors are filled in by their own Init
@@ -122,22 +122,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     this.InitTransmitterDUTType(uut);
                     break;
                 case InstrumentCategory.PressureSwitches:
-                    uut.UUTClassID = 100;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100400);
+                    uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SWITCHES);
                     uut.CurrentUUTType.ClassID = 100;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
-                    uut.CurrentUUTType.UUTTypeID = 100400;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                     break;
                 case InstrumentCategory.IPConverter:
-                    uut.UUTClassID = 100;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                    uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                     // The type ID for I/P converters is 1001100, which has seven digits where the
                     // other pressure types have six. It matches the value used in GetUUTType.
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(1001100);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_IPCONVERTERS);
                     uut.CurrentUUTType.ClassID = 100;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
-                    uut.CurrentUUTType.UUTTypeID = 1001100;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                     break;
                 case InstrumentCategory.PressureSensor:
                     this.InitPressureSensorDUTType(uut);
@@ -146,121 +146,121 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     // In the next four cases the classification ID is 430 while the type IDs start
                     // with 330. The type's ClassID is set to 430 to match the classification, not
                     // to match the type ID prefix.
-                    uut.UUTClassID = 430;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(430);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(330010);
+                    uut.UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_INDICATOR);
                     uut.CurrentUUTType.ClassID = 430;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LOOPINDICATORS");
-                    uut.CurrentUUTType.UUTTypeID = 330010;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_LOOP_INDICATOR;
                     break;
                 case InstrumentCategory.SensorsTransmitters:
-                    uut.UUTClassID = 430;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(430);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(330030);
+                    uut.UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_TRANSMITTER);
                     uut.CurrentUUTType.ClassID = 430;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SENSORSTRANSMITTERS");
-                    uut.CurrentUUTType.UUTTypeID = 330030;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_LOOP_TRANSMITTER;
                     break;
                 case InstrumentCategory.SignalIsolator:
-                    uut.UUTClassID = 430;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(430);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(330020);
+                    uut.UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR);
                     uut.CurrentUUTType.ClassID = 430;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SIGNALISOLATORCONVERTERS");
-                    uut.CurrentUUTType.UUTTypeID = 330020;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR;
                     break;
                 case InstrumentCategory.LimitSwitchesAlarms:
-                    uut.UUTClassID = 430;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(430);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(330040);
+                    uut.UUTClassID = UUTClassificationConstant.LOOP_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_LIMITSWITCH);
                     uut.CurrentUUTType.ClassID = 430;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LIMITSWITCHESALARMS");
-                    uut.CurrentUUTType.UUTTypeID = 330040;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_LOOP_LIMITSWITCH;
                     break;
                 case InstrumentCategory.IndicatorsRecorders:
-                    uut.UUTClassID = 400;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(400);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(400010);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
                     uut.CurrentUUTType.ClassID = 400;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS");
-                    uut.CurrentUUTType.UUTTypeID = 400010;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_DIGITAL_INDICATOR;
                     break;
                 case InstrumentCategory.TransmittersT:
-                    uut.UUTClassID = 400;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(400);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(400020);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
                     uut.CurrentUUTType.ClassID = 400;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TRANSMITTERS");
-                    uut.CurrentUUTType.UUTTypeID = 400020;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_TRANSMITTER;
                     break;
                 case InstrumentCategory.SwitchesThermostats:
-                    uut.UUTClassID = 400;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(400);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(400030);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_SWITCH);
                     uut.CurrentUUTType.ClassID = 400;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SWITCHESTHERMOSTATS");
-                    uut.CurrentUUTType.UUTTypeID = 400030;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_TEMPERATURE_SWITCH;
                     break;
                 case InstrumentCategory.SwitchesThermostatsT:
                     // The "T"-suffixed temperature categories use class 200 and types in the
                     // 220000 range. The plain temperature categories use class 400. The two sets
                     // share name keys, for example SWITCHESTHERMOSTATS and TRANSMITTERS.
-                    uut.UUTClassID = 200;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(220020);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SWITCHES);
                     uut.CurrentUUTType.ClassID = 200;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SWITCHESTHERMOSTATS");
-                    uut.CurrentUUTType.UUTTypeID = 220020;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.T_SWITCHES;
                     break;
                 case InstrumentCategory.TransmittersTT:
-                    uut.UUTClassID = 200;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(220010);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSMITTER);
                     uut.CurrentUUTType.ClassID = 200;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TRANSMITTERS");
-                    uut.CurrentUUTType.UUTTypeID = 220010;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.T_TRANSMITTER;
                     break;
                 case InstrumentCategory.IndicatorsRecordersWithSensor:
-                    uut.UUTClassID = 200;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(220000);
+                    uut.UUTClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_INDICATOR);
                     uut.CurrentUUTType.ClassID = 200;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDICATORSRECORDERS");
-                    uut.CurrentUUTType.UUTTypeID = 220000;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.T_INDICATOR;
                     break;
                 case InstrumentCategory.DeltaPressureFlowmeters:
                     // The flow categories use class 420 with type IDs in the 320000 range, the
                     // same kind of offset as the loop categories.
-                    uut.UUTClassID = 420;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(420);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(320010);
+                    uut.UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_DELTAPRESS);
                     uut.CurrentUUTType.ClassID = 420;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DELTAPRESSUREFLOWMETERS");
-                    uut.CurrentUUTType.UUTTypeID = 320010;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_FLOW_DELTAPRESS;
                     break;
                 case InstrumentCategory.InstantaneousFlowmeters:
-                    uut.UUTClassID = 420;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(420);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(320020);
+                    uut.UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_INSTANTANEOUS);
                     uut.CurrentUUTType.ClassID = 420;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INSTANTANEOUSFLOWMETERS");
-                    uut.CurrentUUTType.UUTTypeID = 320020;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_FLOW_INSTANTANEOUS;
                     break;
                 case InstrumentCategory.FlowVolumeTotalizers:
-                    uut.UUTClassID = 420;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(420);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(320030);
+                    uut.UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER);
                     uut.CurrentUUTType.ClassID = 420;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FLOWVOLUMETOTALIZERS");
-                    uut.CurrentUUTType.UUTTypeID = 320030;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER;
                     break;
                 case InstrumentCategory.TachometersVortexMeters:
-                    uut.UUTClassID = 420;
-                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(420);
-                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(320040);
+                    uut.UUTClassID = UUTClassificationConstant.FLOW_INSTRUMENTS;
+                    uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
+                    uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_TACHO);
                     uut.CurrentUUTType.ClassID = 420;
                     uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TACHOMETERSVORTEXMETERS");
-                    uut.CurrentUUTType.UUTTypeID = 320040;
+                    uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.PRO_FLOW_TACHO;
                     break;
                 default:
                     // For a category not listed above, no class or type is looked up. Only the ID
@@ -285,45 +285,45 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             switch (category)
             {
                 case InstrumentCategory.DialPressureGauge:
-                    return UUTTypeHelper.GetUUTType(100100);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
                 case InstrumentCategory.DigitalPressureGauge:
-                    return UUTTypeHelper.GetUUTType(100200);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
                 case InstrumentCategory.PressureTransmitter:
-                    return UUTTypeHelper.GetUUTType(100300);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
                 case InstrumentCategory.PressureSwitches:
-                    return UUTTypeHelper.GetUUTType(100400);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SWITCHES);
                 case InstrumentCategory.IPConverter:
-                    return UUTTypeHelper.GetUUTType(1001100);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_IPCONVERTERS);
                 case InstrumentCategory.PressureSensor:
-                    return UUTTypeHelper.GetUUTType(100600);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SENSOR);
                 case InstrumentCategory.LoopIndicators:
-                    return UUTTypeHelper.GetUUTType(330010);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_INDICATOR);
                 case InstrumentCategory.SensorsTransmitters:
-                    return UUTTypeHelper.GetUUTType(330030);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_TRANSMITTER);
                 case InstrumentCategory.SignalIsolator:
-                    return UUTTypeHelper.GetUUTType(330020);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR);
                 case InstrumentCategory.LimitSwitchesAlarms:
-                    return UUTTypeHelper.GetUUTType(330040);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_LOOP_LIMITSWITCH);
                 case InstrumentCategory.IndicatorsRecorders:
-                    return UUTTypeHelper.GetUUTType(400010);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
                 case InstrumentCategory.TransmittersT:
-                    return UUTTypeHelper.GetUUTType(400020);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
                 case InstrumentCategory.SwitchesThermostats:
-                    return UUTTypeHelper.GetUUTType(400030);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_SWITCH);
                 case InstrumentCategory.SwitchesThermostatsT:
-                    return UUTTypeHelper.GetUUTType(220020);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.T_SWITCHES);
                 case InstrumentCategory.TransmittersTT:
-                    return UUTTypeHelper.GetUUTType(220010);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSMITTER);
                 case InstrumentCategory.IndicatorsRecordersWithSensor:
-                    return UUTTypeHelper.GetUUTType(220000);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.T_INDICATOR);
                 case InstrumentCategory.DeltaPressureFlowmeters:
-                    return UUTTypeHelper.GetUUTType(320010);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_DELTAPRESS);
                 case InstrumentCategory.InstantaneousFlowmeters:
-                    return UUTTypeHelper.GetUUTType(320020);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_INSTANTANEOUS);
                 case InstrumentCategory.FlowVolumeTotalizers:
-                    return UUTTypeHelper.GetUUTType(320030);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER);
                 case InstrumentCategory.TachometersVortexMeters:
-                    return UUTTypeHelper.GetUUTType(320040);
+                    return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_FLOW_TACHO);
             }
             // Any category without a case gets null, so callers must check the result.
             return null;
@@ -337,12 +337,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         {
             // The same fill-in pattern as the inline cases in GetACalUUT, for pressure
             // transmitters: class 100, type 100300.
-            uut.UUTClassID = 100;
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
-            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100300);
+            uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
             uut.CurrentUUTType.ClassID = 100;
             uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
-            uut.CurrentUUTType.UUTTypeID = 100300;
+            uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
         }
 
         /// <summary>
@@ -352,12 +352,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         public void InitPressureSensorDUTType(UUT uut)
         {
             // The same fill-in pattern, for pressure sensors: class 100, type 100600.
-            uut.UUTClassID = 100;
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(100);
-            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100600);
+            uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SENSOR);
             uut.CurrentUUTType.ClassID = 100;
             uut.CurrentUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESENSORS");
-            uut.CurrentUUTType.UUTTypeID = 100600;
+            uut.CurrentUUTType.UUTTypeID = UUTTypeConstant.P_SENSOR;
         }
 
         /// <summary>

@@ -513,7 +513,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 //压力表
                 ScanedTaskType tempType = new ScanedTaskType();
-                tempType.ScanedUUTType.UUTTypeID = 100100;
+                tempType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                 tempType.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                 tempType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
                 tempType.TaskCounts = 0;
@@ -524,7 +524,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 //压力表
                 ScanedTaskType tempType = new ScanedTaskType();
-                tempType.ScanedUUTType.UUTTypeID = 100200;
+                tempType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                 tempType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                 tempType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
                 tempType.TaskCounts = 0;
@@ -535,7 +535,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 //压力变送器
                 ScanedTaskType tempType = new ScanedTaskType();
-                tempType.ScanedUUTType.UUTTypeID = 100300;
+                tempType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                 tempType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                 tempType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
                 tempType.TaskCounts = 0;
@@ -546,7 +546,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 //压力开关
                 ScanedTaskType tempType = new ScanedTaskType();
-                tempType.ScanedUUTType.UUTTypeID = 100400;
+                tempType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                 tempType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                 tempType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
                 tempType.TaskCounts = 0;

@@ -55,8 +55,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             calibrationRecord.UUTInfo = new DigitalPressureGaugeInfo();
             // Type 100200 is looked up from the preloaded type list; FirstOrDefault yields null
             // when it is absent.
-            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100200).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.FactoryNo = taskCommonInfo.SN;
             double lrv = floatToDouble(taskCommonInfo.InputInfo.LRV);

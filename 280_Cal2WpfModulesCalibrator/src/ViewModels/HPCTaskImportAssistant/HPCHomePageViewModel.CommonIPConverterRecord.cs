@@ -5,6 +5,7 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.EmbedTools;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
@@ -18,8 +19,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // A new IPConvertersInfo replaces any existing UUTInfo. Every cast below relies on
             // this assignment.
             calibrationRecord.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.IPConvertersInfo();
-            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 1001100).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.UUTID = taskCommonInfo.Id.ToString("N");
             calibrationRecord.UUTInfo.FactoryNo = taskCommonInfo.SN;

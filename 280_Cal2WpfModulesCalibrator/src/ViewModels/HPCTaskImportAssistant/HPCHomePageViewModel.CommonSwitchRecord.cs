@@ -33,8 +33,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
             // FirstOrDefault leaves UUTType null when the list has no entry with this ID.
             calibrationRecord.UUTInfo.UUTType =
-                uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100400).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_SWITCHES).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.FactoryNo = taskCommonInfo.SN;
             double r_TaskLRV = floatToDouble(taskCommonInfo.InputInfo.LRV);

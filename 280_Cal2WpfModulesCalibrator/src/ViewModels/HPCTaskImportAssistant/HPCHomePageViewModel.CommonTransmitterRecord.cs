@@ -46,8 +46,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant {
             // then read UUTType and SubUUTTypeList from it, so a missing type fails later, not
             // here.
             calibrationRecord.UUTInfo.UUTType =
-                uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100300).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_TRANSMITTER).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.FactoryNo = taskCommonInfo.SN;
 

@@ -129,8 +129,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo();
                                     // FirstOrDefault gives null if type 100100 is not loaded.
                                     // Later code reading UUTType would then throw into the catch.
-                                    xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault();
-                                    xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+                                    xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                                    xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                                     xmlTemp.UUTInfo.UUTName = hpcTempDialGauge.DeviceName;
                                     xmlTemp.UUTInfo.FactoryNo = hpcTempDialGauge.SN;
                                     double lowerLimit = floatToDouble(hpcTempDialGauge.InputInfo.LRV);
@@ -752,8 +752,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 {
                                     #region 精密表仪表对象赋值
                                     xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo();
-                                    xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault();
-                                    xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+                                    xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                                    xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                                     xmlTemp.UUTInfo.UUTName = hpcTempDialGauge.DeviceName;
                                     xmlTemp.UUTInfo.FactoryNo = hpcTempDialGauge.SN;
                                     // Precision gauges also need a sub-type. The first configured
@@ -1438,8 +1438,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
                         #region 表压仪表对象赋值
                         xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo();
-                        xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault();
-                        xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+                        xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                        xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                         xmlTemp.UUTInfo.UUTName = hpcTempDialGauge.DeviceName;
                         xmlTemp.UUTInfo.FactoryNo = hpcTempDialGauge.SN;
                         double lowerLimit = floatToDouble(hpcTempDialGauge.InputInfo.LRV);
@@ -1972,8 +1972,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
                         //精密表仪表对象赋值
                         xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo();
-                        xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault();
-                        xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+                        xmlTemp.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                        xmlTemp.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                         xmlTemp.UUTInfo.UUTName = hpcTempDialGauge.DeviceName;
                         xmlTemp.UUTInfo.FactoryNo = hpcTempDialGauge.SN;
                         // The first configured sub-type of type 100110 is used. An empty sub-type

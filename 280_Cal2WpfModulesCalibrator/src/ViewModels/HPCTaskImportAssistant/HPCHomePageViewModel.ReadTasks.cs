@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedDial)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
 
@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             if (normal.Count > 0)
                             {
                                 ScanedTaskType scanTypeDail = new ScanedTaskType();
-                                scanTypeDail.ScanedUUTType.UUTTypeID = 100100;
+                                scanTypeDail.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                                 scanTypeDail.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE";
 
                                 scanTypeDail.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE");
@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             {
                                 ScanedTaskType scanTypePrecise = new ScanedTaskType();
 
-                                scanTypePrecise.ScanedUUTType.UUTTypeID = 100110;
+                                scanTypePrecise.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
                                 scanTypePrecise.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE";
 
                                 scanTypePrecise.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE");
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
 
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100200;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
 
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
@@ -251,7 +251,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     {
 
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100300;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
 
@@ -277,7 +277,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedSwitch)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100400;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
 
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
@@ -305,7 +305,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         ScanedTaskType scanType = new ScanedTaskType();
                         // This type ID must match an entry in uutTypeList, since ModeRead looks
                         // each scanned type up by ID to load its default profile.
-                        scanType.ScanedUUTType.UUTTypeID = 1001100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS";
 
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");

@@ -637,7 +637,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // and removed items rather than a bound property.
             TaskRecordSelectionChangedCommand = new DelegateCommand<SelectionChangedEventArgs>(TaskSelectionChanged);
 
-            UUTClassification uutClassification = UUTTypeHelper.GetUUTClassification(100);
+            UUTClassification uutClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             // Iterating from the last index down adds the supported types in reverse order. For
             // example, a classification list A, B, C where all support task management gives C, B,
             // A.

@@ -31,9 +31,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             calibrationRecord.UUTInfo = new DigitalPressureGaugeInfo();
             // 100200 selects the UUT type entry. If the list does not contain it, UUTType is null,
             // and the default profile lookup below receives null.
-            calibrationRecord.UUTInfo.UUTType = this.uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100200).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTType = this.uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE).FirstOrDefault();
 
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             // The "N" format gives 32 hex digits with no hyphens.
             calibrationRecord.UUTInfo.UUTID = taskCommonInfo.Id.ToString("N");

@@ -33,8 +33,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // Yields null if 1001100 is not in uutTypeList. The profile lookup further down then
             // receives a null type.
             calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable()
-                .Where(t => t.UUTTypeID == 1001100).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                .Where(t => t.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             // The "N" format gives the Guid as 32 hex digits with no hyphens.
             calibrationRecord.UUTInfo.UUTID = taskCommonInfo.Id.ToString("N");

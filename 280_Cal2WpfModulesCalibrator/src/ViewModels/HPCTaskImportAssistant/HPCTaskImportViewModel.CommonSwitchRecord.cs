@@ -31,8 +31,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
             //创建记录表
             calibrationRecord.UUTInfo = new PressureSwitchInfo();
-            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100400).FirstOrDefault();
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);//  压力校准器
+            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_SWITCHES).FirstOrDefault();
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);//  压力校准器
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.UUTID = taskCommonInfo.Id.ToString("N");
 

@@ -34,8 +34,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         private CalibrationRecord CommonTransmitterRecord(CalibrationRecord calibrationRecord, DIInstrumentPressureTransmitter taskCommonInfo, DITestResultInfo TestInfo)
         {
             calibrationRecord.UUTInfo = new PressureTransmitterInfo();
-            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100300).FirstOrDefault();//压力变送器
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);//压力
+            calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_TRANSMITTER).FirstOrDefault();//压力变送器
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);//压力
             calibrationRecord.UUTInfo.UUTName = taskCommonInfo.DeviceName;
             calibrationRecord.UUTInfo.UUTID = taskCommonInfo.Id.ToString("N");
             UUT uut = null;

@@ -91,7 +91,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         uut = new UUT();
                         // New records are created with UUTClassID 100, which matches the company
                         // id used for the serial-number lookup below.
-                        uut.UUTClassID = 100;
+                        uut.UUTClassID = UUTClassificationConstant.PRESSURE_INSTRUMENTS;
                         uut.CurrentUUTType = GetACalUUTType(dIInstrument.Category, dIInstrument);
                         SetUUTDeviceNo(dIInstrument.SN, ref uut);
                         uut.IsCycleCal = true;

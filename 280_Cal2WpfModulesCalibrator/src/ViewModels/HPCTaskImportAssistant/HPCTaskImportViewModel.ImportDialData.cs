@@ -119,8 +119,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                                     // FirstOrDefault gives null when uutTypeList has no 100100
                                     // entry. The profile lookup below then gets a null type.
-                                    calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault();
-                                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                                    calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                                     calibrationRecord.UUTInfo.UUTName = diDial.DeviceName;
                                     calibrationRecord.UUTInfo.UUTID = diDial.Id.ToString("N");
                                     UUT uut = null;
@@ -776,8 +776,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // Precision gauge: the same steps as the dial branch, plus the
                                     // first sub-type of the UUT type.
                                     calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
-                                    calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault();
-                                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                                    calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                                     calibrationRecord.UUTInfo.UUTName = diDial.DeviceName;
                                     // This assumes the 100110 type exists and has at least one
                                     // sub-type. Otherwise it throws and the outer catch reports
@@ -1500,8 +1500,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (diDial.AccuracyFS >= 1 || (int)ACalProductInfo.Company == 200)
                     {
                         calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
-                        calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault();
-                        calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                        calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                        calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                         calibrationRecord.UUTInfo.UUTName = diDial.DeviceName;
                         calibrationRecord.UUTInfo.UUTID = diDial.Id.ToString("N");
                         UUT uut = null;
@@ -2103,8 +2103,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // Precision gauge variant of the paired import, with the same rules as the
                         // dial variant above.
                         calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
-                        calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault();
-                        calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                        calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                        calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                         calibrationRecord.UUTInfo.UUTName = diDial.DeviceName;
                         calibrationRecord.UUTInfo.SubUUTType = calibrationRecord.UUTInfo.UUTType.SubUUTTypeList[0];
                         calibrationRecord.UUTInfo.UUTID = diDial.Id.ToString("N");

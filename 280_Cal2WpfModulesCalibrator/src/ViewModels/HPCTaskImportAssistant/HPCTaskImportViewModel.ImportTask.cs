@@ -629,7 +629,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             if (isSelectedDial)
             {
                 ScanedTaskType scanedTaskType = new ScanedTaskType();
-                scanedTaskType.ScanedUUTType.UUTTypeID = 100100;
+                scanedTaskType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                 scanedTaskType.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                 scanedTaskType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
                 scanedTaskType.TaskCounts = 0;
@@ -638,7 +638,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             if (isSelectedDigital)
             {
                 ScanedTaskType scanedTaskType = new ScanedTaskType();
-                scanedTaskType.ScanedUUTType.UUTTypeID = 100200;
+                scanedTaskType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                 scanedTaskType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                 scanedTaskType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
                 scanedTaskType.TaskCounts = 0;
@@ -647,7 +647,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             if (isSelectedTransmitter)
             {
                 ScanedTaskType scanedTaskType = new ScanedTaskType();
-                scanedTaskType.ScanedUUTType.UUTTypeID = 100300;
+                scanedTaskType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                 scanedTaskType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                 scanedTaskType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
                 scanedTaskType.TaskCounts = 0;
@@ -656,7 +656,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             if (isSelectedSwitch)
             {
                 ScanedTaskType scanedTaskType = new ScanedTaskType();
-                scanedTaskType.ScanedUUTType.UUTTypeID = 100400;
+                scanedTaskType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                 scanedTaskType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                 scanedTaskType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
                 scanedTaskType.TaskCounts = 0;

@@ -139,7 +139,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedDial)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
 
@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             if (listdail.Count > 0)
                             {
                                 ScanedTaskType scanTypeDail = new ScanedTaskType();
-                                scanTypeDail.ScanedUUTType.UUTTypeID = 100100;
+                                scanTypeDail.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                                 scanTypeDail.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE";
                                 scanTypeDail.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE");
                                 scanTypeDail.ScanedTaskList = listdail;
@@ -207,7 +207,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             if (listprecise.Count > 0)
                             {
                                 ScanedTaskType scanTypePrecise = new ScanedTaskType();
-                                scanTypePrecise.ScanedUUTType.UUTTypeID = 100110;
+                                scanTypePrecise.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
                                 scanTypePrecise.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE";
                                 scanTypePrecise.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE");
                                 scanTypePrecise.ScanedTaskList = listprecise;
@@ -224,7 +224,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedDigital)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100200;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
 
@@ -246,7 +246,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedTransmitter)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100300;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
 
@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedSwitch)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 100400;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
 
@@ -288,7 +288,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                     if (IsSelectedIPConverter)
                     {
                         ScanedTaskType scanType = new ScanedTaskType();
-                        scanType.ScanedUUTType.UUTTypeID = 1001100;
+                        scanType.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                         scanType.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS";
                         scanType.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
 

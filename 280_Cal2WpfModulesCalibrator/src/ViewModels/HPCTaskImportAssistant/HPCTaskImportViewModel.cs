@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
             // Only UUT types of classification 100 that support task management are kept; the loop
             // runs from the last item to the first, so they are stored in reverse order.
-            UUTClassification taskUUTType = UUTTypeHelper.GetUUTClassification(100);
+            UUTClassification taskUUTType = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             for(int count = taskUUTType.UUTTypeList.Count -1; count >= 0   ; count--) {
                 if(taskUUTType.UUTTypeList[count].SupportTaskManagement) {
                     uutTypeList.Add(taskUUTType.UUTTypeList[count]);
@@ -764,25 +764,25 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.PressureGauge:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE");
-                        type.UUTTypeID = 100100;
+                        type.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                         break;
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.DigitalPressureGauge:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
-                        type.UUTTypeID = 100200;
+                        type.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                         break;
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.Transmitter:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
-                        type.UUTTypeID = 100300;
+                        type.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                         break;
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.Switches:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
-                        type.UUTTypeID = 100400;
+                        type.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                         break;
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.IPConverter:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
                         // This ID is written as 1001100, not in the 100x00 pattern of the other
                         // categories; records and grouping use it as written.
-                        type.UUTTypeID = 1001100;
+                        type.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                         break;
                     case Selbera.Comm.Devices.HPCTask.InstrumentCategory.UNKNOWN:
                         type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN");
@@ -796,9 +796,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
             // For this company only, a dial gauge whose full-scale accuracy is below 1 is reported
             // as the precise dial gauge type 100110 instead of 100100.
-            if(type.UUTTypeID == 100100 && Cal2.Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.LANDADOR && taskInstrument is Selbera.Comm.Devices.HPCTask.DIInstrumentPressureDialGauge && (((Selbera.Comm.Devices.HPCTask.DIInstrumentPressureDialGauge)taskInstrument).AccuracyFS < 1)) {
+            if(type.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE && Cal2.Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.LANDADOR && taskInstrument is Selbera.Comm.Devices.HPCTask.DIInstrumentPressureDialGauge && (((Selbera.Comm.Devices.HPCTask.DIInstrumentPressureDialGauge)taskInstrument).AccuracyFS < 1)) {
                 type.Name = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE");
-                type.UUTTypeID = 100110;
+                type.UUTTypeID = UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
             }
             return type;
 

@@ -45,8 +45,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
                     calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                     calibrationRecord.UUTInfo.UUTType =
-                        uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100100).FirstOrDefault();
-                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                        uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                     // If type 100100 is missing from uutTypeList, UUTType is null and this throws
                     // into the outer failure path.
                     calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
@@ -325,8 +325,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
                     calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
                     calibrationRecord.UUTInfo.UUTType =
-                        uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100110).FirstOrDefault();
-                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                        uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
+                    calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                     // UUTType comes from FirstOrDefault. If type 100110 is not in uutTypeList,
                     // this throws and the outer catch reports the task as failed.
                     calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;

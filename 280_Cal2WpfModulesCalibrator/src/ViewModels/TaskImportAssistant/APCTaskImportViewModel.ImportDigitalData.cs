@@ -50,8 +50,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 calibrationRecord.UUTInfo = new DigitalPressureGaugeInfo();
                 // If type 100200 is not in the list, FirstOrDefault gives null. The next line then
                 // throws, and the import fails through the outer catch.
-                calibrationRecord.UUTInfo.UUTType = uutTypeList.Where(t => t.UUTTypeID == 100200).AsEnumerable().FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                calibrationRecord.UUTInfo.UUTType = uutTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE).AsEnumerable().FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
 
                 // Without UUT matching, the task name serves as the factory number. With matching

@@ -43,8 +43,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 calibrationRecord.UUTInfo = new PressureSwitchInfo();
                 // FirstOrDefault yields null when type 100400 is missing from the list. The next
                 // Name access then throws into the outer catch.
-                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100400).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_SWITCHES).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
 
                 // Without a matching UUT, the task name becomes the factory number.

@@ -431,7 +431,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             this.TaskNameChoose = GlobalParam.Instance.SelectedTaskNameNoSetting.ID;
             this.IsNotMatchUUT = GlobalParam.Instance.IsUpdateTaskNotMap;
             CalibrationLabInfo itemLab = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
-            UUTClassification UUTClassificationBase = UUTTypeHelper.GetUUTClassification(100);
+            UUTClassification UUTClassificationBase = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             // Only UUT types that support task management are added. The list is walked from the
             // end, so they are added in reverse order.
             for (int i = UUTClassificationBase.UUTTypeList.Count - 1; i >= 0; i--)

@@ -603,7 +603,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     ScanedUUTData uutDataTemp = new ScanedUUTData();
                                     // The UUTTypeID values 100100, 100200, 100300, 100400 and
                                     // 1001100 tie each group to its instrument type.
-                                    uutDataTemp.ScanedUUTType.UUTTypeID = 100100;
+                                    uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                                     uutDataTemp.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                                     uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
                                     // UI-bound collections may only be changed on the dispatcher
@@ -650,7 +650,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 if (taskCount > 0)
                                 {
                                     ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                    uutDataTemp.ScanedUUTType.UUTTypeID = 100200;
+                                    uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                                     uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                                     uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
                                     // The Digital group follows the same steps as the Dial group.
@@ -688,7 +688,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 if (taskCount > 0)
                                 {
                                     ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                    uutDataTemp.ScanedUUTType.UUTTypeID = 100300;
+                                    uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                                     uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                                     uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
                                     // The Transmitter group follows the same steps as the Dial
@@ -727,7 +727,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 if (taskCount > 0)
                                 {
                                     ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                    uutDataTemp.ScanedUUTType.UUTTypeID = 100400;
+                                    uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                                     uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                                     uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
                                     // The Switch group follows the same steps as the Dial group.
@@ -763,7 +763,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 if (taskCount > 0)
                                 {
                                     ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                    uutDataTemp.ScanedUUTType.UUTTypeID = 1001100;
+                                    uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                                     uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS";
                                     uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
                                     // The IPConverter group follows the same steps as the Dial

@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // If no UUT type has this ID, FirstOrDefault returns null. The next use of Name
                 // then throws, and the outer catch reports the task as failed.
                 calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID.Equals(100200)).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
                 calibrationRecord.UUTInfo.FactoryNo = scanedTask.TaskData.TaskName;
                 (calibrationRecord.UUTInfo as DigitalPressureGaugeInfo).Range =

@@ -39,7 +39,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // FirstOrDefault returns null when no type has this ID. The next property access
                 // on it then throws, and the import is reported as failed.
                 calibrationRecord.UUTInfo.UUTType = (from t in uutTypeList.AsEnumerable()
-                                                     where t.UUTTypeID == 100400
+                                                     where t.UUTTypeID == UUTTypeConstant.P_SWITCHES
                                                      select t).FirstOrDefault<UUTType>();
                 calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 // This relies on the UUT type lookup above having found an entry.

@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             // Walks the type list in reverse and keeps only the types that support task
             // management. The result is added to uutTypeList without clearing it first, so
             // repeated imports add duplicates.
-            var uutClassificationRoot = UUTTypeHelper.GetUUTClassification(100);
+            var uutClassificationRoot = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
             for (int i = uutClassificationRoot.UUTTypeList.Count - 1; i >= 0; i--)
             {
                 if (uutClassificationRoot.UUTTypeList[i].SupportTaskManagement)

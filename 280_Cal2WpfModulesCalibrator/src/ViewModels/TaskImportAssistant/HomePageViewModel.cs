@@ -500,7 +500,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     if (taskCount > 0)
                                     {
                                         ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                        uutDataTemp.ScanedUUTType.UUTTypeID = 100100;
+                                        uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIAL_PRESSURE_GAUGE;
                                         uutDataTemp.ScanedUUTType.ResxName = "TASKIMPORTASSISTANT_DIALPRESSUREGAUGE";
                                         uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_DIALPRESSUREGAUGE");
                                         DispatcherInvoke(new Action(
@@ -541,7 +541,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     if (taskCount > 0)
                                     {
                                         ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                        uutDataTemp.ScanedUUTType.UUTTypeID = 100200;
+                                        uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE;
                                         uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE";
                                         uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE");
                                         DispatcherInvoke(new Action(
@@ -578,7 +578,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     if (taskCount > 0)
                                     {
                                         ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                        uutDataTemp.ScanedUUTType.UUTTypeID = 100300;
+                                        uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_TRANSMITTER;
                                         uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURETRANSMITTER";
                                         uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER");
                                         DispatcherInvoke(new Action(
@@ -611,7 +611,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     if (taskCount > 0)
                                     {
                                         ScanedUUTData uutDataTemp = new ScanedUUTData();
-                                        uutDataTemp.ScanedUUTType.UUTTypeID = 100400;
+                                        uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_SWITCHES;
                                         uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_PRESSURESWITCHES";
                                         uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURESWITCHES");
                                         DispatcherInvoke(new Action(
@@ -646,7 +646,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                         ScanedUUTData uutDataTemp = new ScanedUUTData();
                                         // This ID has the same form as the other type IDs, 1001xx,
                                         // but with one more digit: 1001100, not 100500.
-                                        uutDataTemp.ScanedUUTType.UUTTypeID = 1001100;
+                                        uutDataTemp.ScanedUUTType.UUTTypeID = UUTTypeConstant.P_IPCONVERTERS;
                                         uutDataTemp.ScanedUUTType.ResxName = "LANG_UUTTYPE_NAME_IPCONVERTERS";
                                         uutDataTemp.ScanedUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_IPCONVERTERS");
                                         DispatcherInvoke(new Action(

@@ -46,8 +46,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 calibrationRecord.UUTInfo = new IPConvertersInfo();
                 // FirstOrDefault gives null when the type is not in uutTypeList, and the next line
                 // then throws, which aborts the import through the outer handler.
-                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 1001100).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
+                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
                 // The task name is used as the factory number of the device.
                 calibrationRecord.UUTInfo.FactoryNo = scanedTask.TaskData.TaskName;
