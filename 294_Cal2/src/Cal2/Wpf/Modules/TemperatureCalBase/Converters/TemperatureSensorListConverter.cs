@@ -26,9 +26,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Converters
 					return value;
 				// Type 290000 keeps only RTD references, and type 290010 only TC references; any
 				// other type gets the full list.
-				if (type.UUTTypeID == 290000)
+				if (type.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
 					return new ObservableCollection<LabDevice>(list.Where(t=>t.IsRTDReference()));
-				if (type.UUTTypeID == 290010)
+				if (type.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
 					return new ObservableCollection<LabDevice>(list.Where(t => t.IsTCReference()));
 				else
 					return value;

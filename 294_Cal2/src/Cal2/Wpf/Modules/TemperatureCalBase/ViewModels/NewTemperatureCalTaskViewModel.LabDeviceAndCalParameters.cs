@@ -38,7 +38,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // temperature field range. Otherwise only the bath item's points are cleared.
             if (device.TemperatureFieldRange != null && !device.TemperatureFieldRange.IsEmpty())
             {
-                if (SelectedUUTType.UUTTypeID == 290000)
+                if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
                 {
                     if (TestItemOfThermostaticBath != null)
                     {
@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         RefreshCalPointsSequenceNumber(TestItemOfThermostaticBath);
                     }
                 }
-                else if (SelectedUUTType.UUTTypeID == 290010)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
                 {
                     if (TestItemOfCalibrationFurnace != null)
                     {
@@ -75,7 +75,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         RefreshCalPointsSequenceNumber(TestItemOfCalibrationFurnace);
                     }
                 }
-                else if (SelectedUUTType.UUTTypeID == 290020)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                 {
                 }
             }
@@ -101,19 +101,19 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // matching none of the branches leaves both lists empty.
                 List<string> allowedDeviceID = new List<string>();
                 List<Type> allowedTestSolutionType = new List<Type>();
-                if (SelectedUUTType.UUTTypeID == 290000)
+                if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
                 {
                     allowedTestSolutionType.Add(typeof(ITemperatureField));
                     allowedDeviceID.Add(Task.LabDeviceDUTInfo.SystemDeviceID);
                     allowedDeviceID.Add("FCA20F1E4A1F45E8A569F1B79BCF0933");
                 }
-                else if (SelectedUUTType.UUTTypeID == 290010)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
                 {
                     allowedTestSolutionType.Add(typeof(ITemperatureField));
                     allowedDeviceID.Add(Task.LabDeviceDUTInfo.SystemDeviceID);
                     allowedDeviceID.Add("40E10A0776424E399829F7537E50979D");
                 }
-                else if (SelectedUUTType.UUTTypeID == 290020)
+                else if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                 {
                     // This configuration uses the multiplex channel switch with the lab device
                     // itself, whatever its device ID.
@@ -173,7 +173,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (!SelectedUUTType.IsTC())
                 return;
             DiameterDescrption = LanguageHelper.Instance.GetString("LANG_UUT_TC_ELECTRODEDIAMETER");
-            if (SelectedUUTType.UUTTypeID == 200100)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
             {
                 if (SelectedUUTConfiguration.ID == "EED14C8B3E2C42D6998B566F733212EE")
                 {
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             if (!SelectedUUTType.IsTC())
                 return;
-            if (SelectedUUTType.UUTTypeID == 200100)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
             {
                 if (SelectedUUTConfiguration.ID == "EED14C8B3E2C42D6998B566F733212EE")
                 {
@@ -462,8 +462,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             // The bath and temperature field flags are derived from the UUT type after each load,
             // overriding the stored values.
-            Task.CalSetting.IsContainThermostaticBathTestItem = SelectedUUTType.UUTTypeID == 290000;
-            Task.CalSetting.IsContainTemperatureFieldTestItem = SelectedUUTType.UUTTypeID == 290000 || SelectedUUTType.UUTTypeID == 290010;
+            Task.CalSetting.IsContainThermostaticBathTestItem = SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH;
+            Task.CalSetting.IsContainTemperatureFieldTestItem = SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE;
             // The current set-point unit takes priority over the stored setting's unit, with
             // values converted, before the item counts are applied.
             if (!SelectedSetPointUnit.IsEmpty()) Task.CalSetting.SetUnitAndAutoConvert(SelectedSetPointUnit);

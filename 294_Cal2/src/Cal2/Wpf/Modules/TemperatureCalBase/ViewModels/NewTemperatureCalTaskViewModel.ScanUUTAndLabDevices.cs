@@ -541,14 +541,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // points.
             this.Task.LabDeviceDUTInfo = null;
             this.InitializeLabDeviceTestSolutions();
-            if (this.SelectedUUTType.UUTTypeID == 290000)
+            if (this.SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)
             {
                 // A new collection replaces the old one instead of clearing it, so views bound to
                 // the old collection must rebind through the property.
                 this.TestItemOfThermostaticBath.TestItem.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
                 this.TestItemOfThermostaticBath.TestItem.SetPointConfigDicts.Clear();
             }
-            else if (this.SelectedUUTType.UUTTypeID == 290010)
+            else if (this.SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
             {
                 this.TestItemOfCalibrationFurnace.TestItem.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
                 this.TestItemOfCalibrationFurnace.TestItem.SetPointConfigDicts.Clear();

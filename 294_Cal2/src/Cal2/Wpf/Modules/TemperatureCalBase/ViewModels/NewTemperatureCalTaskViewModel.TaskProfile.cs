@@ -35,6 +35,7 @@ using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.Business.Helper;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
@@ -154,7 +155,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // and the rest run in descending order. For example, set points -20, 0.01, 50 and 100
             // become 0.01, 100, 50, -20. For any other mix of UUT types, the points run in
             // ascending order.
-            if (Task.UUTList.All(t => t.UUTType.UUTTypeID == 200500))
+            if (Task.UUTList.All(t => t.UUTType.UUTTypeID == UUTTypeConstant.T_SPRT))
             {
                 var pointRemove = testItemVM.TestItem.Points.FirstOrDefault(t => t.SetPoint == 0.01);
                 if (pointRemove != null)
@@ -312,7 +313,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 // For UUT type ID 290020, the solution stored on the profile always wins over the
                 // one chosen above.
-                if (this.SelectedUUTType.UUTTypeID == 290020)
+                if (this.SelectedUUTType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                 {
                     testSolutionID = this.Task.CalProfile.TestSolutionID;
                 }

@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             // Only UUT types 290000 and 290010 can read reference data from channel sensors; for
             // others, or when no type is selected, the flag keeps its previous value.
-            if (SelectedUUTType == null || (SelectedUUTType.UUTTypeID != 290000 && SelectedUUTType.UUTTypeID != 290010))
+            if (SelectedUUTType == null || (SelectedUUTType.UUTTypeID != UUTTypeConstant.T_THERMOSTATIC_BATH && SelectedUUTType.UUTTypeID != UUTTypeConstant.T_CALIBRATION_FURNACE))
                 return;
 
             if (SelectedTestSolution != null && SelectedTestSolution.SolutionDeviceList != null)
@@ -364,12 +364,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         IsShowSetDefaultSetPointButton = value.IsRTD() || value.IsTC();
                         // Type 200500 is an RTD for which wire type is not offered; the same ID
                         // also sets IsCalSPRT.
-                        IsShowRTDWireType = value.IsRTD() && value.UUTTypeID != 200500;
+                        IsShowRTDWireType = value.IsRTD() && value.UUTTypeID != UUTTypeConstant.T_SPRT;
                         IsShowTCDiameter = value.IsTC();
-                        IsCalCheapTC = value.UUTTypeID == 200100;
-                        IsCalSPRT = value.UUTTypeID == 200500;
-                        IsShowLabDeviceRange = value.UUTTypeID != 290020;
-                        if (value.UUTTypeID == 210000)
+                        IsCalCheapTC = value.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC;
+                        IsCalSPRT = value.UUTTypeID == UUTTypeConstant.T_SPRT;
+                        IsShowLabDeviceRange = value.UUTTypeID != UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH;
+                        if (value.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                         {
                             IsShowCommDUTLevel = false;
                             IsShowGlassLiquidThermometer = true;
@@ -382,9 +382,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                         // These three types use the simple configuration mode; every other type,
                         // and no type, uses the advanced mode.
-                        if (value.UUTTypeID == 290000
-                            || value.UUTTypeID == 290010
-                            || value.UUTTypeID == 290020)
+                        if (value.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH
+                            || value.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE
+                            || value.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                         {
                             IsAdvancedConfigMode = false;
                         }
@@ -395,9 +395,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                         // IsSwitchControlType is set true above and turned off only for these
                         // types.
-                        if (value.UUTTypeID == 210010
-                            || value.UUTTypeID == 210020
-                            || value.UUTTypeID == 220000)
+                        if (value.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER
+                            || value.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER
+                            || value.UUTTypeID == UUTTypeConstant.T_INDICATOR)
                         {
                             IsSwitchControlType = false;
                         }

@@ -344,9 +344,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
             // These three type IDs share one layout: indicator shown and required, switch shown
             // but not required.
-            if (uutType.UUTTypeID == 210010
-                || uutType.UUTTypeID == 210020
-                || uutType.UUTTypeID == 210040)// 传感器选择（配电柜，主从表）
+            if (uutType.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER
+                || uutType.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER
+                || uutType.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)// 传感器选择（配电柜，主从表）
             {
                 if (IsNew)
                     TestItemOfIndicator.TestItem.IsEnable = true;
@@ -356,14 +356,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 if (SelectedUUTConfiguration.ID == "F037A49FC65547BAB964216B74653652" || SelectedUUTConfiguration.ID == "558AF893663D4F2DBABBA45BC3478648")
                     TestItemOfSwitch.IsVisible = false;
             }
-            else if (uutType.UUTTypeID == 220020)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_SWITCHES)
             {
                 if (IsNew)
                     TestItemOfSwitch.TestItem.IsEnable = true;
                 TestItemOfSwitch.IsVisible = TestItemOfSwitch.IsNecessary = true;
 
             }
-            else if (uutType.UUTTypeID == 210060)//模拟仪
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER)//模拟仪
             {
                 if (IsNew)
                 {
@@ -380,7 +380,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 TestItemOfThermalSimulation.IsVisible = SelectedUUTConfiguration == null || SelectedUUTConfiguration.ID != "A613E339B43643D38331920390454680";
                 TestItemOfTeletransmissionSignal.IsVisible = SelectedUUTConfiguration == null || SelectedUUTConfiguration.ID != "D591592EDDD24CDF8DDB12A861FC48E2";
             }
-            else if (uutType.UUTTypeID == 220000)
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_INDICATOR)
             {
                 TestItemOfIndicator.IsVisible = true;
                 TestItemOfSwitch.IsVisible = true;
@@ -389,7 +389,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     TestItemOfIndicator.TestItem.IsEnable = true;
                 }
             }
-            else if (uutType.UUTTypeID == 290000)//恒温槽
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH)//恒温槽
             {
                 TestItemOfThermostaticBath.IsVisible = true;
                 // Bath and furnace items are enabled even when the task is not new, because these
@@ -397,12 +397,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 TestItemOfThermostaticBath.TestItem.IsEnable = true;
 
             }
-            else if (uutType.UUTTypeID == 290010)//检定炉
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)//检定炉
             {
                 TestItemOfCalibrationFurnace.IsVisible = true;
                 TestItemOfCalibrationFurnace.TestItem.IsEnable = true;
             }
-            else if (uutType.UUTTypeID == 290020)//热电偶重复性测试
+            else if (uutType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)//热电偶重复性测试
             {
                 // Which of the parasitic-potential and channel-difference items is shown depends
                 // on the configuration, not on the UUT type.

@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// <returns></returns>
         private bool ValidInput()
         {
-            if (SelectedUUTType.UUTTypeID == 200500)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_SPRT)
             {
                 var testPoints = Task.CalProfile.GetTestItem(TemperatureCalibrationItemType.Resistor);
                 if (testPoints != null && Task.UUTList != null)
@@ -135,7 +135,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                 }
             }
-            if (SelectedUUTType.UUTTypeID == 200300)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS)
             {
                 var testPointsAll = Task.CalProfile.GetTestItem(TemperatureCalibrationItemType.Resistor);
                 if (testPointsAll != null)
@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
             }
 
-            if (SelectedUUTType.UUTTypeID == 200100)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
             {
                 if (SelectedUUTConfiguration.ID == "55F2FB22AF624B67A75336ACCAD34E97")
                 {
@@ -175,7 +175,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
             }
 
-            if (SelectedUUTType.UUTTypeID == 220010)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
             {
                 if (Task.UUTList != null)
                 {
@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
             }
 
-            if (SelectedUUTType.UUTTypeID == 290000 || SelectedUUTType.UUTTypeID == 290010)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || SelectedUUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
             {
 
                 var msg = new StringBuilder();
@@ -269,7 +269,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
             }
 
-            if (SelectedUUTType.UUTTypeID == 290020)
+            if (SelectedUUTType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
             {
                 var msg = new StringBuilder();
                 // For this type the profile is still rebuilt, but its result and message are
@@ -419,7 +419,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 if (!Task.CalProfile.IsAdvancedConfigMode && SelectedTestSolution != null)
                 {
-                    if(SelectedUUTType.UUTTypeID == 290020)
+                    if(SelectedUUTType.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
                     {
                         Task.CalProfile.TestSolutionID = SelectedTestSolution.ID;
                     }

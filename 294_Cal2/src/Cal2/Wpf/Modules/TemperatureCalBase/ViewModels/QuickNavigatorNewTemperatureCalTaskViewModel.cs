@@ -1,6 +1,7 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -13,7 +14,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// </summary>
         public QuickNavigatorNewTemperatureCalTaskViewModel()
             :
-            base(new TemperatureCalTask { UUTType = UUTTypeHelper.GetUUTClassification(200).UUTTypeList[0] }, true)
+            base(new TemperatureCalTask { UUTType = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS).UUTTypeList[0] }, true)
         {
 
         }

@@ -1,6 +1,7 @@
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -15,7 +16,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// UUTTypeList must be non-empty; true passes quick-navigation mode to the base.
         /// </summary>
         public QuickNavigatorNewTempfieldCalTaskViewModel()
-            : base(new TempFieldCalTask { UUTType = UUTTypeHelper.GetUUTClassification(500).UUTTypeList[0] },
+            : base(new TempFieldCalTask { UUTType = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST).UUTTypeList[0] },
             true)
         {
         }

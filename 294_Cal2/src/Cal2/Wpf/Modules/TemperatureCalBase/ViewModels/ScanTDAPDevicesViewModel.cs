@@ -635,7 +635,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         (uutInfo as TemperatureTransmitterInfo).Resolution = dut.Resolution;
                     }
                     uutInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(22001010);
-                    uutInfo.UUTType = UUTTypeHelper.GetUUTType(220010);
+                    uutInfo.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TRANSMITTER);
                     //基本精度等级转成单值
                     double value = 1.0;
                     if (!double.IsNaN(dut.Accuracy) && dut.Accuracy != 0.0)

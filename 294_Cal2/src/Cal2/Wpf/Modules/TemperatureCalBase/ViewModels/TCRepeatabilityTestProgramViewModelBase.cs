@@ -23,6 +23,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 
 using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 #endregion
@@ -113,7 +114,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // This UUT type takes the raw value as its electrical value with no cold-junction
                 // correction.
-                if (dutPanel.UUTInfo.UUTType.UUTTypeID == 200300)
+                if (dutPanel.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS)
                 {
                     (collectData as CollectionDataTC).ElectricalValue = (collectData as CollectionDataTC).OriginalElectricalValue;
                 }

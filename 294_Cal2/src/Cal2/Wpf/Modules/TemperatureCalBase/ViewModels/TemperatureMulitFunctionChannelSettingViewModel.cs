@@ -727,7 +727,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // A secondary box only offers the power-supply choice when the task's UUT type
                     // ID equals 220010; for any other type the option stays hidden even if such a
                     // box is present.
-                    IsShowPowerSupplyOption = dataAcquisitionBoardInfoList.Exists(t => t.BoardType == DataAcquisitionBoardType.SecondaryBox) && _TaskProgramViewModel.CalibrationTask.UUTType.UUTTypeID == 220010;
+                    IsShowPowerSupplyOption = dataAcquisitionBoardInfoList.Exists(t => t.BoardType == DataAcquisitionBoardType.SecondaryBox) && _TaskProgramViewModel.CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_TRANSMITTER;
 
                     foreach (DataAcquisitionBoardInfo boardInfo in dataAcquisitionBoardInfoList)
                     {

@@ -25,6 +25,7 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.DataAccess.Config;
+using Cal2.Wpf.ModuleBase;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
@@ -38,7 +39,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         public void AutoGetMultiChannelReferences()
         {
             IChannelTemperatureSensor target = WorkingMultiChannelTemperatureCollector.CommInstance as IChannelTemperatureSensor;
-            if (target != null && (this.CalibrationTask.UUTType.UUTTypeID == 290000 || this.CalibrationTask.UUTType.UUTTypeID == 290010))
+            if (target != null && (this.CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || this.CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE))
             {
                 try
                 {
@@ -145,7 +146,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // For UUT types 290000 and 290010 with a channel sensor collector, the references
                 // come from the collector's standard panels. The single-reference communication
                 // steps below are skipped and their result is true.
-                if (CalibrationTask.UUTType.UUTTypeID == 290000 || CalibrationTask.UUTType.UUTTypeID == 290010)
+                if (CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE)
                 {
                     if (WorkingMultiChannelTemperatureCollector != null && WorkingMultiChannelTemperatureCollector.CommInstance is IChannelTemperatureSensor)
                     {
@@ -456,7 +457,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // No channels are needed only when every DUT is a thermometer or of UUT type
                 // 220000 and the solution has no temperature sensor device. The calibration item
                 // can still require them below.
-                IsNotNeedChannels = DUTTestPanelList.All(t => t.UUTInfo.UUTType.IsThermometer || t.UUTInfo.UUTType.UUTTypeID == 220000) && WorkingTestSolution.SolutionDeviceList.All(t => t.DeviceType != Device.Base.DeviceType.TemperatureSensor);
+                IsNotNeedChannels = DUTTestPanelList.All(t => t.UUTInfo.UUTType.IsThermometer || t.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_INDICATOR) && WorkingTestSolution.SolutionDeviceList.All(t => t.DeviceType != Device.Base.DeviceType.TemperatureSensor);
 
                 if (CurrentCalibrationItem != null)
                     IsNotNeedChannels = IsNotNeedChannels && CurrentCalibrationItem.Type != TemperatureCalibrationItemType.TemperatureControl && CurrentCalibrationItem.Type != TemperatureCalibrationItemType.TemperatureFluctuationsAndUnit && EnableInstrumentRecognizer == false;

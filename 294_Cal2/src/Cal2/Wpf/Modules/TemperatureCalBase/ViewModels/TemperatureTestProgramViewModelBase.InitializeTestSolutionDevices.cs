@@ -18,6 +18,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Metro;
 using System.Windows.Controls;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -806,7 +807,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 var multiChannelCollector3Wire = WorkingMultiChannelTemperatureCollector.CommInstance as IThreeWireResistanceCurrentCommutation;
                 //RTD=200200
-                if (multiChannelCollector3Wire != null && condition1 && CalibrationTask.UUTType.UUTTypeID == 200200)
+                if (multiChannelCollector3Wire != null && condition1 && CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_RTD)
                 {
                     if (multiChannelCollector3Wire.IsSupportCommand())
                     {
@@ -825,7 +826,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 var multiChannelCollectorLargeGear = WorkingMultiChannelTemperatureCollector.CommInstance as ILargeGearMeasureRTD;
                 // The large-gear setting is passed only for the RTD task type and a device that
                 // supports it. The profile value is copied as-is, null included.
-                if (multiChannelCollectorLargeGear != null && condition1 && CalibrationTask.UUTType.UUTTypeID == 200200)
+                if (multiChannelCollectorLargeGear != null && condition1 && CalibrationTask.UUTType.UUTTypeID == UUTTypeConstant.T_RTD)
                 {
                     initParas.EnableRTDLargeGear = CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.EnableRTDLargeGear;
                 }

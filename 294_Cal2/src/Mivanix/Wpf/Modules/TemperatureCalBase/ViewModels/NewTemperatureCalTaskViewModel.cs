@@ -488,7 +488,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             Cal2.DomainModel.UUT newUUT = new Cal2.DomainModel.UUT();
             // New devices are created with classification 200, the same classification ViewUserUUT
             // checks for before accepting downloaded tasks.
-            newUUT.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
+            newUUT.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             newUUT.CurrentUUTType = SelectedUUTType;
             EditUUTViewModel uutViewModel = new EditUUTViewModel(newUUT, HandleNewUUT,SelectedUUTConfiguration,false);
             uutViewModel.Title = LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT");

@@ -17,6 +17,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Selbera.Comm.Data.Common;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 
@@ -122,7 +123,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // UUT type 200300 bypasses cold-junction compensation: the raw channel reading is
                 // used as the electrical value unchanged, and no temperature is computed for it
                 // here.
-                if (dutPanel.UUTInfo.UUTType.UUTTypeID == 200300)
+                if (dutPanel.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS)
                 {
                     (collectData as CollectionDataTC).ElectricalValue = (collectData as CollectionDataTC).OriginalElectricalValue;
                 }

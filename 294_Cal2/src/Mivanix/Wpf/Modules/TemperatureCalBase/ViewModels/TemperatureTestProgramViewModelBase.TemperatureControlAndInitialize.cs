@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     testpanel = new TemperatureDUTTestPanel(uutInfo, this, this.tdType);
 
                 // Thermometers and UUT type 220000 skip channel configuration.
-                if (uutInfo.UUTType.IsThermometer || uutInfo.UUTType.UUTTypeID == 220000)
+                if (uutInfo.UUTType.IsThermometer || uutInfo.UUTType.UUTTypeID == UUTTypeConstant.T_INDICATOR)
                     testpanel.IsNeedConfigChannel = false;
 
                 //设置该被检器件是否是温度变送器
