@@ -481,7 +481,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 uut.Resolution = (SelectedScanedDevice.UUTInfo as PressureControllerInfo).Resolution;
             }
             uut.IsScanEdit = true;
-            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(100700);
+            uut.CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_CONTROLLER);
             EditUUTViewModel vm = new EditUUTViewModel(uut)
             {
                 Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT")
