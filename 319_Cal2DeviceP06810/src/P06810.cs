@@ -556,7 +556,7 @@ namespace Cal2.Device.P06810
             {
                 // For a pressure transmitter (100300) measured by the multimeter, only sub types
                 // 10030010 and 10030020 meet the requirements. Every other request is accepted.
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010 || args.SubUUTType.UUTTypeID == 10030020)
                     {
