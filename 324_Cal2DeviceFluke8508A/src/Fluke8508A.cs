@@ -18,6 +18,7 @@ using Cal2.DomainModel.Temperatures;
 using System.Threading;
 using Selbera.Comm.Core;
 using Cal2.MetrologyBase.Electricity;
+using Cal2.Wpf.ModuleBase;
 using VoltageRange = Selbera.Comm.Devices.VoltageRange;
 using ResistanceRange = Selbera.Comm.Devices.ResistanceRange;
 using CurrentRange = Selbera.Comm.Devices.CurrentRange;
@@ -429,7 +430,7 @@ namespace Cal2.Device.Fluke8508A
             // including a null SubUUTType, is accepted.
             if (args.ContainInterface(typeof(IMultimeter)))
             {
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType != null)
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010 || args.SubUUTType.UUTTypeID == 10030020)
                     {

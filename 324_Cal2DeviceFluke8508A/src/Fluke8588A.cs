@@ -23,6 +23,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Domain;
+using Cal2.Wpf.ModuleBase;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
@@ -485,7 +486,7 @@ namespace Cal2.Device.Fluke8508A
             // Every other request is accepted.
             if (args.ContainInterface(typeof(IMultimeter)))
             {
-                if (args.UUTType.UUTTypeID == 100300 && args.SubUUTType != null)//交流源
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER && args.SubUUTType != null)//交流源
                 {
                     if (args.SubUUTType.UUTTypeID == 10030010
                         || args.SubUUTType.UUTTypeID == 10030020)//交流V J
