@@ -30,6 +30,7 @@ namespace Cal2.Device.P15EX
     using Selbera.Comm.Devices.DPCEX;
     using Selbera.Domain;
     using Selbera.Drivers.DriverInstaller;
+using Cal2.Wpf.ModuleBase;
 
     using UnitUtility = Selbera.Domain.Unit;
     using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
@@ -559,7 +560,7 @@ namespace Cal2.Device.P15EX
             if (args.ContainInterface(typeof(IMultimeter)))
             {
 
-                if (args.UUTType.UUTTypeID == 100300)
+                if (args.UUTType.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                 {
                     if (args.SubUUTType != null)
                     {
