@@ -242,7 +242,7 @@ namespace Cal2.MetrologyBase.Temperatures
         public static List<UUTType> GetIndustrySensorList()
         {
             List<UUTType> lst = new List<UUTType>();
-            UUTType t = UUTTypeHelper.GetUUTType(200200);
+            UUTType t = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_RTD);
 
             if (t != null && t.SubUUTTypeList != null && t.SubUUTTypeList.Count > 0)
             {
