@@ -82,7 +82,7 @@ namespace ProcessDataMigration.ViewModels
         {
             get
             {
-                return UUTTypeHelper.GetUUTType(400020).SubUUTTypeList.ToList();
+                return UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER).SubUUTTypeList.ToList();
             }
         }
 

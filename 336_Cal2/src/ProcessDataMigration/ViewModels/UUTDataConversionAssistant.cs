@@ -73,11 +73,11 @@ namespace ProcessDataMigration.ViewModels
         {
             var converUut = uutInfo;
             //修改UUT 类型 ，子类型（热电偶和毫伏 和热电阻 使用不同的输入类型  热电偶 UUT类型编号 与 热电偶 输入信号类型编号 一致） 
-            var newUuttype = UUTTypeHelper.GetUUTType(400010);
+            var newUuttype = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_DIGITAL_INDICATOR);
             // newUuttype is dereferenced here, before the null check below, so that check never
             // protects these two assignments. UUTClassID must have a value or .Value throws.
             newUuttype.ClassID = uutInfo.UUTClassID.Value;
-            newUuttype.UUTTypeID = 400010;
+            newUuttype.UUTTypeID = UUTTypeConstant.PRO_DIGITAL_INDICATOR;
 
 
             if (newUuttype != null)
@@ -130,9 +130,9 @@ namespace ProcessDataMigration.ViewModels
         {
             var converUut = uutInfo;
             //修改UUT 类型 ，子类型（热电偶和毫伏 和热电阻 使用不同的输入类型  热电偶 UUT类型编号 与 热电偶 输入信号类型编号 一致） 
-            var newUuttype = UUTTypeHelper.GetUUTType(400020);
+            var newUuttype = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TRANSMITTER);
             newUuttype.ClassID = uutInfo.UUTClassID.Value;
-            newUuttype.UUTTypeID = 400020;
+            newUuttype.UUTTypeID = UUTTypeConstant.PRO_TRANSMITTER;
 
 
             if (newUuttype != null)
@@ -176,9 +176,9 @@ namespace ProcessDataMigration.ViewModels
         {
             var converUut = uutInfo;
             //修改UUT 类型 ，子类型（热电偶和毫伏 和热电阻 使用不同的输入类型  热电偶 UUT类型编号 与 热电偶 输入信号类型编号 一致） 
-            var newUuttype = UUTTypeHelper.GetUUTType(400030);
+            var newUuttype = UUTTypeHelper.GetUUTType(UUTTypeConstant.PRO_TEMPERATURE_SWITCH);
             newUuttype.ClassID = uutInfo.UUTClassID.Value;
-            newUuttype.UUTTypeID = 400030;
+            newUuttype.UUTTypeID = UUTTypeConstant.PRO_TEMPERATURE_SWITCH;
 
             if (newUuttype != null)
             {
