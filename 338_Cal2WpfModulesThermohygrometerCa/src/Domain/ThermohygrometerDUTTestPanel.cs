@@ -424,7 +424,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
         {
             // Only the two supported types get a chart line; for any other type DataLine stays
             // null and AddChartPoint adds nothing.
-            if (UUTInfo.UUTType.UUTTypeID == 600100 || UUTInfo.UUTType.UUTTypeID == 600040)
+            if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER || UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
             {
                 DataLine = new TimeAxisLineChartPolyLine<TimeAxisLineChartPoint>(DutName,
                 new List<TimeAxisLineChartPoint>(),
@@ -433,7 +433,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                     Color = ColorHelper.RandomColor,
                     Opacity = 1
                 }, 1));
-                if (UUTInfo.UUTType.UUTTypeID == 600040)
+                if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                 {
                     // The humidity type's line is named separately so the chart can tell it from
                     // the dew-point lines.
@@ -456,7 +456,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                     // Chart times are measured from here; AddChartPoint adds nothing while this is
                     // still MinValue.
                     ChartStartTime = DateTime.Now;
-                    if (UUTInfo.UUTType.UUTTypeID == 600100)//露点仪
+                    if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)//露点仪
                     {
                         IsShowSecondValue = true;
                         if (_CommInstance is IDewpointMeter)
@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                                                         
                         }
                     }
-                    else if (UUTInfo.UUTType.UUTTypeID == 600040)//湿度棒
+                    else if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)//湿度棒
                     {
                         IsShowSecondValue = false;
                         if (_CommInstance is IHygroGauge)
@@ -563,7 +563,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
             {
                 if (DataLine != null)
                 {
-                    if(UUTInfo.UUTType.UUTTypeID == 600100)
+                    if(UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         if (CurrentDewPointValue != null)
                         {
@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                             lastPoint = dataPoint;
                         }
                     }
-                    else if (UUTInfo.UUTType.UUTTypeID == 600040)
+                    else if (UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                     {
                         if (CurrentHumidityValue != null)
                         {

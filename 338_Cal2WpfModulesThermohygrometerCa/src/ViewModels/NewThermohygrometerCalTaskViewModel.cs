@@ -305,7 +305,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           private void NewUUT()
           {
               DomainModel.UUT uut = new DomainModel.UUT();
-              uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(600);
+              uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
               uut.CurrentUUTType = this.SelectedUUTType;
               EditUUTViewModel editUUTVM = new EditUUTViewModel(uut, HandleNewUUT, this.SelectedUUTConfiguration, false)
               {
@@ -352,7 +352,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                       else if (result.FuncCode.ToUpper().Equals("TASK_DOWNLOAD"))
                       {
                           // Only the first returned device's class is checked.
-                          if (result.UUTList[0].UUTClassID == 600)
+                          if (result.UUTList[0].UUTClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
                           {
                               UUT.ViewModels.AddThermohygrometerUUTViewModel addUUTVM = new AddThermohygrometerUUTViewModel(result.UUTList, result.UniqueNoList, false);
                               bool? showResult = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_UUT_AddThermohygrometerUUTView", addUUTVM, "Cal2UINewThermohygrometerCalTaskView", this.MyViewWindow);
@@ -1310,20 +1310,20 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               this.TestItemOfIndicator.TestItem.IsEnable = true;
 
               // The Hysteresis and Repeatability tabs are offered only for type 600020.
-              if (uutType.UUTTypeID == 600020)
+              if (uutType.UUTTypeID == UUTTypeConstant.TH_MECHANICAL)
               {
                   this.TestItemOfHysteresis.IsVisible = true;
                   this.TestItemOfRepeatability.IsVisible = true;
               }
 
               //湿度传感器
-              if (uutType.UUTTypeID == 600040)
+              if (uutType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
               {
                   this.IsShowHumidityPoint = true;
                   this.IsShowTemperaturePoint = this.IsTemperatureAndHumidityPoint = false;
               }
               //露点
-              else if (uutType.UUTTypeID == 600100)
+              else if (uutType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
               {
                   this.IsShowTemperaturePoint = true;
                   this.IsShowHumidityPoint = this.IsTemperatureAndHumidityPoint = false;
@@ -1574,7 +1574,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               // items for 600020, humidity points at 20 for 600010 and 600030, single-humidity
               // points for the humidity sensor, and dew points from -20 to 20 for dew point. Other
               // types leave the points as they are.
-              if (this.SelectedUUTType.UUTTypeID == 600020)
+              if (this.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_MECHANICAL)
               {
                   TestItemOfIndicator.TestItem.Points = new ObservableCollection<ThermohygroGeneralCalibrationPoint>
                   {
@@ -1617,7 +1617,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   TestItemOfHysteresis.SelectedCalPoint = TestItemOfHysteresis.TestItem.Points.FirstOrDefault();
                   TestItemOfRepeatability.SelectedCalPoint = TestItemOfRepeatability.TestItem.Points.FirstOrDefault();
               }
-              else if(this.SelectedUUTType.UUTTypeID == 600010 || this.SelectedUUTType.UUTTypeID == 600030)
+              else if(this.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DIGITAL || this.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER)
               {
                   TestItemOfIndicator.TestItem.Points = new ObservableCollection<ThermohygroGeneralCalibrationPoint>
                   {
@@ -1635,7 +1635,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   RefreshSetPointSequenceNumber(TestItemOfIndicator);
                   TestItemOfIndicator.SelectedCalPoint = TestItemOfIndicator.TestItem.Points.FirstOrDefault();
               }
-              else if(this.SelectedUUTType.UUTTypeID == 600040)
+              else if(this.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
               {
                   TestItemOfIndicator.TestItem.Points = new ObservableCollection<ThermohygroGeneralCalibrationPoint>
                   {
@@ -1648,7 +1648,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   RefreshSetPointSequenceNumber(TestItemOfIndicator);
                   TestItemOfIndicator.SelectedCalPoint = TestItemOfIndicator.TestItem.Points.FirstOrDefault();
               }
-              else if(this.SelectedUUTType.UUTTypeID == 600100)
+              else if(this.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
               {
                   TestItemOfIndicator.TestItem.Points = new ObservableCollection<ThermohygroGeneralCalibrationPoint>
                   {
@@ -2317,7 +2317,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               this.IsLockTestSolution = !this.IsNew;
   
               //初始化列表数据
-              this.TemperatureUUTTypeList = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(600).UUTTypeList;
+              this.TemperatureUUTTypeList = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS).UUTTypeList;
               this.TemperatureUnitList = new List<Unit>(Selbera.Domain.Thermology.TemperatureUnitCollection.Units.UnitsArrayKCF);
               this.HumidityUnitList = new List<Unit>(Selbera.Domain.Thermology.HumidityUnitCollection.Units.UnitsArray);
               this.BusinessTypeList = BusinessType.GetAllTypes();
@@ -2506,18 +2506,18 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                   // humidity sensor task stays on its own type only when
                   // isOnlySupportHumiditySensor is set; otherwise it may move among the four
                   // listed types.
-                  if (this.Task.UUTType.UUTTypeID == 600100)
+                  if (this.Task.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                   {
-                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == 600100).ToList());
+                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER).ToList());
                   }
-                  else if(this.Task.UUTType.UUTTypeID == 600040 && isOnlySupportHumiditySensor)
+                  else if(this.Task.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && isOnlySupportHumiditySensor)
                   {
-                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == 600040).ToList());
+                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.TH_SENSOR).ToList());
                   }
                   else
                   {
-                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == 600030
-                      || t.UUTTypeID == 600010 || t.UUTTypeID == 600020 || t.UUTTypeID == 600040).ToList());
+                      this.TemperatureUUTTypeList = new ObservableCollection<Cal2.Wpf.ModuleBase.UUTType>(this.TemperatureUUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.TH_TRANSMITTER
+                      || t.UUTTypeID == UUTTypeConstant.TH_DIGITAL || t.UUTTypeID == UUTTypeConstant.TH_MECHANICAL || t.UUTTypeID == UUTTypeConstant.TH_SENSOR).ToList());
                   }
               }
           }
@@ -2533,7 +2533,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               // profile, so a hidden setting cannot stay on.
               if (Task != null && SelectedUUTType != null && SelectedTestSolution != null)
               {
-                  if (SelectedUUTType.UUTTypeID == 600040)
+                  if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                   {
                       if (SelectedTestSolution.SolutionConfigs == null)
                       {
@@ -2669,7 +2669,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
               // For dew point tasks, every Indicator point must fall inside each device's
               // temperature range, read in °C. A point is listed once, at the first device it
               // fails, and the save stops.
-              if (SelectedUUTType.UUTTypeID == 600100)
+              if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
               {
                   bool isOutRange = false;
                   List<double> isOutRangeSetPoints = new List<double>();
@@ -2727,7 +2727,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           /// </summary>
           private void StartCalibration()
           {
-              if (SelectedUUTType.UUTTypeID == 600100)
+              if (SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
               {
                   bool isOutRange = false;
                   List<double> isOutRangeSetPoints = new List<double>();

@@ -143,17 +143,17 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
             this.UUTTypeList = UUTTypeHelper.GetSupportUUTManagementThermohygrometerUUTTypes();
             // UUT type 600100 is shown only with itself and hidden for every other type. Type
             // 600040 is shown alone only when only humidity sensors are supported.
-            if (currentUUTType.UUTTypeID == 600100)
+            if (currentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
             {
-                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID == 600100).ToList());
+                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER).ToList());
             }
-            else if (currentUUTType.UUTTypeID == 600040 && isOnlySupportHumiditySensor)
+            else if (currentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && isOnlySupportHumiditySensor)
             {
-                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID == 600040).ToList());
+                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID == UUTTypeConstant.TH_SENSOR).ToList());
             }
             else
             {
-                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID != 600100).ToList());
+                this.UUTTypeList = new ObservableCollection<UUTType>(this.UUTTypeList.Where(t => t.UUTTypeID != UUTTypeConstant.TH_DEWPOINTMETER).ToList());
             }
 
             this.OKCommand = new DelegateCommand(this.OK);

@@ -464,7 +464,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     
                     // For UUT type 600100, the temperature deviation and the temperature collector
                     // use the dew point reference further down instead of this one.
-                    if (ReferenceTemperature != null && !double.IsNaN(ReferenceTemperature.Value) && CurrentUUTType.UUTTypeID != 600100)
+                    if (ReferenceTemperature != null && !double.IsNaN(ReferenceTemperature.Value) && CurrentUUTType.UUTTypeID != UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         //设置点值
                         CurrentTemperatureDeviation = new Temperature(ReferenceTemperature.Value - this.CurrentSetPoint.SetPoint,
@@ -487,7 +487,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                             HumidityCollector.Add(ReferenceHumidity.Value);
                     }
 
-                    if (ReferenceDewpoint != null && !double.IsNaN(ReferenceDewpoint.Value) && CurrentUUTType.UUTTypeID == 600100)
+                    if (ReferenceDewpoint != null && !double.IsNaN(ReferenceDewpoint.Value) && CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         //设置点值
                         CurrentTemperatureDeviation = new Temperature(ReferenceDewpoint.Value - this.CurrentSetPoint.SetPoint,
@@ -536,13 +536,13 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         IsReadingREFValue = true;
 
                         //温湿度露点表
-                        if (CurrentUUTType.UUTTypeID == 600100)
+                        if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                         {
                             //露点
                             ReadREFDewpointValue();
                         }
                         //湿度表
-                        else if (CurrentUUTType.UUTTypeID == 600040 && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))
+                        else if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))
                         {
                             //湿度
                             ReadREFHumidityValue();

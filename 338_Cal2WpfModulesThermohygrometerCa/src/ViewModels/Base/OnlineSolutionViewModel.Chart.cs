@@ -292,7 +292,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 }
                 // Type 600100 plots dew point only. Temperature and humidity lines stay empty for
                 // this type.
-                if (CurrentUUTType.UUTTypeID == 600100)//露点仪
+                if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)//露点仪
                 {
                     if (this.CurrentDewpoint != null && !Double.IsNaN(CurrentDewpoint.Value))
                     {
@@ -347,7 +347,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         }
                     }
                 }
-                else if (CurrentUUTType.UUTTypeID == 600040 && (this.WorkingTemperatureGenerator == null || this.WorkingTemperatureReference == null))//湿度仪
+                else if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && (this.WorkingTemperatureGenerator == null || this.WorkingTemperatureReference == null))//湿度仪
                 {
                     {
                         if (this.CurrentHumidity != null && !Double.IsNaN(CurrentHumidity.Value))

@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
             // Type 600100 is handled as a dewpoint-only setup, so only the dewpoint generator and
             // reference are checked.
-            if (this.CurrentUUTType.UUTTypeID == 600100)
+            if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
             {
 
                 bool tempGenerator = VerifyDeviceCommunication(this.WorkingDewpointGenerator, errorMsg);
@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 if (!tempGenerator || !tempReference)
                     innerTest = false;
             }
-            else if (this.CurrentUUTType.UUTTypeID == 600040
+            else if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR
                 && (this.WorkingTemperatureGenerator == null || this.WorkingTemperatureReference == null))
             {
                 bool humidityGenerator = VerifyDeviceCommunication(this.WorkingHumidityGenerator, errorMsg);
@@ -444,7 +444,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 // This branch selection mirrors VerifyTestSolutionCommunication. Unlike the
                 // overload above, a device that cannot be driven returns false with no manual
                 // prompt.
-                if (this.CurrentUUTType.UUTTypeID == 600100)
+                if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                 {
                     if (this.WorkingDewpointGenerator != null && HasCommunicationCapability(this.WorkingDewpointGenerator))
                     {
@@ -455,7 +455,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         }
                     }
                 }
-                else if (this.CurrentUUTType.UUTTypeID == 600040
+                else if (this.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR
                     && (this.WorkingTemperatureGenerator == null || this.WorkingTemperatureReference == null))
                 {
                     if (this.WorkingHumidityGenerator != null && HasCommunicationCapability(this.WorkingHumidityGenerator))
@@ -624,7 +624,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
             {
                 // Dewpoint instruments (type 600100) take no humidity limits, so those properties
                 // stay unset and BeginDataCollector builds no humidity collector for them.
-                if (this.CurrentUUTType.UUTTypeID != 600100)
+                if (this.CurrentUUTType.UUTTypeID != UUTTypeConstant.TH_DEWPOINTMETER)
                 {
                     // Keeps the program with the loosest fluctuation rate, allowed fluctuation
                     // divided by window minutes. Example: 2 %RH over 10 min is 0.2 per minute, and

@@ -1915,7 +1915,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program
 
                         // For this UUT type ID, the humidity reading is replaced with the
                         // solution's ReferenceHumidity value.
-                        if (SolutionViewModel.CurrentUUTType.UUTTypeID == 600100)//如果是直径二代
+                        if (SolutionViewModel.CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)//如果是直径二代
                         {
                             collectionData.HumidityValue = SolutionViewModel.ReferenceHumidity;
                         }

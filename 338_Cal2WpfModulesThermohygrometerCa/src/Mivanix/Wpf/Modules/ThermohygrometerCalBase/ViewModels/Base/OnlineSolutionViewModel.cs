@@ -21,6 +21,7 @@ using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {
@@ -80,7 +81,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
                 IsShowHumidityReference = IsShowTemperatureReference = IsShowDewpointReference = IsShowComboReference = false;
 
-                if (CurrentUUTType.UUTTypeID == 600100) // 露点仪作为Generator
+                if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER) // 露点仪作为Generator
                 {
                     IsShowDewpointGenerator = true;
 
@@ -91,7 +92,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         IsShowDewpointReference = true;
 
                 }
-                else if (CurrentUUTType.UUTTypeID == 600040 && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))//露点湿度作为Generator、Reference
+                else if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))//露点湿度作为Generator、Reference
                 {
                     IsShowHumidityGenerator = true;
                     if (WorkingHumidityGenerator != WorkingHumidityReference)
@@ -200,7 +201,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     }
                     // The meter becomes the dewpoint reference's lab info only for UUT type
                     // 600100.
-                    if (WorkingDewpointReference != null && CurrentUUTType.UUTTypeID == 600100)
+                    if (WorkingDewpointReference != null && CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         WorkingDewpointReference.LabDeviceInfo = refDewPointMeterDevice;
                     }
@@ -231,7 +232,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
                 // Cleared here so that only the temperature layout below has a second axis.
                 AdditionalChart = null;
-                if (CurrentUUTType.UUTTypeID == 600100)
+                if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                 {
                     ChartTitle = LanguageHelper.Instance.GetString("LANG_TESTPROGRAM_DEWPOINT") + "℃";
 
@@ -244,7 +245,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     BoxDewpointLine = new TimeAxisLineChartPolyLine<TimeAxisLineChartPoint>(strSetDewpoint, new List<TimeAxisLineChartPoint>(), new Pen(Brushes.Red, 1d));
                     DataLines.Add(BoxDewpointLine);
                 }
-                else if (CurrentUUTType.UUTTypeID == 600040 && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))
+                else if (CurrentUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && (WorkingTemperatureGenerator == null || WorkingTemperatureReference == null))
                 {
                     ChartTitle = LanguageHelper.Instance.GetString("LANG_COMMON_HUMIDITY") + "%RH";
                     if (IsShowHumidityReference)
@@ -357,13 +358,13 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                 {
                     // Only UUT types 600100 and 600040 have device lists here. Keys that match no
                     // device are dropped without notice.
-                    if (WorkingSolution.SelectedUUTType.UUTTypeID == 600100)
+                    if (WorkingSolution.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER)
                     {
                         CommunicableDUTDeviceInfo dewPointMeter = MeteorologicalDeviceHelper.GetDewPointMeter().FirstOrDefault(x => x.PrimaryKey == primaryKey);
                         if (dewPointMeter != null)
                             CommunicableDUTDeviceList.Add(dewPointMeter);
                     }
-                    if (WorkingSolution.SelectedUUTType.UUTTypeID == 600040)
+                    if (WorkingSolution.SelectedUUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR)
                     {
                         CommunicableDUTDeviceInfo dewPointMeter = MeteorologicalDeviceHelper.GetHumiditySensor().FirstOrDefault(x => x.PrimaryKey == primaryKey);
                         if (dewPointMeter != null)
@@ -385,7 +386,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
             {
                 foreach (ThermohygrometerDUTTestPanel dut in vm.DUTTestPanelList)
                 {
-                    if (dut.UUTInfo.UUTType.UUTTypeID == 600100 || (dut.UUTInfo.UUTType.UUTTypeID == 600040 && dut.UUTInfo.SubUUTType.UUTTypeID == 60004002))
+                    if (dut.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER || (dut.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && dut.UUTInfo.SubUUTType.UUTTypeID == 60004002))
                         DigitalDUTPanelList.Remove(dut);
                 }
             }
@@ -393,7 +394,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
             {
                 foreach (ThermohygrometerDUTTestPanel dut in vm.DUTTestPanelList)
                 {
-                    if (dut.UUTInfo.UUTType.UUTTypeID == 600100 || (dut.UUTInfo.UUTType.UUTTypeID == 600040 && dut.UUTInfo.SubUUTType.UUTTypeID == 60004002))
+                    if (dut.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_DEWPOINTMETER || (dut.UUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TH_SENSOR && dut.UUTInfo.SubUUTType.UUTTypeID == 60004002))
                     {
                         // The device is matched by stored primary key first. If that fails, it is
                         // matched by model text contained either way, and an empty model skips
