@@ -578,33 +578,33 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 {
                     UUTType uutType = null;
                     if (name.Equals("tpDialPG"))
-                        uutType = UUTTypeHelper.GetUUTType(100100);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE);
                     else if (name.Equals("tpEDialPG"))
-                        uutType = UUTTypeHelper.GetUUTType(100105);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE);
                     else if (name.Equals("tpPreciseDialPG"))
-                        uutType = UUTTypeHelper.GetUUTType(100110);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE);
                     else if (name.Equals("tpDigitalPG"))
-                        uutType = UUTTypeHelper.GetUUTType(100200);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
                     else if (name.Equals("tpPTransmitter"))
-                        uutType = UUTTypeHelper.GetUUTType(100300);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_TRANSMITTER);
                     else if (name.Equals("tpPController"))
-                        uutType = UUTTypeHelper.GetUUTType(100400);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SWITCHES);
                     else if (name.Equals("tpPSensor"))
-                        uutType = UUTTypeHelper.GetUUTType(100600);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SENSOR);
                     else if (name.Equals("tpAutoPressureController"))
-                        uutType = UUTTypeHelper.GetUUTType(100700);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_CONTROLLER);
                     else if (name.Equals("tpAutoSphygmomanometer"))
-                        uutType = UUTTypeHelper.GetUUTType(100800);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_SPHYGMOMANOMETER);
                     else if (name.Equals("tpAutoPressureRegulator"))
-                        uutType = UUTTypeHelper.GetUUTType(100900);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_PRESSURE_REGULATOR);
                     else if (name.Equals("tpAutoLocomotivePressureGauge"))
-                        uutType = UUTTypeHelper.GetUUTType(1001000);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE);
                     else if (name.Equals("tpAneroidBarometer"))
-                        uutType = UUTTypeHelper.GetUUTType(1001200);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ANEROID_BAROMETER);
                     else if (name.Equals("tpDigitalBarometer"))
-                        uutType = UUTTypeHelper.GetUUTType(1001210);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_DIGITAL_BAROMETER);
                     else if (name.Equals("tpAtmosphericPressureSensor"))
-                        uutType = UUTTypeHelper.GetUUTType(1001400);
+                        uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
                     else if (name.Equals("tpSolutionLib"))
                         moduleNavigator.ShowPresureTestSolutionLibraryDialog();
                     else if (name.Equals("tpMySolutionList"))
@@ -628,7 +628,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                     try
                     {
                         TemperatureCalTask task = new TemperatureCalTask();
-                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(200);
+                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
                         if (classification != null && classification.UUTTypeList != null && classification.UUTTypeList.Count > 0)
                         {
                             task.UUTType = classification.UUTTypeList[0];
@@ -704,7 +704,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                     try
                     {
                         ThermohygrometerCalTask task = new ThermohygrometerCalTask();
-                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(600);
+                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
                         if (classification != null && classification.UUTTypeList != null && classification.UUTTypeList.Count > 0)
                         {
                             task.UUTType = classification.UUTTypeList[0];
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                     try
                     {
                         TempFieldCalTask task = new TempFieldCalTask();
-                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(500);
+                        UUTClassification classification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
                         if (classification != null && classification.UUTTypeList != null && classification.UUTTypeList.Count > 0)
                         {
                             task.UUTType = classification.UUTTypeList[0];
@@ -846,7 +846,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 }
                 else if (name.Equals("elcHandheldMultimeter"))
                 {
-                    UUTType uutType = UUTTypeHelper.GetUUTType(700010);
+                    UUTType uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD);
                     if (uutType != null)
                     {
                         if (!LicenseVerifyHelper.VerifyModule(uutType.UUTTypeID, ACalProductInfo.SoftwareVersion)) return;
@@ -857,7 +857,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 }
                 else if (name.Equals("elcBenchtopMultimeter"))
                 {
-                    UUTType uutType = UUTTypeHelper.GetUUTType(700020);
+                    UUTType uutType = UUTTypeHelper.GetUUTType(UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP);
                     if (uutType != null)
                     {
                         if (!LicenseVerifyHelper.VerifyModule(uutType.UUTTypeID, ACalProductInfo.SoftwareVersion)) return;
@@ -2812,35 +2812,35 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
 
             if (!ACalProductInfo.OnlyAccessTaskManagement)
             {
-                UUTClassification UUTClassificationPressure = UUTTypeHelper.GetUUTClassification(100);
+                UUTClassification UUTClassificationPressure = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
 
                 this.IsShowPressureCalibrationCenter = UUTClassificationPressure != null && UUTClassificationPressure.UUTTypeList != null && UUTClassificationPressure.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationTemperature = UUTTypeHelper.GetUUTClassification(200);
+                UUTClassification UUTClassificationTemperature = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
 
                 this.IsShowTemperatureCalibrationCenter = UUTClassificationTemperature != null && UUTClassificationTemperature.UUTTypeList != null && UUTClassificationTemperature.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationProcess = UUTTypeHelper.GetUUTClassification(400);
+                UUTClassification UUTClassificationProcess = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
 
                 this.IsShowTemperatureProcessCalibrationCenter = UUTClassificationProcess != null && UUTClassificationProcess.UUTTypeList != null && UUTClassificationProcess.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationProcessFlow = UUTTypeHelper.GetUUTClassification(420);
+                UUTClassification UUTClassificationProcessFlow = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.FLOW_INSTRUMENTS);
 
                 this.IsShowFlowProcessCalibrationCenter = UUTClassificationProcessFlow != null && UUTClassificationProcessFlow.UUTTypeList != null && UUTClassificationProcessFlow.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationProcessLoop = UUTTypeHelper.GetUUTClassification(430);
+                UUTClassification UUTClassificationProcessLoop = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.LOOP_INSTRUMENTS);
 
                 this.IsShowLoopProcessCalibrationCenter = UUTClassificationProcessLoop != null && UUTClassificationProcessLoop.UUTTypeList != null && UUTClassificationProcessLoop.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationTempField = UUTTypeHelper.GetUUTClassification(500);
+                UUTClassification UUTClassificationTempField = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
 
                 this.IsShowTempFieldTestCenter = UUTClassificationTempField != null && UUTClassificationTempField.UUTTypeList != null && UUTClassificationTempField.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationThermohygrometer = UUTTypeHelper.GetUUTClassification(600);
+                UUTClassification UUTClassificationThermohygrometer = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
 
                 this.IsShowThermohygrometerTestCenter = UUTClassificationThermohygrometer != null && UUTClassificationThermohygrometer.UUTTypeList != null && UUTClassificationThermohygrometer.UUTTypeList.Count > 0;
 
-                UUTClassification UUTClassificationElectricField = UUTTypeHelper.GetUUTClassification(700);
+                UUTClassification UUTClassificationElectricField = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.ELECTRICAL_INSTRUMENTS);
 
                 this.IsShowElectricalFieldTestCenter = UUTClassificationElectricField != null && UUTClassificationElectricField.UUTTypeList != null && UUTClassificationElectricField.UUTTypeList.Count > 0;
             }
