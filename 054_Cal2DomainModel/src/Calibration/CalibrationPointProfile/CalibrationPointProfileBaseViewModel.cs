@@ -561,13 +561,13 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
                 {
                     // These device type IDs list their points descending. Any other type keeps
                     // ascending order and NeedDescOrder false.
-                    case 100800:
-                    case 100900:
+                    case UUTTypeConstant.P_SPHYGMOMANOMETER:
+                    case UUTTypeConstant.P_PRESSURE_REGULATOR:
                         NeedDescOrder = true;
                         SortDirection = ListSortDirection.Descending;
                         break;
-                    case 1001210:
-                    case 1001400:
+                    case UUTTypeConstant.P_DIGITAL_BAROMETER:
+                    case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:
                         NeedDescOrder = true;
                         SortDirection = ListSortDirection.Descending;
                         break;

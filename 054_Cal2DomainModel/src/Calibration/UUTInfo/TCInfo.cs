@@ -4,6 +4,7 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {
@@ -37,8 +38,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 MeasuringGearBase oMeasuringGearBase = null;
                 switch (SubUUTType.UUTTypeID)
                 {
-                    case 200000:
-                    case 200100:
+                    case UUTTypeConstant.T_NOBLE_METAL_TC:
+                    case UUTTypeConstant.T_CHEAP_METAL_TC:
                     case 20000001:
                     case 20000002:
                     case 20000003:

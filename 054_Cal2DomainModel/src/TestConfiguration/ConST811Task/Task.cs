@@ -1725,7 +1725,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
             // to 5 before it is serialised.
             switch (this.TaskingType.UUTTypeID)
             {
-                case 100100:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                     {
                         sb.Append(this.Resolution).Append(":");
                         // The tapping flag is written as 1 or 0, not as True or False.
@@ -1888,7 +1888,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                         }
                         break;
                     }
-                case 100200:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     {
                         // This type sends the resolution and the points but no tapping or format
                         // fields. Each cycle adds only the up and down readings.
@@ -1978,7 +1978,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                         }
                         break;
                     }
-                case 100400:
+                case UUTTypeConstant.P_SWITCHES:
                     {
                         // Switch records discard the common prefix and rebuild it. The output
                         // range and output unit take the place of the input range, and an empty
@@ -2060,7 +2060,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                         }
                         break;
                     }
-                case 100300:
+                case UUTTypeConstant.P_TRANSMITTER:
                     {
                         // Transmitter records rebuild the prefix around the output range. The
                         // input range is written further down, after the signal field.
@@ -2181,7 +2181,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                     }
                 // For this type code, only the seven common fields built above are returned, with
                 // no type-specific part.
-                case 1001100:
+                case UUTTypeConstant.P_IPCONVERTERS:
                     break;
             }
 

@@ -366,29 +366,29 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
             {
                 switch (uutType.UUTTypeID)
                 {
-                    case 200000:
-                    case 200100:
-                    case 200300:
+                    case UUTTypeConstant.T_NOBLE_METAL_TC:
+                    case UUTTypeConstant.T_CHEAP_METAL_TC:
+                    case UUTTypeConstant.T_NOBLE_METAL_STDS:
                         return VoltageUnit.mV;
-                    case 200200:
+                    case UUTTypeConstant.T_RTD:
                         return ResistanceUnit.Ohm;
-                    case 200400:
+                    case UUTTypeConstant.T_THERMISTOR:
                         return ResistanceUnit.kOhm;
-                    case 200500:
+                    case UUTTypeConstant.T_SPRT:
                         return ResistanceUnit.Ohm;
 
-                    case 210000:
-                    case 210010:
-                    case 210020:
-                    case 210030:
-                    case 210040:
-                    case 210050:
-                    case 210060:
-                    case 210070:
-                    case 210080:
-                    case 220000:
-                    case 220010:
-                    case 220020:
+                    case UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER:
+                    case UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER:
+                    case UUTTypeConstant.T_BIMETAL_THERMOMETER:
+                    case UUTTypeConstant.T_SURFACE_THERMOMETER:
+                    case UUTTypeConstant.T_DIGITAL_THERMOMETER:
+                    case UUTTypeConstant.T_GLASS_BODY_THERMOMETER:
+                    case UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER:
+                    case UUTTypeConstant.T_INFRARED_THERMOMETER:
+                    case UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER:
+                    case UUTTypeConstant.T_INDICATOR:
+                    case UUTTypeConstant.T_TRANSMITTER:
+                    case UUTTypeConstant.T_SWITCHES:
                         var unit = GetSetPointUnit(profile);
                         return TemperatureUnit.Parse(unit);
                 }
