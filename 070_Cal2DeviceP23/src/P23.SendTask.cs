@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Device.P23
 {
@@ -49,26 +50,26 @@ namespace Cal2.Device.P23
             // gauge builder.
             switch (calTask.UUTType.UUTTypeID)
             {
-                case 100100:
-                case 100110:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                     CreateDIPressureDialGaugeTask(calTask, out diInstance);
                     break;
-                case 100200:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     CreateDIPressureDigitalGaugeTask(calTask, out diInstance);
                     break;
-                case 100300:
+                case UUTTypeConstant.P_TRANSMITTER:
                     CreateDIPressureTransmitterTask(calTask, out diInstance);
                     break;
-                case 100400:
+                case UUTTypeConstant.P_SWITCHES:
                     CreateDIPressureSwitchTask(calTask, out diInstance);
                     break;
-                case 1001100:
+                case UUTTypeConstant.P_IPCONVERTERS:
                     CreateDIIPConverterTask(calTask, out diInstance);
                     break;
-                case 100105:
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                     CreateDIPressureContactGaugeTask(calTask, out diInstance);
                     break;
-                case 100600:
+                case UUTTypeConstant.P_SENSOR:
                     CreateDIPressureTransducerTask(calTask, out diInstance);
                     break;
             }
