@@ -333,35 +333,35 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             switch (testConfig.UUTType.UUTTypeID)
             {
-                case 100100://Dial Pressure Gauge
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://Dial Pressure Gauge
                     return new DialPressureGaugeProfileViewModel(testConfig);
-                case 100110://Dial PrecisionPressure Gauge
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://Dial PrecisionPressure Gauge
                     return new PrecisionPressureGaugeProfileViewModel(testConfig);
-                case 100105://Electric Contact PressureGauge
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE://Electric Contact PressureGauge
                     return new ElectricContactPressureGaugeProfileViewModel(testConfig);
-                case 100200://Digital Pressure Gauge
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://Digital Pressure Gauge
                     return new DigitalPressureGaugeProfileViewModel(testConfig);
-                case 100400:
+                case UUTTypeConstant.P_SWITCHES:
                     return new PressureSwitchProfileViewModel(testConfig);
-                case 100300://Pressure Transmitter
+                case UUTTypeConstant.P_TRANSMITTER://Pressure Transmitter
                     return new PressureTransmitterProfileViewModel(testConfig);
-                case 100600://Pressure Sensor
+                case UUTTypeConstant.P_SENSOR://Pressure Sensor
                     return new PressureSensorProfileViewModel(testConfig);
-                case 100800://Sphygmomanometeri
+                case UUTTypeConstant.P_SPHYGMOMANOMETER://Sphygmomanometeri
                     return new SphygmomanometerProfileViewModel(testConfig);
-                case 100900://Pressure Regulator
+                case UUTTypeConstant.P_PRESSURE_REGULATOR://Pressure Regulator
                     return new PressureRegulatorProfileViewModel(testConfig);
-                case 1001000://Locomotive Pressure Gauge Tester
+                case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE://Locomotive Pressure Gauge Tester
                     return new LocomotivePressureGaugeProfileViewModel(testConfig);
-                case 1001210://Digital Barometer
+                case UUTTypeConstant.P_DIGITAL_BAROMETER://Digital Barometer
                     return new DigitalBarometerProfileViewModel(testConfig);
-                case 1001200://Aneroid Barometer
+                case UUTTypeConstant.P_ANEROID_BAROMETER://Aneroid Barometer
                     return new AneroidBarometerProfileViewModel(testConfig);
-                case 1001400://Atmospheric Pressure Sensor
+                case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR://Atmospheric Pressure Sensor
                     return new AtmosphericPressureSensorProfileViewModel(testConfig);
-                case 1001500://Pressure Scanner
+                case UUTTypeConstant.P_PRESSURE_SCANNER://Pressure Scanner
                     return new PressureScannerProfileViewModel(testConfig);
-                case 1001600://Blood Pressure Simulator
+                case UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR://Blood Pressure Simulator
                     return new BloodPressureSimulatorProfileViewModel(testConfig);
 
                 default:

@@ -257,55 +257,55 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             switch (testConfig.UUTType.UUTTypeID)
             {
                 //过程变量-变送器
-                case 400020:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     return new ProcessTransmitterProfileViewModel(testConfig);
                 //过程变量-指示器
-                case 400010:
+                case UUTTypeConstant.PRO_DIGITAL_INDICATOR:
                     return new ProcessIndicatorProfileViewModel(testConfig);
                 //过程变量-模拟指示器
-                case 400080:
+                case UUTTypeConstant.PRO_ANALOGUE_INDICATOR:
                     return new AnalogueIndicatorProfileViewModel(testConfig);
                 //过程变量-显示器
-                case 400060:
+                case UUTTypeConstant.PRO_TEMPERATURE_DISPLAY:
                    return new ProcessDisplayProfileViewModel(testConfig);
                 //过程变量-停电监控器
-                case 400040:
+                case UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR:
                     return new CircuitDetectorProfileViewModel(testConfig);
                 //过程变量-动圈显示仪表
-                case 400070:
+                case UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR:
                     return new MovingCoilIndicatorProfileViewModel(testConfig);
                 //过程变量-测量记录仪
-                case 400050:
+                case UUTTypeConstant.PRO_MEASUREMENTRECORDER:
                     return new MeasurementRecorderProfileViewModel(testConfig);
                 //过程变量-温度开关
-                case 400030:
+                case UUTTypeConstant.PRO_TEMPERATURE_SWITCH:
                     return new TemperatureSwitchProfileViewModel(testConfig);
                 //过程变量-温度控制器
-                case 400090:
+                case UUTTypeConstant.PRO_TEMPERATURE_CONTROLLER:
                     return new TemperatureControllerProfileViewModel(testConfig);
                 //流量-瞬时流量计
-                case 320020:
+                case UUTTypeConstant.PRO_FLOW_INSTANTANEOUS:
                     return new InstantaneousFlowmetersProfileViewModel(testConfig);
                 //流量-转矩式、涡轮式、电磁式
-                case 320040:
+                case UUTTypeConstant.PRO_FLOW_TACHO:
                     return new TachometersVortexMetersProfileViewModel(testConfig);
                 //流量-流量积算仪
-                case 320030:
+                case UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER:
                     return new VolumeTotalizersProfileViewModel(testConfig);
                 //流量-差压式流量计
-                case 320010:
+                case UUTTypeConstant.PRO_FLOW_DELTAPRESS:
                     return new DeltaPressureFlowmetersProfileViewModel(testConfig);
                 //回路-回路模拟指示器
-                case 330010:
+                case UUTTypeConstant.PRO_LOOP_INDICATOR:
                    return new LoopIndicatorsProfileViewModel(testConfig);
                 //回路-信号隔离器(或转换器)
-                case 330020:
+                case UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR:
                     return new SignalIsolatorORConverterProfileViewModel(testConfig);
                 //回路-传感器(或转换器)
-                case 330030:
+                case UUTTypeConstant.PRO_LOOP_TRANSMITTER:
                     return new SensorORTransmitterProfileViewModel(testConfig);
                 //回路-限位开关(或报警器)
-                case 330040:
+                case UUTTypeConstant.PRO_LOOP_LIMITSWITCH:
                     return new LimitSwitchORAlarmProfileViewModel(testConfig);
                 
                 default:

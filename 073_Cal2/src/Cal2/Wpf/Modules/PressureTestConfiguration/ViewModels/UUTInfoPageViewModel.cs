@@ -274,22 +274,22 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             switch (TestConfig.UUTType.UUTTypeID)
             {
                 //压力
-                case 100100://压力指示表
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://压力指示表
                     return new DialPressureGaugeUUTViewModel(TestConfig);
 
-                case 100110://精密压力表
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://精密压力表
                     return new PrecisionPressureGaugeUUTViewModel(TestConfig);
 
-                case 100105://电接点压力表
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE://电接点压力表
                     return new ElectricContactPressureGaugeUUTViewModel(TestConfig);
 
-                case 100200://数字压力表
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://数字压力表
                     return new DigitalPressureGaugeUUTViewModel(TestConfig);
 
-                case 100300://压力变送器
+                case UUTTypeConstant.P_TRANSMITTER://压力变送器
                     return new PressureTransmitterUUTViewModel(TestConfig);
 
-                case 100400://压力开关
+                case UUTTypeConstant.P_SWITCHES://压力开关
                     return new PressureSwitchUUTViewModel(TestConfig);
 
                 default:
@@ -309,10 +309,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             switch (TestConfig.UUTType.UUTTypeID)
             {
                 //压力
-                case 100100://压力指示表
-                case 100105://电接点压力表
-                case 100110://精密压力表
-                case 100200://数字压力表
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://压力指示表
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE://电接点压力表
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://精密压力表
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://数字压力表
                     #region 压力类仪器
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
@@ -324,7 +324,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     return true;
                 #endregion
-                case 100300://压力变送器
+                case UUTTypeConstant.P_TRANSMITTER://压力变送器
                     #region 压力变送器
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
@@ -336,7 +336,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     return true;
                 #endregion
-                case 100400://压力开关
+                case UUTTypeConstant.P_SWITCHES://压力开关
                     #region 压力开关
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
@@ -364,10 +364,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             switch (TestConfig.UUTType.UUTTypeID)
             {
                 //压力
-                case 100100://压力指示表
-                case 100105://电接点压力表
-                case 100110://精密压力表
-                case 100200://数字压力表
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://压力指示表
+                case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE://电接点压力表
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://精密压力表
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://数字压力表
                     #region 压力类仪器
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
@@ -379,7 +379,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     return true;
                 #endregion
-                case 100300://压力变送器
+                case UUTTypeConstant.P_TRANSMITTER://压力变送器
                     #region 压力变送器
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     }
                     return true;
                 #endregion
-                case 100400://压力开关
+                case UUTTypeConstant.P_SWITCHES://压力开关
                     #region 压力开关
                     for (int i = 0; i < UUTInfoData.UUTCardList.Count - 1; i++)
                     {
