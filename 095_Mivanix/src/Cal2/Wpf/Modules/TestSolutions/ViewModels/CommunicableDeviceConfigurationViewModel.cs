@@ -141,17 +141,17 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             // leaves the previous list in place. SelectedUUTType must not be null here.
             switch (SelectedUUTType.UUTTypeID)
             {
-                case 210040:    
+                case UUTTypeConstant.T_DIGITAL_THERMOMETER:    
                     {
                         CommunicableDUTDeviceList = new ObservableCollection<CommunicableDUTDeviceInfo>(MeteorologicalDeviceHelper.GetDigitalThermometer());
                         break;
                     }
-                case 600040:    
+                case UUTTypeConstant.TH_SENSOR:    
                     {
                         CommunicableDUTDeviceList = new ObservableCollection<CommunicableDUTDeviceInfo>(MeteorologicalDeviceHelper.GetHumiditySensor());
                         break;
                     }
-                case 600100:    
+                case UUTTypeConstant.TH_DEWPOINTMETER:    
                     {
                         CommunicableDUTDeviceList = new ObservableCollection<CommunicableDUTDeviceInfo>(MeteorologicalDeviceHelper.GetDewPointMeter());
                         break;
