@@ -357,12 +357,12 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                 // previous unit.
                 switch (uut.UUTClassID)
                 {
-                    case 300:
+                    case UUTClassificationConstant.PROCESS_INSTRUMENTS:
                         break;
-                    case 100:
+                    case UUTClassificationConstant.PRESSURE_INSTRUMENTS:
                         uut.InputSignalUnit = StringToPressureUnitString(inputUnitString);
                         break;
-                    case 200:
+                    case UUTClassificationConstant.TEMPERATURE_INSTRUMENTS:
                         uut.InputSignalUnit = inputUnitString;
                         break;
                 }
@@ -1308,12 +1308,12 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                 // set of input fields.
                 switch (uut.UUTClassID)
                 {
-                    case 300:
+                    case UUTClassificationConstant.PROCESS_INSTRUMENTS:
                         break;
-                    case 100:
+                    case UUTClassificationConstant.PRESSURE_INSTRUMENTS:
                         uut.InputSignalUnit2 = StringToPressureUnitString(inputUnitString);
                         break;
-                    case 200:
+                    case UUTClassificationConstant.TEMPERATURE_INSTRUMENTS:
                         uut.InputSignalUnit2 = inputUnitString;
                         break;
                 }

@@ -246,9 +246,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 // or a null type, falls back to the digital multimeter model.
                 switch (uutType.UUTTypeID)
                 {
-                    case 700010:
+                    case UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD:
                         return new BatchDigitalMultimeterFeatureViewModel(uutType);
-                    case 700020:
+                    case UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP:
                         return new BatchBenchtopDigitalMultimeterFeatureViewModel(uutType);
                 }
             }

@@ -644,48 +644,48 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			// cleared.
 			switch ((e.AddedItems[0] as Cal2.Wpf.ModuleBase.UUTType).UUTTypeID)
 			{
-				case 300010:
+				case UUTTypeConstant.PRO_RTD_INDICATOR:
 					IsShowRTDIndicator = true;
 					break;
-				case 300030:
+				case UUTTypeConstant.PRO_RTD_SWITCH:
 					IsShowRTDSwitch = true;
 					break;
-				case 300020:
+				case UUTTypeConstant.PRO_RTD_TRANSMITTER:
 					IsShowRTDTransmitter = true;
 					break;
 
-				case 310010:
+				case UUTTypeConstant.PRO_TC_INDICATOR:
 					IsShowTCIndicator = true;
 					break;
-				case 310030:
+				case UUTTypeConstant.PRO_TC_SWITCH:
 					IsShowTCSWitch = true;
 					break;
-				case 310020:
+				case UUTTypeConstant.PRO_TC_TRANSMITTER:
 					IsShowTCTransmitter = true;
 					break;
-				case 320010:
+				case UUTTypeConstant.PRO_FLOW_DELTAPRESS:
 					IsShowFlowDelta = true;
 					break;
-				case 320020:
+				case UUTTypeConstant.PRO_FLOW_INSTANTANEOUS:
 					IsShowFlowInstance = true;
 					break;
-				case 320040:
+				case UUTTypeConstant.PRO_FLOW_TACHO:
 					IsShowFlowtacho = true;
 					break;
-				case 320030:
+				case UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER:
 					IsShowFlowVolumn = true;
 					break;
 
-				case 330010:
+				case UUTTypeConstant.PRO_LOOP_INDICATOR:
 					IsShowLoopIndicator = true;
 					break;
-				case 330040:
+				case UUTTypeConstant.PRO_LOOP_LIMITSWITCH:
 					IsShowLoopSwitch = true;
 					break;
-				case 330020:
+				case UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR:
 					IsShowLoppSignal = true;
 					break;
-				case 330030:
+				case UUTTypeConstant.PRO_LOOP_TRANSMITTER:
 					IsShowLoopTransmitter = true;
 					break;
 				default:
@@ -1049,48 +1049,48 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			IsShowTCOutput = false;
 			switch (SelectedUUTType.UUTTypeID)
 			{
-				case 300010:
+				case UUTTypeConstant.PRO_RTD_INDICATOR:
 					IsShowRTDIndicator = true;
 					break;
-				case 300030:
+				case UUTTypeConstant.PRO_RTD_SWITCH:
 					IsShowRTDSwitch = true;
 					break;
-				case 300020:
+				case UUTTypeConstant.PRO_RTD_TRANSMITTER:
 					IsShowRTDTransmitter = true;
 					break;
 
-				case 310010:
+				case UUTTypeConstant.PRO_TC_INDICATOR:
 					IsShowTCIndicator = true;
 					break;
-				case 310030:
+				case UUTTypeConstant.PRO_TC_SWITCH:
 					IsShowTCSWitch = true;
 					break;
-				case 310020:
+				case UUTTypeConstant.PRO_TC_TRANSMITTER:
 					IsShowTCTransmitter = true;
 					break;
-				case 320010:
+				case UUTTypeConstant.PRO_FLOW_DELTAPRESS:
 					IsShowFlowDelta = true;
 					break;
-                case 320020:
+                case UUTTypeConstant.PRO_FLOW_INSTANTANEOUS:
 					IsShowFlowInstance = true;
                     break;
-				case 320040:
+				case UUTTypeConstant.PRO_FLOW_TACHO:
 					IsShowFlowtacho = true;
 					break;
-				case 320030:
+				case UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER:
 					IsShowFlowVolumn = true;
 					break;
 
-				case 330010:
+				case UUTTypeConstant.PRO_LOOP_INDICATOR:
 					IsShowLoopIndicator = true;
 					break;
-				case 330040:
+				case UUTTypeConstant.PRO_LOOP_LIMITSWITCH:
 					IsShowLoopSwitch = true;
 					break;
-				case 330020:
+				case UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR:
 					IsShowLoppSignal = true;
 					break;
-				case 330030:
+				case UUTTypeConstant.PRO_LOOP_TRANSMITTER:
 					IsShowLoopTransmitter = true;
 					break;
 				default:

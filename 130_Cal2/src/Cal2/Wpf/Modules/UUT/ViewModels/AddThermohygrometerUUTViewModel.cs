@@ -341,13 +341,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {
                 switch (uutType.UUTTypeID)
                 {
-                    case 600010:
+                    case UUTTypeConstant.TH_DIGITAL:
                         return new BatchDigitalFeatureViewModel(uutType);
-                    case 600030:
+                    case UUTTypeConstant.TH_TRANSMITTER:
                         return new BatchTransmitterFeatureViewModel(uutType);
-                    case 600040:
+                    case UUTTypeConstant.TH_SENSOR:
                         return new BatchSensorFeatureViewModel(uutType);
-                    case 600100:
+                    case UUTTypeConstant.TH_DEWPOINTMETER:
                         return new BatchDewPointFeatureViewModel(uutType);
 
                     default:

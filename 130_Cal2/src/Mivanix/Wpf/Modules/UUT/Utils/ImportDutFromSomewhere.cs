@@ -76,14 +76,14 @@ namespace Cal2.Wpf.Modules.UUT.Utils
             //根据dut类型判断默认信号类型
             switch (duts.UUTClassID)
             {
-                case 100:
+                case UUTClassificationConstant.PRESSURE_INSTRUMENTS:
                     duts.SensorType = (byte)PressureSensorType.G.TypeID;
                     duts.InputSignalTypeID = SignalType.Pressure.ID;
                     break;
-                case 200:
+                case UUTClassificationConstant.TEMPERATURE_INSTRUMENTS:
                     duts.InputSignalTypeID = SignalType.Temperature.ID;
                     break;
-                case 300:
+                case UUTClassificationConstant.PROCESS_INSTRUMENTS:
                     duts.InputSignalTypeID = SignalType.Unknow.ID;
                     break;
             }

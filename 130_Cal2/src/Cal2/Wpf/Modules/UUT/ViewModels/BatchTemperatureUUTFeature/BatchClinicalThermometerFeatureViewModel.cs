@@ -72,15 +72,15 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             {
                 switch (uut.UUTSubTypeID)
                 {
-                    case 21005010:
-                    case 21005030:
+                    case SubUUTTypeConstant.T_CLINICALTHERMOMETER_ADULT:
+                    case SubUUTTypeConstant.T_CLINICALTHERMOMETER_VETERINARY:
                         uut.SelectedTemperatureAccuracyType = DomainModel.Temperatures.TemperatureAccuracyType.Range;
                         // Under Range, ToleranceFullSpan holds the lower limit and
                         // ToleranceReading holds the upper one.
                         uut.ToleranceFullSpan = -0.15;
                         uut.ToleranceReading = 0.1;
                         break;
-                    case 21005020:
+                    case SubUUTTypeConstant.T_CLINICALTHERMOMETER_INFANT:
                         uut.SelectedTemperatureAccuracyType = DomainModel.Temperatures.TemperatureAccuracyType.FixedValue;
                         uut.ToleranceFullSpan = 0.15;
                         break;

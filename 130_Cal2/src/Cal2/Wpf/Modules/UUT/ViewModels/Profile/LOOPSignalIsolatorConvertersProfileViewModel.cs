@@ -189,14 +189,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 // null configuration the flag keeps its previous value.
                 switch (config.UUTTypeID)
                 {
-                    case 100100://阀门定位器 防爆型电气阀门定位器 不带阀 带标尺
-                    case 100105://阀门定位器 DC4～20mA输入不带电压输出 带标尺
-                    case 100110://阀门定位器 DC4～20mA输入带2～10v电压输出 带标尺
-                    case 1001000://阀门定位器 0~10V 带标尺
+                    case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://阀门定位器 防爆型电气阀门定位器 不带阀 带标尺
+                    case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE://阀门定位器 DC4～20mA输入不带电压输出 带标尺
+                    case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://阀门定位器 DC4～20mA输入带2～10v电压输出 带标尺
+                    case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE://阀门定位器 0~10V 带标尺
                         IsShowTapped = true;
                         break;
 
-                    case 100900://电流-气动电子式转换器 DC4～20~20mA输出 不带电压输出 
+                    case UUTTypeConstant.P_PRESSURE_REGULATOR://电流-气动电子式转换器 DC4～20~20mA输出 不带电压输出 
 
                         IsShowTapped = true;
                         break;

@@ -7,6 +7,7 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
 {
@@ -103,10 +104,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             // 有开关输出的就显示 开关误差
             switch (UUT.UUTSubTypeID)
             {
-                case 22000003:
-                case 22000005:
-                case 22000009:
-                case 22000011:
+                case SubUUTTypeConstant.T_INDICATORS_DIAL_INDICATOR_CONTROLLER:
+                case SubUUTTypeConstant.T_INDICATORS_DIAL_CONTROLLER:
+                case SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR_CONTROLLER:
+                case SubUUTTypeConstant.T_INDICATORS_DIGITAL_CONTROLLER:
                     IsShowSwitchErrorAccuracy = true;
                     break;
             }
@@ -115,9 +116,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
              
             switch (UUT.UUTSubTypeID)
             {
-                case 22000007:
-                case 22000009:
-                case 22000011:
+                case SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR:
+                case SubUUTTypeConstant.T_INDICATORS_DIGITAL_INDICATOR_CONTROLLER:
+                case SubUUTTypeConstant.T_INDICATORS_DIGITAL_CONTROLLER:
                     IsShowDigitalResolution = true;
                     break;
             }
