@@ -76,20 +76,20 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 // leaves the DTO field at its default.
                 switch (source.AnalogTemperatureSensorType.UUTTypeID)
                 {
-                    case 200000: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalTC; break;
-                    case 200100: target.AnalogTemperatureSensorType = InstrumentType.Temperature_CheapMetalTC; break;
-                    case 200200: target.AnalogTemperatureSensorType = InstrumentType.Temperature_RTD; break;
-                    case 200300: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalSTDS; break;
-                    case 200400: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_Thermistor; break;
-                    case 200500: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SPRT; break;
-                    case 210000: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassLiquidThermometer; break;
-                    case 210010: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_PressureFilledThermometer; break;
-                    case 210020: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_BimetalThermometer; break;
-                    case 210030: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SurfaceThermometer; break;
-                    case 210040: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_DigitalThermometer; break;
-                    case 210050: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassBodyThermometer; break;
-                    case 210070: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_InfraredThermometer; break;
-                    case 210080: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_MedicalElectronicThermometer; break;
+                    case UUTTypeConstant.T_NOBLE_METAL_TC: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalTC; break;
+                    case UUTTypeConstant.T_CHEAP_METAL_TC: target.AnalogTemperatureSensorType = InstrumentType.Temperature_CheapMetalTC; break;
+                    case UUTTypeConstant.T_RTD: target.AnalogTemperatureSensorType = InstrumentType.Temperature_RTD; break;
+                    case UUTTypeConstant.T_NOBLE_METAL_STDS: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalSTDS; break;
+                    case UUTTypeConstant.T_THERMISTOR: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_Thermistor; break;
+                    case UUTTypeConstant.T_SPRT: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SPRT; break;
+                    case UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassLiquidThermometer; break;
+                    case UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_PressureFilledThermometer; break;
+                    case UUTTypeConstant.T_BIMETAL_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_BimetalThermometer; break;
+                    case UUTTypeConstant.T_SURFACE_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SurfaceThermometer; break;
+                    case UUTTypeConstant.T_DIGITAL_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_DigitalThermometer; break;
+                    case UUTTypeConstant.T_GLASS_BODY_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassBodyThermometer; break;
+                    case UUTTypeConstant.T_INFRARED_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_InfraredThermometer; break;
+                    case UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_MedicalElectronicThermometer; break;
                     default: break;
                 }
             }
