@@ -1,6 +1,7 @@
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Business
 {
@@ -31,7 +32,7 @@ namespace Cal2.Wpf.Business
                 switch (uutTypeID)
                 {
                     //100105 表座式杠杆指示表类
-                    case 100105:
+                    case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                         // If the test data is not of the type this instrument expects, the method
                         // returns without writing any cell. Any other case has the same rule.
                         var instrument_100105 = data as JJG52_2013_TestIemData;
@@ -126,7 +127,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100100百分表
-                    case 100100:
+                    case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                         // This case uses the same test data type as 100105 but has no
                         // electric-contact or insulation rows, so rows 21–25 are not written here.
                         var instrument_100100 = data as JJG52_2013_TestIemData;
@@ -212,7 +213,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100200 活塞式压力计
-                    case 100200:
+                    case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                         // This type writes the stability note in row 14, directly under the
                         // stability check in row 13.
                         var instrument_100200 = data as JJG875_2005_TestData;
@@ -287,7 +288,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100110  检定证书1页
-                    case 100110:
+                    case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                         // This layout places the dial tolerance in row 19, and optionally the
                         // non-linear result in row 21, next to the usual checks.
                         var instrument_100110 = data as JJG49_2013_TestData;
@@ -381,7 +382,7 @@ namespace Cal2.Wpf.Business
 
                         break;
                     //100300 压力传送器
-                    case 100300:
+                    case UUTTypeConstant.P_TRANSMITTER:
                         // This type writes no per-point table; only the summary cells in column 20
                         // are filled.
                         var instrument_100300 = data as JJG882_2004_TestData;
@@ -444,7 +445,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100400 压力定值器
-                    case 100400:
+                    case UUTTypeConstant.P_SWITCHES:
                         // This type has no point table. Beyond column 20, it puts range, set-point
                         // and repeatability figures into rows 1–7 of column 27, and gap and
                         // insulation figures into rows 1–11 of column 29.
@@ -525,7 +526,7 @@ namespace Cal2.Wpf.Business
 
                         break;
                     //100600 压力控制器
-                    case 100600:
+                    case UUTTypeConstant.P_SENSOR:
                         // In this layout the verdict moves to row 31, because rows 27 and 29 hold
                         // the static-pressure zero error and the linear equation.
                         var instrument_100600 = data as Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData;
@@ -581,7 +582,7 @@ namespace Cal2.Wpf.Business
                         profile.Data.Add(new NPOIValue(sheetName, 31, 20, instrument_100600.TestResult));
                         break;
                     //100700 数字压力计
-                    case 100700:
+                    case UUTTypeConstant.P_CONTROLLER:
                         // The verdict for this type is in row 29, because rows 24–28 hold
                         // insulation, tightness and the two function test results.
                         var instrument_100700 = data as Cal2.DomainModel.Calibration.TestData.JJG1107_2015_TestData;
@@ -679,7 +680,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100800 无创血压计
-                    case 100800:
+                    case UUTTypeConstant.P_SPHYGMOMANOMETER:
                         // Cells here are added out of row order: row 19 comes before row 11. The
                         // position is set by each row and column pair, not by the order of the Add
                         // calls.
@@ -740,7 +741,7 @@ namespace Cal2.Wpf.Business
                         }
                         break;
                     //100900压力调节器
-                    case 100900:
+                    case UUTTypeConstant.P_PRESSURE_REGULATOR:
                         // The regulator has a high range and a low range. The high range uses rows
                         // 12–16 and the low range uses rows 21–25 of column 20, and each range has
                         // its own point table.
@@ -874,7 +875,7 @@ namespace Cal2.Wpf.Business
                         break;
 
                     //1001000 车用压力传感器
-                    case 1001000:
+                    case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
                         // The automotive sensor layout uses rows 16/17 for the class-based
                         // tolerance and its maximum, and rows 26/27 for the common tolerance and
                         // its maximum.
@@ -947,7 +948,7 @@ namespace Cal2.Wpf.Business
                         break;
 
                     //1001100 电接点精密压力表
-                    case 1001100:
+                    case UUTTypeConstant.P_IPCONVERTERS:
                         // This type writes no point table. Rows 12/13 and 16/17 give the tolerance
                         // and maximum under their reading and hysteresis checks.
                         var instrument_1001100 = data as Cal2.DomainModel.Calibration.TestData.JJG23_1989_TestData;

@@ -155,54 +155,54 @@ namespace Cal2.Wpf.Business.Helper
             {
                 switch (uutTypeID)
                 {
-                    case 100100://普通压力表
+                    case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://普通压力表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.DialPressureGaugeCalibrationProfileViewModel";
                         break;
-                    case 100110://0.0级活塞式压力计
-                    case 100200://压力校验仪
-                    case 100600://精密压力真空表
+                    case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://0.0级活塞式压力计
+                    case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://压力校验仪
+                    case UUTTypeConstant.P_SENSOR://精密压力真空表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureCalibrationProfileViewModel";
                         break;
-                    case 100105:
+                    case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.ElectricContactPressureGaugeCalibrationProfileViewModel";
                         break;
-                    case 100300://精密压力变送器
+                    case UUTTypeConstant.P_TRANSMITTER://精密压力变送器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureTransmitterCalibrationProfileViewModel";
                         break;
-                    case 100400://精密压力开关
+                    case UUTTypeConstant.P_SWITCHES://精密压力开关
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureSwitchCalibrationProfileViewModel";
                         break;
-                    case 100700://压力控制器
+                    case UUTTypeConstant.P_CONTROLLER://压力控制器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureControllerCalibrationProfileViewModel";
                         break;
-                    case 100800://血压表
+                    case UUTTypeConstant.P_SPHYGMOMANOMETER://血压表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.SphygmomanometerCalibrationProfileViewModel";
                         break;
-                    case 100900://压力调节器
+                    case UUTTypeConstant.P_PRESSURE_REGULATOR://压力调节器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureRegulatorCalibrationProfileViewModel";
                         break;
-                    case 100910://压力调节器带流量计
+                    case UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER://压力调节器带流量计
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureRegulatorWithFlowmeterCalibrationProfileViewModel";
                         break;
-                    case 1001000://机车风压表
+                    case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE://机车风压表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.LocomotivePressureCalibrationProfileViewModel";
                         break;
-                    case 1001100://风压转换器
+                    case UUTTypeConstant.P_IPCONVERTERS://风压转换器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.IPConvertersCalibrationProfileViewModel";
                         break;
-                    case 1001200://无液气压计
+                    case UUTTypeConstant.P_ANEROID_BAROMETER://无液气压计
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.AneroidBarometerCalibrationProfileViewModel";
                         break;
-                    case 1001210://空盆气压计
+                    case UUTTypeConstant.P_DIGITAL_BAROMETER://空盆气压计
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.DigitalBarometerCalibrationProfileViewModel";
                         break;
-                    case 1001400://大气压力传感器
+                    case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR://大气压力传感器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.AtmosphericPressureSensorCalibrationProfileViewModel";
                         break;
-                    case 1001500://气压计校验器
+                    case UUTTypeConstant.P_PRESSURE_SCANNER://气压计校验器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.PressureScannerCalibrationProfileViewModel";
                         break;
-                    case 1001600://血压模拟器
+                    case UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR://血压模拟器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.BloodPressureSimulatorCalibrationProfileViewModel";
                         break;
                 }
@@ -215,52 +215,52 @@ namespace Cal2.Wpf.Business.Helper
             {
                 switch (uutTypeID)
                 {
-                    case 400020://压力变送器
+                    case UUTTypeConstant.PRO_TRANSMITTER://压力变送器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_TransmittersProfileViewModel";
                         break;
-                    case 400010://数字显示表
+                    case UUTTypeConstant.PRO_DIGITAL_INDICATOR://数字显示表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_Digital_IndicatorProfileViewModel";
                         break;
-                    case 400040://回路检测仪
+                    case UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR://回路检测仪
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_CircuitDetectorProfileViewModel";
                         break;
-                    case 400050://测量记录仪
+                    case UUTTypeConstant.PRO_MEASUREMENTRECORDER://测量记录仪
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_MeasurementRecorderProfileViewModel";
                         break;
-                    case 400060://显示器
+                    case UUTTypeConstant.PRO_TEMPERATURE_DISPLAY://显示器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_Display_ProfileViewModel";
                         break;
-                    case 400070://动圈显示仪表
+                    case UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR://动圈显示仪表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_MovingCoil_IndicatorProfileViewModel";
                         break;
-                    case 400080://指针显示仪表
+                    case UUTTypeConstant.PRO_ANALOGUE_INDICATOR://指针显示仪表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_Analog_IndicatorProfileViewModel";
                         break;
 
                     // Class 400 also accepts type IDs from the 300000 and 310000 ranges.
-                    case 300010://工业过程控制系统温度指示仪
+                    case UUTTypeConstant.PRO_RTD_INDICATOR://工业过程控制系统温度指示仪
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.RTDIndicatorProfileViewModel";
                         break;
-                    case 300020://工业过程控制系统温度变送器
+                    case UUTTypeConstant.PRO_RTD_TRANSMITTER://工业过程控制系统温度变送器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.RTDTransmittersProfileViewModel";
                         break;
-                    case 300030://工业过程控制系统温度切换仪表
+                    case UUTTypeConstant.PRO_RTD_SWITCH://工业过程控制系统温度切换仪表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.RTDSwitchesProfileViewModel";
                         break;
 
-                    case 310010://温度指示器
+                    case UUTTypeConstant.PRO_TC_INDICATOR://温度指示器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.TCIndicatorProfileViewModel";
                         break;
-                    case 310020://温度变送器
+                    case UUTTypeConstant.PRO_TC_TRANSMITTER://温度变送器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.TCTransmittersProfileViewModel";
                         break;
-                    case 310030://温度切换仪表
+                    case UUTTypeConstant.PRO_TC_SWITCH://温度切换仪表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.TCSwitchesProfileViewModel";
                         break;
-                    case 400030://温度切换仪表
+                    case UUTTypeConstant.PRO_TEMPERATURE_SWITCH://温度切换仪表
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_TemperatureSwitchesProfileViewModel";
                         break;
-                    case 400090://温度控制器
+                    case UUTTypeConstant.PRO_TEMPERATURE_CONTROLLER://温度控制器
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.Pro_TemperatureControllerProfileViewModel";
                         break;
                 }
@@ -269,16 +269,16 @@ namespace Cal2.Wpf.Business.Helper
             {
                 switch (uutTypeID)
                 {
-                    case 320010:
+                    case UUTTypeConstant.PRO_FLOW_DELTAPRESS:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.FLOWDeltaPressureFlowmetersProfileViewModel";
                         break;
-                    case 320020:
+                    case UUTTypeConstant.PRO_FLOW_INSTANTANEOUS:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.FLOWInstantaneousFlowmetersProfileViewModel";
                         break;
-                    case 320040:
+                    case UUTTypeConstant.PRO_FLOW_TACHO:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.FLOWTachometersVortexMetersProfileViewModel";
                         break;
-                    case 320030:
+                    case UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.FLOWVolumeTotalizersProfileViewModel";
                         break;
                 }
@@ -287,16 +287,16 @@ namespace Cal2.Wpf.Business.Helper
             {
                 switch (uutTypeID)
                 {
-                    case 330040:
+                    case UUTTypeConstant.PRO_LOOP_LIMITSWITCH:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.LOOPLimitSwitchesAlarmsProfileViewModel";
                         break;
-                    case 330010:
+                    case UUTTypeConstant.PRO_LOOP_INDICATOR:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.LOOPIndicatorsProfileViewModel";
                         break;
-                    case 330030:
+                    case UUTTypeConstant.PRO_LOOP_TRANSMITTER:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.LOOPSensorsTransmittersProfileViewModel";
                         break;
-                    case 330020:
+                    case UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR:
                         viewModelKey = "Cal2.Wpf.Modules.UUT.ViewModels.Profile.LOOPSignalIsolatorConvertersProfileViewModel";
                         break;
                 }

@@ -221,12 +221,12 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             {
                 switch (DUT.UUTTypeID)
                 {
-                    case 210070://红外
+                    case UUTTypeConstant.T_INFRARED_THERMOMETER://红外
                         // Only a new collection is assigned here. SelectedTolerance is not reset
                         // and may still refer to an item from the old list.
                         this.Tolerances = new ObservableCollection<TemperatureTolerance>(InfraredThermometerInfo.GetJJF1107DefaultTolerances());
                         break;
-                    case 210080://药品
+                    case UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER://药品
                         this.Tolerances = new ObservableCollection<TemperatureTolerance>(MedicalElectronicThermometerInfo.GetJJG1162DefaultTolerances());
                         break;
                     default://其他类型
