@@ -3746,11 +3746,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     ReadingValueString = DecimalDigitsRound.RoundDataByResolution(
                         value, dutInfoFromRecognizer.Resolution, GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy);
                     break;
-                case 100110:
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                     ReadingValueString = DecimalDigitsRound.RoundDataByResolution(
                         value, dutInfoFromRecognizer.Resolution, GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy);
                     break;
-                case 100200:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     // Here the digit count comes from the recognized resolution. For example, a
                     // resolution of 0.01 gives 2 digits.
                     ReadingValueString = DecimalDigitsRound.Round(value, DecimalDigitsRound.GetDataDigits(dutInfoFromRecognizer.Resolution));

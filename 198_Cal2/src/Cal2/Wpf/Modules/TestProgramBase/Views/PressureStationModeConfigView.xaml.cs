@@ -10,6 +10,7 @@ using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Cal2.Wpf.ModuleBase;
 namespace Cal2.Wpf.Modules.TestProgramBase.Views
 {
 	[ExportUIVisualizer("Cal2UI_PressureTestProgram_PressureStationModeConfigView")]
@@ -44,43 +45,43 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
 				{
                     // Both dial gauge type IDs share the same views. Only this case also fills
                     // customBusiness.
-                    case 100100:    //指针式压力表
-                    case 100110:    //最小压力表（专用）
+                    case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:    //指针式压力表
+                    case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:    //最小压力表（专用）
                         this.stackPanelVerificationProfile.Children.Add(new DialPressureGaugeProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new DialPressureGaugeStationSettingView { DataContext = base.DataContext });
                         this.customBusiness.Children.Add(new DialPressureGaugeStationCustomBusinessSettingView { DataContext = base.DataContext });
                         break;
-                    case 100200:    //数显式压力表
+                    case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:    //数显式压力表
                         this.stackPanelVerificationProfile.Children.Add(new DigitalPressureGaugeProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new DigitalPressureGaugeStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 1001000:    //机车压力表
+                    case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:    //机车压力表
                         this.stackPanelVerificationProfile.Children.Add(new LocomotivePressureGaugeProfileStationView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new LocomotivePressureGaugeStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 1001210:    // 数字气压计
+                    case UUTTypeConstant.P_DIGITAL_BAROMETER:    // 数字气压计
                         this.stackPanelVerificationProfile.Children.Add(new DigitalBarometerProfileStationView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new DigitalBarometerStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 1001400:    //大气压力传感器
+                    case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:    //大气压力传感器
                         this.stackPanelVerificationProfile.Children.Add(new AtmosphericPressureSensorProfileStationView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new AtmosphericPressureSensorStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 100300:    //压力变送器
+                    case UUTTypeConstant.P_TRANSMITTER:    //压力变送器
                         this.stackPanelVerificationProfile.Children.Add(new PressureTransmitterProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new PressureTransmitterStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 1001500:    //电子式压力扫描阀
+                    case UUTTypeConstant.P_PRESSURE_SCANNER:    //电子式压力扫描阀
                         this.stackPanelVerificationProfile.Children.Add(new PressureScannerProfileStationView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new PressureScannerStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 1001600:    //血压仪计
+                    case UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR:    //血压仪计
                         this.stackPanelVerificationProfile.Children.Add(new BloodPressureSimulaterProfileStationView { DataContext = base.DataContext });
                         // The namespace is written out in full to pick the
                         // PressureTestConfiguration.Views type by that name.
                         this.grdVisibilityConfig.Children.Add(new Cal2.Wpf.Modules.PressureTestConfiguration.Views.BloodPressureSimulaterStationSettingView { DataContext = base.DataContext });
                         break;
-                    case 100910:     // 减压器带流量计小流量校准装置
+                    case UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER:     // 减压器带流量计小流量校准装置
                         this.stackPanelVerificationProfile.Children.Add(new PressureRegulatorWithFlowmeterProfileStationView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new PressureRegulatorWithFlowmeterStationSettingView { DataContext = base.DataContext });
                         break;
@@ -98,10 +99,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
                 this.grdVisibilityConfig.Children.Clear();
                 switch (electricalVM.TestConfiguration.UUTType.UUTTypeID)
                 {
-                    case 700010:     // 数字多用表
+                    case UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD:     // 数字多用表
                         this.stackPanelVerificationProfile.Children.Add(new DigitalMultimeterProfileStationView { DataContext = base.DataContext });
                         break;
-                    case 700020:     // 台式数字多用表
+                    case UUTTypeConstant.E_DIGITAL_MULTIMETER_BENCHTOP:     // 台式数字多用表
                         this.stackPanelVerificationProfile.Children.Add(new BenchtopDigitalMultimeterProfileStationView { DataContext = base.DataContext });
                         break;
                 }
@@ -119,12 +120,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
                     this.grdVisibilityConfig.Children.Clear();
                     switch (prscVM.TestConfiguration.UUTType.UUTTypeID)
                     {
-                        case 400060:    // 温度指示调节仪表 
+                        case UUTTypeConstant.PRO_TEMPERATURE_DISPLAY:    // 温度指示调节仪表 
                             // The process settings views go into the profile panel, not into
                             // grdVisibilityConfig.
                             this.stackPanelVerificationProfile.Children.Add(new TemperatureIndicatorsStationSettingView { DataContext = base.DataContext });
                             break;
-                        case 400010:     // 数字指示调节仪表
+                        case UUTTypeConstant.PRO_DIGITAL_INDICATOR:     // 数字指示调节仪表
                             this.stackPanelVerificationProfile.Children.Add(new DigitalIndicatorsStationSettingView { DataContext = base.DataContext });
                             break;
                     }

@@ -776,56 +776,56 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // enum default.
                 switch (TestConfiguration.Configuration.CurrentUUTType.UUTTypeID)
                 {
-                    case 100100:
-                    case 100105:
+                    case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+                    case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                         roundingMethod = GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod;
                         break;
-                    case 100110:
+                    case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                         roundingMethod = GlobalParam.Instance.PrecisionPressureGauge.ReferenceValueRoundMehtod;
                         break;
-                    case 100200:
+                    case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                         roundingMethod = GlobalParam.Instance.DigitalPressureGauge.ReferenceValueRoundMehtod;
                         break;
-                    case 100300:
+                    case UUTTypeConstant.P_TRANSMITTER:
                         roundingMethod = GlobalParam.Instance.PressureTransmitter.ReferenceValueRoundMehtod;
                         break;
-                    case 100400:
+                    case UUTTypeConstant.P_SWITCHES:
                         roundingMethod = GlobalParam.Instance.PressureSwitch.ReferenceValueRoundMehtod;
                         break;
-                    case 100600:
+                    case UUTTypeConstant.P_SENSOR:
                         roundingMethod = GlobalParam.Instance.PressureSensor.ReferenceValueRoundMehtod;
                         break;
-                    case 100700:
+                    case UUTTypeConstant.P_CONTROLLER:
                         roundingMethod = GlobalParam.Instance.PressureController.ReferenceValueRoundMehtod;
                         break;
-                    case 100800:
+                    case UUTTypeConstant.P_SPHYGMOMANOMETER:
                         roundingMethod = GlobalParam.Instance.Sphygmomanometer.ReferenceValueRoundMehtod;
                         break;
-                    case 100900:
+                    case UUTTypeConstant.P_PRESSURE_REGULATOR:
                         roundingMethod = GlobalParam.Instance.PressureRegulator.ReferenceValueRoundMehtod;
                         break;
-                    case 100910:
+                    case UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER:
                         roundingMethod = GlobalParam.Instance.PressureRegulatorWithFlowmeter.ReferenceValueRoundMehtod;
                         break;
-                    case 1001000:
+                    case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
                         roundingMethod = GlobalParam.Instance.LocomotivePressureGauge.ReferenceValueRoundMehtod;
                         break;
-                    case 1001100:
+                    case UUTTypeConstant.P_IPCONVERTERS:
                         roundingMethod = GlobalParam.Instance.IPConverters.ReferenceValueRoundMehtod;
                         break;
-                    case 1001200:
+                    case UUTTypeConstant.P_ANEROID_BAROMETER:
                         roundingMethod = GlobalParam.Instance.AneroidBarometer.ReferenceValueRoundMehtod;
                         break;
-                    case 1001210:
+                    case UUTTypeConstant.P_DIGITAL_BAROMETER:
                         roundingMethod = GlobalParam.Instance.DigitalBarometer.ReferenceValueRoundMehtod;
                         break;
-                    case 1001400:
+                    case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:
                         roundingMethod = GlobalParam.Instance.AtmosphericPressureSensor.ReferenceValueRoundMehtod;
                         break;
-                    case 1001500:
+                    case UUTTypeConstant.P_PRESSURE_SCANNER:
                         roundingMethod = GlobalParam.Instance.PressureScanner.ReferenceValueRoundMehtod;
                         break;
-                    case 1001600:
+                    case UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR:
                         roundingMethod = GlobalParam.Instance.BloodPressureSimulator.ReferenceValueRoundMehtod;
                         break;
                 }
