@@ -1042,7 +1042,7 @@ namespace Cal2.Device.PCB
 
             switch (uut.UUTTypeID)
             {
-                case 200000:
+                case UUTTypeConstant.T_NOBLE_METAL_TC:
                     dIInstrument = new DIInstrumentTC()
                     {
                         TCType = TC_TYPE_DICTIONARY[uut.UUTSubTypeID.Value],
@@ -1050,8 +1050,8 @@ namespace Cal2.Device.PCB
                         Resolution = 1 / Math.Pow(10, uut.UUTResolution2.Value),
                     };
                     break;
-                case 200100:
-                case 200300:
+                case UUTTypeConstant.T_CHEAP_METAL_TC:
+                case UUTTypeConstant.T_NOBLE_METAL_STDS:
                     dIInstrument = new DIInstrumentTC()
                     {
                         TCType = TC_TYPE_DICTIONARY[uut.UUTSubTypeID.Value],
@@ -1060,7 +1060,7 @@ namespace Cal2.Device.PCB
                     };
                     break;
 
-                case 200200:
+                case UUTTypeConstant.T_RTD:
                     dIInstrument = new DIInstrumentRTD()
                     {
                         RTDWiredType = WireConvertBack(uut.RTDWireType),
@@ -1074,7 +1074,7 @@ namespace Cal2.Device.PCB
                         }
                     };
                     break;
-                case 200400:
+                case UUTTypeConstant.T_THERMISTOR:
                     dIInstrument = new DIInstrumentThermistor
                     {
                         WiredType = WireConvertBack(uut.RTDWireType),
@@ -1085,13 +1085,13 @@ namespace Cal2.Device.PCB
                     };
                     break;
 
-                case 210000:
+                case UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER:
                     dIInstrument = new DIInstrumentGauge
                     {
                         ScaleInterval = uut.UUTResolution.Value,
                     };
                     break;
-                case 210010://充液式
+                case UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER://充液式
                     dIInstrument = new DIInstrumentFilledSystemThermometer
                     {
                         ScaleInterval = uut.UUTResolution.Value,
@@ -1126,7 +1126,7 @@ namespace Cal2.Device.PCB
                         }
                     }
                     break;
-                case 210020://双金属温度计
+                case UUTTypeConstant.T_BIMETAL_THERMOMETER://双金属温度计
                     dIInstrument = new DIInstrumentBimetallicThermometer
                     {
                         ScaleInterval = uut.UUTResolution.Value,
@@ -1153,13 +1153,13 @@ namespace Cal2.Device.PCB
                         }
                     }
                     break;
-                case 210030://表面温度计
+                case UUTTypeConstant.T_SURFACE_THERMOMETER://表面温度计
                     dIInstrument = new DIInstrumentSurface
                     {
                         ScaleInterval = uut.UUTResolution.Value,
                     };
                     break;
-                case 210040:
+                case UUTTypeConstant.T_DIGITAL_THERMOMETER:
                     dIInstrument = new DIInstrumentDigitGauge
                     {
                         ScaleInterval = uut.UUTResolution.Value,
@@ -1236,13 +1236,13 @@ namespace Cal2.Device.PCB
                     ((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction.OutputInfo = ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo;
 
                     break;
-                case 210050:
+                case UUTTypeConstant.T_GLASS_BODY_THERMOMETER:
                     dIInstrument = new DIInstrumentGauge
                     {
                         ScaleInterval = uut.UUTResolution.Value,
                     };
                     break;
-                case 210060:
+                case UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER:
                     dIInstrument = new DIInstrumentThermometersForTransformerWindings
                     {
                         ScaleInterval = uut.UUTResolution.Value,
@@ -1269,7 +1269,7 @@ namespace Cal2.Device.PCB
                         }
                     }
                     break;
-                case 220000:
+                case UUTTypeConstant.T_INDICATOR:
                     dIInstrument = new DIInstrumentTemperatureController
                     {
                         ScaleInterval = uut.UUTResolution.Value,
@@ -1296,12 +1296,12 @@ namespace Cal2.Device.PCB
                         }
                     }
                     break;
-                case 220010:
+                case UUTTypeConstant.T_TRANSMITTER:
                     dIInstrument = new DIInstrumentTransmitter
                     {
                     };
                     break;
-                case 220020:
+                case UUTTypeConstant.T_SWITCHES:
 
                     dIInstrument = new DIInstrumentSwitch
                     {
