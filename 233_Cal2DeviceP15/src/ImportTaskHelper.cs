@@ -73,69 +73,69 @@ namespace Cal2.Device.P15
             // handle a null result.
             switch (calTask.UUTType.UUTTypeID)
             {
-                case 100100://预压表
-                case 100110://真空表
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://预压表
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE://真空表
                     CreateDIPressureDialGaugeTask(calTask, out DI);
                     break;
-                case 100200://预压数字压力表
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE://预压数字压力表
                     CreateDIPressureDigitalGaugeTask(calTask, out DI);
                     break;
 
-                case 100300://压力变送器
+                case UUTTypeConstant.P_TRANSMITTER://压力变送器
                     CreateDIPressureTransmitterTask(calTask, out DI);
                     break;
-                case 100400://压力开关
+                case UUTTypeConstant.P_SWITCHES://压力开关
                     CreateDIPressureSwitchTask(calTask, out DI);
                     break;
                 // The I-P converter ID has seven digits, unlike the six-digit IDs around it.
-                case 1001100: //I-P转换器
+                case UUTTypeConstant.P_IPCONVERTERS: //I-P转换器
                     CreateDIIPConverterTask(calTask, out DI);
                     break;
-                case 100600://压力传感器
+                case UUTTypeConstant.P_SENSOR://压力传感器
                     CreateDIPressureTransducerTask(calTask, out DI);
                     break;
-                case 400010://温度显示仪
+                case UUTTypeConstant.PRO_DIGITAL_INDICATOR://温度显示仪
                     CreateDITemperatureIndicatorTask(calTask, out DI);
                     break;
-                case 400020://温度变送器
+                case UUTTypeConstant.PRO_TRANSMITTER://温度变送器
                     CreateDITemperatureTransmitterTask(calTask, out DI);
                     break;
-                case 400030://温度开关
+                case UUTTypeConstant.PRO_TEMPERATURE_SWITCH://温度开关
                     CreateDITemperatureSwitchTask(calTask, out DI);
                     break;
-                case 220010://温度变送器(带温度传感器)
+                case UUTTypeConstant.T_TRANSMITTER://温度变送器(带温度传感器)
                     CreateDITemperatureTransmitterWithSensorTask(calTask, out DI);
                     break;
-                case 220020://温度开关(带温度传感器)
+                case UUTTypeConstant.T_SWITCHES://温度开关(带温度传感器)
                     CreateDITemperatureSwitchWithSensorTask(calTask, out DI);
                     break;
-                case 220000://温度显示仪(带温度传感器)
+                case UUTTypeConstant.T_INDICATOR://温度显示仪(带温度传感器)
                     CreateDITemperatureIndicatorWithSensorTask(calTask, out DI);
                     break;
-                case 330010: //回路显示仪
+                case UUTTypeConstant.PRO_LOOP_INDICATOR: //回路显示仪
                     CreateDILoopDisplayerTask(calTask, out DI);
                     break;
-                case 330030: //回路变送器
+                case UUTTypeConstant.PRO_LOOP_TRANSMITTER: //回路变送器
                     CreateDILoopTransmitterTask(calTask, out DI);
                     break;
-                case 330020: //信号隔离器
+                case UUTTypeConstant.PRO_LOOP_SIGNAILSOLATOR: //信号隔离器
                     CreateDISignalIsolatorTask(calTask, out DI);
                     break;
-                case 330040: //限位开关
+                case UUTTypeConstant.PRO_LOOP_LIMITSWITCH: //限位开关
                     CreateDILimitSwitchTask(calTask, out DI);
                     break;
-                case 320010://差压流量计
+                case UUTTypeConstant.PRO_FLOW_DELTAPRESS://差压流量计
                     CreateDIDPFlowmeterTask(calTask, out DI);
                     break;
-                case 320020://即时流量计
+                case UUTTypeConstant.PRO_FLOW_INSTANTANEOUS://即时流量计
                     CreateDIInstantaneousFlowmeterTask(calTask, out DI);
                     break;
                 // This UUT type is built as a turbine flowmeter category, using the tachometer and
                 // vortex profile.
-                case 320040://涡轮流量计
+                case UUTTypeConstant.PRO_FLOW_TACHO://涡轮流量计
                     CreateDIVortexFlowmeterTask(calTask, out DI);
                     break;
-                case 320030://流量积算仪
+                case UUTTypeConstant.PRO_FLOW_VOLUMETOTALIZER://流量积算仪
                     CreateDIFlowIntegratorTask(calTask, out DI);
                     break;
             }
