@@ -54,19 +54,19 @@ namespace Cal2.Device.T01
             dIInstrument = null;
             switch (uut.UUTTypeID)
             {
-                case 200000:
+                case UUTTypeConstant.T_NOBLE_METAL_TC:
                     dIInstrument = new DIInstrumentTC();
                     (dIInstrument as DIInstrumentTC).TCType = TC_TYPE_DICTIONARY[uut.UUTSubTypeID.Value];
                     break;
-                case 200100:
+                case UUTTypeConstant.T_CHEAP_METAL_TC:
                     dIInstrument = new DIInstrumentTC();
                     (dIInstrument as DIInstrumentTC).TCType = TC_TYPE_DICTIONARY[uut.UUTSubTypeID.Value];
                     break;
-                case 200300:
+                case UUTTypeConstant.T_NOBLE_METAL_STDS:
                     dIInstrument = new DIInstrumentTC();
                     (dIInstrument as DIInstrumentTC).TCType = TCType.User1;
                     break;
-                case 200200:
+                case UUTTypeConstant.T_RTD:
                     dIInstrument = new DIInstrumentRTD();
                     (dIInstrument as DIInstrumentRTD).RTDWiredType = WireConvertBack(uut.RTDWireType);
                     (dIInstrument as DIInstrumentRTD).SensorInfo = new DIRTDSensorInfo();
@@ -80,7 +80,7 @@ namespace Cal2.Device.T01
                     
                     (dIInstrument as DIInstrumentRTD).SensorInfo.SensorType = RTD_TYPE_DICTIONARY[uut.UUTSubTypeID.Value];
                     break;
-                case 200400:
+                case UUTTypeConstant.T_THERMISTOR:
                     dIInstrument = new DIInstrumentThermistor();
                     (dIInstrument as DIInstrumentThermistor).WiredType = WireConvertBack(uut.RTDWireType);
                     (dIInstrument as DIInstrumentThermistor).Param1 = (double)uut.ThermistorThermometerTechnicalIndicator.Rtn.Value;
@@ -88,11 +88,11 @@ namespace Cal2.Device.T01
                     (dIInstrument as DIInstrumentThermistor).Param3 = (double)uut.ThermistorThermometerTechnicalIndicator.Bp.Value;
                     (dIInstrument as DIInstrumentThermistor).ThermistorType = THERMISTOR_TYPE_DICTIONARY[uut.UUTSubTypeID.Value];
                     break;
-                case 210000:
+                case UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER:
                     dIInstrument = new DIInstrumentGauge();
                     (dIInstrument as DIInstrumentGauge).ScaleInterval = (double)uut.UUTResolution.Value;
                     break;
-                case 210010:
+                case UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER:
                     dIInstrument = new DIInstrumentFilledSystemThermometer();
                     (dIInstrument as DIInstrumentFilledSystemThermometer).ScaleInterval = (double)uut.UUTResolution.Value;
                     // The calibration profile is stored binary-serialized on the UUT; the first
@@ -120,7 +120,7 @@ namespace Cal2.Device.T01
                         }
                     }
                     break;
-                case 210020:
+                case UUTTypeConstant.T_BIMETAL_THERMOMETER:
                     dIInstrument = new DIInstrumentBimetallicThermometer();
                     (dIInstrument as DIInstrumentBimetallicThermometer).ScaleInterval = (double)uut.UUTResolution.Value;
                     var bimetallicProfile = (SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData)) as CalibrationProfileBase;
