@@ -24,20 +24,20 @@ namespace Cal2.DomainModel
             // throws.
             switch (uutType.UUTTypeID)
             {
-                case 100100://双针压力表
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE://双针压力表
                     return GetDialPressurePressureGaugeData();
 
-                case 100700://压力控制器
+                case UUTTypeConstant.P_CONTROLLER://压力控制器
                     return GetPressureControllerData();
 
-                case 100900://压力调节器
+                case UUTTypeConstant.P_PRESSURE_REGULATOR://压力调节器
                     return GetPressureRegulatorData();
 
                 // Both barometer types share the air and nitrogen list.
-                case 1001210://浮子式气压计
+                case UUTTypeConstant.P_DIGITAL_BAROMETER://浮子式气压计
                     return GetAneroidBarometerData();
 
-                case 1001200://二等活塞式气压计
+                case UUTTypeConstant.P_ANEROID_BAROMETER://二等活塞式气压计
                     return GetAneroidBarometerData();
             }
             return GetAllGaugeData();
