@@ -884,7 +884,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // Multichannel is enabled only for this type ID. It also needs the profile to
                 // contain a TransformerWithCT test item; only then is the panel width taken from
                 // the instrument.
-                case 210060:
+                case UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER:
                     IsEnableMultichannel = UUTInfo.GetEnableMultichannel();
                     if (CalTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.TransformerWithCT) == null)
                         IsEnableMultichannel = false;

@@ -40,6 +40,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2Chart;
 using Microsoft.Win32;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -101,7 +102,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 return false;
             switch (temperatureUUTInfo.UUTType.UUTTypeID)
             {
-                case 210060://热电阻温度变送器
+                case UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER://热电阻温度变送器
                     if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Measure
                         && (CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.LinearityVerify) != null))
                     {
