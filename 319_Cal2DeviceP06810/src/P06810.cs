@@ -2907,8 +2907,8 @@ namespace Cal2.Device.P06810
 
             switch (UUTTypeID)
             {
-                case 100100:
-                case 100110:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
 
                     #region 获取Input的对象信息
 
@@ -2935,7 +2935,7 @@ namespace Cal2.Device.P06810
 
                     break;
 
-                case 100200:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     #region 获取Input的对象信息
 
                     outputInfo = CloneDIDeviceIO(inputInfo);
@@ -3000,7 +3000,7 @@ namespace Cal2.Device.P06810
 
                     break;
 
-                case 100300:
+                case UUTTypeConstant.P_TRANSMITTER:
 
                     #region 获取Input的对象信息
 
@@ -3042,7 +3042,7 @@ namespace Cal2.Device.P06810
 
                     break;
 
-                case 100400:
+                case UUTTypeConstant.P_SWITCHES:
 
                     Cal2.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile profile_PS =
                         profile as Cal2.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile;
@@ -3075,7 +3075,7 @@ namespace Cal2.Device.P06810
 
                     break;
 
-                case 1001100:
+                case UUTTypeConstant.P_IPCONVERTERS:
 
                     // An I/P converter takes a mA input and gives a pressure output, so input and
                     // output are rebuilt in reverse compared with the other types.
@@ -3584,7 +3584,7 @@ namespace Cal2.Device.P06810
 
                     switch (calDataInfo.CalData.UUTTypeID)
                     {
-                        case 100100:
+                        case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG52_2013_TestIemData)
                             {
                                 var d = (td as Cal2.DomainModel.Calibration.TestData.JJG52_2013_TestIemData).PressureData;
@@ -3657,7 +3657,7 @@ namespace Cal2.Device.P06810
 
                             break;
 
-                        case 100110: //GP20-2
+                        case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE: //GP20-2
 
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG49_2013_TestData)
                             {
@@ -3733,7 +3733,7 @@ namespace Cal2.Device.P06810
 
                             break;
 
-                        case 100200:
+                        case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG875_2005_TestData)
                             {
                                 var d = (td as Cal2.DomainModel.Calibration.TestData.JJG875_2005_TestData).PressureData;
@@ -3824,7 +3824,7 @@ namespace Cal2.Device.P06810
 
                             break;
 
-                        case 100300:
+                        case UUTTypeConstant.P_TRANSMITTER:
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG882_2004_TestData)
                             {
                                 var d = (td as Cal2.DomainModel.Calibration.TestData.JJG882_2004_TestData).PressureData;
@@ -3915,7 +3915,7 @@ namespace Cal2.Device.P06810
 
                             break;
 
-                        case 100400:
+                        case UUTTypeConstant.P_SWITCHES:
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG544_2011_TestData)
                             {
                                 var d = (td as Cal2.DomainModel.Calibration.TestData.JJG544_2011_TestData).PressureData;
@@ -3986,7 +3986,7 @@ namespace Cal2.Device.P06810
 
                             break;
 
-                        case 1001100:
+                        case UUTTypeConstant.P_IPCONVERTERS:
                             if (td is Cal2.DomainModel.Calibration.TestData.JJG23_1989_TestData)
                             {
                                 var d = (td as Cal2.DomainModel.Calibration.TestData.JJG23_1989_TestData).PressureData;
