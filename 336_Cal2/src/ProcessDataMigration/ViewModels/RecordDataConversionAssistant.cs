@@ -61,17 +61,17 @@ namespace ProcessDataMigration.ViewModels
             // The task title for an ID outside the six handled types is "/".
             switch (uutTypeID)
             {
-                case 300010:
+                case UUTTypeConstant.PRO_RTD_INDICATOR:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_RTDINDICATORSRECORDERS");
-                case 300030:
+                case UUTTypeConstant.PRO_RTD_SWITCH:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_RTDSWITCHESTHERMOSTATS");
-                case 300020:
+                case UUTTypeConstant.PRO_RTD_TRANSMITTER:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_RTDTRANSMITTERS");
-                case 310010:
+                case UUTTypeConstant.PRO_TC_INDICATOR:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TCINDICATORSRECORDERS");
-                case 310030:
+                case UUTTypeConstant.PRO_TC_SWITCH:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TCSWITCHESTHERMOSTATS");
-                case 310020:
+                case UUTTypeConstant.PRO_TC_TRANSMITTER:
                     return LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TCTRANSMITTERS");
                 default:
                     return "/";
@@ -101,19 +101,19 @@ namespace ProcessDataMigration.ViewModels
             bool convertSucceededFlag = true;
             switch (record.UUTInfo.UUTType.UUTTypeID)
             {
-                case 300010:
-                case 310010:
+                case UUTTypeConstant.PRO_RTD_INDICATOR:
+                case UUTTypeConstant.PRO_TC_INDICATOR:
                     // 300010 and 310010 are the RTD and TC variants of the same instrument class
                     // and share one converter; the same pairing holds for the switch and
                     // transmitter cases below.
                     convertSucceededFlag =  IndicatorDataConverter(record, canSave);
                     break;
-                case 300030:
-                case 310030:
+                case UUTTypeConstant.PRO_RTD_SWITCH:
+                case UUTTypeConstant.PRO_TC_SWITCH:
                     convertSucceededFlag = SwitchDataCovnerter(record, canSave);
                     break;
-                case 300020:
-                case 310020:
+                case UUTTypeConstant.PRO_RTD_TRANSMITTER:
+                case UUTTypeConstant.PRO_TC_TRANSMITTER:
                     convertSucceededFlag = TransmitterDataCovnerter(record, canSave);
                     break;
                 default:

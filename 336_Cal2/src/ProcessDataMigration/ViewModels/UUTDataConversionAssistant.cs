@@ -45,18 +45,18 @@ namespace ProcessDataMigration.ViewModels
             // type falls through and the method returns true without converting anything.
             switch (uut.UUTTypeID)
             {
-                case 300010: 
-                case 310010:
+                case UUTTypeConstant.PRO_RTD_INDICATOR: 
+                case UUTTypeConstant.PRO_TC_INDICATOR:
                     //数字指示器
                     result &= IndicatorDataConvert(uut, 310010 == uut.UUTTypeID);
                     break;
-                case 300020:
-                case 310020:
+                case UUTTypeConstant.PRO_RTD_TRANSMITTER:
+                case UUTTypeConstant.PRO_TC_TRANSMITTER:
                     //温度变送器
                     result &= TransmitterDataConvert(uut, 310020 == uut.UUTTypeID);
                     break;
-                case 300030:
-                case 310030:
+                case UUTTypeConstant.PRO_RTD_SWITCH:
+                case UUTTypeConstant.PRO_TC_SWITCH:
                     //温度开关
                     result &= SwitchDataConvert(uut, 310030 == uut.UUTTypeID);
                     break;
