@@ -201,6 +201,7 @@ namespace Selbera.Comm.Devices.DMM.Base
                     JsonSerializerSettings Settings = new JsonSerializerSettings();
                     Settings.NullValueHandling = NullValueHandling.Ignore;
                     Settings.TypeNameHandling = TypeNameHandling.Auto;
+                    Settings.SerializationBinder = new DMMDataBinder();
                     result = JsonConvert.DeserializeObject<T>(ConvertToXmasTypeName(returnValue[0]), Settings);
                     return true;
                 }
@@ -215,6 +216,29 @@ namespace Selbera.Comm.Devices.DMM.Base
             string key = @"(DMM.Module.Channels.DI.)(\w+)(, DMM.Module.Channels)";
             Regex RE = new Regex(key, RegexOptions.Compiled);
             return RE.Replace(tauJson, "Selbera.Comm.Devices.DMM.Data.$2,Selbera.Comm.Devices.DMM");
+        }
+
+        /// <summary>
+        /// 仪器回复中的 $type 只能指向 ConvertToXmasTypeName 映射到的 DMM 数据类型（或这些类型、基元类型的 List），其他类型一律拒绝创建
+        /// </summary>
+        private sealed class DMMDataBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (IsDMMData(type)) return type;
+                throw new JsonSerializationException(string.Format("Type '{0}' is not a DMM data type.", typeName));
+            }
+
+            private static bool IsDMMData(Type type)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    Type item = type.GetGenericArguments()[0];
+                    return item.IsPrimitive || IsDMMData(item);
+                }
+                return type.Assembly == typeof(DIClassName).Assembly && type.Namespace == typeof(DIClassName).Namespace;
+            }
         }
 
         public bool GetUnitByID(string unitID, out Unit unit)
@@ -1592,6 +1616,7 @@ namespace Selbera.Comm.Devices.DMM.Base
                     JsonSerializerSettings Settings = new JsonSerializerSettings();
                     Settings.NullValueHandling = NullValueHandling.Ignore;
                     Settings.TypeNameHandling = TypeNameHandling.Auto;
+                    Settings.SerializationBinder = new DMMDataBinder();
                     Temp = JsonConvert.DeserializeObject<List<DIReading>>(ConvertToXmasTypeName(returnValue[0]), Settings);
                 }
                 if (Temp == null || Temp.Count == 0)
@@ -1624,6 +1649,7 @@ namespace Selbera.Comm.Devices.DMM.Base
                     JsonSerializerSettings Settings = new JsonSerializerSettings();
                     Settings.NullValueHandling = NullValueHandling.Ignore;
                     Settings.TypeNameHandling = TypeNameHandling.Auto;
+                    Settings.SerializationBinder = new DMMDataBinder();
                     Temp = JsonConvert.DeserializeObject<List<DIReading>>(ConvertToXmasTypeName(returnValue[0]), Settings);
                 }
                 if (Temp == null || Temp.Count == 0)
@@ -1656,6 +1682,7 @@ namespace Selbera.Comm.Devices.DMM.Base
                     JsonSerializerSettings Settings = new JsonSerializerSettings();
                     Settings.NullValueHandling = NullValueHandling.Ignore;
                     Settings.TypeNameHandling = TypeNameHandling.Auto;
+                    Settings.SerializationBinder = new DMMDataBinder();
                     Temp = JsonConvert.DeserializeObject<List<DIReading>>(ConvertToXmasTypeName(returnValue[0]), Settings);
                 }
                 if (Temp == null || Temp.Count == 0)
@@ -1686,6 +1713,7 @@ namespace Selbera.Comm.Devices.DMM.Base
                     JsonSerializerSettings Settings = new JsonSerializerSettings();
                     Settings.NullValueHandling = NullValueHandling.Ignore;
                     Settings.TypeNameHandling = TypeNameHandling.Auto;
+                    Settings.SerializationBinder = new DMMDataBinder();
                     Temp = JsonConvert.DeserializeObject<List<DIReading>>(ConvertToXmasTypeName(returnValue[0]), Settings);
                 }
                 if (Temp == null || Temp.Count == 0)
