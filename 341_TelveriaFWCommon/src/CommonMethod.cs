@@ -1553,6 +1553,7 @@ namespace Telveria.FW.Common
             {
                 MemoryStream memoryStream = new MemoryStream(buffer);
                 IFormatter bf = new BinaryFormatter();
+                bf.Binder = new BrasaVo.Common.Utils.BinarySerializationHelper.AllowedTypesBinder(type);
 
                 object obj = bf.Deserialize(memoryStream);
                 return obj;

@@ -78,15 +78,17 @@ namespace BrasaVo.Common.Utils
         }
 
         /// <summary>
-        /// 限制反序列化时允许加载的类型
+        /// 限制反序列化时允许加载的类型; extraTypes adds the few outside types a caller's files hold.
         /// </summary>
-        private sealed class AllowedTypesBinder : SerializationBinder
+        internal sealed class AllowedTypesBinder : SerializationBinder
         {
             private readonly Assembly _targetAssembly;
+            private readonly Type[] _extraTypes;
 
-            public AllowedTypesBinder(Type targetType)
+            public AllowedTypesBinder(Type targetType, params Type[] extraTypes)
             {
                 _targetAssembly = targetType.Assembly;
+                _extraTypes = extraTypes;
             }
 
             public override Type BindToType(string assemblyName, string typeName)
@@ -118,7 +120,7 @@ namespace BrasaVo.Common.Utils
 
                 if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
                     || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)
-                    || type == typeof(Nullable<>))
+                    || type == typeof(Nullable<>) || Array.IndexOf(_extraTypes, type) >= 0)
                     return true;
 
                 // Other mscorlib types pass only from System.Collections.Generic, so
