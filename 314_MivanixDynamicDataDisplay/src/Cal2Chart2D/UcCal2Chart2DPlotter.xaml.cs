@@ -28,6 +28,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;
 
+    using BrasaVo.Common.Utils;
     using CalroLix;
     using Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.SpreadSheet.Utils;
@@ -561,6 +562,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
                 using (FileStream fs = new FileStream(fullFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new BinarySerializationHelper.AllowedTypesBinder(typeof(IChartElementData), typeof(Vector), typeof(DataRect));
                     chartElementData = (IChartElementData)formatter.Deserialize(fs);
                 }
                 this.ImportData(chartElementData);
