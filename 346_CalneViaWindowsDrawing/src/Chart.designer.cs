@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Threading;
 
 using System.IO;
+using BrasaVo.Common.Utils;
 
 namespace CalneVia.Windows.Drawing
 {
@@ -1351,6 +1352,7 @@ namespace CalneVia.Windows.Drawing
             try
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryformatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                binaryformatter.Binder = new BinarySerializationHelper.AllowedTypesBinder(typeof(SerializeChart), typeof(Color), typeof(Point), typeof(PointF), typeof(Font));
                 Stream stream = new FileStream(filename, FileMode.Open);
                 SerializeChart serializechart = (SerializeChart)binaryformatter.Deserialize(stream);
                 stream.Close();
