@@ -72,7 +72,7 @@ namespace ACalAPIService.MAP.Handler
                 MqttResult<DUTTestQueuePageInfo> messageResult = new MqttResult<DUTTestQueuePageInfo>();
 
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == mqttrequest.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     messageResult.Publisher = mapConfig.Id;
                     messageResult.RequestId = mqttrequest.RequestId;
@@ -200,7 +200,7 @@ namespace ACalAPIService.MAP.Handler
                 MqttResult<List<Instrument>> messageResult = new MqttResult<List<Instrument>>();
 
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == requestMessage.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     messageResult.Publisher = mapConfig.Id;
                     messageResult.RequestId = requestMessage.RequestId;
