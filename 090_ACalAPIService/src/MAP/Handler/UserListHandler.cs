@@ -81,7 +81,7 @@ namespace ACalAPIService.MAP.Handler
                 //当前发送请求的实例
                 var mAPRequest = new MqttResult<List<MapACalUser>>();
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;
