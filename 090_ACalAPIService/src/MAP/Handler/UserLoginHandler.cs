@@ -79,7 +79,7 @@ namespace ACalAPIService.MAP.Handler
                 var mAPRequest = new MqttResult<MapACalUser>();
 
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;

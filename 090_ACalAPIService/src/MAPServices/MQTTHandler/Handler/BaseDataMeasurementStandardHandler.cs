@@ -58,7 +58,7 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                 var request = Json.ObjectToBase64Converter.Base64BytesToObject<MqttRequest<object>>(parm.Message);
                 MqttResult<List<MeasurementStandardDtoModel>> mAPRequest = new MqttResult<List<MeasurementStandardDtoModel>>();
                 MapAppClientInfo appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;

@@ -74,7 +74,7 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                     return;
                 }
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == requestMessage.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mapresponse.Publisher = mapConfig.Id;
                     mapresponse.RequestId = requestMessage.RequestId;

@@ -81,25 +81,22 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                 }
 
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == requestMessage.Publisher);
-                if (appInfo != null)
+                if (appInfo == null || appInfo.State != Cal2.DomainModel.MapAppClientInfoState.Enable)
                 {
-                    if (appInfo.State != Cal2.DomainModel.MapAppClientInfoState.Enable)
-                    {
-                        mAPRequest.Publisher = mapConfig.Id;
-                        mAPRequest.RequestId = requestMessage.RequestId;
-                        mAPRequest.Content = null;
-                        mAPRequest.Code = MqttResultCode._10003;
-                        var unauthorizedAccessException = new UnauthorizedAccessException();
-                        mAPRequest.Msg = unauthorizedAccessException.Message + Environment.NewLine + unauthorizedAccessException.StackTrace;
-                        MqttSendParm mqttSendParm = new MqttSendParm(
-                                parm.Topic.Replace("/0/", "/" + requestMessage.Publisher + "/") + "_reply",
-                                global::ACalAPIService.Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest),
-                                1,
-                                false
-                            );
-                        await ACalMAPService.MqttContext.Publish(mqttSendParm);
-                        return;
-                    }
+                    mAPRequest.Publisher = mapConfig.Id;
+                    mAPRequest.RequestId = requestMessage.RequestId;
+                    mAPRequest.Content = null;
+                    mAPRequest.Code = MqttResultCode._10003;
+                    var unauthorizedAccessException = new UnauthorizedAccessException();
+                    mAPRequest.Msg = unauthorizedAccessException.Message + Environment.NewLine + unauthorizedAccessException.StackTrace;
+                    MqttSendParm mqttSendParm = new MqttSendParm(
+                            parm.Topic.Replace("/0/", "/" + requestMessage.Publisher + "/") + "_reply",
+                            global::ACalAPIService.Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest),
+                            1,
+                            false
+                        );
+                    await ACalMAPService.MqttContext.Publish(mqttSendParm);
+                    return;
                 }
 
                 var idList = requestMessage.Content.Items.Select(t => t.Id).ToList();
