@@ -59,7 +59,7 @@ namespace ACalAPIService.MAP.Handler
                     ProductKey=topics[2]
                 };
                 int defaultState = 2;
-                var defaultStateSettings = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "DefaultState");
+                var defaultStateSettings = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "TerminalAuditDefaultState");
                 if (!string.IsNullOrEmpty(defaultStateSettings))
                 {
                     defaultState = int.Parse(defaultStateSettings);

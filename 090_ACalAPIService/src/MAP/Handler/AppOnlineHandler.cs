@@ -127,7 +127,7 @@ namespace ACalAPIService.MAP.Handler
 
                         //默认值是2
                         int DefaultState = 2;
-                        var defaultStateValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "DefaultState");
+                        var defaultStateValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "TerminalAuditDefaultState");
                         if (!string.IsNullOrEmpty(defaultStateValue))
                             DefaultState = int.Parse(defaultStateValue);
 

@@ -34,7 +34,7 @@ namespace ACalAPIService.MAPServices.MqttBase
             info.Capacities = File.ReadAllText(capacitiFile);
 
             int eState = 2;
-            string DefaultState = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "DefaultState");
+            string DefaultState = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "TerminalAuditDefaultState");
             if (!string.IsNullOrEmpty(DefaultState))
             {
                 eState = int.Parse(DefaultState);
