@@ -26,7 +26,7 @@ namespace Cal2.Device.Communications
         static SerialPortServerType()
         {
             SerialPortServerType._NA = new SerialPortServerType(0, "N/A", "LANG_DEVICESerialPortServerType_UNKNOWN");
-            SerialPortServerType._HUTOME = new SerialPortServerType(0, "HUTOME", "LANG_DEVICESerialPortServerType_HUTOME");
+            SerialPortServerType._HUTOME = new SerialPortServerType(1, "HUTOME", "LANG_DEVICESerialPortServerType_HUTOME");
         }
 
         int _ID;
