@@ -140,8 +140,12 @@ namespace Cal2.Device.Base.Multimeters
             // a limit range of -2.2 A to 2.2 A. Only this port sets IsLimitRange.
             _RefmA = new MultimeterRefPort(104, "AUX(mA)", new List<int> { 8, 9, 11, 12, 14, 15 }, new List<int> { 13, 7, 10 }, new CurrentRange(-2.2, 2.2, CurrentUnit.A), true );
             _RefA = new MultimeterRefPort(105, "A", new List<int> { 13, 7, 10 });
-            // The four-wire ports have no gears. Their IDs 121 and 122 sit apart from the 100–105
-            // terminals.
+            // V Ω mA is the union of V Ω {1–6, 16} and AUX(mA) {8, 9, 11, 12, 14, 15}.
+            _V_Ω_mA = new MultimeterRefPort(106, "V Ω mA", new List<int> { 1, 2, 3, 4, 5, 6, 16, 8, 9, 11, 12, 14, 15 });
+            // Null is disabled, not common and has no gears.
+            _Null = new MultimeterRefPort(120, "", new List<int>(), false, false);
+            // The four-wire ports have no gears. Their IDs 121 and 122 sit with Null (120), apart
+            // from the 100–106 terminals.
             _RefΩ_4Wire = new MultimeterRefPort(121, "Ω 4 Wire", new List<int>());
             // The COM side of four-wire has an empty name and is a common terminal.
             _RefΩ_4Wire_Com = new MultimeterRefPort(122, "", new List<int>(), true, true);
