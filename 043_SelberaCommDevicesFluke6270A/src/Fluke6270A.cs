@@ -774,10 +774,14 @@ namespace Selbera.Comm.Devices.Fluke6270A
             {
                 JustOnlySetPressureValue(new Pressure(1, PressureUnit.MPa));    //先降
                 int stablesecond = 0;
-                // This loop has no timeout. Failed or empty readings retry immediately, and it
-                // exits only after six consecutive readings below 5 MPa.
+                // One reading a second. It exits after six consecutive readings below 5 MPa, or
+                // fails after 2.5 minutes without them.
+                DateTime startTime = DateTime.Now;
                 while (true)
                 {
+                    if ((DateTime.Now - startTime).TotalMinutes > 2.5)
+                        return false;
+                    System.Threading.Thread.Sleep(1000);
                     iResponse<Pressure> response2 = GetPressure();
                     if (!response2.IsCorrect)
                     {
