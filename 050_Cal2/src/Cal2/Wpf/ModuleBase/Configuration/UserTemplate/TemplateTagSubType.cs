@@ -30,10 +30,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
         /// </summary>
         public static readonly List<TemplateTagSubType> CoverCommonTags;
         /// <summary>
-        /// All four cover tags share the Encoding "Cover_Common" and differ only by Tag3; the
-        /// Temperature and SpaceTemperatureField tags even share the same Tag3, so an Encoding+Tag3
-        /// lookup for that pair always returns CoverCommonTemperature because it is registered
-        /// first.
+        /// All four cover tags share the Encoding "Cover_Common" and differ only by Tag3, the
+        /// Tag3 of their calibration tag.
         /// </summary>
         public static readonly TemplateTagSubType CoverCommon = new TemplateTagSubType()
         {
@@ -59,7 +57,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
         public static readonly TemplateTagSubType CoverCommonSpaceTemperatureField = new TemplateTagSubType()
         {
             Encoding = "Cover_Common",
-            Tag3 = TemplateTagCalibration.Temperature.Tag3,
+            Tag3 = TemplateTagCalibration.TempField.Tag3,
             NameStringResx = "LANG_MODULE_USERTEMPLATECENTER_TEMPLATETAG_SUBTYPE_COVERCOMMONSPACETEMPERATUREFIELD",
             ValidTemplateFileNameResx = "LANG_MODULE_USERTEMPLATECENTER_TEMPLATETAG_SUBTYPE_COVERCOMMONFILENAME",
         };
