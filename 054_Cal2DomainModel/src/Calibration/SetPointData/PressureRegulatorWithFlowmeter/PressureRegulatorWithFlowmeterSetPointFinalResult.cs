@@ -225,8 +225,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmet
                 AscDescAverageDiffValueString = DecimalDigitsRound.RoundDataByResolution(AscDescAverageDiffValue, resolution, uutEstimatedAccuracy);
 
                 // The cycle with the largest absolute reading error supplies the readings reported
-                // at the maximum error. FirstOrDefault returns null on an empty list, and the
-                // array below reads it without a check.
+                // at the maximum error. ValidData has ensured the list is not empty.
                 RoundTripPressureRegulatorWithFlowmeterSetPointData maxErrorCycleData = SetPointDataList.OrderByDescending(t => Math.Abs(t.ReadingError)).FirstOrDefault();
                 var errorList = new[]
                                     {
@@ -365,8 +364,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmet
         /// <returns>数据合法返回true</returns>
         public override bool ValidData()
         {
-            // Stops at the first invalid cycle; an empty list counts as valid.
-            bool valid = true;
+            // Stops at the first invalid cycle; an empty list counts as invalid, as Calculate needs
+            // at least one cycle.
+            bool valid = SetPointDataList.Count > 0;
             foreach (RoundTripPressureRegulatorWithFlowmeterSetPointData pData in SetPointDataList)
             {
                 if (!pData.ValidData())
