@@ -161,7 +161,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             this.AscDescAverageDiffValue = Math.Abs(AscAverageValue - DescAverageValue);
             this.AscDescAverageDiffValueString = DecimalDigitsRound.RoundDataByResolution(AscDescAverageDiffValue, uut.Resolution, uut.EstimatedAccuracy);
             // Picks the cycle with the largest absolute reading error; on a tie the earlier cycle
-            // wins because the sort is stable. An empty list gives null and the next line throws.
+            // wins because the sort is stable. ValidData has ensured the list is not empty.
             RoundTripPressureRegulatorSetPointData maxPRData = SetPointDataList.OrderByDescending(t => Math.Abs(t.ReadingError)).FirstOrDefault();
             // The four readings of that cycle, ordered by the size of their own error, so First
             // picks the worst one.
@@ -214,11 +214,12 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         }
 
         /// <summary>
-        /// Stops at the first invalid cycle; an empty list counts as valid.
+        /// Stops at the first invalid cycle; an empty list counts as invalid, as Calculate needs at
+        /// least one cycle.
         /// </summary>
         public override bool ValidData()
         {
-            bool valid = true;
+            bool valid = SetPointDataList.Count > 0;
             foreach (RoundTripPressureRegulatorSetPointData spData in SetPointDataList)
             {
                 if (!spData.ValidData())
