@@ -5,6 +5,7 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.ModuleBase;
 using Xunit;
+using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 
 namespace Cal2.Tests.DomainModel
 {
@@ -61,6 +62,27 @@ namespace Cal2.Tests.DomainModel
             Assert.True(point.Calculate());
             Assert.Equal(-0.8, point.MaxSetPointError, 9);
             Assert.False(point.Passed);
+        }
+
+        [Fact]
+        public void ARecordedEmfReadsBackAsTheSameEmf()
+        {
+            // A Pt100 temperature switch: a 50 ℃ reference is 119.397 Ω.
+            Pro_TemperatureSwitch_TestData record = new Pro_TemperatureSwitch_TestData();
+            record.ReferenceDecimalDigits = 3;
+            record.UUTInfo = new Pro_TemperatureSwitchGaugeInfo
+            {
+                InputSignalType = new UUTType { UUTTypeID = SubUUTTypeConstant.T_RTD_PT100_385 },
+                InputSignalUnit = TemperatureUnit.C,
+            };
+            Pro_TemperatureSwitch_SingleCyclePointData cycle = new Pro_TemperatureSwitch_SingleCyclePointData(record);
+            cycle.AscRefValueStr = cycle.DescRefValueStr = "50";
+            Assert.Equal("119.397", cycle.AscRefEMFValueStr);
+
+            // Taking the entered texts over converts the temperature once, not the EMF again.
+            cycle.AssignmentData();
+            Assert.Equal("119.397", cycle.AscRefEMFValueStr);
+            Assert.Equal("119.397", cycle.DescRefEMFValueStr);
         }
     }
 }

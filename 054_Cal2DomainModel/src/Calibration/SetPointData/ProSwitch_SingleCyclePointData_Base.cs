@@ -151,12 +151,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             set
             {
                 SetPropertyValue(ref _AscRefEMFValue, value, "AscRefEMFValue");
-                // The string is built by calling TemperatureToEMF on the value assigned to this
-                // EMF property. A NaN value leaves the previous string unchanged.
+                // The value is already an EMF, so the string is that value rounded. A NaN value
+                // leaves the previous string unchanged.
                 if (!double.IsNaN(value))
                 {
-                    Pro_TemperatureGaugeInfoBase temperatureInfo = this.TestData.UUTInfo as Pro_TemperatureGaugeInfoBase;
-                    AscRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(temperatureInfo.TemperatureToEMF(value), TestData.ReferenceDecimalDigits);
+                    AscRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(value, TestData.ReferenceDecimalDigits);
                 }
             }
         }
@@ -182,8 +181,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // As with the rising side, NaN keeps the old DescRefEMFValueStr.
                 if (!double.IsNaN(value))
                 {
-                    Pro_TemperatureGaugeInfoBase temperatureInfo = this.TestData.UUTInfo as Pro_TemperatureGaugeInfoBase;
-                    DescRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(temperatureInfo.TemperatureToEMF(value), TestData.ReferenceDecimalDigits);
+                    DescRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(value, TestData.ReferenceDecimalDigits);
                 }
             }
         }
