@@ -225,9 +225,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             if (minvaluedata != null)
             {
                 MaxVolatility = minvaluedata.MaxVolatility;
-                // The volatility tolerance is taken from the reading-error tolerance of the same
+                // The volatility tolerance is taken from the volatility tolerance of the same
                 // round trip.
-                ToleranceOfMaxVolatility = minvaluedata.ToleranceOfMaxReadingError;
+                ToleranceOfMaxVolatility = minvaluedata.ToleranceOfVolatility;
             }
 
             SPRTRoundTripSetPointData minvaluedata2 = RoundTripSetPointData.OrderByDescending(t => Math.Abs((t as SPRTRoundTripSetPointData).MaxReadingError)).FirstOrDefault() as SPRTRoundTripSetPointData;
