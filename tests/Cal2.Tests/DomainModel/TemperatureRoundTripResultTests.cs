@@ -47,5 +47,37 @@ namespace Cal2.Tests.DomainModel
             Assert.Equal(0.3, point.MaxVolatility, 9);
             Assert.Equal(0.5, point.ToleranceOfMaxVolatility.Upper, 9);
         }
+
+        [Fact]
+        public void TheHysteresisKeepsTheDigitsOfTheAverages()
+        {
+            // A digital thermometer reading to 0.01 ℃ within ±0.1 ℃; without analogue output it
+            // has no electrical resolution, so its general digits differ from its 2 temperature digits.
+            TemperatureIndicatorCalibrationItem indicator = new TemperatureIndicatorCalibrationItem { Cycles = 1 };
+            GeneralTemperatureTaskCalPointInfo setPoint = indicator.NewPoint(100, "℃");
+            setPoint.TestGroupProgress.Add(new TestGroupProgress(1, true));
+            indicator.Points.Add(setPoint);
+            TemperatureCalibrationProfile profile = new TemperatureCalibrationProfile { PointDivisionMethod = CalibrationPointDivisionMethod.Symmetric };
+            profile.TestItems.Add(indicator);
+            DigitalThermometerInfo uut = new DigitalThermometerInfo
+            {
+                Resolution = 0.01,
+                MeasureRange = new TemperatureRange(0, 200, TemperatureUnit.C),
+                Accuracy = new TemperatureAccuracy { Type = TemperatureAccuracyType.FixedValue, Value = 0.1 },
+            };
+            DigitalThermometerTestData record = new DigitalThermometerTestData(uut, profile, new ObservableCollection<CalibrationItem>());
+            TemperatureDUTRoundTripSetPointDataBase trip = record.TestItemOfIndicator.SetPointDatas[0].RoundTripSetPointData[0];
+
+            // Against a reference of 100.00 ℃ it reads 100.05 up and 99.92 down: 0.13 ℃ apart.
+            foreach (ThermometerSetPointDataBase data in new[] { trip.AscSetPointData, trip.DescSetPointData })
+                data.RefTemperatureData[0].BindingString = "100.00";
+            ((ThermometerSetPointDataBase)trip.AscSetPointData).UUTData[0].BindingString = "100.05";
+            ((ThermometerSetPointDataBase)trip.DescSetPointData).UUTData[0].BindingString = "99.92";
+            trip.AssignmentData();
+
+            Assert.True(trip.Calculate());
+            Assert.Equal(0.13, trip.HysteresisError, 9);
+            Assert.False(trip.IsHysteresisErrorPassed);
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {
@@ -85,8 +86,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             if (!base.Calculate_RoundTrip()) return false;
 
             // Hysteresis here is the difference of the two trip averages, not of their errors. It
-            // is rounded to the reading digits. For example, a rising average of 100.32 and a
-            // falling average of 100.11 with 1 digit give 0.2.
+            // is rounded to the temperature digits the averages keep. For example, a rising
+            // average of 100.32 and a falling average of 100.11 with 2 digits give 0.21.
             var ascSPData = AscSetPointData as ThermometerSetPointDataBase;
             var descSPData = DescSetPointData as ThermometerSetPointDataBase;
 
@@ -112,7 +113,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
             //回差值
             HysteresisError = CalculatorWithDigitsRound.RoundDouble(
-                Math.Abs(ascSPData.UUTAverage - descSPData.UUTAverage), TestData.UUTDecimalDigits);
+                Math.Abs(ascSPData.UUTAverage - descSPData.UUTAverage), (TestData as TemperatureTestData).UUTDecimalDigits_T);
 
             //读数示值回差的允差
             ToleranceOfHysteresisError.SetSingleToleranceValue(ToleranceOfMaxReadingError.GetABSMaxValue(),
