@@ -1205,15 +1205,11 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             if (this.TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration) return true;
             var currSPData = spData as RoundTripIPConvertersSetPointData;
-            // Set point, ascending reference and ascending UUT value are always required. The
-            // descending pair is required only when hysteresis is calibrated, because only then do
-            // those values enter the results.
-            var waitValidData = new[] { currSPData.CalibrationPoint.SetPoint, currSPData.AscRefValue, currSPData.AscUUTValue }.ToList();
-            if (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
-            {
-                waitValidData.Add(currSPData.DescRefValue);
-                waitValidData.Add(currSPData.DescUUTValue);
-            }
+            // Set point and both strokes' reference and UUT values are always required: the
+            // descending pair enters the reading error, the averages and the altitude correction
+            // whether or not hysteresis is calibrated.
+            var waitValidData = new[] { currSPData.CalibrationPoint.SetPoint, currSPData.AscRefValue, currSPData.AscUUTValue,
+                currSPData.DescRefValue, currSPData.DescUUTValue }.ToList();
 
             // A point is valid exactly when none of the required values is NaN; NaN is the "not
             // entered" marker set by InitialSingleSetPoint.
