@@ -24,7 +24,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var info = this.UUTInfo as PressureSensorInfo;
                 // A NaN value shows as an empty string. Otherwise the value is rounded to the
                 // UUT's digits and given the range unit as a suffix.
-                if (double.IsNaN(value)) MaxReadingErrorString = ""; else MaxReadingErrorString = Util.DecimalDigitsRound.Round(value, UUTDecimalDigits) + (this.UUTInfo as DigitalPressureGaugeInfo).Range.Unit;
+                if (double.IsNaN(value)) MaxReadingErrorString = ""; else MaxReadingErrorString = Util.DecimalDigitsRound.Round(value, UUTDecimalDigits) + info.Range.Unit;
                 _MaxReadingError = value;
             }
         }
@@ -45,7 +45,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set
             {
                 var info = this.UUTInfo as PressureSensorInfo;
-                if (double.IsNaN(value)) MaxHysteresisErrorString = ""; else MaxHysteresisErrorString = Util.DecimalDigitsRound.Round(value, UUTDecimalDigits) + (this.UUTInfo as DigitalPressureGaugeInfo).Range.Unit;
+                if (double.IsNaN(value)) MaxHysteresisErrorString = ""; else MaxHysteresisErrorString = Util.DecimalDigitsRound.Round(value, UUTDecimalDigits) + info.Range.Unit;
                 _MaxHysteresisError = value;
             }
         }
