@@ -432,13 +432,21 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 this.IsAllValueCalculatedValid = false;
             }
 
-            // Only the reading error is judged against the tolerance. The hysteresis status is not
-            // set here and keeps the value chosen in InitialCalibrationItems.
+            // The hysteresis item, unless NotCalibration, is judged against the same tolerance as
+            // the reading error.
             if (Math.Abs(this.MaxReadingError) > Math.Abs(this.ToleranceOfBase)) {
                 this.TestItemOfBaseError = CalibrationRecordTestItemStatus.UnPass;
             }
             else {
                 this.TestItemOfBaseError = CalibrationRecordTestItemStatus.Pass;
+            }
+            if (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration) {
+                if (Math.Abs(this.MaxHysterisisError) > Math.Abs(this.ToleranceOfBase)) {
+                    this.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
+                }
+                else {
+                    this.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
+                }
             }
         }
 

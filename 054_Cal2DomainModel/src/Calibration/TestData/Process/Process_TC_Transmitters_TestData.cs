@@ -553,9 +553,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                     IsAllValueCalculatedValid = false;
                 }
 
-                // Only the base error item is decided here. TestItemOfHysteresisError is never set
-                // to Pass or UnPass in this method. It keeps the status set by
-                // InitialCalibrationItems, and IsPass reads it as it stands.
+                // The hysteresis item, unless NotCalibration, is judged against the same
+                // ToleranceOfBase as the base error.
                 if (Math.Abs(MaxReadingError) > Math.Abs(ToleranceOfBase))
                 {
                     TestItemOfBaseError = CalibrationRecordTestItemStatus.UnPass;
@@ -563,6 +562,17 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 else
                 {
                     TestItemOfBaseError = CalibrationRecordTestItemStatus.Pass;
+                }
+                if (TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
+                {
+                    if (Math.Abs(MaxHysterisisError) > Math.Abs(ToleranceOfBase))
+                    {
+                        TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
+                    }
+                    else
+                    {
+                        TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
+                    }
                 }
             }
         }
