@@ -56,7 +56,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Repeat
         public TemperatureRepeatabilityTestDataItemBase(TestDataBase testData)
             : base(testData)
         {
-
+            // An item unchecked for now still gets its (unchecked) result item, since a later
+            // profile can check it. The record creates the checked one.
+            if (!IsCheck)
+                TestItemOfRepeatabilityError = new TestResultItemWithError("RepeatabilityTest");
         }
 
         #region ITestDataItem 成员

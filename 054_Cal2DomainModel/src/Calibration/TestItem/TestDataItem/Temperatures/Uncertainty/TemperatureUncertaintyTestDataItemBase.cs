@@ -60,7 +60,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Uncert
 		public TemperatureUncertaintyTestDataItemBase(TestDataBase testData)
 			: base(testData)
 		{
-
+			// An item unchecked for now still gets its (unchecked) result item, since a later
+			// profile can check it. The record creates the checked one.
+			if (!IsCheck)
+				TestItemOfUncertaintyError = new TestResultItemWithError(TemperatureTestResultEnum.UncertaintyTest.ToString());
 		}
 		public override bool CalculateSetPointFinalError(TemperatureDUTSetPointDataFinalResultBase SetPointData)
 		{
