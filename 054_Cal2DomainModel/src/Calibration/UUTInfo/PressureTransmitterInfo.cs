@@ -374,11 +374,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         public double PressureToEMF(double pressure)
         {
             double resultvalue = pressure;
-            // When the output is not electric, or the range is empty, the pressure is passed
-            // through unchanged. OutputSignal is not null-checked on this path, but
-            // IsElectricSignalData only reports electric when OutputSignal is non-null or
-            // TransmitterType is null.
-            if (IsElectricSignalData && this.Range != null && !this.Range.IsEmpty())
+            // When the output is not electric, the range is empty or no output signal is set,
+            // the pressure is passed through unchanged, as in EMFToPressure.
+            if (IsElectricSignalData && this.Range != null && !this.Range.IsEmpty() && OutputSignal != null)
             {
                 double dValueRange = Range.Up.P - Range.Down.P;
                 double dValueRange1 = OutputSignal.URV - OutputSignal.LRV;
