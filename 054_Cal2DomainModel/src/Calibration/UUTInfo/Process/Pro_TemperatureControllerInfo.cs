@@ -52,11 +52,13 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         public override void ParseUUT(UUT uut)
         {
             base.ParseUUT(uut);
+            ToleranceType = Accuracy.Type;
         }
 
         public override UUT ConvertToUUT()
         {
             base.ConvertToUUT();
+            UUT.SelectedToleranceType = ToleranceType;
             return UUT;
         }
 
