@@ -85,14 +85,11 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         public override UUT ConvertToUUT()
         {
             UUT uut = base.ConvertToUUT();
-            // Tolerances go back into the output signal fields only when B value testing is on;
-            // otherwise the record keeps its earlier values there.
-            if (Accuracy.IsThermistorTestBValue)
-            {
-                uut.ToleranceType2 = (byte)(Accuracy.IsThermistorTestBValue ? 1 : 0);
-                uut.OutputSignalLRV = Accuracy.ResistanceTolerance;
-                uut.OutputSignalURV = Accuracy.BValueTolerance;
-            }
+            // The B value test flag goes into ToleranceType2 and the tolerances into the output
+            // signal fields, whether the test is on or off, as the constructor reads them.
+            uut.ToleranceType2 = (byte)(Accuracy.IsThermistorTestBValue ? 1 : 0);
+            uut.OutputSignalLRV = Accuracy.ResistanceTolerance;
+            uut.OutputSignalURV = Accuracy.BValueTolerance;
             uut.RTDWireType = WireType;
             uut.ThermistorThermometerTechnicalIndicator = TechnicalIndicator;
             return uut;
