@@ -172,14 +172,23 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         }
 
         /// <summary>
-        /// Whatever is read from uut here is then overwritten by the fixed defaults further down,
-        /// so the constructor always ends with the first sensor type, the first unit, range 0 to
-        /// 100, resolution 0.001 and accuracy 0.05.
+        /// Starts from fixed defaults (the first sensor type, the first unit, range 0 to 100,
+        /// resolution 0.001 and accuracy 0.05); each value the record holds replaces its default.
         /// </summary>
         public Pro_TemperatureSwitchGaugeInfo(UUT uut)
             : base(uut)
         {
             #region 温度类型接口 从uut中读取出需要的值、
+            FullScaleAccuracy = 0.05;
+            TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArray);
+            TC_RTD_SensorTypeList = TC_RTD_SignalType.GetTC_RTD_IndicatorSignals();
+            // Indexing element 0 assumes the indicator signal list is never empty; an empty list
+            // throws here.
+            TC_RTD_SignalTypeSeleted = TC_RTD_SensorTypeList[0];
+            UnitSelected = TemperatureUnitList[0];
+            Resolution = 0.001;
+            UpValue = 100;
+            DownValue = 0;
             // The null check on uut covers only this block; the range, resolution and tolerance
             // reads below dereference uut directly and throw on a null record.
             if (uut != null)
@@ -208,17 +217,6 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             {
                 FullScaleAccuracy = (double)uut.ToleranceSpan;
             }
-            // This unconditional assignment replaces any ToleranceSpan just read from the record.
-            FullScaleAccuracy = 0.05;
-            TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArray);
-            TC_RTD_SensorTypeList = TC_RTD_SignalType.GetTC_RTD_IndicatorSignals();
-            // Indexing element 0 assumes the indicator signal list is never empty; an empty list
-            // throws here.
-            TC_RTD_SignalTypeSeleted = TC_RTD_SensorTypeList[0];
-            UnitSelected = TemperatureUnitList[0];
-            Resolution = 0.001;
-            UpValue = 100;
-            DownValue = 0;
             #endregion
         }
 
