@@ -1720,10 +1720,9 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
             sb.Append(this.Cycles).Append(":");
 
             string values = string.Empty;
-            // TaskingType is null for type codes 0, 6 and any unmapped code, and reading UUTTypeID
-            // on it then throws NullReferenceException. The record must carry a type code from 1
-            // to 5 before it is serialised.
-            switch (this.TaskingType.UUTTypeID)
+            // TaskingType is null for type codes 0, 6 and any unmapped code; such a record, like an
+            // I/P converter, gets only the seven common fields.
+            switch (this.TaskingType?.UUTTypeID)
             {
                 case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                     {
