@@ -104,9 +104,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
             _REFDifferentialElectricSignal = new CalRecordDataSource("标准微分电信号", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_REFDIFFERENTIALPOTENTIAL", 2000001, 200, ComponentDataSourceMothedLab.REFDifferentialElectricSignal);
             _UUTDifferentialElectricSignalCool = new CalRecordDataSource("冷端微分电信号", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_DUTDIFFERENTIALPOTENTIALT_COOL", 2000002, 200, ComponentDataSourceMothedLab.UUTDifferentialElectricSignalCool);
             _UUTDifferentialElectricSignalRefDutRatio = new CalRecordDataSource("微分电信号被检标准比", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_DIFFERENTIALPOTENTIALT_DUTREFRATIO", 2000003, 200, ComponentDataSourceMothedLab.UUTDifferentialElectricSignalRefDutRatio);
-            // Shares ID 2000001 with REFDifferentialElectricSignal, so any equality by ID in the
-            // base class cannot tell them apart.
-            _REFDifferentialElectricSignalReciprocal = new CalRecordDataSource("标准微分电信号倒数", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_REFDIFFERENTIALPOTENTIALRECIPROCAL", 2000001, 200, ComponentDataSourceMothedLab.REFDifferentialElectricSignalReciprocal);
+            _REFDifferentialElectricSignalReciprocal = new CalRecordDataSource("标准微分电信号倒数", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_REFDIFFERENTIALPOTENTIALRECIPROCAL", 2000004, 200, ComponentDataSourceMothedLab.REFDifferentialElectricSignalReciprocal);
             _HeightEffect = new CalRecordDataSource("高度差影响", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_HEIGHTDIFFERENCE", 1000003, 100, ComponentDataSourceMothedLab.HeightEffect);
             _TemperaturEeffect = new CalRecordDataSource("环境温度影响", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_ENVIRONMENTTEMPERATURE", 1000004, 100, ComponentDataSourceMothedLab.TemperaturEeffect);
 
@@ -119,9 +117,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
             _CycleSensitivity = new CalRecordDataSource("周期灵敏度", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_CYCLESENSITIVITY", 1000005, 100, ComponentDataSourceMothedLab.CycleSensitivity);
 
             _DewpointErrorForHumidity = new CalRecordDataSource("露点误差引起湿度误差", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_DEWPOINTHUMIDITY", 6000004, 600, ComponentDataSourceMothedLab.DewpointErrorForHumidity);
-            // Shares ID 6000004 with DewpointErrorForHumidity, so any equality by ID in the base
-            // class cannot tell them apart.
-            _TemperatureErrorForHumidity = new CalRecordDataSource("温度误差引起湿度误差", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_TEMPERATUREHUMIDITY", 6000004, 600, ComponentDataSourceMothedLab.TemperatureErrorForHumidity);
+            _TemperatureErrorForHumidity = new CalRecordDataSource("温度误差引起湿度误差", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_TEMPERATUREHUMIDITY", 6000005, 600, ComponentDataSourceMothedLab.TemperatureErrorForHumidity);
         }
 
         public static CalRecordDataSource REFDifferentialElectricSignal

@@ -241,7 +241,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
          /// </summary>
          static LabDeviceDataSource _Fluctuation = new LabDeviceDataSource("温场波动性", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_TEMPERATUREFLUCTUATION", 2001001, 200, ComponentDataSourceMothedLab.Fluctuation);
          static LabDeviceDataSource _Uniformity = new LabDeviceDataSource("温场均匀性", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_TEMPERATUREUNIFORMITY", 2001002, 200, ComponentDataSourceMothedLab.Uniformity);
-         static LabDeviceDataSource _ControlStability = new LabDeviceDataSource("控制准确度", "LANG_LABDEVICE_TECHNICALINDICATOR_TEMPERATURECONTROLLER_ACCURACY", 2001003, 200, ComponentDataSourceMothedLab.ControlStability);
+         static LabDeviceDataSource _ControlStability = new LabDeviceDataSource("控制准确度", "LANG_LABDEVICE_TECHNICALINDICATOR_TEMPERATURECONTROLLER_ACCURACY", 2001013, 200, ComponentDataSourceMothedLab.ControlStability);
          static LabDeviceDataSource _AxialUniformity = new LabDeviceDataSource("轴向均匀性", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_AXIALUNIFORMITY", 2001003, 200, ComponentDataSourceMothedLab.AxialUniformity);
          static LabDeviceDataSource _RadialUniformity = new LabDeviceDataSource("径向均匀性", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_RADIALUNIFORMITY", 2001004, 200, ComponentDataSourceMothedLab.RadialUniformity);
          static LabDeviceDataSource _MultiChannelTemperatureSTD = new LabDeviceDataSource("电测标准器误差(标准)", "LANG_MODULE_UNCERTAINTYCENTER_COMPONENTDATASOURCE_MULTIMETEERTOR_STD", 2001005, 200, ComponentDataSourceMothedLab.MultiChannelTemperatureSTD);
