@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Configuration;
 using Xunit;
 
 namespace Cal2.Tests.DomainModel
@@ -27,10 +26,6 @@ namespace Cal2.Tests.DomainModel
         [Fact]
         public void GoodReadingsPassWhenTheHysteresisCheckIsOn()
         {
-            // The transmitter infos take their kind 30002010 on creation, which UUTType.xml here
-            // does not list; it is added to the RTD transmitter type for the test.
-            if (UUTTypeHelper.GetUUTSubType(30002010) == null)
-                UUTTypeHelper.GetUUTType(300020).SubUUTTypeList.Add(new UUTType { UUTTypeID = 30002010 });
             // 0~100 ℃ to 4~20 mA at 0.5 % of span: 0.08 mA allowed. Up +0.02 mA, down +0.03 mA.
             var tc = new Process_TC_Transmitters_TestData(new TCTransmittersGaugeInfo { DownValue = 0, UpValue = 100, TransMitterDownValue = 4, TransMitterUpValue = 20, FullScaleAccuracy = 0.5, Resolution = 0.01 }, Profile(), null);
             foreach (var point in tc.SourceProcessData)
