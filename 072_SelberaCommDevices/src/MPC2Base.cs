@@ -552,14 +552,12 @@ namespace Selbera.Comm.Devices
 
 					// A single bad entry invalidates the whole list. Partial range lists are never
 					// returned.
-					if ( !err.IsEmpty( ) )
-						continue;
-
-					return new iResponse<List<PressureRange>> ( result, ranges );
+					if ( err.IsEmpty( ) )
+						return new iResponse<List<PressureRange>> ( result, ranges );
 				}
 				
-				// The reply failed the protocol check. After RetryCount + 1 attempts the last
-				// error is returned together with all raw results.
+				// The reply failed the protocol check or held a bad entry. After RetryCount + 1
+				// attempts the last error is returned together with all raw results.
 				fortime++;
 				if ( fortime > this.RetryCount )
 					break;
@@ -663,10 +661,8 @@ namespace Selbera.Comm.Devices
 						}
 					}
 
-					if (!err.IsEmpty() )
-						continue;
-
-					return new iResponse<List<PressureRangeInfo>> ( result, ranges );
+					if ( err.IsEmpty( ) )
+						return new iResponse<List<PressureRangeInfo>> ( result, ranges );
 				}
 				
 				fortime++;
@@ -837,6 +833,9 @@ namespace Selbera.Comm.Devices
 						if ( arr.Length < 4 )
 						{
 							err = iErrorCode.Fault2001;
+							if ( ++fortime > this.RetryCount )
+								break;
+							Thread.Sleep ( this.RetryTimeSpan );
 							continue;
 						}
 
@@ -889,10 +888,8 @@ namespace Selbera.Comm.Devices
 						info.Range = ranges;
 
 
-						if ( !err.IsEmpty( ) )
-							continue;
-
-						return new iResponse<PressureModuleInfo> ( result, info );
+						if ( err.IsEmpty( ) )
+							return new iResponse<PressureModuleInfo> ( result, info );
 					}
 					catch ( Exception )
 					{
