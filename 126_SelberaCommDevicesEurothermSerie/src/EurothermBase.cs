@@ -112,6 +112,10 @@ namespace Selbera.Comm.Devices.EurothermSeries
         /// </summary>
         private short Decimal_ADDR = 525;
         /// <summary>
+        /// Set point low limit address
+        /// </summary>
+        private short SPLo_ADDR = 112;
+        /// <summary>
         /// 设备版本号地址
         /// </summary>
         private short VN_ADDR = 107;
@@ -392,7 +396,7 @@ namespace Selbera.Comm.Devices.EurothermSeries
         /// <returns></returns>
         public iResponse<double> GetTemperatureRangeLow()
         {
-            byte[] cmd = ReadNWords(Decimal_ADDR, 1);
+            byte[] cmd = ReadNWords(SPLo_ADDR, 1);
 
             AnalyseReturnValueHandler_Byte<double> analyseReturnValue = (byte[] returnValue, out double result) =>
             {
