@@ -250,9 +250,9 @@ namespace Selbera.Comm.Devices
             iResponse<Power24VState> ret = Get24VState();
             if (ret.IsCorrect)
             {
-                // Success here is tied to the OverHeat state code (reply "4"); any other state
-                // gives Fault3003.
-                if (ret.Result == Power24VState.OverHeat)
+                // Success only for the bus-powered state; any other state, an overheated
+                // supply included, gives Fault3003.
+                if (ret.Result == Power24VState.Bus)
                     return new iResponse(ret.Content);
                 else
                     return new iResponse(ret.Content, iErrorCode.Fault3003);

@@ -37,5 +37,25 @@ namespace Cal2.Tests.Comm
                 }
             }
         }
+
+        [Fact]
+        public void BusSupplyCheckFailsWhenTheSupplyIsOverheated()
+        {
+            // State 4: the supply switched itself off from overheating.
+            using (StandInInstrument instrument = StandInInstrument.Text('\0', Encoding.UTF8, command =>
+                command.StartsWith("OUTPut:24V:STATe?") ? "4\0" : null))
+            {
+                MPC mpc = new MPC(IPAddress.Loopback, instrument.Port);
+                try
+                {
+                    Assert.False(mpc.Is24VBus().IsCorrect);
+                }
+                finally
+                {
+                    mpc.Close();
+                }
+            }
+        }
+
     }
 }
