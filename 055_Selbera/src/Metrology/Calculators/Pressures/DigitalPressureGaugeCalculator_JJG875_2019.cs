@@ -80,9 +80,10 @@ namespace Selbera.Metrology.Calculators.Pressures
             data.CalculateZeroShift();
             data.SetStaticPressureZeroPercentValue();
             data.CalculateStaticPressureZero();
-            // Overwrites the NotUse check made in the loop, so stability always ends Pass or
-            // NotPass; a NaN maximum fails.
-            data.TestItemOfStability = Math.Abs(data.MaxStabilityValueError.ToDoubleOrNaN()) <= data.ToleranceOfStability ? TestItemState.Pass : TestItemState.NoPass;
+            // A stability item that is not tested stays so; otherwise it ends Pass or NotPass, and
+            // a NaN maximum fails.
+            if (data.TestItemOfStability != TestItemState.NotTesting)
+                data.TestItemOfStability = Math.Abs(data.MaxStabilityValueError.ToDoubleOrNaN()) <= data.ToleranceOfStability ? TestItemState.Pass : TestItemState.NoPass;
 
             // Overall fails if any listed item is NotPass; NotUse and other states do not fail it.
             data.Result = new List<TestItemState>() { data.TestItemOfReadingError, data.TestItemOfHysteresisError, data.TestItemOfZeroShift, data.TestItemOfStaticPressureZero , data.TestItemOfStability, data.TestItemOfAppearanceCheck, data.TestItemOfInsulationResistance }.Any(t => t == TestItemState.NoPass) ? TestItemState.NoPass : TestItemState.Pass;
