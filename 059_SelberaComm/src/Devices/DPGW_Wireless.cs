@@ -875,15 +875,15 @@ namespace Selbera.Comm.Devices
                     if (iAnalyzer.ICStringToDouble(itemized[0], out value))
                     {
                         // The raw reading is halved before it is compared. For example, 2.6
-                        // becomes 1.3, which is level 2, and 3.0 becomes 1.5, which is level 3. A
+                        // becomes 1.3, which is level 2, and 3.0 becomes 1.5, which is level 1. A
                         // reading of 2.0 or less leaves the level at -1, and -1 is still returned
                         // as a success.
                         if (value / 2d > 1 && value / 2 < 1.2)
-                            energy = 1;
+                            energy = 3;
                         else if (value / 2 >= 1.2 && value / 2d < 1.4)
                             energy = 2;
                         else if (value / 2 >= 1.4)
-                            energy = 3;
+                            energy = 1;
                         return new iResponse<int>(responses, energy);
                     }
                     else
