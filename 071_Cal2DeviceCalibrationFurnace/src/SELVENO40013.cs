@@ -360,7 +360,7 @@ namespace Cal2.Device.CalibrationFurnace
         TemperatureFieldType ITemperatureField.DeviceType
         {
             // Source type reported for this 300 to 1200 °C range.
-            get { return TemperatureFieldType.OilBath; }
+            get { return TemperatureFieldType.FurnaceHA300C1200C; }
         }
 
         bool ITemperatureField.IsFixedTemperatureRange

@@ -356,8 +356,8 @@ namespace Cal2.Device.CalibrationFurnace
 
         TemperatureFieldType ITemperatureField.DeviceType
         {
-            // Same source type as SELVENO40015, and the two differ only in their ranges.
-            get { return TemperatureFieldType.NormalTemperature; }
+            // Source type reported for this 90 to 300 °C range.
+            get { return TemperatureFieldType.OilBathHA90C310C; }
         }
 
         bool ITemperatureField.IsFixedTemperatureRange
