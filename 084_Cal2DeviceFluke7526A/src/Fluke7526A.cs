@@ -541,10 +541,10 @@ namespace Cal2.Device.Fluke7526A
                     {
                         if (ISolutionDeviceInterface.DeviceInfo.Is4000ohmSourceRanges)
                         {
-                            result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES400OHM);
+                            result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES4000OHM);
                         }
                         else
-                            result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES4000OHM);
+                            result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES400OHM);
                     }
                 }
                 else
@@ -594,10 +594,10 @@ namespace Cal2.Device.Fluke7526A
                     // checked against the intended range.
                     if (ISolutionDeviceInterface.DeviceInfo.Is4000ohmSourceRanges)
                     {
-                        result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES400OHM);
+                        result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES4000OHM);
                     }
                     else
-                        result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES4000OHM);
+                        result = _DeviceCommInstance.TransformRTD_Types(RTD_Types.RES400OHM);
 
                     if (result.IsCorrect)
                     {
