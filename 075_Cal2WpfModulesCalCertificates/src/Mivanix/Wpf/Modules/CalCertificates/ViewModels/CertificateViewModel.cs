@@ -1460,13 +1460,14 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             if (printData.BarcodeData.Count > 0)
             {
                 // Rows are marked as label-printed and saved only when the printer call reports
-                // success.
+                // success; rows skipped by the qualified-only rule stay unmarked.
                 if (MakerProvider.MakerInstance.Maker.Print(printData))
                 {
                     try
                     {
                         foreach (CertificateDataView item in SelectedCertList)
                         {
+                            if (unqualifiedDataNumbers.Contains(item.DataNumber)) continue;
                             item.LabelPrinted = true;
                         }
                         CertificateDataViewDAO.Update(SelectedCertList);
