@@ -306,7 +306,9 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             // was narrowed to the selected ones.
             obj = new ObservableCollection<CertificateDataView>(CertList);
 
-            if (IsExportCertPdf || IsExportCertXls || IsExportRecordPdf || IsExportRecordXls || IsPrintCert || IsPrintRecord || IsPrintLable)
+            // The record export and print options have no step in StartWorking, so ticking only
+            // them starts no run.
+            if (IsExportCertPdf || IsExportCertXls || IsPrintCert || IsPrintLable)
             {
                 string path = string.Empty;
                 // A folder is needed only for exports; printing alone skips the dialog. Cancelling
@@ -438,10 +440,11 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 
             string path = (string)obj;
 
-            // This counts the ticked operations per certificate. For example, Excel and PDF both
-            // ticked with 5 certificates in the list gives 2 × 5 = 10 as TaskCount.
-            int _taskCount = (IsExportCertPdf ? 1 : 0) + (IsExportCertXls ? 1 : 0) + (IsExportRecordPdf ? 1 : 0)
-                    + (IsExportRecordXls ? 1 : 0) + (IsPrintCert ? 1 : 0) + (IsPrintRecord ? 1 : 0) + (IsPrintLable ? 1 : 0);
+            // This counts the ticked operations per certificate that have a step below (record
+            // export and print have none). For example, Excel and PDF both ticked with 5
+            // certificates in the list gives 2 × 5 = 10 as TaskCount.
+            int _taskCount = (IsExportCertPdf ? 1 : 0) + (IsExportCertXls ? 1 : 0)
+                    + (IsPrintCert ? 1 : 0) + (IsPrintLable ? 1 : 0);
             TaskCount = _taskCount * CertList.Count;
             try
             {
