@@ -265,13 +265,13 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                     return;
 
                 SystemSetDAO systemSetDAO=new SystemSetDAO();
-                // Links between users and this lab are removed and saved before the lab itself is
-                // deleted. If the lab delete then fails, the links are already gone.
+                // Links between users and this lab are removed here but saved only once the lab
+                // itself is deleted, so a failed lab delete keeps its links.
                 systemSetDAO.Delete( "", "LabUserRelationship", SelectedItem.NewLabID.ToString() );
-                systemSetDAO.Save();
 
 
-                LaboratoryDAO.Delete( SelectedItem.NewLabID );
+                if ( LaboratoryDAO.Delete( SelectedItem.NewLabID ) )
+                    systemSetDAO.Save();
                 // The refresh runs on another thread. SelectedItem.Name on the next line can
                 // therefore still be the deleted lab or already the newly selected one, depending
                 // on timing.
