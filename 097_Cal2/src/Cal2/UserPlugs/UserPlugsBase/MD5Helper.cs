@@ -12,10 +12,10 @@ namespace Cal2.UserPlugs.UserPlugsBase
         /// <returns></returns>
         public static string StringToMD5Hash(string inputString)
         {
-            // Gives 32 lowercase hex characters. ASCII encoding turns each non-ASCII character
-            // into '?' before hashing, and null input throws.
+            // Gives 32 lowercase hex characters. The text is hashed as UTF-8, which gives ASCII
+            // text the same bytes as ASCII encoding, and null input throws.
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            byte[] dataToHash = md5.ComputeHash(Encoding.ASCII.GetBytes(inputString));
+            byte[] dataToHash = md5.ComputeHash(Encoding.UTF8.GetBytes(inputString));
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < dataToHash.Length; i++)
             {
