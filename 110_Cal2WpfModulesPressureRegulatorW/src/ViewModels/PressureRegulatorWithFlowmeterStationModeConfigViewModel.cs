@@ -979,9 +979,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         /// </summary>
         protected override void GetDomainStationSetting()
         {
-            // This copies every visibility flag into the singleton. A new flag must also be added
-            // here, in LoadStationSettings and in SaveStationSettings, or it will not reach the
-            // singleton or persist.
+            // This copies every visibility flag that the singleton holds (it has none for the
+            // flowmeter 1# and 2# test items). A new flag must also be added here, in
+            // LoadStationSettings and in SaveStationSettings, or it will not reach the singleton
+            // or persist.
             PressureRegulatorWithFlowmeterStationSetting.Instance.BusinessTypeVisibility = this.BusinessTypeVisibility;// 检定类型显示
             PressureRegulatorWithFlowmeterStationSetting.Instance.GlobalConfigBusinessType = this.GlobalConfigBusinessType;// 检定类型
             PressureRegulatorWithFlowmeterStationSetting.Instance.EnableSettingAdjustTypeAtStation = this.EnableSettingAdjustTypeAtStation;
@@ -1140,6 +1141,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             LowTestItemOfIndicatorSmothnessVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "LowTestItemOfIndicatorSmothnessVisibility") != "0";
             // 低压零位误差检查
             LowTestItemOfZeroErrorVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "LowTestItemOfZeroErrorVisibility") != "0";
+            // 1# 外观完整性检查
+            Flowmeter1TestItemOfAppearanceVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter1TestItemOfAppearanceVisibility") != "0";
+            // 1# 零位误差检查
+            Flowmeter1TestItemOfZeroErrorVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter1TestItemOfZeroErrorVisibility") != "0";
+            // 2# 外观完整性检查
+            Flowmeter2TestItemOfAppearanceVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter2TestItemOfAppearanceVisibility") != "0";
+            // 2# 零位误差检查
+            Flowmeter2TestItemOfZeroErrorVisibility = INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter2TestItemOfZeroErrorVisibility") != "0";
             // Pushes the values just read into the shared station-setting singleton, so other
             // screens see the loaded state without waiting for a save. Skipping it leaves the
             // singleton holding whatever was there before the load.
@@ -1268,6 +1277,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "LowTestItemOfIndicatorSmothnessVisibility", LowTestItemOfIndicatorSmothnessVisibility ? "1" : "0");
                 // 低压零位误差检查
                 INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "LowTestItemOfZeroErrorVisibility", LowTestItemOfZeroErrorVisibility ? "1" : "0");
+                // 1# 外观完整性检查
+                INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter1TestItemOfAppearanceVisibility", Flowmeter1TestItemOfAppearanceVisibility ? "1" : "0");
+                // 1# 零位误差检查
+                INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter1TestItemOfZeroErrorVisibility", Flowmeter1TestItemOfZeroErrorVisibility ? "1" : "0");
+                // 2# 外观完整性检查
+                INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter2TestItemOfAppearanceVisibility", Flowmeter2TestItemOfAppearanceVisibility ? "1" : "0");
+                // 2# 零位误差检查
+                INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "Flowmeter2TestItemOfZeroErrorVisibility", Flowmeter2TestItemOfZeroErrorVisibility ? "1" : "0");
 
                 //保存查询字段的设置
                 SaveQueryFieldSettings();
