@@ -130,13 +130,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 
                 if (dutProfile == null) dutProfile = new TempFieldDUTCalibrationProfile();
                 // A new profile defaults to the first field model. If the list is empty this is
-                // null, and Save then throws when it reads the ID.
+                // null, and Save then stores no model ID.
                 SelectedTempFieldMode = TempFieldModelList.FirstOrDefault();
             }
             else
             {
                 // Returns null when no model in the list has the stored ID, and then no diagram is
-                // shown.
+                // shown and Save stores no model ID.
                 SelectedTempFieldMode = TempFieldModelList.FirstOrDefault(t => t.ID == dutProfile.TempFieldModelID);
             }
             Profile = dutProfile;
@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             }
 
             (Profile as TempFieldDUTCalibrationProfile).TempFieldModel = SelectedTempFieldMode;
-            (Profile as TempFieldDUTCalibrationProfile).TempFieldModelID = SelectedTempFieldMode.ID;
+            (Profile as TempFieldDUTCalibrationProfile).TempFieldModelID = SelectedTempFieldMode?.ID;
 
             RaiseCloseRequest(true);
         }
