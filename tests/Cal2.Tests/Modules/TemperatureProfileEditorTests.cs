@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
@@ -28,5 +32,24 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void ASaveStoppedByASwitchPointWithoutActionLimitsKeepsTheProfilesItems()
+        {
+            using (new FactoryDatabaseCopy("TemperatureProfileEditorTests"))
+            {
+                // A bimetal thermometer's profile with its indicator and its switch, the switch
+                // point without action limits: OK stops at it and both items stay.
+                UUT thermometer = new UUT { CurrentUUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.T_BIMETAL_THERMOMETER), InputSignalLRV = 0, InputSignalURV = 100 };
+                TemperatureDUTCalibrationProfile saved = new TemperatureDUTCalibrationProfile { TestItems = new List<TemperatureCalibrationItem>
+                {
+                    new TemperatureIndicatorCalibrationItem { IsEnable = true, Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo> { new GeneralTemperatureTaskCalPointInfo(50, "℃") } },
+                    new TemperatureSwitchCalibrationItem { IsEnable = true, Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo> { new TemperatureSwitchCalPointInfo(60, "℃") } }
+                } };
+
+                TemperatureCalibrationProfileViewModel editor = new TemperatureCalibrationProfileViewModel(thermometer, saved, true);
+                editor.OKCommand.Execute(null);
+                Assert.Equal(2, ((TemperatureDUTCalibrationProfile)editor.Profile).TestItems.Count);
+            }
+        }
     }
 }

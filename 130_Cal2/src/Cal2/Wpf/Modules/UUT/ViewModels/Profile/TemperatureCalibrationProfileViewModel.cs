@@ -664,9 +664,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 var p = Profile as TemperatureDUTCalibrationProfile;
                 // TestItems is rebuilt from the enabled items only, so disabled items are dropped
-                // from the saved profile. If a later check returns early, the list keeps only the
-                // items added before it.
-                p.TestItems.Clear();
+                // from the saved profile. The new list replaces TestItems only after every check has
+                // passed, so a check that returns early leaves the profile's items as they were.
+                var testItems = new List<TemperatureCalibrationItem>();
 
                 foreach (var tiVM in TestItemViewModels)
                 {
@@ -705,9 +705,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                                     return;
                             }
                         }
-                        p.TestItems.Add(tiVM.TestItem);
+                        testItems.Add(tiVM.TestItem);
                     }
                 }
+                p.TestItems = testItems;
                 this.RaiseCloseRequest(true);
             }
             // The auto-divide settings are stored on both paths, whether the menu was open or the

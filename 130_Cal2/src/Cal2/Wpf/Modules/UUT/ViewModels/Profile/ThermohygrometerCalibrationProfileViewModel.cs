@@ -696,13 +696,12 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         /// <summary>
         /// Rebuilds profile.TestItems from scratch on every call, so only test items that are
         /// visible and enabled end up in the profile. It returns false at the first set point whose
-        /// text does not parse. By then TestItems has already been cleared and may hold only some
-        /// of the items, so a caller that goes on after false sees a partial list.
+        /// text does not parse, and then leaves TestItems as it was.
         /// </summary>
         private bool UpdateProfile()
         {
             ThermohygrometerCalibrationProfile profile = this.Profile as ThermohygrometerCalibrationProfile;
-            profile.TestItems.Clear();
+            var testItems = new List<ThermohygrometerCalItem>();
 
             profile.SetPointTemperatureUnit = TemperatureUnit.Display;
             profile.SetPointHumidityUnit = HumidityUnit.Display;
@@ -754,9 +753,10 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         }
                     }
                 }
-                profile.TestItems.Add(testItemVM.TestItem);
+                testItems.Add(testItemVM.TestItem);
             }
 
+            profile.TestItems = testItems;
             return true;
         }
         #endregion Private Methods
