@@ -158,9 +158,9 @@ namespace Cal2.Wpf.Modules.UUT.Views
 
         //电源类型
         if (isTwoWithPowerSuppluy)
-          outputsignal.Visibility = Visibility.Visible;
+          powersupply.Visibility = Visibility.Visible;
         else
-          outputsignal.Visibility = Visibility.Hidden;
+          powersupply.Visibility = Visibility.Hidden;
 
         // Any transmitter that is not digital gets a two-wire supply of 24 V by default.
         if (vm.UUTList[vm.UUTSelectedIndex].UUTSubType.UUTTypeID != UUTTypeHelper.DigitalPressureTransimitter)
