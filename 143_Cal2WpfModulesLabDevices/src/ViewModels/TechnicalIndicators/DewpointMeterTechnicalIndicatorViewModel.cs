@@ -1,6 +1,7 @@
 using System.Xml;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Electrics;
+using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Wpf.ModuleBase;
@@ -39,9 +40,9 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 
         public override void WriteTechnicalIndicator()
         {
-            // The measuring-range text is copied to Reserve1 on every write. Unlike the
-            // multimeter, there is no master-interface check first.
-            NewLabDevice.Reserve1 = (TechnicalIndicator as DewpointMeterTechnicalIndicator).MeasureRangeInfo;
+            // Reserve1 takes the measuring-range text unless the temperature gauge is the master
+            // measuring-range interface (the general thermohygrometer), whose range stays.
+            if (!IsMasterMeasuringRangeInterface(typeof(ITemperatureGauge))) NewLabDevice.Reserve1 = (TechnicalIndicator as DewpointMeterTechnicalIndicator).MeasureRangeInfo;
             WriteQuantizableTechnicalIndicator(TechnicalIndicator);
         }
     }
