@@ -50,5 +50,26 @@ namespace Cal2.Tests.Modules
 
             Assert.Equal("-20~60 °C", device.Reserve1);
         }
+
+        [Fact]
+        public void APressureControllerThatIsNotTheMasterKeepsTheMasterRange()
+        {
+            LabDevice device = ThermohygrometerWithGaugeRange();
+            // The page's new indicator takes the first pressure unit of the program's list.
+            List<Unit> programUnits = Unit.AllUnits;
+            Unit.Initialize(new List<Unit> { MetrologyBaseClassesTests.PressureUnitOf(1, "Pa", "1", null) });
+            try
+            {
+                var page = new PressureControllerTechnicalIndicatorViewModel(new DeviceInterfaceAttribute { InterfaceID = "IPressureController" }, device, Skeleton("IPressureController"));
+
+                page.WriteTechnicalIndicator();
+            }
+            finally
+            {
+                Unit.Initialize(programUnits);
+            }
+
+            Assert.Equal("-20~60 °C", device.Reserve1);
+        }
     }
 }

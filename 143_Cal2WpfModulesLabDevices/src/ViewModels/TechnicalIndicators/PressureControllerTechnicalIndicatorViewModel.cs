@@ -11,6 +11,7 @@ using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Electrics;
+using Cal2.Device.Interfaces.Pressure;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {
@@ -80,9 +81,10 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 
         public override void WriteTechnicalIndicator()
         {
-            // The range text is always copied to Reserve1 before saving, unlike the parallel
-            // collector page, which checks for the master interface first.
-            NewLabDevice.Reserve1 = ((PressureControllerTechnicalIndicator)TechnicalIndicator).Range.ToString();
+            // The range text is copied to Reserve1 only when the pressure controller is the master
+            // measuring-range interface, as on the parallel collector page.
+            if (IsMasterMeasuringRangeInterface(typeof(IPressureController)))
+                NewLabDevice.Reserve1 = ((PressureControllerTechnicalIndicator)TechnicalIndicator).Range.ToString();
             this.WriteQuantizableTechnicalIndicator(this.TechnicalIndicator);
         }
     }
