@@ -71,5 +71,19 @@ namespace Cal2.Tests.Modules
 
             Assert.Equal("-20~60 °C", device.Reserve1);
         }
+
+        [Fact]
+        public void ChangingTheGraduationTypeLoadsThatTypesDefaults()
+        {
+            var page = new RTDTechnicalIndicatorViewModel(new DeviceInterfaceAttribute { InterfaceID = "IRTDSensor" }, new LabDevice { DeviceID = "D1" }, Skeleton("IIndustryRTDQ"));
+            var ti = (RTDTechnicalIndicator)page.TechnicalIndicator;
+            ti.GraduationType = page.RTDGraduationTypeList.Single(t => t.Name == "Cu50(426)");
+
+            page.GraduationTypeSelectionChangedCommand.Execute(null);
+
+            Assert.Equal(50, ti.R0);
+            Assert.Equal(-50, ti.Range.Lower.Value);
+            Assert.Equal(180, ti.Range.Upper.Value);
+        }
     }
 }

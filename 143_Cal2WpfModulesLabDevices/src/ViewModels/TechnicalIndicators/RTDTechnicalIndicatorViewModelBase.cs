@@ -129,8 +129,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators {
             TemperatureRangeUnitChangedCommand = new DelegateCommand(TemperatureRangeUnitChanged);
 
             TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArrayKCF);
-            // 20029999 is removed from the selectable list but is still the ID whose defaults
-            // ResetDefaultArgs loads.
+            // 20029999 is removed from the selectable list but is still the graduation type of a
+            // new indicator, whose defaults ResetDefaultArgs then loads.
             RTDGraduationTypeList = TSensorConverterHelper.GetSupportCustomConversionArgsRTDTypeList();
             UUTType customTypy = RTDGraduationTypeList.FirstOrDefault(t => t.UUTTypeID == 20029999);
             RTDGraduationTypeList.Remove(customTypy);
@@ -213,14 +213,13 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators {
         #region Command Function
 
         /// <summary>
-        /// Always loads defaults for type 20029999 regardless of the selected graduation type,
-        /// replacing range, R0 and a, b, c.
+        /// Loads the defaults of the selected graduation type, replacing range, R0 and a, b, c.
         /// </summary>
         private void ResetDefaultArgs() {
 
             var ti = TechnicalIndicator as RTDTechnicalIndicator;
 
-            RTDConverterBase rtdCnv = TSensorConverterHelper.GetRTDConversion(20029999);
+            RTDConverterBase rtdCnv = TSensorConverterHelper.GetRTDConversion(ti.GraduationType.UUTTypeID);
             var args = rtdCnv.GetSensorDefaultArgs() as RTDConversionArgs;
             ti.Range = new TemperatureRange(args.TMin, args.TMax, args.TUnit);
             ti.R0 = args.R0;
