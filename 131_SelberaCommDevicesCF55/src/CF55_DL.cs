@@ -6,6 +6,7 @@ using System.Threading;
 using Selbera.Comm;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Common;
+using Selbera.Comm.Core;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Thermology;
@@ -13,8 +14,8 @@ using Selbera.Domain.Thermology;
 namespace Selbera.Comm.Devices.CF55
 {
     /// <summary>
-    /// Serial driver for a 32-channel patrol instrument that streams its records on its own;
-    /// reading never sends a request, it only parses what has already arrived.
+    /// Serial or network driver for a 32-channel patrol instrument that streams its records on its
+    /// own; reading never sends a request, it only parses what has already arrived.
     /// </summary>
     [Serializable]
     public class CF55_DL : BaseDevice
@@ -30,6 +31,12 @@ namespace Selbera.Comm.Devices.CF55
         /// <param name="serialPortName"></param>
         public CF55_DL(string serialPortName)
             : base(serialPortName, new DefaultDeviceCommSettings(true, true, true, 9600, 8, StopBits.One, Parity.None))
+        {
+            this.ConstructDefaultInfo();
+        }
+
+        public CF55_DL(CommSettings settings)
+            : base(settings)
         {
             this.ConstructDefaultInfo();
         }

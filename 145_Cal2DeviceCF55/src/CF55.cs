@@ -290,8 +290,8 @@ namespace Cal2.Device.CF55
 
         }
         /// <summary>
-        /// Open accepts only serial settings; network settings from InitializeCommunication pass
-        /// the null check but fail the cast and make Open return false.
+        /// Serial settings open the driver on their port name with its fixed line values; network
+        /// settings from InitializeCommunication open it on their socket.
         /// </summary>
         bool IDevice.Open()
         {
@@ -301,16 +301,16 @@ namespace Cal2.Device.CF55
             try
             {
                 SerialPortCommSettings settings = ISolutionDeviceInterface.CommSettings as SerialPortCommSettings;
-                if (settings == null)
+                if (settings == null && !(ISolutionDeviceInterface.CommSettings is SocketCommSettings))
                     throw new MissingCommSettingException("please set communication parameter before connecting");
 
                 try
                 {
                     // An already connected instance is closed before it is replaced, so the old
-                    // port is released before the new CF55_DL opens the same port name.
+                    // port or socket is released before the new CF55_DL opens it again.
                     if (this._DeviceCommInstance != null && this._DeviceCommInstance.Connected)
                         this._DeviceCommInstance.Close();
-                    this._DeviceCommInstance = new CF55_DL(settings.PortName);
+                    this._DeviceCommInstance = settings != null ? new CF55_DL(settings.PortName) : new CF55_DL(ISolutionDeviceInterface.CommSettings);
                     // With RetryCount set to 2, each command may be retried before it reports a
                     // failure.
                     this._DeviceCommInstance.RetryCount = 2;

@@ -242,6 +242,25 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void PatrolInstrumentReadsItsReferenceThroughTheCF55DriverOverTheNetwork()
+        {
+            // The CF55 streams its record: the reference after "Ref:", then each channel's name and
+            // its two connections' state and temperature.
+            using (StandInInstrument instrument = StandInInstrument.Streaming("%00;Ref:25.125;Ch32;1;25.100;1;25.200", 300))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.CF55.CF55, Cal2.Device.CF55", instrument.Port);
+                try
+                {
+                    Assert.Equal(25.125, ((ITemperatureGauge)device).GetTemperature().Value, 6);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
         public void TemperatureControllerReadsAndSetsThroughTheBelnoRioDriver()
         {
             using (StandInInstrument instrument = StandInInstrument.Lines(c =>
