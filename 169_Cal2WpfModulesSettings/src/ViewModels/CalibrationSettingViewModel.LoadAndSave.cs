@@ -251,11 +251,15 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                 BloodPressureSimulatorOfCertificate = GlobalParam.Instance.BloodPressureSimulator.WordsOfCertificate;
                 BloodPressureSimulatorSetPointNumber = GlobalParam.Instance.BloodPressureSimulator.SetPointNumber;
 
-                // Runs after the reload above but before CalculationMethod is overwritten from
-                // GlobalParam below, so the value pushed to every instrument type is the one the
-                // view model held before this call. Switch, sensor, regulator-with-flowmeter and
-                // digital barometer families outside this list keep their own stored method. None
-                // means no choice was made, and the per-type values are then left as loaded.
+                CalculationMethod = GlobalParam.Instance.CalculationMethod;
+                CalculationMethodAboutNotTappedValue = GlobalParam.Instance.CalculationMethodAboutNotTappedValue;
+                CalculationMethodOfDiffRange = GlobalParam.Instance.CalculationMethodOfDiffRange;
+
+                // Runs after CalculationMethod is read back from GlobalParam above, so the value
+                // pushed to every instrument type is the one just loaded. Switch, sensor,
+                // regulator-with-flowmeter and digital barometer families outside this list keep
+                // their own stored method. None means no choice was made, and the per-type values
+                // are then left as loaded.
                 if (CalculationMethod != CalculationMethod.None)
                 {
                     GlobalParam.Instance.DialPressureGauge.CalculationMethod
@@ -277,9 +281,8 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                     GlobalParam.Instance.BloodPressureSimulator.CalculationMethod = CalculationMethod;
                 }
 
-                // Same ordering rule as the block above: the view model value is applied to the
-                // four dial-type families before it is refreshed from GlobalParam. A value of None
-                // leaves their stored settings untouched.
+                // Same rule as the block above: the loaded value is applied to the four dial-type
+                // families. A value of None leaves their stored settings untouched.
                 if (CalculationMethodAboutNotTappedValue != CalculationMethodAboutNotTappedReadingError.None)
                 {
                     GlobalParam.Instance.PressureRegulator.CalculationMethodAboutNotTappedValue
@@ -288,13 +291,6 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                         = GlobalParam.Instance.DialPressureGauge.CalculationMethodAboutNotTappedValue
                         = CalculationMethodAboutNotTappedValue;
                 }
-
-                // These three are read back only after the per-type propagation above. Moving them
-                // earlier would make the propagation copy the freshly loaded global value instead
-                // of the view model's prior value.
-                CalculationMethod = GlobalParam.Instance.CalculationMethod;
-                CalculationMethodAboutNotTappedValue = GlobalParam.Instance.CalculationMethodAboutNotTappedValue;
-                CalculationMethodOfDiffRange = GlobalParam.Instance.CalculationMethodOfDiffRange;
 
                 RangeOf90To100PercentNotDownGradeCalculate = GlobalParam.Instance.RangeOf90To100PercentNotDownGradeCalculate;
                 PointAt90PercentWithinRangeOf90To100Percent = GlobalParam.Instance.PointAt90PercentWithinRangeOf90To100Percent;

@@ -1,0 +1,33 @@
+using System;
+using System.Linq;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.Settings.ViewModels;
+using Xunit;
+
+namespace Cal2.Tests.Modules
+{
+    /// <summary>
+    /// The calibration settings screen (169) on a copy of the factory database. A reload ends with
+    /// a message box (ACalMessageBox, a WPF window that Mono lacks), so under Mono it ends there.
+    /// </summary>
+    [Collection("ModuleBase")]
+    public class CalibrationSettingViewModelTests
+    {
+        [Fact]
+        public void ARefreshKeepsTheLoadedMethodsOverAnUnsavedChoice()
+        {
+            using (new FactoryDatabaseCopy("CalibrationSettingViewModelTests"))
+            {
+                var settings = new CalibrationSettingViewModel();
+                CalculationMethod loaded = GlobalParam.Instance.DialPressureGauge.CalculationMethod;
+                settings.CalculationMethod = loaded == CalculationMethod.WithReference ? CalculationMethod.WithoutReference : CalculationMethod.WithReference;
+
+                Exception messageBox = Record.Exception(() => settings.RefreshCommand.Execute(null));
+
+                Assert.Contains("Window.ShowDialog", Assert.IsType<MissingMethodException>(messageBox).Message);
+                Assert.Equal(loaded, GlobalParam.Instance.DialPressureGauge.CalculationMethod);
+            }
+        }
+    }
+}
