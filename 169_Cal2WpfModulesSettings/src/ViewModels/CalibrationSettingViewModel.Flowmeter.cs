@@ -152,11 +152,9 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                 MediumDensityCustomList = new ObservableCollection<FlowTransferMediumDensity>();
             }
 
-            // Post-increment yields the last entry's current ID and then bumps that entry's ID by
-            // one; this runs before validation, so it happens even when the add is refused.
-            // LastOrDefault returns null on an empty list, so the property access needs at least
-            // one density.
-            int ID = MediumDensityList.LastOrDefault().ID++;
+            // The new density takes the ID after the last entry's; the list always holds the
+            // system densities, which cannot be removed, so LastOrDefault is never null here.
+            int ID = MediumDensityList.LastOrDefault().ID + 1;
             // A density needs a non-empty name.
             if (string.IsNullOrEmpty(FlowmeterNewDensityName))
             {

@@ -29,5 +29,23 @@ namespace Cal2.Tests.Modules
                 Assert.Equal(loaded, GlobalParam.Instance.DialPressureGauge.CalculationMethod);
             }
         }
+
+        [Fact]
+        public void AnAddedDensityTakesTheNextIDAndLeavesTheLastOnesAlone()
+        {
+            using (new FactoryDatabaseCopy("CalibrationSettingViewModelTests"))
+            {
+                var settings = new CalibrationSettingViewModel();
+                var last = settings.MediumDensityList.Last();
+                int lastID = last.ID;
+                settings.FlowmeterNewDensityName = "Methane";
+                settings.FlowmeterNewDensityValue = 0.717;
+
+                settings.FlowmeterAddDensity();
+
+                Assert.Equal(lastID, last.ID);
+                Assert.Equal(lastID + 1, settings.SelectedMediumDensity.ID);
+            }
+        }
     }
 }
