@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using System.Reflection;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Selbera.Domain.Thermology;
@@ -9,7 +11,8 @@ namespace Cal2.Tests.Business
 {
     /// <summary>
     /// The correction dialog edits a correction the caller passes in; switching the type builds a
-    /// new correction and leaves the caller's one as it was.
+    /// new correction and leaves the caller's one as it was. The list dialog merges a new range
+    /// into the ranges it overlaps.
     /// </summary>
     public class NewCorrectionViewModelTests
     {
@@ -29,6 +32,33 @@ namespace Cal2.Tests.Business
 
             Assert.True(vm.CorrectionInstance.Type == CorrectionType.Voltage);
             Assert.True(stored.Type == CorrectionType.Temperature);
+        }
+
+        [Fact]
+        public void AnOverlappingRangeInAnotherUnitTrimsTheStoredRangeInItsOwnUnit()
+        {
+            CorrectionBase stored = new CorrectionBase
+            {
+                Type = CorrectionType.Temperature,
+                CorrectionID = "c1",
+                Range = new TemperatureRange(0, 100, TemperatureUnit.C),
+                CorrectionValue = new Temperature(0.5, TemperatureUnit.C)
+            };
+            CorrectionBase added = new CorrectionBase
+            {
+                Type = CorrectionType.Temperature,
+                CorrectionID = "c2",
+                Range = new TemperatureRange(122, 302, TemperatureUnit.F),
+                CorrectionValue = new Temperature(0.2, TemperatureUnit.F)
+            };
+            var vm = new NewCustomCorrectionViewModel(new ObservableCollection<CorrectionBase> { stored });
+
+            // What New does once the correction dialog returns the added correction.
+            typeof(NewCustomCorrectionViewModel).GetMethod("AddNewCorrection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vm, new object[] { added });
+
+            // 122 °F is 50 °C.
+            Assert.Equal(50, stored.Range.Upper.Value, 6);
         }
     }
 }

@@ -346,19 +346,19 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 if (corrections[0].Range.Lower >= newCorrection.Range.Lower && corrections[0].Range.Upper > newCorrection.Range.Upper)
                 {
                     corrections.Add(newCorrection);
-                    corrections[0].Range.Lower.Value = newCorrection.Range.Upper.Value;
+                    corrections[0].Range.Lower.Value = UnitConverter.Transfer(newCorrection.Range.Upper.Value, newCorrection.Range.Unit, corrections[0].Range.Unit);
                 }
                 else if (corrections[0].Range.Upper <= newCorrection.Range.Upper && corrections[0].Range.Lower < newCorrection.Range.Lower)
                 {
-                    corrections[0].Range.Upper.Value = newCorrection.Range.Lower.Value;
+                    corrections[0].Range.Upper.Value = UnitConverter.Transfer(newCorrection.Range.Lower.Value, newCorrection.Range.Unit, corrections[0].Range.Unit);
                     corrections.Add(newCorrection);
                 }
                 else if (corrections[0].Range.Lower < newCorrection.Range.Lower && corrections[0].Range.Upper > newCorrection.Range.Upper)
                 {
                     double temp = corrections[0].Range.Upper.Value;
-                    corrections[0].Range.Upper.Value = newCorrection.Range.Lower.Value;
+                    corrections[0].Range.Upper.Value = UnitConverter.Transfer(newCorrection.Range.Lower.Value, newCorrection.Range.Unit, corrections[0].Range.Unit);
                     corrections.Add(newCorrection);
-                    PhysicalQuantityRange range = PhysicalQuantityRange.CreateRightInstance(newCorrection.Range.Upper.Value
+                    PhysicalQuantityRange range = PhysicalQuantityRange.CreateRightInstance(UnitConverter.Transfer(newCorrection.Range.Upper.Value, newCorrection.Range.Unit, corrections[0].Range.Unit)
                         , temp, corrections[0].Range.Unit.Display);
                     CorrectionBase col1 = new CorrectionBase(corrections[0].CorrectionID
                         , corrections[0].Type
@@ -375,9 +375,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // With two or more left, the first is trimmed to end at the new lower and the
                 // second to start at the new upper; this assumes the first lies below the new
                 // range and the second above it.
-                corrections[0].Range.Upper.Value = newCorrection.Range.Lower.Value;
+                corrections[0].Range.Upper.Value = UnitConverter.Transfer(newCorrection.Range.Lower.Value, newCorrection.Range.Unit, corrections[0].Range.Unit);
                 corrections.Add(newCorrection);
-                corrections[1].Range.Lower.Value = newCorrection.Range.Upper.Value;
+                corrections[1].Range.Lower.Value = UnitConverter.Transfer(newCorrection.Range.Upper.Value, newCorrection.Range.Unit, corrections[1].Range.Unit);
             }
             for (int i = 0; i < otherList.Count; i++)
             {
