@@ -334,7 +334,7 @@ namespace Cal2.Wpf.Business
                         }
                     }
                 }
-                else if (cert.CalRecord.UUTConfiguration.StandardType != IndustryStandardType.ISO17025)
+                else if (cert.CalRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025)
                 {
                     if (certType == SheetType.Record.Name)
                     {
