@@ -479,8 +479,7 @@ namespace Cal2.Wpf.Business
         public void SetHorizontalByPressureGaugeRange(Cal2.DomainModel.Calibration.UUTInfo.PressureGaugeInfo pressureGaugeInfo)
         {
             // The horizontal range is padded by 10% of the span on each side, and it is ordered
-            // even when the ends are reversed. Example: 0..10 MPa gives -1..11. Because of
-            // HorizontalRangePropertyChanged, this ends up in the restriction's YRange.
+            // even when the ends are reversed. Example: 0..10 MPa gives -1..11.
             var authenticFlowWidth = Math.Abs((pressureGaugeInfo.Range.Up.P - pressureGaugeInfo.Range.Down.P) * 0.1);
             if (pressureGaugeInfo.Range.Down.P <= pressureGaugeInfo.Range.Up.P)
             {
@@ -735,18 +734,16 @@ namespace Cal2.Wpf.Business
         /// <param name="newValue">new value</param>
         private void HorizontalRangePropertyChanged(object newValue)
         {
-            // The horizontal range writes YRange, the same slot that VerticalRangePropertyChanged
-            // writes. Whichever setter runs last decides the value.
             var range = (Range<double>?)newValue;
             var restriction = GetOrCreateViewportAxisRangeRestrictionInstance(plotter);
 
             if (!range.HasValue)
             {
-                restriction.YRange = null;
+                restriction.XRange = null;
             }
             else
             {
-                restriction.YRange = new DisplayRange(range.Value.Min, range.Value.Max);
+                restriction.XRange = new DisplayRange(range.Value.Min, range.Value.Max);
             }
         }
 
