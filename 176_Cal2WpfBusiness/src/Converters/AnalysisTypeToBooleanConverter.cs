@@ -19,10 +19,10 @@ namespace Cal2.Wpf.Business.Converters
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var b = (bool)value;
-            // Unchecking returns null, which cannot be assigned to the enum source.
+            // Unchecking leaves the enum source as it is; the option checked instead sets it.
             if (!b)
             {
-                return null;
+                return Binding.DoNothing;
             }
             return (AnalysisType)(int.Parse(parameter.ToString()));
         }
