@@ -20,9 +20,9 @@ namespace Cal2.DomainModel
         /// </summary>
         WithoutReference = 2,
         /// <summary>
-        /// No global method: each instrument's own setting applies (the calibration settings, 169); the next free value.
+        /// No global method: each instrument's own setting applies (the calibration settings, 169); same as <see cref="Unknown"/>, which the calculations read so.
         /// </summary>
-        DoNot = 3,
+        DoNot = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>
         None = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>

@@ -20,9 +20,9 @@ namespace Cal2.DomainModel
         /// </summary>
         NotAsJudgmentBasis = 2,
         /// <summary>
-        /// No global rule: each instrument's own setting applies (the calibration settings, 169); the next free value.
+        /// No global rule: each instrument's own setting applies (the calibration settings, 169); same as <see cref="Unknown"/>, which the calculations read so.
         /// </summary>
-        DoNot = 3,
+        DoNot = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>
         Unknow = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>
