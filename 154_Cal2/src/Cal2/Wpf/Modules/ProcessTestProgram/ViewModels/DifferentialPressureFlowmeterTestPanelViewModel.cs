@@ -85,6 +85,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 PhysicalQuantity q = ReadDutElectricy();
                 DispatcherInvoke(() =>
                 {
+                    UUTDisplayValue = q != null ? q.Value : double.NaN;
                 }
                 );
             }

@@ -83,7 +83,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 try
                 {
-                    PhysicalQuantity dutElectricy = ReadDutElectricy();
+                    UUTDisplayValue = ReadDutElectricy().Value;
                 }
                 catch (Exception ex)
                 {
