@@ -45,6 +45,30 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void ASwitchValueTypedOnTheWayDownIsStoredAsTheResetValue()
+        {
+            using (new FactoryDatabaseCopy("ProcessTestPanelTests"))
+            {
+                var profile = new Pro_TemperatureSwitchCalibrationProfile { SwitchCycle = 1 };
+                profile.SwitchPoints = new ObservableCollection<CalibrationPointInfo> { new ProNew_SwitchCalibrationPointInfo(100, "℃") };
+                var program = ProgramWith(profile);
+                var panel = new TemperatureSwitchTestPanelViewModel(new Pro_TemperatureSwitchGaugeInfo(), program.TestConfiguration, program);
+                var cycle = (Pro_TemperatureSwitch_SingleCyclePointData)((Pro_TemperatureSwitch_TestData)panel.UUTTestData).SwitchProcessData[0].GetSetPointData(0);
+
+                // The switch resets at 98.5 on the descending stroke; the operator types it and goes on.
+                panel.PointIndex = 0;
+                panel.CycleIndex = 1;
+                panel.CurrentTestStroke = TestStroke.Desc;
+                panel.IsSwitchOccurred = true;
+                cycle.ResetValueStr = "98.5";
+                panel.NextCalPoint();
+
+                Assert.Equal(98.5, cycle.ResetValue);
+                Assert.True(double.IsNaN(cycle.SetValue));
+            }
+        }
+
         /// <summary>The program a panel belongs to, with the profile it calibrates by.</summary>
         private static InstantaneousFlowmeterTestProgramViewModel ProgramWith(CalibrationProfileBase profile)
         {

@@ -241,9 +241,9 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
         public override void NextCalPoint()
         {
-            // A manual value is saved only after a switch has been detected. A SetValueStr that
-            // cannot be parsed leaves SetValue unchanged and the save flag unset. Both strokes
-            // parse the same string into SetValue.
+            // A manual value is saved only after a switch has been detected. Text that cannot be
+            // parsed leaves the value unchanged and the save flag unset. The ascending stroke
+            // stores the set value, the descending stroke the reset value.
             if (!IsSwitchOccurred)
                 return;
             double value = 0;
@@ -257,9 +257,9 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             }
             else
             {
-                if (!double.TryParse(data.SetValueStr, out value))
+                if (!double.TryParse(data.ResetValueStr, out value))
                     return;
-                data.SetValue = value;
+                data.ResetValue = value;
             }
             IsClickSaveValueCommand = true;
         }
