@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // hysteresis values on matching rows 2 to 5, so each pair lines up.
                 valueList.Add(new NPOIValue(sheetName, 2, 5, data.TestResult));//结论
 
-                valueList.Add(new NPOIValue(sheetName, 2, 1, data.BaseErrorPercent));  //基本误差
+                valueList.Add(new NPOIValue(sheetName, 2, 1, data.BaseErrorString));  //基本误差
                 valueList.Add(new NPOIValue(sheetName, 3, 1, data.BaseErrorPercentString));  //基本误差百分比
                 valueList.Add(new NPOIValue(sheetName, 4, 1, data.ToleranceOfBaseStr));  //基本误差允许值
                 valueList.Add(new NPOIValue(sheetName, 5, 1, data.TestItemOfBaseError));  //基本误差检测项
