@@ -60,13 +60,12 @@ namespace Cal2.Wpf.Business.ExportData
                 #endregion
 
                 #region 备注信息
-                // Rows 23 and 25 in column 3 are written again below with the humidity limits.
-                // When the list is applied in order, the later values take the cell.
+                // Temperature limits go to rows 23 and 25, humidity limits to rows 27 and 29.
                 list.Add(new NPOIValue(InfoSheetName, 23, 3, _uutInfo.TemperatureMeasureRange.Upper.Value));
 				list.Add(new NPOIValue(InfoSheetName, 25, 3, _uutInfo.TemperatureMeasureRange.Lower.Value));
 
-                list.Add(new NPOIValue(InfoSheetName, 23, 3, _uutInfo.HumidityRangeUpper));
-                list.Add(new NPOIValue(InfoSheetName, 25, 3, _uutInfo.HumidityRangeLower));
+                list.Add(new NPOIValue(InfoSheetName, 27, 3, _uutInfo.HumidityRangeUpper));
+                list.Add(new NPOIValue(InfoSheetName, 29, 3, _uutInfo.HumidityRangeLower));
 			    #endregion
             }
 

@@ -1,8 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.Business.ExportData;
+using Cal2.Wpf.ModuleBase;
+using Cal2.MetrologyBase.Temperatures;
+using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 using Xunit;
 
 namespace Cal2.Tests.Business
@@ -20,6 +25,15 @@ namespace Cal2.Tests.Business
             }
         }
 
+        private class TemperatureField : JJF1101_2003_ExportData
+        {
+            public List<NPOIValue> IndexInfo(CalibrationRecord record)
+            {
+                CalRecord = record;
+                return GetInfo_UUTInfo_UUTIndexInfo();
+            }
+        }
+
         [Fact]
         public void PressureSensorBaseErrorCellHoldsTheError()
         {
@@ -28,6 +42,23 @@ namespace Cal2.Tests.Business
             List<NPOIValue> values = new PressureSensor().TestItemInfo(data);
 
             Assert.Equal("+0.02mA", values.Single(v => v.Row == 2 && v.Column == 1).Value);
+        }
+
+        [Fact]
+        public void TemperatureFieldKeepsTemperatureAndHumidityLimits()
+        {
+            SpaceTemperatureFieldUUTInfo info = new SpaceTemperatureFieldUUTInfo
+            {
+                SubUUTType = new UUTType(),
+                TemperatureMeasureRange = new TemperatureRange(-40, 150, TemperatureUnit.C),
+                HumidityRangeLower = 20,
+                HumidityRangeUpper = 98
+            };
+
+            List<NPOIValue> values = new TemperatureField().IndexInfo(new CalibrationRecord { UUTInfo = info });
+
+            Assert.Equal(150.0, values.Single(v => v.Row == 23 && v.Column == 3).Value);
+            Assert.Equal(98.0, values.Single(v => v.Row == 27 && v.Column == 3).Value);
         }
     }
 }
