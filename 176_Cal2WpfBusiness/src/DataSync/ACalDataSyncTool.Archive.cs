@@ -297,7 +297,7 @@ namespace Cal2.Wpf.Business.DataSync
             int pagecount = 0;
             int datacount = 0;
             // Both counters are reset so progress starts again from zero for this step. The count
-            // is then set from the live total on every page.
+            // is then set from the id list's total on every page.
             CurrntChildItemNum = CurrntChildItemCount = 0;
             List<string> deleteDatas = new List<string>();
 
@@ -317,16 +317,12 @@ namespace Cal2.Wpf.Business.DataSync
                     // to the target.
                     using (Cal2Context ctxSource = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                     {
-                        // dataIds is a deferred sequence, so Count() runs again on every page.
-                        // Because each page's rows are deleted from the source before the next
-                        // page is read, the total and the page count can shrink as the loop goes
-                        // on.
+                        // dataIds is the list GetIds read once before paging, so the total and the
+                        // page count stay the same while pages are deleted from the source.
                         datacount = dataIds.Count();
 
-                        // Paging by Skip runs over a live id set that loses the rows already moved
-                        // and deleted. For example, with 1200 ids and take = 500, page 1 moves ids
-                        // 1-500; on page 2, Skip(500) lands on the remaining 700, so ids 501-1000
-                        // are not picked up by this run.
+                        // Each page takes the next slice of that fixed list. For example, with 1200
+                        // ids and take = 500, pages 1, 2 and 3 skip 0, 500 and 1000 ids.
                         IEnumerable<string> dataids = dataIds.Skip((pageindex - 1) * take).Take(take);
 
                         calibrationDatas = ctxSource.CalibrationDatas.Where(t => dataids.Contains(t.DataID)).AsNoTracking();
