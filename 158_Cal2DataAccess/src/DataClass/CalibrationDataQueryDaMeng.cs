@@ -191,8 +191,8 @@ namespace Cal2.DataAccess.DataClass
                 {
                     sbWhereEX.Append(" and Customer like '%" + EscapeSql(Customer) + "%'");
                 }
-                // A CertGenerated filter switches off the CalDate, DueDate and AuditDate ranges
-                // (dateType 3 to 5). Those ranges apply only when CertGenerated is null.
+                // The CalDate, DueDate and AuditDate ranges (dateType 3 to 5) apply also with a
+                // CertGenerated filter.
                 if (CertGenerated.HasValue)
                 {
                     if (CertGenerated.Value)
@@ -205,20 +205,17 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereEX.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else
+                if (dateType == 3)
                 {
-                    if (dateType == 3)
-                    {
-                        sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 4)
-                    {
-                        sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 5)
-                    {
-                        sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
-                    }
+                    sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 4)
+                {
+                    sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 5)
+                {
+                    sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
                 }
 
                 // Index 1 matches rows with no AuditStatus, 2 matches AuditStatus 1 and 3 matches
@@ -1045,7 +1042,7 @@ namespace Cal2.DataAccess.DataClass
                 {
                     sbWhereEX.Append(" and Customer like '%" + EscapeSql(Customer) + "%'");
                 }
-                // A CertGenerated filter switches off date types 3 to 5, as in the view search.
+                // Date types 3 to 5 apply also with a CertGenerated filter, as in the view search.
                 if (CertGenerated.HasValue)
                 {
                     if (CertGenerated.Value)
@@ -1057,20 +1054,17 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereEX.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else
+                if (dateType == 3)
                 {
-                    if (dateType == 3)
-                    {
-                        sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 4)
-                    {
-                        sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 5)
-                    {
-                        sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
-                    }
+                    sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 4)
+                {
+                    sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 5)
+                {
+                    sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
                 }
 
                 if (auditStatusSelectedIndex == 1)
@@ -1246,8 +1240,8 @@ namespace Cal2.DataAccess.DataClass
                     sbWhereEX.Append(" and Customer like '%" + EscapeSql(Customer) + "%'");
                 }
 
-                // A certGenerated filter switches off the CalDate, DueDate and AuditDate ranges,
-                // as in the other searches.
+                // The CalDate, DueDate and AuditDate ranges apply also with a certGenerated
+                // filter, as in the other searches.
                 if (certGenerated.HasValue)
                 {
                     if (certGenerated.Value)
@@ -1259,20 +1253,17 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereEX.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else
+                if (dateType == 3)
                 {
-                    if (dateType == 3)
-                    {
-                        sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 4)
-                    {
-                        sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
-                    }
-                    else if (dateType == 5)
-                    {
-                        sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
-                    }
+                    sbWhereEX.Append(string.Format(" and CalDate >= '{0}' and  CalDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 4)
+                {
+                    sbWhereEX.Append(string.Format(" and DueDate >= '{0}' and  DueDate < '{1}' ", begin, end));
+                }
+                else if (dateType == 5)
+                {
+                    sbWhereEX.Append(string.Format(" and AuditDate >= '{0}' and  AuditDate < '{1}' ", begin, end));
                 }
                 // false for audit, approval and sync each also matches rows where the status is
                 // null.

@@ -199,8 +199,8 @@ namespace Cal2.DataAccess.DataClass
                     privateWhere.Append(" and Customer like '%" + EscapeSql(Customer) + "%'");
                 }
                 
-                // A non-null CertGenerated takes the place of the date filter. When it is set,
-                // dateType 3, 4 and 5 (CalDate, DueDate, AuditDate) are not applied at all.
+                // A non-null CertGenerated adds its filter; dateType 3, 4 and 5 (CalDate,
+                // DueDate, AuditDate) apply alongside it.
                 if (CertGenerated != null)
                 {
                     
@@ -216,7 +216,7 @@ namespace Cal2.DataAccess.DataClass
                     }
                     
                 }
-                else if (dateType == 3)
+                if (dateType == 3)
                 {
                     privateWhere.Append(string.Format(" and CalDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  CalDate < '{1:yyyy-MM-dd HH:mm:ss}' ",
                             begin, end));
@@ -1223,7 +1223,7 @@ namespace Cal2.DataAccess.DataClass
 					}
 					
 				}
-				else if (dateType == 3)
+				if (dateType == 3)
 				{
 					privateWhere.Append(string.Format(" and CalDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  CalDate < '{1:yyyy-MM-dd HH:mm:ss}' ",
 							begin, end));
@@ -1446,7 +1446,7 @@ namespace Cal2.DataAccess.DataClass
                         privateWhere.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else if (dateType == 3)
+                if (dateType == 3)
                 {
                     privateWhere.Append(string.Format(" and CalDate >= '{0:yyyy-MM-dd HH:mm:ss}' and  CalDate < '{1:yyyy-MM-dd HH:mm:ss}' ",
                             begin, end));

@@ -223,8 +223,8 @@ namespace Cal2.DataAccess.DataClass
                     {
                         sbWhereOne.Append(" and Customer like '%" + SqlEscape(Customer) + "%'");
                     }
-                    // When CertGenerated is given, dateType 3, 4 and 5 are not applied, because
-                    // they sit in the else branches. False also matches a null flag.
+                    // dateType 3, 4 and 5 apply also when CertGenerated is given. False also
+                    // matches a null flag.
                     if (CertGenerated.HasValue)
                     {
                         if (CertGenerated.Value)
@@ -236,7 +236,7 @@ namespace Cal2.DataAccess.DataClass
                             sbWhereOne.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                         }
                     }
-                    else if (dateType == 3)
+                    if (dateType == 3)
                     {
                         sbWhereOne.Append(" and CalDate >= '" + begin.ToString("yyyy-MM-dd HH:mm:ss") + "' and  CalDate < '" + end.ToString("yyyy-MM-dd HH:mm:ss") + "' ");
                     }
@@ -1195,7 +1195,7 @@ namespace Cal2.DataAccess.DataClass
                 {
                     sbWhereOne.Append(" and Customer like '%" + SqlEscape(Customer) + "%'");
                 }
-                // As above, a CertGenerated value suppresses dateType 3 to 5.
+                // As above, dateType 3 to 5 apply also with a CertGenerated value.
                 if (CertGenerated.HasValue)
                 {
                     if (CertGenerated.Value)
@@ -1207,7 +1207,7 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereOne.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else if (dateType == 3)
+                if (dateType == 3)
                 {
                     sbWhereOne.Append(" and CalDate >= '" + begin.ToString("yyyy-MM-dd HH:mm:ss") + "' and  CalDate < '" + end.ToString("yyyy-MM-dd HH:mm:ss") + "' ");
                 }
@@ -1430,8 +1430,8 @@ namespace Cal2.DataAccess.DataClass
                     sbWhereOne.Append(" and Customer like '%" + SqlEscape(Customer) + "%'");
                 }
 
-                // As in the other searches, a certGenerated value suppresses the dateType 3 to 5
-                // ranges.
+                // As in the other searches, the dateType 3 to 5 ranges apply also with a
+                // certGenerated value.
                 if (certGenerated.HasValue)
                 {
                     if (certGenerated.Value)
@@ -1444,7 +1444,7 @@ namespace Cal2.DataAccess.DataClass
                         sbWhereOne.Append(" and (CertGenerated = 0 or CertGenerated is null) ");
                     }
                 }
-                else if (dateType == 3)
+                if (dateType == 3)
                 {
                     sbWhereOne.Append(" and CalDate >= '" + begin.ToString("yyyy-MM-dd HH:mm:ss") + "' and  CalDate < '" + end.ToString("yyyy-MM-dd HH:mm:ss") + "' ");
                 }
