@@ -377,8 +377,8 @@ namespace Cal2.DataAccess.DataClass
             }
             else if (uut.UUTCategory != null && !String.IsNullOrEmpty(uut.UUTCategory.NewCategoryID))
             {
-                // The result may be null if no category has that ID; the assignment after the
-                // if/else chain then dereferences it.
+                // The result is null if no category has that ID; the device is then saved
+                // without a category.
                 uut.UUTCategory = ctx.UUTCategories.FirstOrDefault(t => t.NewCategoryID == uut.UUTCategory.NewCategoryID);
 
             }
@@ -389,7 +389,7 @@ namespace Cal2.DataAccess.DataClass
                 uut.UUTCategory = ctx.UUTCategories.FirstOrDefault(t => t.NewCategoryID == "1");
 
             }
-            uut.NewCategoryID = uut.UUTCategory.NewCategoryID;
+            uut.NewCategoryID = uut.UUTCategory?.NewCategoryID;
             #endregion
             #region Customer
             //CustomerID

@@ -275,12 +275,12 @@ namespace Cal2.DataAccess.DataClass
                     else
                     {
                         // With neither a name nor an ID, the item falls back to the category whose
-                        // ID is "1"; if that row is absent, the next line throws.
+                        // ID is "1"; if that row is absent, the item is saved without a category.
                         uut.UUTCategory = context.UUTCategories.FirstOrDefault(t => t.NewCategoryID == "1");
                     }
                     // The foreign key is copied from the resolved category so both agree before
                     // saving.
-                    uut.NewCategoryID = uut.UUTCategory.NewCategoryID;
+                    uut.NewCategoryID = uut.UUTCategory?.NewCategoryID;
                     // Status is applied before the add or update so the persisted row carries it.
                     UUTDAO.ApplyPendingStatus(uut);
                     if (uut.IsNew)

@@ -11,7 +11,7 @@ namespace Cal2.Tests.DataAccess
 {
     /// <summary>
     /// The instruments' delete by number (UUTDAO.Delete, which the API service's DUT delete calls)
-    /// on a copy of the factory database.
+    /// and save (UUTDAO.Save) on a copy of the factory database.
     /// </summary>
     [Collection("ModuleBase")]
     public class UUTDAOTests
@@ -34,6 +34,18 @@ namespace Cal2.Tests.DataAccess
                 Assert.DoesNotContain(deletedItems, t => t.UUTID == "U-2");
                 using (Cal2Context context = Cal2Context.CreateInstance())
                     Assert.True(context.UUTs.Any(t => t.UUTID == "U-2"));
+            }
+        }
+
+        [Fact]
+        public void AnInstrumentWhoseCategoryIsNotStoredIsSavedWithoutOne()
+        {
+            using (new FactoryDatabaseCopy("UUTDAOTests"))
+            {
+                Assert.True(UUTDAO.Save(new UUT { Name = "Gauge-9", UUTCategory = new UUTCategory { NewCategoryID = "Gone" } }));
+
+                using (Cal2Context context = Cal2Context.CreateInstance())
+                    Assert.Null(context.UUTs.Single(t => t.Name == "Gauge-9").NewCategoryID);
             }
         }
     }
