@@ -114,7 +114,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     (
                         uutInfo,
                         profile,
-                        GlobalParam.Instance.DialPressureGauge.Accuracy,
+                        GlobalParam.Instance.DigitalPressureGauge.Accuracy,
                         null
                     );
                 if (!data.IsAsLeftData)
