@@ -181,8 +181,8 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 var d = item as TransmitterPressureTestData;
 
                 // A new test data object is created per report entry, with the accuracy grade
-                // taken from the global dial pressure gauge setting.
-                ISO17025_PressureTransmitter_TestData td = new ISO17025_PressureTransmitter_TestData(uutinfo, p, GlobalParam.Instance.DialPressureGauge.Accuracy);
+                // taken from the global pressure transmitter setting, as the data program does.
+                ISO17025_PressureTransmitter_TestData td = new ISO17025_PressureTransmitter_TestData(uutinfo, p, GlobalParam.Instance.PressureTransmitter.Accuracy);
                 if (item.IsAsLeftData == false)
                 {
                     acalRecord.AsFoundData = td;
